@@ -1,0 +1,404 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.EntityHelpers;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Extension;
+using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.Properties;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Evvevo.POS.Platform.BillGridCustomization.View;
+using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
+using Evvevo.POS.WPF.Shared.Helpers;
+using Evvevo.POS.WPF.Shared.ViewModel;
+using Product = Evvevo.POS.CoreHelper.DataBase.Models.Product;
+using CoreCompatibilityHelper = Evvevo.POS.Core.Helpers.CompatibilityHelper;
+namespace Evvevo.POS.Platform.Sales.ViewModel
+{
+    public partial class BillGridLibViewModel : ViewModelBase<SalesLibViewModel>
+    {
+        /// <summary>
+        /// Handles the outcome of one offer update and chooses at most one follow-up step, in
+        /// priority order: error, offers needing confirmation, multiple offers, auto-added
+        /// products, stock check on auto-loaded items, and otherwise applying the result. The
+        /// ConfirmOfferVal, MultiOfferVal and AutoLoadVal parameters are not read here; each branch
+        /// that needs another pass calls UpdateProductItem again instead of looping.
+        /// </summary>
+        private async Task updateProductItemAfterAction(OperationResult<UpdateOfferResult> result, bool ConfirmOfferVal, bool MultiOfferVal, bool AutoLoadVal)
+        {
+            try
+            {
+                // An error result stops the flow after the update state is reset, so a later
+                // update does not start from half-set properties.
+                if (result.HasError)
+                {
+                    ResetUpdateProcessProperties();
+                    Model.Model.ClientException(result.InternalException, null);
+                    return;
+                }
+                else if (!IsConfirmationAccepted && result.Result.ConfirmOffersList != null && result.Result.ConfirmOffersList.Any<Offer>())
+                {
+                    // Duplicate offers are removed so the cashier sees each one once.
+                    OfferLibViewModel offerLibViewModel = new OfferLibViewModel(Model, result.Result.ConfirmOffersList.Distinct<Offer>());
+                    offerLibViewModel.OkCaption = Resources.Done;
+                    View.OfferLibView offerLibView = new View.OfferLibView(offerLibViewModel);
+                    // The flag is set before the dialog opens, so the next UpdateProductItem pass
+                    // skips this branch even if the cashier cancels. Without it the confirmation
+                    // dialog would reopen forever.
+                    IsConfirmationAccepted = true;
+                    // The list is replaced rather than cleared, so a cancelled dialog leaves an
+                    // empty confirmation list and no offers are applied.
+                    ConfirmationOfferList = new List<Offer>();
+                    DialogResult dialogResult = ShowWindowHelper.ShowDialog(Resources.Confirm_Offers_List, offerLibView, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, true, false, true, false, false, false, false, false);
+                    if (dialogResult == DialogResult.OK)
+                    {
+                        if (offerLibViewModel.OfferDetails != null && offerLibViewModel.OfferDetails.Any((Offer i) => i.CheckStatus))
+                        {
+                            foreach (Offer item in offerLibViewModel.OfferDetails.Where((Offer i) => i.CheckStatus))
+                            {
+                                ConfirmationOfferList.Add(item);
+                            }
+                        }
+                    }
+                    // Check marks are cleared after the list is copied, because the same Offer
+                    // objects can appear again in later dialogs.
+                    ObservableCollection<Offer> offerDetails = offerLibViewModel.OfferDetails;
+                    if (offerDetails != null)
+                    {
+                        offerDetails.ToList<Offer>().ForEach(delegate (Offer i)
+                        {
+                            i.CheckStatus = false;
+                        });
+                    }
+                    // Runs the offer update again, now with the confirmed list, so the later
+                    // branches can act on the new result.
+                    UpdateProductItem(false, true, false, false, false, false, true, "");
+                }
+                else if (result?.Result?.MultipleOfferList != null && result.Result.MultipleOfferList.Any<MultipleOffers>())
+                {
+                    // Each product with competing offers gets its own dialog. All picks are
+                    // collected in MultipleOfferList before the single re-run below.
+                    foreach (MultipleOffers multipleOffers2 in result.Result.MultipleOfferList)
+                    {
+                        MultipleOffers multipleOffers = multipleOffers2;
+                        // flag2 is true only when exactly one global offer is present. With zero
+                        // or two or more, the cashier has to choose.
+                        bool flag2;
+                        List<Offer> offerList = multipleOffers.OfferList;
+                        if (offerList == null)
+                        {
+                            flag2 = false;
+                        }
+                        else
+                        {
+                            IEnumerable<Offer> source7 = offerList.Where((Offer i) => i.IsOfferGlobal);
+                            int? num = (source7 != null) ? new int?(source7.Count<Offer>()) : null;
+                            flag2 = num == 1;
+                        }
+                        // The same rule applies to offers that are not global. For example, 1
+                        // global and 3 local offers pre-select the global one and show the 3 local
+                        // ones.
+                        bool flag4;
+                        List<Offer> offerList2 = multipleOffers.OfferList;
+                        if (offerList2 == null)
+                        {
+                            flag4 = false;
+                        }
+                        else
+                        {
+                            IEnumerable<Offer> source8 = offerList2.Where((Offer i) => !i.IsOfferGlobal);
+                            int? num4 = (source8 != null) ? new int?(source8.Count<Offer>()) : null;
+                            flag4 = num4 == 1;
+                        }
+                        // Holds the offers picked automatically. They are checked here, so the
+                        // filter below keeps them out of the dialog.
+                        List<Offer> offerList3 = new List<Offer>();
+                        if (flag2)
+                        {
+                            Offer offer = multipleOffers.OfferList.FirstOrDefault((Offer i) => i.IsOfferGlobal);
+                            offer.CheckStatus = true;
+                            offerList3.Add(offer);
+                        }
+                        if (flag4)
+                        {
+                            Offer offer2 = multipleOffers.OfferList.FirstOrDefault((Offer i) => !i.IsOfferGlobal);
+                            offer2.CheckStatus = true;
+                            offerList3.Add(offer2);
+                        }
+                        // Only offers still unchecked are shown. This relies on the automatic
+                        // picks above having CheckStatus set to true.
+                        IEnumerable<Offer> source = multipleOffers.OfferList?.Where((Offer i) => !i.CheckStatus).Distinct();
+                        OfferLibViewModel viewModel = new OfferLibViewModel(Model, source);
+                        viewModel.OkCaption = Resources.Done;
+                        View.OfferLibView offerLibView2 = new View.OfferLibView(viewModel);
+                        string text = Model.CartSegment.IsBulkOrder ? string.Format(CultureInfo.InvariantCulture, Resources.Offers_For_Order_No, new object[] { Model.CartSegment.SalesOrderNumber }) : Resources.Offers;
+                        IEnumerable<Offer> source2 = source;
+                        bool flag5;
+                        if (source2 == null)
+                        {
+                            flag5 = false;
+                        }
+                        else
+                        {
+                            // flag5 is true only when the list exists but is empty; then the
+                            // dialog is skipped and handled as OK. A null list gives false, so the
+                            // dialog opens.
+                            flag5 = source2.Count<Offer>() == 0;
+                        }
+                        // The same window size figures are passed as both the size and the second
+                        // size pair.
+                        if (flag5 || ShowWindowHelper.ShowDialog(text, offerLibView2, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, true, false, true, false, false, false, false, false) == DialogResult.OK)
+                        {
+                            // The automatic picks are added back after the dialog, so they count
+                            // as selected together with whatever the cashier checked.
+                            if (offerList3?.Count > 0)
+                            {
+                                viewModel.OfferDetails.AddRange(offerList3);
+                            }
+                            if (viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer i) => i.CheckStatus))
+                            {
+                                ObservableCollection<Offer> offerDetails2 = viewModel.OfferDetails;
+                                List<MultipleOffersResult> collection = MultipleOffersCheckStatus(offerDetails2, multipleOffers, false);
+                                MultipleOfferList.AddRange(collection);
+                            }
+                            else
+                            {
+                                // When nothing is checked, MultipleOffersCheckStatus is called
+                                // with true. Compare the false passed when offers are selected.
+                                List<MultipleOffersResult> collection4 = MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, true);
+                                MultipleOfferList.AddRange(collection4);
+                            }
+                        }
+                        else
+                        {
+                            // On cancel, the cashier's checks are dropped, but the automatic picks
+                            // are re-added below with CheckStatus still true.
+                            ObservableCollection<Offer> offerDetails3 = viewModel.OfferDetails;
+                            if (offerDetails3 != null)
+                            {
+                                offerDetails3.ToList<Offer>().ForEach(delegate (Offer i)
+                                {
+                                    i.CheckStatus = false;
+                                });
+                            }
+                            if (offerList3?.Count > 0)
+                            {
+                                viewModel.OfferDetails.AddRange(offerList3);
+                            }
+                            // On cancel, the offer whose ApplyOfferType matches the product's
+                            // current OfferType is kept, provided the product already has an
+                            // OfferCode greater than zero.
+                            if (multipleOffers != null && multipleOffers.Product != null && multipleOffers.Product.OfferCode > 0 && viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer x) => x.ApplyOfferType == multipleOffers.Product.OfferType))
+                            {
+                                viewModel.OfferDetails.FirstOrDefault((Offer x) => x.ApplyOfferType == multipleOffers.Product.OfferType).CheckStatus = true;
+                                ObservableCollection<Offer> offerDetails4 = viewModel.OfferDetails;
+                                List<MultipleOffersResult> collection2 = MultipleOffersCheckStatus(offerDetails4, multipleOffers, false);
+                                MultipleOfferList.AddRange(collection2);
+                            }
+                            else
+                            {
+                                ObservableCollection<Offer> offerDetails5 = viewModel.OfferDetails;
+                                List<MultipleOffersResult> collection3 = MultipleOffersCheckStatus(offerDetails5, multipleOffers, false);
+                                MultipleOfferList.AddRange(collection3);
+                            }
+                        }
+                        // Resets the checks on every offer in this dialog, automatic picks
+                        // included, before the next product's dialog reuses the objects.
+                        viewModel.OfferDetails.ToList<Offer>().ForEach(delegate (Offer i)
+                        {
+                            i.CheckStatus = false;
+                        });
+                    }
+                    // A single re-run covers all products, after every choice is in
+                    // MultipleOfferList.
+                    UpdateProductItem(false, true, false, false, false, false, true, "");
+                }
+                else if (result?.Result?.AutoProductCodeList != null && result.Result.AutoProductCodeList.Any<NextProductList>())
+                {
+                    // Loads product details for every suggested follow-up item, so the cashier can
+                    // choose one.
+                    List<long> itemIds = result.Result.AutoProductCodeList.Select((NextProductList i) => i.ItemId)?.ToList<long>();
+                    OperationResult<IEnumerable<Product>> operationResult = await new ProductRepositryAccess().GetMatrixProductsAsync(itemIds, Model.Model.SyncEngine, CancellationToken.None);
+                    if (operationResult?.Result != null && operationResult.Result.Any<Product>())
+                    {
+                        ProductLibViewModel model = new ProductLibViewModel(Model.BillGridCustomizationViewModel, operationResult.Result);
+                        ProductLibView productLibView = new ProductLibView(model);
+                        // Unlike the offer dialogs, this dialog passes true as the ninth argument.
+                        DialogResult dialogResult2 = ShowWindowHelper.ShowDialog(Resources.Auto_Product_list, productLibView, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false);
+                        if (dialogResult2 == DialogResult.OK)
+                        {
+                            if (model.ProductDetails != null && model.SelectedProductItem != null)
+                            {
+                                // The quantity suggested with the item is preferred. The selected
+                                // product's own quantity is used only when the list gives none for
+                                // that ItemId.
+                                double? num7 = result.Result.AutoProductCodeList.FirstOrDefault((NextProductList i) => i.ItemId == model.SelectedProductItem.ItemId)?.Quantity;
+                                double quantity = num7 ?? model.SelectedProductItem.Quantity;
+                                // Marks the line as an added follow-up item before it is bound
+                                // into the bill.
+                                model.SelectedProductItem.IsNextAddedItem = true;
+                                // Updated cart products are bound before the new item is added, so
+                                // the new line is not overwritten by older data.
+                                BindBillItemWithUpdatedProducts(result?.Result?.ProductList);
+                                await BindSalesItem(model.SelectedProductItem, false, true, quantity, false);
+                            }
+                            ToOfferResultInViewModelsAndSegments(result);
+                        }
+                        else
+                        {
+                            // On cancel, every suggestion is recorded with DontApply set to true,
+                            // so the same follow-up products are not offered again on the next
+                            // pass.
+                            foreach (NextProductList item3 in result.Result.AutoProductCodeList)
+                            {
+                                NextProductListResult item4 = new NextProductListResult
+                                {
+                                    ItemId = item3.ItemId,
+                                    DontApply = true,
+                                    Offer = item3.Offer
+                                };
+                                NextProductListResult.Add(item4);
+                            }
+                            OnUpdateOfferResult(result);
+                            // Returns early and skips the end-of-step log line.
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        // When no product details are found, the offer result is applied without
+                        // asking the cashier.
+                        OnUpdateOfferResult(result);
+                    }
+                }
+                else if (result?.Result?.ProductList != null && result.Result.ProductList.Count<Product>() > 0 && result.Result.ProductList.Any((Product j) => j.ValidateStockForAutoLoadItem))
+                {
+                    // Only the first product flagged for an auto-load stock check is validated on
+                    // this pass. Any others are left to later passes through UpdateProductItem.
+                    Product product = result.Result.ProductList.FirstOrDefault((Product i) => i.ValidateStockForAutoLoadItem);
+                    OperationResult<bool> operationResult2 = await CustomStockValidation(product, false);
+                    if (!operationResult2.Result)
+                    {
+                        // Starts as Cancel, so a failed validation with no exception removes the
+                        // item without asking.
+                        DialogResult dialogResult3 = DialogResult.Cancel;
+                        if (operationResult2.HasError && operationResult2.InternalException != null)
+                        {
+                            // The Yes button is captioned with the OK text and the No button with
+                            // Remove. Any answer other than Cancel leads to the quantity edit.
+                            dialogResult3 = ShowWindowHelper.ShowMessage(Resources.Information, operationResult2.InternalException.InnerException.Message, MessageBoxImage.Hand, MessageBoxButton.YesNo, Resources.WPF_Shared_OkCancel_OkCaption, Resources.Remove, "", false, true, false, false, false);
+                        }
+                        OfferResult offerResult = result.Result;
+                        List<Product> list = offerResult.ProductList.ToList<Product>();
+                        // The cart line is matched by ItemCode. It may be the same object as
+                        // product, or another entry for the same item.
+                        Product product2 = result.Result.ProductList.FirstOrDefault((Product i) => i.ItemCode == product.ItemCode);
+                        if (dialogResult3 == DialogResult.Cancel)
+                        {
+                            list.Remove(product);
+                            list.Remove(product2);
+                            // On removal, the product goes from both the offer result and the bill
+                            // grid. Both the validated object and the one matched by ItemCode are
+                            // removed.
+                            BillItem.Remove(product);
+                            BillItem.Remove(product2);
+                        }
+                        else
+                        {
+                            // Only the validated object leaves the result list. The line matched
+                            // by ItemCode stays so its quantity can be edited.
+                            list.Remove(product);
+                            if (product2 != null)
+                            {
+                                ExtensionViewModel extensionViewModel = Model.BillGridCustomizationViewModel.AvailableTypes?.ToList<ExtensionViewModel>().Find((ExtensionViewModel i) => i.UniqueName == "Quantity");
+                                // Uses the "Quantity" customization when it is available.
+                                // Otherwise the first configured WPF extension is used.
+                                IBillGridCustomizationExtension billGridCustomizationExtension = (extensionViewModel?.Model as IBillGridCustomizationExtension) ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault<IBillGridCustomizationWPFExtension>();
+                                BillGridCustomizationBase billGridCustomization = billGridCustomizationExtension.BuildNew(product2);
+                                ViewModelBase<BillGridCustomizationBase> content = Model.BillGridCustomizationViewModel.GetContent(billGridCustomization, extensionViewModel);
+                                // Serialized products are excluded from the edit dialog. The
+                                // comparison uses ToUpper with the invariant culture, so it does
+                                // not depend on the current culture.
+                                if (content != null && !billGridCustomization.IsDisableConfiguration && product.ProductType.ToUpper(CultureInfo.InvariantCulture) != "SERIALIZED")
+                                {
+                                    List<ViewModelBase<BillGridCustomizationBase>> list2 = new List<ViewModelBase<BillGridCustomizationBase>>();
+                                    list2.Add(content);
+                                    CustomizationEditViewModel customizationEditViewModel = new CustomizationEditViewModel(Value, content, Model.BillGridCustomizationViewModel, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired, true, list2, true);
+                                    customizationEditViewModel.OkCaption = Resources.Done;
+                                    // Rate history is loaded only when all of these are true: the
+                                    // REDTT user setting, the rate-edit and previous-rates
+                                    // settings, AllowRateEdit equal to "Y" on the line, a
+                                    // line-item editor, and a Sales cart.
+                                    if (AppSettings.WebReporter.GetUserConfigBoolValues("REDTT") && AppSettings.WebReporter.ConfigurationFactory.AllowRateEditInSales && AppSettings.WebReporter.ConfigurationFactory.ViewPreviousRates && Value != null && Value.AllowRateEdit == "Y" && Model.BillGridCustomizationViewModel.LineItemEdit != null && Model.CartSegment.CartType == CartType.Sales)
+                                    {
+                                        // The loading window covers the asynchronous history fetch
+                                        // and is closed once the fetch completes.
+                                        LoadingWindow loadingProgressBar = ShowWindowHelper.ShowLoadingWindow(Resources.Loading_Sales_History, null, false, null, false, false, false);
+                                        await Model.BillGridCustomizationViewModel.LineItemSaleHistoryInfoAction(Value);
+                                        ShowWindowHelper.ShowLoadingClose(loadingProgressBar, false);
+                                        customizationEditViewModel.SaleHistoryListView = Model.BillGridCustomizationViewModel.SaleHistoryViewModel.SaleHistoryListView;
+                                        customizationEditViewModel.SetVisibilityForRateHistoryElements(customizationEditViewModel.SaleHistoryListView, false);
+                                    }
+                                    BillGridCustomEdit billGridCustomEdit = new BillGridCustomEdit(customizationEditViewModel);
+                                    string text2 = string.Empty;
+                                    ElementType elementTypeEnum = null;
+                                    // Works out which field gets focus when the edit dialog opens.
+                                    Model.BillGridCustomizationViewModel.SetFocusProperties(Value, null, ref text2, ref elementTypeEnum);
+                                    billGridCustomEdit.FocusElementType = elementTypeEnum;
+                                    billGridCustomEdit.FocusPropertyName = text2;
+                                    customizationEditViewModel.BillGridCustomEditView = billGridCustomEdit;
+                                    // Touch sizes are used when the virtual keyboard is required.
+                                    if (ShowWindowHelper.ShowDialog(billGridCustomization.Name, billGridCustomEdit, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired ? billGridCustomization.TouchViewWidth : billGridCustomization.Width, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired ? billGridCustomization.TouchViewHeight : billGridCustomization.Height, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, true, false, false) == DialogResult.OK)
+                                    {
+                                        // Applies the cashier's edit. The result replaces the
+                                        // local reference only.
+                                        product2 = ((OperationResult<object>)billGridCustomization.OnCustomization(product2)).Result as Product;
+                                    }
+                                }
+                            }
+                        }
+                        // The trimmed list is written back, so the re-run below no longer sees the
+                        // validated product or its ValidateStockForAutoLoadItem flag.
+                        offerResult.ProductList = list;
+                        result.Result = offerResult;
+                        UpdateProductItem(false, true, false, false, false, false, true, "");
+                    }
+                    else
+                    {
+                        // When stock is sufficient, the flag is cleared so this product is not
+                        // checked again, and the result is applied.
+                        product.ValidateStockForAutoLoadItem = false;
+                        OnUpdateOfferResult(result);
+                    }
+                }
+                else
+                {
+                    OnUpdateOfferResult(result);
+                }
+                Log.Info(" End of Product Selection step last", MethodBase.GetCurrentMethod(), "");
+            }
+            catch (Exception ex)
+            {
+                // Any failure is reported as a sales business warning with the end-transaction
+                // error code, after the update state is reset.
+                Exception ex2 = ex;
+                Exception publishException = ExceptionHandler.Exception(ex2, string.Empty, "", "", "", InternalExceptionType.Sales, ErrorCode.E_END_TRANSACTION, ExceptionType.BusinessWarning, true, false, false, false, false);
+                ResetUpdateProcessProperties();
+                Model.Model.ClientException(publishException, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+#region
+
+using Evvevo.POS.Platform.CommonClient.ViewModel;
+using System.Windows.Controls;
+
+#endregion
+
+namespace Evvevo.POS.Platform.CommonClient.View
+{
+    /// <summary>
+    ///     Interaction logic for MenusView.xaml
+    /// </summary>
+    public partial class MenusView
+    {
+        /// <summary>
+        /// The DataContext is set before InitializeComponent so bindings resolve against the model
+        /// on first load.
+        /// </summary>
+        internal MenusView(MenuViewModel model)
+        {
+            DataContext = model;
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.Infrastructure;
+using Evvevo.POS.CoreHelper.RuntimeInstaller;
+using Evvevo.POS.CoreHelper.ViewModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Evvevo.POS.Platform.CommonClient.View
+{
+    /// <summary>
+    /// Interaction logic for ReprintSelectionEmpty.xaml
+    /// </summary>
+    public partial class ReprintSelectionEmpty : UserControl
+    {
+        public ReprintSelectionEmpty()
+        {
+            // Placeholder with no logic; any data comes from the inherited DataContext.
+            InitializeComponent();
+        }
+    }
+}

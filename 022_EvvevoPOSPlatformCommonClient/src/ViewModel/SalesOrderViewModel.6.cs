@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using Evvevo.POS.Core.ApplicationContext;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Models.SalesOrder;
+using Evvevo.POS.WPF.Shared.ViewModel;
+using System.Threading;
+using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Core.Exceptions;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Evvevo.POS.Core.Common.Transaction;
+using Evvevo.POS.Platform.CommonClient.Helpers;
+using Evvevo.POS.Core.BusinessAccess.ThirdPartyAccess.cloudPC_Invoicing;
+using Evvevo.POS.Core.Domain.Models.Report;
+using Evvevo.POS.Core.Service;
+using Evvevo.POS.Core.Constants;
+using Evvevo.POS.Core.BusinessAccess.ThirdPartyAccess;
+using Evvevo.POS.Core.Interface;
+using Evvevo.POS.Core.DAL;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.Platform.Core.Base;
+using Evvevo.POS.Platform.Template;
+using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.PrintEngine.Constant;
+using Evvevo.POS.PrintEngine;
+using Evvevo.POS.WPF.Shared.LocalSettingProvider;
+using Evvevo.POS.Core.Config;
+using System.Threading.Tasks.Dataflow;
+using Evvevo.POS.Core.DataProcessor;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using System.Globalization;
+using Evvevo.POS.Core.BusinessAccess.Delivery;
+using Evvevo.POS.Core.Domain.Models.Payment;
+using Evvevo.POS.Core.Interface.Services.Domain;
+using Evvevo.POS.Core.Constant;
+using System.Windows;
+using System.Timers;
+using TinyMVVM.Extension;
+using static Evvevo.POS.Platform.CommonClient.ViewModel.SalesViewModel;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Platform.SalesCustomization.Base.Common.SalesOrder.ViewModel;
+using Evvevo.POS.Core.Config.CurrentTransaction;
+using Evvevo.POS.Core.Constant._3PAppIntegration.CPC.Model.Response;
+using Evvevo.POS.Core.BusinessAccess;
+using Evvevo.POS.Core.Constant._3PAppIntegration;
+using Evvevo.POS.Core.Domain.Models.CloudConfig;
+using Evvevo.POS.Core.Service.Exceptions;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Service;
+using Evvevo.POS.Core.Helpers.Exceptions;
+using Evvevo.POS.Core.Common._3PApp;
+using Evvevo.POS.Core.Common._3PAppIntegration;
+using Evvevo.POS.Platform.Core.ProcessModule;
+using Evvevo.POS.Platform.Core.ProcessModuleProcessor;
+using Evvevo.POS.Core.Constant.DELIVERY;
+using Evvevo.POS.Platform.Core.ProcessModule._3PApps;
+using Evvevo.POS.Core.Domain.Models.SalesOrder.Webservice;
+using SQLite;
+using Evvevo.POS.Core.Migrator;
+using Evvevo.POS.Core.DataAccess.Mobile.Delivery;
+using Evvevo.POS.Core.Interface.ThirdParty.Request;
+using Evvevo.POS.Core.Interface.ThirdParty;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using Evvevo.POS.Core.Interface.Context;
+using static Evvevo.POS.Core.Constants.Constants;
+using Evvevo.POS.Core.Helper;
+using Evvevo.POS.Core.Domain.Models.Preference;
+using Evvevo.POS.Platform.Core.BusinessProcess;
+using Evvevo.POS.Core.Constant.GeneratedPrintFormat;
+using Evvevo.POS.Core.Domain.Models.Sales;
+using Evvevo.POS.Core.Common.WebServiceExecution;
+using Evvevo.POS.Core.Config.CurrentPreference;
+using Evvevo.POS.Core.Common.Printer;
+using LocalSettingConstants = Evvevo.POS.Core.Constant.LocalSettingConstants;
+using OnlineOrderStatusFilter = Evvevo.POS.Core.Domain.Models.SalesOrder.OnlineOrderStatusFilter;
+using Evvevo.POS.Core.Domain.Models.SalesProcessTax;
+using Evvevo.POS.Core.Domain.Models.Performance.PerformanceLog;
+using Evvevo.POS.Core.Common.Printer.BusinessProcess;
+using Evvevo.POS.Core.Helpers.Printer;
+using Evvevo.POS.Core.Domain.Models.Payment.Report;
+using Evvevo.POS.Core.Remote;
+using Evvevo.POS.Core.Common.Printer.Processor;
+using Evvevo.POS.Core.Enum;
+using Evvevo.POS.Core.Common.Printer.SocketTCPPrinter;
+using Evvevo.POS.Core.Model;
+using Evvevo.POS.Core.PrintModules;
+using Evvevo.POS.Core.Helpers.Printer.ControlBuilder;
+using Evvevo.POS.Core.Helpers.Printer.PrintingController;
+using Evvevo.POS.Core.Helper.UnitOfMeasure;
+using Evvevo._3PApps;
+using Evvevo.POS.Core.BusinessProcess;
+using Evvevo.POS.Platform.ImportExport.Interface;
+using Evvevo.POS.Platform.CommonClient.Model;
+using Evvevo.POS.Core.BusinessAccess.ECommerceAccess;
+using POS.Platform.SalesOrder.Bulk;
+using Newtonsoft.Json;
+using static Evvevo.POS.BOCoreHelper.SyncUtils.LiveUpdate;
+using Evvevo.POS.CoreHelper.DataBase.Models.POST;
+using Evvevo.POS.Core.BusinessAccess.Preference;
+using Evvevo.POS.Core.Domain.Models.CloudConfig._3PApps;
+using Evvevo.POS.Platform.Customization.Client.Common.Logger;
+using OnlineOrderStatus = Evvevo.POS.Core.Domain.Models.SalesOrder.OnlineOrderStatus;
+using Evvevo.POS.Core.Domain.Models.Common;
+using Evvevo.POS.Core.Constant._3PAppIntegration.OwnIntegration;
+using Evvevo.POS.Core.ApplicationContext;
+using Evvevo.POS.Core.Domain.Model.AuditTrail;
+using Evvevo.POS.Platform.Customization.Client.Common.BackOfficeHelper.Services;
+using Evvevo.POS.Core.Common.AuditTrail.BusinessProcessor;
+using Evvevo.POS.BOCoreHelper.Utility;
+using Evvevo.POS.Core.Comparer;
+using Evvevo.POS.BOCoreHelper;
+using Task = System.Threading.Tasks.Task;
+using Evvevo.POS.BOCoreHelper.StockManagement;
+using Evvevo.POS.Core.Constant.Sync;
+using Evvevo.POS.Core.Domain.Models.CustomerFeedback;
+using Evvevo.POS.Platform.CommonClient.IService.CFB;
+using Evvevo.POS.Platform.CommonClient.Service.CFB;
+using Evvevo.POS.Core.Domain.Models.SalesOrder.Webservice.WebAppAPI.Requests;
+
+namespace Evvevo.POS.Platform.CommonClient.ViewModel
+{
+    public partial class SalesOrderViewModel : ViewModelBase<SalesViewModel>
+    {
+        public async void LoadNew()
+        {
+            // New orders are only polled when both search boxes are empty. Otherwise a filtered
+            // list would make every unmatched order count as new.
+            if (string.IsNullOrEmpty(SalesOrderSearchViewModel.SearchText) && string.IsNullOrEmpty(SalesOrderSearchViewModel.SearchTextContent) &&
+                  AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            {
+                // Skips the refresh while a filter is running, so the merged list is not built
+                // from a list the filter is replacing. The caller gets no signal that the call was
+                // skipped.
+                if (IsFilterIsInProcess) return;
+                List<SalesOrderCommon> distinctInList1 = new List<SalesOrderCommon>();
+                LoadingNew = Visibility.Visible;
+                // Fetches up to 100 orders. For OrderType.All it passes an empty type, so no type
+                // restriction applies; otherwise it passes the lower-case enum name.
+                var jobResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(string.Empty, 0, false, Model.Model.SyncHelper.SyncEngine, loadItemInfo: false, CancellationToken.None, 100, false, null, null, 0, false, false, false, false, 0, false, SelectedOrdertype.Type == OrderType.All ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                if (!jobResult.HasError && jobResult.Result?.Count() > 0)
+                {
+                    List<SalesOrderCommon> list = SalesOrderItems.ToList();
+                    list.AddRange(jobResult.Result.ToList());
+                    // Merges the shown list with the fetched batch and keeps the first entry per
+                    // Id, so rows already on screen win over fetched copies with the same Id.
+                    // Example: on screen {1,2}, fetched {2,3} gives {1,2,3} with the on-screen row
+                    // 2.
+                    LoadedNewInvoice = list.GroupBy(x => x.Id).Select(g => g.First()).ToList();
+                    List<SalesOrderCommon> list1 = SalesOrderItems.ToList();
+                    // New orders are the Ids in the merged list that are not on screen. With the
+                    // example above that is {3}. An empty fetch or an error leaves this list empty
+                    // and no count is shown.
+                    distinctInList1 = LoadedNewInvoice.Select(item => item.Id)
+                   .Except(list1.Select(item => item.Id))
+                   .Select(id => LoadedNewInvoice.First(item => item.Id == id))
+                   .ToList();
+                    var rrCount = distinctInList1.Count();
+                    if (rrCount > 0)
+                    {
+                        NewInvoiceCount = string.Format("{0} {1}", rrCount, "New");
+                        NewInvoiceVisibility = Visibility.Visible;
+                    }
+                }
+                // Intersect uses the default equality of SalesOrderCommon, and both lists hold
+                // references taken from LoadedNewInvoice, so only the newly arrived rows are
+                // reformatted. Rows already on screen keep the date text they have.
+                foreach (SalesOrderCommon item in LoadedNewInvoice.Intersect(distinctInList1).ToList())
+                {
+                    item.IsStatusOverdue = item.Status.Contains("Overdue") ? true : false;
+                    // OrderDate is rewritten in place as date-only text. The configured format is
+                    // used when third-party access is on and a format is set; otherwise dd/MM/yyyy
+                    // is used. Formatting is invariant, so month names and separators do not
+                    // follow the machine culture.
+                    item.OrderDate = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
+                      && !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.DateFormat)
+                      ? DateHelper.ToDate(item.OrderDate, string.Empty).Date.ToString(AppSettings.WebReporter.ConfigurationFactory.DateFormat, CultureInfo.InvariantCulture)
+                      : DateHelper.ToDate(item.OrderDate, string.Empty).Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                }
+                LoadingNew = Visibility.Collapsed;
+            }
+        }
+
+        private void LoadNewProceed()
+        {
+            LoadingNew = Visibility.Visible;
+            // Sorts newest first by OrderDate parsed with the configured format, which is the
+            // format LoadNew writes. Orders on the same date fall back to OrderNoWithPrefix,
+            // descending as a string, so "SO10" sorts before "SO9".
+            var data = LoadedNewInvoice.OrderByDescending(i => DateHelper.ToDate(i.OrderDate, AppSettings.WebReporter.ConfigurationFactory.DateFormat))?.ThenByDescending(j => j.OrderNoWithPrefix).ToList();
+            // Replacing the list with a new instance rather than editing it in place makes the
+            // setter raise its change notification.
+            SalesOrderItems = new List<SalesOrderCommon>(data);
+            NewInvoiceVisibility = Visibility.Collapsed;
+            LoadingNew = Visibility.Collapsed;
+        }
+
+        private async Task<IEnumerable<SalesOrderCommon>> ImplementContainsSearch(string filter)
+        {
+            var soResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
+            // Matches are substrings of the reference number as invariant text, so "12" matches
+            // 120 and 312. An empty filter matches every order. The result is lazy and is
+            // evaluated against SalesOrderItems when it is enumerated.
+            IEnumerable<SalesOrderCommon> localList = SalesOrderItems.Where(a => a.OrderRefNo.ToString(CultureInfo.InvariantCulture).Contains(filter));
+            soResult.Result = localList;
+            return soResult.Result;
+        }
+
+        private async Task<IEnumerable<SalesOrderCommon>> SortOrdersByDateAndStatus(IEnumerable<SalesOrderCommon> salesOrderList)
+        {
+            var soResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
+            // Groups orders in a fixed status order: Ordered, Accepted, FullSales, Delivery
+            // scheduled, Out for Delivery. The incoming order is kept within each group. Matching
+            // is exact and case-sensitive, so any other status is dropped from the result.
+            var localList = salesOrderList.Where(a => a.Status.Equals("Ordered", StringComparison.InvariantCulture)).ToList();
+            localList.AddRange(salesOrderList.Where(a => a.Status.Equals("Accepted", StringComparison.InvariantCulture)).ToList());
+            localList.AddRange(salesOrderList.Where(a => a.Status.Equals("FullSales", StringComparison.InvariantCulture)).ToList());
+            localList.AddRange(salesOrderList.Where(a => a.Status.Equals("Delivery scheduled", StringComparison.InvariantCulture)).ToList());
+            localList.AddRange(salesOrderList.Where(a => a.Status.Equals("Out for Delivery", StringComparison.InvariantCulture)).ToList());
+            soResult.Result = localList;
+            return soResult.Result;
+        }
+
+        private async Task<OperationResult<IEnumerable<SalesOrderCommon>>> LoadSalesOrderCommonOrderStatusSearchAsync(string filter, CancellationToken token)
+        {
+            Log.Info("SO Inside of Load SO Status Search method");
+            OperationResult<IEnumerable<SalesOrderCommon>> operationResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
+            try
+            {
+                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderStatusSearchResultAsync(filter, Model.Model.SyncHelper.SyncEngine, string.Empty, token, is3PAppOrderList: true, 100);
+                if (!jobOrderResult.HasError)
+                {
+                    // When the result is empty or there is an error, SalesOrderItems is left
+                    // unchanged, so the previous list stays on screen.
+                    if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
+                    {
+                        // Status grouping applies only when online orders are enabled and the ALL
+                        // status is selected. In every other case the orders are shown in the
+                        // order the repository returned them.
+                        if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatus.ALL.ToString())
+                        {
+                            operationResult.Result = await SortOrdersByDateAndStatus(jobOrderResult.Result);
+                            if (SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatusFilter.ALL.ToString())
+                            {
+                                // ListOfNewOrders is only added to here, so repeated searches can
+                                // add the same Ordered rows again.
+                                ListOfNewOrders.AddRange(operationResult.Result.Where(a => a.Status == "Ordered"));
+                                SalesOrderItems = new List<SalesOrderCommon>(operationResult.Result);
+                            }
+                        }
+                        else
+                        {
+                            operationResult.Result = jobOrderResult.Result;
+                            SalesOrderItems = new List<SalesOrderCommon>(operationResult.Result);
+                        }
+                    }
+                }
+                else
+                {
+                    operationResult.InternalException = jobOrderResult?.InternalException;
+                }
+            }
+            catch (Exception ex)
+            {
+                // Data access failures are logged and returned in InternalException rather than
+                // thrown or shown to the user.
+                var iex = ExceptionHandler.Exception(ex, string.Empty, source: "", target: "", message: "", internalExceptionType: InternalExceptionType.MobileApplication, errorCode: ErrorCode.DataAccess, exceptionType: ExceptionType.DataAccessException, log: true, logNonCritical: false, displayException: false, displayConfirmation: false, regulateException: false);
+                Log.Error(iex, MethodBase.GetCurrentMethod());
+                operationResult.InternalException = iex;
+            }
+            Log.Info("SO End of Load SO Status Search method");
+            Log.Info("SO End of Load SO Status Search method");
+            return operationResult;
+        }
+
+        public async Task PromptInvoicesReceived()
+        {
+            // Checks every two minutes for as long as online orders are enabled and the content
+            // search is empty. Typing a search ends the loop, and it does not start again by
+            // itself.
+            var interval = TimeSpan.FromMinutes(2);
+            var cancellationToken = CancellationToken.None;
+            while (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders &&
+                string.IsNullOrEmpty(SalesOrderSearchViewModel.SearchTextContent))
+            {
+                // Creates the message store connection on first use. If creation leaves it null,
+                // the check is skipped for this round and tried again after the delay.
+                if (ClientHelper.SyncHelper.SyncEngine.MessageServiceSQLiteConnection == null)
+                {
+                    await ClientHelper.SyncHelper.SyncEngine.CreateMessageDBInstanceAsync();
+                }
+                if (ClientHelper.SyncHelper.SyncEngine.MessageServiceSQLiteConnection != null)
+                {
+                    // Only the first ServiceMessage row is read. A "block" status triggers a full
+                    // refresh of the order list.
+                    var data = ClientHelper.SyncHelper.SyncEngine.MessageServiceSQLiteConnection.Table<ServiceMessage>().FirstOrDefault();
+
+                    if (data?.Status == "block")
+                    {
+                        await RefreshSalesOrderAynsc();
+                    }
+                }
+
+                // Because the token is None, the delay cannot be cancelled early. The loop only
+                // stops when its condition is next checked.
+                await Task.Delay(interval, cancellationToken);
+            }
+        }
+
+        private async Task PostOnlineOrders(SalesOrderCommon salesOrderCommon)
+        {
+            var salesOrderProcessorAccess = new SalesOrderCommonProcessorAccess();
+            // The result of the post is not inspected, so a failed post gives no feedback here.
+            var operationResult = await salesOrderProcessorAccess.PostSalesOrderCommonAsync(salesOrderCommon, true, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+        }
+    }
+}

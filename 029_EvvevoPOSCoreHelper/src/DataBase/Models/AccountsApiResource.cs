@@ -1,0 +1,34 @@
+using Evvevo.POS.Core.Domain.Interfaces;
+using Newtonsoft.Json;
+using SQLite;
+
+using Column = SQLite.ColumnAttribute;
+using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
+
+namespace Evvevo.POS.CoreHelper.DataBase.Models
+{
+    /// <summary>
+    /// Server resource entry; IPadSyncOrder sets the order in which resources are synced.
+    /// </summary>
+    public class AccountsApiResource : IApiResource
+    {
+        [JsonProperty("id")]
+        [Column("id"), PrimaryKey]
+        public int Id { get; set; }
+
+        [Column("resourceName")]
+        [JsonProperty("resourceName")]
+        public string ResourceName { get; set; }
+
+        [Column("iPadSyncOrder")]
+        [JsonProperty("iPadSyncOrder")]
+        public int IPadSyncOrder { get; set; }
+
+        /// <summary>
+        /// Nullable, so a resource that has never been synced has no timestamp rather than zero.
+        /// </summary>
+        [Column("syncTS")]
+        [JsonProperty("syncTS")]
+        public long? SyncTS { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using Evvevo.POS.Core.Domain.Interfaces;
+using Newtonsoft.Json;
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+
+namespace Evvevo.POS.CoreHelper.DataBase.Models
+{
+    /// <summary>
+    /// An item on the reward side of an offer, linked to the offer by OfferId.
+    /// </summary>
+    public class SubIssue : ISubIssue
+    {
+        [Column("itemId")]
+        [JsonProperty("itemId")]
+        public int ItemId { get; set; }
+
+        [Column("offerId")]
+        [JsonProperty("offerId")]
+        [ForeignKey(typeof(Offer))]
+        public int OfferId { get; set; }
+
+        [Column("slNo")]
+        [JsonProperty("slNo")]
+        public int SlNo { get; set; }
+
+        [PrimaryKey, AutoIncrement, Column("id")]
+        [JsonProperty("id")]
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.Print;
+using Evvevo.POS.CoreHelper.Util;
+using Evvevo.POS.DataAccess.DBAccess.DataAccess;
+using Evvevo.POS.DataAccess.DBAccess.DataAccess.Interface;
+using Evvevo.POS.Platform.Sales.ViewModel;
+using Evvevo.POS.Platform.SalesRetail.CustomControls;
+using Evvevo.POS.Platform.SalesRetail.Helper;
+using Evvevo.POS.Platform.SalesRetail.Helpers;
+using Evvevo.POS.Platform.SalesRetail.ViewModel;
+using Evvevo.POS.WPF.Shared.ViewModel;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace Evvevo.POS.Platform.SalesRetail.View
+{
+    /// <summary>
+    /// Interaction logic for MatrixView.xaml
+    /// </summary>
+    public partial class MatrixView : UserControl
+    {
+
+        /// <summary>
+        /// The view registers itself on the model so that the Search and MatrixCartFocus commands
+        /// can call back into it.
+        /// </summary>
+        public MatrixView(MatrixViewModel model, RetailSalesMediater mainViewModel)
+        {
+            DataContext = model;
+            // Only the "MatrixSearch" and "MatrixCartFocus" shortcuts are named in this list.
+            this.InputBindings.AddRange(Helpers.ShortcutBindings.GetBindingCollection(mainViewModel, "Evvevo.POS.Platform.Sales.View.MatrixView", true, new System.Collections.Generic.List<string> { "MatrixSearch", "MatrixCartFocus"}));
+            model.MatrixView = this;
+            InitializeComponent();
+        }
+        /// <summary>
+        /// Errors are logged rather than rethrown, so a shortcut pressed before the header text box
+        /// exists does nothing visible.
+        /// </summary>
+        public void FocusSearch()
+        {
+            try
+            {
+                DataGrid grid = this.MatrixViewGrid;
+                TextBoxFocus(grid);
+            }
+            catch (Exception ex)
+            {
+                var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_MatrixView_1
+                                                        , ExceptionType.Exception, true, false, false, false, false);
+                Log.Error(ie, MethodBase.GetCurrentMethod());
+            }
+        }
+        public void SetMatrixCartFocus()
+        {
+            try
+            {
+                DataGrid grid = this.MatrixViewGrid;
+                SetFocusOnGrid(grid, grid.SelectedIndex);
+            }
+            catch (Exception ex)
+            {
+                var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_MatrixView_1
+                                                        , ExceptionType.Exception, true, false, false, false, false);
+                Log.Error(ie, MethodBase.GetCurrentMethod());
+            }
+        }
+
+        private void SetFocusOnGrid(DataGrid grid, int index)
+        {
+            // An empty or null grid is left untouched; a negative index such as -1 for no
+            // selection becomes row 0.
+            if (grid?.Items?.Count > 0)
+            {
+                index = index < 0 ? 0 : index;
+                grid.ScrollIntoView(grid.Items.GetItemAt(index));
+                grid.SelectionMode = DataGridSelectionMode.Single;
+                grid.SelectionUnit = DataGridSelectionUnit.FullRow;
+                grid.SelectedIndex = index;
+                // ContainerFromIndex can return null when the row is not realised, which makes the
+                // next line throw; SetMatrixCartFocus catches and logs that.
+                DataGridRow dataGridRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
+                dataGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            }
+        }
+
+        private void MatrixViewGrid_Loaded(object sender, RoutedEventArgs e)
+        {
+            DataGrid grid = sender as DataGrid;
+            TextBoxFocus(grid);
+        }
+
+        /// <summary>
+        /// The search box is expected to live inside the column header row, found by walking header
+        /// presenter, then cells panel, then the first TextBox; any step finding nothing leads to a
+        /// NullReferenceException on Focus.
+        /// </summary>
+        private void TextBoxFocus(DataGrid dataGrid)
+        {
+            System.Windows.Controls.Primitives.DataGridColumnHeadersPresenter columnHeadersPresenter = this.FindVisualChild<System.Windows.Controls.Primitives.DataGridColumnHeadersPresenter>(dataGrid);
+            DataGridCellsPanel dataGridCellsPanel = this.FindVisualChild<DataGridCellsPanel>(columnHeadersPresenter);
+            TextBox textBox = this.FindVisualChild<TextBox>(dataGridCellsPanel);
+            textBox.Focus();
+        }
+
+        private void MatrixViewGrid_AutoGeneratedColumns(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        {
+            string columnHeader = e.Column.Header.ToString();
+            // The Id column is never generated, so it stays hidden from the cashier.
+            if (columnHeader.Equals("Id"))
+            {
+                e.Cancel = true;
+            }
+        }
+
+        /// <summary>
+        /// Depth-first search that returns the first match in visual order, including deep
+        /// descendants of an earlier child before a later sibling; null when nothing matches.
+        /// </summary>
+        private T FindVisualChild<T>(DependencyObject obj) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                if (child != null && child is T)
+                {
+                    return (T)child;
+                }
+                else
+                {
+                    # region Datagrid Row - Cell
+                    T childOfChild = FindVisualChild<T>(child);
+                    #endregion
+                    if (childOfChild != null)
+                    {
+                        return childOfChild;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+}

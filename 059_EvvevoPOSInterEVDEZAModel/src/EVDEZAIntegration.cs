@@ -1,0 +1,214 @@
+using System;
+using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Extension;
+using System.Reflection;
+using Evvevo.POS.Core.Settings;
+using OAuthLib.Evdeza.Accounts.Models;
+using OAuthLib.Evdeza.Accounts.Entity;
+
+
+
+
+namespace Evvevo.POS.Inter.EVDEZA.Model
+{
+    public class EVDEZAIntegration : IntegrationBase
+    {
+        internal static string ClientId_QA = "YOUR_QA_CLIENT_ID";
+        internal static string RedirectUri_QA = "zoawpf://";
+        internal static string DefaultScopes_QA = "EvdezaPOS.fullaccess.ALL,EvdezaPOS.settings.all,EvdezaPOSAPI.fullaccess.all,EvdezaPOSAPI.settings.all";
+        internal static string ClientId = "YOUR_CLIENT_ID";
+        internal static string RedirectUri = "zoawpf://";
+        internal static string DefaultScopes = "EvdezaPOS.fullaccess.ALL,EvdezaPOS.settings.all,EvdezaPOSAPI.fullaccess.all,EvdezaPOSAPI.settings.all";
+        public static readonly Guid EVDEZAExtensionUID =Properties.Settings.Default.ExtensionUID;
+        private ThirdPartyAccessHelper thirdPartyAccessHelper { get; set; }
+        public EVDEZAIntegration(string id, string name) : base(EVDEZAExtensionUID,id, name)
+        {
+            thirdPartyAccessHelper = new ThirdPartyAccessHelper();
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void InitializeThirdPartyFunctions()
+        {
+            // The live or QA client id and build type are chosen from the configured environment;
+            // only "cp_live" selects production.
+            if (isLive())
+            {
+                ZOAuthKit.Init(ClientId, null, ZBuildType.Production, initializeOAuth: true, initializeJobManager: true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
+            }
+            else
+            {
+                ZOAuthKit.Init(ClientId_QA, null, ZBuildType.Dev, initializeOAuth: true, initializeJobManager: true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
+            }
+        }
+
+        public override async Task<OperationResult<ThirdPartyUserData>?> FatchTokenFromThirdParty(Action callBack)
+        {
+            // Uses the kit set up by InitializeThirdPartyFunctions, so that must run first.
+            var kit = ZOAuthKit.GetInstance();
+            return await thirdPartyAccessHelper.FatchTokenFromThirdParty(kit, callBack);
+        }
+
+        public override async Task<OperationResult<string>> FatchSequenceToken()
+        {
+            OperationResult<string> result = new OperationResult<string>();
+          
+                try
+                {
+                    var kit=ZOAuthKit.GetInstance();
+                    // The false argument is passed straight to the kit; a token only counts as
+                    // usable when its status is OperationSuccess.
+                    ZToken token = await kit.CurrentUserData!.GetTokenAsync(false);
+                    if (token!=null&&token.Status == ZErrorCodes.OperationSuccess)
+                    {
+                        result.Result = token.Token;
+                    }
+                    else if((token!=null)&&(token.Status==ZErrorCodes.OAuthTokenNotFound||token.Status==ZErrorCodes.AccountsMissing)&&token.Exception!=null)
+                    {
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.TokenNotFound);
+                        Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                        result.InternalException=internalException;
+                    }
+                    else if (token!.Exception!=null)
+                    {
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                        Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                        result.InternalException=internalException;
+                    }
+                    return result;
+                }
+                catch (Exception ex)
+                {
+                    var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                    result.InternalException=internalException;
+                    return result;
+                }
+        }
+
+        public override void FatchCancel()
+        {
+            // Sets the wait handle so a login still blocked in the helper returns at once with
+            // whatever it has collected.
+            thirdPartyAccessHelper.AutoResetEventClose();
+        }
+
+        public override async Task<bool> Logout()
+        {
+            try
+            {
+                var kit = ZOAuthKit.GetInstance();
+                // With no signed-in user there is nothing to remove, and this still counts as a
+                // successful logout.
+                if (kit?.CurrentUserData != null)
+                    await kit.CurrentUserData.LogoutAndRemoveAsync();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public override async Task<OperationResult<string>> GetTranformLink(string link)
+        {
+            OperationResult<string> result = new OperationResult<string>();
+            try
+            {
+                var kit=ZOAuthKit.GetInstance();
+                string tranformLink=kit.CurrentUserData!.TransformURL(link);
+                result.Result=tranformLink;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                // On failure the original link is returned unchanged, so callers always get a
+                // usable URL.
+                result.Result=link;
+                return result;
+            }
+        }
+        public override async Task<OperationResult<bool>> CheckAndLogoutAsync()
+        {
+            OperationResult<bool> result = new OperationResult<bool> { Result=false };
+            try
+            {
+                var kit=ZOAuthKit.GetInstance();
+                if (kit?.CurrentUserData != null)
+                {
+                    // A null answer from the kit is read as false.
+                    result.Result=(await kit.CurrentUserData.CheckAndLogoutAsync())!.GetValueOrDefault();
+                }
+                else
+                {
+                    // With no signed-in user the result stays false and carries an error, so
+                    // callers can tell this apart from a plain "no".
+                    var internalException= ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                    result.InternalException=internalException;
+                }
+                return result;
+            }
+            catch (Exception ex)
+            {
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
+                result.InternalException=internalException;
+                return result;
+            }
+        }
+        public override OperationResult<bool> CustomValidation(string emailId)
+        {
+            var resultOR = new OperationResult<bool> { Result = false };
+            try
+            {
+                var kit = ZOAuthKit.GetInstance();
+                if (kit?.CurrentUserData != null)
+                {
+                    // The e-mail comparison ignores case. An e-mail that does not match leaves the
+                    // result false without setting an error.
+                    if (kit.CurrentUserData.Email.Equals(emailId,StringComparison.OrdinalIgnoreCase))
+                    {
+                        resultOR.Result = true;
+                    }
+                }
+                else
+                {
+                    var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                    Log.Error(internalException, MethodBase.GetCurrentMethod()!);
+                    resultOR.InternalException = internalException;
+                }
+                return resultOR;
+            }
+            catch (Exception ex)
+            {
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                Log.Error(internalException, MethodBase.GetCurrentMethod()!);
+                resultOR.InternalException = internalException;
+                return resultOR;
+            }
+        }
+        /// <summary>
+        /// True only for the exact, case-sensitive environment name "cp_live"; every other value,
+        /// including null, selects QA.
+        /// </summary>
+        private  bool isLive()
+        {
+            bool isLivemode = false;
+            if (ConfigFileResolver.Environment == "cp_live")
+            {
+                isLivemode=true;
+            }
+            return isLivemode;
+        }
+    }
+
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace Evvevo.POS.Platform.Menus.View
+{
+    public partial class HelpMenu :UserControl
+    {
+        public HelpMenu()
+        {
+            // Loads the XAML content, which is only a ScrollViewer.
+            InitializeComponent();
+        }
+    }
+}

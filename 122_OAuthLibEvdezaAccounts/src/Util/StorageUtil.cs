@@ -1,0 +1,9 @@
+using OAuthLib.Evdeza.Accounts.Entity;
+
+namespace OAuthLib.Evdeza.Accounts.Util
+{
+    internal class StorageUtil
+    {
+
+    }
+}

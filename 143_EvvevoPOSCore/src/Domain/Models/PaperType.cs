@@ -1,0 +1,14 @@
+namespace Evvevo.POS.Core.Domain.Models
+{
+    /// <summary>
+    /// Plain is 0 and is the default.
+    /// </summary>
+    public enum PaperType
+    {
+        Plain = 0,
+
+        Preprint = 1,
+
+        Roll = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace Evvevo.POS.Core.Domain.Models
+{
+    /// <summary>
+    /// Regular is 0 and is the default.
+    /// </summary>
+    public enum RegType
+    {
+        Regular = 0,
+        Composite = 1,
+        UnRegistered = 2
+    }
+}

@@ -1,0 +1,23 @@
+using Evvevo.POS.WPF.Shared.Common;
+using System.Windows;
+using System.Windows.Controls;
+using PopupControl = Evvevo.POS.WPF.Shared.Controls.PopupControl;
+using ScrollChangedEventArgs = System.Windows.Controls.ScrollChangedEventArgs;
+
+namespace Evvevo.POS.Platform.SalesCustomization.View
+{
+    /// <summary>
+    /// Interaction logic for SalesCustomizationTouch.xaml
+    /// </summary>
+    public partial class SalesCustomizationTouch : UserControl
+    {
+
+        /// <summary>
+        /// Touch layout of the cart options; all behaviour is in the data context.
+        /// </summary>
+        public SalesCustomizationTouch()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Evvevo.POS.CoreHelper;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.HelperModels;
+
+namespace Evvevo.POS.DataAccess.BusinessAccess
+{
+    public partial class PrintExtension
+    {
+
+        private double? GetNetSalesQuantity(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            // This is the total of Quantity across all lines, not a count of lines.
+            retVal = items.Sum(i => i.Quantity);
+
+            return retVal;
+        }
+
+
+
+        private double? GetLongPackQuantity(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            // This counts matching lines, not units. A "LL" line with Quantity 3 adds 1, not 3.
+            retVal = items.Where(i => i.ItemType.Equals("LL", StringComparison.OrdinalIgnoreCase)).Count();
+
+            return retVal;
+        }
+
+        private double? GetRetailPackQuantity(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            retVal = items.Where(i => i.ItemType.Equals("RL", StringComparison.OrdinalIgnoreCase)).Count();
+
+            return retVal;
+        }
+
+        private double? GetFixedPackQuantity(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            retVal = items.Where(i => i.ItemType.Equals("F", StringComparison.OrdinalIgnoreCase)).Count();
+
+            return retVal;
+        }
+
+        private double? GetNoPackQuantity(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            // Only lines whose ItemType equals the empty string are counted here.
+            retVal = items.Where(i => i.ItemType.Equals(string.Empty, StringComparison.OrdinalIgnoreCase)).Count();
+
+            return retVal;
+        }
+
+        private double? GetDiscount(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            // The multiplier of 1 leaves Quantity unchanged, so each line adds MaxRate times
+            // Quantity.
+            retVal = items.Sum(i => i.MaxRate * (i.Quantity * 1));
+
+            return retVal;
+        }
+
+        private double? GetNetSaleValue(List<SalesOrderDetail> items)
+        {
+            double? retVal = 0;
+
+            // Each line adds ItemRate times Quantity. An empty list gives 0.
+            retVal = items.Sum(i => i.ItemRate * (i.Quantity * 1));
+
+            return retVal;
+        }
+
+        private double? GetCGSTDiscount(List<SaleProductTax> taxes)
+        {
+            double? retVal = 0;
+
+            // This sums every entry passed in, with no filter on tax kind. The caller must pass
+            // only the CGST rows.
+            retVal = taxes.Sum(j => j.Value);
+
+            return retVal;
+        }
+
+        private double? GetSGSTDiscount(List<SaleProductTax> taxes)
+        {
+            double? retVal = 0;
+
+            // As with CGST, the caller must pass only the SGST rows.
+            retVal = taxes.Sum(j => j.Value);
+
+            return retVal;
+        }
+
+        private bool AreThereAnyCurrencyPayments(List<SalePayment> paymentDetails)
+        {
+            // This match is exact and case-sensitive, unlike the payment totals below, which
+            // ignore case.
+            return paymentDetails.Any(i => i.Type == "Multi_Currency");
+        }
+
+        private double? GetIGSTDiscount(List<SaleProductTax> taxes)
+        {
+            double? retVal = 0;
+
+            // The caller must pass only the IGST rows.
+            retVal = taxes.Sum(j => j.Value);
+
+            return retVal;
+        }
+
+        private double? GetCessDiscount(List<SaleProductTax> taxes)
+        {
+            double? retVal = 0;
+
+            // The caller must pass only the cess rows.
+            retVal = taxes.Sum(j => j.Value);
+
+            return retVal;
+        }
+
+        private double GetTotalAmountWithoutItemDiscount(List<PrintProduct> items)
+        {
+            double? retVal = 0;
+
+            retVal = items.Sum(i => i.ItemAmountWithoutItemDiscount);
+
+            return (double)retVal;
+        }
+
+        private double GetTotalAmount(List<PrintProduct> items)
+        {
+            double? retVal = 0;
+
+            retVal = items.Sum(i => i.Amount);
+
+            return (double)retVal;
+        }
+
+        private double GetGrandTotal(List<PrintProduct> items)
+        {
+            double? retVal = 0;
+
+            retVal = items.Sum(i => i.Price);
+
+            return (double)retVal;
+        }
+
+        private double GetItemLevelDiscount(List<PrintProduct> items)
+        {
+            double? retVal = 0;
+
+            // Only lines whose Tax is exactly 0 contribute their pre-discount amount.
+            retVal = items.Where(i => i.Tax == 0).Sum(i => i.ItemAmountWithoutItemDiscount);
+
+            return (double)retVal;
+        }
+
+        private double GetTransactionLevelDiscount(List<PrintProduct> items)
+        {
+            double? retVal = 0;
+
+            // The transaction-level figure here is the plain sum of Mrp over all printed lines.
+            retVal = items.Sum(i => i.Mrp);
+
+            return (double)retVal;
+        }
+
+        private double? GetCashSaleWithSingleCashPaymentMethod(List<SalePayment> payments)
+        {
+            double? retVal = 0;
+
+            // "CASH", "cash" and "Cash" all match, because the comparison is ordinal and ignores
+            // case.
+            var cashPayments = payments.Where(i => i.Type.Equals("CASH", StringComparison.OrdinalIgnoreCase));
+
+            // An empty match returns 0. Summing an empty sequence would also give 0, so both paths
+            // agree.
+            if (cashPayments == null || cashPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            // The cash-only figure sums what the customer tendered (TotalAmountGiven), not the
+            // bill Amount. Any change handed back is still inside this total, unlike the
+            // mixed-method version below.
+            retVal = cashPayments.Sum(j => j.TotalAmountGiven);
+
+            return retVal;
+        }
+
+        private double? GetCashSaleWithAnyOtherPaymentMethod(List<SalePayment> payments)
+        {
+            double? retVal = 0;
+
+            var cashPayments = payments.Where(i => i.Type.Equals("CASH", StringComparison.OrdinalIgnoreCase));
+
+            if (cashPayments == null || cashPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            // With other methods in the sale, only the cash part of the bill (Amount) is taken.
+            retVal = cashPayments.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double? GetCreditSale(List<SalePayment> payments)
+        {
+            double? retVal = 0;
+
+            // The type must be "CREDIT CARD" in full, in any case. A plain "CARD" type is not
+            // counted here.
+            var creditCardPayments = payments.Where(i => i.Type.Equals("CREDIT CARD", StringComparison.OrdinalIgnoreCase));
+
+            if (creditCardPayments == null || creditCardPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            // The service charge is counted as part of the card sale. An Amount of 500 with a
+            // ServiceChargeAmount of 10 adds 510.
+            retVal = creditCardPayments.Sum(j => j.Amount + j.ServiceChargeAmount);
+
+            return retVal;
+        }
+
+        private double? GetCreditSaleMiss(List<SalePayment> payments)
+        {
+            double? retVal = 0;
+
+            // Credit sales are kept apart from card payments by the exact type text "CREDIT SALE".
+            var creditSales = payments.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase));
+
+            if (creditSales == null || creditSales.Count() == 0)
+            {
+                return retVal;
+            }
+
+            retVal = creditSales.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double? GetWallet(List<SalePayment> payments)
+        {
+            double? retVal = 0;
+
+            var walletPayments = payments.Where(i => i.Type.Equals("WALLET", StringComparison.OrdinalIgnoreCase));
+
+            if (walletPayments == null || walletPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            retVal = walletPayments.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double? GetCheque(List<SalePayment> paymentDetails)
+        {
+            double? retVal = 0;
+
+            var chequePayments = paymentDetails.Where(i => i.Type.Equals("CHEQUE", StringComparison.OrdinalIgnoreCase));
+
+            if (chequePayments == null || chequePayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            retVal = chequePayments.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double? GetCoupon(List<SalePayment> paymentDetails)
+        {
+            double? retVal = 0;
+
+            var couponPayments = paymentDetails.Where(i => i.Type.Equals("COUPON", StringComparison.OrdinalIgnoreCase));
+
+            if (couponPayments == null || couponPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            retVal = couponPayments.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double GetRRNUtilization(List<SalePayment> paymentDetails)
+        {
+            double retVal = 0d;
+
+            // Both the long and short names count as one payment kind, and case is ignored. "rrn"
+            // and "Return Redeemption Note" are both totalled.
+            var rrnPayments = paymentDetails.Where(i => i.Type.Equals("RETURN REDEEMPTION NOTE", StringComparison.OrdinalIgnoreCase) || i.Type.Equals("RRN", StringComparison.OrdinalIgnoreCase));
+
+            if (rrnPayments == null || rrnPayments.Count() == 0)
+            {
+                return retVal;
+            }
+
+            retVal = rrnPayments.Sum(j => j.Amount);
+
+            return retVal;
+        }
+
+        private double? GetMRPValue(List<SaleProduct> items)
+        {
+            double? retVal = 0;
+
+            // Each line is weighted by both Quantity and Meters. For example, Mrp 100 with
+            // Quantity 2 and Meters 1.5 gives 300, so a line with Meters 0 adds nothing.
+            retVal = items.Sum(i => i.Mrp * (i.Quantity * i.Meters));
+
+            return retVal;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Platform.SyncEngine.Helpers;
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
+{
+    /// <summary>
+    /// Looks up a business formula script by name.
+    /// </summary>
+    public class BusinessFormulaRepositry
+    {
+        public virtual async Task<OperationResult<string>> GetBusinessFormulaAsync(SyncEngine syncEngine,string name, CancellationToken token)
+        {
+            OperationResult<string> result = new OperationResult<string>();
+            try
+            {
+                // The name match is case-sensitive. When no row matches, reading Script throws and
+                // the error comes back in InternalException.
+                string formula = syncEngine.SQLiteConnection.Table<BusinessFormula>().FirstOrDefault(p => p.Name.Equals(name)).Script;
+                result.Result = formula;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetBusinessFormulaAsync, ExceptionType.Catch);
+                Log.Error(internalException, MethodInfo.GetCurrentMethod());
+                result.InternalException = internalException;
+                return result;
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Platform.SyncEngine.Helpers;
+
+namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
+{
+    /// <summary>
+    /// Read-only access to sales channels.
+    /// </summary>
+    public class ChannelRepositry {
+        public virtual async System.Threading.Tasks.Task<Evvevo.POS.Core.Common.OperationResult<System.Collections.Generic.List<Evvevo.POS.CoreHelper.DataBase.Models.Channel>>> GetChannelList(Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine syncEngine, System.Threading.CancellationToken token) {
+            OperationResult<List<Channel>> operationResult = new OperationResult<List<Channel>>();
+            try
+            {
+                // Returns every channel row with no status or deletion filter; the token is not
+                // checked, and errors are logged and returned in InternalException.
+                operationResult.Result = syncEngine.SQLiteConnection.Table<Channel>()?.ToList();
+            }
+            catch (Exception ex)
+            {
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccess, ErrorCode.ChannelRepository, ExceptionType.Error, true, false, false, false, false);
+                Log.Error(internalException, MethodBase.GetCurrentMethod());
+                operationResult.InternalException = internalException;
+                return operationResult;
+            }
+            return operationResult;
+        }
+    }
+}
