@@ -4,7 +4,7 @@ using System.Windows.Media.Imaging;
 using OAuthLib.Evdeza.Accounts.Callback;
 using OAuthLib.Evdeza.Accounts.Models;
 using OAuthLib.Evdeza.Accounts.Util;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace OAuthLib.Evdeza.Accounts.Entity
 {

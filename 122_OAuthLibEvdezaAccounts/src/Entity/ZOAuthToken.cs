@@ -1,6 +1,6 @@
 using OAuthLib.Evdeza.Accounts.Models;
 using OAuthLib.Evdeza.Accounts.Util;
-using SQLite.Net.Attributes;
+using SQLite;
 using System;
 
 namespace OAuthLib.Evdeza.Accounts.Entity

@@ -7,7 +7,7 @@ namespace OAuthLib.Evdeza.Accounts.Models
 
         internal ZBuildTypeMode(ZBuildType buildType)
         {
-            if (buildType == ZBuildType.Local_SSO)
+            if (buildType == ZBuildType.Local_IAMDevelopment)
             {
                 BaseUrl = "accounts.local.example";
                 ContactsUrl = "contacts.local.example";

@@ -192,7 +192,7 @@ namespace OAuthLib.Evdeza.Accounts.Models
                 }
 
 
-                LoginPageProcess = Process.Start(ZUtil.FormUrl(urlInfo));
+                LoginPageProcess = Process.Start(new ProcessStartInfo(ZUtil.FormUrl(urlInfo)) { UseShellExecute = true });
 
                 // Wait for Redirection
                 HttpListenerContext context = await httpListener.GetContextAsync();
