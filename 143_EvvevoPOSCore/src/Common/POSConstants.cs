@@ -1,5 +1,3 @@
-using Evvevo.POS.Core.Model;
-using Evvevo.POS.Core.Utils;
 using System;
 
 namespace Evvevo.POS.Core.Common

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Domain.Models;
 
 namespace Evvevo.POS.Core.Extension

@@ -160,7 +160,7 @@ namespace Evvevo.POS.Core.Helpers
         /// <summary>
         /// Parses with the current culture; unparsable or null text gives 0.
         /// </summary>
-        public static double ConvertDouble(string value)
+        public static double ConvertDouble(this string value)
         {
             double returnVal = 0.00;
             bool checker = double.TryParse(value, out returnVal);

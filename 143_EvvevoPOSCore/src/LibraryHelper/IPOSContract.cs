@@ -1,4 +1,3 @@
-using com.evvevo.pos.settings;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
@@ -6,12 +5,11 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper.VerticalSales;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Evvevo.POS.Core.Settings.AppSettings;
+using static Evvevo.POS.Core.Settings.AppSettings;
 
 namespace Evvevo.POS.Core.LibraryHelper
 {

@@ -102,5 +102,41 @@ namespace Evvevo.POS.Core.Properties {
                 return ResourceManager.GetString("NoClosedOrderAvailable", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cart Error.
+        /// </summary>
+        public static string CART_ERROR_TITLE {
+            get {
+                return ResourceManager.GetString("CART_ERROR_TITLE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://localhost/.
+        /// </summary>
+        public static string SAMBaseUrl {
+            get {
+                return ResourceManager.GetString("SAMBaseUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://localhost/.
+        /// </summary>
+        public static string CPQaIntegratedPaymentsUrl {
+            get {
+                return ResourceManager.GetString("CPQaIntegratedPaymentsUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://localhost/.
+        /// </summary>
+        public static string CPLiveIntegratedPaymentsUrl {
+            get {
+                return ResourceManager.GetString("CPLiveIntegratedPaymentsUrl", resourceCulture);
+            }
+        }
     }
 }

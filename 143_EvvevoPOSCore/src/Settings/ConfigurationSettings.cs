@@ -88,7 +88,8 @@ namespace Evvevo.POS.Core.Settings
         Medium,
 
         [LocalizedDescription("SnapViewFontType_Large", typeof(Resources), "Large")]
-        Large
+        Large,
+        Standard
     }
 
     /// <summary>
@@ -105,6 +106,15 @@ namespace Evvevo.POS.Core.Settings
 
         [Description("Both")]
         Both,
+        Client,
+        ClientAndServer,
+        Default,
+        Gateway,
+        GraphicPrinter,
+        MobilePrinter,
+        None,
+        Normal,
+        Workplace
     }
 
     /// <summary>
@@ -177,7 +187,31 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("View_Touch", typeof(Resources), "Touch")]
         [XmlEnum(Name = "Touch")]
-        Touch = 1
+        Touch = 1,
+        Billing = 2,
+        Cart = 3,
+        CategoryView = 4,
+        Classic = 5,
+        ClientView = 6,
+        Default = 7,
+        Desktop = 8,
+        Edit = 9,
+        Fast = 10,
+        GoBlack = 11,
+        KioskCatalogView = 12,
+        KOT = 13,
+        Modern = 14,
+        ModernTrade = 15,
+        PC = 16,
+        POS = 17,
+        SALES = 18,
+        Sales = 19,
+        SalesView = 20,
+        SpecialApp = 21,
+        Supermarket = 22,
+        TouchSales = 23,
+        TouchScreen = 24,
+        Traditional = 25
     }
 
     /// <summary>
@@ -191,7 +225,8 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("Theme_Dark", typeof(Resources), "Dark")]
         [XmlEnum(Name = "Dark")]
-        Dark
+        Dark,
+        ModernWhite
     }
 
     /// <summary>
@@ -203,7 +238,10 @@ namespace Evvevo.POS.Core.Settings
         EVVEVO,
 
         [XmlEnum(Name = "EVDEZA")]
-        EVDEZA
+        EVDEZA,
+        Backoffice,
+        Desktop,
+        OCBackOffice
     }
 
     /// <summary>
@@ -216,7 +254,11 @@ namespace Evvevo.POS.Core.Settings
         PhoneNumber,
         TermsOfService,
         PrivacyPolicy,
-        Logs
+        Logs,
+        Privacy,
+        RegisterErrorDetails,
+        Terms,
+        UnderMaintenance
     }
 
 }

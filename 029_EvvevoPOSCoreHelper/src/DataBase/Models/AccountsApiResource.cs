@@ -2,8 +2,6 @@ using Evvevo.POS.Core.Domain.Interfaces;
 using Newtonsoft.Json;
 using SQLite;
 
-using Column = SQLite.ColumnAttribute;
-using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Domain.Object;
 using Newtonsoft.Json;
 using SQLite;
 using SQLiteNetExtensions.Attributes;

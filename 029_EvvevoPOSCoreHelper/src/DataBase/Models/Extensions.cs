@@ -1,10 +1,7 @@
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.Modifier;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Util;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.Utility;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.CoreHelper.DataBase.Repositories;
 using Newtonsoft.Json;
 using SQLite;
 

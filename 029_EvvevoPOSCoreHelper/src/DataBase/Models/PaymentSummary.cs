@@ -5,7 +5,6 @@ using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Helpers;
 
 using SQLiteNetExtensions.Attributes;
-using Evvevo.POS.CoreHelper.DataBase.Relationships;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

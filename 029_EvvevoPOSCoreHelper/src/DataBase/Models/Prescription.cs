@@ -99,4 +99,12 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         [JsonIgnore]
         public string ClientUid { get; set; }
     }
+
+    /// <summary>
+    /// A prescription line saved with a sale (Sale.PrescriptionDetails); it keeps the columns of
+    /// PrescriptionDtl in its own table.
+    /// </summary>
+    public class SalePrescriptionDtl : PrescriptionDtl
+    {
+    }
 }

@@ -3,7 +3,6 @@ using Evvevo.POS.Core.Domain.Interfaces;
 using Newtonsoft.Json;
 using SQLite;
 
-using Column = SQLite.ColumnAttribute;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

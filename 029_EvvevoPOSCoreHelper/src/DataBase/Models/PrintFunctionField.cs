@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Domain.Object;
 using Newtonsoft.Json;
 using SQLite;
 using SQLiteNetExtensions.Attributes;

@@ -1,18 +1,10 @@
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.Customer;
-using Evvevo.POS.Core.Domain.Models.OpenItemSerialization;
-using Evvevo.POS.Core.Domain.Models.PlaceOrder;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Service.GoSavy;
-using Evvevo.POS.Core.Domain.Models.NewRetail;
-using Evvevo.POS.Core.Domain.Models.BakeryManagement;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Evvevo.POS.Core.Domain.Models.ValuePlus;
-using Evvevo.POS.Core.Domain.Models.GoSavy;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
 using System;
@@ -20,7 +12,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
 using Newtonsoft.Json;
-using Evvevo.POS.Core.DataServices.SyncCommands;
 using Evvevo.POS.Core.Properties;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models

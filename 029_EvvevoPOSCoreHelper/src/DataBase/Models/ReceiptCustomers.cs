@@ -2,7 +2,6 @@ using Evvevo.POS.Core.Domain.Interfaces;
 using Newtonsoft.Json;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
-using Column = SQLite.ColumnAttribute;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

@@ -2,7 +2,6 @@ using System;
 using Evvevo.POS.Core.Domain.Interfaces;
 using SQLite;
 using Newtonsoft.Json;
-using Evvevo.POS.Core.Utility;
 using Newtonsoft.Json.Converters;
 using Formatting = Newtonsoft.Json.Formatting;
 

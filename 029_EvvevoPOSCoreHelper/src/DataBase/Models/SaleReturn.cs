@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using SQLite;
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.CoreHelper.DataBase.Relationships;
 using SQLiteNetExtensions.Attributes;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Domain.Models;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using SQLite;
 using Evvevo.POS.Core.Domain.Interfaces;
 using SQLiteNetExtensions.Attributes;
-using Evvevo.POS.CoreHelper.DataBase.Relationships;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

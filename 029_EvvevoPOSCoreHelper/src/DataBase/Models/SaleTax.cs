@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Evvevo.POS.Core.Domain.Interfaces;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
-using Evvevo.POS.CoreHelper.DataBase.Relationships;
 
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {

@@ -1,7 +1,5 @@
 namespace Evvevo.POS.CoreHelper.DataBase.Models
 {
-    using Domain.Models;
-    using Evvevo.POS.Core.DataBase;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.Core.Properties;
@@ -755,5 +753,142 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
                 return DoubleHelper.RoundedStringWithCurrency(TotalAmount);
             }
         }
+    }
+
+    /// <summary>
+    /// A customer of a sales order: the sale customer with its shipping address, plus the second
+    /// mobile number and address line that orders carry. ShippingPinCode is the order's name for
+    /// ShippingPincode.
+    /// </summary>
+    public class SalesOrderCommonCustomer : SaleCustomer
+    {
+        [Column("mobile1")]
+        [JsonProperty("mobile1")]
+        public string Mobile1 { get; set; }
+
+        [Column("shippingAddress1")]
+        [JsonProperty("shippingAddress1")]
+        public string ShippingAddress1 { get; set; }
+
+        [Ignore]
+        [JsonIgnore]
+        public string ShippingPinCode
+        {
+            get { return ShippingPincode; }
+            set { ShippingPincode = value; }
+        }
+    }
+
+    /// <summary>
+    /// A tender paid against a sales order; it keeps the sale payment's columns.
+    /// </summary>
+    public class SalesOrderCommonPayment : SalePayment
+    {
+    }
+
+    /// <summary>
+    /// A modifier sold with an order line (ItemRowNo), with its price, its share of the tax by
+    /// type and any bill discount.
+    /// </summary>
+    public class SalesOrderCommonModifier
+    {
+        [Column("id")]
+        [JsonProperty("id")]
+        public long Id { get; set; }
+
+        [Column("name")]
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [Column("itemRowNo")]
+        [JsonProperty("itemRowNo")]
+        public int ItemRowNo { get; set; }
+
+        [Column("itemId")]
+        [JsonProperty("itemId")]
+        public long ItemId { get; set; }
+
+        [Column("quantity")]
+        [JsonProperty("quantity")]
+        public double Quantity { get; set; }
+
+        [Column("price")]
+        [JsonProperty("price")]
+        public double Price { get; set; }
+
+        [Column("originalPrice")]
+        [JsonProperty("originalPrice")]
+        public double OriginalPrice { get; set; }
+
+        [Column("cost")]
+        [JsonProperty("cost")]
+        public double Cost { get; set; }
+
+        [Column("amount")]
+        [JsonProperty("amount")]
+        public double Amount { get; set; }
+
+        [Column("taxAmount")]
+        [JsonProperty("taxAmount")]
+        public double TaxAmount { get; set; }
+
+        [Column("billDiscountAmount")]
+        [JsonProperty("billDiscountAmount")]
+        public double BillDiscountAmount { get; set; }
+
+        [Column("billDiscountPercentage")]
+        [JsonProperty("billDiscountPercentage")]
+        public double BillDiscountPercentage { get; set; }
+
+        [Column("cgstAmount")]
+        [JsonProperty("cgstAmount")]
+        public double CgstAmount { get; set; }
+
+        [Column("sgstAmount")]
+        [JsonProperty("sgstAmount")]
+        public double SgstAmount { get; set; }
+
+        [Column("igstAmount")]
+        [JsonProperty("igstAmount")]
+        public double IgstAmount { get; set; }
+
+        [Column("cessAmount")]
+        [JsonProperty("cessAmount")]
+        public double CessAmount { get; set; }
+    }
+
+    /// <summary>
+    /// One tax of one modifier: the order line (RowNo, ItemId), the modifier and the tax type with
+    /// its amount.
+    /// </summary>
+    public class SalesOrderCommonModifierTax
+    {
+        [Column("id")]
+        [JsonProperty("id")]
+        public long Id { get; set; }
+
+        [Column("rowNo")]
+        [JsonProperty("rowNo")]
+        public int RowNo { get; set; }
+
+        [Column("itemId")]
+        [JsonProperty("itemId")]
+        public long ItemId { get; set; }
+
+        [Column("modifierId")]
+        [JsonProperty("modifierId")]
+        public long ModifierId { get; set; }
+
+        [Column("type")]
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [Column("amount")]
+        [JsonProperty("amount")]
+        public double Amount { get; set; }
+
+        [Column("goodsAmount")]
+        [JsonProperty("goodsAmount")]
+        public double GoodsAmount { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using SQLite;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Domain.Exceptions;
 using SQLiteNetExtensions.Attributes;
 using Evvevo.POS.Core.Domain.Interfaces;
 

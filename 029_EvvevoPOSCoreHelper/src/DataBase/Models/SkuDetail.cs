@@ -1,7 +1,6 @@
 using System.Linq;
 using Evvevo.POS.Core.Domain.Interfaces;
 using SQLite;
-using Column = SQLite.ColumnAttribute;
 using Newtonsoft.Json;
 using System;
 using Evvevo.POS.Core.Domain.Models;

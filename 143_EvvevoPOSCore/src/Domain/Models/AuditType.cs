@@ -6,6 +6,8 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum AuditType
     {
         Clear,
-        Delete
+        Delete,
+        Hold,
+        ProductLineItemEditorDelete
     }
 }

@@ -8,6 +8,9 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         Manual,
         Master,
-        Both
+        Both,
+        Dropdown,
+        Dropdown_Others,
+        Manual_Dropdown
     }
 }

@@ -8,6 +8,11 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         Taxable,
         Excempted,
-        Both
+        Both,
+        CombinationBillNonTaxable,
+        Interstate,
+        Intrastate,
+        NonTaxable,
+        Normal
     }
 }

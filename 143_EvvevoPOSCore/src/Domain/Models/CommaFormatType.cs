@@ -12,6 +12,9 @@ namespace Evvevo.POS.Core.Domain.Models
         [Description("INDIAN FORMAT")]
         INDIANFORMAT,
         [Description("INTL FORMAT")]
-        INTLFORMAT
+        INTLFORMAT,
+        Indian,
+        International,
+        None = NONE
     }
 }

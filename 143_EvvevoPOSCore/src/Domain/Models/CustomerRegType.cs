@@ -24,6 +24,35 @@ namespace Evvevo.POS.Core.Domain.Models
         [Description("Tax Deductor")]
         TaxDeductor,
         [Description("SEZ Developer")]
-        SEZDeveloper
+        SEZDeveloper,
+        Address,
+        ATTRIBUTE,
+        BANGLADESH,
+        BHUTAN,
+        Charges,
+        CompositeScheme,
+        Composition,
+        COMPOSITION,
+        ExemptedRegister,
+        EXPORT,
+        GSTIN,
+        GSTRegistered,
+        Interstate,
+        JK,
+        NEPAL,
+        NONE,
+        PAN,
+        PARTIALLY_REGISTERED,
+        Register,
+        Registered,
+        REGISTERED,
+        RegisteredButTemporary,
+        SEZProcess,
+        TourisTempVisitor,
+        UnRegister,
+        UnRegisteredComp,
+        UnRegisterHospital,
+        UnRegular,
+        UNREGUSTERED
     }
 }

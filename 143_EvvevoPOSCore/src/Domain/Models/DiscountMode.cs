@@ -6,6 +6,18 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum DiscountMode
     {
         Percentage = 0,
-        Amount = 1
+        Amount = 1,
+        Amt = 2,
+        Flat = 3,
+        Nil = 4,
+        None = 5,
+        Per = 6,
+        Percent = 7,
+        Rate = 8,
+        Value = 9,
+        AMOUNT = Amount,
+        AmounT = Amount,
+        PERCENTAGE = Percentage,
+        PercentagE = Percentage
     }
 }

@@ -9,6 +9,8 @@ namespace Evvevo.POS.Core.Domain.Models
         CustomerDisply = 1,
         ProductDisplay = 2,
         CartSummaryDisplay = 3,
-        Thankyou = 4
+        Thankyou = 4,
+        CheckoutDisplay = 5,
+        Submitted = 6
     }
 }

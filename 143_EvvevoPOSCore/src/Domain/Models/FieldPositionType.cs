@@ -21,6 +21,17 @@ namespace Evvevo.POS.Core.Domain.Models
         TaxSummary = 13,
         ReportFooterTaxSummary = 14,
         HeaderFooterBorder = 15,
-        ReportHeaderBorder = 16
+        ReportHeaderBorder = 16,
+        Above_Column = 17,
+        Details = 18,
+        Left = 19,
+        None = 20,
+        PageFooterOnReport = 21,
+        PostDetails = 22,
+        PostHeader = 23,
+        PreDetails = 24,
+        PreHeader = 25,
+        ReportFooterOnPage = 26,
+        SubHeader = 27
     }
 }

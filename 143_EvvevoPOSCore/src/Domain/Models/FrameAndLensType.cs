@@ -8,6 +8,12 @@ namespace Evvevo.POS.Core.Domain.Models
         Frame,
         RightLens,
         LeftLens,
-        Lens
+        Lens,
+        Kit,
+        Left,
+        None,
+        Original,
+        Right,
+        RightLeft
     }
 }

@@ -9,5 +9,11 @@ namespace Evvevo.POS.Core.Domain.Models
         CLIENT = 1,
         WEBSITE = 2,
         NORMAL = 3,
+        ExternalServers = 4,
+        InternalServers = 5,
+        MultiSignage = 6,
+        SaaSServer = 7,
+        SingleCounter = 8,
+        Client = CLIENT
     }
 }

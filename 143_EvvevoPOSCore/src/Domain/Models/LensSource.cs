@@ -8,6 +8,7 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum LensSource
     {
         [Description("LAB")]
-        Lab = 0
+        Lab = 0,
+        Direct = 1
     }
 }

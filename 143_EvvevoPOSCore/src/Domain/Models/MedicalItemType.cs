@@ -18,6 +18,8 @@ namespace Evvevo.POS.Core.Domain.Models
         [Description("SCH-H1")]
         ScheduledH1 = 4,
         [Description("NOTI")]
-        Notifiable = 5
+        Notifiable = 5,
+        Prescription = 6,
+        SchOPrescription = 7
     }
 }

@@ -8,6 +8,10 @@ namespace Evvevo.POS.Core.Domain.Models
         QUANTITY = 0,
         AMOUNT = 1,
         COUNT = 2,
-        VOLUME = 3
+        VOLUME = 3,
+        NoOfItems = 4,
+        Amount = AMOUNT,
+        Quantity = QUANTITY,
+        Volume = VOLUME
     }
 }

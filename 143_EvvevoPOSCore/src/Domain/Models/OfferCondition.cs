@@ -9,6 +9,8 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         EqualTo = 0,
         GreaterThanOrEqualTo = 1,
-        Range = 2
+        Range = 2,
+        GreaterThanEqualTo = 3,
+        InBetween = 4
     }
 }

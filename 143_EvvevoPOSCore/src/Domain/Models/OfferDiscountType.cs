@@ -8,6 +8,7 @@ namespace Evvevo.POS.Core.Domain.Models
         Manual = 0,
         Special = 1,
         Scheme = 2,
-        Flat = 3
+        Flat = 3,
+        ItemLevel = 4
     }
 }

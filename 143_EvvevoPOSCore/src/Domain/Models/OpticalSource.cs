@@ -14,6 +14,9 @@ namespace Evvevo.POS.Core.Domain.Models
         Warehouse = 2,
 
         [Description("branch")]
-        Outlet = 3
+        Outlet = 3,
+        Direct = 4,
+        External = 5,
+        Internal = 6
     }
 }

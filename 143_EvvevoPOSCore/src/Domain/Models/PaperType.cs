@@ -9,6 +9,10 @@ namespace Evvevo.POS.Core.Domain.Models
 
         Preprint = 1,
 
-        Roll = 2
+        Roll = 2,
+        Continuous = 3,
+        Roll56Mm = 4,
+        Roll80Mm = 5,
+        DynamicDotNoMatrix = 6
     }
 }

@@ -7,6 +7,7 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         WeighingScale,
         PoleDisplay,
-        CashDrawer
+        CashDrawer,
+        EDCDevice
     }
 }

@@ -9,6 +9,14 @@ namespace Evvevo.POS.Core.Domain.Models
         Id,
         Code,
         BatchNo,
-        EanCode
+        EanCode,
+        AsObservableCollection,
+        Barcode,
+        Current,
+        Item,
+        ProductId,
+        ProductWithCode,
+        SerialNumber,
+        Spotlight
     }
 }

@@ -8,6 +8,11 @@ namespace Evvevo.POS.Core.Domain.Models
         Sale = 0,
         SaleOrder = 1,
         SaleReturn = 2,
-        Receipts = 3
+        Receipts = 3,
+        FromMailbox = 4,
+        Receipt = 5,
+        Sales = 6,
+        SalesOrder = 7,
+        SalesReturn = 8
     }
 }

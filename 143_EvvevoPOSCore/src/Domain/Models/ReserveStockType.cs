@@ -8,6 +8,15 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         UPDATE,
         DELETE,
-        CLEAR
+        CLEAR,
+        CreditReserve,
+        DebitReserve,
+        Regular,
+        ReserveClear,
+        Reset,
+        Sales,
+        SalesOrder,
+        Delete = DELETE,
+        Update = UPDATE
     }
 }

@@ -6,6 +6,8 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum SchemeOfferType
     {
         HQ = 0,
-        Flat = 1
+        Flat = 1,
+        None = 2,
+        Scheme = 3
     }
 }

@@ -6,6 +6,7 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum SpecialOfferType
     {
         Manual,
-        System
+        System,
+        Limited
     }
 }

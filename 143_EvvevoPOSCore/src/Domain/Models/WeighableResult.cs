@@ -9,6 +9,12 @@ namespace Evvevo.POS.Core.Domain.Models
         InvalidQuantity,
         InvalidRate,
         Invalidbarcode,
-        Success
+        Success,
+        InvalidAmount,
+        InvalidAmountValue,
+        InvalidPrice,
+        InvalidWeight,
+        InvalidWeightValue,
+        Sucess
     }
 }

@@ -1,13 +1,14 @@
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.ViewModels;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
-namespace Evvevo.POS.Core.Settings.AppSettings
+namespace Evvevo.POS.Core.Settings
 {
+    public static partial class AppSettings
+    {
     /// <summary>
     /// The member names only number the positions; the real baud rate is in the Description, for
     /// example BaudValue3 is 9600.
@@ -39,7 +40,8 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         CustomerFacingDisplay = 0,
 
         [LocalizedDescription("Menu_ForceFullSync", typeof(Resources), "Force Full Sync")]
-        ForceFullSync = 1
+        ForceFullSync = 1,
+        Sync = 2
     }
 
     /// <summary>
@@ -121,6 +123,48 @@ namespace Evvevo.POS.Core.Settings.AppSettings
 
         [LocalizedDescription("Menu_Configuration", typeof(Resources), "Configuration")]
         Configuration = 20,
+        AccountInvoice = 21,
+        AccountSalesInvoice = 22,
+        Actions = 23,
+        Alerts = 24,
+        Allow_Sales_Option = 25,
+        BillCopy = 26,
+        BulkOrderConversion = 27,
+        BulkSalesorder = 28,
+        CreateCollectionEntry = 29,
+        CreateOrder = 30,
+        CreateOrderMenu = 31,
+        CustomerCare = 32,
+        ExportOrShareData = 33,
+        GenerateInvoice = 34,
+        GoToHomepage = 35,
+        Invoices = 36,
+        InvoicesMenu = 37,
+        NewSale = 38,
+        NewSaleReturn = 39,
+        Order = 40,
+        OtherSettings = 41,
+        PhysicalInventory = 42,
+        Reports = 43,
+        Reprints = 44,
+        Retailer = 45,
+        RetailSummary = 46,
+        Sale = 47,
+        SalesMenu = 48,
+        SalesOrderMenu = 49,
+        SaleToOrder = 50,
+        Sessions = 51,
+        SessionTracking = 52,
+        Settings = 53,
+        SettingsPage = 54,
+        SignOut = 55,
+        Summary = 56,
+        Terminal = 57,
+        UpdateEntries = 58,
+        Utilities = 59,
+        View_CloseSession = 60,
+        View_UserProfile = 61,
+        ViewSelection = 62
     }
 
     /// <summary>
@@ -137,7 +181,13 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         Compact = 1,
 
         [LocalizedDescription("CartDensitySizeType_SuperCompact", typeof(Resources), "Compact")]
-        SuperCompact = 2
+        SuperCompact = 2,
+        Four = 3,
+        Full = 4,
+        Large = 5,
+        Minimal = 6,
+        Small = 7,
+        Virtual = 8
     }
 
     /// <summary>
@@ -153,7 +203,8 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         Medium = 1,
 
         [LocalizedDescription("TileSizeType_Large", typeof(Resources), "Large")]
-        Large = 2
+        Large = 2,
+        Big = 3
     }
 
     /// <summary>
@@ -186,6 +237,17 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         About,
 
         [LocalizedDescription("Menu_AppLogs", typeof(Resources), "App Logs")]
-        AppLogs
+        AppLogs,
+        AboutWindow,
+        ActivePOS,
+        Help,
+        LiveChat,
+        Logs,
+        Marketplace,
+        ShortCuts,
+        ShowID,
+        ViewAllShortcuts,
+        ViewShortcuts
+    }
     }
 }

@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Evvevo.POS.Core.Helpers;
 
-namespace Evvevo.POS.Core.Settings.AppSettings
+namespace Evvevo.POS.Core.Settings
 {
+    public static partial class AppSettings
+    {
     /// <summary>
     /// Lists every declared CartDensitySizeType value for the cart density selection screen.
     /// </summary>
@@ -21,5 +23,6 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         public CartDensitySizeType Name { get; set; }
         public string Description { get; set; }
         public Object Content { get; set; }
+    }
     }
 }

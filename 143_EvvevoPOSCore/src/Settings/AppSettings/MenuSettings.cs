@@ -1,8 +1,10 @@
 using Evvevo.POS.Core.Helpers;
 using System.Collections.Generic;
 
-namespace Evvevo.POS.Core.Settings.AppSettings
+namespace Evvevo.POS.Core.Settings
 {
+    public static partial class AppSettings
+    {
     /// <summary>
     /// Lists the declared values of each menu enum for building the menus.
     /// </summary>
@@ -13,5 +15,6 @@ namespace Evvevo.POS.Core.Settings.AppSettings
         public static IEnumerable<GeneralMenuList> GeneralMenuValues { get { return EnumHelper.GetValues<GeneralMenuList>(); } }
 
         public static IEnumerable<HelpMenuList> HelpMenuValues { get { return EnumHelper.GetValues<HelpMenuList>(); } }
+    }
     }
 }

@@ -6,6 +6,9 @@ namespace Evvevo.POS.Core.Domain.Models.SaleReturn
     public enum SalesReturnType
     {
         BillWise,
-        ItemWise
+        ItemWise,
+        Item,
+        ItemWiseReturn,
+        Transaction
     }
 }

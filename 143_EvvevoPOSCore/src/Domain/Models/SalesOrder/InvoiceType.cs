@@ -11,19 +11,19 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
     public enum InvoiceType
     {
         [LocalizedDescription("AllInvoice", typeof(Resources), "All Invoices")]
-        AllInvoice,
+        All,
 
         [LocalizedDescription("Unsynced", typeof(Resources), "Unsynced")]
-        UnsynedInvoice,
+        unsync,
 
         [LocalizedDescription("Unpaid", typeof(Resources), "Unpaid")]
         unpaid,
         [LocalizedDescription("PartiallyPaid", typeof(Resources), "Partially Paid")]
-        partially_paid,
+        partiallypaid,
         [LocalizedDescription("Paid", typeof(Resources), "Paid")]
         paid,
 
         [LocalizedDescription("Void", typeof(Resources), "Void")]
-        Void
+        voided
     }
 }

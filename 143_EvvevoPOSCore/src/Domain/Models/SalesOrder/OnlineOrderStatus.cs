@@ -17,6 +17,10 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         [LocalizedDescription("SOCancelled", typeof(Resources), "Cancelled")]
         Cancelled,
         [LocalizedDescription("SOCompleted", typeof(Resources), "Completed")]
-        Completed
+        Completed,
+        ALL,
+        Confirmed,
+        New,
+        Pending
     }
 }

@@ -14,6 +14,8 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         [LocalizedDescription("SOCancelled", typeof(Resources), "Cancelled")]
         Cancelled,
         [LocalizedDescription("SOCompleted", typeof(Resources), "Completed")]
-        Completed
+        Completed,
+        ALL,
+        NewOrder
     }
 }

@@ -11,6 +11,9 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         [LocalizedDescription("Invoice_Number", typeof(Resources), "Invoice Number")]
         OrderNumber,
         [LocalizedDescription("CustomerAddOnExtension_Customer_Name1",typeof(Resources), "Customer")]
-        Customer
+        Customer,
+        ByCustomerName,
+        ByInvoiceNo,
+        SalesInvoiceNo
      }
 }

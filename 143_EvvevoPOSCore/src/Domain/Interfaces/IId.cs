@@ -1,0 +1,9 @@
+namespace Evvevo.POS.Core.Domain.Interfaces
+{
+    /// <summary>
+    /// Implemented by the Id model; callers use it to pass the model without naming the model type.
+    /// </summary>
+    public interface IId
+    {
+    }
+}
