@@ -86,8 +86,12 @@ namespace SQLiteNetExtensions.Extensions
                 List<Relationship> list = new List<Relationship>();
                 foreach (PropertyInfo property in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
+                    if (!property.CanWrite)
+                    {
+                        continue;
+                    }
                     RelationshipAttribute attribute = property.GetCustomAttribute<RelationshipAttribute>(true);
-                    if (attribute == null || !property.CanWrite)
+                    if (attribute == null)
                     {
                         continue;
                     }
