@@ -28,7 +28,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
         {
             // BarcodeWidth and height set the rendered bitmap size in pixels. PureBarcode hides
             // the human-readable text under the bars when the field says the text is not visible.
-            var barcodeWriter = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.CODE_128, Options = new ZXing.Common.EncodingOptions { Width = Convert.ToInt32(fieldDetail.BarcodeWidth), Height = Convert.ToInt32(height), PureBarcode = !fieldDetail.IsBarcodeTextVisible } };
+            var barcodeWriter = new ZXing.BarcodeWriter<System.Drawing.Bitmap> { Renderer = new BitmapRenderer(), Format = ZXing.BarcodeFormat.CODE_128, Options = new ZXing.Common.EncodingOptions { Width = Convert.ToInt32(fieldDetail.BarcodeWidth), Height = Convert.ToInt32(height), PureBarcode = !fieldDetail.IsBarcodeTextVisible } };
             Image img = null;
             var barcodeBitmap = barcodeWriter.Write(content);
             img = barcodeBitmap.ToWpfImage(fieldDetail.ControlWidth * pixelValue, fieldDetail.ControlHeight * pixelValue, enumSYMBOLOGY.Code_128_B);

@@ -22,7 +22,6 @@ using System.Collections;
 using Newtonsoft.Json;
 using System.Threading;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.CoreHelper.DataBase.Enums;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.Core.Export.ExportHelper;
 
@@ -70,7 +69,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
             FlowDocuments = new List<FlowDocument>();
             ShouldConsiderPageTitle = shouldConsiderPageTitle;
 
-            foreach (var item in exportWrapper.PrintWrapperData)
+            foreach (ProfileWrapperData item in exportWrapper.PrintWrapperData)
             {
                 if (item.IsValueBasedPrint)
                 {
@@ -125,7 +124,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 {
                     graphics = e.Graphics;
                 }
-                foreach (var item in ExportWrapper.PrintWrapperData)
+                foreach (ProfileWrapperData item in ExportWrapper.PrintWrapperData)
                 {
                     if (item.IsValueBasedPrint)
                     {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using Evvevo.POS.Core.Domain.Constants;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
