@@ -3,9 +3,7 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Extension;
 using System;
-using Evvevo.POS.CoreHelper.Themes;
 
 #endregion
 
@@ -34,6 +32,11 @@ namespace Evvevo.POS.Customer.Doctor.Model
             return !string.IsNullOrWhiteSpace(Doctor.Name);
 
         }
+
+		public override IItem Clone(bool newId = false)
+		{
+			throw new NotImplementedException();
+		}
 
 		public override OperationResult<object> OnAddCustomer()
 		{

@@ -7,9 +7,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Extension.Card;
 using Evvevo.POS.Payments.Cash.Model.Properties;
-using Evvevo.POS.Core.Domain.Interfaces.ShowForms;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.Core.Properties;
 
@@ -78,6 +76,11 @@ namespace Evvevo.POS.Payments.Cash.Model
             // Stays false unless something outside this class sets IsValidParameters, so parameter
             // checks fail by default.
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override async Task<OperationResult<PaymentWrapper>> OnPerformPaymentCustomization(CancellationToken cancellationToken)

@@ -1,10 +1,7 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.DataProvider;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Utility;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.PosEventAggregator;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -102,9 +99,9 @@ namespace Evvevo.POS.Payments.Coupon.Model
         {
             get
             {
-                // Coupons are settled outside the terminal, so this category is reported for every
-                // instance and has no setter to change it.
-                return PaymentCatagory.ExternalSettlement;
+                // The coupon category is reported for every instance and has no setter to change
+                // it.
+                return PaymentCatagory.COUPON;
             }
         }
 
@@ -130,6 +127,11 @@ namespace Evvevo.POS.Payments.Coupon.Model
             // Defaults to true and is never cleared in this class, so the payment process runs
             // unless a caller sets IsValidParameters to false.
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         ///<inheritdoc/>

@@ -1,9 +1,6 @@
 using Evvevo.POS.BillGridCustomizations.Remove.Model;
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.CLTaxes;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.POSMath;
-using Evvevo.POS.Core.Utils;
 using System;
 using System.Globalization;
 

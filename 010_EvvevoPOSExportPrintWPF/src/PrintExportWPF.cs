@@ -5,10 +5,8 @@ using System.Windows;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Export.Print.Model;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Core.Logic;
 using Evvevo.POS.Export.Print;
 using System.Windows.Markup;
-using Evvevo.POS.WPF.Shared.Control;
 
 namespace Evvevo.POS.Export.Print.WPF 
 {

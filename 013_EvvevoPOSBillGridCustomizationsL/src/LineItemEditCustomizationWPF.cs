@@ -11,9 +11,6 @@ using Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.CoreHelper.HelperServices.RealTimeServices;
-using Evvevo.POS.CoreHelper.StaticReferences;
-using Evvevo.POS.DomainHelper.Models;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
 

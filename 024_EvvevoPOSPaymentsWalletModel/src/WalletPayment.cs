@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.ViewModel;
 using System.Threading;
 using Evvevo.POS.WPF.Shared.Controls;
 
@@ -53,9 +52,9 @@ namespace Evvevo.POS.Payments.Wallet.Model
         public PaymentWrapper Payment { get; set; }
 
         /// <summary>
-        /// Reported to the checkout under the debit card category.
+        /// Reported to the checkout under the wallet category.
         /// </summary>
-        public override PaymentCatagory Catagory => PaymentCatagory.DebitCard;
+        public override PaymentCatagory Catagory => PaymentCatagory.WALLET;
 
         public override bool IsShowExpressTenderScreen => true;
 
@@ -70,6 +69,11 @@ namespace Evvevo.POS.Payments.Wallet.Model
             // Only the IsValidParameters flag decides; IsValidCartNumberParameters is not
             // consulted.
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override async Task<OperationResult<PaymentWrapper>> OnPerformPaymentCustomization(CancellationToken token)

@@ -43,6 +43,11 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.Model
             return (IsQuantityValidParameters && IsMeterValidParameters);
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             // A productItem that is not a Product becomes null here and the assignments below

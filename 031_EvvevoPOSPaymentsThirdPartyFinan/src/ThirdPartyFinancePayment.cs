@@ -37,7 +37,7 @@ namespace Evvevo.POS.Payments.ThirdPartyFinance.Model
 
         public PaymentWrapper Payment { get; set; }
 
-        public override PaymentCatagory Catagory => PaymentCatagory.CustomerPayment;
+        public override PaymentCatagory Catagory => PaymentCatagory.Third_Party_Finance;
 
         public override bool IsShowExpressTenderScreen => true;
 
@@ -51,6 +51,11 @@ namespace Evvevo.POS.Payments.ThirdPartyFinance.Model
             // Nothing sets this flag to false here, so parameters pass unless outside code changes
             // it.
             return this.IsValidParameters;
+        }
+
+        public override Core.Common.IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override async Task<OperationResult> OnPerformPaymentCustomization(CancellationToken cancellationToken)

@@ -37,6 +37,11 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             Product customizationProduct = productItem as Product;

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using BOEntity = Evvevo.POS.Core.BusinessObject.Entities;
 using Evvevo.POS.Core.Extension;
 using Model = Evvevo.POS.Customer.Default.Model;
 

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Evvevo.POS.BillGridCustomizations.Price.Model.Properties;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Controls;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Logging;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.Controls;
@@ -42,6 +40,11 @@ namespace Evvevo.POS.BillGridCustomizations.Price.Model
         {
             // AreParametersOk returns whatever was last assigned here, true until changed.
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
         }
 
         public override OperationResult<object> OnCustomization(object productItem)

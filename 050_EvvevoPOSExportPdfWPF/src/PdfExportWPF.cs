@@ -1,7 +1,5 @@
-using Evvevo.POS.Core.View;
 using Evvevo.POS.Export.Pdf.Model;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Collections.Generic;
 using System.Windows;

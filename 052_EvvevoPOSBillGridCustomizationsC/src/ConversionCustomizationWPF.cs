@@ -50,7 +50,7 @@ namespace Evvevo.POS.BillGridCustomizations.Conversion.WPF
         {
             var conversionCustomizationModel = model as ConversionCustomization;
             // Orders and normal sales are switched on by separate settings, ORDERCONV and ITMCONV.
-            bool isEnableExternalCustomization = conversionCustomizationModel.CartType == CartType.Order ? AppSettings.WebReporter.GetConfigBoolValues("ORDERCONV") : AppSettings.WebReporter.GetConfigBoolValues("ITMCONV");
+            bool isEnableExternalCustomization = conversionCustomizationModel.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetConfigBoolValues("ORDERCONV") : AppSettings.WebReporter.GetConfigBoolValues("ITMCONV");
 
             // The product must be marked ConversionApplicable and have at least one mapping; a
             // null or empty mapping list counts as not applicable.

@@ -59,6 +59,11 @@ namespace Evvevo.POS.BillGridCustomizations.Remarks.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             // An item that is not a Product makes updatedProduct null, and the assignments below
@@ -85,7 +90,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remarks.Model
         {
             // Order-management carts need the ORDER_ITRMK config flag; every other cart type
             // passes this check, and all still require the app type to allow remarks.
-            var condition = ((CartType == CartType.OrderManagement) ? AppSettings.WebReporter.GetConfigBoolValues("ORDER_ITRMK") : true);
+            var condition = ((CartType == CartType.SalesOrder) ? AppSettings.WebReporter.GetConfigBoolValues("ORDER_ITRMK") : true);
 
             return new OperationResult<bool> { Result = condition && AppSettings.WebReporter.AppType.ShowProductRemarkOption };
         }

@@ -37,6 +37,16 @@ namespace Evvevo.POS.BillGridCustomizations.Delete.Model
 
         public override IEnumerable SaleHistoryList { get; set; }
 
+        public override bool AreParametersOk()
+        {
+            return true;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             var product = productItem as Product;

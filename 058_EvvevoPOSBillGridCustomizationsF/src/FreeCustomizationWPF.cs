@@ -9,7 +9,6 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.EventJournal;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -61,7 +60,7 @@ namespace Evvevo.POS.BillGridCustomizations.Free.WPF
             var product = model as FreeCustomization;
             // Order carts check the ORDER_FREEQTY user setting, every other cart type checks
             // FREEQTY.
-            var FreeQtyConfig = product.CartType == CartType.Orders ? "ORDER_FREEQTY" : "FREEQTY";
+            var FreeQtyConfig = product.CartType == CartType.SalesOrder ? "ORDER_FREEQTY" : "FREEQTY";
             // The option is disabled only when the setting is off and the product allows free
             // items; a product that disallows free items is left unchanged.
             if (!AppSettings.WebReporter.GetUserConfigBoolValues(FreeQtyConfig) &&

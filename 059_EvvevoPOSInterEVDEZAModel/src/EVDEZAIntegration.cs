@@ -40,11 +40,11 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             // only "cp_live" selects production.
             if (isLive())
             {
-                ZOAuthKit.Init(ClientId, null, ZBuildType.Production, initializeOAuth: true, initializeJobManager: true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
+                ZOAuthKit.Init(ClientId, null, ZBuildType.Live_SSO, true, true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
             }
             else
             {
-                ZOAuthKit.Init(ClientId_QA, null, ZBuildType.Dev, initializeOAuth: true, initializeJobManager: true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
+                ZOAuthKit.Init(ClientId_QA, null, ZBuildType.LocalDev_IAMDevelopment, true, true, Core.Settings.ConfigCreater.AppDataPath,"YOUR_16CHAR_KEY_");
             }
         }
 
@@ -64,20 +64,20 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                     var kit=ZOAuthKit.GetInstance();
                     // The false argument is passed straight to the kit; a token only counts as
                     // usable when its status is OperationSuccess.
-                    ZToken token = await kit.CurrentUserData!.GetTokenAsync(false);
-                    if (token!=null&&token.Status == ZErrorCodes.OperationSuccess)
+                    ZToken token = await kit.CurrentUserData!.GetTokenAsync();
+                    if (token!=null&&token.Status == ZErrorCodes.ok)
                     {
                         result.Result = token.Token;
                     }
-                    else if((token!=null)&&(token.Status==ZErrorCodes.OAuthTokenNotFound||token.Status==ZErrorCodes.AccountsMissing)&&token.Exception!=null)
+                    else if((token!=null)&&(token.Status==ZErrorCodes.noTokens||token.Status==ZErrorCodes.noUser)&&token.Exception!=null)
                     {
-                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.TokenNotFound);
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.TokenNotFound);
                         Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                         result.InternalException=internalException;
                     }
                     else if (token!.Exception!=null)
                     {
-                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                         Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                         result.InternalException=internalException;
                     }
@@ -85,7 +85,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 }
                 catch (Exception ex)
                 {
-                    var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                     Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                     result.InternalException=internalException;
                     return result;
@@ -128,7 +128,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                 Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                 // On failure the original link is returned unchanged, so callers always get a
                 // usable URL.
@@ -151,7 +151,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 {
                     // With no signed-in user the result stays false and carries an error, so
                     // callers can tell this apart from a plain "no".
-                    var internalException= ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    var internalException= ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                     Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                     result.InternalException=internalException;
                 }
@@ -159,7 +159,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                 Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                 result.InternalException=internalException;
                 return result;
@@ -182,7 +182,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 }
                 else
                 {
-                    var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                    var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
                     Log.Error(internalException, MethodBase.GetCurrentMethod()!);
                     resultOR.InternalException = internalException;
                 }
@@ -190,7 +190,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
                 Log.Error(internalException, MethodBase.GetCurrentMethod()!);
                 resultOR.InternalException = internalException;
                 return resultOR;

@@ -27,7 +27,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
        public async Task<OperationResult<ThirdPartyUserData>?> FatchTokenFromThirdParty(ZOAuthKit kit, Action callBack)
        {
            CallBack=callBack;
-           kit.PresentLoginScreenInBrowser(this);
+           kit.PresentLoginScreenInBrowser(this, null);
            // Blocks the calling thread until a callback sets the handle or the wait times out; the
            // async signature does not make this wait asynchronous. After a timeout the result is
            // returned as it stands, which may still hold no user data.
@@ -74,7 +74,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
 
        public void TokenFetchFailed(ZErrorCodes errorCode, Exception ex)
        {
-           var internalException= ExceptionHandler.Exception(ex, ex.Message, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+           var internalException= ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
            Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
            // The failure is stored on the shared result, which the waiting login call then returns
            // to its caller.
@@ -90,7 +90,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
            }
            catch (Exception ex)
            {
-               var internalException= ExceptionHandler.Exception(ex, string.Empty, className: string.Empty, projectName: string.Empty, fileName: string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+               var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
                Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
            }
            

@@ -113,6 +113,11 @@ namespace Evvevo.POS.Payments.MultiCurrency.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
         /// <inheritdoc/>
         public override async Task<OperationResult<PaymentWrapper>> OnPerformPaymentCustomization(CancellationToken cancellationToken)
         {

@@ -66,7 +66,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF
             var customization = model as DiscountVolumeCustomization;
             // Order carts read their own discount permission tag, so order and bill permissions
             // are configured separately.
-            string discountConfig = customization.CartType == CartType.ORDER ? "ORDER_AIDISC" : "AIDISC";
+            string discountConfig = customization.CartType == CartType.SalesOrder ? "ORDER_AIDISC" : "AIDISC";
             int originalvalue = 0;
           // A missing tag, missing user configuration or unparsable value leaves originalvalue at
           // 0, which counts as "not allowed".

@@ -50,6 +50,11 @@ namespace Evvevo.POS.SaleCart.DMSDefault.Model
             return true;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
         public override OperationResult<object> GetSelectedProduct()
         {
             return new OperationResult<object>()

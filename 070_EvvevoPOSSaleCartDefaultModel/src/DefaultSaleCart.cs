@@ -68,5 +68,10 @@ namespace Evvevo.POS.SaleCart.Default.Model
             return true;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
     }
 }

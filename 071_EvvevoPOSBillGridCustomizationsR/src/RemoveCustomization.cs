@@ -1,7 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Services;
-using Evvevo.POS.Core.ViewCustomization;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using System;
 using System.Collections;
@@ -49,7 +47,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remove.Model
                 product.Quantity = product.Quantity + 1;
                 retResult.Result = product;
             }
-            else if (CartType == CartType.SALESORDER)
+            else if (CartType == CartType.SalesOrder)
            {
                 // On a sales order the quantity stays the same, but Result is still set to the
                 // product. When no branch matches, Result is never assigned.
@@ -88,5 +86,15 @@ namespace Evvevo.POS.BillGridCustomizations.Remove.Model
         public override bool IsRenderWhileProductLoad { get; set; } = false;
 
         public override IEnumerable SaleHistoryList { get; set; }
+
+        public override bool AreParametersOk()
+        {
+            return true;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

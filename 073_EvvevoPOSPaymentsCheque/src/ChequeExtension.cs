@@ -1,6 +1,5 @@
 using System;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Domain.CustomProvider;
 using Evvevo.POS.Payments.Cheque.Model;
 using Evvevo.POS.Core.Domain.Models;
 using System.Globalization;

@@ -1,10 +1,7 @@
-using Evvevo.POS.Common.Enums;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.ViewModels;
-using Evvevo.POS.Core.ViewModels.Transaction;
 using Evvevo.POS.WPF.Shared.Controls;
 using System;
 using System.Threading;
@@ -147,6 +144,11 @@ namespace Evvevo.POS.Payments.Voucher.Model
         {
             // Check whether parameters are valid and return that bool value
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         /// <summary>

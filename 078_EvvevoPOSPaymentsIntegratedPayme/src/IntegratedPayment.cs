@@ -1,10 +1,8 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.ResourceKeys;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.PopupWindows;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -60,6 +58,11 @@ namespace Evvevo.POS.Payments.IntegratedPayment.Model
         /// Parameters pass unless a caller sets IsValidParameters to false.
         /// </summary>
         public override bool AreParametersOk() => IsValidParameters;
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
 
         /// <summary>
         /// Contains no await, so it completes synchronously and always reports success without

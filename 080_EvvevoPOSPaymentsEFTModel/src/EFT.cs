@@ -16,7 +16,6 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Signature;
 
 using Evvevo.POS.Payments.EFT.Model;
 
@@ -117,6 +116,11 @@ namespace Evvevo.POS.Payments.EFT.Model
         public override bool AreParametersOk()
         {
             return this.IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override async Task<OperationResult<PaymentWrapper>> OnPerformPaymentCustomization(CancellationToken cancellationToken)

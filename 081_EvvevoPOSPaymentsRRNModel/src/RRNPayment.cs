@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Data;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
@@ -33,7 +32,7 @@ namespace Evvevo.POS.Payments.RRN.Model
         /// <summary>
         /// Focus goes to the text box bound to Payments_RRN.
         /// </summary>
-        public override string FocusPropertyName { get; set; } = nameof(Payment.Payments_RRN);
+        public override string FocusPropertyName { get; set; } = "Payments_RRN";
         public override Type FocusElementType { get; set; } = typeof(WatermarkTextBox);
 
         public RRNPayment(PaymentWrapper payment, string id, string name) : base(payment, RRNExtensionUID, id, name)
@@ -42,7 +41,7 @@ namespace Evvevo.POS.Payments.RRN.Model
         }
 
         public PaymentWrapper Payment { get; set; }
-        public override PaymentCatagory Catagory => PaymentCatagory.Credit;
+        public override PaymentCatagory Catagory => PaymentCatagory.RETURN_REDEEMPTION_NOTE;
 
         /// <summary>
         /// It determines whether the payment is shown in express tender screen.

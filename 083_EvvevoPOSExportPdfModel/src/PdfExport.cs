@@ -121,7 +121,7 @@ namespace Evvevo.POS.Export.Pdf.Model
                     MailInvoiceData MailInvoice = ExportWrapper.MailInvoiceData as MailInvoiceData;
                     MailInvoice.AttachmentContent = uriString;
 
-                    TriggerMail triggerMail = new TriggerMailAccess();
+                    TriggerMail triggerMail = new TriggerMail();
                     triggerMail.SaleInvoiceMail(MailInvoice, CancellationToken.None);
                 }                
             }
@@ -138,6 +138,20 @@ namespace Evvevo.POS.Export.Pdf.Model
             return exportResult1;
         }
         #endregion
+
+        /// <summary>
+        /// The export needs a print profile and its field list, as the host checks before it
+        /// runs an export.
+        /// </summary>
+        public override bool AreParametersOk()
+        {
+            return ExportWrapper.PrintFieldDetails != null && ExportWrapper.PrintProfileDetail != null;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
 
         #region OnSuccessResultMessage
         public override OperationResult<string> OnSuccessResultMessage()

@@ -6,7 +6,6 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.Common;
 
 namespace Evvevo.POS.Payments.Card.Model
 {
@@ -36,7 +35,7 @@ namespace Evvevo.POS.Payments.Card.Model
 
         public CardModel Model { get; set; }
         public PaymentWrapper Payment { get; set; }
-        public override PaymentCatagory Catagory { get => PaymentCatagory.Cards; }
+        public override PaymentCatagory Catagory { get => PaymentCatagory.CREDIT_CARD; }
         public override bool IsShowExpressTenderScreen { get => true; }
         public override bool IsCustomerNeed { get => false; }
         public override bool IsWorkWithSplitPayment { get => true; }
@@ -51,7 +50,7 @@ namespace Evvevo.POS.Payments.Card.Model
         public override bool IsMultiTypePayment { get; set; } = false;
         public override bool ShowNumericKeyBoard { get; set; } = false;
         public override double VirtualKeyBoardHeight { get; set; } = 200;
-        public override string FocusPropertyName { get; set; } = nameof(FocusOn.Payments_Card);
+        public override string FocusPropertyName { get; set; } = "Payments_Card";
         public override Type FocusElementType { get; set; } = typeof(NumericUpDown);
         public override bool IsBankDetailsRequired { get; set; } = true; 
 

@@ -42,6 +42,11 @@ namespace Evvevo.POS.BillGridCustomizations.Free.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             Product item = productItem as Product;
@@ -71,7 +76,7 @@ namespace Evvevo.POS.BillGridCustomizations.Free.Model
             Product item = productItem as Product;
             // Order carts read their own user setting, so the option can be on for orders and off
             // for sales.
-            string configKey = CartType == CartType.Order ? "ORDER_FREEQTY" : "FREEQTY";
+            string configKey = CartType == CartType.SalesOrder ? "ORDER_FREEQTY" : "FREEQTY";
             var isOn = AppSettings.WebReporter.GetUserConfigBoolValues(configKey);
             return new OperationResult<bool>() { Result = isOn };
         }

@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Services;
 using Evvevo.POS.Core.Properties;
 using System;
 using System.Windows;
@@ -76,6 +75,11 @@ namespace Evvevo.POS.Payments.DueBill.Model
         public override bool AreParametersOk()
         {
             return IsValidParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override OperationResult<string> OnSuccessResultMessage()

@@ -72,6 +72,20 @@ namespace Evvevo.POS.Export.Print.Model
         }
 
         /// <summary>
+        /// The export needs a print profile and its field list, as the host checks before it
+        /// runs an export.
+        /// </summary>
+        public override bool AreParametersOk()
+        {
+            return ExportWrapper.PrintFieldDetails != null && ExportWrapper.PrintProfileDetail != null;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
         /// This fixed message is returned whether or not any page was actually printed.
         /// </summary>
         public override OperationResult<string> OnSuccessResultMessage()

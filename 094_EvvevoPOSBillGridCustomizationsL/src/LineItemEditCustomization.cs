@@ -43,6 +43,11 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.Model
 
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             // The incoming item is the bill's line that receives the values, and Product holds the

@@ -3,7 +3,6 @@ using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using System.Windows;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows.Input;
-using Evvevo.POS.Export.Xps.DataAccessLayer;
 using Evvevo.POS.Export.Xps.Model;
 
 namespace Evvevo.POS.Export.Xps.WPF

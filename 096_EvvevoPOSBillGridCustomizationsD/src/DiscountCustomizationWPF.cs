@@ -1,7 +1,6 @@
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.Extension;
 using Evvevo.POS.WPF.Shared;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -58,7 +57,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF
 
             int id = 0;
             // Orders read the ORDER_AIDISC user setting; every other cart type reads AIDISC.
-            string discountConfig = discountCustomization.CartType == Core.Domain.Models.CartType.Order ? "ORDER_AIDISC" : "AIDISC";
+            string discountConfig = discountCustomization.CartType == Core.Domain.Models.CartType.SalesOrder ? "ORDER_AIDISC" : "AIDISC";
             // TryParse leaves id at 0 when the setting is absent or not an integer, which disables
             // the editor below.
             int.TryParse(AppSettings.WebReporter.ConfigurationFactory.UserConfiguration?.FirstOrDefault(i => i.TagId == discountConfig)?.ConfigValue, out id);

@@ -31,6 +31,11 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             var customizationResult = new OperationResult<object>();

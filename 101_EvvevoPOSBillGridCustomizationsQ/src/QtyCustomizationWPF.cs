@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Evvevo.POS.BillGridCustomizations.Qty.Model;
 using Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Service.ReferenceService;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
 

@@ -44,6 +44,16 @@ namespace Evvevo.POS.BillGridCustomizations.Add.Model
 
         public override IEnumerable SaleHistoryList { get; set; }
 
+        public override bool AreParametersOk()
+        {
+            return true;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         /// <summary>
         /// Performs the customization operation.
         /// </summary>

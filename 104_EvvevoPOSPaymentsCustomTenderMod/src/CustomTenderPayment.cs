@@ -33,7 +33,7 @@ namespace Evvevo.POS.Payments.CustomTender.Model
         public bool IsValidCartNumberParameters { get; set; } = true;
         public PaymentWrapper Payment { get; set; }
 
-        public override PaymentCatagory Catagory => PaymentCatagory.AgainstAmount;
+        public override PaymentCatagory Catagory => PaymentCatagory.CUSTOM_TENDER;
 
         public override bool IsShowExpressTenderScreen => true;
 
@@ -67,6 +67,11 @@ namespace Evvevo.POS.Payments.CustomTender.Model
         public override bool AreParametersOk()
         {
             return IsValidParameters && IsValidCartNumberParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override OperationResult<string> OnSuccessResultMessage()

@@ -46,6 +46,20 @@ namespace Evvevo.POS.Export.Mail.Model
             return new OperationResult<ExportWrapper>() { Result = this.Export };
         }
 
+        /// <summary>
+        /// The mail needs a print profile and its field list for the attached PDF, and the mail
+        /// data the host puts on the wrapper.
+        /// </summary>
+        public override bool AreParametersOk()
+        {
+            return ExportWrapper.PrintFieldDetails != null && ExportWrapper.PrintProfileDetail != null && ExportWrapper.MailInvoiceData != null;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
         public override OperationResult<string> OnSuccessResultMessage() =>
            new OperationResult<string>() { Result = "Your Mail export was completed" };
     }

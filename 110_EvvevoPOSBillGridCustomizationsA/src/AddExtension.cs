@@ -5,7 +5,6 @@ namespace Evvevo.POS.BillGridCustomizations.Add
 
     using Evvevo.POS.BillGridCustomizations.Add.Model;
     using Evvevo.POS.Core.Extension;
-    using Evvevo.POS.Core.Model;
 
     public class AddExtension : BillGridCustomizationExtensionBase
     {

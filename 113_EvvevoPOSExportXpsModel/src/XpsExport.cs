@@ -63,6 +63,20 @@ namespace Evvevo.POS.Export.Xps.Model
             return exportResult;
         }
 
+        /// <summary>
+        /// The export needs a print profile and its field list, as the host checks before it
+        /// runs an export.
+        /// </summary>
+        public override bool AreParametersOk()
+        {
+            return ExportWrapper.PrintFieldDetails != null && ExportWrapper.PrintProfileDetail != null;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
+        }
+
         public override OperationResult<string> OnSuccessResultMessage()
         {
             OperationResult<string> msg = new OperationResult<string>()

@@ -379,7 +379,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF
                 {
                     // Touch view prefixes the rounded edited price with currency; other views show
                     // only the tax name before the optional parts.
-                    if (ConfigFileResolver.ConfigInfo.View == View.TOUCH)
+                    if (ConfigFileResolver.ConfigInfo.View == View.Touch)
                     {
                         strContent.Append(DoubleHelper.RoundedStringWithCurrency(product.EditedPrice) + " | " + product.TaxName);
                     }
@@ -400,7 +400,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF
 
                     if (values[2] != null && values[2] is ConversionMapping conversionMapping)
                     {
-                        if (ConfigFileResolver.ConfigInfo.View == View.TOUCH)
+                        if (ConfigFileResolver.ConfigInfo.View == View.Touch)
                         {
                             strContent.Append(" | Packing " + conversionMapping.Name);
                         }

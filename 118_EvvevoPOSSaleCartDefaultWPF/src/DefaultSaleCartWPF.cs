@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.SaleCart.Default.WPF.ViewModel;
-using Evvevo.POS.SaleCart.Default.WPF.ViewModel.App;
 using Evvevo.POS.SaleCart.Default.Model;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -41,7 +40,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF
             {
                 return null;
             }
-            else if(defaultSaleCart.CurrentView == Core.Settings.View.TOUCH)
+            else if(defaultSaleCart.CurrentView == Core.Settings.View.Touch)
             {
                 // The touch layout is picked only when the cart's CurrentView is TOUCH; every
                 // other view value falls through to the keyboard view model.

@@ -71,7 +71,7 @@ namespace Evvevo.POS.BillGridCustomizations.Price.WPF
             }
 
             // Sales returns read a separate user setting from ordinary sales.
-            var orderTransactionType = (rModel.CartType == CartType.SalesReturn)
+            var orderTransactionType = (rModel.CartType == CartType.SalesOrder)
                     ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_REDTT")
                     : AppSettings.WebReporter.GetUserConfigBoolValues("REDTT");
 

@@ -25,7 +25,7 @@ namespace Evvevo.POS.Payments.Cheque.Model
         /// </summary>
         public override bool IsWorkForSalesReturn { get; set; } = false;
         public override bool IsMultiTypePayment { get; set; } = false;
-        public override Core.Domain.Models.PaymentCatagory Catagory { get => PaymentCatagory.Check; }
+        public override Core.Domain.Models.PaymentCatagory Catagory { get => PaymentCatagory.CHEQUE; }
         public override bool IsShowExpressTenderScreen { get => true; }
         public override bool ShowNumericKeyBoard { get; set; } = false;
         public override double VirtualKeyBoardHeight { get; set; } = 200;
@@ -53,6 +53,11 @@ namespace Evvevo.POS.Payments.Cheque.Model
         public override bool AreParametersOk()
         {
             return IsValidParameters && IsValidCartNumberParameters;
+        }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotImplementedException();
         }
 
         public override OperationResult<string> OnSuccessResultMessage()

@@ -60,7 +60,7 @@ namespace Evvevo.POS.BillGridCustomizations.PriceLevel.WPF
             // is on.
             if (AppSettings.WebReporter.ConfigurationFactory == null) alplEnabled = false;
             // Order carts read the ORDER_ALPL flag, every other cart type reads ALPL.
-            var isPriceLevelsEnabled = currentModel.CartType == CartType.Order ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_ALPL") : AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
+            var isPriceLevelsEnabled = currentModel.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_ALPL") : AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
             if (!isPriceLevelsEnabled)
                 alplEnabled = false;
             else if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.EnablePriceLevels)

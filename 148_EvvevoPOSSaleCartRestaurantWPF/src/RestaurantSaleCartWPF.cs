@@ -46,7 +46,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
 
             // Touch layout gets the touch view model; every other view value falls back to the
             // keyboard view model.
-            if (operatingModel.CurrentView == Core.Settings.View.TOUCH)
+            if (operatingModel.CurrentView == Core.Settings.View.Touch)
             {
                 return new RestaurantTouchSaleCartViewModel(callback, update, customization, lineItemCustomization, operatingModel) as ViewModelBase<T>;
             }

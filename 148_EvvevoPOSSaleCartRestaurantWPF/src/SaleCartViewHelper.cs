@@ -375,7 +375,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
             {
                 if (values != null && values.Count() == 3 && values[0] is Product product)
                 {
-                    if(ConfigFileResolver.ConfigInfo.View == Core.Settings.View.TOUCH)
+                    if(ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                     {
                         // Touch layout example: "Rs 120.00 | GST5"; the keyboard layout shows only
                         // "GST5".
@@ -397,7 +397,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
                     }
                     if (values[2] != null && values[2] is ConversionMapping conversionMapping)
                     {
-                        if(ConfigFileResolver.ConfigInfo.View == Core.Settings.View.TOUCH)
+                        if(ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                         {
                             gridString.Append(" | Packing " + conversionMapping.Name);
                         }

@@ -89,6 +89,11 @@ namespace Evvevo.POS.BillGridCustomizations.DisctVolume.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         /// <summary>
         /// What to do if click Ok.
         /// </summary>

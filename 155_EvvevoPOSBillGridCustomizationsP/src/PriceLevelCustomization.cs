@@ -79,6 +79,11 @@ namespace Evvevo.POS.BillGridCustomizations.PriceLevel.Model
             // class clears it.
             return IsValidParameters;
         }
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
         
        /// <summary>
         /// // do customization for PriceLevel
@@ -135,7 +140,7 @@ namespace Evvevo.POS.BillGridCustomizations.PriceLevel.Model
             }
             // Order bills are checked against the "ORDER_ALPL" user setting and every other cart
             // type against "ALPL".
-            bool showPrice = base.CartType == CartType.OrderBill ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_ALPL") : AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
+            bool showPrice = base.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_ALPL") : AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
             if (!showPrice)
             {
                 result.Result = false;

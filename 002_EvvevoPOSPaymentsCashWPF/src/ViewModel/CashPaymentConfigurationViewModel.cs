@@ -72,12 +72,12 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					// With nothing left to pay, the field shows zero and the payment is marked
 					// invalid.
 					UIEnterAmount = "0.00";
-					Model.IsValidParameters = false;
+					((CashPayment)Model).IsValidParameters = false;
 				}
 			}
 			else
 			{
-				Model.IsValidParameters = false;
+				((CashPayment)Model).IsValidParameters = false;
 			}
 
 			UITotal = Model.PaymentWrapper.Amount.RoundedStringWithCurrency();
@@ -344,19 +344,19 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					uiEnterAmount = value;
 					BalanceCalculation(0, true);
 					ShowLessAmountWarning = Visibility.Collapsed;
-					Model.IsValidParameters = false;
+					((CashPayment)Model).IsValidParameters = false;
 				}
 				else if (value == "." || value.ConvertDouble() == 0)
 				{
 					uiEnterAmount = value;
 					BalanceCalculation(0);
-					Model.IsValidParameters = false;
+					((CashPayment)Model).IsValidParameters = false;
 				}
 				else if (!value.Contains("-") && value.Count(x => x == '.') <= 1 && value.First() != '.' && StringHelper.CheckDigits(value))
 				{
 					StillRemainingVisibility = Visibility.Visible;
 					uiEnterAmount = value;
-					Model.IsValidParameters = true;
+					((CashPayment)Model).IsValidParameters = true;
 					double paymentAmount = DoubleHelper.ConvertDouble(value);
 					var remainingAmount = (Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid).RoundedDouble();
 
@@ -365,7 +365,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					if (remainingAmount <= 0 && paymentAmount > 0)
 					{
 						ShowExcessAmountWarning = Visibility.Visible;
-						Model.IsValidParameters = false;
+						((CashPayment)Model).IsValidParameters = false;
 					}
 					else if (paymentAmount > 0)
 					{
@@ -460,7 +460,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 						ShowLessAmountWarning = Visibility.Visible;
 					}
 
-					Model.IsValidParameters = false;
+					((CashPayment)Model).IsValidParameters = false;
 				}
 				UIBalanceText = Resources.PaymentsExtension_Still_Remaining;
 				BalanceVerifier = true;

@@ -5,7 +5,6 @@ using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.DataAccess.DBAccess.BackOffice.DataAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Core.Exceptions;

@@ -9,7 +9,6 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.WPF.Shared.CommandBase;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
 

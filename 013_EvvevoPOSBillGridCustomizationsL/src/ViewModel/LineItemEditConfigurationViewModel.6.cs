@@ -445,7 +445,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         private double GetMaxDiscountPercentage()
         {
             double result = 100d;
-            double userRestictionMaxDiscount = Model.CartType == CartType.Order ? AppSettings.WebReporter.GetUserDoubleValues(result, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(result, "MAXDISC");
+            double userRestictionMaxDiscount = Model.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(result, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(result, "MAXDISC");
             if (userRestictionMaxDiscount < (Model.Product as Product).MaxItemDiscountPercentage)
             {
                 result = userRestictionMaxDiscount;

@@ -1,18 +1,13 @@
 using Evvevo.POS.BillGridCustomizations.LineItemEdit.Model;
-using Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.UI.Controls;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Tax;
-using Evvevo.POS.CoreHelper.DataBase.DBService;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.Converter;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
-using Evvevo.POS.WPF.Shared.Helper;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections;
@@ -469,7 +464,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         private double GetMaxDiscountPercentageForVolumeDiscount()
         {
             double maxDiscountPercentage = 100;
-            double billMaxLimit = Model.CartType == CartType.VisualOrder ? AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "MAXDISC");
+            double billMaxLimit = Model.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "MAXDISC");
             if (billMaxLimit < (Model.Product as Product).MaxItemDiscountPercentage)
             {
                 maxDiscountPercentage = billMaxLimit;

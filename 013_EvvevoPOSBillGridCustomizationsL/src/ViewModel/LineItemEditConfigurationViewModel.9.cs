@@ -12,7 +12,6 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Platform.SyncEngine.Models;
 
 namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 {
@@ -190,7 +189,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         private double GetMaxSpecialOfferDiscountPercentage()
         {
             var maxDiscountPercentage = 100.0;
-            var userMaxDisc = Model.CartType == CartType.Order ?
+            var userMaxDisc = Model.CartType == CartType.SalesOrder ?
                     AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "ORDER_MAXDISC") :
                     AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "MAXDISC");
             if (userMaxDisc < (Model.Product as Product).MaxItemDiscountPercentage)

@@ -1,26 +1,22 @@
 namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 {
     using Evvevo.POS.BillGridCustomizations.LineItemEdit.Model;
-    using Evvevo.POS.Core.Domain.DiseaseBillContext;
     using Evvevo.POS.Core.Extension;
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.WPF.Shared;
     using Evvevo.POS.WPF.Shared.ExtensionHelper;
     using Evvevo.POS.WPF.Shared.Helpers;
-    using Evvevo.POS.WPF.Shared.View;
     using System.Collections;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Windows;
     using System.Windows.Input;
     using System.Windows.Threading;
-    using Views;
     using Evvevo.POS.Core;
     using System.Windows.Controls;
     using Evvevo.POS.CoreHelper.DataBase;
     using Evvevo.POS.CoreHelper;
-    using Evvevo.POS.CoreHelper.Log;
     using Evvevo.POS.DomainHelper;
     using Evvevo.POS.DataAccess;
     using Evvevo.POS.WPF.Shared.ViewModel;

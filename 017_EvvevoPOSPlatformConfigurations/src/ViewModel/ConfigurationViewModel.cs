@@ -9,7 +9,7 @@ using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.LicenseHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.AppSettings;
+using static Evvevo.POS.Core.Settings.AppSettings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;

@@ -3,7 +3,7 @@ using Evvevo.POS.Core.Domain.BusinessEntities;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Enum;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
 using System.Globalization;

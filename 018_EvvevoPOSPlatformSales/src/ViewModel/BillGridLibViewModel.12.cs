@@ -23,7 +23,7 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.Platform.Sales.ViewModels;
 using Evvevo.POS.Core.Common.Factory;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.Core.Domain.Models.WeighingScaleAttribute;
 using Evvevo.POS.Core.DI.Container;
 using Evvevo.POS.Core.DI;

@@ -8,14 +8,8 @@ using System.Linq;
 using Evvevo.POS.BillGridCustomizations.MSplOffer.Model;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.Models;
-using Evvevo.POS.Core.Props;
-using Evvevo.POS.CoreHelper.DataBase.Entity;
-using Evvevo.POS.Core.Events;
 using DiscountMode = Evvevo.POS.Core.Domain.Models.DiscountMode;
 using CartType = Evvevo.POS.Core.Domain.Models.CartType;
-using Evvevo.POS.Core.Events.Models;
-using Evvevo.POS.CoreHelper.Infrastructure;
 
 namespace Evvevo.POS.BillGridCustomizations.MSplOffer.WPF.ViewModel
 {
@@ -268,7 +262,7 @@ namespace Evvevo.POS.BillGridCustomizations.MSplOffer.WPF.ViewModel
         {
             double maxDiscountPercentage = 100;
 
-            double maxAmount = Model.CartType == CartType.Order ? AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "MAXDISC");
+            double maxAmount = Model.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxDiscountPercentage, "MAXDISC");
             if (maxAmount < (Model.Product as Product).MaxItemDiscountPercentage)
             {
                 maxDiscountPercentage = maxAmount;

@@ -1,7 +1,7 @@
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;

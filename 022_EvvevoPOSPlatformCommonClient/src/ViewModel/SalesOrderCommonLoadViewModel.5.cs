@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.CommonClient.ViewModels.Contracts;

@@ -13,7 +13,7 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.BusinessEngine.Models;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Domain.Models.SaleReturn;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

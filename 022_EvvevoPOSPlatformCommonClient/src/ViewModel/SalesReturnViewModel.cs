@@ -19,7 +19,7 @@ using Evvevo.POS.BusinessAccess;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using System.Dynamic;
 using Evvevo.POS.Core.Helpers;
 using System.Windows;

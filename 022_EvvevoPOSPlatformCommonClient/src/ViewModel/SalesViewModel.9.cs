@@ -16,7 +16,7 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Printer;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.AppSettings;
+using static Evvevo.POS.Core.Settings.AppSettings;
 using Evvevo.POS.Core.Trainingmode;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings.ApplicationTypes;

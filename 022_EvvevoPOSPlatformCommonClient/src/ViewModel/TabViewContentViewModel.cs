@@ -16,7 +16,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Runtime.Builder;
 using Evvevo.POS.Platform.SyncEngine;
 using Evvevo.POS.DomainHelper.Model.Common;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Listener;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.InsuranceClaim.Model;

@@ -1,7 +1,7 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper.VerticalSales;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;

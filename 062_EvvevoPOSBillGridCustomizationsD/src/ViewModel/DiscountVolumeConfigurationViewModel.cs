@@ -44,15 +44,15 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
             : base(model)
         {
             DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 2;
-            BillDiscountMode = DiscountMode.Amt;
+            BillDiscountMode = DiscountMode.Amount;
             // Starts the text box from the discount already stored on the product, so reopening
             // the editor shows the current value.
             uiDiscount = ((DiscountVolumeCustomization)base.Model).Product is Product product?DoubleHelper.RoundedString(product.ItemDiscountAmountPerLitre):null;
             dafaultValue = (((DiscountVolumeCustomization)base.Model).Product as Product).ItemDiscountAmountPerLitre;
             // Only the mode set to true applies its symbol, so IsPercentage is set false first and
             // IsAmount true last; reversing this would leave the symbol unset.
-            IsPercentage = BillDiscountMode == DiscountMode.Per;
-            IsAmount = BillDiscountMode == DiscountMode.Amt;
+            IsPercentage = BillDiscountMode == DiscountMode.Percentage;
+            IsAmount = BillDiscountMode == DiscountMode.Amount;
             // AllowedItemDiscountMode 0 allows both modes, 1 only percentage, 2 only amount.
             ShowPercentageOption = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 1 || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 0;
             ShowAmountOption = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 2 || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 0;
@@ -123,7 +123,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
                 isPercentage = value;
                 if (value == true)
                 {
-                    BillDiscountMode = DiscountMode.Per;
+                    BillDiscountMode = DiscountMode.Percentage;
                     BillDiscountModeContent = "%";
                 }
                 OnPropertyChanged("IsPercentage");
@@ -150,7 +150,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
                 isAmount = value;
                 if (value == true)
                 {
-                    BillDiscountMode = DiscountMode.Amt;
+                    BillDiscountMode = DiscountMode.Amount;
                     BillDiscountModeContent = ConfigFileResolver.ConfigInfo.Currency;
                 }
                 OnPropertyChanged("IsAmount");
@@ -241,7 +241,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
         private double GetMaxDiscountPercentage()
         {
            double maxDiscount = 100.00;
-           double userConfigDiscValue=base.Model.CartType == CartType.ORDER ? AppSettings.WebReporter.GetUserDoubleValues(100.00, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(100.00, "MAXDISC");
+           double userConfigDiscValue=base.Model.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(100.00, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(100.00, "MAXDISC");
             if (userConfigDiscValue < (((DiscountVolumeCustomization)base.Model).Product as Product).MaxItemDiscountPercentage)
                 maxDiscount = userConfigDiscValue;
             else

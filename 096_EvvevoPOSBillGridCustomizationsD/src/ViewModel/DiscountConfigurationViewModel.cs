@@ -281,7 +281,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
         {
             double maxpercentValue = 100;
             // Orders use ORDER_MAXDISC and other carts use MAXDISC.
-            double ItemMaxdiscount = Model.CartType == Core.Domain.Models.CartType.Order ? AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "MAXDISC");
+            double ItemMaxdiscount = Model.CartType == Core.Domain.Models.CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "MAXDISC");
             if (ItemMaxdiscount < ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).MaxItemDiscountPercentage)
                 maxpercentValue = ItemMaxdiscount;
             else

@@ -1,7 +1,7 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Settings.AppSettings;
+using static Evvevo.POS.Core.Settings.AppSettings;
 using Evvevo.POS.Core.Settings.SettingsHelper;
 using Evvevo.POS.Platform.Configurations.View;
 using Evvevo.POS.Platform.Configurations.ViewModel;

@@ -6,7 +6,6 @@ using Evvevo.POS.BillGridCustomizations.Qty.Model;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Service.ReferenceService;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;

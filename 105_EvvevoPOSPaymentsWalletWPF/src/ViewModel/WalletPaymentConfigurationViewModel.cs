@@ -37,7 +37,7 @@ namespace Evvevo.POS.Payments.Wallet.WPF.ViewModel
             else
             {
                 uiEnterAmount = string.Empty;
-                Model.IsValidParameters = false;
+                ((WalletPayment)Model).IsValidParameters = false;
             }
             UITotal = Model.PaymentWrapper.Amount;
             AlreadyPaid = Model.PaymentWrapper.AlreadyPaid;
@@ -123,17 +123,17 @@ namespace Evvevo.POS.Payments.Wallet.WPF.ViewModel
                     // Clearing the field resets the balance as if nothing were entered, so the
                     // full due amount shows as still remaining.
                     BalanceCalculation(0);
-                    Model.IsValidParameters = false;
+                    ((WalletPayment)Model).IsValidParameters = false;
                 }
                 else if (value == "." || DoubleHelper.ConvertDouble(value) == 0)
                 {
                     uiEnterAmount = value;
-                    Model.IsValidParameters = false;
+                    ((WalletPayment)Model).IsValidParameters = false;
                 }
                 else if (!value.Contains('-') && value.Count(x => x == '.') <= 1 && value.First() != '.' && value.CheckDigits(false, 0) && EnteredAmountValidations(value))
                 {
                     uiEnterAmount = value;
-                    Model.IsValidParameters = true;
+                    ((WalletPayment)Model).IsValidParameters = true;
                     double enterValue = DoubleHelper.ConvertDouble(value);
                     if (enterValue > 0)
                     {
@@ -197,7 +197,7 @@ namespace Evvevo.POS.Payments.Wallet.WPF.ViewModel
                 // normal tender may stay partial.
                 if (base.Model.IsExpressTender == true)
                 {
-                    Model.IsValidParameters = false;
+                    ((WalletPayment)Model).IsValidParameters = false;
                 }
                 UIBalanceText = Resources.PaymentsExtension_Still_Remaining;
                 BalanceVerifier = true;

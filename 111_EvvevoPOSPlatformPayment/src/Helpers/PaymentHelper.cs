@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Payment.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;

@@ -14,7 +14,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
     using Evvevo.POS.Core.LibraryHelper;
     using Evvevo.POS.Core.Properties;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+    using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
     using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
     using Evvevo.POS.Platform.Payment.BusinessAccess;
     using Evvevo.POS.Platform.Payment.View;

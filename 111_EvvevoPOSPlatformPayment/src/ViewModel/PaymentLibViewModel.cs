@@ -20,10 +20,9 @@ using System.Windows.Input;
 using static Evvevo.POS.Core.LibraryHelper.ClientLibHelper;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.DataAccess.Repositories;
-using Evvevo.POS.Core.Settings.AppSettings.BackOffice.Store;
 using Evvevo.POS.Core.Helpers.EncryptionDecryptionHelper;
 using Evvevo.POS.Core.General;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
 {

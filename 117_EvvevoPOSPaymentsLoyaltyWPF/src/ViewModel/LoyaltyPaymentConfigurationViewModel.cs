@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Evvevo.POS.Core.ExceptionHandler;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;

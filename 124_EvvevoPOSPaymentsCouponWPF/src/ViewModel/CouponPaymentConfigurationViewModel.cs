@@ -76,13 +76,13 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             UITotal = Model.PaymentWrapper.Amount;          
             AlreadyPaid = Model.PaymentWrapper.AlreadyPaid;
 
-            if (model.PaymentWrapper != null && model.PaymentWrapper.Payments != null && model.PaymentWrapper.Payments is IEnumerable<Payment> pays)
+            if (model.PaymentWrapper != null && (object)model.PaymentWrapper.Payments != null && model.PaymentWrapper.Payments is IEnumerable<Payment> pays)
             {
                 // Only payment types of type "COUPON", compared case-insensitively, are offered.
                 Payments = pays.Where(i=>i.Type.Equals("COUPON", StringComparison.OrdinalIgnoreCase)).ToList();
             }
 
-            if (model.PaymentWrapper.CouponMasters != null && model.PaymentWrapper.CouponMasters is List<CouponMaster> denominations)
+            if ((object)model.PaymentWrapper.CouponMasters != null && model.PaymentWrapper.CouponMasters is List<CouponMaster> denominations)
             {
                 CouponMasters = denominations;
             }
@@ -94,7 +94,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             {
                 SelectedCouponMaster = CouponMasters?.FirstOrDefault();
             }
-            else if (model.PaymentWrapper.SelectedCouponMaster != null && model.PaymentWrapper.SelectedCouponMaster is CouponMaster selectedCouponMasters)
+            else if ((object)model.PaymentWrapper.SelectedCouponMaster != null && model.PaymentWrapper.SelectedCouponMaster is CouponMaster selectedCouponMasters)
             {
                 SelectedCouponMaster = selectedCouponMasters;
             }
@@ -104,7 +104,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             {
                 SelectedPayment = this.Payments?.FirstOrDefault();
             }
-            else if(model.PaymentWrapper.SelectedPayment != null && model.PaymentWrapper.SelectedPayment is Payment selectedPayments)
+            else if((object)model.PaymentWrapper.SelectedPayment != null && model.PaymentWrapper.SelectedPayment is Payment selectedPayments)
             {
                 SelectedPayment = selectedPayments;
             }

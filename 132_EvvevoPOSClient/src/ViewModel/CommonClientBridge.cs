@@ -16,7 +16,7 @@ using Evvevo.POS.Core.Logic.CommonLogic;
 using Evvevo.POS.Core.Logic.Sales;
 using Evvevo.POS.Core.SalesCart.Helper;
 using Evvevo.POS.Core.Session;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Platform.SalesRetail.Helper;

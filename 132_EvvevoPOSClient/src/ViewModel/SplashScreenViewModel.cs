@@ -12,7 +12,7 @@ using Evvevo.POS.Core.Common.SillShortCode.MigrationTool;
 using Evvevo.POS.Core.Logic;
 using Evvevo.POS.Core.Session;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.Core.Settings.URLManager;
 using Evvevo.POS.Core;
 using Evvevo.POS.Client.Settings;

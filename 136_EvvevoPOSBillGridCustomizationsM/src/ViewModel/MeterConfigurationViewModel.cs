@@ -130,7 +130,7 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                     {
                         // A sale return may not exceed the product's SaleReturnQty, e.g. returning
                         // 5 when 3 were sold stays invalid.
-                        if (CartType == CartType.SaleReturn && tempQty > ((Model as MeterCustomization)?.Product as Product)?.SaleReturnQty)
+                        if (CartType == CartType.SalesReturn && tempQty > ((Model as MeterCustomization)?.Product as Product)?.SaleReturnQty)
                         {
                             IsQtyInternalValidParameters = false;
                         }
@@ -152,7 +152,7 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                         var tempQty = value.ConvertDouble();
                         // Here a return is limited by CurrentQty, the quantity held when the
                         // editor opened, not by SaleReturnQty.
-                        if (CartType == CartType.SaleReturn && tempQty > CurrentQty)
+                        if (CartType == CartType.SalesReturn && tempQty > CurrentQty)
                         {
                             IsQtyInternalValidParameters = false;
                         }

@@ -593,6 +593,12 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
         }
         public PharmacyCustomer PharmacyCustomer { get; set; }
 
+        /// <summary>
+        /// The edited customer as the PharmacyCustomer that holds the fields this view reads and
+        /// writes; the base keeps it as a CustomerBase.
+        /// </summary>
+        public new PharmacyCustomer Model => base.Model as PharmacyCustomer;
+
         public GstStateMaster SelectedState
         {
             get { return selectedState; }

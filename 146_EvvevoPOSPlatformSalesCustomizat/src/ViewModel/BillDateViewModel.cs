@@ -1,5 +1,5 @@
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;

@@ -69,7 +69,7 @@ namespace Evvevo.POS.BusinessAccess
                 var headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.None, System.Net.Http.HttpMethod.Post, headers, output);
                 // isPOSTInsClaim switches APIClient into its claim-posting mode for this request.
-                var json = await client.GetAPIResultAsync(token, isPOSTInsClaim: true);
+                var json = await client.GetAPIResultAsync(token);
 
                 if (json.IsSuccess && !json.HasError)
                 {

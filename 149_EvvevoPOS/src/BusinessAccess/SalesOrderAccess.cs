@@ -14,8 +14,6 @@ using Newtonsoft.Json;
 using System.Reflection;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.CoreHelper.DataBase.Repository;
-using Evvevo.POS.CoreHelper.Helpers;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Core.Common;
 using SQLite;

@@ -1,3 +1,4 @@
+using Evvevo.POS.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -838,7 +839,7 @@ namespace Evvevo.POS.BusinessAccess
                 string postJson = Newtonsoft.Json.JsonConvert.SerializeObject(sale, serializerSettings);
                 List<SalesOrderCommon> collection = new List<SalesOrderCommon>{jsonResult};
                 // The server expects the order inside a wrapper holding a one-item list.
-                DataWrapper<List<SalesOrderCommon>> collectionWrapper = new DataWrapper<List<SalesOrderCommon>>(collection);
+                CollectionWrapper<List<SalesOrderCommon>> collectionWrapper = new CollectionWrapper<List<SalesOrderCommon>>(collection);
                 string output = Newtonsoft.Json.JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented, serializerSettings);
                 APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Put, headers, output);
                 APIResult result = await client.GetAPIResultAsync(token);
@@ -851,7 +852,7 @@ namespace Evvevo.POS.BusinessAccess
             {
                 // Exceptions here are tagged OrderPushFailed, so callers can tell a failed send
                 // apart from other errors.
-                InternalException internalException = ExceptionHandler.Exception(ex, errorCode: ErrorCode.OrderPushFailed);
+                InternalException internalException = ExceptionHandler.Exception(ex, exceptionErrorCode: ErrorCode.OrderPushFailed);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -1,3 +1,4 @@
+using Evvevo.POS.DataAccess;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Evvevo.POS.Core.Common;
@@ -78,7 +79,7 @@ namespace Evvevo.POS.BusinessAccess
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
                 // With processEmptyResult set, an empty response body still goes down the success
                 // path instead of being treated as an error.
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
@@ -141,7 +142,7 @@ namespace Evvevo.POS.BusinessAccess
 
                 Dictionary<string, string> headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
@@ -192,7 +193,7 @@ namespace Evvevo.POS.BusinessAccess
 
                 Dictionary<string, string> headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
@@ -237,7 +238,7 @@ namespace Evvevo.POS.BusinessAccess
 
                 Dictionary<string, string> headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
@@ -283,7 +284,7 @@ namespace Evvevo.POS.BusinessAccess
                 // before serializing.
                 List<SaleReturn> salesReturn = new List<SaleReturn> { sale };
 
-                var returnString = new ObjectArrayString<List<SaleReturn>>(salesReturn);
+                var returnString = new CollectionWrapper<List<SaleReturn>>(salesReturn);
                 PropertyRenameAndIgnoreSerializerContractResolver jsonResolver = new PropertyRenameAndIgnoreSerializerContractResolver();
                 // taxGroupPk is sent only for app types that have IsExemptedItemRemarkInSalesPOST
                 // set.
@@ -318,7 +319,7 @@ namespace Evvevo.POS.BusinessAccess
                 headers.Add("PRODUCT-CODE", ConfigFileResolver.ConfigInfo.ProductCode);
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Post, headers, jsonData);
 
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (result.IsSuccess && !result.HasError)
                 {
                     ResultRoot resultRoot = JsonConvert.DeserializeObject<ResultRoot>(result.JSONString);
@@ -424,7 +425,7 @@ namespace Evvevo.POS.BusinessAccess
 
                 Dictionary<string, string> headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
@@ -471,7 +472,7 @@ namespace Evvevo.POS.BusinessAccess
 
                 Dictionary<string, string> headers = authTokenResult.Result;
                 APIClient client = new APIClient(host, AuthenticationType.TokenBased, HttpMethod.Get, headers);
-                var result = await client.GetAPIResultAsync(token, processEmptyResult: true);
+                var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);

@@ -1,3 +1,4 @@
+using Evvevo.POS.DataAccess;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
@@ -34,7 +35,7 @@ namespace Evvevo.POS.BusinessAccess
             OperationResult<bool> result = new OperationResult<bool>();
             try
             {
-                ItemsContainer<StockTransfer> child = new ItemsContainer<StockTransfer>(stockTransfer);
+                CollectionWrapper<StockTransfer> child = new CollectionWrapper<StockTransfer>(stockTransfer);
 
                 string strJson = JsonConvert.SerializeObject(child, Newtonsoft.Json.Formatting.Indented);
                 string url = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterAPILink, "stockTransfer");

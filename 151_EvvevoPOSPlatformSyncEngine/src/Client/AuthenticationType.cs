@@ -1,7 +1,8 @@
 namespace Evvevo.POS.Platform.SyncEngine.Client
 {
     /// <summary>
-    /// Authentication type
+    /// Authentication type the caller names for a request; APIClient keeps it with the request and
+    /// sends the headers it is given in every case.
     /// </summary>
     public enum AuthenticationType
     {
@@ -10,5 +11,25 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
         OAuth1,
         Oauth2,
         Key,
+        Online,
+        APIToken,
+        TokenBased,
+        NoAuth,
+        CustomToken,
+        Token,
+        OAuth,
+        DataBaseOverrideLoginPassCode,
+        PlainText,
+        HTTPHeaders,
+        Default,
+        Dapper,
+        BasicAuthentication,
+        AuthenticationToken,
+        DataBaseToken,
+        BaseAppKey,
+        APIManager,
+        PublicKey,
+        POSToken,
+        KeyGenerator,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Collections.Async;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -106,7 +105,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
 
                 foreach (var batch in batches)
                 {
-                    await batch.ParallelForEachAsync(async product =>
+                    await Parallel.ForEachAsync(batch, new ParallelOptions { MaxDegreeOfParallelism = 20 }, async (product, ct) =>
                     {
                         // Each product gets its own bag, so SaveImage is called once per image
                         // rather than once per batch.
@@ -114,7 +113,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         var productTask = await StoreBitMapImage(product);
                         taskProductList.Add(productTask);
                         await SaveImage(taskProductList);
-                    }, 20);
+                    });
                     // The one-minute pause also runs after the last batch, so the method never
                     // finishes before that final wait.
                     await Task.Delay(delayBetweenBatches);

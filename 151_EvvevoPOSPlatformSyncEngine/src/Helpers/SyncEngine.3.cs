@@ -1,12 +1,8 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.DataAccess;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.ApiResources;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Settings;
-using Evvevo.POS.Platform.ApiConnector.Api;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using SQLite;
@@ -25,8 +21,6 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
 {
     public partial class SyncEngine
     {
-        public SQLiteConnection SQLiteConnection { get; set; }
-
         /// <summary>
         /// Runs before the downloaded page is saved; for each record already stored locally it
         /// clears that record's child rows, so the save that follows cannot leave children the
@@ -172,105 +166,9 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
 
 
 
-        #region FullSync
-
-        private async Task<bool> FullSync(CancellationToken token)
-        {
-
-            try
-            {
-
-                Stopwatch stopwatch = Stopwatch.StartNew();
-                foreach (var item in ConfigInfo.LoadedTables.GetFilteredTables(SyncMode.FULL))
-                {
-                    // The check ignores case but the replace below matches "{syncTS}" exactly, so
-                    // a placeholder written in another case passes the check and is left in the
-                    // query. Only the InvoicePrint query gets a timestamp during a full sync.
-                    if (item.FullSyncQuery.ToLower().Contains("{syncts}")
-                       && item.ClassName.Equals("InvoicePrint"))
-                    {
-                        item.FullSyncQuery = item.FullSyncQuery.Replace("{syncTS}", SyncHelper.GetTableSyncTS(item.Table));
-                        Log.Debug(item.FullSyncQuery, System.Reflection.MethodBase.GetCurrentMethod());
-                    }
-                }
-                await SyncModifiedTables(ConfigInfo.LoadedTables.GetFilteredTables(SyncMode.FULL), token);
-
-
-                stopwatch.Stop();
-                // The elapsed value is in milliseconds, whatever the log text says.
-                Log.Info(string.Concat("FullSync has completed in ", stopwatch.ElapsedMilliseconds, " Microsecond"));
-                return true;
-
-            }
-            catch (Exception ex)
-            {
-
-                // Rethrowing this way resets the stack trace to this method.
-                throw ex;
-            }
-
-        }
-
-        #endregion
-
-        #region Incremental Sync
-
-        private async Task<OperationResult<bool>> IncrementalSync(List<ApiResource> apiResources, List<AccountsApiResource> accountApiResources, CancellationToken token, bool isAutoSync = false, bool isManualNot = false)
-        {
-            OperationResult<bool> result;
-            // A cancelled token returns an error result before any table is read or deleted.
-            if (token.IsCancellationRequested)
-            {
-                result = new OperationResult<bool>(Status.ERROR, MessageEnum.IncrementalSyncTaskCancel);
-            }
-            else
-            {
-                Stopwatch stopwatch = Stopwatch.StartNew();
-
-                // Only an automatic sync that is not a manual one reloads the table list from the
-                // modified-table data; any other call uses the tables already loaded.
-                if (isAutoSync && isManualNot == false)
-                {
-                    LoadTablesFromModifiedTables();
-                }
-
-                //Read Sync Tables
-                var readTablesResult = await SyncModifiedTables(ConfigInfo.LoadedTables.GetFilteredTables(SyncMode.INC), token, true);
-
-                //Delete Tables
-                var deleteTalesResult = await DeleteTables(token);
-
-                stopwatch.Stop();
-                Log.Info(string.Concat("Incremetal Sync has completed in ", stopwatch.ElapsedMilliseconds.ConvertMillisecondsToSeconds()));
-                // The initial sync flag and history entry are written for manual runs whatever the
-                // read and delete results were, so a failed sync still logs as SUCCESS here.
-                if (!isAutoSync || isManualNot == true)
-                {
-                    AppSettings.IsInitialSyncCompleted = true;
-                    SyncHelper.SaveSyncLogEntryHistory(SyncMode.INC, DateTime.Now + ": SUCCESS");
-                }
-
-                if (readTablesResult && deleteTalesResult)
-                {
-                    result = new OperationResult<bool>(Status.SUCCESS, MessageEnum.IncrementalSyncCompleted, true);
-                }
-                else
-                {
-                    result = new OperationResult<bool>(Status.ERROR, MessageEnum.IncrementalSyncFailed);
-                }
-            }
-            return result;
-        }
-
-        #endregion
-
         public virtual async Task GetAddonLicenseDetails(CancellationToken token)
         {
-            await Task.Run(() => GetAddOnLicenseDetailsSync(token));
-        }
-        public virtual async Task GetEFTAddonLicenseDetails(CancellationToken token)
-        {
-            await Task.Run(() => GetEFTAddonLicenseDetailsSync(token));
+            await Task.Run(() => GetDOAddonLicenseDetails(token));
         }
 
         /// <summary>

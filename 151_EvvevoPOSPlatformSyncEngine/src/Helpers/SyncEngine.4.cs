@@ -1,14 +1,9 @@
 using System.Threading;
-using Evvevo.POS.Core.Common.ProductVerticals;
-using Evvevo.POS.Core.Common.ProductVerticalVariable;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Generate;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.Platform.SyncEngine.ExtendedModels;
 using Newtonsoft.Json;
-using Process = Evvevo.POS.Core.Common.Process;
 
 namespace Evvevo.POS.Platform.SyncEngine.Helpers
 {
@@ -23,11 +18,9 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
     using System.Net.Http;
     using System.Reflection;
     using System.Threading.Tasks;
-    using Common;
+    using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.WPF.Shared.Common;
-    using PCL.SyncConfiguration;
     using SQLite;
     using SQLiteNetExtensions.Extensions;
 
@@ -45,7 +38,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             // Any session with the open status counts here. The reset only runs while a session is
             // open.
             var openSession = this.SQLiteConnection.GetAllWithChildren<Session>(null, false)
-                .Where(i => i.Status == Session.OPEN_STATUS)?.FirstOrDefault();
+                .Where(i => i.Status == POSConstants.Open)?.FirstOrDefault();
 
             // Only if there is a change in financial year AND if there are existing bills AND if there is an open session, we need to reset the sequence
             if (!string.IsNullOrEmpty(this.YearEndDateBeforeSync) && !string.IsNullOrEmpty(endDateAfterSync) &&

@@ -1,26 +1,18 @@
-using BridgeConnector.Connector.SyncEngine;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Data;
-using Evvevo.POS.Core.Enum;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Helpers.Logger;
-using Evvevo.POS.Core.Helpers.Notification;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.HelperModels.SyncEngine;
-using Evvevo.POS.Helpers;
 using Newtonsoft.Json;
 using RestSharp;
-using SyncLib.Helpers;
+using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Evvevo.POS.Helpers.AppSettingDetailsFetcher;
 using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
 
 namespace Evvevo.POS.Platform.SyncEngine.Helpers
@@ -121,11 +113,11 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         var syncVariables = await GetFullSyncVariables(false);
                         isSuccessSync = await SyncTable(table, syncVariables, string.Empty, false, token, false);
                     }
-                    var apiResourcesOld = apiResourcesVariableOld?.FirstOrDefault(p => p.TableName == table.ClassName);
-                    var apiResourcesNew = APIResources?.ApiResources?.FirstOrDefault(p => p.TableName == table.ClassName);
+                    var apiResourcesOld = apiResourcesVariableOld?.FirstOrDefault(p => p.ResourceName == table.ClassName);
+                    var apiResourcesNew = APIResources?.ApiResources?.FirstOrDefault(p => p.ResourceName == table.ClassName);
 
-                    var accountsApiResourcesOld = accountApiResourcesVariableOld?.FirstOrDefault(p => p.TableName == table.ClassName);
-                    var accountsApiResourcesNew = AccountAPIResource?.ApiResources?.FirstOrDefault(p => p.TableName == table.ClassName);
+                    var accountsApiResourcesOld = accountApiResourcesVariableOld?.FirstOrDefault(p => p.ResourceName == table.ClassName);
+                    var accountsApiResourcesNew = AccountAPIResource?.ApiResources?.FirstOrDefault(p => p.ResourceName == table.ClassName);
 
                     // When a different user has logged in, user-specific menus and settings are
                     // always fetched in full, whatever the stamps say.
@@ -271,7 +263,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             {
                 // Image download runs unawaited in the background, so the sync completes without
                 // waiting for it and its failures are not observed here.
-                _ = System.Threading.Tasks.Task.Run(async () => await ImageDownloader(false));
+                _ = System.Threading.Tasks.Task.Run(async () => await StoreProductImages(false, UpdatedProductIds, this, token));
             }
             if (UpdatedIds != null
                 && UpdatedIds.Any())

@@ -1,20 +1,10 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.DBContext;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Extensions;
-using Evvevo.POS.Core.Identifiers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.ExtensionModels;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.VariableHelpers;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.Platform.SyncEngine.Config;
-using Evvevo.POS.Platform.SyncEngine.CRMData;
-using Evvevo.POS.Platform.SyncEngine.Exports;
-using Evvevo.POS.Platform.SyncEngine.Imports;
-using Evvevo.POS.Platform.SyncEngine.Types;
 using Evvevo.POS.WPF.Shared;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -68,7 +58,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             // Any value other than the register type, including 0 from a missing row, takes the
             // user branch. GenearteDefaultFavItem reads the same value, setting UserId when it is
             // 0 and RegisterId when it is 1.
-            if (defaultValue == (int)ShortcutEntryType.REGISTER)
+            if (defaultValue == 1)
             {
                 // The query keys slots on register and location and asks for up to 1000 records in
                 // one page.
@@ -89,7 +79,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             {
                 Dictionary<string, string> headers = authTokenResult.Result;
                 var client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
-                apiResult = await client.GetAPIResultAsync(token: token, timer: timer, skipLogs: false, skipSentry: false);
+                apiResult = await client.GetAPIResultAsync(token, timer);
 
                 if (apiResult.IsSuccess)
                 {
@@ -231,7 +221,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                     var postJson = JsonConvert.SerializeObject(collectionWrapper, settings);
 
                     var client = new APIClient(host, AuthenticationType.None, HttpMethod.Post, headers, postJson);
-                    var json = await client.GetAPIResultAsync(token: token, timer: timer, skipLogs: false, skipSentry: false);
+                    var json = await client.GetAPIResultAsync(token, timer);
                     if (json.IsSuccess)
                     {
                         return true;
@@ -276,7 +266,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 {
                     var verticalId = this.SQLiteConnection.Table<Organization>()
                           .FirstOrDefault()?.VerticalId ?? 0;
-                    AppSettings.WebReporter.CurrentVertical = (await this.SyncEngineLibraryInstance.SyncEngineDataRepo.CreateVerticalObject(verticalId))?.Result;
+                    AppSettings.WebReporter.CurrentVertical = (await this.SyncEngineLibraryInstance.SyncEngineDataRepo.CreateVerticalObject(verticalId, token))?.Result;
                 }
                 else
                 {
@@ -297,7 +287,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                             // matches what the vertical was built from.
                             await this.UpdateRealmTable(orgApiData, jsonResult, false, token, true, false);
                             var verticalId = jsonResult?.Organization?.FirstOrDefault()?.VerticalId ?? 0;
-                            AppSettings.WebReporter.CurrentVertical = (await this.SyncEngineLibraryInstance.SyncEngineDataRepo.CreateVerticalObject(verticalId))?.Result;
+                            AppSettings.WebReporter.CurrentVertical = (await this.SyncEngineLibraryInstance.SyncEngineDataRepo.CreateVerticalObject(verticalId, token))?.Result;
 
                         }
                     }

@@ -2,7 +2,6 @@ using SQLite;
 using SQLiteNetExtensions.Extensions;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Services;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -22,7 +21,6 @@ using System.Linq;
 using Evvevo.POS.Core.Domain.Models;
 using System.IO;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.ConfigModel;
 using Newtonsoft.Json;
 using static Evvevo.POS.Platform.SyncEngine.Client.AuthHeaders;
 
@@ -89,7 +87,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             meta = AppSettings.WebReporter.AppType.FilterSyncMeta(meta) as SyncMeta;
             meta = AppSettings.WebReporter.CurrentBaseProduct.FilterSyncMeta(meta) as SyncMeta;
             SyncMeta = meta;
-            await AssignVerticalElements(token, isCallAfterSync);
+            await CreateVerticalObject(isCallAfterSync, token);
             AppSettings.WebReporter.CurrentVertical?.SyncMetaCustomization(SyncMeta);
             // Master table migration runs last, on the final filtered meta.
             await SyncEngineMasterTableBridge.MasterTableMigration();
@@ -118,7 +116,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 // sync next time.
                 if (ConfigFileResolver.ConfigInfo.FullSync)
                 {
-                    result = await FullSync(token);
+                    result = await SyncAllTablesAsync(token);
                     if (result)
                     {
                         ConfigFileResolver.ConfigInfo.FullSync = false;
@@ -134,7 +132,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 }
                 else if (!isInitailFullSync)
                 {
-                    var incSyncResult = await IncrementalSync(apiResources, accountApiResources, token, isAutoSync, isNotManual);
+                    var incSyncResult = await FetchData(token, apiResources, accountApiResources, isAutoSync, isNotManual);
                     result = incSyncResult.Result;
                     operationResult.InternalException = incSyncResult.InternalException;
                     if (AppSettings.WebReporter.AppType.IsReserverStock && AppSettings.WebReporter.IsLiveStockEnabled)
@@ -160,8 +158,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, ExceptionModule.LocalSync,
-                              ExceptionType.Runtime, ExceptionLevel.Level3, false, defaultExceptionCode: ErrorCode.SyncFailed);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.SyncFailed,
+                              ErrorCode.SyncFailed, ExceptionType.Runtime, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 operationResult.Result = false;
@@ -312,7 +310,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
         /// <summary>
         /// Updates the realm table.
         /// </summary>
-        public async Task UpdateRealmTable(TablesSync table, string value, bool isDrop, CancellationToken token, bool incrementalSync, bool liveDirectFetch = false)
+        public async Task UpdateRealmTable(TablesSync table, string value, bool isDrop, CancellationToken token, bool incrementalSync = false, bool liveDirectFetch = false)
         {
             try
             {
@@ -328,14 +326,14 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ExceptionModule.LocalDBAccess, ExceptionType.Runtime, ExceptionLevel.Level3, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException, ErrorCode.DataBaseError, ExceptionType.Runtime, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 // The inner exception is rethrown so callers see the original failure, not the
                 // wrapper.
                 throw internalException.InnerException;
             }
         }
-        public async Task UpdateRealmTable(TablesSync table, ResultType jsonResult, bool isDrop, CancellationToken token, bool incrementalSync, bool liveDirectFetch = false)
+        public async Task UpdateRealmTable(TablesSync table, ResultType jsonResult, bool isDrop, CancellationToken token, bool incrementalSync = false, bool liveDirectFetch = false)
         {
             try
             {
@@ -493,7 +491,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ExceptionModule.LocalDBAccess, ExceptionType.Runtime, ExceptionLevel.Level3, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException, ErrorCode.DataBaseError, ExceptionType.Runtime, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -571,8 +569,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ExceptionModule.LocalDBAccess,
-                              ExceptionType.Runtime, ExceptionLevel.Level3, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException,
+                              ErrorCode.DataBaseError, ExceptionType.Runtime, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return apiResources;
             }

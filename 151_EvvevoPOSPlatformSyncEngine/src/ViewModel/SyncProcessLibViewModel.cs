@@ -68,7 +68,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
         {
             try
             {
-                if (SyncEngineToClientBridge.SyncExitValidation(isNotManual: isNotManual, isCheckFileWrittenInterval: true))
+                if (SyncEngineToClientBridge.SyncExitValidation(isSync: true))
                 {
                     // Kept in a field because the completion callbacks take only the result and
                     // need to know whether the sync was automatic.

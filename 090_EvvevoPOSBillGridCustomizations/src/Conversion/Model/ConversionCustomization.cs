@@ -38,6 +38,11 @@ namespace Evvevo.POS.BillGridCustomizations.Conversion.Model
             return IsValidParameters;
         }
 
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
+
         public override OperationResult<object> OnCustomization(object productItem)
         {
             var product = productItem as Product;

@@ -1,7 +1,6 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Providers;
 using Evvevo.POS.WPF.Shared.Controls;
 using System;
 using System.Collections;
@@ -36,6 +35,11 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.Model
         /// Stays true unless IsValidParameters is set to false elsewhere.
         /// </summary>
         public override bool AreParametersOk() => IsValidParameters;
+
+        public override IItem Clone(bool newId = false)
+        {
+            throw new NotSupportedException();
+        }
 
         public override OperationResult<object> OnCustomization(object productItem)
         {

@@ -5,6 +5,8 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using static Evvevo.POS.Core.Settings.AppSettings;
+using AuditDetail = Evvevo.POS.CoreHelper.HelperModels.AuditDetail;
+using ClientAudit = Evvevo.POS.CoreHelper.HelperModels.ClientAudit;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

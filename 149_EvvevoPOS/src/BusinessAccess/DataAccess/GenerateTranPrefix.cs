@@ -100,7 +100,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             // The value is read from the "transactionPrefix" property of the object the script
             // returns, matched by exact case. FirstOrDefault gives null when the property is
             // missing.
-            string transactionPrefix = evaluatedOutput.FirstOrDefault(i => i.Name.Equals("transactionPrefix", StringComparison.Ordinal)).Value?.ToString();
+            string transactionPrefix = evaluatedOutput.FirstOrDefault(i => i.Key.ToString().Equals("transactionPrefix", StringComparison.Ordinal)).Value?.ToString();
 
             operationResult.Result = transactionPrefix;
             return operationResult;
@@ -142,14 +142,14 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 otherMap.Add("Sales Type", invoiceTypeShortName);
                 // "Company Prefix" and "Register/Location Prefix" both hold the same location
                 // BillPrefix, or an empty string when it is not set.
-                otherMap.Add("Company Prefix", !string.IsNullOrEmpty(AppSettings.WebReporter?.ConfigurationFactory?.Location?.BillPrefix) ?
-                    AppSettings.WebReporter?.ConfigurationFactory?.Location?.BillPrefix : string.Empty);
+                otherMap.Add("Company Prefix", !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.Location?.BillPrefix) ?
+                    AppSettings.WebReporter.ConfigurationFactory?.Location?.BillPrefix : string.Empty);
                 otherMap.Add("Division Code", AppSettings.WebReporter.DivisionId);
                 otherMap.Add("Outlet Code", AppSettings.WebReporter.ConfigurationFactory.Location?.OutletId ?? 0);
                 otherMap.Add("Starting Financial Year", AppSettings.WebReporter.ConfigurationFactory.Organization.FinancialYearStart);
                 otherMap.Add("Financial Period", shortYear);
-                otherMap.Add("Register/Location Prefix", !string.IsNullOrEmpty(AppSettings.WebReporter?.ConfigurationFactory?.Location?.BillPrefix) ?
-                AppSettings.WebReporter?.ConfigurationFactory?.Location?.BillPrefix : string.Empty);
+                otherMap.Add("Register/Location Prefix", !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.Location?.BillPrefix) ?
+                AppSettings.WebReporter.ConfigurationFactory?.Location?.BillPrefix : string.Empty);
 
                 var replacementVariables = JsonConvert.SerializeObject(otherMap);
 

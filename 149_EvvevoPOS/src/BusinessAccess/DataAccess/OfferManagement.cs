@@ -1,8 +1,8 @@
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
@@ -57,7 +57,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetActiveValidOffersAsync);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -155,7 +155,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
                 // Unless all offers may stack, lines that already carry an offer or a flat scheme
                 // do not count towards conditions.
-                var productsInternal = !ConfigurationFactory.ApplyAllOffer ? products.Where(i => !i.IsOfferApplied && i.SchemeOfferType != SchemeOfferType.Scheme) : products;
+                var productsInternal = !AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer ? products.Where(i => !i.IsOfferApplied && i.SchemeOfferType != SchemeOfferType.Scheme) : products;
 
 
                 //Check Condition offers
@@ -191,7 +191,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_PerformOfferCalculation);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1140,7 +1140,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 product.EditedPrice = product.Mrp;
                 product.IsPriceEditApplied = true;
             }
-            if (ConfigurationFactory.ApplyAllOffer)
+            if (AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer)
             {
                 product.FlatOfferItemDiscountAmount = discountAmount;
                 product.FlatOfferDiscountMode = DiscountMode.Amount.ToString();
@@ -1181,7 +1181,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             if (offerDiscountType == OfferDiscountType.Scheme)
             {
-                if (isFlatOffer && ConfigurationFactory.ApplyAllOffer)
+                if (isFlatOffer && AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer)
                 {
                     product.FlatOfferDiscountAmountPerVolume = discountAmount;
                     // Volume discounts scale with the line's total volume. For example, 2 per
@@ -1242,7 +1242,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 product.EditedPrice = product.Mrp;
                 product.IsPriceEditApplied = true;
             }
-            if (ConfigurationFactory.ApplyAllOffer)
+            if (AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer)
             {
                 product.SaleCartFlatOfferName = name;
                 product.FlatOfferItemDiscountPercentage = discountPercentage;
@@ -1460,7 +1460,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetWhenIsActiveOfferList);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 // The underlying exception is rethrown, so a bad day name or time aborts the whole
                 // filter and surfaces in the caller's catch.
@@ -1491,7 +1491,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetWhenIsActiveOfferList);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -1525,7 +1525,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     //Free Qty
                     ApplyFlatOfferFreeQuantity(product, productFlatOffer, cartSegment.Customer as Customer);
                     //Free discount percentage
-                    if (ConfigurationFactory.ItemWiseDiscountAllowed)
+                    if (AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed)
                     {
                         if (productFlatOffer.DiscountPercentage > 0)
                         {
@@ -1624,7 +1624,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetCustomerOfferList);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -1660,7 +1660,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetCustomerOfferList);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -1694,7 +1694,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ex.Exception(string.Empty, UiLangResource.Common_GetCustomerOfferList);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }

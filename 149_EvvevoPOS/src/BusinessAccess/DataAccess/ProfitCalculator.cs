@@ -9,7 +9,6 @@ using Evvevo.POS.Core.Properties;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DataAccess.Formulas.Model.TaxFormula;
 
 namespace Evvevo.POS.BusinessAccess.DataAccess
 {
@@ -207,7 +206,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         public double Round(double value)
         {
             int roundOff = 4;
-            string getVal = AppSettings.WebReporter.ConfigurationFactory.RoundOffValue;
+            var getVal = AppSettings.WebReporter.ConfigurationFactory.RoundOffValue;
             roundOff = Convert.ToInt32(AppSettings.WebReporter.ConfigurationFactory.RoundOffValue);
             double roundDigit = Math.Pow(10, roundOff);
             return (Math.Round(value * roundDigit) / roundDigit);

@@ -1,11 +1,9 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Interfaces;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Parameters;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Newtonsoft.Json;

@@ -61,7 +61,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     // names would throw in Add, and the exception is caught below.
                     foreach (var property in propertyNameAndValues)
                     {
-                        calResults.Add(property.Name, property.Value.ToString());
+                        calResults.Add(property.Key.ToString(), property.Value.ToString());
                     }
                     returnResult.Result = calResults;
                 }

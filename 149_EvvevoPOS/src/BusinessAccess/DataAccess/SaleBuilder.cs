@@ -51,7 +51,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 {
                     OldCartClientUID = oldCartId,
                     ClientUID = cart.IsBillEdit ? Guid.NewGuid().ToString() : cart.CartId.ToString(),
-                    SaleDate = AppSettings.WebReporter.ConfigurationFactory.Settlement && session.SettlementStatus == SettlementStatus.Open.ToString() ? session.SettlementDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00" : date,
+                    SaleDate = AppSettings.WebReporter.ConfigurationFactory.Settlement && session.SettlementStatus == POSConstants.Open ? session.SettlementDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00" : date,
                     BillDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), // CartCreatedDateTime to DateTime.Now - BIZ-59572
                     BillTime = time,
                     SessionId = AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled ? (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !AppSettings.WebReporter.CurrentVertical.HasSessionRequired ? 0 : session?.Id) ?? 0 : registrationData.SessionIdFromRegister,
@@ -856,7 +856,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         {
             SaleCustomer customer;
             SaleCustomer customers;
-            if (cart.HomeDeliveryAttribute != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeAttribute)
+            if (cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeAttribute)
             {
                 var date = Convert.ToDateTime(homeAttribute.DeliveryDate, CultureInfo.InvariantCulture);
                 var time = Convert.ToDateTime(homeAttribute.DeliveryTime, CultureInfo.InvariantCulture);
@@ -870,7 +870,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             // The cart's delivery address is copied onto the first sale customer only when
             // DeliveryId is 1 and both an address and a customer exist. This needs Customers to
             // have been built already.
-            if (cart.DeliveryAddress is DeliveryAddress address && address != null && (customer = sale.Customers.FirstOrDefault()) != null && cart.HomeDeliveryAttribute != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute deliveryAttribute && deliveryAttribute.DeliveryId == 1)
+            if (cart.DeliveryAddress is DeliveryAddress address && address != null && (customer = sale.Customers.FirstOrDefault()) != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute deliveryAttribute && deliveryAttribute.DeliveryId == 1)
             {
                 customer.ShippingId = address.Id > 0 ? address.Id : 0;
                 customer.ShippingName = address.ShippingName;
@@ -906,7 +906,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 }
             }
 
-            else if (cart.HomeDeliveryAttribute != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute && homeDeliveryAttribute.DeliveryId == 1 && (customers = sale.Customers.FirstOrDefault()) != null)
+            else if (cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute && homeDeliveryAttribute.DeliveryId == 1 && (customers = sale.Customers.FirstOrDefault()) != null)
             {
                 customers.ShippingId = 0;
                 customers.ShippingStreet = customers.Address1;
@@ -924,7 +924,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             else
             {
-                if (cart.HomeDeliveryAttribute != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
+                if (cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
                 {
                     // DeliveryId 0 and 1 count as delivery, and any other id does not. An
                     // attribute of an unrecognised type is treated as delivery.
@@ -941,7 +941,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         {
             string shipmentStatus = string.Empty;
 
-            if (cart.HomeDeliveryAttribute != null && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
+            if (cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
             {
                 // Delivery ids 0 and 1 stay "Pending" unless physical stock reconciliation is on.
                 // Any other id is "Fulfilled". Without an attribute, the status is empty.
@@ -1080,7 +1080,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 };
                 // Unicode name and address lines are only set when the cart carries a
                 // UnicodeCustomer.
-                if (cart.UnicodeCustomer != null && cart.UnicodeCustomer is UnicodeCustomer unicodeCustomer)
+                if (cart.UnicodeCustomer is UnicodeCustomer unicodeCustomer)
                 {
                     sugarCustomer.UnicodeAddress1 = unicodeCustomer.CustomerUnicodeAddress1;
                     sugarCustomer.UnicodeAddress2 = unicodeCustomer.CustomerUnicodeAddress2;
@@ -1621,7 +1621,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     WarrantyMonth = product.WarrantyMonth,
                     ProductDiscountAmountPerLitre = product.ItemDiscountAmountPerLitre,
                     EditedPrice = product.EditedPrice,
-                    OrdRowRefNo = product.OrderRefRowNo != 0 ? product.OrderRefRowNo : (long)product.RowNo,
+                    OrdRowRefNo = product.OrderRefRowNo != 0 ? product.OrderRefRowNo : product.RowNo,
                     IsAutoLoadItemForEdit = product.IsAutoLoadItemForEdit,
                     Box = product.Box,
                     DiseasePk = product.ProductProperty.DiseasePk,
@@ -1701,12 +1701,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             Price = modifier.Price,
                             OriginalPrice = modifier.OriginalPrice,
                             Cost = modifier.Cost,
-                            ConfigQuantity = DoubleHelper.ConvertDouble(1),
+                            ConfigQuantity = 1,
                             PreparationStatus = modifier.PreparationStatus,
                             ItemRowNo = item.RowNo,
                             GroupId = (long)0,
                             ItemId = modifier.Id,
-                            Quantity = DoubleHelper.ConvertDouble(1),
+                            Quantity = 1,
                             Amount = modifier.Price,
                             TaxAmount = taxAmount,
                             BillDiscountAmount = 0,

@@ -1,12 +1,9 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Enum;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Helper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using SQLite;
@@ -20,7 +17,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using static SQLite.SQLite3;
-using Evvevo.POS.Core.CommonServices;
 using System.Resources;
 
 namespace Evvevo.POS.BusinessAccess.DataAccess
@@ -129,7 +125,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // A failure in any builder is not rethrown. The caller gets a result carrying the
                 // InternalException, with Result left unset, so it must check that field before
                 // using the bill.
-                InternalException exception = ExceptionHandler.Exception(ex, errorCode: ErrorCode.SaleReturnFailed);
+                InternalException exception = ExceptionHandler.Exception(ex, exceptionErrorCode: ErrorCode.SaleReturnFailed);
                 Log.Error(exception, MethodInfo.GetCurrentMethod());
                 result.InternalException = exception;
                 return result;
@@ -429,7 +425,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
             // Tax amounts are rounded to the configured TAXROUND digits. The taxable goods amounts
             // are stored unrounded.
-            int round = AppSettings.WebReporter.GetConfigIntValues(ApplicationResourcePath.POSConfiguration, "TAXROUND");
+            int round = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
 
             foreach (Product product in products)
             {

@@ -19,7 +19,6 @@ using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DataAccess.Formulas;
-using Evvevo.POS.DataAccess.Formulas.Model;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Jurassic;
 using Jurassic.Library;
@@ -884,7 +883,7 @@ public class TaxCalculator
                     dictionaryResult["Properties"];
                 operationResult.Result = formulaOutput.ToTaxFormulaOutput();
 
-                var lines = formulaOutput.Select(kvp => kvp.Name + ": " + kvp.Value.ToString());
+                var lines = formulaOutput.Select(kvp => kvp.Key + ": " + kvp.Value.ToString());
                 if (ConfigFileResolver.ConfigInfo.LogTaxFormulaInputOutput) 
                 {
                     Log.Debug(@"Tax formula output map ------------------------------------------ " + Environment.NewLine + " " +
@@ -916,7 +915,7 @@ public class TaxCalculator
                         MethodBase.GetCurrentMethod());
                 }
                 
-                using (TaxFormula taxFormula = new TaxFormula())
+                using (Evvevo.POS.DataAccess.Formulas.TaxFormula taxFormula = new Evvevo.POS.DataAccess.Formulas.TaxFormula())
                 {
                     TaxFormulaOutput taxResult = await taxFormula.CalculateTax(taxFormulaInput);
                     operationResult.Result = taxResult;
@@ -1061,9 +1060,9 @@ public class TaxCalculator
 
                                 IEnumerable<PropertyNameAndValue> evaluatedOutput = dictionaryResult["Properties"];
                                 Log.Info("Loyalty output data ---- " + JsonConvert.SerializeObject(evaluatedOutput), MethodBase.GetCurrentMethod());
-                                currentLoyaltyPoint = DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Name.Equals("loyaltyPoints", StringComparison.Ordinal)).Value?.ToString());
+                                currentLoyaltyPoint = DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Key.ToString().Equals("loyaltyPoints", StringComparison.Ordinal)).Value?.ToString());
                                 currentLoyaltyAmount =
-                                    DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Name.Equals("loyaltyAmount", StringComparison.Ordinal)).Value
+                                    DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Key.ToString().Equals("loyaltyAmount", StringComparison.Ordinal)).Value
                                         ?.ToString());
                                 scriptEngine = null;
                             }
@@ -1371,7 +1370,7 @@ public class TaxCalculator
         IDictionary<string, dynamic> dictionaryResult = result.ToDictionary();
 
         IEnumerable<PropertyNameAndValue> evaluatedOutput = dictionaryResult["Properties"];
-        var price = DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Name.Equals("rate", StringComparison.Ordinal)).Value?.ToString());
+        var price = DoubleHelper.ConvertDouble(evaluatedOutput.FirstOrDefault(i => i.Key.ToString().Equals("rate", StringComparison.Ordinal)).Value?.ToString());
 
         // Third-party logins accept a price of 0 from the formula; otherwise 0 or less falls back
         // to EditedPrice and clears the level.
@@ -2211,7 +2210,7 @@ public class TaxCalculator
 
                 var serialized = JsonConvert.SerializeObject(res);
                 OperationResult<string> formula = await new BusinessFormulaRepositry()
-                    .GetBusinessFormulaAsync(syncEngine, formulaName: "netamount_based_on_item_discount", token);
+                    .GetBusinessFormulaAsync(syncEngine, "netamount_based_on_item_discount", token);
 
                 if (formula.HasError)
                 {
@@ -2225,13 +2224,13 @@ public class TaxCalculator
                 object result = engine.CallGlobalFunction("netamount_based_on_item_discount", propInput);
                 IDictionary<string, dynamic> dictionaryResult = result.ToDictionary();
                 IEnumerable<PropertyNameAndValue> propResult = dictionaryResult["Properties"];
-                billAmt = DoubleHelper.ConvertDouble(propResult.FirstOrDefault(i => i.Name.Equals("billAmount", StringComparison.Ordinal)).Value?.ToString());
+                billAmt = DoubleHelper.ConvertDouble(propResult.FirstOrDefault(i => i.Key.ToString().Equals("billAmount", StringComparison.Ordinal)).Value?.ToString());
                 operationResult.Result = billAmt;
                 engine = null;
             }
             else
             {
-                using (BusinessFormula businessFormula = new BusinessFormula())
+                using (Evvevo.POS.DataAccess.Formulas.BusinessFormula businessFormula = new Evvevo.POS.DataAccess.Formulas.BusinessFormula())
                 {
                     Dictionary<string, double>
                         result = await businessFormula.CalculateNetAmountBasedOnItemDiscount(businessFormulaItems,

@@ -151,8 +151,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
             if (prefixField != null && !string.IsNullOrEmpty(prefixField.PrefixValue))
             {
-                int length = prefixField.End.ConvertInt() - prefixField.Start.ConvertInt() + 1;
-                string prefixResult = filter.Substring(prefixField.Start.ConvertInt() - 1, length);
+                int length = IntHelper.ConvertInt(prefixField.End) - IntHelper.ConvertInt(prefixField.Start) + 1;
+                string prefixResult = filter.Substring(IntHelper.ConvertInt(prefixField.Start) - 1, length);
                 if (!prefixResult.Equals(prefixField.PrefixValue, StringComparison.OrdinalIgnoreCase))
                 {
                     return false;
@@ -179,8 +179,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 var weighableItemField = weighableBarcodeField.FirstOrDefault(i => "sku".Equals(i.Name, StringComparison.OrdinalIgnoreCase));
                 if (weighableItemField != null)
                 {
-                    int skulength = weighableItemField.End.ConvertInt() - weighableItemField.Start.ConvertInt() + 1;
-                    weighableBarcodeResult.ItemAlias = filter.Substring(weighableItemField.Start.ConvertInt() - 1, skulength);
+                    int skulength = IntHelper.ConvertInt(weighableItemField.End) - IntHelper.ConvertInt(weighableItemField.Start) + 1;
+                    weighableBarcodeResult.ItemAlias = filter.Substring(IntHelper.ConvertInt(weighableItemField.Start) - 1, skulength);
 
                     productResult = await new ProductRepositry().GetProuctByAliasNameAsync(weighableBarcodeResult.ItemAlias, syncEngine, CancellationToken.None);
 
@@ -189,18 +189,18 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         foreach (var value in weighableBarcodeField)
                         {
                             string valueName = value.Name.Trim().ToUpperInvariant();
-                            int length = value.End.ConvertInt() - value.Start.ConvertInt() + 1;
+                            int length = IntHelper.ConvertInt(value.End) - IntHelper.ConvertInt(value.Start) + 1;
                             switch (valueName)
                             {
                                 case "PREFIX":
-                                    weighableBarcodeResult.Prefix = filter.Substring(value.Start.ConvertInt() - 1, length);
+                                    weighableBarcodeResult.Prefix = filter.Substring(IntHelper.ConvertInt(value.Start) - 1, length);
                                     break;
                                 case "AMOUNT":
-                                    weighableBarcodeResult.Amount = filter.Substring(value.Start.ConvertInt() - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
+                                    weighableBarcodeResult.Amount = filter.Substring(IntHelper.ConvertInt(value.Start) - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
                                     weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Amount == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidAmount : WeighableResult.Success;
                                     break;
                                 case "WEIGHT":
-                                    weighableBarcodeResult.Weight = filter.Substring(value.Start.ConvertInt() - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
+                                    weighableBarcodeResult.Weight = filter.Substring(IntHelper.ConvertInt(value.Start) - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
                                     weighableBarcodeResult.Weight = weighableBarcodeResult.Weight.RoundedDouble(productResult.Result.DecimalDigitsValue);
                                     weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Weight == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidWeight : WeighableResult.Success;
                                     if (weighableBarcodeResult.Weight != 0 && productResult.Result.ProductType.Equals("SERIALIZED", StringComparison.OrdinalIgnoreCase))

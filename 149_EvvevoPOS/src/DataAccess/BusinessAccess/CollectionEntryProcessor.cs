@@ -29,11 +29,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// Returns an empty result on success; failures are carried in InternalException rather
         /// than thrown.
         /// </summary>
-        public virtual async Task<OperationResult<string>> PostCollectionEntry(CollectionEntry collectionEntry, CancellationToken token)
+        public virtual async Task<OperationResult<string>> PostCollectionEntry(CoreHelper.DataBase.Models.CollectionEntry collectionEntry, CancellationToken token)
         {
             OperationResult<string> result = new OperationResult<string>();
             //realm instance
-            CollectionEntry collectionEntryrealm = collectionEntry;
+            CoreHelper.DataBase.Models.CollectionEntry collectionEntryrealm = collectionEntry;
             try
             {
                 // The resolver starts with fields hidden, and each mode un-hides only the fields
@@ -56,8 +56,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     jsonResolver.RemoveIgnoreProperty(typeof(CollectionEntryPayment), "processingType");
                     jsonResolver.RemoveIgnoreProperty(typeof(CollectionEntryPayment), "referenceDate");
                     jsonResolver.RemoveIgnoreProperty(typeof(CollectionEntryPayment), "serviceCharge");
-                    jsonResolver.RemoveIgnoreProperty(typeof(CollectionEntry), "locationId");
-                    jsonResolver.RemoveIgnoreProperty(typeof(CollectionEntry), "registerId");
+                    jsonResolver.RemoveIgnoreProperty(typeof(CoreHelper.DataBase.Models.CollectionEntry), "locationId");
+                    jsonResolver.RemoveIgnoreProperty(typeof(CoreHelper.DataBase.Models.CollectionEntry), "registerId");
                 }
                 else
                 {
@@ -75,7 +75,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 };
                 // The server expects a list under "dueBillPayment", so the single entry is
                 // wrapped, giving {"dueBillPayment":[ {...} ]}.
-                List<CollectionEntry> dueBillPayment = new List<CollectionEntry> { collectionEntry };
+                List<CoreHelper.DataBase.Models.CollectionEntry> dueBillPayment = new List<CoreHelper.DataBase.Models.CollectionEntry> { collectionEntry };
                 var collectionWrapper = new { dueBillPayment };
                 string output = JsonConvert.SerializeObject(collectionWrapper, Formatting.Indented, serializerSettings);
                 // The base API link is expected to end with a separator, since "dueBillPayments"
@@ -152,9 +152,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// Returns only the first entry from the server; an empty or null list is turned into an
         /// error by the thrown exception.
         /// </summary>
-        public virtual async Task<OperationResult<CollectionEntry>> GetCollectionEntryFromServer(CancellationToken token)
+        public virtual async Task<OperationResult<CoreHelper.DataBase.Models.CollectionEntry>> GetCollectionEntryFromServer(CancellationToken token)
         {
-            OperationResult<CollectionEntry> operationResult = new OperationResult<CollectionEntry>();
+            OperationResult<CoreHelper.DataBase.Models.CollectionEntry> operationResult = new OperationResult<CoreHelper.DataBase.Models.CollectionEntry>();
 
             try
             {
@@ -192,10 +192,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// <summary>
         /// Fetches at most 100 entries in one request, with no paging beyond that.
         /// </summary>
-        public virtual async Task<OperationResult<IEnumerable<CollectionEntry>>> GetAllCollectionEntryAccess(CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<CoreHelper.DataBase.Models.CollectionEntry>>> GetAllCollectionEntryAccess(CancellationToken token)
         {
             Log.Info(" Inside GetSaleReturnAccess ", MethodBase.GetCurrentMethod(), "");
-            OperationResult<IEnumerable<CollectionEntry>> operationResult = new OperationResult<IEnumerable<CollectionEntry>>();
+            OperationResult<IEnumerable<CoreHelper.DataBase.Models.CollectionEntry>> operationResult = new OperationResult<IEnumerable<CoreHelper.DataBase.Models.CollectionEntry>>();
 
             try
             {

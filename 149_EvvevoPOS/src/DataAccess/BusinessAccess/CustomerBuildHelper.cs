@@ -1,5 +1,5 @@
-using Evvevo.POS.Core.AppUtilities;
 using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
@@ -10,7 +10,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.Platform.SyncEngine.DBAccess.Base;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Newtonsoft.Json;
 using System;
@@ -174,11 +173,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     string jsonString = response.JSONString;
                     ResultType resultType = JsonConvert.DeserializeObject<ResultType>(jsonString, jsonSettings);
                     // The response may come back as a single UniqueCustomer or as a Customer list.
-                    // It is normalised into a one-item list wrapped in Parent, so the cache update
-                    // gets the same shape either way.
+                    // It is normalised into a one-item customers list, so the cache update gets the
+                    // same shape either way.
                     List<Customer> customers = new List<Customer>() { resultType.UniqueCustomer ?? resultType.Customer?.FirstOrDefault() };
-                    Parent<List<Customer>> parent = new Parent<List<Customer>>(customers);
-                    string jsonString1 = JsonConvert.SerializeObject(parent, Newtonsoft.Json.Formatting.Indented);
+                    string jsonString1 = JsonConvert.SerializeObject(new ResultType { Customer = customers }, Newtonsoft.Json.Formatting.Indented);
 
 
                     // The empty check runs after deserialisation, so a null response body throws

@@ -7,8 +7,6 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using System.Threading;
 using System.Collections;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Domain.Models.Customer;
-using Evvevo.POS.Core.Domain.Models.Sales;
 using Evvevo.POS.Core;
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {

@@ -11,7 +11,7 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.AppSettings;
+using static Evvevo.POS.Core.Settings.AppSettings;
 using Evvevo.POS.Core.Properties;
 using System.IO;
 namespace Evvevo.POS.DataAccess.BusinessAccess

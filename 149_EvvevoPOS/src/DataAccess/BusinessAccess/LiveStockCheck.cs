@@ -1,7 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Maitenance;
-using Evvevo.POS.Core.Maitenance.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;

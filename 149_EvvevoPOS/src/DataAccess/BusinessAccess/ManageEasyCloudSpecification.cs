@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Data.Interface;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Entities;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.SalesEntry;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {

@@ -51,7 +51,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
 
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, exceptionErrorCode: ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 getPrescriptionOperationResult.InternalException = internalException;
                 return getPrescriptionOperationResult;
@@ -107,7 +107,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
 
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, exceptionErrorCode: ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -156,7 +156,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, exceptionErrorCode: ErrorCode.OPT_PRESCRIPTION_GET_FAIL);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

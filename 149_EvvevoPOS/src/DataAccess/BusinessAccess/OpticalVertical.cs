@@ -5,7 +5,6 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Domain.Models.Enums;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -410,6 +409,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public OperationResult<object> CreateVerticalSaleRepository(CancellationToken token)
         {
             return new OperationResult<object>() { Result = new SaleRepositry() };
+        }
+        public async Task<OperationResult<object>> OnPerformSaleBuilderCustomization(CancellationToken token)
+        {
+            return null;
         }
         public async Task<OperationResult<bool>> ToOpenPrescriptionMode(object product, CancellationToken token)
         {

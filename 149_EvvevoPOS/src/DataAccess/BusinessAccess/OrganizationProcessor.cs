@@ -2,8 +2,6 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Maitenance;
-using Evvevo.POS.Core.Maitenance.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;

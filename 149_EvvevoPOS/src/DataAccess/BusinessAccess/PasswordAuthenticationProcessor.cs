@@ -2,7 +2,6 @@ using Blowfish;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Maitenance;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;

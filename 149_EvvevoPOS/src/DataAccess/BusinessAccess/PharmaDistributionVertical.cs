@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Domain.Models.Customer;
 using System;
 using Evvevo.POS.Core;
 using System.Globalization;

@@ -13,7 +13,6 @@ using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using ExpirableBatch = Evvevo.POS.Core.Domain.Models.ExpirableBatch;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
@@ -684,6 +683,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public OperationResult<object> CreateVerticalSaleRepository(CancellationToken token)
         {
             return new OperationResult<object> { Result = new SaleRepositry() };            
+        }
+
+        public async Task<OperationResult<object>> OnPerformSaleBuilderCustomization(CancellationToken token)
+        {
+            return null;
         }
 
         public Task<OperationResult<object>> ProductCustomizationBasedOnSubProducts(object product, object syncEngine, CancellationToken token)

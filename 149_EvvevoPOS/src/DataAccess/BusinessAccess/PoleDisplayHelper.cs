@@ -1,9 +1,7 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Platform.SyncEngine.Others.Common;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Platform.SyncEngine.Framework.Synchronization;
 using Evvevo.POS.Core.Common;
 using System.Threading;
 

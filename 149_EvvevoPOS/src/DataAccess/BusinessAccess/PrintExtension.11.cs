@@ -19,7 +19,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// Maps a sales order into the print model; never throws, since any failure is logged and
         /// returned in InternalException with Result left unset.
         /// </summary>
-        public async Task<OperationResult<PrintModel>> PrintOrderHelper(SalesOrder saleOrder, List<UnicodeProduct> unicodeProducts, UnicodeCustomer unicodeCustomer, string currencyName, string coinName)
+        public virtual async Task<OperationResult<PrintModel>> ConstructModel(SalesOrder saleOrder, List<UnicodeProduct> unicodeProducts, UnicodeCustomer unicodeCustomer, string currencyName = "Rupees", string coinName = "Paise")
         {
             var operationResult = new OperationResult<PrintModel>();
 
@@ -88,7 +88,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Wrapped as a business-access error so callers can tell it apart from data-layer
                 // failures.
                 var exceptionHandler = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                InternalExceptionType.DAL, ErrorCode.BusinessAccessException, ExceptionType.BusinessAccess, logToOneDsOrAppLog: true);
+                InternalExceptionType.DAL, ErrorCode.BusinessAccessException, ExceptionType.BusinessAccess);
                 Log.Error(exceptionHandler, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exceptionHandler;
             }

@@ -6,11 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Evvevo.POS.CoreHelper.BusinessAccess;
-using Evvevo.POS.CoreHelper.Serialization;
-using Evvevo.POS.CoreHelper.Utilities;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.Constants;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {

@@ -1,34 +1,11 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Print;
-using Evvevo.POS.CoreHelper.DataBase.Status;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Models;
-using Evvevo.POS.Core.BusinessAccess.MultiStoreBL;
-using Evvevo.POS.Core.BusinessAccess.Operation;
-using Evvevo.POS.Core.BusinessAccess.PaymentMode;
-using Evvevo.POS.Core.BusinessAccess.PoleDisplayBL;
-using Evvevo.POS.Core.BusinessAccess.SaleBL;
-using Evvevo.POS.Core.BusinessAccess.SystemModule;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
-using Evvevo.POS.Core.Dialogs;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Globals;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.ListViewFramework;
-using Evvevo.POS.Core.ListViewFramework.Models;
-using Evvevo.POS.Core.ListViewFramework.Structures;
-using Evvevo.POS.Core.ListViewFramework.Views;
-using Evvevo.POS.Core.Models;
-using Evvevo.POS.Core.Models.OfflineOrder;
-using Evvevo.POS.Core.Models.Print;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.ErrorStatus;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.Service;
-using Evvevo.POS.Service.BusinessObject.DiscountsAndOffers.StoreConfigExtension;
-using Evvevo.POS.WebSocket.Server;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -38,8 +15,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
-using Clause = Evvevo.POS.Platform.SyncEngine.Clause;
-using Evvevo.POS.Core.BusinessAccess.ProductBL;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
@@ -52,7 +27,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// matrix and serial lookups use null-conditional access. Each line may make several
         /// awaited database calls, one after another.
         /// </summary>
-        public async Task<List<PrintProduct>> ConstructModel(Sale sale, List<SaleProduct> products, ISyncEngine syncEngine, List<UnicodeProduct> unicodeProducts, bool isItemGroup, bool showAllVariants = false)
+        public async Task<List<PrintProduct>> ConstructModel(Sale sale, List<SaleProduct> products, Platform.SyncEngine.Helpers.SyncEngine syncEngine, List<UnicodeProduct> unicodeProducts, bool isItemGroup, bool showAllVariants = false)
         {
             List<PrintProduct> printProducts = new List<PrintProduct>();
             // When isItemGroup is set, lines are merged by GroupProducts before printing, so the

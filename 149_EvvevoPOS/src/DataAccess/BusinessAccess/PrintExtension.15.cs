@@ -1,8 +1,6 @@
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.CoreHelper.DataBase.DataAccessModels.Common;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.DataAccess.DBAccess.DataAccess.ItemAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System;
 using System.Collections.Generic;
@@ -11,7 +9,6 @@ using System.Threading.Tasks;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Core.Common;
 using System.Globalization;
-using Evvevo.POS.Core.SettingsConfig.Request;
 using Evvevo.POS.Core.Settings;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess

@@ -1,14 +1,10 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Extensions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.Config;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.BusinessCore;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System;
@@ -108,7 +104,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                     // Products are built after the initializer because item grouping can merge
                     // rows. TotalProducts is then overwritten from the grouped count.
-                    tempPrintModel.Products = await BuildSalesOrderCommonProducts(sale.Products, unicodeProducts, sale, isItemGroup, syncEngine);
+                    tempPrintModel.Products = await ConvertSaleProductToPrintProduct(sale.Products, unicodeProducts, sale, isItemGroup, syncEngine);
 
                     // With grouping, the printed product count is the number of grouped lines. For
                     // example, five order lines that fall into two groups print as 2, not
@@ -262,7 +258,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // The products are copied into a new list before building, so reordering or
                     // regrouping the list in the builder leaves saleReturn.Products untouched. The
                     // product objects themselves are still shared.
-                    tempPrintModel.Products = await BuildSaleReturnProducts(new List<SaleProductReturn>(saleReturn.Products), unicodeProducts, saleReturn, isItemGroup, syncEngine);
+                    tempPrintModel.Products = await GetPrintProductsFromSaleReturnProducts(new List<SaleProductReturn>(saleReturn.Products), unicodeProducts, saleReturn, isItemGroup, syncEngine);
 
                     // With grouping, the product count is replaced by the number of grouped lines,
                     // as for sales orders.

@@ -1,16 +1,11 @@
-using Evvevo.POS.CoreHelper.SecurityHelper;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.DataAccess.CoreHelper;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.Repositories;
-using Evvevo.POS.DataAccess.SQLiteProcedures;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.Platform.SyncEngine.Models;
 using Jurassic;
 using Newtonsoft.Json;
 using System;
@@ -22,7 +17,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System.Globalization;
-using Evvevo.POS.Core.SupportingFiles;
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
     public partial class PrintExtension
@@ -100,7 +94,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// Builds the printable model for a collection entry. Errors are logged and returned in
         /// InternalException, as for receipts.
         /// </summary>
-        public virtual async Task<OperationResult<PrintModel>> ConstructModel(CollectionEntry collectionEntry, List<UnicodeProduct> unicodeProducts,
+        public virtual async Task<OperationResult<PrintModel>> ConstructModel(CoreHelper.DataBase.Models.CollectionEntry collectionEntry, List<UnicodeProduct> unicodeProducts,
             UnicodeCustomer unicodeCustomer, bool isItemGroup, SyncEngine syncEngine, string currencyName = "Rupees", string coinName = "Paise")
         {
             OperationResult<PrintModel> printModel = new OperationResult<PrintModel>();

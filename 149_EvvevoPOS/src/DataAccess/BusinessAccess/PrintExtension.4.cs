@@ -1,19 +1,8 @@
 using Evvevo.POS.Core;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.CoreHelper.DataBase.Enum;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.SQLLiteDAO;
-using Evvevo.POS.CoreHelper.DataBaseUtil;
-using Evvevo.POS.CoreHelper.Events;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Login;
-using Evvevo.POS.CoreHelper.Models;
-using Evvevo.POS.CoreHelper.ObjectProfiler;
-using Evvevo.POS.CoreHelper.POO;
-using Evvevo.POS.DataAccess.Util.Implements;
-using Evvevo.POS.Platform.Core.Models.Configurations;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.WebAPI.Core.Libraries.ThirdParty.ActiveRetailData.Helpers;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -24,12 +13,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using static Evvevo.POS.CoreHelper.Components;
 
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
-    public class PrintExtension
+    public partial class PrintExtension
     {
         // Group the common products and append the serialized manufacturer products
         private List<SalesOrderCommonProduct> GroupSalesOrderCommonProducts(List<SalesOrderCommonProduct> saleProducts)

@@ -21,7 +21,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 		/// Builds one print line per distinct bill in a payment collection, carrying the bill
 		/// number, type, amount and total quantity.
 		/// </summary>
-		private async Task<List<PrintProduct>> BuildCollectionEntry(CollectionEntry collectionEntry, List<UnicodeProduct> unicodeProducts, SyncEngine syncEngine)
+		private async Task<List<PrintProduct>> BuildCollectionEntry(CoreHelper.DataBase.Models.CollectionEntry collectionEntry, List<UnicodeProduct> unicodeProducts, SyncEngine syncEngine)
 		{
 			List<PrintProduct> printReceipt = new List<PrintProduct>();
 			// Bills are deduplicated by prefixed invoice number, and only the first entry of each
@@ -118,115 +118,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 		}
 
 
-		/// <summary>
-		/// Builds one print line per sale product, in input order, with local name, discounts, GST
-		/// sum, savings and product details. Missing product details print as empty strings.
-		/// </summary>
-		private async Task<List<PrintProduct>> BuildProducts(List<SaleProduct> products, List<UnicodeProduct> unicodeProducts, Sale sale, bool isItemGroup, SyncEngine syncEngine)
-		{
-			var printProducts = new List<PrintProduct>();
-
-			foreach (var saleProduct in products)
-			{
-				var printProduct = new PrintProduct()
-				{
-					Amount = saleProduct.NetAmount,
-
-					ItemDiscountAmount = saleProduct.OfferItemDiscountAmount,
-
-					ItemDiscountPercentage = saleProduct.OfferItemDiscountPercent,
-					Mrp = saleProduct.ItemMRP,
-					Name = saleProduct.ItemName,
-					BarcodeValue = saleProduct.BarcodeValue,
-					Price = saleProduct.ItemMRP,
-					Quantity = saleProduct.Quantity.ToString("0.################", CultureInfo.InvariantCulture),
-					RowNo = saleProduct.RowNo,
-					ModifierName = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersName(saleProduct, syncEngine, sale) : string.Empty,
-					ModifierSellingPrice = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersSellingPrice(saleProduct, syncEngine, sale) : string.Empty
-				};
-
-				// The first unicode entry whose ItemId matches is used. The item's own name is
-				// printed when the list is null or has no match.
-				var unicodeName = unicodeProducts?.FirstOrDefault(i => i?.ItemId == saleProduct.ItemCode)?.Name;
-				//print unicode name if not null othervise print normal item name
-				printProduct.UnicodeName = unicodeName ?? saleProduct.ItemName;
-				printProduct.ItemBillDiscountAmount = saleProduct.DiscountAmount;
-				printProduct.Tax = saleProduct.TotalTaxAmnt;
-
-				// Only the CGST and SGST rates whose tax code and product both match this line are
-				// added up. For example, 9 + 9 gives 18. It is 0 when there are no product taxes
-				// or no match.
-				printProduct.GstSumPercentage = sale.ProductTaxes?.Where(i => i.Id == saleProduct.GstCode && i.ProductId == saleProduct.ItemCode && (i.Type == "CGST" || i.Type == "SGST"))?.Sum(j => j.Value) ?? 0;
-
-				// This is the per-unit price after the offer discount. For example, MRP 100, offer
-				// discount 30 and quantity 3 give 100 - 30 / 3 = 90. It falls back to MRP when
-				// there is no offer discount or the quantity is zero or negative, which also
-				// avoids dividing by zero.
-				printProduct.PriceWithoutItemDiscount = (saleProduct.OfferItemDiscountAmount > 0) && saleProduct.Quantity > 0 ? (saleProduct.ItemMRP - (saleProduct.OfferItemDiscountAmount / saleProduct.Quantity)) : saleProduct.ItemMRP;
-
-				// This is the saving against MRP for the whole line. For example, MRP 100, rate 80
-				// and quantity 3 give (100 - 80) * 3 = 60. It is negative when the rate is above
-				// MRP.
-				printProduct.ItemWiseSavedAmount = (saleProduct.ItemMRP - saleProduct.ItemRate) * saleProduct.Quantity;
-				printProduct.ManufactureName = saleProduct.Product?.ManufacturerName ?? string.Empty;
-				printProduct.Pack = saleProduct.Product?.Pack ?? string.Empty;
-				printProduct.Description = saleProduct.Product?.Description ?? string.Empty;
-				printProducts.Add(printProduct);
-			}
-
-			return printProducts;
-		}
-
-		/// <summary>
-		/// Build the products.
-		/// </summary>
-		/// <param name="products">products.</param>
-		/// <param name="unicodeProducts">Unicode names of the products.</param>
-		/// <param name="sale">Sale.</param>
-		/// <param name="isItemGroup">Specify wether printing itemgroup or not.</param>
-		/// <param name="syncEngine">Instance of the syncEngine.</param>
-		/// <returns>Printp product list.</returns>
-		private async Task<List<PrintProduct>> BuildSaleReturnProducts(List<SaleProductReturn> products, List<UnicodeProduct> unicodeProducts, SaleReturn sale, bool isItemGroup, SyncEngine syncEngine)
-		{
-			var printProducts = new List<PrintProduct>();
-
-			foreach (var saleProduct in products)
-			{
-				var printProduct = new PrintProduct()
-				{
-					Amount = saleProduct.NetAmount,
-
-					ItemDiscountAmount = saleProduct.OfferItemDiscountAmount,
-
-					ItemDiscountPercentage = saleProduct.OfferItemDiscountPercent,
-					Mrp = saleProduct.ItemMRP,
-					Name = saleProduct.ItemName,
-					BarcodeValue = saleProduct.BarcodeValue,
-					Price = saleProduct.ItemMRP,
-					Quantity = saleProduct.Quantity.ToString("0.################", CultureInfo.InvariantCulture),
-					RowNo = saleProduct.RowNo,
-					ModifierName = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersName(saleProduct, syncEngine, sale) : string.Empty,
-					ModifierSellingPrice = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersSellingPrice(saleProduct, syncEngine, sale) : string.Empty
-				};
-
-				var unicodeName = unicodeProducts?.FirstOrDefault(i => i?.ItemId == saleProduct.ItemCode)?.Name;
-				//print unicode name if not null othervise print normal item name
-				printProduct.UnicodeName = unicodeName ?? saleProduct.ItemName;
-				printProduct.ItemBillDiscountAmount = saleProduct.DiscountAmount;
-				printProduct.Tax = saleProduct.TotalTaxAmnt;
-
-				printProduct.GstSumPercentage = sale.ProductTaxes?.Where(i => i.Id == saleProduct.GstCode && i.ProductId == saleProduct.ItemCode && (i.Type == "CGST" || i.Type == "SGST"))?.Sum(j => j.Value) ?? 0;
-				printProduct.PriceWithoutItemDiscount = (saleProduct.OfferItemDiscountAmount > 0) && saleProduct.Quantity > 0 ? (saleProduct.ItemMRP - (saleProduct.OfferItemDiscountAmount / saleProduct.Quantity)) : saleProduct.ItemMRP;
-
-				printProduct.ItemWiseSavedAmount = (saleProduct.ItemMRP - saleProduct.ItemRate) * saleProduct.Quantity;
-				printProduct.ManufactureName = saleProduct.Product?.ManufacturerName ?? string.Empty;
-				printProduct.Pack = saleProduct.Product?.Pack ?? string.Empty;
-				printProduct.Description = saleProduct.Product?.Description ?? string.Empty;
-				printProducts.Add(printProduct);
-			}
-			return printProducts;
-		}
-
 		private List<PrintProduct> BuildProducts(List<SalesOrderDetail> salesOrderDetails, List<UnicodeProduct> unicodeProducts, SalesOrder salesOrder)
 		{
 			var printProducts = new List<PrintProduct>();
@@ -269,53 +160,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 					printProducts.Add(printProduct);
 				}
 			}
-			return printProducts;
-		}
-
-		/// <summary>
-		/// Sales order common lines use the same formulas as sale lines, but their modifiers come
-		/// from the order object.
-		/// </summary>
-		private async Task<List<PrintProduct>> BuildSalesOrderCommonProducts(List<SalesOrderCommonProduct> products, List<UnicodeProduct> unicodeProducts, SalesOrderCommon sale, bool isItemGroup, SyncEngine syncEngine)
-		{
-			var printProducts = new List<PrintProduct>();
-
-			foreach (var saleProduct in products)
-			{
-				var printProduct = new PrintProduct()
-				{
-					Amount = saleProduct.NetAmount,
-
-					ItemDiscountAmount = saleProduct.OfferItemDiscountAmount,
-
-					ItemDiscountPercentage = saleProduct.OfferItemDiscountPercent,
-					Mrp = saleProduct.ItemMRP,
-					Name = saleProduct.ItemName,
-					BarcodeValue = saleProduct.BarcodeValue,
-					Price = saleProduct.ItemMRP,
-					Quantity = saleProduct.Quantity.ToString("0.################", CultureInfo.InvariantCulture),
-					RowNo = saleProduct.RowNo,
-					ModifierName = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersName(saleProduct, syncEngine, sale) : string.Empty,
-					ModifierSellingPrice = AppSettings.DSetting["LocalPlatform"]["PrintModifierName"] == "Y" ? GetModifiersSellingPrice(saleProduct, syncEngine, sale) : string.Empty
-				};
-
-				var unicodeName = unicodeProducts?.FirstOrDefault(i => i?.ItemId == saleProduct.ItemCode)?.Name;
-				//print unicode name if not null othervise print normal item name
-				printProduct.UnicodeName = unicodeName ?? saleProduct.ItemName;
-				printProduct.ItemBillDiscountAmount = saleProduct.DiscountAmount;
-				printProduct.Tax = saleProduct.TotalTaxAmnt;
-				printProduct.ManufactureName = saleProduct.Product?.ManufacturerName ?? string.Empty;
-				printProduct.Pack = saleProduct.Product?.Pack ?? string.Empty;
-				printProduct.Description = saleProduct.Product?.Description ?? string.Empty;
-				printProduct.GstSumPercentage = sale.ProductTaxes?.Where(i => i.Id == saleProduct.GstCode && i.ProductId == saleProduct.ItemCode && (i.Type == "CGST" || i.Type == "SGST"))?.Sum(j => j.Value) ?? 0;
-
-				printProduct.PriceWithoutItemDiscount = (saleProduct.OfferItemDiscountAmount > 0) && saleProduct.Quantity > 0 ? (saleProduct.ItemMRP - (saleProduct.OfferItemDiscountAmount / saleProduct.Quantity)) : saleProduct.ItemMRP;
-
-				printProduct.ItemWiseSavedAmount = (saleProduct.ItemMRP - saleProduct.ItemRate) * saleProduct.Quantity;
-
-				printProducts.Add(printProduct);
-			}
-
 			return printProducts;
 		}
 

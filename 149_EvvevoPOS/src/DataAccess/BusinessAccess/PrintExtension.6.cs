@@ -8,9 +8,7 @@ using Jurassic;
 using Jurassic.Library;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.CoreHelper.Constants;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.NetworkStats;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
@@ -156,9 +154,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                     // Collections use TotalAmountGiven for tendered cash like sales, but set no
                     // cheque date.
-                    if (sale is CollectionEntry)
+                    if (sale is CoreHelper.DataBase.Models.CollectionEntry)
                     {
-                        var salePos = sale as CollectionEntry;
+                        var salePos = sale as CoreHelper.DataBase.Models.CollectionEntry;
                         printModel.TenderedCashAmount = salePos.Payments.Where(i => i.Type.Equals("CASH", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.TotalAmountGiven).RoundedDouble() ?? 0;
                         printModel.TotalCashAmount = salePos.Payments.Where(i => i.Type.Equals("CASH", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount).RoundedString() ?? string.Empty;
                         printModel.TotalCreditCardAmount = salePos.Payments.Where(i => i.Type.Equals("CREDIT CARD", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount).RoundedString() ?? string.Empty;

@@ -2,18 +2,13 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Repository;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.HttpHelper;
-using Evvevo.POS.CoreHelper.HttpHelper.Models;
 using Evvevo.POS.Platform.SyncEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Card = Evvevo.POS.Core.Domain.Models.Card;
-using PaymentDetail = Evvevo.POS.Core.Domain.Models.PaymentDetail;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {

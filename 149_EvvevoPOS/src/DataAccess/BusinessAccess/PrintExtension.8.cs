@@ -12,7 +12,7 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
-    public class PrintExtension
+    public partial class PrintExtension
     {
         /// <summary>
         /// Fills the customer section of printModel from whichever document type sale turns out to

@@ -1,5 +1,5 @@
+using Evvevo.POS.Core.Settings;
 using System.Globalization;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 
@@ -14,18 +14,18 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         private PrintModel ConstructLocationDetails(PrintModel printModel)
         {
-            printModel.LocationName = ConfigurationFactory.Location?.Name ?? string.Empty;
-            printModel.LocationAddress = ConfigurationFactory.Location?.Address ?? string.Empty;
-            printModel.LocationCity = ConfigurationFactory.Location?.City ?? string.Empty;
-            printModel.LocationCountryName = ConfigurationFactory.Location?.CountryName ?? string.Empty;
-            printModel.LocationCstNo = ConfigurationFactory.Location?.CstNo ?? string.Empty;
-            printModel.LocationGstNo = ConfigurationFactory.Location?.GstNo ?? string.Empty;
-            printModel.LocationMobile = ConfigurationFactory.Location?.Mobile ?? string.Empty;
-            printModel.LocationPinCode = ConfigurationFactory.Location?.Pin ?? string.Empty;
+            printModel.LocationName = AppSettings.WebReporter.ConfigurationFactory.Location?.Name ?? string.Empty;
+            printModel.LocationAddress = AppSettings.WebReporter.ConfigurationFactory.Location?.Address ?? string.Empty;
+            printModel.LocationCity = AppSettings.WebReporter.ConfigurationFactory.Location?.City ?? string.Empty;
+            printModel.LocationCountryName = AppSettings.WebReporter.ConfigurationFactory.Location?.CountryName ?? string.Empty;
+            printModel.LocationCstNo = AppSettings.WebReporter.ConfigurationFactory.Location?.CstNo ?? string.Empty;
+            printModel.LocationGstNo = AppSettings.WebReporter.ConfigurationFactory.Location?.GstNo ?? string.Empty;
+            printModel.LocationMobile = AppSettings.WebReporter.ConfigurationFactory.Location?.Mobile ?? string.Empty;
+            printModel.LocationPinCode = AppSettings.WebReporter.ConfigurationFactory.Location?.Pin ?? string.Empty;
             // StateCode is formatted with the invariant culture so the printed code never picks up
             // a local number format; a missing code yields an empty string.
-            printModel.LocationStateCode = !string.IsNullOrEmpty(ConfigurationFactory.Location?.StateCode?.ToString(CultureInfo.InvariantCulture)) ? ConfigurationFactory.Location?.StateCode?.ToString(CultureInfo.InvariantCulture) : string.Empty;
-            printModel.LocationStateName = ConfigurationFactory.Location?.State ?? string.Empty;
+            printModel.LocationStateCode = !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.Location?.StateCode?.ToString(CultureInfo.InvariantCulture)) ? AppSettings.WebReporter.ConfigurationFactory.Location?.StateCode?.ToString(CultureInfo.InvariantCulture) : string.Empty;
+            printModel.LocationStateName = AppSettings.WebReporter.ConfigurationFactory.Location?.State ?? string.Empty;
             return printModel;
         }
 
@@ -36,20 +36,20 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         private PrintModel ConstructShopDetails(PrintModel printModel, object organization)
         {
             printModel.OrgName = (organization as Organization)?.Name ?? string.Empty;
-            printModel.BranchName = ConfigurationFactory.LocationDetails?.Name ?? string.Empty;
+            printModel.BranchName = AppSettings.WebReporter.ConfigurationFactory.LocationDetails?.Name ?? string.Empty;
             // Third-party sign-ins print the branch's own details, but only when branch details
             // are configured; otherwise the organization's details are used.
-            if (AppType.ThirdPartyLoginAccess && ConfigurationFactory.LocationDetails != null)
+            if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && AppSettings.WebReporter.ConfigurationFactory.LocationDetails != null)
             {
-                printModel.ShopAddress = ConfigurationFactory.LocationDetails.Address ?? string.Empty;
-                printModel.ShopCity = ConfigurationFactory.LocationDetails.City ?? string.Empty;
-                printModel.ShopName = ConfigurationFactory.LocationDetails.Name ?? string.Empty;
-                printModel.ShopState = ConfigurationFactory.LocationDetails.State ?? string.Empty;
+                printModel.ShopAddress = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.Address ?? string.Empty;
+                printModel.ShopCity = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.City ?? string.Empty;
+                printModel.ShopName = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.Name ?? string.Empty;
+                printModel.ShopState = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.State ?? string.Empty;
                 // StateCode is copied as stored, with no default, unlike the zero used in the
                 // organization branch.
-                printModel.ShopStateCode = ConfigurationFactory.LocationDetails.StateCode;
-                printModel.ShopGstNo = ConfigurationFactory.LocationDetails.GstNo ?? string.Empty;
-                printModel.ShopEmail = ConfigurationFactory.LocationDetails.Email ?? string.Empty;
+                printModel.ShopStateCode = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.StateCode;
+                printModel.ShopGstNo = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.GstNo ?? string.Empty;
+                printModel.ShopEmail = AppSettings.WebReporter.ConfigurationFactory.LocationDetails.Email ?? string.Empty;
                 // The CST number comes from the organization even when branch details are printed.
                 printModel.ShopCstNo = (organization as Organization)?.CstNo ?? string.Empty;
             }

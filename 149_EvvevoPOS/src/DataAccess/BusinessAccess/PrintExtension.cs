@@ -168,10 +168,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         tempPrintModel.TotalBillDiscountPercentageWithLabel = ((JsonHelper.GetConfigValue(sale.ConfigDetails))) ? (sale.TotalBillDiscountPercentage != 0 ? "Bill discount(" + sale.TotalBillDiscountPercentage.RoundedDouble().ToString("0.################", CultureInfo.InvariantCulture) + "%)" : sale.TotalBillDiscountAmount != 0 ? "Bill discount" : string.Empty) : string.Empty;
                         tempPrintModel.TotalBillDiscountPercentageAboveTaxWithLabel = ((!JsonHelper.GetConfigValue(sale.ConfigDetails))) ? (sale.TotalBillDiscountPercentage != 0 ? "Bill discount(" + sale.TotalBillDiscountPercentage.RoundedDouble().ToString("0.################", CultureInfo.InvariantCulture) + "%)" : sale.TotalBillDiscountAmount != 0 ? "Bill discount" : string.Empty) : string.Empty;
                     }
-                    // Products are built after the header fields so that BuildProducts can read
+                    // Products are built after the header fields so that ConstructModel can read
                     // the sale. They must exist before the count override and before
                     // ProcessCalculations, which receives the model holding them.
-                    tempPrintModel.Products = await BuildProducts(sale.Products, unicodeProducts, sale, isItemGroup, syncEngine);
+                    tempPrintModel.Products = await ConstructModel(sale, sale.Products, syncEngine, unicodeProducts, isItemGroup);
 
                     // When items are grouped, the printed product count is the number of grouped
                     // lines, replacing the sale's own count.

@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Configuration.Helpers;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Entities;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.DataAccess.BusinessAccess.ProductCustomization.RetailEasyCloud;
 

@@ -41,9 +41,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 var headers = authTokenResult.Result;
 
-                // The reprint goes inside a w<Reprint> wrapper before serialising, so the request
+                // The reprint goes inside a CollectionWrapper<Reprint> wrapper before serialising, so the request
                 // body is the wrapper's JSON and not the bare Reprint.
-                var collectionWrapper = new w<Reprint>(reprint);
+                var collectionWrapper = new CollectionWrapper<Reprint>(reprint);
                 var output = JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented);
 
                 var client = new APIClient(host, AuthenticationType.Dapper, HttpMethod.Post, headers, output);
@@ -73,7 +73,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
                 operationResult.Result = false;
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Exception, ErrorCode.Reprint_from_APIResult, ExceptionType.ControlledException, isDisplayCritical: true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Exception, ErrorCode.Reprint_from_APIResult, ExceptionType.ControlledException);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

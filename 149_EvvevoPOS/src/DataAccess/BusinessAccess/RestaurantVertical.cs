@@ -1,15 +1,11 @@
 namespace Evvevo.POS.DataAccess.BusinessAccess
 {
-    using Evvevo.POS.Contracts;
     using Evvevo.POS.Core.Common;
-    using Evvevo.POS.Core.Common.Contracts;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Unity;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.DataAccess.DBAccess.DataAccess;
     using Evvevo.POS.Platform.SyncEngine.Client;
-    using Evvevo.POS.Platform.SyncEngine.PosToDB;
     using System.Collections;
     using System.Collections.Generic;
     using System.Threading;
@@ -17,7 +13,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
     using System.Windows;
     using Evvevo.POS.Core.Domain.Interfaces;
     using Evvevo.POS.Core.Exceptions;
-    using Evvevo.POS.DataAccess.DBAccess.DataAccess.Contracts;
 
     /// <summary>
     /// Restaurant vertical specification to customize .

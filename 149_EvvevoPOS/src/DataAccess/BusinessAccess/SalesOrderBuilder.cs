@@ -953,7 +953,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     TelephoneNumber = customer.Mobile,
                 };
                 UnicodeCustomer unicode;
-                if (cart.UnicodeCustomer != null && (unicode = cart.UnicodeCustomer as UnicodeCustomer) != null)
+                if ((unicode = cart.UnicodeCustomer as UnicodeCustomer) != null)
                 {
                     saleCustomer.UnicodeAddress1 = unicode.CustomerUnicodeAddress1;
 
@@ -1026,7 +1026,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     EmrNumber = customer.CustomerCode,
                 };
                 UnicodeCustomer unicode;
-                if (cart.UnicodeCustomer != null && (unicode = cart.UnicodeCustomer as UnicodeCustomer) != null)
+                if ((unicode = cart.UnicodeCustomer as UnicodeCustomer) != null)
                 {
                     salecustomer.UnicodeAddress1 = unicode.CustomerUnicodeAddress1;
 

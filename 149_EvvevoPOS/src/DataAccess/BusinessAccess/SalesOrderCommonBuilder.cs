@@ -5,7 +5,6 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DBAccess;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
@@ -387,7 +386,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                 }
 
-                if (cart.UnicodeCustomer != null && cart.UnicodeCustomer is UnicodeCustomer unicodeCustomer)
+                if (cart.UnicodeCustomer is UnicodeCustomer unicodeCustomer)
                 {
                     sale.UnicodeAddress1 = unicodeCustomer.CustomerUnicodeAddress1;
                     sale.UnicodeAddress2 = unicodeCustomer.CustomerUnicodeAddress2;

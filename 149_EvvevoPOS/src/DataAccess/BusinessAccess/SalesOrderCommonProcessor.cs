@@ -25,7 +25,7 @@ public class SalesOrderCommonProcessor
         {
             // The service expects an array even for one order, so the order is sent as a
             // single-element list inside the wrapper.
-            var wrapper = new ArrayWrapper<List<SalesOrderCommon>>(new List<SalesOrderCommon> { salesOrder });
+            var wrapper = new CollectionWrapper<List<SalesOrderCommon>>(new List<SalesOrderCommon> { salesOrder });
             var jsonResolver = new PropertyRenameAndIgnoreSerializerContractResolver();
 
             // These fields are hidden for every business type. Later branches may expose them

@@ -1,15 +1,11 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.UI.Forms;
-using Evvevo.POS.CoreHelper.BusinessLogic.LogicEntities;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.Interfaces;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Newtonsoft.Json;

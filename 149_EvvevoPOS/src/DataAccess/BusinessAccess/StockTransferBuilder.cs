@@ -1,6 +1,6 @@
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Core.Exceptions;
@@ -21,7 +21,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             // the caller directly instead of being logged and returned in the result.
             List<SaleProductTax> productTaxes = BuildProductTaxes(products, cart);
             List<SaleTax> taxes = BuildTaxes(cart);
-            TotalSaleTaxSummary totalSaleTaxSummary = BuildTotalSaleTaxSummary(taxes, ConfigurationFactory.TaxType);
+            TotalSaleTaxSummary totalSaleTaxSummary = BuildTotalSaleTaxSummary(taxes, AppSettings.WebReporter.ConfigurationFactory.TaxType);
             var result = new OperationResult<string>();
             try
             {
@@ -36,7 +36,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     BillDiscountAmount = 0,
                     BillDiscountPercent = 0,
                     NoOfItems = cart.TotalProduct,
-                    UserName = ConfigurationFactory.UserName,
+                    UserName = AppSettings.WebReporter.ConfigurationFactory.UserName,
                     CompanyId = registrationData.Register.CompanyId,
                     DivisionId = registrationData.Register.DivisionId,
                     LocationId = registrationData.Register.LocationId,
@@ -54,7 +54,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     CessAmount = 0,
                     ExtraCessAmount = 0,
                     CalamityCessAmount = 0,
-                    TaxType = ConfigurationFactory.TaxType == "GST" ? 0 : 1,
+                    TaxType = AppSettings.WebReporter.ConfigurationFactory.TaxType == "GST" ? 0 : 1,
                     IsExempted = 0,
                     OtherTaxOpt = 1,
                     OtherTaxPerc = 0,
@@ -70,7 +70,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 };
                 var stockTransfers = new List<StockTransfer> { stockTransfer };
-                var collectionWrapper = new StockTransferArrayCollection<StockTransfer>(stockTransfer);
+                var collectionWrapper = new CollectionWrapper<StockTransfer>(stockTransfer);
                 // The single transfer is serialized inside StockTransferArrayCollection, so the
                 // JSON carries the wrapper's shape rather than a bare StockTransfer object.
                 var output = JsonConvert.SerializeObject(collectionWrapper);

@@ -4,12 +4,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
     using System.Reflection;
     using System.Threading;
     using System.Threading.Tasks;
-    using Evvevo.POS.Contracts;
     using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Domain.Interfaces;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Unity;
 
     /// <summary>
     /// Company type object creator.

@@ -2,7 +2,6 @@ namespace Evvevo.POS.DataAccess.Formulas
 {
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.CoreHelper.DataBase.Models;
-    using Evvevo.POS.DataAccess.Formulas.Model;
     using Jurassic;
     using Jurassic.Library;
     using System;
@@ -130,9 +129,9 @@ namespace Evvevo.POS.DataAccess.Formulas
             long value = 0;
             // The name is matched case-insensitively and the first match wins, so a later
             // duplicate name is ignored. A missing key or a null value leaves the default of 0.
-            if (outputMap != null && outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
+            if (outputMap != null && outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
             {
-                var val = outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
+                var val = outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
                 if (val != null)
                 {
                     // The value is parsed from its text, so a fractional result such as 12.5
@@ -154,9 +153,9 @@ namespace Evvevo.POS.DataAccess.Formulas
         {
             // The value stays 0 when the key is absent or its value is null.
             double value = 0;
-            if (outputMap != null && outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
+            if (outputMap != null && outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
             {
-                var val = outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
+                var val = outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
                 if (val != null)
                 {
                     value = Convert.ToDouble(val.ToString());
@@ -176,9 +175,9 @@ namespace Evvevo.POS.DataAccess.Formulas
             // A missing key and a null value both give an empty string, so callers cannot tell
             // them apart.
             string value = string.Empty;
-            if (outputMap != null && outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
+            if (outputMap != null && outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)) != null)
             {
-                var val = outputMap.FirstOrDefault(i => i.Name.Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
+                var val = outputMap.FirstOrDefault(i => i.Key.ToString().Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
                 if (val != null)
                 {
                     value = val.ToString();
@@ -207,7 +206,7 @@ namespace Evvevo.POS.DataAccess.Formulas
                         // case-sensitively here, unlike the lookups above, and Dictionary.Add
                         // throws ArgumentException if two entries share a name. For example, two
                         // "tax" items would fail, but "Tax" and "tax" would both be kept.
-                        retMap.Add(item.Name, Convert.ToDouble(item.Value.ToString()));
+                        retMap.Add(item.Key.ToString(), Convert.ToDouble(item.Value.ToString()));
                     }
                 }
             }

@@ -1,4 +1,3 @@
-using Evvevo.POS.DataAccess.Formulas.Model;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Newtonsoft.Json;

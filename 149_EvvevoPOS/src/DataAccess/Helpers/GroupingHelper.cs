@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.CoreHelper.Services;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;

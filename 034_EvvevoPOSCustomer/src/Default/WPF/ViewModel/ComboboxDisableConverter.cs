@@ -1,4 +1,3 @@
-using Evvevo.POS.WPF.Shared.Report.Filter;
 using System;
 using System.Globalization;
 using System.Windows.Controls;

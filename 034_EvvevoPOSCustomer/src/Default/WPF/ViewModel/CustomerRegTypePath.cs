@@ -1,15 +1,5 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Factory;
-using Evvevo.POS.Core.Report;
-using Evvevo.POS.Core.UserSettings;
-using Evvevo.POS.Core.Util;
-using Evvevo.POS.RevenueCentre.Model.Common;
-using Evvevo.POS.WPF.Shared.Constant;
-using Evvevo.POS.WPF.Shared.Inspection;
-using Evvevo.POS.WPF.Shared.Print;
-using Evvevo.POS.WPF.Shared.View.Common;
-using Evvevo.POS.WPF.Shared.View.Customer;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Customer.Default.Model;
 using System.Windows;

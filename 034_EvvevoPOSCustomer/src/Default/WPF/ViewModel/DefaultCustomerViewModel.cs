@@ -5,8 +5,6 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
     using Core.Exceptions;
     using Core.Extension;
     using Core.Helpers;
-    using Core.Localisation;
-    using Core.Model.Authentication;
     using Core.Properties;
     using Core.Settings;
     using CoreHelper.DataBase.Models;

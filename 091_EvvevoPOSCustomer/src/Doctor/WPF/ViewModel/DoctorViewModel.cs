@@ -1,10 +1,7 @@
 using System;
 using System.Windows;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Helper;
-using Evvevo.POS.Core.Model.Validation;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.WPF.Shared.ViewModel;

@@ -1,10 +1,8 @@
-using Evvevo.POS.Core.DataBase.Models;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.MultiCurrency.Model;
-using Evvevo.POS.WPF.Shared.Command;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;

@@ -10,10 +10,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
     using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
-    using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.CoreHelper.HelperModels;
     using Evvevo.POS.Platform.SyncEngine.Helpers;
+    using Evvevo.POS.Core.Settings;
 
     public class CollectionEntryBuilder
     {
@@ -40,17 +40,17 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
                         TranDate = cart.BillDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " "
                                     + DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture),
                         TotalAmount = cart.TotalAmount + cart.AdvanceAmount,
-                        SessionId = ConfigurationFactory.HasSessionTrackingEnabled ? ((AppType.ThirdPartyLoginAccess || CurrentVertical.HasSessionRequired) ? session?.Id ?? 0 : 0)
+                        SessionId = AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled ? ((AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.CurrentVertical.HasSessionRequired) ? session?.Id ?? 0 : 0)
                             : registrationData.SessionIdFromRegister,
                         UserId = AppSettings.WebReporter.UserName ?? string.Empty,
-                        Organization = ConfigurationFactory.Organization,
+                        Organization = AppSettings.WebReporter.ConfigurationFactory.Organization,
                         LocationId =
                                        Convert.ToInt64(AppSettings.WebReporter.LocationId),
                         RegisterId =
                                        Convert.ToInt64(AppSettings.WebReporter.RegisterId),
                     };
 
-                    if (AppType.ThirdPartyLoginAccess)
+                    if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
                         var wrapperList = paymentEvent.PaymentSplit.Keys.ToList().Select(j => j.ToModel()).ToList();
                         // Tenders are placed in this category order before they are split across
@@ -303,7 +303,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.WalletReferenceNumber;
             }
-            else if (!AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
+            else if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
             {
                 return paymentWrapper.TransactionId;
             }
@@ -324,7 +324,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.ChequeNumber;
             }
-            else if (AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
+            else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
             {
                 return paymentWrapper.TransactionId;
             }

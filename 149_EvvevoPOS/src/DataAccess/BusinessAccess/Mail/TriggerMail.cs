@@ -51,9 +51,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.Mail
                 var collectionWrapper = new CollectionWrapper<List<MailInvoiceData>>(collection);
                 var jsonRequest = JsonConvert.SerializeObject(collectionWrapper, Formatting.Indented);
                 var client = new APIClient(host, AuthenticationType.Basic, HttpMethod.Post, headers, jsonRequest);
-                // A two-minute timeout applies, and throwWebException makes transport failures
-                // reach the catch block below.
-                var mailAPIResult = await client.GetAPIResultAsync(token, requestTimeoutInMinutes: 2, isContentTypeAppUrlEncoded: false, useDefaultCredentials: false, throwWebException: true);
+                // The configured request timeout applies; transport failures come back as a failed
+                // result.
+                var mailAPIResult = await client.GetAPIResultAsync(token, 2);
                 // Result is never set to true here; both branches set InternalException, and a
                 // call with no API error still records "Unable to trigger mail".
                 if (mailAPIResult.HasError)

@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Licensing;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Newtonsoft.Json;
@@ -8,22 +7,9 @@ using System.Collections.Generic;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.Core.Domain.Models.AppSettings;
-using Evvevo.POS.Core.Domain.Models.ThirdPartySupport;
 using System.Windows.Forms;
-using Evvevo.POS.Core.Service;
-using Evvevo.POS.CoreHelper.ExceptionHelper;
-using Evvevo.POS.CoreHelper.Log;
-using Evvevo.POS.CoreHelper.Util;
-using Evvevo.POS.CoreHelper.Constant;
-using Evvevo.POS.Core.Domain.Models.LocationMaster;
-using Evvevo.POS.Core.Domain.Models.Hardware;
-using Evvevo.POS.Core.Domain.Models.SaleInvoice;
-using Evvevo.POS.Core.Domain.Models.GatewaySettings;
 using System.Security.Cryptography;
-using Evvevo.POS.Core.Enums;
 using static Evvevo.POS.CoreHelper.DataBase.Models.Product;
-using Evvevo.POS.Core.Attributes;
 
 namespace Evvevo.POS.DataAccess.BusinessAccess.Vertical
 {

@@ -6,41 +6,12 @@ using Evvevo.POS.Core.Common;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Threading;
-using Evvevo.POS.CoreHelper.Log;
-using Evvevo.POS.Core.Domain.Models.AppSettings;
-using Evvevo.POS.Core.Service;
-using Evvevo.POS.Core.Licensing;
-using Evvevo.POS.Core.Domain.Models.ThirdPartySupport;
-using Evvevo.POS.CoreHelper.ExceptionHelper;
-using Evvevo.POS.Core.Enums;
-using Evvevo.POS.Core.Domain.Models.MixAndMatch;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.CoreHelper.Constant;
-using Evvevo.POS.Core.Domain.Models.Hardware;
-using Evvevo.POS.CoreHelper.Util;
-using Evvevo.POS.Platform.SyncEngine.Connectivity;
-using System.Data.SqlClient;
 using System.Windows.Forms;
-using Evvevo.POS.CoreHelper.DataBase.RealmModels;
-using Evvevo.POS.Core.Interfaces.Sync;
-using Evvevo.POS.Core.Domain.Models.BatchManagement;
-using Evvevo.POS.Platform.SyncEngine.SQLite;
-using Evvevo.POS.Core.Interfaces.Configurations.Managers;
-using Evvevo.POS.DataAccess.Factory;
-using Evvevo.POS.Platform.SyncEngine.Connectivity.Helpers;
-using Evvevo.POS.Core.Domain.Models.SaleInvoice;
-using Evvevo.POS.Core.Domain.Models.Message;
 using System.Security.Cryptography;
-using Evvevo.POS.DataAccess.Sync.Download;
 
-using Evvevo.POS.Core.Configurations.AppSettings;
 using static Evvevo.POS.CoreHelper.DataBase.Models.ConfirmInvoice;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.Core.Configurations.Common;
-using Evvevo.POS.Core.Configurations;
-using Evvevo.POS.Core.Common.Constants;
-using Evvevo.POS.Core.Common.Extensions;
-using Evvevo.POS.Core.Attributes;
 
 
 namespace Evvevo.POS.DataAccess.BusinessAccess.Vertical

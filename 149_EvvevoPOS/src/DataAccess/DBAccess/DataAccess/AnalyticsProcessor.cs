@@ -12,7 +12,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.Platform.SyncEngine;
     using Evvevo.POS.Platform.SyncEngine.Client;
-    using Evvevo.POS.Platform.SyncEngine.EntityChange;
     using Evvevo.POS.Platform.SyncEngine.Helpers;
     using Evvevo.POS.CoreHelper.HelperModels;
     using System.Net.Http;

@@ -10,11 +10,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
     using Evvevo.POS.Platform.SyncEngine;
     using Evvevo.POS.Platform.SyncEngine.Helpers;
     using Evvevo.POS.Platform.SyncEngine.Client;
-    using Evvevo.POS.Platform.SyncEngine.EntityChange;
     using Evvevo.POS.CoreHelper.HelperModels;
     using Evvevo.POS.Core.Settings;
     using Evvevo.POS.Core.Helpers;
-    using Evvevo.POS.CoreHelper.Resources;
     using Evvevo.POS.CoreHelper;
     using System.Linq;
     using SQLiteNetExtensions.Extensions;

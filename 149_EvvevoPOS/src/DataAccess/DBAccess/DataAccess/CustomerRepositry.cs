@@ -1,7 +1,7 @@
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using SQLiteNetExtensions.Extensions;
@@ -54,7 +54,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     }
                     // The alias parameter is appended after the four contains-patterns, matching
                     // where its placeholder sits in the WHERE clause.
-                    if (ConfigurationFactory.CustomerAliasSearch)
+                    if (AppSettings.WebReporter.ConfigurationFactory.CustomerAliasSearch)
                     {
                         whereQuery = whereQuery + " OR customerAlias like ? ";
                         parameters.Add(containsPattern);
@@ -742,7 +742,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // The save error code lets callers tell a failed quick add apart from other
                 // failures.
-                var internalException = ExceptionHandler.Exception(ex, errorCode: ErrorCode.CUSTOMER_SAVE_ERROR);
+                var internalException = ExceptionHandler.Exception(ex, exceptionErrorCode: ErrorCode.CUSTOMER_SAVE_ERROR);
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.BaseClasses;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
@@ -6,7 +5,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System;
 using System.Collections.Generic;
-using Evvevo.POS.Core.Extensions;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;

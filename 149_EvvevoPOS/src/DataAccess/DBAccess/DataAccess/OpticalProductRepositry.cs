@@ -4,7 +4,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
-    using Evvevo.POS.Core.Helpers.Extensions;
     using Evvevo.POS.Core.Settings;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.DataAccess.BusinessAccess.Vertical;

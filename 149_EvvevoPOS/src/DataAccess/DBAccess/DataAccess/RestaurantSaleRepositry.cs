@@ -21,6 +21,7 @@ using Newtonsoft.Json.Linq;
 using Evvevo.POS.Core.Domain.Models;
 using System;
 using System.Reflection;
+using SQLiteNetExtensions.Extensions;
 
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 {
@@ -73,7 +74,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
         }
         /// <summary>
-        /// Looks up an Active bill by local Id. If none matches, the result is null.
+        /// Looks up an Active bill by invoice number. If none matches, the result is null.
         /// </summary>
         public virtual async Task<OperationResult<CoreHelper.DataBase.Models.Sale>> GetSalesAsyncId(long id, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
@@ -82,7 +83,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
             try
             {
-                var saleObj = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Sale>()?.Where(i => i.Id == id && i.Status=="Active")?.FirstOrDefault();
+                var saleObj = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Sale>()?.Where(i => i.InvoiceNo == id && i.Status=="Active")?.FirstOrDefault();
                 var salerealm= syncEngine.SQLiteConnection.GetWithChildren<CoreHelper.DataBase.Models.Sale>(saleObj?.ClientUID);
                 List<CoreHelper.DataBase.Models.Sale> saleresult = new List<CoreHelper.DataBase.Models.Sale>();
 
@@ -143,7 +144,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence)
                 {
                     headers.Add("Requested-With", ConfigFileResolver.ConfigInfo.ProductCode);
-                    headers.Add("Continuous-Sequence", !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence.ToString(CultureInfo.InvariantCulture));
+                    headers.Add("Continuous-Sequence", (!AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence).ToString(CultureInfo.InvariantCulture));
                 }
 
                 var client = new APIClient(host, AuthenticationType.APIToken, HttpMethod.Post, headers, output);
@@ -340,7 +341,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence)
                 {
                     headers.Add("Requested-With", ConfigFileResolver.ConfigInfo.ProductCode);
-                    headers.Add("Continuous-Sequence", !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence.ToString(CultureInfo.InvariantCulture));
+                    headers.Add("Continuous-Sequence", (!AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence).ToString(CultureInfo.InvariantCulture));
                 }
 
                 var client = new APIClient(host, AuthenticationType.APIToken, HttpMethod.Post, headers, output);

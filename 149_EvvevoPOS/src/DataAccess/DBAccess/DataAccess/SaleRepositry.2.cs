@@ -1,6 +1,5 @@
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 {
-    using Evvevo.POS.Core.BusinessCommon;
     using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
@@ -21,7 +20,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
     using System.Reflection;
     using System.Threading;
     using System.Threading.Tasks;
-    using System.Web.SessionState;
 
     /// <summary>
     ///  <see cref="class" /> The Sale Repository class implementing the <see cref="ISaleRepository" />.
@@ -235,10 +233,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 var headers = authTokenResult.Result;
 
-                APIClient client = new APIClient(host: host, authenticationType: AuthenticationType.Token, httpMethod: HttpMethod.Get, headers: headers);
+                APIClient client = new APIClient(host, AuthenticationType.Token, HttpMethod.Get, headers);
                 // The request times out after two minutes, and the token passed in can cancel it
                 // sooner.
-                var result = await client.GetAPIResultAsync(token: token, timeOutInMinute: 2, isCompanySpecific: false, addGbVersionHeader: true);
+                var result = await client.GetAPIResultAsync(token, 2);
 
                 if (result.IsSuccess == false || result.HasError)
                 {
@@ -412,8 +410,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 CollectionWrapper<List<Sale>> collectionWrapper = new CollectionWrapper<List<Sale>>(collection);
                 string output = JsonConvert.SerializeObject(collectionWrapper, Formatting.Indented, serializerSettings);
 
-                APIClient client = new APIClient(host: host, authenticationType: AuthenticationType.Token, httpMethod: HttpMethod.Put, headers: headers, body: output);
-                var result = await client.GetAPIResultAsync(token: token, timeOutInMinute: 2, isCompanySpecific: false, addGbVersionHeader: true);
+                APIClient client = new APIClient(host, AuthenticationType.Token, HttpMethod.Put, headers, output);
+                var result = await client.GetAPIResultAsync(token, 2);
 
                 if (result.IsSuccess == false || result.HasError)
                 {

@@ -10,12 +10,9 @@ using Evvevo.POS.DataAccess.BusinessAccess.Vertical;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.DAO;
-using Evvevo.POS.CoreHelper.DataBase.BAO;
 using Evvevo.POS.Core.Common;
 using SQLiteNetExtensions.Extensions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Client;
@@ -23,10 +20,7 @@ using Newtonsoft.Json;
 using System.Net.Http;
 using System.Globalization;
 using SQLite;
-using Evvevo.POS.Core.Model;
-using Evvevo.POS.Core.Instrumentation;
 using System.Net.NetworkInformation;
-using Evvevo.POS.Core.ExternalInterface;
 using SyncEngine = Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine;
 
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
@@ -71,9 +65,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                          AuthenticationType.DataBaseOverrideLoginPassCode,
                          HttpMethod.Put, headers, output);
 
-                // The request gives up after 2 seconds, and a timeout arrives as a failed result
+                // The request uses the configured timeout, and a timeout arrives as a failed result
                 // rather than as an exception here.
-                APIResult result = await client.GetAPIResultAsync(token, secondsTimeOut: 2);
+                APIResult result = await client.GetAPIResultAsync(token, 2);
 
                 if (!result.IsSuccess || result.HasError)
                 {
@@ -159,7 +153,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 };
                 serializerSettings.ContractResolver = jsonResolver;
 
-                ar<List<SalePayment>> collectionWrapper = new ar<List<SalePayment>>(sale);
+                CollectionWrapper<List<SalePayment>> collectionWrapper = new CollectionWrapper<List<SalePayment>>(sale);
                 Dictionary<string, string> headers = authTokenResult.Result;
 
                 string output = JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented,
@@ -169,7 +163,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                          AuthenticationType.DataBaseOverrideLoginPassCode,
                          HttpMethod.Post, headers, output);
 
-                APIResult result = await client.GetAPIResultAsync(token, secondsTimeOut: 2);
+                APIResult result = await client.GetAPIResultAsync(token, 2);
 
                 // On success nothing else is done, so Result stays false. Callers must judge
                 // success by the absence of InternalException, not by Result.
@@ -288,7 +282,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                            AuthenticationType.DataBaseOverrideLoginPassCode,
                            HttpMethod.Post, headers, output);
 
-                APIResult apiResult = await client.GetAPIResultAsync(token, secondsTimeOut: 2);
+                APIResult apiResult = await client.GetAPIResultAsync(token, 2);
 
                 if (!apiResult.IsSuccess || apiResult.HasError)
                 {
@@ -350,7 +344,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 APIClient client = new APIClient(host, AuthenticationType.DataBaseOverrideLoginPassCode, System.Net.Http.HttpMethod.Get, headers);
 
-                APIResult result = await client.GetAPIResultAsync();
+                APIResult result = await client.GetAPIResultAsync(token);
 
                 // Only a result that both has an error and is not a success counts as a failure.
                 // Any other response with an empty body leaves Result null with no exception.
@@ -460,7 +454,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 APIClient client = new APIClient(host, AuthenticationType.DataBaseOverrideLoginPassCode, System.Net.Http.HttpMethod.Get, headers);
 
-                APIResult apiResult = await client.GetAPIResultAsync(token, secondsTimeOut: 2);
+                APIResult apiResult = await client.GetAPIResultAsync(token, 2);
 
                 if (!apiResult.IsSuccess || apiResult.HasError)
                 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
@@ -24,7 +25,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// then server lookup by invoice or customer, and last a local search. An empty or failed
         /// result comes back as an OperationResult with no Result set.
         /// </summary>
-        public async Task<OperationResult<IEnumerable<Sale>>> GetSales(ISyncEngine syncEngine, long customerId = 0, string attributes = "", bool isCustomerSearch = false, int pageNo = 0, bool loadmore = false, Cancellation token = null, string searchInvoiceDate = "", bool isSaleasSO = false, bool isFiltertheSale = false, string filter = "", bool isDueBill = false, bool noInternet = false)
+        public virtual async Task<OperationResult<IEnumerable<Sale>>> GetSalesAllAsync(string attributes, long customerId, bool isCustomerSearch, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token, bool isSaleasSO = false, bool loadmore = false, long pageNo = 0, bool noInternet = false, string filter = null, bool isDueBill = false)
         {
             OperationResult<IEnumerable<Sale>> operationResult = new OperationResult<IEnumerable<Sale>>();
             try
@@ -202,18 +203,18 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                                                 exception: exception,
-                                                exceptionMessage: string.Empty,
-                                                sqlQuery: "",
-                                                tableName: "",
-                                                operation: "",
-                                                exceptionType: InternalExceptionType.Warning,
-                                                gfErrorCode: ErrorCode.NoDataFound,
-                                                exceptionSource: ExceptionType.Application,
-                                                addToLog: true,
-                                                hasConsoleException: false,
-                                                hasTraceException: false,
-                                                hasMessageBox: false,
-                                                hasMessageBoxWPF: false);
+                                                message: string.Empty,
+                                                description: "",
+                                                helpLink: "",
+                                                helpLinkCaption: "",
+                                                exceptionHandlerType: InternalExceptionType.Warning,
+                                                exceptionErrorCode: ErrorCode.NoDataFound,
+                                                exceptionType: ExceptionType.Application,
+                                                isToSync: true,
+                                                openChat: false,
+                                                showMoreInformation: false,
+                                                showTryAgainMessage: false,
+                                                showContactSupportMessage: false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -5,14 +5,12 @@ using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase;
-using Evvevo.POS.CoreHelper.DataBase.Enum;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess.Vertical;
 using SQLiteNetExtensions.Extensions;
 using static System.Reflection.MethodBase;
 using Exception = System.Exception;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Platform.SyncEngine.Helper;
 using System.Threading;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using System.Linq;
@@ -26,7 +24,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// batch fails. An exception leaves Result true and sets only InternalException, so callers
         /// have to check both.
         /// </summary>
-        public async Task<OperationResult<bool>> SaveBulkSales(bool isAutosync, ISyncService syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> SyncUnsyncedSales(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token, bool isAutosync = false)
         {
             var bulkSalesSendResult = new OperationResult<bool>
             {
@@ -39,7 +37,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 OperationResult<bool> saleUpdateResult = null;
                 // Automatic sync takes only InActive sales. A manual sync also takes Pending ones.
                 // This count is taken once and later sets how many batches the loop runs.
-                var pendingSales = syncEngine.SQLiteConnection.Table<Sale>().Where(s => s.Status == nameof(EntityStatus.InActive) || (!isAutosync && s.Status == nameof(EntityStatus.Pending)))?.Count() ?? 0;
+                var pendingSales = syncEngine.SQLiteConnection.Table<Sale>().Where(s => s.Status == "InActive" || (!isAutosync && s.Status == "Pending"))?.Count() ?? 0;
                 var cashOutResult = await new SessionRepositry().GetInactiveCashOutAsync(syncEngine, token).ConfigureAwait(false);
                 var inactiveCashOut = cashOutResult?.Result?.Count() ?? 0;
                 var sessionResult = await new SessionRepositry().GetFirstOpenSession(syncEngine, token).ConfigureAwait(false);
@@ -51,13 +49,13 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         // session is closed. The code assumes at least one match because
                         // pendingSales was above zero, so FirstOrDefault is dereferenced without a
                         // check.
-                        var sale = syncEngine.SQLiteConnection.GetAllWithChildren<Sale>(s => s.Status == nameof(EntityStatus.InActive) || (!isAutosync && s.Status == nameof(EntityStatus.Pending)), false)?.FirstOrDefault();
-                        sale.Status = nameof(EntityStatus.Active);
+                        var sale = syncEngine.SQLiteConnection.GetAllWithChildren<Sale>(s => s.Status == "InActive" || (!isAutosync && s.Status == "Pending"), false)?.FirstOrDefault();
+                        sale.Status = "Active";
                         saleUpdateResult = await SaveBulkSalesAsync(new List<Sale> { sale }, syncEngine, token).ConfigureAwait(false);
                     };
                     // The count is taken again after the single send, because that send may have
                     // changed the status of the matching rows.
-                    var remainingSales = syncEngine.SQLiteConnection.Table<Sale>().Where(s => s.Status == nameof(EntityStatus.InActive) || (!isAutosync && s.Status == nameof(EntityStatus.Pending)))?.Count() ?? 0;
+                    var remainingSales = syncEngine.SQLiteConnection.Table<Sale>().Where(s => s.Status == "InActive" || (!isAutosync && s.Status == "Pending"))?.Count() ?? 0;
                     if (remainingSales > 0)
                     {
                         if (sessionResult.HasError == false && sessionResult.Result != null)
@@ -66,7 +64,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         }
                         // The session counts as closed when no local session is open, or when the
                         // server reports the live session as Closed.
-                        bool isSessionClosed = sessionResult.Result == null || (sessionStatus.Result != null && sessionStatus.Result.Status == nameof(EntityStatus.Closed));
+                        bool isSessionClosed = sessionResult.Result == null || (sessionStatus.Result != null && sessionStatus.Result.Status == "Closed");
                         // A new automatic session is opened only on a manual sync. Either the
                         // flagged error code is set with session tracking on, or the single send
                         // failed with the closed-session message. In both cases the session must
@@ -103,8 +101,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 // Each pass reads the matching rows again. Sales from the last
                                 // batch no longer match because they were set Active, so Take
                                 // picks up the next group.
-                                var sales = syncEngine.SQLiteConnection.GetAllWithChildren<Sale>(s => s.Status == nameof(EntityStatus.InActive) || (!isAutosync && s.Status == nameof(EntityStatus.Pending))).Take(amount).ToList();
-                                sales.ForEach(j => j.Status = nameof(EntityStatus.Active));
+                                var sales = syncEngine.SQLiteConnection.GetAllWithChildren<Sale>(s => s.Status == "InActive" || (!isAutosync && s.Status == "Pending")).Take(amount).ToList();
+                                sales.ForEach(j => j.Status = "Active");
                                 if (autoSession.HasError == false && autoSession?.Result != null)
                                 {
                                     if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
@@ -158,7 +156,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         sessionStatus = await new SessionRepositry().GetLiveSession(sessionResult.Result.Id, token).ConfigureAwait(false);
                     }
-                    var isSessionInvalid = sessionResult.Result == null || (sessionStatus.Result != null && sessionStatus.Result.Status == nameof(EntityStatus.Closed));
+                    var isSessionInvalid = sessionResult.Result == null || (sessionStatus.Result != null && sessionStatus.Result.Status == "Closed");
                     // With third-party login access, this condition needs a manual sync, session
                     // tracking and one of the two error codes. Otherwise a closed session goes to
                     // no branch, and pending cash-outs are not posted.

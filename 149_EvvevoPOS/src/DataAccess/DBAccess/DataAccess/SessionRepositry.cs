@@ -5,26 +5,20 @@ using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constant;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Services;
-using Evvevo.POS.Platform.SyncEngine.Web;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Newtonsoft.Json;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.HWService;
 using System.Windows;
-using Evvevo.POS.Core.PrintHelper;
 using System.Globalization;
 using Evvevo.POS.Core.Exceptions;
 using System.ComponentModel;
 using SQLiteNetExtensions.Extensions;
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.Multitenant;
 using Evvevo.POS.Core.Properties;
 
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess

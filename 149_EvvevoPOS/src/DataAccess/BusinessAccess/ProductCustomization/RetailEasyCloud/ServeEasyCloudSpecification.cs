@@ -12,7 +12,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.ProductCustomization.RetailEasyCl
     using Evvevo.POS.Core.Settings;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.Platform.SyncEngine.Client;
-    using Evvevo.POS.Platform.SyncEngine.PosToDB;
 
     /// <summary>
     /// Product customization implementation for cloud from core.

@@ -1,0 +1,277 @@
+// Stand-in for the cloud API (web reporter) that the sync engine, sales upload, login and
+// registration call through APIClient: AppSettings.WebReporter.WebReporterLink,
+// WebReporterAPILink (<link>/api/retail/v1/), RestaurantWebReporterAPILink and the SamUrl setting.
+// GET <any prefix>/<resource>[/<id>] serves what was posted to that resource; POST/PUT keep the
+// records; licence calls always refuse: login answers that the plan has expired, every SamUrl
+// licence script (*.php) answers not purchased, addonLicenseDetails answers every add-on expired.
+// Start: dotnet run --project stubs/CloudApi -- --urls http://127.0.0.1:5080
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
+
+namespace CloudApi
+{
+    public sealed class CloudApiStandIn : IAsyncDisposable
+    {
+        private static readonly JsonNodeOptions NodeOptions = new JsonNodeOptions { PropertyNameCaseInsensitive = true };
+        private readonly WebApplication app;
+
+        private CloudApiStandIn(WebApplication app, ResourceStore store)
+        {
+            this.app = app;
+            Store = store;
+        }
+
+        /// <summary>
+        /// What was posted, by resource name.
+        /// </summary>
+        public ResourceStore Store { get; }
+
+        /// <summary>
+        /// The address it listens on, e.g. http://127.0.0.1:5080 (the actual port when started on port 0).
+        /// </summary>
+        public string Url => app.Urls.First();
+
+        public static async Task Main(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            if (string.IsNullOrEmpty(builder.Configuration["urls"]))
+            {
+                builder.WebHost.UseUrls("http://127.0.0.1:5080");
+            }
+            var app = Build(builder, new ResourceStore());
+            await app.RunAsync();
+        }
+
+        /// <summary>
+        /// Starts it in-process on the given address (port 0 picks a free one).
+        /// </summary>
+        public static async Task<CloudApiStandIn> StartAsync(string url)
+        {
+            var builder = WebApplication.CreateBuilder();
+            builder.WebHost.UseUrls(url);
+            var store = new ResourceStore();
+            var app = Build(builder, store);
+            await app.StartAsync();
+            return new CloudApiStandIn(app, store);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await app.StopAsync();
+            await app.DisposeAsync();
+        }
+
+        private static WebApplication Build(WebApplicationBuilder builder, ResourceStore store)
+        {
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            var app = builder.Build();
+            app.Run(context => HandleAsync(context, store));
+            return app;
+        }
+
+        private static async Task HandleAsync(HttpContext context, ResourceStore store)
+        {
+            var segments = context.Request.Path.Value.Split('/', StringSplitOptions.RemoveEmptyEntries);
+            if (segments.Length == 0)
+            {
+                await Answer(context, StatusCodes.Status404NotFound, Error("NOT_FOUND", "No resource named."));
+                return;
+            }
+            var resource = segments[^1];
+            string id = null;
+            if (segments.Length > 1 && IsId(resource))
+            {
+                id = resource;
+                resource = segments[^2];
+            }
+
+            if (resource.Equals("login", StringComparison.OrdinalIgnoreCase) && segments.Length > 1 && segments[^2].Equals("mauth", StringComparison.OrdinalIgnoreCase))
+            {
+                var expired = Error("PLAN_EXPIRED", "The plan of this account has expired.");
+                expired["status"] = "failure";
+                expired["expiredIn"] = 0;
+                expired["expiryDate"] = Yesterday();
+                expired["expiryMessage"] = "The plan of this account has expired.";
+                await Answer(context, StatusCodes.Status403Forbidden, expired);
+                return;
+            }
+            if (resource.EndsWith(".php", StringComparison.OrdinalIgnoreCase))
+            {
+                var refused = Error("LICENSE_NOT_PURCHASED", "No licence has been purchased for this customer.");
+                refused["status"] = "failure";
+                await Answer(context, StatusCodes.Status403Forbidden, refused);
+                return;
+            }
+            if (resource.Equals("addonLicenseDetails", StringComparison.OrdinalIgnoreCase) && HttpMethods.IsPost(context.Request.Method))
+            {
+                await Answer(context, StatusCodes.Status200OK, AddonLicencesExpired(await ReadBody(context)));
+                return;
+            }
+
+            var method = context.Request.Method;
+            if (HttpMethods.IsGet(method))
+            {
+                var one = id == null ? null : One(resource, id, store);
+                await Answer(context, id != null && one == null ? StatusCodes.Status404NotFound : StatusCodes.Status200OK, id == null ? List(context.Request.Query, resource, store) : one ?? Error("NOT_FOUND", "No record available"));
+            }
+            else if (HttpMethods.IsPost(method) || HttpMethods.IsPut(method))
+            {
+                var records = Records(await ReadBody(context), resource);
+                if (id != null && records.Count == 1)
+                {
+                    records[0]["id"] = long.TryParse(id, out long numericId) ? JsonValue.Create(numericId) : JsonValue.Create(id);
+                }
+                var ids = store.Put(resource, records);
+                await Answer(context, StatusCodes.Status200OK, Success(ids));
+            }
+            else if (HttpMethods.IsDelete(method) && id != null)
+            {
+                var deleted = store.Delete(resource, id);
+                await Answer(context, deleted ? StatusCodes.Status200OK : StatusCodes.Status404NotFound, deleted ? Success(new List<string> { id }) : Error("NOT_FOUND", "No record available"));
+            }
+            else
+            {
+                await Answer(context, StatusCodes.Status405MethodNotAllowed, Error("METHOD_NOT_ALLOWED", method + " is not served here."));
+            }
+        }
+
+        /// <summary>
+        /// One page of a resource: q=field==value,field==value narrows it, limit and page pick the page.
+        /// </summary>
+        private static JsonObject List(IQueryCollection query, string resource, ResourceStore store)
+        {
+            IEnumerable<JsonObject> items = store.Get(resource);
+            foreach (var clause in query["q"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = clause.Split("==", 2);
+                if (parts.Length == 2)
+                {
+                    items = items.Where(i => i.TryGetPropertyValue(parts[0].Trim(), out var value) && string.Equals(value?.ToString(), parts[1].Trim(), StringComparison.OrdinalIgnoreCase));
+                }
+            }
+            var all = items.ToList();
+            int limit = int.TryParse(query["limit"], out int l) && l > 0 ? l : Math.Max(all.Count, 1);
+            int page = int.TryParse(query["page"], out int p) && p > 0 ? p : 1;
+            int totalPages = Math.Max(1, (all.Count + limit - 1) / limit);
+            var pageItems = all.Skip((page - 1) * limit).Take(limit).ToList();
+            var result = new JsonObject
+            {
+                [resource] = new JsonArray(pageItems.Select(i => (JsonNode)i).ToArray()),
+                ["count"] = pageItems.Count,
+                ["total_records"] = all.Count,
+                ["current_page"] = page,
+                ["per_page"] = limit,
+                ["total_pages"] = totalPages,
+                ["has_more_pages"] = page < totalPages,
+            };
+            if (all.Count == 0)
+            {
+                result["message"] = "No record available";
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// One record, both as a one-item list under the resource name and as an object under its
+        /// singular ("sessions/5" gives "sessions": [..] and "session": {..}).
+        /// </summary>
+        private static JsonObject One(string resource, string id, ResourceStore store)
+        {
+            var record = store.Find(resource, id);
+            if (record == null)
+            {
+                return null;
+            }
+            var singular = resource.EndsWith("s", StringComparison.Ordinal) ? resource.Substring(0, resource.Length - 1) : resource + "Item";
+            return new JsonObject { [resource] = new JsonArray(record.DeepClone()), [singular] = record };
+        }
+
+        /// <summary>
+        /// Every add-on asked for (by target_code) is answered as expired yesterday: the stand-in
+        /// sells no add-on licences.
+        /// </summary>
+        private static JsonObject AddonLicencesExpired(JsonNode body)
+        {
+            var ids = new JsonArray();
+            foreach (var addon in (body?["addonLicenseDetails"] as JsonArray) ?? new JsonArray())
+            {
+                var code = addon?["target_code"]?.ToString();
+                ids.Add(new JsonObject
+                {
+                    ["id"] = code,
+                    ["data"] = new JsonObject { ["expiryDate"] = Yesterday(), ["addonName"] = "Add-on " + code + " (not purchased)" },
+                });
+            }
+            return new JsonObject { ["result"] = new JsonObject { ["status"] = "success", ["ids"] = ids } };
+        }
+
+        /// <summary>
+        /// The records in a posted body: an array, an object holding one array ({"items": [..]},
+        /// {"sales": [..]}), or a single object.
+        /// </summary>
+        private static List<JsonObject> Records(JsonNode body, string resource)
+        {
+            if (body is JsonArray array)
+            {
+                return array.OfType<JsonObject>().Select(i => (JsonObject)i.DeepClone()).ToList();
+            }
+            if (body is JsonObject obj)
+            {
+                var inner = obj[resource] as JsonArray ?? obj["items"] as JsonArray ?? (obj.Count == 1 ? obj.First().Value as JsonArray : null);
+                return inner != null ? Records(inner, resource) : new List<JsonObject> { (JsonObject)obj.DeepClone() };
+            }
+            return new List<JsonObject>();
+        }
+
+        private static JsonObject Success(List<string> ids)
+        {
+            return new JsonObject
+            {
+                ["result"] = new JsonObject
+                {
+                    ["status"] = "success",
+                    ["id"] = ids.Count > 0 && long.TryParse(ids[0], out long first) ? JsonValue.Create(first) : JsonValue.Create(ids.FirstOrDefault()),
+                    ["ids"] = new JsonArray(ids.Select(i => (JsonNode)new JsonObject { ["id"] = i }).ToArray()),
+                },
+            };
+        }
+
+        private static JsonObject Error(string code, string message)
+        {
+            return new JsonObject { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
+        }
+
+        private static string Yesterday()
+        {
+            return DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        private static bool IsId(string segment)
+        {
+            return segment.All(char.IsDigit) || Guid.TryParse(segment, out _);
+        }
+
+        private static async Task<JsonNode> ReadBody(HttpContext context)
+        {
+            using var reader = new StreamReader(context.Request.Body);
+            var text = await reader.ReadToEndAsync();
+            return string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, NodeOptions);
+        }
+
+        private static async Task Answer(HttpContext context, int statusCode, JsonObject body)
+        {
+            context.Response.StatusCode = statusCode;
+            context.Response.ContentType = "application/json";
+            await context.Response.WriteAsync(body.ToJsonString());
+        }
+    }
+}
