@@ -17,7 +17,7 @@ namespace Evvevo.POS.Core.Exceptions
         /// <param name="showTryAgainMessage">To Show Try Again Message</param>
         public static InternalException Exception(
             Exception exception,
-            string message,
+            string message = "",
             string description = "",
             string helpLink = "",
             string helpLinkCaption = "",

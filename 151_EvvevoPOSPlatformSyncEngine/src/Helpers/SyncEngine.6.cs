@@ -263,7 +263,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             {
                 // Image download runs unawaited in the background, so the sync completes without
                 // waiting for it and its failures are not observed here.
-                _ = System.Threading.Tasks.Task.Run(async () => await StoreProductImages(false, UpdatedProductIds, this, token));
+                var changedProductIds = UpdatedProductIds;
+                _ = System.Threading.Tasks.Task.Run(async () => await StoreProductImages(false, changedProductIds, this, token));
             }
             if (UpdatedIds != null
                 && UpdatedIds.Any())

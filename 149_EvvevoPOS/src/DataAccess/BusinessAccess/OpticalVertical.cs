@@ -15,6 +15,7 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System.Threading.Tasks;
 using System.Threading;
+using SQLiteNetExtensions.Extensions;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
@@ -215,7 +216,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // then throws and the catch block reports it as an exception.
                 var checkProduct = products as List<Product>;
                 // Validating Whether Any Prescription Item Selected
-                if (checkProduct.Any(i => i.ItemType == (int)ItemType.Prescription || i.ItemType == (int)ItemType.OptPrescription))
+                if (checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
                 {
                     // Validating Whether Any Customer Selected
                     if (cartSegment.Customer == null)

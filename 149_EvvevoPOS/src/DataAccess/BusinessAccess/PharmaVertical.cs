@@ -151,10 +151,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             var result = new OperationResult<SmartSearch>();
             try
             {
-                // The customer and doctor rules apply only when the cart holds at least one Goods
-                // or Composite item. A cart with none of these, or a value that is not a
+                // The customer and doctor rules apply only when the cart holds at least one
+                // prescription item. A cart with none of these, or a value that is not a
                 // List<Product>, needs neither.
-                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)ProductTypes.Goods || i.ItemType == (int)ProductTypes.Composite))
+                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
                 {
                     // Customer is asked for before doctor, so the prompt order is always customer
                     // first, then doctor, then nothing.
@@ -204,7 +204,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // These are the same conditions as OnDefaultSmartSearch, so the prompt shown to
                 // the user and the push-blocking rule stay in step.
-                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)ProductTypes.Goods || i.ItemType == (int)ProductTypes.Composite))
+                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
                 {
                     // A missing customer or doctor leaves Result false and sets a non-logged user
                     // message instead of throwing.

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 
@@ -186,7 +187,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         }
                         else
                         {
-                            var saleMatrixDetailResult = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, syncEngine);
+                            var saleMatrixDetailResult = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, syncEngine, CancellationToken.None);
                             if (!saleMatrixDetailResult.HasError && saleMatrixDetailResult.Result != null)
                             {
                                 this.AssignMatrixDetail(printProduct, saleMatrixDetailResult.Result);
@@ -199,7 +200,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // If the serial lookup fails or returns nothing, a minimal detail is built
                         // from the sale row's own serial number, so the number still prints. Only
                         // AId, ItemId, Price and SerialNo1 are filled in that case.
-                        var serialDetailResult = await new SerialItemRepositry().GetSerialNumberDataAsync(serialDetail.AId, syncEngine);
+                        var serialDetailResult = await new SerialItemRepositry().GetSerialNumberDataAsync(serialDetail.AId, syncEngine, CancellationToken.None);
                         if (!serialDetailResult.HasError && serialDetailResult.Result != null)
                         {
                             this.AssignSerialDetail(printProduct, serialDetailResult.Result);

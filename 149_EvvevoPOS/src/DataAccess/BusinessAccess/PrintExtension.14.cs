@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
@@ -27,7 +28,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 // Only CGST and SGST entries are kept for the line. Other tax types on the row are
                 // ignored.
-                var productTaxes = sale?.ProductTaxes?.Where(i => i.RowNo == saleProduct.RowNo && i.ProductId == saleProduct.Id && (i.Type == TaxType.CGST || i.Type == TaxType.SGST)).ToList();
+                var productTaxes = sale?.ProductTaxes?.Where(i => i.RowNo == saleProduct.RowNo && i.ProductId == saleProduct.Id && (i.Type == "CGST" || i.Type == "SGST")).ToList();
                 var matrixDetail = sale?.MatrixDetails?.FirstOrDefault(i => i.RowNo == saleProduct.RowNo);
                 var serialDetail = sale?.SerialDetails?.FirstOrDefault(i => i.RowNo == saleProduct.RowNo);
                 var printDetail = new PrintProduct
@@ -117,7 +118,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                     else
                     {
-                        var matrixMasterDetail = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail,syncEngine);
+                        var matrixMasterDetail = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail,syncEngine, CancellationToken.None);
                         if (!matrixMasterDetail.HasError && matrixMasterDetail.Result != null)
                         {
                             AssignMatrixDetail(printDetail, matrixMasterDetail.Result);
@@ -130,7 +131,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 {
                     // The lookup is keyed by the serial row's AId. On error or no result, the
                     // fallback below prints the serial number held on the return row.
-                    var result = await new SerialItemRepositry().GetSerialNumberDataAsync(serialDetail.AId,syncEngine);
+                    var result = await new SerialItemRepositry().GetSerialNumberDataAsync(serialDetail.AId,syncEngine, CancellationToken.None);
                     if (!result.HasError && result.Result != null)
                     {
                         AssignSerialDetail(printDetail, result.Result);
@@ -147,11 +148,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         AssignSerialDetail(printDetail, sDetail);
                     }
                 }
-
-                // The ?. guards only a null sale. If SaleReturnGst is null while the sale exists,
-                // ToList throws. The summary takes this line's amount without tax.
-                IList<SaleReturnGst> saleGstList = sale?.SaleReturnGst.ToList();
-                printDetail.Gst = PrintOperationHelper.GetGstSummaryDetail(printDetail.ItemAmountWithoutTax, saleGstList);
 
                 printProducts.Add(printDetail);
             }

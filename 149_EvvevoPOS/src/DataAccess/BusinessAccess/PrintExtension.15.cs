@@ -5,6 +5,7 @@ using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Core.Common;
@@ -70,7 +71,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     OpenItemRemarks = saleProduct.OpenItemRemarks,
                     Meters = saleProduct.Meters,
                     RowNo = saleProduct.RowNo,
-                    UnicodeName = unicodeProducts?.FirstOrDefault(u => u.UnicodeId == saleProduct.ItemDetailId)?.Name ?? saleProduct.Name,
+                    UnicodeName = unicodeProducts?.FirstOrDefault(u => u?.ItemId == saleProduct.Id)?.Name ?? saleProduct.Name,
                     ItemBillDiscountAmount = saleProduct.BillDiscountAmount,
                     ExpiryDate = saleProduct.ExpiryDate,
                     ExpiryDateWithoutTime = (saleProduct.ExpiryDate == null || saleProduct.ExpiryDate.StartsWith("000")) ? string.Empty : DateHelper.ToDate(saleProduct.ExpiryDate).Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
@@ -79,10 +80,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     GstSumPercentage = sale?.ProductTaxes?.Where(j => j.RowNo == saleProduct.RowNo)?.Sum(j => j.Value) ?? 0,
                     CategoryId = saleProduct.CategoryId,
                     HsnCode = saleProduct.HsnCode,
-                    ItemCgstAmount = productTaxes?.FirstOrDefault(j => j.TaxType.ToUpper() == "CGST" )?.Amount ?? 0,
-                    ItemSgstAmount = productTaxes?.FirstOrDefault(j => j.TaxType.ToUpper() == "SGST")?.Amount ?? 0,
-                    ItemCgstPercentage = productTaxes?.FirstOrDefault(j => j.TaxType.ToUpper() == "CGST" )?.Value ?? 0,
-                    ItemSgstPercentage = productTaxes?.FirstOrDefault(j => j.TaxType.ToUpper() == "SGST")?.Value ?? 0,
+                    ItemCgstAmount = productTaxes?.FirstOrDefault(j => j.Type.ToUpper() == "CGST" )?.Amount ?? 0,
+                    ItemSgstAmount = productTaxes?.FirstOrDefault(j => j.Type.ToUpper() == "SGST")?.Amount ?? 0,
+                    ItemCgstPercentage = productTaxes?.FirstOrDefault(j => j.Type.ToUpper() == "CGST" )?.Value ?? 0,
+                    ItemSgstPercentage = productTaxes?.FirstOrDefault(j => j.Type.ToUpper() == "SGST")?.Value ?? 0,
                     Id = saleProduct.Id,
                     BillNo = saleProduct.BillNo.ToString(),
                     ItemAmountWithoutTax = (saleProduct?.Amount - saleProduct?.TaxAmount) ?? 0,
@@ -154,7 +155,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                     else
                     {
-                        OperationResult<MatrixDetail> catMatrix = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, syncEngine);
+                        OperationResult<MatrixDetail> catMatrix = await new CategoryRepositry().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, syncEngine, CancellationToken.None);
                         // Unlike the first lookup, this one is not checked for a null result
                         // object before HasError is read.
                         if (!catMatrix.HasError && catMatrix.Result != null)
@@ -165,7 +166,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 }
                 if (serialNumberDetail != null)
                 {
-                    OperationResult<SerialNumberDetail> serialDetailResult = await new SerialItemRepositry().GetSerialNumberDataAsync(serialNumberDetail.AId, syncEngine);
+                    OperationResult<SerialNumberDetail> serialDetailResult = await new SerialItemRepositry().GetSerialNumberDataAsync(serialNumberDetail.AId, syncEngine, CancellationToken.None);
                     // When the stored serial record cannot be loaded, a minimal record is built
                     // from the sale's own serial entry. That way the serial number still prints
                     // even without the full details.

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -190,7 +191,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             if (areaCode > 0)
             {
-                var customerRouteResult = await new CustomerRepositry().GetCustomerRoutesAsync(syncEngine);
+                var customerRouteResult = await new CustomerRepositry().GetCustomerRoutesAsync(syncEngine, CancellationToken.None);
                 if (!customerRouteResult.HasError && customerRouteResult.Result != null)
                 {
                     // The route list holds more than one type of entry, so the type check keeps a
@@ -209,7 +210,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             if (offerCode > 0 && offerAmount > 0)
             {
-                var offerRespositryResult = await new OfferRepositry().GetOnlyOfferById(offerCode, syncEngine);
+                var offerRespositryResult = await new OfferRepositry().GetOnlyOfferById(offerCode, syncEngine, CancellationToken.None);
                 if (!offerRespositryResult.HasError && offerRespositryResult.Result != null)
                 {
                     return offerRespositryResult.Result.OfferName;
@@ -226,7 +227,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             if (repCode > 0)
             {
-                var salesManRespositryResult = await new SalesManRepositry().GetSalesManByIdAsync(repCode, syncEngine);
+                var salesManRespositryResult = await new SalesManRepositry().GetSalesManByIdAsync(repCode, syncEngine, CancellationToken.None);
                 if (!salesManRespositryResult.HasError && salesManRespositryResult.Result != null)
                 {
                     return salesManRespositryResult.Result;

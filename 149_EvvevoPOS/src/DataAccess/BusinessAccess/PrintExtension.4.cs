@@ -3,6 +3,7 @@ using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
+using Evvevo.POS.DataAccess.Helpers;
 using SQLite;
 using System;
 using System.Collections.Generic;

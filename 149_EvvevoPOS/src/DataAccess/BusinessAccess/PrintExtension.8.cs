@@ -277,8 +277,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // Stored dates are reparsed and printed as dd/MM/yyyy with the invariant
                         // culture. An empty value, or one that ToDate yields null for, prints as
                         // an empty string.
-                        printModel.CustomerBirthDate = string.IsNullOrEmpty(customerEntry.BirthDate) ? string.Empty: customerEntry.BirthDate?.ToDate("")?.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) ?? string.Empty;
-                        printModel.CustomerAnniversityDate = string.IsNullOrEmpty(customerEntry.AnniversaryDate) ? string.Empty: customerEntry.AnniversaryDate?.ToDate("")?.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) ?? string.Empty;
+                        printModel.CustomerBirthDate = string.IsNullOrEmpty(customerEntry.BirthDate) ? string.Empty: customerEntry.BirthDate?.ToDate("").Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) ?? string.Empty;
+                        printModel.CustomerAnniversityDate = string.IsNullOrEmpty(customerEntry.AnniversaryDate) ? string.Empty: customerEntry.AnniversaryDate?.ToDate("").Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) ?? string.Empty;
                         printModel.CustomerPhone1 = customerEntry.Mobile1 ?? string.Empty;
                         printModel.CustomerPhone2 = customerEntry.Mobile2 ?? string.Empty;
                         printModel.CustomerPhone3 = customerEntry.Mobile3 ?? string.Empty;

@@ -193,7 +193,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     {
                         // Only a non-drop incremental Product sync writes anything. For any other
                         // table the transaction runs empty.
-                        if (!isDrop && table.ClassName == nameof(Models.SyncClass.Product) && incrementalSync)
+                        if (!isDrop && table.ClassName == nameof(Product) && incrementalSync)
                         {
                             var productList = (jsonResult[table.ClassName] as IEnumerable<Product>);
                             var syncProduct = productList.FirstOrDefault();

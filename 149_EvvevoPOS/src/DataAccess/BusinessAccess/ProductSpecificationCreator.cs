@@ -33,9 +33,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         operationResult.Result = new ManageEasySpecification();
                         break;
                     case "RPOS6": // Serveeasy OHQ
-                    // Both codes share the Serveeasy on-premise profile.
+                    // Both codes share the Serveeasy profile.
                     case "RPOS6.5":
-                        operationResult.Result = new ServeEasySpecification();
+                        operationResult.Result = new ServeEasyCloudSpecification();
                         break;
                     case "TRUEPOSSAAS6": // Retaileasy cloud
                     case "TRUEPOS":

@@ -193,10 +193,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             string path = "\\Images\\RetailEasyGobillLogo.png";
             switch (theme)
             {
-                case Theme.WHITE:
+                case Theme.Light:
                     path = "\\Images\\RetailEasyGobillLogo.png";
                     break;
-                case Theme.BLACK:
+                case Theme.Dark:
                     path = "\\Images\\RetailEasyGobillLogoLight.png";
                     break;
             }

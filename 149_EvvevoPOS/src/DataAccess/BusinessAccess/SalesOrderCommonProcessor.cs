@@ -38,7 +38,7 @@ public class SalesOrderCommonProcessor
             // Precedence is restaurant vertical first, then third-party login, then everything
             // else. A restaurant install with third-party access follows only the restaurant
             // rules.
-            if (Settings.AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
+            if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
             {
                 // For restaurants the resolver's own default ignores are lifted so these order
                 // fields reach the server. The global ignores set above still apply.
@@ -51,7 +51,7 @@ public class SalesOrderCommonProcessor
 
                 jsonResolver.RemoveIgnoreProperty(typeof(SalesOrderCommonProduct), "billedQuantity");
             }
-            else if (Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 //app specific fields, remove from ignore list
                 jsonResolver.RemoveIgnoreProperty(typeof(SalesOrderCommon), "roundOffAmount", "orderNo");
@@ -94,19 +94,19 @@ public class SalesOrderCommonProcessor
             string host = string.Empty;
             // The third-party endpoint takes no query string. Edit versus new is told apart only
             // by the HTTP method.
-            if (Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
-                host = string.Format(CultureInfo.InvariantCulture, "{0}{1}", Settings.AppSettings.WebReporter.WebReporterAPILink, "orders");
+                host = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterAPILink, "orders");
             }
             else
             {
                 // isResponseRequired asks the server to echo the created ids. tranType=edit marks
                 // an update for the default back office.
-                host = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", Settings.AppSettings.WebReporter.WebReporterAPILink, "orders", isEditMode ? "?isResponseRequired=true&tranType=edit" : "?isResponseRequired=true");
+                host = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", AppSettings.WebReporter.WebReporterAPILink, "orders", isEditMode ? "?isResponseRequired=true&tranType=edit" : "?isResponseRequired=true");
             }
             // A company data context may be added to the URL depending on the current base
             // product. This has to be done after the query string is built.
-            host = Settings.AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
+            host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
             var headersResult = await AuthHeaders.GetAuthHeaders();
             // Without auth headers nothing is sent, and the result carries only the header error
             // with a null Result.
@@ -122,7 +122,7 @@ public class SalesOrderCommonProcessor
             // The call is made with a retry count of two. The boolean flags are passed as the API
             // client defines them.
             var json = await client.GetAPIResultAsync(token, 2, false, false, true);
-            if (json.IsSuccess && !json.HasError && Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            if (json.IsSuccess && !json.HasError && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 var rootResult = JsonConvert.DeserializeObject<ResultSORoot>(json.JSONString);
                 // In this branch the value set here is always replaced by EntityNO below, since
@@ -139,7 +139,7 @@ public class SalesOrderCommonProcessor
 
                 // This is always true inside this branch, so EntityNO is what the method returns
                 // on third-party success.
-                if (Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+                if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                 {
                     result.Result = rootResult?.Result?.EntityNO;
                 }
@@ -165,29 +165,29 @@ public class SalesOrderCommonProcessor
             }
             // For third-party logins the error code and message are written to the shared settings
             // on every call, success included. A later post overwrites them.
-            if (Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 if (json.JSONString != null)
                 {
                     var saleResultData = JsonConvert.DeserializeObject<ResultType>(json.JSONString);
-                    Settings.AppSettings.WebReporter.SalePostErrorCode = saleResultData?.TransactionError?.Code;
-                    Settings.AppSettings.WebReporter.SaleOrderPostErrorMsg = saleResultData?.TransactionError?.Message;
+                    AppSettings.WebReporter.SalePostErrorCode = saleResultData?.TransactionError?.Code;
+                    AppSettings.WebReporter.SaleOrderPostErrorMsg = saleResultData?.TransactionError?.Message;
                     // When the response has no transaction error, the code falls back to the
                     // session status inside "result". This relies on the JSON shape through
                     // dynamic binding, so if that member is missing, the exception is caught
                     // below.
-                    if (Settings.AppSettings.WebReporter.SalePostErrorCode == null)
+                    if (AppSettings.WebReporter.SalePostErrorCode == null)
                     {
                         dynamic message = JsonConvert.DeserializeObject(json.JSONString);
-                        Settings.AppSettings.WebReporter.SalePostErrorCode = message.result.sessionStatus;
+                        AppSettings.WebReporter.SalePostErrorCode = message.result.sessionStatus;
                     }
                 }
                 else
                 {
                     // With no response body, the transport error code and exception message are
                     // stored instead.
-                    Settings.AppSettings.WebReporter.SalePostErrorCode = json.ErrorCode;
-                    Settings.AppSettings.WebReporter.SaleOrderPostErrorMsg = json.InternalException.Message;
+                    AppSettings.WebReporter.SalePostErrorCode = json.ErrorCode;
+                    AppSettings.WebReporter.SaleOrderPostErrorMsg = json.InternalException.Message;
                 }
             }
             return result;
@@ -218,11 +218,11 @@ public class SalesOrderCommonProcessor
             var serializerSettings = new JsonSerializerSettings();
             serializerSettings.ContractResolver = jsonResolver;
             var output = JsonConvert.SerializeObject(wrapper, Formatting.Indented, serializerSettings);
-            string host = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", Settings.AppSettings.WebReporter.WebReporterAPILink, "orderToBills", "?isResponseRequired=true");
-            host = Settings.AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
+            string host = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", AppSettings.WebReporter.WebReporterAPILink, "orderToBills", "?isResponseRequired=true");
+            host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
             // This endpoint authenticates with the stored key directly rather than through
             // AuthHeaders.
-            var headers = new Dictionary<string, string>() { { "X-Auth-Token", Settings.AppSettings.WebReporter.AthuenticationKey } };
+            var headers = new Dictionary<string, string>() { { "X-Auth-Token", AppSettings.WebReporter.AthuenticationKey } };
             var client = new APIClient(host, AuthenticationType.None, System.Net.Http.HttpMethod.Post, headers, output);
             var json = await client.GetAPIResultAsync(token, 2, false, false, true);
             if (json.IsSuccess && !json.HasError)

@@ -562,7 +562,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             }
 
                             selectedBatchDetails.Value = DateHelper.FormatDate(
-                                dateTimeOffset.ToLocalTime());
+                                dateTimeOffset.ToLocalTime(), "DD/MM/YYYY");
                         }
                         else
                         {

@@ -36,7 +36,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     BillDiscountAmount = 0,
                     BillDiscountPercent = 0,
                     NoOfItems = cart.TotalProduct,
-                    UserName = AppSettings.WebReporter.ConfigurationFactory.UserName,
+                    UserName = AppSettings.WebReporter.UserName,
                     CompanyId = registrationData.Register.CompanyId,
                     DivisionId = registrationData.Register.DivisionId,
                     LocationId = registrationData.Register.LocationId,

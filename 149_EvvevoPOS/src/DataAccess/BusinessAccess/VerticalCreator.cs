@@ -6,6 +6,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
     using System.Threading.Tasks;
     using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Domain.Interfaces;
+    using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Settings;
 
@@ -37,7 +38,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             break;
                         }
 
-                    case (int)VerticalType.Pharma:
+                    case (int)VerticalType.Pharamacy:
                         {
                             operationResult.Result = new PharmaVertical();
                             break;
@@ -45,7 +46,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                     case (int)VerticalType.LubricantsDistribution:
                         {
-                            operationResult.Result = new LubricantVertical();
+                            operationResult.Result = new DistributionVertical();
                             break;
                         }
 

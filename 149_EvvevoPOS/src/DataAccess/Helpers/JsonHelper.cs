@@ -2,6 +2,7 @@ namespace Evvevo.POS.DataAccess.Helpers
 {
     #region USINGS
 
+    using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
     #endregion USINGS
@@ -22,6 +23,14 @@ namespace Evvevo.POS.DataAccess.Helpers
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Copy of an object made by a JSON round trip; members the JSON leaves out are not copied.
+        /// </summary>
+        public static T SerializeClone<T>(this T source)
+        {
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source));
         }
     }
 }

@@ -21,6 +21,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
     using SQLiteNetExtensions.Extensions;
     using HelperClientAudit = Evvevo.POS.CoreHelper.HelperModels.ClientAudit;
     using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
+    using AuditDetail = Evvevo.POS.CoreHelper.DataBase.Models.AuditDetail;
 
     public class AuditRepositry
     {

@@ -1481,7 +1481,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         {
                             // Skips lines whose stock is handled by sale-order discrepancy rules,
                             // and items without inventory tracking.
-                            if (product.IsInventoryTracking && !product.IsSODiscrepancy && product.SODiscrepancyDetail == StockReduction.None)
+                            if (product.IsInventoryTracking && !product.IsSODiscrepancy && product.SODiscrepancyDetail == SODiscrepancyDetails.None)
                             {
                                 var productStockUpdate = syncEngine.SQLiteConnection.Find<Product>(product.Id);
                                 if ("matrix".Equals(product.ProductType, StringComparison.OrdinalIgnoreCase))

@@ -218,7 +218,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 // The company context is applied after the full URL is built, because it is added
                 // as a query parameter onto the finished string.
-                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, applyAsQueryParam: true);
+                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
 
                 var authTokenResult = await AuthHeaders.GetAuthHeaders();
 
@@ -360,7 +360,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 string attributes = string.Format("tranType={0}", "cancel");
                 string host = string.Format(CultureInfo.InvariantCulture, "{0}{1}?{2}", AppSettings.WebReporter.WebReporterAPILink, "sales", attributes);
 
-                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, applyAsQueryParam: true);
+                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
 
                 var authTokenResult = await AuthHeaders.GetAuthHeaders();
 

@@ -422,7 +422,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             return exception;
         }
 
-        public async Task<OperationResult<IEnumerable<Sale>>> GetSales(string attributes, SyncEngine syncEngine, CancellationToken token, bool isDueBill = false)
+        public virtual async Task<OperationResult<IEnumerable<Sale>>> GetSales(string attributes, SyncEngine syncEngine, CancellationToken token, bool isDueBill = false)
         {
             OperationResult<IEnumerable<Sale>> result = new OperationResult<IEnumerable<Sale>>();
             string host = string.Empty;

@@ -76,7 +76,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             // The error code is cleared before the session is created, so this
                             // path does not run again on the next call.
                             AppSettings.WebReporter.SalePostErrorCode = null;
-                            var newSessionResult = await new SessionBuilder().CreateAutoSessionAsync().ConfigureAwait(false);
+                            var newSessionResult = await new SessionBuilder().CreateAutoSessionAsync(0, CancellationToken.None).ConfigureAwait(false);
                             if (newSessionResult.Result != null)
                             {
                                 autoSession = await new SessionRepositry().CreateSessionAutoAsync(AppSettings.WebReporter.InstallationType, newSessionResult.Result, syncEngine, CancellationToken.None).ConfigureAwait(false);
@@ -163,7 +163,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (isSessionInvalid && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || (!isAutosync && AppSettings.WebReporter.ConfigurationFactory != null && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled && AppSettings.WebReporter.SalePostErrorCode != null
                         && (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-5001"))))
                     {
-                        var newSessionResult = await new SessionBuilder().CreateAutoSessionAsync().ConfigureAwait(false);
+                        var newSessionResult = await new SessionBuilder().CreateAutoSessionAsync(0, CancellationToken.None).ConfigureAwait(false);
                         if (newSessionResult.Result != null)
                         {
                             autoSession = await new SessionRepositry().CreateSessionAutoAsync(AppSettings.WebReporter.InstallationType, newSessionResult.Result, syncEngine, CancellationToken.None).ConfigureAwait(false);

@@ -1184,7 +1184,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             try
             {
                 string host = string.Format(CultureInfo.InvariantCulture,"{0}{1}/{2}", AppSettings.WebReporter.WebReporterAPILink,"sessions", Id);
-                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, needOnline: true);
+                host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host, true);
                 var authTokenResult = await AuthHeaders.GetAuthHeaders();
                 if (authTokenResult.HasError || authTokenResult.Result == null)
                 {

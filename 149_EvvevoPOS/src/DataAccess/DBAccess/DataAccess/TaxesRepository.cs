@@ -4,6 +4,7 @@ using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess.Vertical;
@@ -233,6 +234,47 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 operationResult.InternalException = internalException;
                 return operationResult;
             }
+        }
+
+        /// <summary>
+        /// Status the stock checks below return.
+        /// </summary>
+        public const string STATUS_SUCCESS = "SUCCESS";
+        public const string STATUS_ERROR = "ERROR";
+
+        /// <summary>
+        /// ERROR when the quantity already billed for the item, this line included, is more than
+        /// its stock; items that may be sold below zero always pass.
+        /// </summary>
+        public virtual string CheckProductStock(Product product, double runningQty, CartType cartType = default)
+        {
+            return product.AllowNegativeStock || runningQty <= product.Stock ? STATUS_SUCCESS : STATUS_ERROR;
+        }
+
+        /// <summary>
+        /// The same check against the stock of the selected batch, or of the item when no batch is
+        /// selected.
+        /// </summary>
+        public virtual string CheckProductStockForBatch(Product product, double runningQty, CartType cartType = default)
+        {
+            double stock = product.SkuDetail?.StockQuantity ?? product.Stock;
+            return product.AllowNegativeStock || runningQty <= stock ? STATUS_SUCCESS : STATUS_ERROR;
+        }
+
+        /// <summary>
+        /// ERROR when returns need a bill number and the returned line carries none.
+        /// </summary>
+        public virtual string CheckReturnProductWithOutSales(Product product, double runningQty)
+        {
+            return AppSettings.WebReporter.ConfigurationFactory.AllowReturnOnlyWithBillNumber && product.BillNo == 0 ? STATUS_ERROR : STATUS_SUCCESS;
+        }
+
+        /// <summary>
+        /// ERROR when the returned item is not stocked at this location.
+        /// </summary>
+        public virtual string CheckReturnProductStock(Product product, double runningQty, CartType cartType = default)
+        {
+            return product.IsStockAvailableInLocation ? STATUS_SUCCESS : STATUS_ERROR;
         }
     }
 }

@@ -358,6 +358,29 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
         }
 
         /// <summary>
+        /// Key (TagId) and value (ConfigValue) of every loaded configuration whose group is the
+        /// given category; the category is matched by name, ignoring case.
+        /// </summary>
+        public virtual async Task<OperationResult<IEnumerable<KeyValuePair<string, string>>>> GetSettingValueByCategory(object category)
+        {
+            OperationResult<IEnumerable<KeyValuePair<string, string>>> operationResult = new OperationResult<IEnumerable<KeyValuePair<string, string>>>();
+            try
+            {
+                operationResult.Result = AppSettings.WebReporter.ConfigurationFactory?.Configuration?.OfType<Configuration>()
+                    .Where(i => string.Equals(i.GroupName, category?.ToString(), StringComparison.OrdinalIgnoreCase))
+                    .Select(i => new KeyValuePair<string, string>(i.TagId, i.ConfigValue)).ToList();
+            }
+            catch (Exception exception)
+            {
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                Log.Error(internalException, MethodBase.GetCurrentMethod());
+                operationResult.InternalException = internalException;
+            }
+
+            return operationResult;
+        }
+
+        /// <summary>
         /// It is used to construct and return the nbew applicaion properties object from the given application properties object 
         /// </summary>
         /// <param name="applicationProperties">The latest application properties</param>
