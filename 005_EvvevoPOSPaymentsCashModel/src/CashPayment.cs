@@ -32,7 +32,7 @@ namespace Evvevo.POS.Payments.Cash.Model
 
         public override PaymentCatagory Catagory
         {
-            get { return PaymentCatagory.Cash; }
+            get { return PaymentCatagory.CASH; }
         }
 
         public override bool IsShowExpressTenderScreen {

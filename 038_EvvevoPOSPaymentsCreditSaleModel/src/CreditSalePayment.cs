@@ -27,7 +27,7 @@ namespace Evvevo.POS.Payments.CreditSale.Model
             this.Payment = payment;
         }
         public PaymentWrapper Payment { get; set; }
-        public override PaymentCatagory Catagory { get => PaymentCatagory.CreditSale; }
+        public override PaymentCatagory Catagory { get => PaymentCatagory.CREDIT_SALE; }
 
         public bool IsValidParameters { get; set; } = true;
 

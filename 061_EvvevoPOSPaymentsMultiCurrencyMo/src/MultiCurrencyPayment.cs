@@ -79,7 +79,7 @@ namespace Evvevo.POS.Payments.MultiCurrency.Model
         /// <summary>
         /// Gets the category of the payment extension.
         /// </summary>
-        public override PaymentCatagory Catagory => PaymentCatagory.MultiCurrency;
+        public override PaymentCatagory Catagory => PaymentCatagory.Multi_Currency;
 
         /// <summary>
         /// Gets a value indicating whether a payment extension can show express tender screen or not.

@@ -112,7 +112,7 @@ namespace Evvevo.POS.Payments.Voucher.Model
         /// Used to Get the pament catagory
         /// use Evvevo.POS.Core.Domain.Models.PaymentCatagory enum
         /// </summary>
-        public override PaymentCatagory Catagory => PaymentCatagory.Voucher;
+        public override PaymentCatagory Catagory => PaymentCatagory.VOUCHER;
 
         #region Over riding Property
         /// <summary>

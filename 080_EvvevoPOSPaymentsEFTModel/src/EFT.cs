@@ -68,7 +68,7 @@ namespace Evvevo.POS.Payments.EFT.Model
         {
             get
             {
-                return PaymentCatagory.Eft;
+                return PaymentCatagory.EFT;
             }
         }
 

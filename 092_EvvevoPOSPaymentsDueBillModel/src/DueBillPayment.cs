@@ -39,7 +39,7 @@ namespace Evvevo.POS.Payments.DueBill.Model
 
         public PaymentWrapper Payment { get; set; }
 
-        public override PaymentCatagory Catagory => PaymentCatagory.DueBill;
+        public override PaymentCatagory Catagory => PaymentCatagory.DUE_BILL;
 
         public override bool IsShowExpressTenderScreen
         {

@@ -94,8 +94,5 @@ namespace Evvevo.POS.Core.Exceptions
         WebException,
         WithDataLoss,
         X3,
-        Error = ERROR,
-        Info = INFO,
-        Warning = WARNING
     }
 }

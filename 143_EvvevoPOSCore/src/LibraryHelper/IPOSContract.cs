@@ -64,7 +64,7 @@ namespace Evvevo.POS.Core.LibraryHelper
         Visibility LoadSOVisibility { get; }
 
         object GetSyncEngine();
-        void PostClientException(InternalException internalException, string title);
+        void PostClientException(InternalException internalException, string title = "");
         void SetCustomerSmartSearch();
         /// <summary>
         /// The edit flag is passed as object, so callers may hand over a command parameter as it
@@ -197,7 +197,7 @@ namespace Evvevo.POS.Core.LibraryHelper
         bool BillMarginButtonControlSplit { get; set; }
 
         object GetSyncEngine();
-        void PostClientException(InternalException internalException, string title);
+        void PostClientException(InternalException internalException, string title = "");
 
         bool ValidateAuthTokenStatus();
 
@@ -305,7 +305,7 @@ namespace Evvevo.POS.Core.LibraryHelper
     {
         CartSegment CartSegment { get; }
         dynamic GetSyncEngine();
-        void PostClientException(InternalException internalException, string title);
+        void PostClientException(InternalException internalException, string title = "");
         void InvokeMainWindowClose();
         void FullSyncSuccessResponse();
         Task IncrementalSyncSuccessResponse(); 

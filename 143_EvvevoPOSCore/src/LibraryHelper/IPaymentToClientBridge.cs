@@ -37,7 +37,7 @@ namespace Evvevo.POS.Core.LibraryHelper
         object ActiveOffers { get; }
         bool IsBindItemRunning { get; }
         object GetSyncEngine();
-        void PostClientException(InternalException internalException, string title);
+        void PostClientException(InternalException internalException, string title = "");
         void CustomerClick();
         void EditShippingAddress();
         void DoctorClick();

@@ -213,11 +213,6 @@ namespace Evvevo.POS.Core.Domain.Models
         WalkInEnableMerge = 180,
         WebOrder = 181,
         WholeSale = 182,
-        COLLECTIONENTRY = CollectionEntry,
-        JOBORDER = JobOrder,
-        SALES_ORDER = SalesOrder,
-        SALESORDER = SalesOrder,
-        SALESRETURN = SalesReturn,
         ScanPay = 183
     }
 }

@@ -15,6 +15,5 @@ namespace Evvevo.POS.Core.Domain.Models
         INTLFORMAT,
         Indian,
         International,
-        None = NONE
     }
 }

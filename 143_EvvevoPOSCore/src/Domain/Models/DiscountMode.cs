@@ -15,9 +15,5 @@ namespace Evvevo.POS.Core.Domain.Models
         Percent = 7,
         Rate = 8,
         Value = 9,
-        AMOUNT = Amount,
-        AmounT = Amount,
-        PERCENTAGE = Percentage,
-        PercentagE = Percentage
     }
 }

@@ -14,6 +14,5 @@ namespace Evvevo.POS.Core.Domain.Models
         MultiSignage = 6,
         SaaSServer = 7,
         SingleCounter = 8,
-        Client = CLIENT
     }
 }

@@ -10,8 +10,5 @@ namespace Evvevo.POS.Core.Domain.Models
         COUNT = 2,
         VOLUME = 3,
         NoOfItems = 4,
-        Amount = AMOUNT,
-        Quantity = QUANTITY,
-        Volume = VOLUME
     }
 }

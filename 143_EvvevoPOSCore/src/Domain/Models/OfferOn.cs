@@ -11,6 +11,5 @@ namespace Evvevo.POS.Core.Domain.Models
         ITEM = 3,
         BILL = 4,
         Product = 5,
-        Bill = BILL
     }
 }

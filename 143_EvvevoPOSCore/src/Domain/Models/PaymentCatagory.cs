@@ -74,20 +74,5 @@ namespace Evvevo.POS.Core.Domain.Models
         Processing,
         STOREGIFTCARD,
         UPI,
-        Cash = CASH,
-        Cheque = CHEQUE,
-        Coupon = COUPON,
-        CreditCard = CREDIT_CARD,
-        CreditSale = CREDIT_SALE,
-        CREDITSALE = CREDIT_SALE,
-        CUSTOMTENDER = CUSTOM_TENDER,
-        Due_Bill = DUE_BILL,
-        DueBill = DUE_BILL,
-        DUEBILL = DUE_BILL,
-        Eft = EFT,
-        MultiCurrency = Multi_Currency,
-        Voucher = VOUCHER,
-        Wallet = WALLET,
-        wallet = WALLET
     }
 }

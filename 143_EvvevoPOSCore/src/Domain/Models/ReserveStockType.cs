@@ -16,7 +16,5 @@ namespace Evvevo.POS.Core.Domain.Models
         Reset,
         Sales,
         SalesOrder,
-        Delete = DELETE,
-        Update = UPDATE
     }
 }

@@ -88,6 +88,5 @@ namespace Evvevo.POS.Core.Domain.Models
         ThirdPartySearch = 81,
         ThirPartySalesSearch = 82,
         Vertical = 83,
-        CUSTOMER = Customer
     }
 }

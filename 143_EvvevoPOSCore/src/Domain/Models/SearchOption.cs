@@ -23,6 +23,5 @@ namespace Evvevo.POS.Core.Domain.Models
         ProductSearch = 15,
         SalesMan = 16,
         Verticals = 17,
-        CUSTOMER = Customer
     }
 }

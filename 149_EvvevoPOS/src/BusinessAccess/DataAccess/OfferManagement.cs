@@ -231,7 +231,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     // ends the calculation in the catch.
                     OfferOn offerOn = (OfferOn)Enum.Parse(typeof(OfferOn), condition.OfferOn, true);
                     List<OfferProductConditionGroup> offerProductConditionGroup = new List<OfferProductConditionGroup>();
-                    if (offerOn == OfferOn.Bill)
+                    if (offerOn == OfferOn.BILL)
                     {
                         isOfferCondition = BillConditionMeets(condition, totalAmount);
                         if (!isOfferCondition)
@@ -249,7 +249,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         offerProductConditionGroup.Add(new OfferProductConditionGroup()
                         {
                             Offer = offer,
-                            OfferOn = OfferOn.Bill
+                            OfferOn = OfferOn.BILL
                         });
                     }
                     else
@@ -775,7 +775,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 #region Quantity
 
-                case OfferBasedOn.Quantity:
+                case OfferBasedOn.QUANTITY:
                     {
                         double currentValue = productGroups.Sum(i => i.Qty);
                         // The span is the number of whole condition blocks in the cart, used to
@@ -799,7 +799,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
                 #region Amount
 
-                case OfferBasedOn.Amount:
+                case OfferBasedOn.AMOUNT:
                     {
                         double currentValue = productGroups.Sum(i => i.Amount);
                         allowSpanCount = allowSpan ? Math.Floor(currentValue / offerBasedCondition.OfferStartValue) : 1;
@@ -838,7 +838,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
                 #region Volume
 
-                case OfferBasedOn.Volume:
+                case OfferBasedOn.VOLUME:
                     {
                         double currentValue = productGroups.Sum(i => i.TotalVolume);
                         allowSpanCount = allowSpan ? Math.Floor(currentValue / offerBasedCondition.OfferStartValue) : 1;

@@ -152,7 +152,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     TotalProfitAmount = cart.TotalProfitAmount, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
                     TotalProfitPerc = cart.TotalProfitAmount != 0 ? cart.TotalProfitPercentage : 0d, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
                     ServiceChargeAmount = paymentEvent.PaymentSplit.Keys.ToList().Sum(i => i.ServiceChargeAmount),
-                    ServiceChargePercentage = paymentEvent.PaymentSplit.Keys.ToList().Where(i => i.PaymentCatagory == PaymentCatagory.CreditCard).Select(i => i.ServiceCharge).DefaultIfEmpty(0.0).Max(),
+                    ServiceChargePercentage = paymentEvent.PaymentSplit.Keys.ToList().Where(i => i.PaymentCatagory == PaymentCatagory.CREDIT_CARD).Select(i => i.ServiceCharge).DefaultIfEmpty(0.0).Max(),
                     ShipmentStatus = BuildShipmentStatus(cart),
                 };
 
@@ -738,7 +738,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             var invoiceAmount = 0.0;
             foreach (var paymentType in paymentEvent.PaymentSplit.Keys)
             {
-                if (paymentType.PaymentCatagory == PaymentCatagory.Cash)
+                if (paymentType.PaymentCatagory == PaymentCatagory.CASH)
                 {
                     // Only cash tenders count here. With several tenders each one adds its
                     // PaidAmount, and a lone tender adds its Amount. For example, cash 300 plus
@@ -1252,20 +1252,20 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 var note = paymentWrapper.Note;
                 // For cards, the card number is stored as the transaction id and the card name as
                 // the reference.
-                if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.CreditCard))
+                if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.CREDIT_CARD))
                 {
                     // As per BIZ-49285
                     transactionId = paymentWrapper.CardNumber;
                     reference = paymentWrapper.CardName;
                 }
-                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.Cheque))
+                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.CHEQUE))
                 {
                     var date = paymentWrapper.ChequeDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00";
                     transactionId = paymentWrapper.ChequeNumber;
                     reference = paymentWrapper.ChequeBankName;
                     referenceDate = date;
                 }
-                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.wallet))// BIZ-53608 Show WalletReferenceNumber in Cashier For FoodPanda
+                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.WALLET))// BIZ-53608 Show WalletReferenceNumber in Cashier For FoodPanda
                 {
                     reference = paymentWrapper.WalletReferenceNumber;
                 }

@@ -40,7 +40,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         paymentWrapper.PaidAmount = 0;
                     }
                     salePayments.Add(BuildPayment(paymentWrapper, cart, referenceId, paymentMadeEvent.BillType, deductableAmount, deductableAmount, 0));
-                    if (paymentWrapper.PaymentCatagory == PaymentCatagory.Cash)
+                    if (paymentWrapper.PaymentCatagory == PaymentCatagory.CASH)
                     {
                         paymentAmount += deductableAmount;
                     }
@@ -96,14 +96,14 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 txnId = paymentWrapper.CardNumber;
                 referenceId = paymentWrapper.CardName;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Cheque)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.CHEQUE)
             {
                 string chequeReferenceDate = paymentWrapper.ChequeDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00";
                 txnId = paymentWrapper.ChequeNumber;
                 referenceId = paymentWrapper.ChequeBankName;
                 referenceDate = chequeReferenceDate;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Wallet)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.WALLET)
             {
                 referenceId = paymentWrapper.WalletReferenceNumber;
             }

@@ -418,7 +418,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 var referenceId = paymentEvent.PaymentSplit[paymentWrapper];
                 // For card payments the card number is stored as the transaction id and the card
                 // name as the reference, replacing the wrapper's transaction id and split value.
-                if (paymentWrapper.PaymentCatagory == PaymentCatagory.CreditCard)
+                if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
                 {
                     transactionId = paymentWrapper.CardNumber;
                     referenceId = paymentWrapper.CardName;

@@ -99,12 +99,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // reservation per cart row. An update therefore sends the total for the row: this
                 // line plus every other line with that row number. The other lines are converted
                 // with this line's factor, not their own.
-                if ((reserveStockType == ReserveStockType.Update) &&
+                if ((reserveStockType == ReserveStockType.UPDATE) &&
                     products.Count(i => i.RowSeQ == productSKU.RowSeQ && !i.IsReturn) > 1)
                 {
                     qty += products.Where(i => i.RowSeQ == productSKU.RowSeQ && i.Key != productSKU.Key && !i.IsReturn).Sum(i => conversionFactor * i.Quantity);
                 }
-                else if ((reserveStockType == ReserveStockType.Delete) &&
+                else if ((reserveStockType == ReserveStockType.DELETE) &&
                          products.Count(i => i.RowSeQ == productSKU.RowSeQ && !i.IsReturn) > 1)
                 {
                     // Deleting one of several lines that share a row must not drop the whole row's
@@ -113,7 +113,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // deleted send an update of 3 at factor 1. This line's own return sign is
                     // discarded here.
                     qty = products.Where(i => i.RowSeQ == productSKU.RowSeQ && i.Key != productSKU.Key && !i.IsReturn).Sum(i => conversionFactor * i.Quantity);
-                    reserveStockType = ReserveStockType.Update;
+                    reserveStockType = ReserveStockType.UPDATE;
                 }
             }
 
@@ -156,7 +156,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             case ReserveStockType.Reset:
                                 finalHost = finalHost + "?type=clear";
                                 break;
-                            case ReserveStockType.Delete:
+                            case ReserveStockType.DELETE:
                                 finalHost = finalHost + "?type=delete";
                                 break;
                         }
@@ -345,7 +345,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     case ReserveStockType.Reset:
                         finalHost = finalHost + "?type=clear";
                         break;
-                    case ReserveStockType.Delete:
+                    case ReserveStockType.DELETE:
                         finalHost = finalHost + "?type=delete";
                         break;
                 }
@@ -470,11 +470,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 switch (reserveStockType)
                 {
                     
-                    case ReserveStockType.Delete:
+                    case ReserveStockType.DELETE:
                         reserveStock.ProductId = productSKU.PreparationStatus == "Child" && parent != null ? parent.Id : productSKU.Id;
                         reserveStock.CartRowNumber = productSKU.RowSeQ;
                         break;
-                    case ReserveStockType.Update:
+                    case ReserveStockType.UPDATE:
                         reserveStock.ProductId = productSKU.PreparationStatus == "Child" && parent != null ? parent.Id : productSKU.Id;
                         reserveStock.CartRowNumber = productSKU.RowSeQ;
                         // For a child, the quantity is scaled into parent units, then multiplied

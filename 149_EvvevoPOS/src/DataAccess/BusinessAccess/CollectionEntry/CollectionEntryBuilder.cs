@@ -295,11 +295,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.CardName;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Cheque)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.CHEQUE)
             {
                 return paymentWrapper.ChequeBankName;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Wallet)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.WALLET)
             {
                 return paymentWrapper.WalletReferenceNumber;
             }
@@ -320,7 +320,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.CardNumber;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Cheque)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.CHEQUE)
             {
                 return paymentWrapper.ChequeNumber;
             }

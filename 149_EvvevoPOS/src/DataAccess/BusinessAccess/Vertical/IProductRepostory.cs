@@ -72,7 +72,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.Vertical
         /// Adjusts stock for the given products using the requested and actual quantities, with
         /// isClear and the held products also affecting how stock is changed.
         /// </summary>
-        Task<OperationResult<bool>> UpdateProductStockAsync(List<Product> products, SyncEngine syncEngine, CartType cartType, CancellationToken token, double wantedQty, double actualstock, bool isClear, List<HoldProduct> holdProducts);
+        Task<OperationResult<bool>> UpdateProductStockAsync(List<Product> products, SyncEngine syncEngine, CartType cartType, CancellationToken token, double wantedQty, double actualstock, bool isClear = false, List<HoldProduct> holdProducts = null);
         Task<OperationResult<SkuDetail>> GetSkuDetailById(long productId, long skuId, SyncEngine syncEngine, CancellationToken token);
         Task<OperationResult<List<Product>>> GetItemByIdList(List<long> productIdList, SyncEngine syncEngine, CancellationToken token);
         Task<OperationResult<Product>> GetProductByEasyBarcodeAsync(string barcode, SyncEngine syncEngine, CancellationToken token, bool isItemwiseReturn = false);

@@ -91,7 +91,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -147,7 +147,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -181,7 +181,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -223,7 +223,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

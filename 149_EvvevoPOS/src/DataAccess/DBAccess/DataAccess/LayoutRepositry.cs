@@ -44,7 +44,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.LayoutRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.LayoutRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -76,7 +76,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.LayoutRepositry, ExceptionType.Error, true, false, false, false, false);
+                    ErrorCode.LayoutRepositry, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

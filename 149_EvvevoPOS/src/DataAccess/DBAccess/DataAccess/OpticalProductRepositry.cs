@@ -977,7 +977,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// and still report success.
         /// </summary>
         public virtual async Task<OperationResult<bool>> UpdateProductStockAsync(List<Product> products, SyncEngine syncEngine
-            , CartType cartType, CancellationToken token, double wantedQty, double oldStock, bool isClear, List<HoldProduct> holdProducts)
+            , CartType cartType, CancellationToken token, double wantedQty, double oldStock, bool isClear = false, List<HoldProduct> holdProducts = null)
         {
             OperationResult<bool> result = new OperationResult<bool> { Result = false };
 

@@ -1416,7 +1416,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// <summary>
         /// This function updated the Product stock for return and deleting trans.
         /// </summary>
-        public virtual async Task<OperationResult<bool>> UpdateProductStockAsync(List<Product?> products, SyncEngine syncEngine, CartType cartType, CancellationToken token, double wantedQty, double oldStock, bool isClear, List<HoldProduct?> holdProducts)
+        public virtual async Task<OperationResult<bool>> UpdateProductStockAsync(List<Product?> products, SyncEngine syncEngine, CartType cartType, CancellationToken token, double wantedQty, double oldStock, bool isClear = false, List<HoldProduct?> holdProducts = null)
         {
             var operationResult = new OperationResult<bool> { Result = false };
             try

@@ -670,7 +670,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // before being wrapped. A specific HResult is turned into the
                     // internet-checking exception.
                     var exception = CustomException(apiResult?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.Error, false);
+                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                     return result;
                 }
                 if (apiResult.IsSuccess)
@@ -819,7 +819,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.Error, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -926,7 +926,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.Error, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -986,7 +986,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!apiResult.IsSuccess || apiResult.HasError)
                 {
                     var exception = CustomException(apiResult?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.Error, false);
+                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                 }
                 else if (apiResult.IsSuccess)
                 {
@@ -1144,7 +1144,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.Error, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {

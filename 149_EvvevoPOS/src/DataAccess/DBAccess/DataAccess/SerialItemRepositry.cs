@@ -43,7 +43,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.Error, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -73,7 +73,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.Error, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -93,7 +93,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.ItemSerialNumberError, ExceptionType.Error, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.ItemSerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -114,7 +114,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.Error, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -145,7 +145,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.Error, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

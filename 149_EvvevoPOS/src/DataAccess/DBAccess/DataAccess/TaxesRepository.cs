@@ -48,7 +48,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 InternalException internalException;
                 // Every read error is tagged as an SQLite data error. This includes non-database
                 // faults, such as a null argument.
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -72,7 +72,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -96,7 +96,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -122,7 +122,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -149,7 +149,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -192,7 +192,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -229,7 +229,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception exception)
             {
                 InternalException internalException;
-                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.Error, true, false, false, false, false);
+                internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.SQLiteException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
