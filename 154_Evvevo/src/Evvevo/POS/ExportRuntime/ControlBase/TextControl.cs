@@ -20,7 +20,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
         public static TextBlock GetLabel(PrintFieldDetail fieldDetail, double adjustedHeight, double fontSize, string content, double pixelValue, bool isSetTop = true)
         {
             var isFormat = !string.IsNullOrEmpty(fieldDetail.NumberFormat) && !"None".Equals(fieldDetail.NumberFormat, StringComparison.OrdinalIgnoreCase);
-            var isComma = !string.IsNullOrEmpty(fieldDetail.CommaFormat) && !fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.None), StringComparison.OrdinalIgnoreCase);
+            var isComma = !string.IsNullOrEmpty(fieldDetail.CommaFormat) && !fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.NONE), StringComparison.OrdinalIgnoreCase);
             if (DoubleHelper.IsNumeric(content) && ((fieldDetail.PrintWithCurrencySymbol) || isFormat || isComma))
             {
                 // The default N format gives two decimals with group separators.
@@ -84,7 +84,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
         /// </summary>
         public static double WriteString(PrintFieldDetail fieldDetail, double adjustedHeight, double fontSize, string content, double pixelValue, double detailCurrentRowTop, Graphics graphics = null, double additionalLeft = 0.0)
         {
-            if (DoubleHelper.IsNumeric(content) && !string.IsNullOrEmpty(fieldDetail.CommaFormat) && !fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.None), StringComparison.OrdinalIgnoreCase))
+            if (DoubleHelper.IsNumeric(content) && !string.IsNullOrEmpty(fieldDetail.CommaFormat) && !fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.NONE), StringComparison.OrdinalIgnoreCase))
             {
                 if (fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.Indian), StringComparison.OrdinalIgnoreCase))
                 {
