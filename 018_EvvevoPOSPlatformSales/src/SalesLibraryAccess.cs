@@ -1,17 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using Evvevo.POS.Core.Domain.Models;
-
+using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.LibraryHelper.VerticalSales;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Helper.Model.Shared.EventsParserHelper;
 using Evvevo.POS.Platform.Sales.View;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.UserControls.ContextMenuAndButtons;
 using System.Windows;
 using Evvevo.POS.CoreHelper;
 using System.Windows.Controls;
@@ -81,8 +79,8 @@ namespace Evvevo.POS.Platform.Sales
             // Only offers of type SchemeOnMinValue are shown, checked against the current bill
             // total.
             NotifyOffersViewModel notifyOffersViewModel = new NotifyOffersViewModel(MainSalesLibViewModel.SalesViewModel, offerResults.Where(i => i.NotificationOfferType == NotificationOfferType.SchemeOnMinValue).Select(j => j.Offer), MainSalesLibViewModel.SalesViewModel.TotalViewModel.TotalAmount);
-            NotifyOffers notifyOffers = new NotifyOffers(notifyOffersViewModel);
-            if (ShowWindowHelper.ShowDialog(Resources.Offer_notifications, notifyOffers, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize) == DialogResult.NO) return false;
+            View.NotifyOffers notifyOffers = new View.NotifyOffers(notifyOffersViewModel);
+            if (ShowWindowHelper.ShowDialog(Resources.Offer_notifications, notifyOffers, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize) == DialogResult.No) return false;
             else return true;
 
         }

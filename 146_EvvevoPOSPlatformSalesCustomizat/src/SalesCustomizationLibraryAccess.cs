@@ -1,20 +1,16 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.Platform.SalesCustomization.Common;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
-using Evvevo.POS.Platform.SalesCustomization.Validations;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Common;
 using SQLite;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.TextFormatting;
-using static Evvevo.POS.Core.Common.CommonEnum;
 using static SQLite.SQLite3;
 
 namespace Evvevo.POS.Platform.SalesCustomization
@@ -86,7 +82,7 @@ namespace Evvevo.POS.Platform.SalesCustomization
                 }
                 catch (Exception exception)
                 {
-                    var internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, Core.Exceptions.InternalExceptionType.ApplicationBug, Core.Exceptions.ErrorCode.Retrieving, Core.Exceptions.ExceptionType.Warning, true);
+                    var internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.ApplicationBug, Core.Exceptions.ErrorCode.Retrieving, Core.Exceptions.ExceptionType.WARNING, true);
                     Core.Exceptions.Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                     SalesCustomizationViewModel.ClientException(internalException, string.Empty);
                 }

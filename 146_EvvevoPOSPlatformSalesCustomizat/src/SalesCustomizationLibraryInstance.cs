@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.LibraryInstances;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using Evvevo.POS.WPF.Shared;

@@ -89,7 +89,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 			// Runs without the short-payment warning so the screen does not open already flagged.
 			BalanceCalculation(uiEnterAmount.ConvertDouble(), false);
 			// Blocks on the async call with .Result, which holds the UI thread until it returns.
-			var currencyDenomination = new SessionRepositryAccess().GetCashDenominationMaster(Model.SyncEngine, System.Threading.CancellationToken.None).Result.Result;
+			var currencyDenomination = new SessionRepositryAccess().GetCashDenominationMaster(Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine, System.Threading.CancellationToken.None).Result.Result;
 			var indianDenomination = AppSettings.WebReporter.ConfigurationFactory?.Organization?.CountryName?.Equals("India", StringComparison.OrdinalIgnoreCase) ?? false;
 			var denominationVisibility = Model.CartType == CartType.FromSale || Model.CartType == CartType.Shipment || Model.CartType == CartType.ReturnToWareHouse;
 

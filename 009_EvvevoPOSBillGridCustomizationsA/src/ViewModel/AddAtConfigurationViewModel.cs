@@ -36,7 +36,7 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF.ViewModel
                 // text, which read them.
                 CurrentModel = Model as AddAtCustomization;
                 CurrentProduct = CurrentModel?.Product as Product;
-                DecimalPlaces = AppSettings.WebReporter?.ConfigurationFactory?.RoundOffValue ?? 0;
+                DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
                 // Overwrites the "0.00" default; uiMeter becomes null when there is no product.
                 uiMeter = CurrentProduct?.Meters.RoundedString();
                 TagItems = new ObservableCollection<string>();

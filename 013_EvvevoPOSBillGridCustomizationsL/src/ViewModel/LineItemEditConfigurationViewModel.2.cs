@@ -19,7 +19,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System;
 using System.Linq;
-using Attribute = Evvevo.POS.CoreHelper.DataBase.Models.Attribute;
 
 namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel;
 

@@ -232,7 +232,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
                 if (value)
                 {
-                    BillDiscountModeForVolumeDiscount = DiscountMode.PERCENTAGE;
+                    BillDiscountModeForVolumeDiscount = DiscountMode.Percentage;
                     BillDiscountModeContent = "%";
                 }
 
@@ -262,7 +262,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
                 if (value)
                 {
-                    BillDiscountModeForVolumeDiscount = DiscountMode.AMOUNT;
+                    BillDiscountModeForVolumeDiscount = DiscountMode.Amount;
                     BillDiscountModeContent = ConfigFileResolver.ConfigInfo.Currency;
 
                 }
@@ -641,7 +641,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
                 if (value)
                 {
-                    BillDiscountModeForSpecialOffer = DiscountMode.PERCENTAGE;
+                    BillDiscountModeForSpecialOffer = DiscountMode.Percentage;
                     BillDiscountModeContentForSpecialOffer = "%";
                 }
 
@@ -670,7 +670,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
                 if (value)
                 {
-                    BillDiscountModeForSpecialOffer = DiscountMode.AMOUNT;
+                    BillDiscountModeForSpecialOffer = DiscountMode.Amount;
                     BillDiscountModeContentForSpecialOffer = ConfigFileResolver.ConfigInfo.Currency;
 
                 }

@@ -287,7 +287,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.Warning);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -305,7 +305,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.Warning);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -356,7 +356,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.PeripheralsConfigurationFailed, ExceptionType.Warning);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.PeripheralsConfigurationFailed, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -398,7 +398,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.Warning);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -453,7 +453,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.Warning);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

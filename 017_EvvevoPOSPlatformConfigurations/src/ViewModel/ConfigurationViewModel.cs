@@ -1341,7 +1341,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // the caller.
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message,
               string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
-              ErrorCode.GetRegisterConfiguration, ExceptionType.Error, true);
+              ErrorCode.GetRegisterConfiguration, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -1488,7 +1488,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     var ex = ExceptionHelper.ConnectionException((Model.MenusToClientBridge.RegistrationData as RegistrationData)?.StoreUrl?.IntranetUrl ?? string.Empty);
                     var iEx = ExceptionHandler.Exception(ex, ex.Message,
                             string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
-                            ErrorCode.ToggleButton, ExceptionType.Error, false);
+                            ErrorCode.ToggleButton, ExceptionType.ERROR, false);
                     Log.Error(iEx, MethodBase.GetCurrentMethod());
                     Model.MenusToClientBridge.PostClientException(iEx);
                     return false;
@@ -1507,7 +1507,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     var ex = ExceptionHelper.ConnectionException((Model.MenusToClientBridge.RegistrationData as RegistrationData)?.StoreUrl?.InternetUrl ?? string.Empty);
                         var iEx = ExceptionHandler.Exception(ex, ex.Message,
                             string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
-                            ErrorCode.ToggleButton, ExceptionType.Error, false);
+                            ErrorCode.ToggleButton, ExceptionType.ERROR, false);
                     Log.Error(iEx, MethodBase.GetCurrentMethod());
                     Model.MenusToClientBridge.PostClientException(iEx);
                     return false;

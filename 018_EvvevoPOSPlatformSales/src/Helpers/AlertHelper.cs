@@ -1,7 +1,4 @@
-using Evvevo.POS.Core.Data.Helpers;
-using Evvevo.POS.Core.Domain.BusinessEntities;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Enum;
 using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.WPF.Shared.Controls;
@@ -84,7 +81,7 @@ namespace Evvevo.POS.Platform.Sales.Helpers
         {
             // When ScannedItemNotFoundPopupHideUsingCtrlEnter is set, the pop-up is
             // auto-acceptable, letting the cashier dismiss it with Ctrl+Enter and keep scanning.
-            ShowWindowHelper.ShowMessage(Core.Properties.Resources.Information, Core.Properties.Resources.ScannedItemNotFound, MessageBoxImage.Asterisk, autoAcceptable: ConfigurationFactory.ScannedItemNotFoundPopupHideUsingCtrlEnter);
+            ShowWindowHelper.ShowMessage(Core.Properties.Resources.Information, Core.Properties.Resources.ScannedItemNotFound, MessageBoxImage.Asterisk, autoAcceptable: AppSettings.WebReporter.ConfigurationFactory.ScannedItemNotFoundPopupHideUsingCtrlEnter);
         }
 
         public static void InvalidUserInput()
@@ -195,7 +192,7 @@ namespace Evvevo.POS.Platform.Sales.Helpers
             // Returns null when HelpInfos() yields null or no entry matches the key; the
             // comparison is ordinal and case-sensitive. If several entries share a key, the first
             // in sequence order wins.
-            return AppType.HelpInfos()?.Where(i => i.Key == key)?.FirstOrDefault();
+            return AppSettings.WebReporter.AppType.HelpInfos()?.Where(i => i.Key == key)?.FirstOrDefault();
         }
         public static DialogResult RemoveAppliedCustomizations()
         {

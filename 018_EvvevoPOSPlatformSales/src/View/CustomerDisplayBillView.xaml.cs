@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.UserControls.ContextMenuAndButtons;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using System.Media;
 using Evvevo.POS.Core.Exceptions;

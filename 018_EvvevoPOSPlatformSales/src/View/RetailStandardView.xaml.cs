@@ -1,7 +1,5 @@
-using Evvevo.POS.CoreHelper.DataBase.Helper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Sales.ViewModel;
-using Evvevo.POS.Platform.Sales.ViewModel.DataStore;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

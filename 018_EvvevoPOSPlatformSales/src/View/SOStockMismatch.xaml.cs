@@ -1,4 +1,3 @@
-using Evvevo.POS.CoreHelper.DataBase.Helper;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,21 +2,15 @@ using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.POCO;
 using Evvevo.POS.DataAccess;
-using Evvevo.POS.DataAccess.BusinessEngine.DataAccess;
-using Evvevo.POS.DataAccess.ViewModel;
-using Evvevo.POS.DomainHelper.Events;
-using Evvevo.POS.Platform.BillGridCustomization.ExtensionHelper;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.WPF.Shared.Events;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -186,7 +180,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             double totalAmt = Model.TotalViewModel.TotalAmount;
             // This blocks on the async call with .Result, so the UI thread waits until rounding
             // completes.
-            OperationResult<Dictionary<string, string>> result = new RoundOffCalculatorAccess().CalculateAsync(totalAmt, roundOffType, sdRoundOffValue, Model.Model.SyncEngine).Result;
+            OperationResult<Dictionary<string, string>> result = new RoundOffCalculatorAccess().CalculateAsync(totalAmt, roundOffType, sdRoundOffValue, Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result;
             if (result.HasError)
             {
                 Model.Model.ClientException(result.InternalException);

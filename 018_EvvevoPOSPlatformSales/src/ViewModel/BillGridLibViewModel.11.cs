@@ -7,30 +7,19 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.ExtensionMessages;
 using Evvevo.POS.Core.Extension;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
-using Evvevo.POS.Core.Services;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.DataAccess.Interfaces;
-using Evvevo.POS.DefaultProvider;
-using Evvevo.POS.Platform.Sales.Clients;
-using Evvevo.POS.Platform.Sales.Common;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.Common;
-using Evvevo.POS.Core.Resources;
-using Evvevo.POS.Platform.Sales.Commands;
 using Evvevo.POS.Platform.BillGridCustomization;
-using Evvevo.POS.CoreHelper.Escalation;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Core.Interface;
-using Evvevo.POS.Core.Services.Helper;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
@@ -57,7 +46,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Fails only for Fixed-policy items, and only while the lookup itself returned
                 // rows. An empty or failed lookup bypasses this check and bills at the scanned
                 // price.
-                if (ConfigurationFactory.DontAllowBillingPriceMaster && priceMaster == null && item.PricePolicyType == PricePolicy.Fixed)
+                if (AppSettings.WebReporter.ConfigurationFactory.DontAllowBillingPriceMaster && priceMaster == null && item.PricePolicyType == PricePolicy.Fixed)
                 {
                     result.InternalException = new InternalException
                     {

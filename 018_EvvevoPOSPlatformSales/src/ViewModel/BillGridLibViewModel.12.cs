@@ -5,30 +5,18 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Frontend.Library.Cloud.BillGridService;
-using Evvevo.POS.Frontend.Library.Context;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.Manager;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Resources = Evvevo.POS.Core.Properties.Resources;
 using Evvevo.POS.Platform.Sales.Helpers;
-using Evvevo.POS.Platform.Sales.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.DataAccess.DataEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.Helpers;
-using Evvevo.POS.Platform.Sales.ViewModels;
-using Evvevo.POS.Core.Common.Factory;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
-using Evvevo.POS.Core.Domain.Models.WeighingScaleAttribute;
-using Evvevo.POS.Core.DI.Container;
-using Evvevo.POS.Core.DI;
-using Evvevo.POS.Core.DI.Context;
-using Language = Evvevo.POS.Core.Properties.Language;
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
     public partial class BillGridLibViewModel : ViewModelBase<SalesLibViewModel>
@@ -36,10 +24,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// <summary>
         /// Rejects or accepts the item picked for the bill, then hands it to stock handling. Every
         /// early exit calls OnCompleteBindItemRunning, so any new exit path must call it too. The
-        /// qty argument is never read, because it is reset to zero before use; the quantity comes
-        /// from the Qty property.
+        /// quantity comes from the Qty property.
         /// </summary>
-        private async Task BindSalesItemInternel(Product selectedItem, double qty = 0, bool isEanCode = false, bool isFromManualBatchSelection = false, bool isFromLocalBatchSelection = false)
+        private async void BindSalesItemInternel(OperationResult<Product> liveProduct)
         {
             Log.Info("Inside BindSalesItemInternel", System.Reflection.MethodBase.GetCurrentMethod());
             if (ShowWindowHelper.DialogWindow != null && ShowWindowHelper.DialogWindow != null)
@@ -81,8 +68,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 }
                 Log.Info("Product Id in BindSalesItemInternel : " + Value?.Id, System.Reflection.MethodBase.GetCurrentMethod());
 
-                // Discards the caller's quantity, so the value passed on below is always 0.
-                qty = 0;
+                // The sku position passed on below is always 0.
+                int qty = 0;
                 Log.Info("originalValue Product Id in BindSalesItemInternel : " + OriginalValue?.Id, System.Reflection.MethodBase.GetCurrentMethod());
 
                 if (Value != null)
@@ -132,7 +119,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 Log.Info("Before unicode name assignment", System.Reflection.MethodBase.GetCurrentMethod());
 
                 // for getting unicode name
-                var batchUnicodeNameResult = await new ProductRepositryAccess().GetProductUniCodeName(Value.Id, Model.Model.SyncEngine);
+                var batchUnicodeNameResult = await new ProductRepositryAccess().GetProductUniCodeName(Value.Id, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                 if (batchUnicodeNameResult != null && !batchUnicodeNameResult.HasError && !string.IsNullOrEmpty(batchUnicodeNameResult.Result))
                 {
                     Value.UnicodeName = batchUnicodeNameResult.Result;
@@ -197,7 +184,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 if (Value != null)
                 {
                     Log.Info("Inside AddAdditionalProductModels", System.Reflection.MethodBase.GetCurrentMethod());
-                    var isOk = await AddAdditionalProductModels(Value, qty, this.isEanCode);
+                    var isOk = await AddProductToCart(Value, qty, this.isEanCode);
 
                     Log.Info("Contract - 1", System.Reflection.MethodBase.GetCurrentMethod());
 
@@ -307,7 +294,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             }
                             catQty += this.GetActualVolumeQuantity(Value);
 
-                            var catResult = await new CategoryRepositryAccess().GetCategoryByIdAsync(catId, Model.Model.SyncEngine);
+                            var catResult = await new CategoryRepositryAccess().GetCategoryByIdAsync(catId, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                             if (catResult.Result != null && catResult.Result.MaximumQuantityInVolume != 0 && catQty > catResult.Result.MaximumQuantityInVolume)
                             {
                                 AlertHelper.AllowedQuantityExceededAlert(catResult.Result.Name, catResult.Result.MaximumQuantityInVolume.ToString(CultureInfo.InvariantCulture));

@@ -10,7 +10,6 @@ using System.Windows;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.EntityHelpers;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
@@ -25,7 +24,6 @@ using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Product = Evvevo.POS.CoreHelper.DataBase.Models.Product;
-using CoreCompatibilityHelper = Evvevo.POS.Core.Helpers.CompatibilityHelper;
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
     public partial class BillGridLibViewModel : ViewModelBase<SalesLibViewModel>
@@ -37,7 +35,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// ConfirmOfferVal, MultiOfferVal and AutoLoadVal parameters are not read here; each branch
         /// that needs another pass calls UpdateProductItem again instead of looping.
         /// </summary>
-        private async Task updateProductItemAfterAction(OperationResult<UpdateOfferResult> result, bool ConfirmOfferVal, bool MultiOfferVal, bool AutoLoadVal)
+        private async Task updateProductItemAfterAction(OperationResult<OfferResult> result, bool ConfirmOfferVal, bool MultiOfferVal, bool AutoLoadVal)
         {
             try
             {

@@ -4,17 +4,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Database;
 using Evvevo.POS.Core.Domain;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Extentions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.ResourceManager;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.Helpers;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.Platform.Sales.View;
@@ -22,7 +18,6 @@ using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.Core.Helpers.Filters;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
@@ -35,7 +30,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// Adds a product to the bill, resolving its batch, stock and rate first. Returns false
         /// when a step fails or the cashier cancels, with the item left off the bill.
         /// </summary>
-        private async Task<bool> AddNewItemByProduct(Product item, int skuPosition)
+        internal async Task<bool> AddNewItemByProduct(Product item, int skuPosition)
         {
             TempskuDetails = new List<SkuDetail>();
             OperationResult<Product> productByID = new OperationResult<Product>();

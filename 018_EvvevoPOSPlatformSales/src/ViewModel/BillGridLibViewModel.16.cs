@@ -6,7 +6,6 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Models.Search;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Keys = System.Windows.Input.Key;
@@ -15,14 +14,10 @@ using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Evvevo.POS.Core.DataBase.HelperClasses;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.CoreHelper.DataBase.HelperClasses;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.Platform.Sales.Settlement;
-using Evvevo.POS.WPF.Shared.Helper;
 using System.Reflection;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
@@ -35,7 +30,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// always starts out holding the passed-in product, so a failed or empty lookup hands back
         /// the original line unchanged.
         /// </summary>
-        private async Task<OperationResult<Product>> GetLiveProduct(Product product, bool isPerformingEancodeOptimization, CancellationToken token = default)
+        public async Task<OperationResult<Product>> GetLiveProduct(Product product, bool isPerformingEancodeOptimization, CancellationToken token = default)
         {
             var operationResult = new OperationResult<Product> { Result = product };
             Log.Info("Inside GetLiveProduct", MethodBase.GetCurrentMethod(), "");
@@ -102,8 +97,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Any failure, whether from the server or from SQLite, is reported as a database
                 // exception with a retry popup; the result still holds the original product
                 // alongside the exception.
-                var internalException = ExceptionHandler.Exception(exception: exception, controlName: string.Empty, UIEvent: "", formName: "", manager: "",
-                window: InternalExceptionType.DataBase, code: ErrorCode.SQLite, type: ExceptionType.Technical, isRetryPopup: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
+                InternalExceptionType.DataBase, ErrorCode.SQLite, ExceptionType.Technical, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -173,8 +168,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             catch (Exception ex)
             {
                 Exception exception = ex;
-                var internalException = ExceptionHandler.Exception(exception: exception, controlName: string.Empty, UIEvent: "", formName: "", manager: "",
-                window: InternalExceptionType.DataBase, code: ErrorCode.SQLite, type: ExceptionType.Technical, isRetryPopup: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
+                InternalExceptionType.DataBase, ErrorCode.SQLite, ExceptionType.Technical, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

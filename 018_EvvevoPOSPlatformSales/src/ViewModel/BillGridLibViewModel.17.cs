@@ -66,7 +66,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             // TaxId must be set before the lookup, because the tax name is read by this id. If no
             // tax comes back, TaxName is left as it was.
             product.TaxId = taxId;
-            var tax = (await taxesRepositoryAccess.GetTaxByIdAsync(product.TaxId, Model.Model.SyncEngine))?.Result;
+            var tax = (await taxesRepositoryAccess.GetTaxByIdAsync(product.TaxId, Model.Model.SyncEngine, System.Threading.CancellationToken.None))?.Result;
             if (tax != null)
             {
                 product.TaxName = tax.Name;

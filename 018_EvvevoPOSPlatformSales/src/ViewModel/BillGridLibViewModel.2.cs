@@ -1,12 +1,6 @@
-using Evvevo.POS.AVVM.Common;
-using Evvevo.POS.AVVM.Common.Home;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.DomainHelper.SharedMethods;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.ViewModel.BillScreen;
-using Evvevo.POS.WPF.Shared.ViewModel.OrderListing;
-using Evvevo.POS.WPF.Shared.ViewModel.TouchBilling;
 using System;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using System.Windows.Controls;
@@ -15,34 +9,18 @@ using Evvevo.POS.Core.Common;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Platform.Sales.Helpers;
-using Evvevo.POS.SyncEngine.Core.Helpers;
 using System.Collections.Generic;
 using System.Windows;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.PackageColomnDetails;
-using Microsoft.Practices.ServiceLocation;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Properties;
 using System.Reflection;
-using Evvevo.POS.Transactions.Core.DB;
-using Evvevo.POS.DataAccess.DomainDataAccess.BO;
 using Evvevo.POS.Core.Settings;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
     public partial class BillGridLibViewModel : ViewModelBase<SalesLibViewModel>
     {
-        public double Qty { get; set; }
-
-        public Product OriginalValue { get; set; }
-
-        public List<SkuDetail> TempskuDetails { get; set; }
-
-        public string SONoContent { get; set; } = String.Empty;
-
-        public List<Product> BillItem { get; set; } = new List<Product>();
-        private bool isEanCode = false;
-
         public async Task BindSalesItem(object item, bool isEanCode = false, bool isTouch = false, double qty = 0, bool isPerformingEancodeOptimization = false)
         {
             try
@@ -157,7 +135,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                var error = ExceptionHandler.Exception(ex, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.Sales, Core.Exceptions.ErrorCode.BindSalesItem, Core.Exceptions.ExceptionType.Error, true, false, false, false, false);
+                var error = ExceptionHandler.Exception(ex, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.Sales, Core.Exceptions.ErrorCode.BindSalesItem, Core.Exceptions.ExceptionType.ERROR, true, false, false, false, false);
                 // Every early exit, including this catch, calls OnCompleteBindItemRunning so the
                 // caller's in-progress state is always released; a new return path must do the
                 // same.

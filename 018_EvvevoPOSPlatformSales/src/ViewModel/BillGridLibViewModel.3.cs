@@ -1,7 +1,6 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.LogHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -40,7 +39,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // A valid_to equal to the local-offset 1999-07-01 default is treated as "no
                 // expiry" and always kept; any other batch must expire more than N days from the
                 // default, not from today.
-                skuDetails = skuDetails.Where(x => x.valid_to == offset || x.valid_to > offset.AddDays(AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays)).ToList();
+                skuDetails = skuDetails.Where(x => x.ExpiresAt == offset || x.ExpiresAt > offset.AddDays(AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays)).ToList();
             }
 
             if (AppSettings.WebReporter.ConfigurationFactory.DoNotConsiderRatesInBatches)
@@ -53,7 +52,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Rebuilds from the full Value.SkuDetails, so the expiry filter applied above does
                 // not carry into this branch; batches are ordered by valid_to so the
                 // earliest-expiring stock is used first.
-                skuDetails = Value.SkuDetails.Where(x => x.StockQuantity > 0)?.OrderBy(x => x.valid_to).ToList();
+                skuDetails = Value.SkuDetails.Where(x => x.StockQuantity > 0)?.OrderBy(x => x.ExpiresAt).ToList();
             }
 
             // Grouping runs again on both branches, so in the DoNotConsiderRatesInBatches branch
@@ -73,12 +72,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     // batch is subtracted from the total. Only non-unique, non-weighable lines
                     // with a different Key count, and a line is subtracted only when enough stock
                     // remains for it.
-                    foreach (var item in list.Where(x => x.Key != Value.Key && x.ProductId == Value.ProductId && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
+                    foreach (var item in list.Where(x => x.Key != Value.Key && x.Id == Value.Id && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
                     {
                         // Child lines are measured in parent units: 2 free-inclusive units with
                         // factor 0.5 become 1 unit of stock.
                         double itemQty = item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
-                        if (skuDetails.Any(x => x.valid_to >= item.InvoiceDate) && totalStock >= itemQty)
+                        if (skuDetails.Any(x => x.ExpiresAt >= item.InvoiceDate) && totalStock >= itemQty)
                             totalStock -= item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
                     }
                 }
@@ -104,9 +103,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // lines, so the allocation below sees what is left in each batch. The test
                         // uses the selected batch's Id, not the batch being looped over, so every
                         // batch is reduced by the same lines.
-                        if (list.Any(y => y.SkuDetail.Id == selectedSkuDetail.Id && y.ProductId == skuDetail.productId && y.IsUnique == false && y.WeighableBarcodeResult == null && y.Key != Value.Key) && !AppSettings.WebReporter.IsLiveStockEnabled)
+                        if (list.Any(y => y.SkuDetail.Id == selectedSkuDetail.Id && y.Id == skuDetail.ItemId && y.IsUnique == false && y.WeighableBarcodeResult == null && y.Key != Value.Key) && !AppSettings.WebReporter.IsLiveStockEnabled)
                         {
-                            foreach (var item in list.Where(x => x.Key != Value.Key && x.ProductId == Value.ProductId && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
+                            foreach (var item in list.Where(x => x.Key != Value.Key && x.Id == Value.Id && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
                             {
                                 if ((item.PreparationStatus != "Child" && temp.StockQuantity >= item.QuantityWithFree) || (item.PreparationStatus == "Child" && temp.StockQuantity >= (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble()))
                                 {
@@ -292,7 +291,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                     }
                     BillItem = list;
-                    UpdateProductItem(isFqty: true, autoBatched:true);
+                    UpdateProductItem();
                 }
             }
         }
@@ -315,11 +314,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             else
             {
                 LayoutRepositry layoutRepo = new LayoutRepositry();
-                OperationResult<UiLayout> uiLayoutResult = await layoutRepo.FindUILayountNameAsync(Model.Model.SyncEngine, "batchSelection");
+                OperationResult<UiLayout> uiLayoutResult = await layoutRepo.FindUILayountNameAsync(Model.Model.SyncEngine, "batchSelection", System.Threading.CancellationToken.None);
                 // If no "batchSelection" layout or field list is found, an empty list is returned.
                 if (uiLayoutResult.Result != null)
                 {
-                    OperationResult<List<LayoutField>> layoutfieldResult = await layoutRepo.SortedLayoutFieldsAsync(uiLayoutResult.Result);
+                    OperationResult<List<LayoutField>> layoutfieldResult = await layoutRepo.SortedLayoutFieldsAsync(uiLayoutResult.Result, System.Threading.CancellationToken.None);
 
                     if (layoutfieldResult.Result != null)
                     {

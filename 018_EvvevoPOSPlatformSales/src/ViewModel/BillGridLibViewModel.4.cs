@@ -1,24 +1,19 @@
 using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.BusinessEngine;
-using Evvevo.POS.BusinessEngine.Bootstrap;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Repository;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.MessageHandler;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.Platform.Sales.Authorization;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Options;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Platform.BillGridCustomization.View;
 using System;
@@ -32,7 +27,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using OfferStatus = Evvevo.POS.CoreHelper.OfferStatus;
 
 
 namespace Evvevo.POS.Platform.Sales.ViewModel

@@ -1,7 +1,6 @@
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
@@ -13,10 +12,7 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.Platform.Sales.View;
-using Evvevo.POS.WPF.Shared.Extensions;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Models;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -33,87 +29,20 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
     {
         #region Methods
 
+        /// <summary>
+        /// Removes the clicked line through the bill-grid "Delete" customization, the same path as
+        /// the Delete action, which asks for the delete permission and writes the audit.
+        /// </summary>
         public async void RemoveItemFromcart(Product product)
         {
-            // Rx-priced lines are never removed here; the call only re-enables suggestions and
-            // returns.
-            if (product.IsRxPrice == true)
+            SelectedBillItem = product;
+            Model.BillGridCustomizationViewModel.SelectedBillItem = product;
+            await Model.BillGridCustomizationViewModel.ToFilterAvailableTypesAsync(product);
+            var delete = Model.BillGridCustomizationViewModel.AvailableTypes?.FirstOrDefault(i => i.Model.UniqueName == "Delete");
+            if (delete != null)
             {
-                AlertHelper.EnableTextboxSuggesation();
-                return;
+                Model.BillGridCustomizationViewModel.Customization(delete);
             }
-            // Removing a free offer line only clears its free flag and reselects it. The line
-            // stays in the cart.
-            if (product.IsOfferApplied && product.IsFree)
-            {
-                product.IsFree = false;
-                SelectedBillItem = product;
-            }
-
-            else if (product.IsCombo)
-            {
-                // The singular resource is used for a combo with one item and the plural for any
-                // other count.
-                var q = product.ComboItems.Count == 1 ? Resources.Basic_ComboItem : Resources.Basic_Items;
-                var message = Resources.Basic_ItemsInComboWill + product.ComboItems.Count + q + Resources.Basic_listedBelow;
-
-                var depList = new List<string>();
-                for (int i = 0; i < product.ComboItems.Count; i++)
-                {
-                    depList.Add(product.ComboItems[i].Name + Resources.Basic_Will_Be_Deleted_Also);
-                }
-
-                message += Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, depList) +
-                           Environment.NewLine + Environment.NewLine + Resources.Are_You_Sure_Want_To_Delete;
-
-                var result = AlertHelper.GetConfirmationCartRemove(message);
-
-                if (result != ViewDialogResult.Yes) return;
-
-                // The combo parent and every combo child are removed together, after a single
-                // confirmation, before the payment is recomputed.
-                ModelBillItem.Remove(product);
-
-
-                foreach (var i in product.ComboItems) ModelBillItem.Remove(i);
-                await Payment();
-
-                // The bill and total views are rebuilt after a combo removal. For other removals
-                // the selection update is used instead.
-                BillViewContent = new BillView(Model);
-                Content = new TotalView(Model);
-            }
-            else
-            {
-                // A return line whose Balance is negative while its CreditBalance is positive
-                // cannot be removed; only a warning is shown.
-                if (product.IsReturn && (product.Balance < 0 && product.CreditBalance > 0))
-                {
-                    AlertHelper.CouponCartRemoveWarning();
-                    return;
-                }
-
-                var result = AlertHelper.GetConfirmationCartRemove();
-
-                if (result != ViewDialogResult.Yes) return;
-
-                ModelBillItem.Remove(product);
-                // The margin-protected entry that shares the removed line's Key is dropped so that
-                // it no longer counts.
-                if (Model.marginProtectedProduct != null && Model.marginProtectedProduct.Any(item => item.Key == product.Key))
-                {
-                    int indexToRemove = Model.marginProtectedProduct.FindIndex(item => item.Key == product.Key);
-                    Model.marginProtectedProduct.RemoveAt(indexToRemove);
-                }
-
-                await Payment();
-
-                OnSelectCartUpdate(SelectedBillItem);
-            }
-
-            // Once no margin-protected products remain, the summary flag is cleared. This check
-            // runs after every path that reaches it, including the free-line path.
-            if (Model.marginProtectedProduct == null || Model.marginProtectedProduct.Count <= 0) Model.SummaryDiscountFillViewModel.IsMarginProtectedFlag = false;
         }
 
         public void SetFocusOnSelectedItem(Product product)
@@ -439,11 +368,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             prescriptionResult = null;
             if (Model.CartSegment.CartType == CartType.Prescription)
             {
-                var verticalResult = await AppSettings.WebReporter.CurrentVertical.ToOpenPrescriptionMode(item);
+                var verticalResult = await AppSettings.WebReporter.CurrentVertical.ToOpenPrescriptionMode(item, System.Threading.CancellationToken.None);
                 if (verticalResult.Result)//This if condition is only for OPTICAL MODE
                 {
-                    var DoctorsResult = await new DoctorRepositryAccess().GetDoctorList(Model.Model.SyncEngine);
-                    var EyePowerRepositryAccess = await new EyePowerRepositryAccess().GetEyePowerList(Model.Model.SyncEngine);
+                    var DoctorsResult = await new DoctorRepositryAccess().GetDoctorList(Model.Model.SyncEngine, System.Threading.CancellationToken.None);
+                    var EyePowerRepositryAccess = await new EyePowerRepositryAccess().GetEyePowerList(Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                     PrescriptionViewModel Prescriptionmodel = new PrescriptionViewModel(Model, item, DoctorsResult?.Result, EyePowerRepositryAccess?.Result);
                     var control = new PrescriptionView(Prescriptionmodel);
                     if (ShowWindowHelper.ShowDialog(Resources.Prescription_Details, control, 550d, 490d, 550d, 490d, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false) == DialogResult.OK)
@@ -469,7 +398,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     DoctorCode = Prescriptionmodel?.SelectedDoctor?.Id ?? 0,
                                     DoctorInfo = Prescriptionmodel?.SelectedDoctor,
                                     DueDate = Prescriptionmodel.DueDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-                                    PrescriptionDtls = Prescriptionmodel.PrescriptionDtls
+                                    PrescriptionDtls = Prescriptionmodel.PrescriptionDtls?.ToList()
                                 };
                                 item.OpticalDetail.Prescription = contacLensPrescription;
                             }
@@ -489,12 +418,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             PrescriptionDate = Prescriptionmodel.PrescriptionDate.ToString("yyyy-MM-dd 00:00:00", CultureInfo.InvariantCulture),
                             DoctorInfo = Prescriptionmodel?.SelectedDoctor,
                             DueDate = Prescriptionmodel.DueDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-                            PrescriptionDtls = Prescriptionmodel.PrescriptionDtls,
+                            PrescriptionDtls = Prescriptionmodel.PrescriptionDtls?.ToList(),
                         };
                         item.OpticalDetail.Prescription = localPrescription;
                         var result =
                                     await AppSettings.WebReporter.CurrentVertical
-                                        .ProductCustomizationBasedOnSubProducts(item, Model.Model.SyncEngine);
+                                        .ProductCustomizationBasedOnSubProducts(item, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
 
                         // Falls back to the original item when the customization returns no
                         // Product.

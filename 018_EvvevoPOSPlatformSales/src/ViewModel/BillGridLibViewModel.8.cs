@@ -1,35 +1,16 @@
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Filters;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Helpers.Customization;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Utility.Helpers;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.CoreHelper.BusinessEngine.ServiceModels.Response;
-using Evvevo.POS.CoreHelper.BusinessHelpers;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.OfferGift;
-using Evvevo.POS.CoreHelper.WebReporter;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.BusinessAccess.CustomerMobileAccess;
-using Evvevo.POS.DataAccess.BusinessAccess.TransactionLogAccess;
-using Evvevo.POS.DataAccess.DataBaseAccess;
-using Evvevo.POS.DataAccess.DataBaseAccess.LisqueryBuilder;
-using Evvevo.POS.DataAccess.DataBaseAccess.SQLiteBaseAccess;
-using Evvevo.POS.DataAccess.DataBaseAccess.SQLiteBaseAccess.Assemblies.SalesAssemblies;
-using Evvevo.POS.Domain.DataBase.Access;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
-using Evvevo.POS.Platform.SyncEngine.ViewModels;
 using Evvevo.POS.Platform.Sales.Helpers;
-using Evvevo.POS.Platform.Sales.Helpers.Halo;
-using Evvevo.POS.Platform.Sales.Helpers.LiveStock;
-using Evvevo.POS.Platform.Sales.Helpers.SalesValidation;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
@@ -123,7 +104,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception e)
             {
-                var exception = ExceptionHandler.Exception(e, e.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.WeighingScaleFailed, ExceptionType.Error, true, false, false, false, false);
+                var exception = ExceptionHandler.Exception(e, e.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.WeighingScaleFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
             }
@@ -367,7 +348,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         private void StockValidationException(Exception ex)
         {
             var result = new OperationResult<bool>();
-            result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.InsufficientStock, ExceptionType.Error, false, false, false, false, false);
+            result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.InsufficientStock, ExceptionType.ERROR, false, false, false, false, false);
             result.Result = false;
             GetResult(result, Resources.Insufficient_Stock);
         }

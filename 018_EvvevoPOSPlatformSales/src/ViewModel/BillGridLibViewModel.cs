@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.BusinessEngine.DataAccess.Prescription;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
@@ -17,11 +16,9 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.DataAccess.Customer;
 using Evvevo.POS.Platform.Sales.View;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using WPF.Common.Helpers;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {
@@ -600,7 +597,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 this.BillItem = items;
                 // The cart is recomputed before the customization checks run, so those checks see
                 // the updated totals.
-                this.UpdateProductItem(isRemoveItem: true, recallCustomizations: true);
+                this.UpdateProductItem(isRemove: true);
                 this.PerformCustomizationValidations();
                 result.Result = true;
             }
@@ -677,7 +674,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 }
                 // The cart is recomputed even when no row matched, so an unknown RowNo still
                 // triggers a refresh.
-                this.UpdateProductItem(isRemoveItem: false, recallCustomizations: true);
+                this.UpdateProductItem(isRemove: false);
                 result.Result = true;
                 Log.Info("end Update last", MethodBase.GetCurrentMethod());
             }

@@ -21,7 +21,6 @@ using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.WebReport;
 
 namespace Evvevo.POS.Platform.Sales.ViewModel
 {

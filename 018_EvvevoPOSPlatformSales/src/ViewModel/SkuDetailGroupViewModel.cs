@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Log;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;

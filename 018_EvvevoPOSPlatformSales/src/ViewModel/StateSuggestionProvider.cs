@@ -6,11 +6,8 @@ using System.Text;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Localization;
 using System.Reflection;
 using Evvevo.POS.Core.Helpers;
-using CustomerModel = Evvevo.POS.CoreHelper.HelperModels.Customer;
-using Evvevo.POS.DomainHelper.BusinessEngine.Modules;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.CoreHelper;
@@ -36,7 +33,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     {
                         PrescriptionSearchViewModel viewModel = model as PrescriptionSearchViewModel;
                         viewModel.SearchText = filter;
-                        var result = viewModel.GetSearchValues();
+                        var result = viewModel.GetSearchValues(System.Threading.CancellationToken.None);
                         selection = viewModel.CurrentSearchModule == SearchModule.Product ? false : true;
                         return result;
                     }
@@ -44,7 +41,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     {
                         CustomerPrescriptionSearchViewModel viewModel = model as CustomerPrescriptionSearchViewModel;
                         viewModel.SearchText = filter;
-                        var result = viewModel.GetSearchValues();
+                        var result = viewModel.GetSearchValues(System.Threading.CancellationToken.None);
                         return result;
                     }
                     
@@ -87,13 +84,13 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // Each lookup blocks on its task result. The lookups are tried in order:
                         // item EAN, EAN detail, SKU barcode and then matrix EAN, and each stage
                         // runs only when the stages before it found nothing.
-                        var product = viewModel.ProductAccess.GetProuctByEanCodeAsync(filter, viewModel.Model.Model.SyncEngine).Result?.Result;
+                        var product = viewModel.ProductAccess.GetProuctByEanCodeAsync(filter, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                         if (product == null)
                         {
-                            product = viewModel.ProductAccess.GetProuctByEanCodeDetailAsync(filter, viewModel.Model.Model.SyncEngine).Result?.Result;
+                            product = viewModel.ProductAccess.GetProuctByEanCodeDetailAsync(filter, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                             if (product != null)
                             {
-                                var skus = viewModel.ProductAccess.GetSkuDetailsListAsync(filter, product.Id, viewModel.Model.Model.SyncEngine).Result?.Result;
+                                var skus = viewModel.ProductAccess.GetSkuDetailsListAsync(filter, product.Id, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                                 if (skus != null && skus.Count > 0)
                                 {
                                     // When one barcode matches several SKUs, only the first is
@@ -104,11 +101,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                         if (product == null)
                         {
-                            var skuDetails = viewModel.ProductAccess.GetSkuDetailsByBarcodeAsync(filter, viewModel.Model.Model.SyncEngine).Result?.Result;
+                            var skuDetails = viewModel.ProductAccess.GetSkuDetailsByBarcodeAsync(filter, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                             if (skuDetails != null)
                             {
                                 var modelSkuDetails = skuDetails.ToModel();
-                                product = viewModel.ProductAccess.GetProductBySkuDetailsAsync(modelSkuDetails, viewModel.Model.Model.SyncEngine).Result?.Result;
+                                product = viewModel.ProductAccess.GetProductBySkuDetailsAsync(modelSkuDetails, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                                 // Throws when ProductType is null, and the surrounding catch then
                                 // makes the method return false.
                                 if (product != null && product.ProductType.Equals("matrix", StringComparison.OrdinalIgnoreCase))
@@ -124,14 +121,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                         if (product == null)
                         {
-                            var matrixEanCodeDetails = new MatrixRepositryAccess().GetMatrixEanCodeAsync(filter, viewModel.Model.Model.SyncEngine).Result?.Result;
+                            var matrixEanCodeDetails = new MatrixRepositryAccess().GetMatrixEanCodeAsync(filter, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                             if (matrixEanCodeDetails != null)
                             {
                                 // Built in the same shape as the key above, but from the matrix
                                 // record's ItemId, which is also the code used to look the product
                                 // up.
                                 var matrixEanCode = new StringBuilder().Append(matrixEanCodeDetails.ItemId).Append("-").Append(matrixEanCodeDetails.Category1).Append("-").Append(matrixEanCodeDetails.Category2).Append("-").Append(matrixEanCodeDetails.Category3).Append("-").Append(matrixEanCodeDetails.Category4).Append("-").Append(matrixEanCodeDetails.Category5).Append("-").Append(matrixEanCodeDetails.Category6).Append("-").Append(matrixEanCodeDetails.Category7).Append("-").Append(matrixEanCodeDetails.Category8).Append("-").Append(matrixEanCodeDetails.Category9).Append("-").Append(matrixEanCodeDetails.Category10).ToString();
-                                product = viewModel.ProductAccess.GetProuctByEanCodeAsync(matrixEanCodeDetails.ItemId, viewModel.Model.Model.SyncEngine).Result?.Result;
+                                product = viewModel.ProductAccess.GetProuctByEanCodeAsync(matrixEanCodeDetails.ItemId, viewModel.Model.Model.SyncEngine, System.Threading.CancellationToken.None).Result?.Result;
                                 if (product != null)
                                 {
                                     product.MatrixEanCode = matrixEanCode;

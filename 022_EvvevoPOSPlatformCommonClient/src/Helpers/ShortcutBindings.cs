@@ -87,7 +87,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         if (entry.Name == "otherPayments" && !filters.Contains("percentageDiscount") && !filters.Contains("salesReturnProceed")
                             && mainViewModel?.SalesViewModel?.PaymentViewModel != null
                             && ((mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SALES
-                            || mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SALESORDER) && !isShortcutPage)
+                            || mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SalesOrder) && !isShortcutPage)
                             )
                         {
                             var inputBinding = new KeyBinding(mainViewModel.SalesViewModel.PaymentViewModel.PaymentLibraryInstance.PaymentLibViewModel.PayCommand,
@@ -112,7 +112,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         // PaymentAvailableTypes to be loaded, because otherwise no payment type
                         // could be resolved for the row.
                         if (entry.ExtensionName != null && (!considerFilters || filters.Contains("Payments")) && !filters.Contains("salesReturnProceed")
-                            && entry.ExtensionName.Equals("Payments", StringComparison.OrdinalIgnoreCase) && entry.IsExtension && PaymentHelper.PaymentAvailableTypes != null && (mainViewModel?.SalesViewModel?.CartSegment?.CartType != CartType.SALESORDER || entry.UniqueKey != "Collection Due"))
+                            && entry.ExtensionName.Equals("Payments", StringComparison.OrdinalIgnoreCase) && entry.IsExtension && PaymentHelper.PaymentAvailableTypes != null && (mainViewModel?.SalesViewModel?.CartSegment?.CartType != CartType.SalesOrder || entry.UniqueKey != "Collection Due"))
                         {
                             Evvevo.POS.WPF.Shared.ViewModel.ExtensionViewModel paymentType = null;
                             // The row's UniqueKey is matched against a different field depending

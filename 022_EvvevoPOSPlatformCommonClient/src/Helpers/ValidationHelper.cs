@@ -271,7 +271,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 if ((AppSettings.WebReporter.AppType.ThirdPartyLoginAccess) && ConfigFileResolver.ConfigInfo.IsAuthTokenExpired)
                 {
                     DialogResult value = AlertHelper.AuthTokenExpiredMessage();
-                    if (value == DialogResult.Ok)
+                    if (value == DialogResult.OK)
                     {
                         RestartApplication();
                     }
@@ -368,7 +368,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 // Ok reloads the register details and repeats the prompt on failure. Yes logs out.
                 // Any other answer only returns false.
                 DialogResult resultBranchInactivated = AlertHelper.BranchInactivatedAlert();
-                if (resultBranchInactivated == DialogResult.Ok)
+                if (resultBranchInactivated == DialogResult.OK)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -397,7 +397,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3013" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2010")
             {
                 DialogResult resultWarehouseInactivated = AlertHelper.WarehouseInactivatedAlert();
-                if (resultWarehouseInactivated == DialogResult.Ok)
+                if (resultWarehouseInactivated == DialogResult.OK)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -425,7 +425,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3007" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2006")
             {
                 DialogResult resultBranchDeleted = AlertHelper.BranchDeletedAlert();
-                if (resultBranchDeleted == DialogResult.Ok)
+                if (resultBranchDeleted == DialogResult.OK)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -440,7 +440,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 DialogResult resultBranchMapping = AlertHelper.BranchMappingChangedAlert();
                 // ExitValidations must pass before local location ids are dropped. If it fails,
                 // nothing changes and false is returned.
-                if (resultBranchMapping == DialogResult.Ok && ClientHelper.RegisterViewModel.ExitValidations())
+                if (resultBranchMapping == DialogResult.OK && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // HEADQUARTER - Remove Warehouse
                     AppSettings.WebReporter.LocationId = null;
@@ -469,7 +469,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3011")
             {
                 DialogResult resultMultiBranchEnabled = AlertHelper.MultiBranchEnabledAlert();
-                if (resultMultiBranchEnabled == DialogResult.Ok && ClientHelper.RegisterViewModel.ExitValidations())
+                if (resultMultiBranchEnabled == DialogResult.OK && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // HEADQUARTER - Remove Warehouse
                     AppSettings.WebReporter.LocationId = null;
@@ -496,7 +496,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3010" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2009")
             {
                 DialogResult resultPrimaryStockLocationChanged = AlertHelper.PrimaryStockLocationChangedAlert();
-                if (resultPrimaryStockLocationChanged == DialogResult.Ok && ClientHelper.RegisterViewModel.ExitValidations())
+                if (resultPrimaryStockLocationChanged == DialogResult.OK && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // HEADQUARTER - Remove Warehouse
                     AppSettings.WebReporter.WarehouseId = null;
@@ -534,7 +534,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3012")
             {
                 DialogResult resultMultiWarehouseEnabled = AlertHelper.MultiWarehouseEnabledAlert();
-                if (resultMultiWarehouseEnabled == DialogResult.Ok && ClientHelper.RegisterViewModel.ExitValidations())
+                if (resultMultiWarehouseEnabled == DialogResult.OK && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // HEADQUARTER - Remove Warehouse
                     AppSettings.WebReporter.WarehouseId = null;
@@ -559,7 +559,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4003" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4001" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4006" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3001")
             {
                 DialogResult resultregisterclosed = AlertHelper.RegisterClosedAlert();
-                if (resultregisterclosed == DialogResult.Ok)
+                if (resultregisterclosed == DialogResult.OK)
                 {
                     // Without a connection the code is kept and a network alert is shown. The next
                     // validation then raises the same prompt again.
@@ -600,7 +600,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-5001")
             {
                 DialogResult resultsessionClosed = AlertHelper.SessionClosedAlert();
-                if (resultsessionClosed == DialogResult.Ok)
+                if (resultsessionClosed == DialogResult.OK)
                 {
                     // The session is recreated only after the register details reload succeeds.
                     // Sync, refresh and session creation then run on the UI thread in the
@@ -653,7 +653,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4007" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2005")
             {
                 DialogResult resultregisterInactivated = AlertHelper.RegisterInactivatedAlert();
-                if (resultregisterInactivated == DialogResult.Ok)
+                if (resultregisterInactivated == DialogResult.OK)
                 {
                     // Local registers are removed before the restart, so the restarted app does
                     // not reuse the unlinked register.
@@ -674,7 +674,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3003" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2001")
             {
                 DialogResult resultregisterInactivated = AlertHelper.RegisterUnavailableWarningForThirdParty();
-                if (resultregisterInactivated == DialogResult.Ok)
+                if (resultregisterInactivated == DialogResult.OK)
                 {
                     await DeleteRegisterTable(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
                     RestartApplication();
@@ -693,7 +693,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-2004")
             {
                 DialogResult resultregisterclosing = AlertHelper.CloseActiveRegisterWarningForThirdParty();
-                if (resultregisterclosing == DialogResult.Ok)
+                if (resultregisterclosing == DialogResult.OK)
                 {
                     // The reload is fire-and-forget, so this method returns false without waiting
                     // for it.
@@ -716,7 +716,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4004")
             {
                 DialogResult resultsessionsclosing = AlertHelper.CloseActiveSessionWarningForThirdParty();
-                if (resultsessionsclosing == DialogResult.Ok)
+                if (resultsessionsclosing == DialogResult.OK)
                 {
                     Task.Run(async () =>
                     {
@@ -737,7 +737,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4010")
             {
                 DialogResult resultsaveBills = AlertHelper.SavingOfflineBillsAlert();
-                if (resultsaveBills == DialogResult.Ok)
+                if (resultsaveBills == DialogResult.OK)
                 {
                     // Closing the session runs in the background. The code is kept, so billing
                     // stays blocked until a later call finds a different state.
@@ -753,7 +753,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3014" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2011")
             {
                 DialogResult resultBranchUnavailable = AlertHelper.BranchUnavailableAlert();
-                if (resultBranchUnavailable == DialogResult.Ok)
+                if (resultBranchUnavailable == DialogResult.OK)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -812,7 +812,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         {
                             //We have show session start message
                             DialogResult resultsessionEnabled = AlertHelper.SessionEnabledAlert();
-                            if (resultsessionEnabled == DialogResult.Ok)
+                            if (resultsessionEnabled == DialogResult.OK)
                             {
                                 AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled = true; //Show session created message only one time.
                                 Task.Run(() =>
@@ -838,7 +838,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-6001" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3005")
             {
                 DialogResult resultuserInactivated = AlertHelper.UserInactivatedAlert();
-                if (resultuserInactivated == DialogResult.Ok)
+                if (resultuserInactivated == DialogResult.OK)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -866,7 +866,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-6002")
             {
                 DialogResult resultuserDeleted = AlertHelper.UserDeletedAlert();
-                if (resultuserDeleted == DialogResult.Ok)
+                if (resultuserDeleted == DialogResult.OK)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -880,7 +880,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7001")
             {
                 DialogResult resultpermissionRestricion = AlertHelper.AppPermissionRestrictionAlert();
-                if (resultpermissionRestricion == DialogResult.Ok)
+                if (resultpermissionRestricion == DialogResult.OK)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -907,7 +907,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7002")
             {
                 DialogResult resultlicenserestricted = AlertHelper.RegisterMappingRestrictionAlert();
-                if (resultlicenserestricted == DialogResult.Ok)
+                if (resultlicenserestricted == DialogResult.OK)
                 {
                     if (AppSettings.WebReporter.IsInternetAvailable())
                     {
@@ -945,7 +945,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-1")
             {
                 DialogResult resultlicenseRemoved = AlertHelper.RegisterMappingRemovedForThirdParty();
-                if (resultlicenseRemoved == DialogResult.Ok)
+                if (resultlicenseRemoved == DialogResult.OK)
                 {
                     await DeleteRegisterTable(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
                     RestartApplication();
@@ -989,7 +989,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
 
                     // Ok removes the inactive price levels on the UI thread and clears the code.
                     // Any other answer keeps the code, so the warning comes back next time.
-                    if (resultPriceListInActive == DialogResult.Ok)
+                    if (resultPriceListInActive == DialogResult.OK)
                     {
                         Application.Current.Dispatcher.Invoke(async () =>
                         {

@@ -66,7 +66,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception excep)
             {
-                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.Warning, true, false, false, false, false);
+                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
             }
         }
@@ -97,7 +97,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception excep)
             {
-                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.Warning, true, false, false, false, false);
+                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
             }
         }
@@ -214,7 +214,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception excep)
             {
-                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.Warning, true, false, false, false, false);
+                InternalException exc = ExceptionHandler.Exception(excep, excep.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SalesView, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
             }
         }

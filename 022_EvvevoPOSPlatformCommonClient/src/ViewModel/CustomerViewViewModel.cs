@@ -780,7 +780,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     var resultMessage = AlertHelper.CustomerNotfoundMessage(validateSalesAllow);
                     // The add-customer flow starts only when adding is allowed and the user
                     // confirms with Ok.
-                    if (!validateSalesAllow && resultMessage == DialogResult.Ok)
+                    if (!validateSalesAllow && resultMessage == DialogResult.OK)
                     {
                         Model.SearchViewModel.CurrentSearchModule = SearchModule.Customer;
 
@@ -944,7 +944,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                              AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit) ||
                                              string.IsNullOrEmpty(searchValue);
                     var resultMessage = AlertHelper.CustomerNotfoundMessage(validateSalesAllow, !string.IsNullOrEmpty(searchValue));
-                    if (!validateSalesAllow && resultMessage == DialogResult.Ok)
+                    if (!validateSalesAllow && resultMessage == DialogResult.OK)
                     {
                         Model.SearchViewModel.CurrentSearchModule = SearchModule.Customer;
 
@@ -1173,7 +1173,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else
                         {
-                            if (AlertHelper.CreditsaleOutstandingMessage(customer.Outstanding, customer.CreditLimit, customer.Name) != DialogResult.Ok)
+                            if (AlertHelper.CreditsaleOutstandingMessage(customer.Outstanding, customer.CreditLimit, customer.Name) != DialogResult.OK)
                             {
                                 return;
                             }
@@ -1191,7 +1191,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else
                         {
-                            if (AlertHelper.CreditDaysMessage(Math.Abs(customer.CreditDaysLeft), customer.CreditDays, customer.Name) != DialogResult.Ok)
+                            if (AlertHelper.CreditDaysMessage(Math.Abs(customer.CreditDaysLeft), customer.CreditDays, customer.Name) != DialogResult.OK)
                             {
                                 return;
                             }
@@ -1724,7 +1724,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 customerUpsaleViewModel.OkCaption = Resources.Add_To_Cart;
                 var customerUpsaleView = new CustomerUpsaleView(customerUpsaleViewModel);
                 Model.SalesCustmizationViewModel.SalesCustomizationLibraryInstance.SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-                if (ShowWindowHelper.ShowDialog(Resources.Recent_Purchase, customerUpsaleView, 500, 400, 500, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true) == DialogResult.Ok)
+                if (ShowWindowHelper.ShowDialog(Resources.Recent_Purchase, customerUpsaleView, 500, 400, 500, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true) == DialogResult.OK)
                 {
                     // Only products the user ticked are added to the cart.
                     upsaleProducts = customerUpsaleViewModel.UpsaleProduct.Where(i => i.ProductProperty.IsChecked).ToList();

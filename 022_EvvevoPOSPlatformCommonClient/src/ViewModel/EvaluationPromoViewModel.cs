@@ -152,7 +152,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Any failure while building or starting the post is logged and shown as the
                 // generic failure text. It is not rethrown, because an exception escaping an async
                 // void method would crash the dispatcher.
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.UnMannaged, ExceptionType.Error);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.UnMannaged, ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 PostResponse = Resources.FailureFeedbackPosting;
             }

@@ -52,7 +52,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             this.ExtensionCount = this.AvailableTypes?.Count() ?? 0;
             // Third-party logins always get "Generate Invoice". Other users get it only while the
             // sales order status is not "Full supply". It is placed first in the list.
-            if (this.Model.CartSegment.CartType == CartType.SALESORDER && ((Preferences.AppType.ThirdPartyLoginAccess) || model.SalesOrderCommon?.Status != "Full supply"))
+            if (this.Model.CartSegment.CartType == CartType.SalesOrder && ((Preferences.AppType.ThirdPartyLoginAccess) || model.SalesOrderCommon?.Status != "Full supply"))
             {
                 var list = new List<ExtensionViewModel>();
                 IExportWPFExtension generateButton = new GenerateInvoiceWPFExtension();
@@ -431,17 +431,17 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // and the sales profile otherwise.
             switch (cartType)
             {
-                case CartType.SALESRETURN:
+                case CartType.SalesReturn:
                     return Preferences.PrintSettings.SalesReturnPrintProfileDetail as PrintProfileDetail;
-                case CartType.SALESORDER:
+                case CartType.SalesOrder:
                     return Preferences.PrintSettings.SalesOrderPrintProfileDetail as PrintProfileDetail;
-                case CartType.JOBORDER:
+                case CartType.JobOrder:
                     return Preferences.PrintSettings.JobOrderPrintProfileDetail as PrintProfileDetail;
                 case CartType.RETURNS:
                     return Preferences.PrintSettings.SalesReturnPrintProfileDetail as PrintProfileDetail;
                 case CartType.RECEIPTS:
                     return Preferences.PrintSettings.ReceiptsPrintProfileDetail as PrintProfileDetail;
-                case CartType.COLLECTIONENTRY:
+                case CartType.CollectionEntry:
                     return Preferences.PrintSettings.CollectionEntryPrintProfileDetail as PrintProfileDetail;
                 case CartType.KOT:
                     return Preferences.PrintSettings.KitchenOrdersPrintProfileDetail as PrintProfileDetail;
@@ -479,18 +479,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             switch (cartType)
             {
-                case CartType.SALESRETURN:
+                case CartType.SalesReturn:
                     return Preferences.PrintSettings.SalesReturnPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.SALESORDER:
+                case CartType.SalesOrder:
                     // For sales orders, isOnlineOrder switches to the sales field details.
                     return isOnlineOrder ? Preferences.PrintSettings.SalesPrintFieldDetails as List<PrintFieldDetail> : Preferences.PrintSettings.SalesOrderPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.JOBORDER:
+                case CartType.JobOrder:
                     return Preferences.PrintSettings.JobOrderPrintFieldDetails as List<PrintFieldDetail>;
                 case CartType.RETURNS:
                     return Preferences.PrintSettings.SalesReturnPrintFieldDetails as List<PrintFieldDetail>;
                 case CartType.RECEIPTS:
                     return Preferences.PrintSettings.ReceiptsPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.COLLECTIONENTRY:
+                case CartType.CollectionEntry:
                     return Preferences.PrintSettings.CollectionEntryPrintFieldDetails as List<PrintFieldDetail>;
                 case CartType.KOT:
                     return Preferences.PrintSettings.KitchenOrdersPrintFieldDetails as List<PrintFieldDetail>;
@@ -574,8 +574,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (cartType)
                 {
-                    case CartType.SALESORDER:
-                    case CartType.JOBORDER:
+                    case CartType.SalesOrder:
+                    case CartType.JobOrder:
                     case CartType.KOT:
                         {
                             // The common sales-order process uses SalesOrderCommon with a bulk
@@ -806,7 +806,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                             break;
                         }
-                    case CartType.SALESRETURN:
+                    case CartType.SalesReturn:
                     case CartType.RETURNS:
                         {
                             var saleReturn = localObject as SaleReturn ?? this.Model.SaleReturn;
@@ -892,7 +892,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(salesReceipt, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             break;
                         }
-                    case CartType.COLLECTIONENTRY:
+                    case CartType.CollectionEntry:
                         {
                             // A collection preview builds the model from a Sale. A real collection
                             // entry uses the configured currency names instead of the profile's.

@@ -214,7 +214,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.IsServiceSearchLoad, ExceptionType.Error);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.IsServiceSearchLoad, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return null;

@@ -410,7 +410,7 @@ public class JobOrderStockLookupViewModel : OkCancelViewModel<JobOrderSelectionV
                 }
                 // On the OK path, CanValidate stops Validate from running unless at least one row
                 // is selected.
-                if (ShowWindowHelper.ShowDialog(Resources.Stock_Look_Up, model, 550, 490, 550, 490, ResizeMode: System.Windows.ResizeMode.NoResize) == DialogResult.Ok)
+                if (ShowWindowHelper.ShowDialog(Resources.Stock_Look_Up, model, 550, 490, 550, 490, ResizeMode: System.Windows.ResizeMode.NoResize) == DialogResult.OK)
                 {
 
                     // If several rows are ticked, the first selected row in list order wins. The

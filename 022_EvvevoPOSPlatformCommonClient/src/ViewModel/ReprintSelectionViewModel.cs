@@ -779,7 +779,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // With due-bill-only cancelling on, a bill with payments but no Due Bill payment is
             // refused. A bill whose payments are null passes this check.
             if (Core.Settings.AppSettings.WebReporter.ConfigurationFactory.BillCancelOnlyAllowedDuebillPayment
-                && Sale.Payments != null && !Sale.Payments.Any(i => i.Type.Equals(PaymentCatagory.Due_Bill.GetDescription(), StringComparison.OrdinalIgnoreCase)))
+                && Sale.Payments != null && !Sale.Payments.Any(i => i.Type.Equals(PaymentCatagory.DUE_BILL.GetDescription(), StringComparison.OrdinalIgnoreCase)))
             {
                 AlertHelper.BillCancelRestictionBasedOnDueBillPayment();
                 return;

@@ -1244,18 +1244,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.BillDiscount = 0d;
             // The mode is Amount only for third-party login with an order mode of "Amount",
             // compared case-insensitively. Every other case uses Percentage.
-            DiscountMode discountMode = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? string.Equals(saleOrder.BillDiscountMode, DiscountMode.AmounT.ToString(), StringComparison.OrdinalIgnoreCase) ? DiscountMode.AmounT : DiscountMode.PercentagE : DiscountMode.PercentagE;
-            if (discountMode == DiscountMode.PercentagE)
+            DiscountMode discountMode = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? string.Equals(saleOrder.BillDiscountMode, DiscountMode.Amount.ToString(), StringComparison.OrdinalIgnoreCase) ? DiscountMode.Amount : DiscountMode.Percentage : DiscountMode.Percentage;
+            if (discountMode == DiscountMode.Percentage)
             {
                 cartSegment.BillDiscountPercentage = saleOrder.TotalBillDiscountPercentage;
-                cartSegment.BillDiscountMode = DiscountMode.PercentagE;
+                cartSegment.BillDiscountMode = DiscountMode.Percentage;
                 Model.Model.BillDiscount = cartSegment.BillDiscountPercentage;
                 Model.Model.TotalViewModel.BillDiscountPercentage = saleOrder.TotalBillDiscountPercentage;
             }
-            else if (discountMode == DiscountMode.AmounT)
+            else if (discountMode == DiscountMode.Amount)
             {
                 cartSegment.BillDiscountAmount = saleOrder.TotalBillDiscountAmount;
-                cartSegment.BillDiscountMode = DiscountMode.AmounT;
+                cartSegment.BillDiscountMode = DiscountMode.Amount;
                 Model.Model.BillDiscount = cartSegment.BillDiscountAmount;
                 Model.Model.TotalViewModel.BillDiscountAmount = saleOrder.TotalBillDiscountAmount;
             }
@@ -1265,8 +1265,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.TotalViewModel.SpecialOfferResult = SaleProducts?.Sum(i => i.OfferBillDiscountAmount) ?? 0;
             Model.Model.TotalViewModel.SpecialBillDiscountPercent = saleOrder.BillOfferPercentage;
             Model.Model.TotalViewModel.SchemeOfferResult = SaleProducts?.Sum(i => i.BillSchemeOfferAmount) ?? 0;
-            cartSegment.SchemeBillDiscountMode = DiscountMode.AmounT;
-            cartSegment.SpecialBillDiscountMode = DiscountMode.AmounT;
+            cartSegment.SchemeBillDiscountMode = DiscountMode.Amount;
+            cartSegment.SpecialBillDiscountMode = DiscountMode.Amount;
             Model.Model.TotalViewModel.SchemeBillDiscountPercent = saleOrder.SchemeBillDiscountAmount;
             cartSegment.SalesOrderNumber = SalesOrder.Id;
             // The date is printed as the full month name, the day and the year in invariant
@@ -1327,7 +1327,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
-                        if (sale.BillDiscountMode == DiscountMode.PercentagE.ToString())
+                        if (sale.BillDiscountMode == DiscountMode.Percentage.ToString())
                         {
                             temp.ItemBillDiscountPercentage = saleProduct.BillDiscountPercentage;
                         }

@@ -222,7 +222,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ProductSearchException, ErrorCode.LoadSalesProductsFailed, ExceptionType.Error);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ProductSearchException, ErrorCode.LoadSalesProductsFailed, ExceptionType.ERROR);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return null;

@@ -482,7 +482,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // the settings screen.
                     bool isRestrictView = false;
                     DialogResult dialogResult = AlertHelper.PrintPreviewConfigEnableWarning(!isRestrictView);
-                    if (!isRestrictView && dialogResult == DialogResult.Ok)
+                    if (!isRestrictView && dialogResult == DialogResult.OK)
                     {
                         Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewFromVariousView(Model.Model.Model.Content);
                         // Category 3 is the settings page that is opened to set up print profiles.
@@ -819,7 +819,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.MarkAsFulfilledInvoice() != DialogResult.Ok) return;
+            if (AlertHelper.MarkAsFulfilledInvoice() != DialogResult.OK) return;
             Model.ToastMsgContent = Resources.MarkAsFulfilledInvoiceToast;            
             UpdateStatus("markasshipped");
         }
@@ -843,7 +843,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.ConfirmInvoice() != DialogResult.Ok) return;
+            if (AlertHelper.ConfirmInvoice() != DialogResult.OK) return;
             Model.ToastMsgContent = Resources.ConfirmInvoiceSuccessMsg;            
             UpdateStatus("sent");
         }
@@ -871,7 +871,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.UndoFulfillmetInvoice() != DialogResult.Ok) return;
+            if (AlertHelper.UndoFulfillmetInvoice() != DialogResult.OK) return;
             Model.ToastMsgContent = Resources.UndoFulfillmentInvoiceToast;            
             UpdateStatus("unship");
         }

@@ -430,7 +430,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.Info, true);
+                InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
                 Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                 ClientException.ShowError(exceptions);
             }
@@ -776,7 +776,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 catch (Exception ex)
                 {
                     Model.BillGridViewModel.IsBindItemRunning = false;
-                    InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Evvevo.POS.Core.Exceptions.InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.Info, true);
+                    InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Evvevo.POS.Core.Exceptions.InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
                     Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                     Evvevo.POS.Platform.CommonClient.Helpers.ClientException.ShowError(exceptions);
                 }
@@ -1537,7 +1537,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.Info, true);
+                var exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
                 Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                 result.InternalException = exceptions;
                 exceptions = null;

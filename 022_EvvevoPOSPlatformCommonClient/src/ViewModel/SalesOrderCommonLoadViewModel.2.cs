@@ -121,18 +121,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Amount mode is possible only with third-party login access and a BillDiscountMode of
             // "amount" in any letter case; every other case, including a null mode, falls back to
             // percentage.
-            DiscountMode discountMode = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? string.Equals(sale.BillDiscountMode, "amount", System.StringComparison.OrdinalIgnoreCase) ? DiscountMode.AMOUNT : DiscountMode.PERCENTAGE : DiscountMode.PERCENTAGE;
-            if (discountMode == DiscountMode.AMOUNT)
+            DiscountMode discountMode = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? string.Equals(sale.BillDiscountMode, "amount", System.StringComparison.OrdinalIgnoreCase) ? DiscountMode.Amount : DiscountMode.Percentage : DiscountMode.Percentage;
+            if (discountMode == DiscountMode.Amount)
             {
                 cartSegment.BillDiscountAmount = sale.TotalBillDiscountAmount;
-                cartSegment.BillDiscountMode = DiscountMode.AMOUNT;
+                cartSegment.BillDiscountMode = DiscountMode.Amount;
                 Model.BillDiscount = cartSegment.BillDiscountAmount;
                 Model.TotalViewModel.BillDiscountAmount = sale.TotalBillDiscountAmount;
             }
-            else if (discountMode == DiscountMode.PERCENTAGE)
+            else if (discountMode == DiscountMode.Percentage)
             {
                 cartSegment.BillDiscountPercentage = sale.TotalBillDiscountPercentage;
-                cartSegment.BillDiscountMode = DiscountMode.PERCENTAGE;
+                cartSegment.BillDiscountMode = DiscountMode.Percentage;
                 Model.BillDiscount = cartSegment.BillDiscountPercentage;
                 Model.TotalViewModel.BillDiscountPercentage = sale.TotalBillDiscountPercentage;
             }
@@ -144,8 +144,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.TotalViewModel.SchemeOfferResult = sale.Products?.Sum(i => i.BillSchemeOfferAmount) ?? 0;
             // Scheme and special bill discounts are always restored as amounts, whatever mode the
             // order used.
-            cartSegment.SchemeBillDiscountMode = DiscountMode.AMOUNT;
-            cartSegment.SpecialBillDiscountMode = DiscountMode.AMOUNT;
+            cartSegment.SchemeBillDiscountMode = DiscountMode.Amount;
+            cartSegment.SpecialBillDiscountMode = DiscountMode.Amount;
             Model.TotalViewModel.SchemeBillDiscountPercent = sale.SchemeBillDiscountAmount;
             cartSegment.SalesOrderCommonPk = (int)sale.Id;
             cartSegment.SalesOrderNumber = sale.OrderNo;

@@ -418,7 +418,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Nothing happens unless the user confirms going back with Ok. On Ok, a new return
             // view is built and any toast is hidden.
             DialogResult result = AlertHelper.ValidationBackToSalesReturn();
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 Model.Model.AssignNewContent(new SalesReturnView(this));
                 ShowToastMsg = Visibility.Collapsed;

@@ -158,9 +158,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 IsSpotlightSearch = true;
                                 SearchViewModel.SearchText = string.Empty;
                                 SearchViewModel.ClearTagItem();
-                                SearchViewModel.AddNewSpotlightTagItem(Properties.Resources.Associate_Customer, SearchOption.CUSTOMER.ToString());
-                                SearchViewModel.CurrentSearchModule = SearchModule.CUSTOMER;
-                                SearchViewModel.CurrentsmartSearch = new SmartSearch() { Name = SearchOption.CUSTOMER.ToString() };
+                                SearchViewModel.AddNewSpotlightTagItem(Properties.Resources.Associate_Customer, SearchOption.Customer.ToString());
+                                SearchViewModel.CurrentSearchModule = SearchModule.Customer;
+                                SearchViewModel.CurrentsmartSearch = new SmartSearch() { Name = SearchOption.Customer.ToString() };
                                 // The dialog is built from the searchViewModel field before
                                 // InvokeSpotLightSearch runs, and it is released at the end of the
                                 // block.
@@ -170,7 +170,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 {
                                     SearchViewModel.AddCustomerButtonVisibility = Visibility.Visible;
                                 }
-                                InvokeSpotLightSearch(Properties.Resources.Associate_Customer, Properties.Resources.Search_Customer_WaterMark, SearchOption.CUSTOMER.ToString(), SearchModule.CUSTOMER, null, true, false);
+                                InvokeSpotLightSearch(Properties.Resources.Associate_Customer, Properties.Resources.Search_Customer_WaterMark, SearchOption.Customer.ToString(), SearchModule.Customer, null, true, false);
                                 // If the cart was cleared during the search and a consumer
                                 // customer was chosen, the flag is reset and nothing further is
                                 // done.

@@ -285,7 +285,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionType: InternalExceptionType.DataInitializationException, errorCode: ErrorCode.Settings_UserImage_Failed, assignExceptionTo: ExceptionType.Error);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionType: InternalExceptionType.DataInitializationException, errorCode: ErrorCode.Settings_UserImage_Failed, assignExceptionTo: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }

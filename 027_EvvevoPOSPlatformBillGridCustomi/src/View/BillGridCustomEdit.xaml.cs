@@ -1,19 +1,14 @@
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Platform.BillGridCustomization.Helper.Converter;
-using Evvevo.POS.Platform.BillGridCustomization.Helper;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Commands;
 using Evvevo.POS.WPF.Shared.Helpers;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Evvevo.POS.Core.DataSource;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using System.Collections.Generic;
 using System.Linq;
-using NLog;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 

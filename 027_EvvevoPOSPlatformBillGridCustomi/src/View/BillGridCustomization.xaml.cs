@@ -1,5 +1,4 @@
 using Evvevo.POS.WPF.Shared.Helpers;
-using System.ComponentModel.Composition;
 using System.Windows.Controls;
 
 namespace Evvevo.POS.Platform.BillGridCustomization.View

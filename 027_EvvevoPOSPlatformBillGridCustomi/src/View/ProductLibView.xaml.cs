@@ -1,6 +1,5 @@
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
-using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using System.Windows.Input;
 

@@ -678,7 +678,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             {
                 //set the running status as false
                 this.isLineItemCustomizationRunning = false;
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -694,7 +694,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         public async Task<bool> ProcessSODiscrepency(Product selectedBillItem)
         {
             bool finalResult = false;
-            if (selectedBillItem.SODiscrepancyDetail == SODiscrepancyDetails.Nodiscrepancy)
+            if (selectedBillItem.SODiscrepancyDetail == SODiscrepancyDetails.None)
             {
                 // A discrepancy-free line must not leave a pending product behind for OnFinally to
                 // push.
@@ -705,7 +705,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             switch (selectedBillItem.SODiscrepancyDetail)
             {
                 //Serial Number Processing
-                case SODiscrepancyDetails.SerialDiscrepancy:
+                case SODiscrepancyDetails.SODiscrepancyDuetoSerialItem:
                     {
                         // Loads every serial for the item so the selection dialog and
                         // GetSerialNumberDetails can filter them.
@@ -723,7 +723,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                                 selectedBillItem.SkuDetails = skuoperations.Result;
                                 selectedBillItem.SkuDetails = GroupingHelper.GetGroupedSkuDetails(selectedBillItem, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, SalesToClientBridge.CartSegment.CartType);
                                 selectedBillItem.SkuDetail = null;
-                                var operationresults = this.BillGridToSalesBridge.BatchSelectionProcess(selectedBillItem);
+                                var operationresults = this.BillGridToSalesBridge.BatchSelectionProcess(selectedBillItem, 0);
                                 // With several SKUs and the "DS_LOV" setting off, the line takes
                                 // the SKU the user checked; otherwise it takes the first one.
                                 selectedBillItem.SkuDetail = selectedBillItem.SkuDetails?.Count > 1 && !AppSettings.WebReporter.GetConfigBoolValues(false, "DS_LOV") ? selectedBillItem.SkuDetails.FirstOrDefault(i => i.IsChecked) : selectedBillItem.SkuDetails.FirstOrDefault();
@@ -737,7 +737,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                         // The serial dialog is sized to the full line quantity.
                         selectedBillItem.TotalSerialQuantity = selectedBillItem.Quantity;
-                        var results = this.BillGridToSalesBridge.SerialSelectionProcess(selectedBillItem);
+                        var results = this.BillGridToSalesBridge.SerialSelectionProcess(selectedBillItem, 0);
                         if (!results)
                         {
                             this.isLineItemCustomizationRunning = false;
@@ -753,7 +753,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                             var product = ToAddProduct;
 
                             product.Quantity = 1;
-                            product.SODiscrepancyDetail = SODiscrepancyDetails.Nodiscrepancy;
+                            product.SODiscrepancyDetail = SODiscrepancyDetails.None;
                             product.SODiscrepancyVisibility = Visibility.Collapsed;
                             product.IsSODiscrepancy = false;
                             product.SerialNumber = item;
@@ -779,18 +779,18 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         // is flagged as insufficient stock.
                         if (serialOperation.Count() <= 0 && selectedBillItem.Quantity > 0)
                         {
-                            selectedBillItem.SODiscrepancyDetail = SODiscrepancyDetails.StockDescrepancy;
+                            selectedBillItem.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                             selectedBillItem.SODiscrepancy = "Insufficient Stock";
                             this.BillGridModelItems.Update(selectedBillItem);
                         }
 
                         // A discrepancy line left at quantity zero is dropped. Only the first such
                         // line is removed on each call.
-                        if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.Nodiscrepancy && i.Quantity == 0))
+                        if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0))
                         {
                             List<Product> tempo = new List<Product>();
                             tempo = this.BillGridModelItems.BillItem.ToList();
-                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.Nodiscrepancy && i.Quantity == 0));
+                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
                             this.BillGridModelItems.BillItem = new List<Product>(tempo);
                             this.BillGridModelItems.UpdateProductItem();
                         }
@@ -799,7 +799,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         break;
                     }
 
-                case SODiscrepancyDetails.BatchDescrepancy:
+                case SODiscrepancyDetails.SODiscrepancyDuetoBatchItem:
                     {
                         // Reloads and groups every SKU of the item so the batch dialog offers
                         // current stock.
@@ -807,7 +807,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         selectedBillItem.SkuDetails = skuoperation.Result;
                         selectedBillItem.SkuDetails = GroupingHelper.GetGroupedSkuDetails(selectedBillItem, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, SalesToClientBridge.CartSegment.CartType);
                         selectedBillItem.SkuDetail = null;
-                        var result = this.BillGridToSalesBridge.BatchSelectionProcess(selectedBillItem);
+                        var result = this.BillGridToSalesBridge.BatchSelectionProcess(selectedBillItem, 0);
                         if (!result.Result)
                         {
                             this.isLineItemCustomizationRunning = false;
@@ -826,7 +826,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                             product.Quantity = item.SelectedQty;
                             product.SaleReturnQty = item.SelectedQty;
-                            product.SODiscrepancyDetail = SODiscrepancyDetails.Nodiscrepancy;
+                            product.SODiscrepancyDetail = SODiscrepancyDetails.None;
                             product.SODiscrepancyVisibility = Visibility.Collapsed;
                             product.IsSODiscrepancy = false;
                             product.SkuDetail = item;
@@ -848,16 +848,16 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         var sku = await new ProductRepositryAccess().GetAllSkuDetail(selectedBillItem.Id, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, CancellationToken.None);
                         if (sku.Result.Sum(i => i.StockQuantity) <= 0 && selectedBillItem.Quantity > 0)
                         {
-                            selectedBillItem.SODiscrepancyDetail = SODiscrepancyDetails.StockDescrepancy;
+                            selectedBillItem.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                             selectedBillItem.SODiscrepancy = "Insufficient Stock";
                             this.BillGridModelItems.Update(selectedBillItem);
                         }
 
-                        if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.Nodiscrepancy && i.Quantity <= 0))
+                        if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity <= 0))
                         {
                             List<Product> tempo = new List<Product>();
                             tempo = this.BillGridModelItems.BillItem.ToList();
-                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.Nodiscrepancy && i.Quantity == 0));
+                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
                             this.BillGridModelItems.BillItem = new List<Product>(tempo);
                             this.BillGridModelItems.UpdateProductItem();
                         }
@@ -868,7 +868,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         break;
                     }
 
-                case SODiscrepancyDetails.StockDescrepancy:
+                case SODiscrepancyDetails.SODiscrepancyInsufficientStock:
                     {
                         // The message depends on whether the item status is "Inactive", compared
                         // case-insensitively. Only Yes removes the line. Any other answer keeps it
@@ -1496,7 +1496,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             {
                 //set the running status as false
                 this.OnCompleteCustomizationRunning();
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -1618,7 +1618,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -1722,7 +1722,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                             // Lines with an SO discrepancy are not stock-checked or saved here;
                             // the discrepancy flow handles them.
-                            if (this.SelectedBillItem.IsSODiscrepancy || this.SelectedBillItem.SODiscrepancyDetail != SODiscrepancyDetails.Nodiscrepancy)
+                            if (this.SelectedBillItem.IsSODiscrepancy || this.SelectedBillItem.SODiscrepancyDetail != SODiscrepancyDetails.None)
                             {
                                 return;
                             }
@@ -1780,7 +1780,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                                 var exception = ExceptionHelper.StockQtyAvilableException(availableStock);
 
-                                var internalException = ExceptionHandler.Exception(ErrorCode.StockUnavailable, exception);
+                                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.StockUnavailable);
 
                                 liveStockOperation.InternalException = internalException;
                                 liveStockOperation.Result = false;
@@ -1839,7 +1839,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.CouldNotDeleteProduct, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.CouldNotDeleteProduct);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 SalesToClientBridge.PostClientException(internalException);
             }
@@ -2106,7 +2106,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 }
                 catch (Exception exception)
                 {
-                    var internalException = ExceptionHandler.Exception(ErrorCode.DBQueryFailed, exception);
+                    var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.DBQueryFailed);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     this.SalesToClientBridge.PostClientException(internalException);
                 }
@@ -2159,7 +2159,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         }
                         catch (Exception exception)
                         {
-                            var internalException = ExceptionHandler.Exception(ErrorCode.DBQueryFailed, exception);
+                            var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.DBQueryFailed);
                             Log.Error(internalException, MethodBase.GetCurrentMethod());
                             this.SalesToClientBridge.PostClientException(internalException);
                         }
@@ -2168,7 +2168,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.DBQueryFailed, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.DBQueryFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -2206,7 +2206,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.DBQueryFailed, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.DBQueryFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -2346,7 +2346,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 //set the running status as false
                 this.OnCompleteCustomizationRunning();
                 this.isLineItemCustomizationRunning = false;
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 this.SalesToClientBridge.PostClientException(internalException);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
@@ -2387,7 +2387,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -2436,7 +2436,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     List<Product> list = new List<Product>();
                     list.Add(this.SelectedBillItem);
                     this.BillGridModelItems.Remove();
-                    this.SalesToClientBridge.POSTAuditClient(AuditType.ProductLineItemEditorDelete, list);
+                    this.SalesToClientBridge.POSTAuditClient(AuditType.ProductLineItemEditorDelete, list, CancellationToken.None);
                     list = null;
                     Log.Info($"DeleteResult contract - 5", MethodBase.GetCurrentMethod());
                 }
@@ -2448,7 +2448,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(ErrorCode.Unknown, exception);
+                var internalException = ExceptionHandler.Exception(exception, exceptionErrorCode: ErrorCode.Unknown);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.SalesToClientBridge.PostClientException(internalException);
             }
@@ -2539,6 +2539,17 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         private void ShowSaleHistoryInfo()
         {
             this.BillGridModelItems.SaleHistoryInfo(this.BillGridModelItems.SelectedBillItem);
+        }
+
+        /// <summary>
+        /// Gets the view model that edits a customization built by the extension, handing it the
+        /// grid's single-item tax, password, footer and rate-history callbacks. Null when the
+        /// extension is missing, is not a WPF bill-grid extension, or has no dialog for the item.
+        /// </summary>
+        public ViewModelBase<BillGridCustomizationBase> GetContent(BillGridCustomizationBase item, ExtensionViewModel extension)
+        {
+            return (extension?.Model as IBillGridCustomizationWPFExtension)?.GetEditViewModel(item, product => this.BillGridModelItems.CalculateTaxForSingleItem(product),
+                this.SalesToClientBridge.PerformPasswordAuthentication, this.SetRateHistoryVisibilityToTrue, this.SetRateHistoryVisibilityToFalse, this.ShowSaleHistoryInfo);
         }
 
 

@@ -1537,7 +1537,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 // Any failure in the search is logged to the Windows log only and is not shown to
                 // the user. The method then returns an empty result.
                 var exceptionExtracted = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.GetDataFailed,
-                             ErrorCode.NullReference, ExceptionType.HandledException, isWinExceptionLog: true, isFileLog: false, isCentralLog: false, isDisplay: false, isFriendlyMessage: false);
+                             ErrorCode.NullReference, ExceptionType.HandledException, true, false, false, false, false);
                 Log.Error(exceptionExtracted, MethodBase.GetCurrentMethod());
             }
 

@@ -1,7 +1,5 @@
-using Evvevo.POS.Core.Data.Search;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +42,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             {
                 // Any failure is logged, and the caller then gets null, so callers must handle a
                 // null result as well as an empty one.
-                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BGC, ErrorCode.BGC_ERR_Search, ExceptionType.Error, true);
+                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BGC, ErrorCode.BGC_ERR_Search, ExceptionType.ERROR, true);
                 Core.Exceptions.Log.Error(iex, MethodBase.GetCurrentMethod());
                 return null;
             }

@@ -506,7 +506,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             viewModel.IsEnabled = true;
             viewModel.OkCaption = Properties.Resources.Apply;
             viewModel.CancelCaption = Properties.Resources.Cancel;
-            if (ShowWindowHelper.ShowDialogWithoutTitle(" ", view, 550, 490, 350, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, false, true, true, showCloseButton: false) == DialogResult.Ok)
+            if (ShowWindowHelper.ShowDialogWithoutTitle(" ", view, 550, 490, 350, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, false, true, true, showCloseButton: false) == DialogResult.OK)
             {
                 viewModel.SearchSessions();
                 viewModel.IsEnabled = false;
@@ -1135,7 +1135,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 var view = new CashHand(CashHandViewModel);
                 Model.MenusToClientBridge.DisableVirtualKeyBoard();
                 if (ShowWindowHelper.ShowDialog(Properties.Resources.Counted_Opening_Cash, view,
-                        250, 250, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.Ok)
+                        250, 250, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.OK)
                 {
                     // Pending offline sales and cash transactions are synced before the new
                     // session is posted, so they are not left unsynced across the session
@@ -1180,14 +1180,14 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7001")
             {
                 Model.MenusToClientBridge.Content =  new SessionUnauthorizedAccess(this);
-                DialogResult result = DialogResult.Ok;
+                DialogResult result = DialogResult.OK;
                 // Keeps showing the permission alert until the register details fetch succeeds or
                 // the error code changes. Every Ok that fails again loops back, and only Cancel or
                 // another result leaves the loop.
                 while (true)
                 {
                     result = AlertHelper.AppPermissionRestrictionAlert();
-                    if (result == DialogResult.Ok)
+                    if (result == DialogResult.OK)
                     {
                         // The async fetch runs on the thread pool and is waited on with .Result.
                         // This blocks the calling thread until the register details arrive, which
@@ -1262,7 +1262,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             CashOutViewModel viewModel = new CashOutViewModel(this);
             viewModel.CashOutSwitchCommand(parameter);
             CashOutView view = new CashOutView(viewModel);
-            if (ShowWindowHelper.ShowDialog(CashInOutContent, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.Ok)
+            if (ShowWindowHelper.ShowDialog(CashInOutContent, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.OK)
             {
                 viewModel.CashOut();
             }

@@ -734,7 +734,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                     {
                         DialogResult result = AlertHelper.NewVersionAvailable(LatestVersionDetails.Version);
 
-                        if (result == DialogResult.yes)
+                        if (result == DialogResult.Yes)
                         {
                             IsBusy = false;
                             ExecuteAsync(async token => await Task.Run(() => (new LatestVersionDataAccess()).DownloadLatestUpdate(LatestVersionDetails, token))

@@ -588,7 +588,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             // The virtual keyboard stays off while the modal dialog is open and is turned back on
             // after the dialog returns, whatever the result.
             Model.MenusToClientBridge.DisableVirtualKeyBoard();
-            if (ShowWindowHelper.ShowDialog(Model.SessionViewModel.CashInOutContent , cashoutView, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true) == Evvevo.POS.WPF.Shared.Helpers.DialogResult.Ok)
+            if (ShowWindowHelper.ShowDialog(Model.SessionViewModel.CashInOutContent , cashoutView, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true) == Evvevo.POS.WPF.Shared.Helpers.DialogResult.OK)
             {
                 // The cash movement is posted only when the dialog returns Ok. Cancelling changes
                 // nothing.

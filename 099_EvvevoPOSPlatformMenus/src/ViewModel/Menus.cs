@@ -168,7 +168,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.PluginException, ErrorCode.WebReporterError, ExceptionType.Error, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.PluginException, ErrorCode.WebReporterError, ExceptionType.ERROR, true, false, false, false, false);
                 operationResult.InternalException = internalException;
             }
             return operationResult;

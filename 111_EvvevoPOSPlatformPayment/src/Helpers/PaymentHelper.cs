@@ -62,14 +62,14 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                 // A synthetic MultiCurrency group is added only when the setting is on, at least
                 // one type has a currency id, and no such group exists yet. Adding it only then
                 // keeps repeated calls from adding duplicates.
-                if (AppSettings.WebReporter.ConfigurationFactory.MultiCurrencyInSales && _paymentTypeResult != null && !_paymentTypeResult.HasError && _paymentTypeResult.Result.Any(i => i.MultiCurrencyId > 0) && !ActivePaymentGroups.Any(i => i.Name.Equals(PaymentCatagory.MultiCurrency.ToString())))
+                if (AppSettings.WebReporter.ConfigurationFactory.MultiCurrencyInSales && _paymentTypeResult != null && !_paymentTypeResult.HasError && _paymentTypeResult.Result.Any(i => i.MultiCurrencyId > 0) && !ActivePaymentGroups.Any(i => i.Name.Equals(PaymentCatagory.Multi_Currency.ToString())))
                 {
                     var _paymentGroupResultlist = ActivePaymentGroups.ToList();
                     var custoPaymentGroups = new PaymentGroup
                     {
                         Id = _paymentTypeResult.Result.Max(i => i.Id) + 1,
                         InvoicePrefix = "CU",
-                        Name = PaymentCatagory.MultiCurrency.ToString(),
+                        Name = PaymentCatagory.Multi_Currency.ToString(),
                         Status = "Active",
                         SyncTs = 0
                     };
@@ -244,7 +244,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                             }
                         }
                     }
-                    else if (!AppSettings.WebReporter.AppType.IsCustomPaymentGroup && payment != null && payment.Catagory == PaymentCatagory.Wallet)
+                    else if (!AppSettings.WebReporter.AppType.IsCustomPaymentGroup && payment != null && payment.Catagory == PaymentCatagory.WALLET)
                     {
                         if (isSaleReturnPage && !payment.IsWorkForSalesReturn) continue;
                         var addonPayment = ActivePaymentTypes.Where(i => i.Type.Equals("Wallet", StringComparison.OrdinalIgnoreCase));

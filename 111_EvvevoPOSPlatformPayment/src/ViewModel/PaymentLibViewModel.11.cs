@@ -152,7 +152,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // The pharmacy insurance flow runs only when pharmacy validation is on and the tender
             // is not a credit sale. The customer, doctor, doctor details, disease on every line
             // and prescription are checked in that order, and the first failure stops the payment.
-            if (payment.Catagory != PaymentCatagory.CREDITSALE && AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation)
+            if (payment.Catagory != PaymentCatagory.CREDIT_SALE && AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation)
             {
                 if (payment.IsCustomerNeed && CartSegment.Customer == null)
                 {
@@ -447,7 +447,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     var resp = await new PaymentRepositry().GetCurrencyMasters(SyncEngine);
                     var getCurrenncyMasters = resp.Result;
-                    var getCustomPayment = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.PaymentCatagory == PaymentCatagory.CUSTOMTENDER && i.CustomTenderType == CustomTenderType.CurrencyExchange && !i.Hide);
+                    var getCustomPayment = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.PaymentCatagory == PaymentCatagory.CUSTOM_TENDER && i.CustomTenderType == CustomTenderType.CurrencyExchange && !i.Hide);
 
                     // Currency exchange needs currency masters, a visible currency-exchange custom
                     // tender, and at least one rate still valid after filtering.
@@ -477,7 +477,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         // same-tender edit, rather than TotalPaidAmt.
                         var toBeCollected = PaymentToClientBridge.TotalAmount - AlreadyPaidAmt;
 
-                        if (payment.Catagory == PaymentCatagory.DUEBILL && PaymentToClientBridge.TotalAmount - TotalPaidAmt > 0)
+                        if (payment.Catagory == PaymentCatagory.DUE_BILL && PaymentToClientBridge.TotalAmount - TotalPaidAmt > 0)
                         {
                             var msg = Resources.You_cannot_use + payment.CustomTypeName + " " + Resources.Due_Bill_Message;
                             ShowRedAlertToastMessage(msg);
@@ -556,7 +556,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 ShowTenderButton = Visibility.Visible;
                 // Advance, integrated and due-bill tenders show their own view only on the payment
                 // page. Elsewhere they are recorded without a view.
-                if (content != null && (content.Model.Catagory == PaymentCatagory.ADVANCECOLLECTION || content.Model.Catagory == PaymentCatagory.INTEGRATED || content.Model.Catagory == PaymentCatagory.DUEBILL) && !IsPaymentPage)
+                if (content != null && (content.Model.Catagory == PaymentCatagory.ADVANCECOLLECTION || content.Model.Catagory == PaymentCatagory.INTEGRATED || content.Model.Catagory == PaymentCatagory.DUE_BILL) && !IsPaymentPage)
                     content = null;
                 if (content != null)
                 {

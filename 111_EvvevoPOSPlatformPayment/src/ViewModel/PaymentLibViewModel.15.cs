@@ -51,7 +51,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
             // The drawer opens only when the cart is not a sales order and at least one payment
             // mode in the split has OpenCashDrawer set. An empty split leaves it closed.
-            invokeCashDrawer = CartSegment.CartType != CartType.SALES_ORDER && paymentMadeEvent.PaymentSplit.Keys.Any(i => i.Payment.OpenCashDrawer);
+            invokeCashDrawer = CartSegment.CartType != CartType.SalesOrder && paymentMadeEvent.PaymentSplit.Keys.Any(i => i.Payment.OpenCashDrawer);
 
             // Taxes are recalculated before any document is built, so the builders below see the
             // updated split-up. An empty or null item list skips the recalculation.
@@ -121,7 +121,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     PerformSaleReturn(new OperationResult<bool>() { Result = true });
                 }
             }
-            else if (CartSegment.CartType == CartType.SALES_ORDER && AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
+            else if (CartSegment.CartType == CartType.SalesOrder && AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
             {
                 // The invoice number is fetched before building, because the builder takes it as
                 // an input.
@@ -211,7 +211,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return await PostVerticalSavedSalesAsync(paymentMadeEvent, stateMaster, cancellation).ConfigureAwait(false);
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
-            else if (CartSegment.CartType == CartType.SALES_ORDER && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
+            else if (CartSegment.CartType == CartType.SalesOrder && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
             {
                 // This sales-order path saves the customer and vertical objects but builds no
                 // document here. PostVerticalSavedSalesAsync does the posting.

@@ -54,7 +54,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
             // A multi-currency tender with a selected currency replaces the id lookup with the
             // currency's own payment object, so the id passed in has no effect in that case.
-            if (wrapper.PaymentCatagory == PaymentCatagory.MultiCurrency && wrapper.SelectedCurrencyMaster != null)
+            if (wrapper.PaymentCatagory == PaymentCatagory.Multi_Currency && wrapper.SelectedCurrencyMaster != null)
             {
                 payment = (wrapper.SelectedCurrencyMaster as CurrencyMaster).PaymentObject;
             }
@@ -121,7 +121,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             Evvevo.POS.CoreHelper.DataBase.Models.Payment payment = CartSegment.CartType == CartType.PreAccount ? PaymentHelper.ActiveAccountPaymentTypes.FirstOrDefault(i => i.Type == type) : PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.Type == type);
 
-            if (wrapper.PaymentCatagory == PaymentCatagory.MultiCurrency && wrapper.SelectedCurrencyMaster != null)
+            if (wrapper.PaymentCatagory == PaymentCatagory.Multi_Currency && wrapper.SelectedCurrencyMaster != null)
             {
                 payment = (wrapper.SelectedCurrencyMaster as CurrencyMaster).PaymentObject;
             }
@@ -322,7 +322,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     MultiCurrencyVisibility = (wrapper.POSPaymentType == "Multi_Currency") ? Visibility.Visible : Visibility.Collapsed;
                     if (wrapper.IsSuccess)
                     {
-                        ToastAlertMessage = wrapper.PaymentCatagory == PaymentCatagory.CreditSale ? Resources.Credit_Sale_Recorded : wrapper.PaidAmount.RoundedStringWithCurrency() + " " + Resources.Added_Via + " " + wrapper.Payment.Name;
+                        ToastAlertMessage = wrapper.PaymentCatagory == PaymentCatagory.CREDIT_SALE ? Resources.Credit_Sale_Recorded : wrapper.PaidAmount.RoundedStringWithCurrency() + " " + Resources.Added_Via + " " + wrapper.Payment.Name;
                         ShowToastMsg = Visibility.Visible;
                         // A multi-type payment swaps wrapper.Payment for the sub-type that was
                         // actually used, so the split entry and the receipt show that sub-type's
@@ -332,7 +332,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             wrapper.Payment = await GetPaymentType(wrapper.POSPaymentTypeId, wrapper, CancellationToken.None);
                         }
 
-                        if (wrapper.PaymentCatagory == PaymentCatagory.MultiCurrency)
+                        if (wrapper.PaymentCatagory == PaymentCatagory.Multi_Currency)
                         {
                             wrapper.Payment = await GetPaymentType(wrapper.POSPaymentTypeId, wrapper, CancellationToken.None);
                             // Invoice and order prefixes come from the payment group whose name
@@ -354,7 +354,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                         }
                         //Handling due bill
-                        if (wrapper.PaymentCatagory == PaymentCatagory.DueBill)
+                        if (wrapper.PaymentCatagory == PaymentCatagory.DUE_BILL)
                         {
                             // Due bills always use the "DUE BILL" type and group. A group that
                             // does not exist leaves the prefixes unchanged.

@@ -130,7 +130,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 InternalException internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
                     InternalExceptionType.Others,
-                    ErrorCode.PaymentCalculation, ExceptionType.Error, true);
+                    ErrorCode.PaymentCalculation, ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -191,7 +191,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         OperationResult<bool> result = new OperationResult<bool>();
 
-                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(ExceptionType.Warning.ToString()), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Others, ErrorCode.WarningMessage, ExceptionType.Warning);
+                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(ExceptionType.WARNING.ToString()), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Others, ErrorCode.WarningMessage, ExceptionType.WARNING);
 
                         result.InternalException = internalException;
 
@@ -287,7 +287,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         OperationResult<bool> result = new OperationResult<bool>();
 
-                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Network, ErrorCode.WarningMessage, ExceptionType.Error, false);
+                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Network, ErrorCode.WarningMessage, ExceptionType.ERROR, false);
 
                         result.InternalException = internalException;
 

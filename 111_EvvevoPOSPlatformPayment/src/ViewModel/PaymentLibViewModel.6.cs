@@ -349,7 +349,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 // Cash change is refused on order sale, order modify and estimation carts. A
                 // positive wrapper balance means the tender exceeded the amount due.
-                if (payment.Catagory == PaymentCatagory.Cash
+                if (payment.Catagory == PaymentCatagory.CASH
                     && (CartSegment.CartType == CartType.OrderSale || CartSegment.CartType == CartType.OrderModify)
                     && payment.PaymentWrapper.Balance > 0)
                 {
@@ -358,7 +358,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return;
                 }
 
-                if (payment.Catagory == PaymentCatagory.Cash
+                if (payment.Catagory == PaymentCatagory.CASH
                     && CartSegment.CartType == CartType.Estimation
                     && payment.PaymentWrapper.Balance > 0)
                 {

@@ -606,7 +606,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.Error);
+                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 return invoiceReturnDetail;
             }
@@ -635,7 +635,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.Error);
+                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 return 1;
             }
@@ -758,7 +758,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 // A failed vertical validation is shown as a warning and focus goes back to
                 // search.
-                operationResult.InternalException.ExceptionType = ExceptionType.Warning;
+                operationResult.InternalException.ExceptionType = ExceptionType.WARNING;
                 this.ClientException(operationResult.InternalException, string.Empty);
                 this.PaymentToClientBridge.EnableDefaultSmartSerach();
                 return false;

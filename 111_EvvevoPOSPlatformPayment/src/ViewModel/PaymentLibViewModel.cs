@@ -247,19 +247,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     //Enable or disable the Payment Button based on the Validation key
                     IsPaymentButtonVisible = (cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.SALERETURN_WITHOUT_REF)
                         && AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation ? Visibility.Collapsed
-                        : IsSalesPage && cartSegment.CartType != CartType.SALES_ORDER && cartSegment.CartType != CartType.SALES_ORDER_APPROVAL
+                        : IsSalesPage && cartSegment.CartType != CartType.SalesOrder && cartSegment.CartType != CartType.SALES_ORDER_APPROVAL
                         ? Visibility.Visible : Visibility.Collapsed;
 
-                    IsSalesOrderButtonVisible = cartSegment.CartType == CartType.SALES_ORDER ? Visibility.Visible : Visibility.Collapsed;
+                    IsSalesOrderButtonVisible = cartSegment.CartType == CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
 
                     // isEntirePaymentVisible :: This property is to hide Entire Payment buttons
-                    IsEntirePaymentVisible = cartSegment.CartType != CartType.SALES_ORDER ? Visibility.Visible : Visibility.Collapsed;
+                    IsEntirePaymentVisible = cartSegment.CartType != CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
 
                     ShowPaymenetSummaryForSales = (cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.COLLECTION) ? Visibility.Visible : Visibility.Collapsed;
 
-                    ShowPaymentSummary = cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.COLLECTION || cartSegment.CartType == CartType.SALES_ORDER ? Visibility.Visible : Visibility.Collapsed;
+                    ShowPaymentSummary = cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.COLLECTION || cartSegment.CartType == CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
 
-                    ShowTotalAmountForSO = (cartSegment.CartType == CartType.SALES_ORDER || cartSegment.CartType == CartType.SALESRETURN || cartSegment.CartType == CartType.SALES_ORDER_APPROVAL) ? Visibility.Visible : Visibility.Collapsed;
+                    ShowTotalAmountForSO = (cartSegment.CartType == CartType.SalesOrder || cartSegment.CartType == CartType.SalesReturn || cartSegment.CartType == CartType.SALES_ORDER_APPROVAL) ? Visibility.Visible : Visibility.Collapsed;
                     HeaderName = cartSegment.CartType == CartType.COLLECTION ? Resources.Collection_Summary_Grouping_UI : Resources.Sales_Summary_Grouping_UI;
                     BackContent = cartSegment.CartType == CartType.COLLECTION ? Resources.Back : Resources.Back_to_sale;
                     // IsCollection is Visible for every cart except a collection, the reverse of
@@ -272,11 +272,11 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 //If:: Payment for sales order --> Visible '+ Advance(Ctrl+M)' button,
                 //Else :: Payment for entire amount --> Hide '+ Advance(Ctrl+M)' button
-                IsSalesOrderAdvanceButtonVisible = (AppSettings.WebReporter.ConfigurationFactory.PromptAdvanceAmount && cartSegment?.CartType == CartType.SALES_ORDER) ? Visibility.Visible : Visibility.Collapsed;
+                IsSalesOrderAdvanceButtonVisible = (AppSettings.WebReporter.ConfigurationFactory.PromptAdvanceAmount && cartSegment?.CartType == CartType.SalesOrder) ? Visibility.Visible : Visibility.Collapsed;
 
-                SplitPaymentCompleteButtonContent = cartSegment?.CartType == CartType.SALES_ORDER ? Resources.Complete_Sales_Order : Resources.CompleteSale;
+                SplitPaymentCompleteButtonContent = cartSegment?.CartType == CartType.SalesOrder ? Resources.Complete_Sales_Order : Resources.CompleteSale;
 
-                PaymentSummaryHeader = cartSegment?.CartType == CartType.SALES_ORDER ? Resources.Advance_Summary : Resources.Payment_Summary_Grouping_UI;
+                PaymentSummaryHeader = cartSegment?.CartType == CartType.SalesOrder ? Resources.Advance_Summary : Resources.Payment_Summary_Grouping_UI;
             }
         }
 
@@ -690,12 +690,12 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // CartSegment is dereferenced directly on this path and the next one, so any
                     // non-negative assignment needs a bridge with a cart segment. A zero balance
                     // still allows submit, because nothing is left to pay.
-                    BalanceUIText = (CartSegment.CartType == CartType.SALES_ORDER ? Resources.Remaining_Advance : Resources.Remaining_Amount);
+                    BalanceUIText = (CartSegment.CartType == CartType.SalesOrder ? Resources.Remaining_Advance : Resources.Remaining_Amount);
                     IsPaySubmit = true;
                 }
                 else
                 {
-                    BalanceUIText = (CartSegment.CartType == CartType.SALES_ORDER ? Resources.Remaining_Advance : Resources.Remaining_Amount);
+                    BalanceUIText = (CartSegment.CartType == CartType.SalesOrder ? Resources.Remaining_Advance : Resources.Remaining_Amount);
                     // A positive balance keeps submit off until the tenders cover the amount.
                     IsPaySubmit = false;
                 }

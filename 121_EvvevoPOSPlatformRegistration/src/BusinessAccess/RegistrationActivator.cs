@@ -510,7 +510,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     else
                     {
                         var exception = ExceptionHelper.CustomException(apiResult?.InternalException?.InnerException?.Message + " " + apiResult.Description);
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.Error, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
                     }
                 }
                 else
@@ -785,12 +785,12 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     if (Convert.ToInt32(apiResult.ErrorCode, CultureInfo.InvariantCulture) == 4417)
                     {
                         var exception = ExceptionHelper.CustomException(apiResult.Description + ". Kindly inactive the counter " + registerName + " and proceed.");
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, ErrorCode.RegisterPostFailed, ExceptionType.Error, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, ErrorCode.RegisterPostFailed, ExceptionType.ERROR, false);
                     }
                     else
                     {
                         var exception = ExceptionHelper.CustomException(apiResult?.InternalException?.InnerException?.Message + ". " + apiResult.Description + ". Kindly inactive the register and proceed.");
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.Error, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
                     }
                 }
                 else

@@ -491,7 +491,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
 
         public async void RegisterSelectionExceptionWarningForThirdParty(string exceptionCode, bool isRegistrationError = false)
         {
-            DialogResult? result = DialogResult.Ok;
+            DialogResult? result = DialogResult.OK;
 
             if (exceptionCode == "0")
             {

@@ -133,7 +133,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             Model.RegistrationData.CustomerId = storeUrl.CustomerId;
             Model.RegistrationData.InstallationType = storeUrl.UserType;
             Model.RegistrationData.IsEvaluationUser = RegistrationViewModel.Registration.IsEvaluationUser;
-            Model.RegistrationData.InstalledAs = InstalledAsType.Client;
+            Model.RegistrationData.InstalledAs = InstalledAsType.CLIENT;
             // With third-party login access, the location list is fetched directly and the login
             // view is skipped.
             if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
@@ -151,7 +151,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             Model.RegistrationData.MobileNumber = RegistrationViewModel.MobileNumber;
             Model.RegistrationData.InstallationType = "demo";
             Model.RegistrationData.IsEvaluationUser = RegistrationViewModel.Registration.IsEvaluationUser;
-            Model.RegistrationData.InstalledAs = InstalledAsType.Client;
+            Model.RegistrationData.InstalledAs = InstalledAsType.CLIENT;
             await DemoProcess(CancellationToken.None);
         }
 
@@ -190,7 +190,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         CustomerId = Model.Arguments.CustomerId,
                         EmailId = string.Empty,
                         Environment = Model.Arguments.Environment.Equals("QA", StringComparison.OrdinalIgnoreCase) ? "cp_qa" : "cp_live",
-                        InstallationType = InstalledAsType.Client,
+                        InstallationType = InstalledAsType.CLIENT,
                         MobileNumber = Model.Arguments.MobileNumber,
                         Product = Model.Arguments.ProductAliasCode,
                         SystemIp = Model.Arguments.Domain

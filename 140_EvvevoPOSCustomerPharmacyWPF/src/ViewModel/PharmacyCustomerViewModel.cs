@@ -19,7 +19,6 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Customer.Pharmacy.Model;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.Model;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -611,7 +610,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 if (!IsVATTaxType && Model.IsValidState(gstNumber, StateCode) == false)
                 {
                     IsValidMessage = Visibility.Visible;
-                    ValidationMessage = Properties.Resources.CustomerAddOnExtension_GST_Number_differs_from_selected_state;
+                    ValidationMessage = Resources.CustomerAddOnExtension_GST_Number_differs_from_selected_state;
                 }
                 else
                 {
@@ -1614,13 +1613,13 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             }
             else
             {
-                CustomerNameMandatoryMsg = Properties.Resources.Mandatory;
+                CustomerNameMandatoryMsg = Resources.Mandatory;
             }
 
             //Mobile Number
             if (string.IsNullOrEmpty(mobileNumber))
             {
-                MandatoryMsg = Properties.Resources.Mandatory;
+                MandatoryMsg = Resources.Mandatory;
                 IsValidMessage = Visibility.Collapsed;
                 ValidationMessage = " ";
             }
@@ -1632,7 +1631,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             //Gst Number
             if (string.IsNullOrEmpty(gstNumber) && !IsVATTaxType && (custRegType == CustomerRegType.GSTRegistered || custRegType == CustomerRegType.CompositeScheme))
             {
-                GstMandatoryMsg = Properties.Resources.Mandatory;
+                GstMandatoryMsg = Resources.Mandatory;
                 IsValidMessage = Visibility.Collapsed;
                 ValidationMessage = " ";
             }
@@ -1665,13 +1664,13 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 {
                     MandatoryMsg = " ";
                     IsValidMessage = Visibility.Visible;
-                    ValidationMessage = Properties.Resources.CustomerAddOnExtension_Enter_a_valid_mobile_number;
+                    ValidationMessage = Resources.CustomerAddOnExtension_Enter_a_valid_mobile_number;
                 }
                 else if (Model.IsMobileNumberAlreadyExist(customerId, mobileNumber))
                 {
                     MandatoryMsg = " ";
                     IsValidMessage = Visibility.Visible;
-                    ValidationMessage = Properties.Resources.CustomerAddOnExtension_MobileNumber_AlreadyExist;
+                    ValidationMessage = Resources.CustomerAddOnExtension_MobileNumber_AlreadyExist;
                 }
                 else
                 {
@@ -1689,7 +1688,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 if (!isVATTaxType)
                 {
                     IsValidMessage = Visibility.Visible;
-                    ValidationMessage = Properties.Resources.CustomerAddOnExtension_Enter_valid_GST_number;
+                    ValidationMessage = Resources.CustomerAddOnExtension_Enter_valid_GST_number;
                 }
                 else
                 {
@@ -1701,17 +1700,17 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             if (!Model.IsValidPanNumber(pannumber))
             {
                 IsValidMessage = Visibility.Visible;
-                ValidationMessage = Properties.Resources.CustomerAddOnExtension_Enter_valid_pan_number;
+                ValidationMessage = Resources.CustomerAddOnExtension_Enter_valid_pan_number;
             }
             else if (!Model.IsValidAadharNumber(aadharNumber))
             {
                 IsValidMessage = Visibility.Visible;
-                ValidationMessage = Properties.Resources.CustomerAddOnExtension_Enter_valid_Aadhar_Number;
+                ValidationMessage = Resources.CustomerAddOnExtension_Enter_valid_Aadhar_Number;
             }
             else if (!Model.IsValidEmail(email))
             {
                 IsValidMessage = Visibility.Visible;
-                ValidationMessage = Properties.Resources.CustomerAddOnExtension_Enter_valid_Email_Id;
+                ValidationMessage = Resources.CustomerAddOnExtension_Enter_valid_Email_Id;
             }
             else if (Model.IsValidMobileNumber(mobileNumber) && !Model.IsMobileNumberAlreadyExist(customerId, mobileNumber) && Model.IsValidGstNumber(gstNumber))
             {
@@ -1726,7 +1725,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             try
             {
                 DoctorRepositryAccess doctor = new DoctorRepositryAccess();
-                OperationResult<List<Doctor>> resultUnit = await doctor.GetDoctorList(Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine);
+                OperationResult<List<Doctor>> resultUnit = await doctor.GetDoctorList(Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine, System.Threading.CancellationToken.None);
 
                 if (!resultUnit.HasError)
                 {
@@ -1735,7 +1734,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.Error, true);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return doctors;
@@ -1749,13 +1748,13 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 CustomerRepositryAccess customer = new CustomerRepositryAccess();
                 // A single-space search term is passed; only customers whose PrimaryHolder is not
                 // "Y" are kept.
-                OperationResult<IEnumerable<Customer>> resultUnit = await customer.GetCustomerBySearchAsync(" ", Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine);
+                OperationResult<IEnumerable<Customer>> resultUnit = await customer.GetCustomerBySearchAsync(" ", Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine, System.Threading.CancellationToken.None, false);
                 if (!resultUnit.HasError)
                     customers = resultUnit.Result.Where(i => i.PrimaryHolder != "Y").ToList<Customer>();
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.Error, true);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return customers;

@@ -103,7 +103,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
 
                     // Product types are compared in upper case, so the check ignores case. Only
                     // serialized items store a serial reference, and only when one is selected.
-                    if (StringHelper.ConvertUpper(product.ProductType) == StringHelper.ConvertUpper(ProductType.Serialized.ToString()))
+                    if (StringHelper.ConvertUpper(product.ProductType) == "SERIALIZED")
                     {
                         if (product.SerialNumber != null)
                         {

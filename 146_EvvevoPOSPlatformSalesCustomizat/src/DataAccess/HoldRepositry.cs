@@ -1,6 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.CoreHelper.DataBase.TableModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,12 +7,9 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Evvevo.POS.Platform.SyncEngine.EngineConfig;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using SQLiteNetExtensions.Extensions;
-using static Evvevo.POS.CoreHelper.Caching.CacheKeys;
-using static Helper.Constants.DBConstant;
 
 namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
 {
@@ -28,7 +24,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
         /// Has no await, so it runs synchronously on the caller's thread, and the token is never
         /// checked.
         /// </summary>
-        public virtual async Task<OperationResult<bool>> AddHoldAsync(Hold hold, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> AddHoldAsync(Hold hold, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<bool>();
             try
@@ -60,7 +56,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<bool>> RemoveHoldAsync(Hold hold, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> RemoveHoldAsync(Hold hold, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<bool>();
             try
@@ -110,7 +106,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
                 return result;
             }
         }
-        public virtual async Task<OperationResult<IEnumerable<Hold>>> GeAllHoldsAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<Hold>>> GeAllHoldsAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<IEnumerable<Hold>>();
             try
@@ -130,7 +126,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<IEnumerable<Hold>>> GetHoldsByIdAsync(string id, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<Hold>>> GetHoldsByIdAsync(string id, Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<IEnumerable<Hold>>();
             try
@@ -153,7 +149,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
         /// <summary>
         /// Counts Hold rows only; child tables are not included.
         /// </summary>
-        public virtual async Task<OperationResult<int>> GetHoldBillCountAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<int>> GetHoldBillCountAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<int>();
             try
@@ -171,7 +167,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<int>> GeHoldsCountAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<int>> GeHoldsCountAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             var result = new OperationResult<int>();
             try
@@ -189,7 +185,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<List<Hold>>> GetCrashedHoldAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken)
+        public virtual async Task<OperationResult<List<Hold>>> GetCrashedHoldAsync(Platform.SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken = default)
         {
             var result = new OperationResult<List<Hold>>();
             try

@@ -4,7 +4,6 @@ using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.CommonControl;
 
 namespace Evvevo.POS.Platform.SalesCustomization.Helpers
 {

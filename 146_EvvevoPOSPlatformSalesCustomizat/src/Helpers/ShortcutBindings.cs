@@ -10,7 +10,6 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using System.Threading;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DomainHelper.Helpers;
 
 namespace Evvevo.POS.Platform.SalesCustomization.Helpers
 {
@@ -184,7 +183,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.Helpers
         /// returns null when the repository yields no result and an empty list when nothing
         /// matches.
         /// </summary>
-        private static List<Shortcut> GetShortcutEntries(SyncEngine syncEngine, string classNameSpace, bool isGlobal)
+        private static List<Shortcut> GetShortcutEntries(SyncEngine.Helpers.SyncEngine syncEngine, string classNameSpace, bool isGlobal)
         {
             ShortcutRepositry shortcutRepositry = new ShortcutRepositryAccess();
             // Blocks on the async repository call. The outer Result unwraps the task and the inner

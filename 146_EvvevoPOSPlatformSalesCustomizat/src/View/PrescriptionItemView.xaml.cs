@@ -1,5 +1,4 @@
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Helper;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using Evvevo.POS.Platform.SalesCustomization.Base;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using System.Windows.Controls;
 

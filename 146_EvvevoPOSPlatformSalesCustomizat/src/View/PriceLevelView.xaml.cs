@@ -1,7 +1,5 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.ExtensionMethods;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.Platform.SalesCustomization.Base;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

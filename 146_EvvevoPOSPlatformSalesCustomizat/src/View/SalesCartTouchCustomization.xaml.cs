@@ -1,5 +1,4 @@
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Common;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
 using System.Windows;

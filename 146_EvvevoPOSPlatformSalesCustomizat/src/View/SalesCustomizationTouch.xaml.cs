@@ -1,7 +1,5 @@
-using Evvevo.POS.WPF.Shared.Common;
 using System.Windows;
 using System.Windows.Controls;
-using PopupControl = Evvevo.POS.WPF.Shared.Controls.PopupControl;
 using ScrollChangedEventArgs = System.Windows.Controls.ScrollChangedEventArgs;
 
 namespace Evvevo.POS.Platform.SalesCustomization.View

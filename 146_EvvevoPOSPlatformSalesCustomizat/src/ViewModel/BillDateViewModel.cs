@@ -137,7 +137,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 // Any failure is logged and reported under code SF154 instead of escaping, since
                 // this async void method has no caller to catch it.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SF154, ExceptionType.Error, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SF154, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 Content.ClientException(internalException, string.Empty);
             }

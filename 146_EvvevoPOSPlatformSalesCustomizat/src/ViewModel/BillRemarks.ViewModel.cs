@@ -1,4 +1,3 @@
-using Evvevo.POS.DomainHelper.BusinessEngine.BusinessService;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.WPF.Shared.ViewModel;
 

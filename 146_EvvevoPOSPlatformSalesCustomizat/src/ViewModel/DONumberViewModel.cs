@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Evvevo.POS.Core.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Settings;
 

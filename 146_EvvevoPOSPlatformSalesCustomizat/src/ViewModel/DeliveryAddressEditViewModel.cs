@@ -9,10 +9,8 @@ using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
-using Evvevo.POS.Core.Models.Reports;
 using System.Text.RegularExpressions;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Synchronization;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 {

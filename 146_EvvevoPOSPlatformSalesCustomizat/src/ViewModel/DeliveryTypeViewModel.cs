@@ -18,7 +18,6 @@ using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.VirtualKeyBoard.ViewModel;
 using Newtonsoft.Json;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
@@ -669,7 +668,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 // The async load is waited on synchronously through Result, so the constructor
                 // blocks until the delivery types are read.
-                OperationResult<IEnumerable<HomeDeliveryType>> response = new DeliveryTypeRepositryAccess().GetAllDeliveryTypeAsync(model.SyncEngine)?.Result;
+                OperationResult<IEnumerable<HomeDeliveryType>> response = new DeliveryTypeRepositryAccess().GetAllDeliveryTypeAsync(model.SyncEngine, System.Threading.CancellationToken.None)?.Result;
                 if (response != null && !response.HasError && response.Result != null && response.Result.Count() > 0)
                 {
                     var tempDeliveryTypes = new List<HomeDeliveryType>();
@@ -723,7 +722,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
            
             var viewModelBase = new ViewModelBase<DeliveryAddress>(new DeliveryAddress());
             SalesCustomizationViewModel sale = Model as SalesCustomizationViewModel;
-            OperationResult<IEnumerable<GstStateMaster>> response = await new CustomerRepositry().GetAllGstStateMasterAsync(sale.SyncEngine);
+            OperationResult<IEnumerable<GstStateMaster>> response = await new CustomerRepositry().GetAllGstStateMasterAsync(sale.SyncEngine, System.Threading.CancellationToken.None);
             this.DeliveryAddressEditViewModel = new DeliveryAddressEditViewModel(this, null, viewModelBase, IsVirtualKeyBoardRequired, response.Result);
             AddNewContent = new DeliveryAddressEditView(DeliveryAddressEditViewModel);
         }
@@ -750,7 +749,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 SalesCustomizationViewModel sale = Model as SalesCustomizationViewModel;
                 var customerRepositry = new CustomerRepositry();
                
-                OperationResult<IEnumerable<GstStateMaster>> response = await  customerRepositry.GetAllGstStateMasterAsync(sale.SyncEngine);
+                OperationResult<IEnumerable<GstStateMaster>> response = await  customerRepositry.GetAllGstStateMasterAsync(sale.SyncEngine, System.Threading.CancellationToken.None);
                 this.DeliveryAddressEditViewModel = new DeliveryAddressEditViewModel(this, deliveryAddress, viewModelBase,IsVirtualKeyBoardRequired, response.Result);
                 AddNewContent = new DeliveryAddressEditView(DeliveryAddressEditViewModel);
             }
@@ -936,10 +935,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException appEx = ExceptionHandler.Exception(ex, string.Empty, ustrFormType: "",
-                                          ustrFormMethod: "", ustrMarker: "", ustrOtherInformation: "",
-                                          inttType: InternalExceptionType.EXCEPTION, ErrorCode.ucBILL_PRNT_FAIL,
-                                          enmExceptionType: ExceptionType.AllowToUser);
+                InternalException appEx = ExceptionHandler.Exception(ex, string.Empty, description: "",
+                                          helpLink: "", helpLinkCaption: "",
+                                          exceptionHandlerType: InternalExceptionType.EXCEPTION, ErrorCode.ucBILL_PRNT_FAIL,
+                                          exceptionType: ExceptionType.AllowToUser);
                 Log.Error(appEx, System.Reflection.MethodBase.GetCurrentMethod());
                 Content.ClientException(appEx, string.Empty);
             }

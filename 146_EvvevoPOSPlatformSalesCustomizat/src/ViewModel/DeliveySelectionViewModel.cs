@@ -99,7 +99,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                 // The charge is replaced only on OK. A null selection sets it to zero, and the
                 // bill grid is refreshed so totals reflect the new charge.
-                if (dialogResult == DialogResult.Ok)
+                if (dialogResult == DialogResult.OK)
                 {
                     Content.CartSegment.DeliveryMode = SelectedDeliveryMode;
                     Content.CartSegment.DeliveryCharge = SelectedDeliveryMode?.DefaultDeliveryCharge ?? 0;

@@ -266,7 +266,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // this is the only held cart that uses it, so other held carts keep their customer.
             if (hold.CustomerId <= 0 && HoldModels.Count(i => i.CustomerId == hold.CustomerId) == 1)
             {
-                await ((CustomerRepositry)new CustomerRepositryAccess()).RemoveTempCustomerAsync(hold.CustomerId, Content.SyncEngine);
+                await ((CustomerRepositry)new CustomerRepositryAccess()).RemoveTempCustomerAsync(hold.CustomerId, Content.SyncEngine, System.Threading.CancellationToken.None);
             }
 
             var removeResult = await Content.HoldRepositryAccess.RemoveHoldAsync(hold, Content.SyncEngine);
@@ -282,12 +282,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             await CommitSerialNumberClearSale(hold);
 
             AuditBuilderAccess auditBuilderAccess = new AuditBuilderAccess();
-            var result = await auditBuilderAccess.GetAuditBuilderAsync(hold);
-            ClientAudit audit = result.Result;
+            var result = await auditBuilderAccess.GetAuditBuilderAsync(hold, AuditType.Delete, System.Threading.CancellationToken.None);
+            var audit = result.Result;
             AuditRepositryAccess repositryAccess = new AuditRepositryAccess();
             // This call is not awaited, so the stock step below does not wait for the audit to be
             // saved.
-            repositryAccess.SaveAuditsAsync(audit, Content.SyncEngine, false);
+            repositryAccess.SaveAuditsAsync(audit, Content.SyncEngine, false, System.Threading.CancellationToken.None);
 
             
             //Hold stock update
@@ -311,14 +311,14 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // is skipped.
                 foreach (var item in hold.Products.Where(i => i.SerialAId > 0))
                 {
-                    var serialResult = await new SerialItemRepositryAccess().GetSerialNumberDataAsync(item.SerialAId, Content.SyncEngine);
+                    var serialResult = await new SerialItemRepositryAccess().GetSerialNumberDataAsync(item.SerialAId, Content.SyncEngine, System.Threading.CancellationToken.None);
 
                     if (!serialResult.HasError && serialResult?.Result != null)
                     {
                         SerialNumberDetail serial = serialResult?.Result.ToModel();
                         serial.Used = false;
 
-                        var response = await new SerialItemRepositryAccess().CommitSerialNumberDataAsync(serial, Content.SyncEngine);
+                        var response = await new SerialItemRepositryAccess().CommitSerialNumberDataAsync(serial, Content.SyncEngine, System.Threading.CancellationToken.None);
                     }
                 }
             }

@@ -1,7 +1,6 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DomainHelper.BusinessEngine.BusinessService;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Globalization;

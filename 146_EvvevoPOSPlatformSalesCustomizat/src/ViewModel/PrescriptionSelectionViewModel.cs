@@ -1,5 +1,4 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.DomainHelper.BusinessEngine.BusinessService;
 using Evvevo.POS.WPF.Shared.ViewModel;
 
 using System.Collections.Generic;

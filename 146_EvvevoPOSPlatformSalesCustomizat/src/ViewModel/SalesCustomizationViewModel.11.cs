@@ -5,43 +5,22 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using Evvevo.POS.Core.Accounts.Model;
-using Evvevo.POS.Core.Application.Interface;
-using Evvevo.POS.Core.Application.ViewModel;
-using Evvevo.POS.Core.Bridge.SalesCustomization;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Sales.Interface;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Events;
-using Evvevo.POS.DataAccess.DataAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.DbInterface;
-using Evvevo.POS.DataAccess.Enum;
-using Evvevo.POS.DataAccess.Service;
-using Evvevo.POS.DataAccess.Settings;
-using Evvevo.POS.Uilities.Binding;
-using Evvevo.POS.Uilities.UI.Sales;
-using Evvevo.POS.DomainHelper.PaymentModule;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.Analytics;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using Evvevo.POS.DataAccess.Helpers;
-using Evvevo.POS.CoreHelper.ExtensionEventArgs;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Sales.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows;
 using System.Threading;
-using OMIPOS.User.Interface;
 using Visibility = System.Windows.Visibility;
-using Evvevo.POS.Core.Sales.ViewModel.Hold;
-using Evvevo.POS.CoreHelper.Extensions.StringExt;
-using Evvevo.POS.Platform.SyncEngine.Business;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 {
@@ -105,16 +84,16 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     temp.DoNumber = holdProduct.DoNumber;
                     // The discrepancy panel is shown only when the held line carries a discrepancy
                     // detail other than Null.
-                    temp.SODiscrepancyVisibility = holdProduct.SODiscrepancyDetail != SODiscrepancyDetails.Null ? Visibility.Visible : Visibility.Collapsed;
+                    temp.SODiscrepancyVisibility = holdProduct.SODiscrepancyDetail != SODiscrepancyDetails.None ? Visibility.Visible : Visibility.Collapsed;
                     temp.SODiscrepancy = holdProduct.SODiscrepancy;
                     temp.SODiscrepancyDetail = holdProduct.SODiscrepancyDetail;
                     temp.OrderItemId = holdProduct.OrderItemId;
 
                     // The saved EAN code is restored only if the product still lists it. Otherwise
                     // SelectedEanCodeDetail stays as the product model left it.
-                    if (holdProduct.IsEancodeBasedConversion && !string.IsNullOrEmpty(holdProduct.SelectedEancode) && !temp.EanCodeDetails.IsNullOrEmpty() && temp.EanCodeDetails.Any(a => a.EanCode == holdProduct.SelectedEancode))
+                    if (holdProduct.IsEancodeBasedConversion && !string.IsNullOrEmpty(holdProduct.SelectedEancode) && !temp.EanCodeDetails.IsNullOrEmpty() && temp.EanCodeDetails.Any(a => a.BarCode == holdProduct.SelectedEancode))
                     {
-                        temp.SelectedEanCodeDetail = temp.EanCodeDetails.FirstOrDefault(a => a.EanCode == holdProduct.SelectedEancode);
+                        temp.SelectedEanCodeDetail = temp.EanCodeDetails.FirstOrDefault(a => a.BarCode == holdProduct.SelectedEancode);
                     }
 
                     var sizeVariant = (await variantRepository.GetVariantById(SyncEngine, holdProduct.VariantId));
@@ -244,7 +223,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // Batch resolution runs only for stocked, non-open, non-service items whose
                     // held SkuNo still appears in the product's SKU list. Any other line keeps the
                     // price and stock from the product record.
-                    if ((!temp.IsOpenItem && temp?.SkuNo != null && temp?.SkuDetails.Count() > 0 && temp.SkuDetails.Any(sku => sku.ProductSku == temp.SkuNo)) && temp.ProductType != "Service")
+                    if ((!temp.IsOpenItem && temp?.SkuNo != null && temp?.SkuDetails.Count() > 0 && temp.SkuDetails.Any(sku => sku.SkuNo == temp.SkuNo)) && temp.ProductType != "Service")
                     {
                         // For matrix items the SKU list is replaced by the SKUs for the held
                         // matrix detail. This only works because the matrix detail is loaded
@@ -262,7 +241,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // Matching falls back in order: an exact SKU number, then the product
                         // barcode, then the same two tests inside each grouped SKU list. The first
                         // group that matches on either test wins.
-                        var sku = skuResult?.FirstOrDefault(a => a.ProductSku == holdProduct.SkuNo);
+                        var sku = skuResult?.FirstOrDefault(a => a.SkuNo == holdProduct.SkuNo);
                         if (sku == null)
                         {
                             sku = skuResult?.FirstOrDefault(a => a.BarCode == temp.BarCode);
@@ -274,7 +253,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                             {
                                 foreach (var group in skuResult)
                                 {
-                                    if (group.GroupedSkuList?.Any(a => a.ProductSku == holdProduct.SkuNo) == true)
+                                    if (group.GroupedSkuList?.Any(a => a.SkuNo == holdProduct.SkuNo) == true)
                                     {
                                         sku = group;
                                         break;

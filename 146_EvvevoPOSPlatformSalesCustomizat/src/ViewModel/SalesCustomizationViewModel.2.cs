@@ -5,7 +5,6 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.WPF.Shared.Scrolling;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Linq;
@@ -576,7 +575,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 showRemarks = value;
 
                 // The tag border is refreshed from here only in the CounterWorks view.
-                if (ConfigFileResolver.ConfigInfo.View == View.CounterWorks)
+                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.CounterWorks)
                 {
                     SalesCustomizationToClientBridge.SetTagBorderVisibility();
                 }
@@ -780,7 +779,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // (isClearCartEnable && (...)). The CounterWorks view always shows Clear.
                 // Otherwise Clear is hidden only when the cart is not clearable or is both an
                 // order edit and a bill edit; either edit flag alone still shows it.
-                ShowClearOption = ConfigFileResolver.ConfigInfo.View == View.CounterWorks || isClearCartEnable &&
+                ShowClearOption = ConfigFileResolver.ConfigInfo.View == Core.Settings.View.CounterWorks || isClearCartEnable &&
                     (!(CartSegment?.IsOrderEdit ?? false) || !(CartSegment?.IsBillEdit ?? false)) ? Visibility.Visible : Visibility.Collapsed;
                 return isClearCartEnable;
             }
@@ -966,7 +965,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 {
                     IsShowRecallButton = true;
 
-                    if (ConfigFileResolver.ConfigInfo.View == View.Touch)
+                    if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                     {
                         ShowHold = value ? Visibility.Visible : Visibility.Collapsed;
                     }
@@ -981,7 +980,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     ShowHold = Visibility.Collapsed;
                 }
 
-                if (ConfigFileResolver.ConfigInfo.View == View.Touch)
+                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 {
                     // Load SO is evaluated only in the Touch view. It needs an empty cart,
                     // sales-order creation not set to Disable, no bill or order edit, not

@@ -17,14 +17,11 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.SalesCustomization.Core;
-using Evvevo.POS.Platform.SalesCustomization.Core.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using global::Evvevo.POS.WPF.Shared.Helpers;
 using global::Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using CartType = Evvevo.POS.Core.Domain.Models.CartType;
 using Product = Evvevo.POS.CoreHelper.DataBase.Models.Product;
@@ -254,7 +251,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 this.SalesCustomizationLibraryInstance.CommonClientBridge.ShowAlertToast(ToastAlertMessage);
                 return;
             }
-            OperationResult<PasswordAuthenticationResult> passwordResult = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("LOADSO");
+            OperationResult<PasswordAuthenticationResult> passwordResult = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("LOADSO", CancellationToken.None);
             // An error is reported only when it carries an exception. If the result has an error
             // but no exception, and is not one of the accepted outcomes, nothing happens.
             if (passwordResult.HasError && passwordResult.InternalException != null)
@@ -373,7 +370,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // can bind to it.
                 var result = await customerRepositry.GetAllGstStateMasterAsync(this.SyncEngine, CancellationToken.None);
                 this.GstStateMaster = result.Result;
-                ShowDeliveryScreen(showCustomer: true);
+                ShowDeliveryScreen(false, false);
             }
             else if (CartSegment.CartType == CartType.Retail || CartSegment.CartType == CartType.Order)
             {
@@ -396,7 +393,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 CustomerRepositry customerRepositry = new CustomerRepositry();
                 var result = await customerRepositry.GetAllGstStateMasterAsync(this.SyncEngine, CancellationToken.None);
                 this.GstStateMaster = result.Result;
-                ShowDeliveryScreen();
+                ShowDeliveryScreen(false, false);
             }
             if (FlyoutSettingClose)
             {
@@ -433,7 +430,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         this.ClearResult(new OperationResult<bool> { Result = true });
                         return;
                     }
-                    var result = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("CLEARSCREEN");
+                    var result = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("CLEARSCREEN", CancellationToken.None);
 
                     if (result.HasError && result.InternalException != null)
                     {
@@ -445,16 +442,16 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     {
                         // Reserved quantities are returned to stock before the hold audit is
                         // posted and serial numbers are committed.
-                        await productRepositryAccess.UpdateProductStockAsync(BillGridModelItems.ModelBillItem.ToList<Product>(), this.SyncEngine, CartSegment.CartType, CancellationToken.None, increaseStock: true);
-                        SalesCustomizationToClientBridge.POSTAuditClient(AuditType.Hold, BillGridModelItems.ModelBillItem);
-                        this.CommitSerialNumberClearSale();
+                        await productRepositryAccess.UpdateProductStockAsync(BillGridModelItems.ModelBillItem.ToList<Product>(), this.SyncEngine, CartSegment.CartType, CancellationToken.None, 0, 0, isClear: true);
+                        SalesCustomizationToClientBridge.POSTAuditClient(AuditType.Hold, BillGridModelItems.ModelBillItem, CancellationToken.None);
+                        this.SetNotAvailableSerialNumberAsUsed();
                         // A live-stock reserve-clear call is made only when live stock is on and
                         // some item tracks inventory without allowing negative stock. ClearResult
                         // then runs with the service result. In every other case the cart is
                         // cleared directly.
                         if (BillGridModelItems.ModelBillItem.Any(i => i.IsInventoryTracking && !i.AllowNegativeStock) && AppSettings.WebReporter.IsLiveStockEnabled)
                         {
-                            this.ExecuteAsync<OperationResult<bool>>(token => StockServiceAccess.LiveStockRegisterAsync(BillGridModelItems.ModelBillItem.FirstOrDefault(), BillGridModelItems.BillItem, CartSegment, this.SyncEngine, ReserveStockType.ReserveClear, token), asyncErrorHandler: ShowWindowHelper.ShowError, taskToBePerformAfterResult: ClearResult);
+                            this.ExecuteAsync<OperationResult<bool>>(token => StockServiceAccess.LiveStockRegisterAsync(BillGridModelItems.ModelBillItem.FirstOrDefault(), BillGridModelItems.BillItem, CartSegment, this.SyncEngine, ReserveStockType.ReserveClear, token), onError: ShowWindowHelper.ShowError, onCompleted: ClearResult);
                         }
                         else
                         {
@@ -473,7 +470,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             else if (IsClearCartEnable || isCallfromOrderScreen)
             {
-                var result = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("CLEARSCREEN");
+                var result = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("CLEARSCREEN", CancellationToken.None);
                 if (result.HasError && result.InternalException != null)
                 {
                     SalesCustomizationToClientBridge.PostClientException(result.InternalException,
@@ -501,7 +498,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             await NewSaleTask();
         }
 
-        public async Task SaveCustomer(System.Threading.CancellationToken token)
+        public async Task SaveCustomer(System.Threading.CancellationToken token = default)
         {
             // The customer is saved locally when it is new (Id at or below zero) or has been
             // edited. The cast throws if CartSegment.Customer is not a Customer.

@@ -4,21 +4,14 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Helpers;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.CommonClient.View.Shared;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.SalesCustomization.BusinessAccess;
-using Evvevo.POS.Platform.SalesCustomization.DBAccess.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
-using Evvevo.POS.Platform.SalesCustomization.User_Rights;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Common.Client;
-using Evvevo.POS.WPF.Shared.Helpers.Style;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,16 +21,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Platform.CommonClient.BusinessAccess;
-using Evvevo.POS.Platform.SalesCustomization.Common;
 using System.Globalization;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Domain.Models.Settings.AppSetting;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.Platform.CommonClient.Common;
-using Evvevo.POS.Platform.CommonClient.User_Rights.Tender;
-using Evvevo.POS.Platform.CommonClient.View.Tender;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Tender;
 using Newtonsoft.Json;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
@@ -45,8 +31,6 @@ using System.Net.Http;
 using Evvevo.POS.Core.Helpers;
 using System.Diagnostics;
 using Newtonsoft.Json.Linq;
-using Evvevo.POS.CoreHelper.DataBase.Models.Common;
-using Evvevo.POS.DataAccess.DBAccess.DataAccess.POS;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 {
@@ -86,7 +70,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // The customer is saved only if it has not been stored for a hold yet, or
                         // if it was edited. Setting IsSavedInHold before SaveCustomer means the
                         // saved record already carries the flag.
-                        if (CartSegment.Customer != null && CartSegment.Customer is Customer customer && (customer.IsSavedInHold == false || customer.IsCustomerEdit == true))
+                        if (CartSegment.Customer is Customer customer && (customer.IsSavedInHold == false || customer.IsCustomerEdit == true))
                         {
                             customer.IsSavedInHold = true;
                             await SaveCustomer();
@@ -103,7 +87,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // and delivery adjustments above.
                         OperationResult<Hold> holdResult = await new HoldBuilder()
                              .GetHoldBuilderAsync(CartSegment, AppSettings.WebReporter.CurrentVertical,
-                                 BillGridModelItems.ModelBillItem, BillGridModelItems.MultipleOfferList, crashHold);
+                                 BillGridModelItems.ModelBillItem, BillGridModelItems.MultipleOfferList, crashHold, CancellationToken.None);
 
                         if (holdResult != null && holdResult.HasError)
                         {
@@ -124,7 +108,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // false result leaves the cart and screen untouched, with no message.
                         if (addHoldResult.Result)
                         {
-                            await SalesCustomizationToClientBridge.DeleteCartId();
+                            await SalesCustomizationToClientBridge.DeleteCartId(CancellationToken.None);
                             if (!crashHold)
                             {
                                 await SalesCustomizationToClientBridge.AssignNewSaleScreen(false);
@@ -405,7 +389,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         confirmDOViewModel.SelectedCustomer = customer;
                         confirmDOViewModel.OkCaption = Resources.Add_To_Cart;
                         View.ConfirmDO customerUpsaleView = new View.ConfirmDO(confirmDOViewModel);
-                        if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.ConfirmDO, customerUpsaleView, 900, 400, 850, 400, showVirtualKeypad: false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+                        if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.ConfirmDO, customerUpsaleView, 900, 400, 850, 400, hasVirtualKeypad: false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
                         {
                             List<Product> productsList = new List<Product>();
                             productsList = confirmDOViewModel.DOProducts.Where(i => i.ProductProperty.IsChecked).ToList();
@@ -562,7 +546,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             ManualBillViewModel = new ManualBillViewModel(this);
             ManualBillNumber manualBillNumber = new ManualBillNumber(ManualBillViewModel);
             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Sales_Bill_Reference, manualBillNumber, showVirtualKeypad: ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible ? true : false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Sales_Bill_Reference, manualBillNumber, hasVirtualKeypad: ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible ? true : false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
             {
                 // Dates are compared as dd/MM/yy text, so only the day matters, not the time.
                 CurrentDate = DateTime.Now.ToString("dd/MM/yy", CultureInfo.InvariantCulture);

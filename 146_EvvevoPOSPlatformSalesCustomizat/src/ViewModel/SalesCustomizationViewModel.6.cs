@@ -8,17 +8,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
     using Core.Domain.Interfaces;
     using Core.Domain.Models;
     using CoreHelper.DataBase.Models;
-    using Core.Utility;
     using DeliveryType = View.DeliveryType;
     using Core.Settings;
-    using CoreHelper.DataBase.Interface;
     using Core.Common;
-    using Core.Enums;
-    using CoreHelper.LogHelper;
-    using CoreHelper.Shared;
-    using DataAccess.DBAccess.Utility;
     using DeliveryAddress = CoreHelper.DataBase.Models.DeliveryAddress;
-    using DomainHelper.DataEngine.DataEngine;
     using WPF.Shared.ViewModel;
     using Core.LibraryHelper;
     using Core.Helpers;

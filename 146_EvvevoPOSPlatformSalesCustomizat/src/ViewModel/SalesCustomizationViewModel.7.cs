@@ -1,10 +1,4 @@
-using Evvevo.POS.Core.ApplicationHelper.AppMenu;
-using Evvevo.POS.Core.CoreHelper.Messages;
-using Evvevo.POS.Core.CoreHelper.Session;
-using Evvevo.POS.Core.DataAccessHelper.Repository;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.CustomerHelper.Helpers;
-using Evvevo.POS.Core.CustomerHelper.Interfaces;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
@@ -13,16 +7,12 @@ using Evvevo.POS.Core.Properties;
 using AppSettings = Evvevo.POS.Core.Settings.AppSettings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Mapper;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.RestApi.Model;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.View;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.WpfMessages;
-using WindowMessage = Evvevo.POS.Core.Messages.WindowMessage;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
 using System;
 using System.Collections.Generic;
@@ -32,14 +22,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MessageBox = Evvevo.POS.WPF.Shared.Helpers.MessageBox;
-using Evvevo.POS.Core.UserHelper;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using System.Globalization;
-using Evvevo.POS.Platform.Shared.ViewModel;
-using WindowModel = Evvevo.POS.Core.Messages.WindowModel;
-using Evvevo.POS.Platform.DiscountHelper.Helpers;
-using Evvevo.POS.DataAccess.DiscountHelper.Interfaces;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 {
@@ -64,7 +48,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // failed or false result leaves the current cart id in place.
                 if (!operationResult.HasError && operationResult.Result)
                 {
-                    await this.SalesCustomizationToClientBridge.DeleteCartId();
+                    await this.SalesCustomizationToClientBridge.DeleteCartId(CancellationToken.None);
                    
                     // The new sale screen is assigned only after the old cart id is deleted, so
                     // the fresh screen never sees the previous cart.
@@ -367,7 +351,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // still opens the picker.
                     if (CartSegment.PriceLevelId > 0)
                     {
-                        var priceResult = await ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevelByIdAsync(CartSegment.PriceLevelId, SyncEngine);
+                        var priceResult = await ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevelByIdAsync(CartSegment.PriceLevelId, SyncEngine, CancellationToken.None);
                         if (priceResult != null && !priceResult.HasError && priceResult.Result != null)
                         {
                             CartSegment.PriceLevelName = priceResult.Result.Name;
@@ -393,7 +377,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             // The repository call is blocked on synchronously through Result. A null repository
             // result becomes null, which falls through to the inactive warning.
-            var priceLevels = ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevels(SyncEngine)?.Result.Result;
+            var priceLevels = ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevels(SyncEngine, CancellationToken.None)?.Result.Result;
 
             // An empty or null list means no price level is active, so the warning is shown
             // instead of the picker.
@@ -478,95 +462,6 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         }
 
         /// <summary>
-        /// The GetProductsAsync
-        /// </summary>
-        /// <param name="hold">The hold<see cref="Hold"/>.</param>
-        /// <param name="token">The token<see cref="CancellationToken"/>.</param>
-        /// <returns>The <see cref="Task{List{Product}}"/>.</returns>
-        private async Task<List<Product>> GetProductsAsync(Hold hold, CancellationToken token)
-        {
-            var products = new List<Product>();
-            // Held products flagged IsWave are skipped and are not rebuilt into the cart.
-            foreach (var holdProduct in hold.HoldProducts.Where(i => !i.IsWave))
-            {
-                var operationResult = await new ProductAccess().GetProductByIdAsync(holdProduct.ProductId, this.SyncEngine);
-                if (operationResult != null)
-                {
-                    // Any lookup error or missing product throws and aborts the whole recall. No
-                    // partial product list is returned.
-                    if (operationResult.HasError)
-                        throw operationResult.InternalException;
-                    else if (operationResult.Result != null)
-                    {
-                        var product = operationResult.Result;
-                        product.LastOrderedQuantity = this.SpinValue;
-                        // The modifiers are narrowed to the held choices first. GetAddRowProducts
-                        // reads SelectedModifierOptions, so it depends on that property as already
-                        // set on the product.
-                        product.ModifierOptions = this.GetSelectedModifierOptions(product, hold.HoldModifiers, holdProduct);
-                        product.AdditionalRowProducts = GetAddRowProducts(product);
-                        product.SelectedModifierOptions = product.ModifierOptions;
-                        product.SelectedDeliveryCharge = holdProduct.DeliveryCharge;
-
-                        double price = 0;
-                        // Attribute products take the held price, written into the case price or
-                        // the unit price depending on AttributeBy. Other products use the default
-                        // price.
-                        if (product.HaveAttribute)
-                        {
-                            price = holdProduct.Price;
-                            switch (product.AttributeBy)
-                            {
-                                case AttributeBy.Case:
-                                    product.CasePrice = price;
-                                    break;
-                                default:
-                                    product.Price = price;
-                                    break;
-                            }
-                        }
-                        else
-                            price = product.DefaultPrice;
-
-
-                        // Any price that differs from the product's price is kept as the user
-                        // price. For example, a held price of 12 against a price of 10 gives a
-                        // user price of 12.
-                        double actualUserPrice = product.Price;
-                        if (price != actualUserPrice)
-                            product.UserPrice = price;
-                        else
-                            product.UserPrice = actualUserPrice;
-
-                        // A user price equal to the product price is stored as 0, which means no
-                        // override. For example, a held price of 10 against a price of 10 gives 0.
-                        if (product.UserPrice == product.Price)
-                        {
-                            product.UserPrice = 0;
-                        }
-
-                        product.LastOrderedQuantity = SpinValue;
-                        product.HoldProductId = holdProduct.Id;
-                        // The comment is restored only with comment access, and an empty string is
-                        // used when the held item has none.
-                        product.ItemComments = AppSettings.WebReporter.AppType.ItemCommentAccess ? holdProduct.ItemComment != null ? holdProduct.ItemComment.Comment : "" : "";
-                        // The free quantity is reset to 0 for every recalled product.
-                        product.FreeQuantity = 0;
-
-                        products.Add(product);
-                    }
-                    else
-                        throw new Exception($"Not able to retreive the Product with ID:{holdProduct.ProductId}");
-                }
-                else
-                {
-                    throw new Exception($"Not able to retreive the Product with ID:{holdProduct.ProductId}");
-                }
-            }
-            return products;
-        }
-
-        /// <summary>
         /// The GetSelectedModifierOptions
         /// </summary>
         /// <param name="product">The product<see cref="Product"/>.</param>
@@ -579,19 +474,19 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 // Only groups with at least one held modifier for this same hold product are kept,
                 // so modifiers held for other lines of the hold are ignored.
-                if (holdModifiers.Any(j => j.GroupId == item.Id && j.HoldProductId == holdProduct.Id))
+                if (holdModifiers.Any(j => j.ModifierOptionId == item.Id && j.ItemRefId == holdProduct.Id))
                 {
                     // The group is copied through ToModel, and its Modifiers list is replaced
                     // below by a filtered list.
                     var modifierOption = item.ToModel();
                     var modifiers = new List<Modifier>();
-                    foreach (var modifierItem in holdModifiers.Where(j => j.HoldProductId == holdProduct.Id && j.GroupId == item.Id))
+                    foreach (var modifierItem in holdModifiers.Where(j => j.ItemRefId == holdProduct.Id && j.ModifierOptionId == item.Id))
                     {
                         // Held modifier ids that no longer exist in the product's group are
                         // dropped silently.
-                        if (modifierOption.Modifiers.FirstOrDefault(j => j.ModifiersId == modifierItem.ModifierId) != null)
+                        if (modifierOption.Modifiers.FirstOrDefault(j => j.Id == modifierItem.Id) != null)
                         {
-                            modifiers.Add(modifierOption.Modifiers.FirstOrDefault(j => j.ModifiersId == modifierItem.ModifierId));
+                            modifiers.Add(modifierOption.Modifiers.FirstOrDefault(j => j.Id == modifierItem.Id));
                         }
                     }
                     modifierOption.Modifiers = new List<Modifier>();

@@ -1,19 +1,15 @@
 #region Using
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.Models;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Logging;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.LogicEngine.Logic.ViewModel;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.View;
-using Evvevo.POS.Platform.SalesCustomization.Views;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -112,7 +108,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
         public async void SetPriceLeveDiscMode(long priceLevelId)
         {
-            OperationResult<PriceLevel> priceLevel = await new PriceLevelRepositry().GetPriceLevelByIdAsync(priceLevelId, SyncEngine);
+            OperationResult<PriceLevel> priceLevel = await new PriceLevelRepositry().GetPriceLevelByIdAsync(priceLevelId, SyncEngine, System.Threading.CancellationToken.None);
             // A missing result leaves every bill item's discount mode untouched.
             if (priceLevel != null && priceLevel.Result != null)
             {
@@ -189,7 +185,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
         async Task RemoveInactivePriceListAsync()
         {
-            await SalesCustomizationToClientBridge.RemoveInactivePriceLevel(true);
+            await SalesCustomizationToClientBridge.RemoveInactivePriceLevel(true, false);
         }
         #endregion
     }

@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Domain.Interactivity;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
@@ -11,15 +10,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.CommonClient.ViewModels;
-using Evvevo.POS.Platform.CommonClient.ViewModels.PriceLevels;
-using Evvevo.POS.Platform.DomainHelper.Interactivity;
-using Evvevo.POS.Platform.SalesCustomization.Extensions;
-using Evvevo.POS.Platform.SalesCustomization.ViewModel.BillGridColumns;
-using Evvevo.POS.Platform.SalesCustomization.ViewModel.Delivery;
-using Evvevo.POS.Platform.SalesCustomization.ViewModel.Discounts;
-using Evvevo.POS.Product.CommonClient.ViewModels;
-using Evvevo.POS.WorkOrderManagement.CommonClient.ViewModels;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -30,19 +20,9 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using Application = System.Windows.Application;
-using DiscountType = Evvevo.POS.Core.Domain.Models.DiscountType;
-using Evvevo.POS.Platform.SalesCustomization.ViewModel.HoldTransactions;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
-using LoyaltyRedemptionDetails = Evvevo.POS.CoreHelper.DataBase.Models.LoyaltyRedemptionDetails;
-using Evvevo.POS.Platform.CommonClient.Extensions;
-using Evvevo.POS.WPF.Shared.Events;
-using Evvevo.POS.Core.Events;
 using System.Threading;
-using Evvevo.POS.Core.ViewModel.BillSummaryControls;
-using Evvevo.POS.WPF.Shared.Helper;
-using Evvevo.POS.DataAccess.DBAccess.Commands.Product;
-using static Evvevo.POS.Core.Domain.Models.EnumsCharges;
 
 namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 {
@@ -55,7 +35,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         /// success; any exception is caught, logged as a RecallInvoice warning and returned with
         /// Result false, so callers must check the result rather than catch.
         /// </summary>
-        public async Task<OperationResult<bool>> ReCallAsync(ISyncEngine syncEngine, Hold model, CancellationToken token)
+        public async Task<OperationResult<bool>> ReCallAsync(HoldViewModel model, CancellationToken token = default)
         {
             OperationResult<bool> reCallResult;
 
@@ -70,7 +50,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // and the catch block reports that as a failed recall.
                 SalesCustomizationToClientBridge.CartSegment = new CartSegment(new Guid(model?.SelectedHoldItem?.Id));
                 this.BillGridModelItems.BillItem = new List<Product>();
-                List<Product> products = await this.GetProductsAsync(model.SelectedHoldItem, token);
+                List<Product> products = await this.ConvertHoldToSaleCart(model.SelectedHoldItem, token);
 
                 // The sales order label shows for a numeric sales order, or, with third-party
                 // login access, for a prefixed sales order string even when the number is 0.
@@ -254,7 +234,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         if (this.DeliveryTypeViewModel.DeliveryTypes != null)
                         {
                             this.DeliveryTypeViewModel.SelectedDeliveryAddress = model.SelectedHoldItem.DeliveryAddress;
-                            this.DeliveryTypeViewModel.SelectedDeliveryType = this.DeliveryTypeViewModel.DeliveryTypes.FirstOrDefault(type => type.Id == model.SelectedHoldItem.TypeId);
+                            this.DeliveryTypeViewModel.SelectedDeliveryType = this.DeliveryTypeViewModel.DeliveryTypes.FirstOrDefault(type => type.Id == model.SelectedHoldItem.HomeDeliveryAttributes.DeliveryId);
 
                             this.DeliveryTypeViewModel.SelectedDeliveryAttribute = this.DeliveryTypeViewModel.SelectedDeliveryType;
                             this.SalesCustomizationToClientBridge.DeliveryTypeName = this.DeliveryTypeViewModel.SelectedDeliveryType.DeliveryType;
@@ -354,10 +334,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // the quantities of all held lines with the same SKU are added back. For
                         // example, lines of 2 and 3 return 5 to StockQuantity.
                         if (products.Count > 0 && (AppSettings.WebReporter.ConfigurationFactory.DisableItemGrouping || product.IsWeighableValue || product.ProductType.Equals("SERIALIZED", StringComparison.OrdinalIgnoreCase)) && product.SkuDetail != null &&
-                            model.SelectedHoldItem.Products.Any(i => i.SkuId == product.SkuId))
+                            model.SelectedHoldItem.Products.Any(i => i.SkuId == product.SkuDetail?.Id))
                         {
                             double totalQuantity = 0;
-                            foreach (var skuPro in model.SelectedHoldItem.Products.Where(i => i.SkuId == product.SkuId))
+                            foreach (var skuPro in model.SelectedHoldItem.Products.Where(i => i.SkuId == product.SkuDetail?.Id))
                                 totalQuantity += skuPro.Quantity;
 
                             product.SkuDetail.StockQuantity = (product.SkuDetail.StockQuantity) + totalQuantity;
@@ -366,12 +346,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         {
                             // Otherwise only the first held line with the SKU is added back; with
                             // no match, 0 is added.
-                            if (product.SkuDetail != null) product.SkuDetail.StockQuantity = (product.SkuDetail.StockQuantity) + (model.SelectedHoldItem?.Products?.FirstOrDefault(i => i.SkuId == product.SkuId)?.Quantity ?? 0);
+                            if (product.SkuDetail != null) product.SkuDetail.StockQuantity = (product.SkuDetail.StockQuantity) + (model.SelectedHoldItem?.Products?.FirstOrDefault(i => i.SkuId == product.SkuDetail?.Id)?.Quantity ?? 0);
                         }
 
                         // Matrix products also get the held quantity added to TotalStock, matched
                         // on the first held line.
-                        if ("matrix".Equals(product.ProductType, StringComparison.OrdinalIgnoreCase)) product.TotalStock = (product.TotalStock) + (model.SelectedHoldItem?.Products.FirstOrDefault(i => i.SkuId == product.SkuId)?.Quantity ?? 0);
+                        if ("matrix".Equals(product.ProductType, StringComparison.OrdinalIgnoreCase)) product.TotalStock = (product.TotalStock) + (model.SelectedHoldItem?.Products.FirstOrDefault(i => i.SkuId == product.SkuDetail?.Id)?.Quantity ?? 0);
                     }
                     #endregion
 
@@ -389,7 +369,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                     #region Grid Assignment
 
-                    BillGridItemModel billGridItemModel = product.ToModel();
+                    Product billGridItemModel = product.ToModel();
                     this.BillGridModelItems.BillItem?.Add(billGridItemModel);
                     // The local list is refreshed after every added item, not once after the loop.
                     this.BillGridModelItems.SetLocalListAfterRecall();
@@ -408,7 +388,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 reCallResult.Result = false;
                 // Every failure is reported with the same RecallInvoice code as a warning,
                 // whatever step raised it.
-                Core.Common.InternalHandlingException internalHandlingException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.RecallInvoice, ErrorCode.RecallInvoice, ExceptionType.Warning, true);
+                InternalException internalHandlingException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.RecallInvoice, ErrorCode.RecallInvoice, ExceptionType.WARNING, true);
                 reCallResult.InternalException = internalHandlingException;
                 Log.Error(internalHandlingException, MethodBase.GetCurrentMethod());
             }

@@ -4,20 +4,15 @@ using System.Reflection;
 using System.Windows;
 using System.Threading.Tasks;
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.AppEvent;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Platform.SalesCustomization.View;
-using Evvevo.POS.WPF.Shared.Command;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.UI.UICustomEvent;
-using Evvevo.POS.Core.AppDevEvents;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Domain;
 
@@ -32,13 +27,13 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         /// flagged as crashed are offered, if any exist; otherwise every hold is offered. Any
         /// exception is logged and swallowed, so callers never see a failure.
         /// </summary>
-        public async Task RecallAsync(bool isCrashRecall = false)
+        public async Task PerformRecallBill(bool isCrashRecall = false)
         {
             try
             {
                 if (IsRecallEnable && CartSegment.CartType == CartType.Default)
                 {
-                    var passwordValidationResult = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("RECALLBILL");
+                    var passwordValidationResult = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("RECALLBILL", System.Threading.CancellationToken.None);
 
                     // Only an error that carries an exception is reported. An error without one
                     // falls through to the result checks below.
@@ -136,7 +131,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                             SalesViewFocus(true);
                             DialogResult result1 = ShowWindowHelper.ShowDialog(Resources.Held_Carts, view, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, closeAllOtherDialog: true, isDialog: true,
                                                 isAddCommandContainerToBindingContext: false, hideFlyout: true,
-                                                isInDebugMode: false, isEscapeKeyCloseDialog: false, isCheckForAnotherInstanceEnabled: false, hasCustomKeyb: model.HasVirtualKeypad == Visibility.Visible);
+                                                isInDebugMode: false, isEscapeKeyCloseDialog: false, isCheckForAnotherInstanceEnabled: false, hasVirtualKeypad: model.HasVirtualKeypad == Visibility.Visible);
                             if (result1 == DialogResult.OK)
                             {
                                 // OK with nothing selected is treated as a cancel: focus is
@@ -154,16 +149,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                                 ExecuteAsync<OperationResult<bool>>(async (token) =>
                                 {
 
-                                    var showResult = await ShowHold(model.SelectedHoldItem, isCrashRecall);
-                                    if (!showResult.HasError && showResult.Result == true)
-                                    {
-                                        // The cart-displayed event is published only when ShowHold
-                                        // succeeds and returns true, so listeners receive the
-                                        // recalled items list only for a real recall.
-                                        UICustomEventArgs showHoldEvent = CreateUICustomEvent(CustomEvents.CSCartDisplayed);
-                                        showHoldEvent.WithCartInstance(SalesCustomizationToClientBridge.CartSegment).AddParam(SalesCustomizationConstants.RecalledItems, RecalledItemsList);
-                                        CommonClientBridge.PublishUICustomEvent(showHoldEvent);
-                                    }
+                                    var showResult = await ReCallAsync(model, token);
                                     return showResult;
                                 }, null, ShowWindowHelper.ShowError, null, RecallAsyncSuccess);
                             }
@@ -196,8 +182,6 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         /// <summary>
         /// Opens the other-charges dialog and copies the four charges onto the cart on OK.
         /// </summary>
-        [CommandFunction(Id = FunctionCode.DisplayOtherCharges,
-            FriendlyName = FunctionFriendlyName.DisplayOtherCharges)]
         private async void OtherCharges()
         {
             // Guards run in order. A hidden button does nothing, then a sales order under janta
@@ -220,7 +204,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             var otherCharges = new OtherChargesView(otherChargesViewModel);
             otherChargesViewModel.OkCaption = Resources.Done;
-            var result = ShowWindowHelper.ShowDialog(Resources.Other_Charges, otherCharges, 700, 700, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, isDialog: true, hideFlyout: true, continueRegisterClose: true, isEscapeKeyCloseDialog: true, isMultiInstanceSupported: false, isCheckForAnotherInstanceEnabled: false, hasCustomKeyb: true, noToolBar: true);
+            var result = ShowWindowHelper.ShowDialog(Resources.Other_Charges, otherCharges, 700, 700, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, isDialog: true, hideFlyout: true, isEscapeKeyCloseDialog: true, isCheckForAnotherInstanceEnabled: false, hasVirtualKeypad: true);
             if (result == DialogResult.OK)
             {
                 // The cart values are set first because the per-charge visibility below reads them

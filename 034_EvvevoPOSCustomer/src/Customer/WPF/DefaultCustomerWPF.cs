@@ -8,7 +8,7 @@ using Evvevo.POS.Customer.Default.Model;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.Customer.Default.WPF.ViewModel;
 
-namespace Evvevo.POS.Customer.Customer.WPF
+namespace Evvevo.POS.Customer.Default.WPF
 {
     public sealed class DefaultCustomerWPF : DefaultExtension, ICustomerWPFExtension
     {

@@ -3,6 +3,7 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
+using ClientAudit = Evvevo.POS.CoreHelper.HelperModels.ClientAudit;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

@@ -14,7 +14,6 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
     using DomainHelper;
     using DomainHelper.DataEngine;
     using DomainHelper.DataEngine.DataAccess;
-    using DomainHelper.Models;
     using Platform.SyncEngine;
     using Platform.SyncEngine.Helpers;
     using System;
@@ -28,7 +27,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using WPF.Shared.ViewModel;
+    using Evvevo.POS.WPF.Shared.ViewModel;
 
     /// <summary>
     /// The default customer view model class.

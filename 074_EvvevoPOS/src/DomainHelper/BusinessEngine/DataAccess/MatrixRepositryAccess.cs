@@ -15,7 +15,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
     /// </summary>
     public class MatrixRepositryAccess: Evvevo.POS.DataAccess.DBAccess.DataAccess.MatrixRepositry
     {
-        public override async Task<OperationResult<MatrixCategory>> GetMatrixCategoryAsync(long itemId, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<MatrixCategory>> GetMatrixCategoryAsync(long itemId, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixCategoryAsync(itemId, syncEngine, token);
         }
@@ -23,19 +23,19 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
         /// This override and the two below keep the base's Deatil spelling. Renaming only this side
         /// breaks the override.
         /// </summary>
-        public  override async Task<OperationResult<IEnumerable<MatrixDetail>>> GetMatrixDeatilAsync(long itemId, SyncEngine syncEngine, CancellationToken token)
+        public  override async Task<OperationResult<IEnumerable<MatrixDetail>>> GetMatrixDeatilAsync(long itemId, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixDeatilAsync(itemId, syncEngine, token);
         }
-        public override async Task<OperationResult<MatrixDetail>> GetMatrixDeatilByIdAsync(string id, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<MatrixDetail>> GetMatrixDeatilByIdAsync(string id, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixDeatilByIdAsync(id, syncEngine, token);
         }
-        public override async Task<OperationResult<MatrixDetail>> GetMatrixDeatilBySaleIdAsync(SaleMatrixDetail saleMatrixDetail, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<MatrixDetail>> GetMatrixDeatilBySaleIdAsync(SaleMatrixDetail saleMatrixDetail, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixDeatilBySaleIdAsync(saleMatrixDetail, syncEngine, token);
         }
-        public override async Task<OperationResult<MatrixEanCode>> GetMatrixEanCodeAsync(string code, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<MatrixEanCode>> GetMatrixEanCodeAsync(string code, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixEanCodeAsync(code, syncEngine, token);
         }
@@ -43,7 +43,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
         /// Returns a System.Data.DataTable built by the base from the product, the ids array and
         /// the details. This file adds no shaping of rows or columns.
         /// </summary>
-        public override async Task<OperationResult<DataTable>> GetMatrixViewAsync(Product product, string[] ids, IEnumerable<MatrixDetail> matrixDetails, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<DataTable>> GetMatrixViewAsync(Product product, string[] ids, IEnumerable<MatrixDetail> matrixDetails, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixViewAsync(product, ids, matrixDetails, syncEngine, token);
         }
@@ -52,11 +52,11 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
         /// by a MatrixDetail. Both forward unchanged, so overload resolution at the call site picks
         /// which base path runs.
         /// </summary>
-        public override async Task<OperationResult<IEnumerable<SkuDetail>>> GetMatrixSkuDeatilAsync(Product product, string matrixId, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<IEnumerable<SkuDetail>>> GetMatrixSkuDeatilAsync(Product product, string matrixId, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixSkuDeatilAsync(product, matrixId, syncEngine, token);
         }
-        public override async Task<OperationResult<string>> GetMatrixValueString(MatrixDetail matrixDetail, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<string>> GetMatrixValueString(MatrixDetail matrixDetail, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixValueString(matrixDetail, syncEngine, token);
         }
@@ -72,7 +72,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
         /// This is the MatrixDetail overload of the lookup above. Keep its parameter order matching
         /// the base.
         /// </summary>
-        public override async Task<OperationResult<IEnumerable<SkuDetail>>> GetMatrixSkuDeatilAsync(Product product, MatrixDetail matrixDetail, SyncEngine syncEngine, CancellationToken token)
+        public override async Task<OperationResult<IEnumerable<SkuDetail>>> GetMatrixSkuDeatilAsync(Product product, MatrixDetail matrixDetail, SyncEngine syncEngine, CancellationToken token = default)
         {
             return await base.GetMatrixSkuDeatilAsync(product, matrixDetail, syncEngine, token);
         }

@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.Domain.Helper;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper;
@@ -6,7 +5,6 @@ using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using System;
-using Evvevo.POS.DataAccess.Repository;
 
 namespace Evvevo.POS.Platform.BillGridCustomization.LibraryBridge
 {
@@ -34,7 +32,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.LibraryBridge
         /// </summary>
         public async System.Threading.Tasks.Task<bool> BatchSelectionProcess(object item, int skuid)
         {
-            return await Model.BillGridViewModel.BatchSelectionProcess(item as Product, skuid); 
+            return await Model.BillGridViewModel.AddNewItemByProduct(item as Product, skuid); 
         }
 
         public bool SerialSelectionProcess(object item, int skuid)
