@@ -219,10 +219,7 @@ namespace Evvevo.POS.Core.Extension
 
                     if (File.Exists(assemblyFullPath))
                     {
-                        assembly = Assembly.Load(new AssemblyName
-                        {
-                            CodeBase = assemblyFullPath
-                        });
+                        assembly = Assembly.LoadFrom(assemblyFullPath);
                     }
                     if (assembly != null)
                     {

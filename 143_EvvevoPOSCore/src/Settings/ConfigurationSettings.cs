@@ -211,7 +211,8 @@ namespace Evvevo.POS.Core.Settings
         Supermarket = 22,
         TouchSales = 23,
         TouchScreen = 24,
-        Traditional = 25
+        Traditional = 25,
+        CounterWorks = 26
     }
 
     /// <summary>

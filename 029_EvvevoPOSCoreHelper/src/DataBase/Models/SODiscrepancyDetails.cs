@@ -9,5 +9,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         SODiscrepancyDuetoSerialItem = 1,
         SODiscrepancyDuetoBatchItem = 2,
         SODiscrepancyInsufficientStock = 3,
+        Higher = 4,
+        NoChange = 5,
     }
 }
