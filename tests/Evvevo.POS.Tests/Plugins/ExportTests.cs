@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Extension;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.DataBase.Models.Export;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.Export.Mail;
+using Evvevo.POS.Export.Pdf;
+using Evvevo.POS.Export.Print;
+using Evvevo.POS.Export.Xps;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Plugins
+{
+    /// <summary>
+    /// Writing the PDF, XPS or print output lays the bill out in WPF FlowDocuments (154
+    /// ExportRuntime) and asks for a file through a WPF dialog, which cannot run on Linux; these
+    /// tests stop at the checks made before that.
+    /// </summary>
+    public class ExportTests
+    {
+        private static ExportWrapper SavedBill()
+        {
+            return new ExportWrapper { Name = "POS", HasPixel = true, PrintModel = new PrintModel { InvoiceNo = "INV-12" } };
+        }
+
+        [Fact]
+        public void FileAndPrintExportsOfASavedBill_NeedItsPrintProfileAndFields()
+        {
+            ExportWrapper bill = SavedBill();
+            var extensions = new ExportExtensionBase[] { new PdfExtension(), new XpsExtension(), new PrintExtension() };
+            foreach (ExportExtensionBase extension in extensions)
+            {
+                ExportBase export = extension.BuildNew(bill);
+                Assert.Same(bill, export.ExportWrapper);
+                Assert.False(export.SendMail);
+                Assert.False(export.AreParametersOk());
+            }
+
+            bill.PrintProfileDetail = new PrintProfileDetail();
+            bill.PrintFieldDetails = new List<PrintFieldDetail>();
+            foreach (ExportExtensionBase extension in extensions)
+            {
+                Assert.True(extension.BuildNew(bill).AreParametersOk());
+            }
+        }
+
+        [Fact]
+        public void MailExportOfASavedBill_NeedsTheMailDataBesidesTheProfile()
+        {
+            ExportWrapper bill = SavedBill();
+            bill.PrintProfileDetail = new PrintProfileDetail();
+            bill.PrintFieldDetails = new List<PrintFieldDetail>();
+            ExportBase mail = new MailExtension().BuildNew(bill);
+
+            Assert.True(mail.SendMail);
+            Assert.False(mail.AreParametersOk());
+
+            bill.MailInvoiceData = new MailInvoiceData();
+            Assert.True(mail.AreParametersOk());
+        }
+    }
+}
