@@ -92,9 +92,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     Connected?.Invoke(this, EventArgs.Empty);
                     websocket.Send(data);
 
-                    // Only a card terminal reply is awaited; other devices return at once, so
-                    // their PeripheralsResult is still the fresh empty object created above.
-                    if(PeripheralType == PeripheralType.EDCDevice)
+                    // A card terminal or weighing scale reply is awaited; other devices return at
+                    // once, so their PeripheralsResult is still the fresh empty object created above.
+                    if(PeripheralType == PeripheralType.EDCDevice || PeripheralType == PeripheralType.WeighingScale)
                     {
                         // Blocks the calling thread for up to 10 seconds until MessageRecieved
                         // sees a PASS reply. On timeout, a FAIL reply or a reply without "status"
@@ -154,6 +154,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         else
                         {
                             PeripheralsResult.Result = response["message"].ToString();
+                            if (PeripheralType == PeripheralType.WeighingScale)
+                            {
+                                _pingResponse.Set();
+                            }
                         }
                     }
                     else if (status == "FAIL")

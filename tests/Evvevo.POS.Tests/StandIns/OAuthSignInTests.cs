@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Web;
+using AccountsServer;
+using OAuthLib.Evdeza.Accounts.Entity;
+using OAuthLib.Evdeza.Accounts.Models;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.X509;
+using Xunit;
+
+namespace Evvevo.POS.Tests.StandIns
+{
+    /// <summary>
+    /// The sign-in of 122 OAuthLib against the accounts stand-in, up to its tokens and user.
+    /// PresentLoginScreenInBrowser itself needs Windows (WinForms, a browser, DPAPI), so the test
+    /// plays the browser and calls the steps it runs after the redirect.
+    /// </summary>
+    public class OAuthSignInTests
+    {
+        private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        [Fact]
+        public async Task SignInRedirectGivesTokensThatTheAccountsServerAccepts()
+        {
+            await using var accounts = await AccountsServerStandIn.StartAsync("http://127.0.0.1:0", new Account("501", "cashier@shop.test", "Cashier"));
+            ZOAuthKit.Init("pos-client", "POS.sales.ALL", ZBuildType.Live_SSO, false, false, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+            var kit = ZOAuthKit.GetInstance();
+
+            // The key pair the kit decrypts the client secret with, made as PresentLoginScreenInBrowser does.
+            var cryptType = typeof(ZOAuthKit).Assembly.GetType("OAuthLib.Evdeza.Accounts.Util.CryptographyUtil");
+            var crypt = cryptType.GetMethod("GenerateKeys", Hidden).Invoke(Activator.CreateInstance(cryptType, true), null);
+            typeof(ZOAuthKit).GetField("Crypt", Hidden).SetValue(kit, crypt);
+            var keyPair = (AsymmetricCipherKeyPair)cryptType.GetField("KeyPair", Hidden).GetValue(crypt);
+            var publicKey = Convert.ToBase64String(SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(keyPair.Public).GetDerEncoded());
+
+            // The browser: the sign-in page redirects to the app's listener with the grant.
+            using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            var signIn = await browser.GetAsync(accounts.Url + "/oauth/v2/mobile/auth?state=Test&response_type=code&access_type=offline&client_id=pos-client&redirect_uri="
+                + Uri.EscapeDataString("http://localhost:20000/") + "&ss_id=" + Uri.EscapeDataString(publicKey));
+            Assert.Equal(HttpStatusCode.Redirect, signIn.StatusCode);
+            NameValueCollection redirect = HttpUtility.ParseQueryString(signIn.Headers.Location.Query);
+
+            var grant = (Dictionary<string, string>)typeof(ZOAuthKit).GetMethod("HandleRedirection", Hidden).Invoke(kit, new object[] { redirect });
+            var fetch = (Task)typeof(ZOAuthKit).GetMethod("FetchOAuthTokenAsync", Hidden).Invoke(kit, new object[] { grant });
+            await fetch;
+            var tokens = ((IEnumerable<ZToken>)fetch.GetType().GetProperty("Result").GetValue(fetch)).ToList();
+            var profile = (Task<UserData>)typeof(ZOAuthKit).GetMethod("FetchProfileInfoAsync", Hidden).Invoke(kit, new object[] { tokens[0].Token, grant["location"], grant["accounts-server"] });
+            var user = await profile;
+
+            Assert.Equal(3, tokens.Count);
+            Assert.All(tokens, t => Assert.Equal(ZErrorCodes.ok, t.Status));
+            Assert.Equal(accounts.Url, grant["accounts-server"]);
+            Assert.Equal("501", user.Zuid);
+            Assert.Equal("cashier@shop.test", user.Email);
+        }
+    }
+}
