@@ -38,6 +38,11 @@ namespace Evvevo.POS.WPF.Shared.Controls
             set { SetValue(IsDropDownOpenProperty, value); }
         }
 
+        /// <summary>
+        /// The text of the box, so that a box used for plain-text search reads as its text.
+        /// </summary>
+        public override string ToString() => Text;
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
