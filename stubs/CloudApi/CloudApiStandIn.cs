@@ -216,7 +216,7 @@ namespace CloudApi
 
         /// <summary>
         /// The records in a posted body: an array, an object holding one array ({"items": [..]},
-        /// {"sales": [..]}), or a single object.
+        /// {"sales": [..]}) or one object ({"session": {..}}), or a single object.
         /// </summary>
         private static List<JsonObject> Records(JsonNode body, string resource)
         {
@@ -226,7 +226,7 @@ namespace CloudApi
             }
             if (body is JsonObject obj)
             {
-                var inner = obj[resource] as JsonArray ?? obj["items"] as JsonArray ?? (obj.Count == 1 ? obj.First().Value as JsonArray : null);
+                JsonNode inner = obj[resource] as JsonArray ?? obj["items"] as JsonArray ?? (obj.Count == 1 ? obj.First().Value as JsonArray ?? (JsonNode)(obj.First().Value as JsonObject) : null);
                 return inner != null ? Records(inner, resource) : new List<JsonObject> { (JsonObject)obj.DeepClone() };
             }
             return new List<JsonObject>();

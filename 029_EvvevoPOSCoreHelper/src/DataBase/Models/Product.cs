@@ -1039,7 +1039,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public double PreviousEditedPrice { get; set; }
 
         [Ignore, JsonIgnore]
-        public ProductProperty ProductProperty { get; set; }
+        public ProductProperty ProductProperty { get; set; } = new ProductProperty();
 
         [Column("proffee"), JsonProperty("proffee")]
         public string Proffee { get; set; }
@@ -1054,10 +1054,10 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public Variant SelectedVariant { get; set; }
 
         [Ignore, JsonIgnore]
-        public List<ModifierOption> SelectedModifierOptions { get; set; }
+        public List<ModifierOption> SelectedModifierOptions { get; set; } = new List<ModifierOption>();
 
         [Ignore, JsonIgnore]
-        public List<ModifierOption> ModifierOptions { get; set; }
+        public List<ModifierOption> ModifierOptions { get; set; } = new List<ModifierOption>();
 
         [Ignore, JsonIgnore]
         public string ShowcasePrice { get; set; }

@@ -874,7 +874,7 @@ public class TaxCalculator
                         MethodBase.GetCurrentMethod());
                 }
 
-                JSONObject propInput = (JSONObject)JSONObject.Parse(engine, serialized);
+                var propInput = JSONObject.Parse(engine, serialized);
                 object result = engine.CallGlobalFunction("tax", propInput);
                 IDictionary<string, dynamic> dictionaryResult = result.ToDictionary();
                 // The script's return object is read through its "Properties" entry, so the
@@ -1052,7 +1052,7 @@ public class TaxCalculator
 
                                 var serialized = JsonConvert.SerializeObject(loyaltyCalculationMap);
                                 Log.Info("Loyalty input data ---- " + serialized, MethodBase.GetCurrentMethod());
-                                JSONObject propInput = (JSONObject)JSONObject.Parse(scriptEngine, serialized);
+                                var propInput = JSONObject.Parse(scriptEngine, serialized);
 
                                 object result = scriptEngine.CallGlobalFunction("loyaltyValue", propInput);
 
@@ -1365,7 +1365,7 @@ public class TaxCalculator
         ScriptEngine scriptEngine = new ScriptEngine();
         scriptEngine.Evaluate(formula.Result);
         var serialized = JsonConvert.SerializeObject(priceLevelMap);
-        JSONObject propInput = (JSONObject)JSONObject.Parse(scriptEngine, serialized);
+        var propInput = JSONObject.Parse(scriptEngine, serialized);
         object result = scriptEngine.CallGlobalFunction("priceLevel", propInput);
         IDictionary<string, dynamic> dictionaryResult = result.ToDictionary();
 
@@ -2220,7 +2220,7 @@ public class TaxCalculator
 
                 ScriptEngine engine = new ScriptEngine();
                 engine.Evaluate(formula.Result);
-                JSONObject propInput = (JSONObject)JSONObject.Parse(engine, serialized);
+                var propInput = JSONObject.Parse(engine, serialized);
                 object result = engine.CallGlobalFunction("netamount_based_on_item_discount", propInput);
                 IDictionary<string, dynamic> dictionaryResult = result.ToDictionary();
                 IEnumerable<PropertyNameAndValue> propResult = dictionaryResult["Properties"];

@@ -1059,7 +1059,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                     if (!product.IsInventoryTracking || product.ProductType == "Service")
                     {
-                        break;
+                        continue;
                     }
                     allowNegativeStock = product.AllowNegativeStock;
 

@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Evvevo.POS.BusinessEngine.DataAccess;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Xunit;
+
+namespace Evvevo.POS.Tests.DataAccess
+{
+    /// <summary>
+    /// Products found by barcode and by search text through ProductRepositry, and their stock
+    /// taken down once the bill is complete.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class ProductTests
+    {
+        [Fact]
+        public async Task ProductIsFoundByBarcodeAndSearchTextAndItsStockFallsAfterTheSale()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            till.AddProduct(102, "Green Tea", "8901234567892", 80, 4);
+            till.AddProduct(103, "Sugar 1kg", "8901234567891", 45, 20);
+            var repositry = new ProductRepositryAccess();
+
+            var byBarcode = (await repositry.GetProuctByEanCodeAsync("8901234567891", till.SyncEngine, CancellationToken.None)).Result;
+            var byText = (await repositry.GetProuctsBySearchAsync("tea", ProductSearchCatagory.Name, till.SyncEngine, CancellationToken.None)).Result;
+            var lines = new[] { await till.CartLineAsync("8901234567890", 3), await till.CartLineAsync("8901234567891", 2) };
+            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var updated = await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
+
+            Assert.Equal(103, byBarcode.Id);
+            Assert.Equal(new[] { "Tea 250g", "Green Tea" }, byText.Select(i => i.Name));
+            Assert.True(updated.Result, updated.InternalException?.InnerException?.ToString());
+            Assert.Equal(7, till.Connection.Get<Product>(101L).Stock);
+            Assert.Equal(18, till.Connection.Get<Product>(103L).Stock);
+            Assert.Equal(4, till.Connection.Get<Product>(102L).Stock);
+        }
+
+        [Fact]
+        public async Task ServiceLineDoesNotStopTheStockUpdateOfTheLinesAfterIt()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(201, "Gift wrap", "2000000000011", 20, 0, "Service");
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            var lines = new[] { await till.CartLineAsync("2000000000011", 1), await till.CartLineAsync("8901234567890", 3) };
+            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+
+            var updated = await new ProductRepositryAccess().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
+
+            Assert.True(updated.Result);
+            Assert.Equal(7, till.Connection.Get<Product>(101L).Stock);
+            Assert.Equal(0, till.Connection.Get<Product>(201L).Stock);
+        }
+
+        [Fact]
+        public async Task SearchFindsItemCodesAndHidesItemsOutOfStock()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            till.AddProduct(102, "Green Tea", "8901234567892", 80, 0);
+            till.AddProduct(104, "Masala Tea", "8901234567894", 70, 0);
+            var masala = till.Connection.Get<Product>(104L);
+            masala.AllowNegativeStock = true;
+            till.Connection.Update(masala);
+            AppSettings.WebReporter.ConfigurationFactory.DontShowZeroStockItem = true;
+            var repositry = new ProductRepositryAccess();
+
+            var byCode = (await repositry.GetProuctsBySearchAsync("101", ProductSearchCatagory.Name, till.SyncEngine, CancellationToken.None)).Result;
+            var inStock = (await repositry.GetProuctsBySearchAsync("tea", ProductSearchCatagory.Name, till.SyncEngine, CancellationToken.None)).Result;
+            var all = (await repositry.GetProuctsBySearchAsync("tea", ProductSearchCatagory.Name, till.SyncEngine, CancellationToken.None, true)).Result;
+
+            Assert.Equal(101, Assert.Single(byCode).Id);
+            Assert.Equal(new long[] { 101, 104 }, inStock.Select(i => i.Id).OrderBy(i => i));
+            Assert.Equal(3, all.Count());
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudApi;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Xunit;
+
+namespace Evvevo.POS.Tests.DataAccess
+{
+    /// <summary>
+    /// A till session opened through SessionBuilder and SessionRepositry (with the cloud API
+    /// stand-in), a cash-out recorded in it, and the session closed with the counted cash.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class SessionTests
+    {
+        [Fact]
+        public async Task SessionIsOpenedAndClosedWithItsCashTotals()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var builder = new SessionBuilderAccess();
+            var repositry = new SessionRepositryAccess();
+
+            var opening = (await builder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            var session = (await builder.CreateSessionAsync(opening, CancellationToken.None, "Morning")).Result;
+            var opened = await repositry.CreateSessionAsync(till.Registration.InstallationType, session, till.SyncEngine, CancellationToken.None);
+            Assert.True(opened.Result, opened.InternalException?.InnerException?.ToString() ?? opened.InternalException?.Message);
+            var stored = (await repositry.GetAllSessions(till.SyncEngine, CancellationToken.None)).Result.Single();
+            await repositry.SaveCashOutAsync(new SessionCashTransactions { ClientUID = "cash-out-1", SessionId = stored.Id, Type = "CashOut", Amount = 120, Remarks = "Milk", UserName = "cashier", Status = "InActive" }, till.SyncEngine, CancellationToken.None);
+            var closed = await repositry.CloseSessionAsync(stored, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+            var cashOuts = (await repositry.GetAllCashOutAsync(stored.Id, till.SyncEngine, CancellationToken.None)).Result.ToList();
+
+            Assert.Equal("Counter 1", stored.RegisterName);
+            Assert.Equal(500, stored.OpeningCash);
+            Assert.Equal("cashier", stored.UserName);
+            Assert.True(closed.Result, closed.InternalException?.InnerException?.ToString());
+            Assert.Equal(380, till.Connection.Get<Session>(stored.Id).CloseCashInHand);
+            Assert.Equal(120, Assert.Single(cashOuts).Amount);
+            Assert.Equal("active", cashOuts[0].Status);
+            Assert.Equal(120, Assert.Single(cloud.Store.Get("sessionCashTransactions"))["amount"].GetValue<double>());
+        }
+
+        [Fact]
+        public async Task SessionStaysOpenWhileItsCashMovesCannotBePosted()
+        {
+            using var till = await Till.OpenAsync();
+            var repositry = new SessionRepositryAccess();
+            var session = (await new SessionBuilderAccess().CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            session.Id = 41;
+            session.Status = "Open";
+            await repositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
+            await repositry.SaveCashOutAsync(new SessionCashTransactions { ClientUID = "cash-out-2", SessionId = 41, Type = "CashOut", Amount = 120, Status = "InActive" }, till.SyncEngine, CancellationToken.None);
+
+            var closed = await repositry.CloseSessionAsync(session, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+
+            Assert.False(closed.Result);
+            Assert.Equal(41, (await repositry.GetFirstOpenSession(till.SyncEngine, CancellationToken.None)).Result.Id);
+            Assert.Equal(0, till.Connection.Get<Session>(41L).CloseCashInHand);
+            Assert.Equal("InActive", Assert.Single((await repositry.GetInactiveCashOutAsync(till.SyncEngine, CancellationToken.None)).Result).Status);
+        }
+    }
+}
