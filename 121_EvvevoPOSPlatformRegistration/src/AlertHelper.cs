@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Exceptions.Handlers;
 using Evvevo.POS.Core.Domain.Models;
 
 

@@ -1,10 +1,8 @@
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.DataSource.Interfaces.SyncEngine.Data;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Interfaces;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;

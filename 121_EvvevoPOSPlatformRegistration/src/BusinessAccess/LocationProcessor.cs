@@ -1,11 +1,7 @@
-using Evvevo.POS.Core.BusinessService.Interface.MasterData;
-using Evvevo.POS.Core.CommonHelpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Registration.Models.HelperModels;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.Platform.SyncEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.Platform.SyncEngine.ServiceClient;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -17,7 +13,6 @@ using Evvevo.POS.Core.Settings;
 using System.Net.Http;
 using System.Threading;
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Domain.DataObjects;
 using System.Globalization;
 
 namespace Evvevo.POS.Platform.Registration.BusinessAccess
@@ -59,7 +54,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
 
                 var client = new APIClient(host, AuthenticationType.OAuth, HttpMethod.Get, headers);
                 // Timeout of 2 as passed to the client; its unit is defined by APIClient.
-                APIResult result = await client.GetAPIResultAsync(token, timeOut: 2);
+                APIResult result = await client.GetAPIResultAsync(token, timer: 2);
 
                 // A result that neither succeeded nor reported an error falls through with both
                 // Result and InternalException left null, so callers must check both.
@@ -111,7 +106,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 var headers = authTokenResult.Result;
 
                 var client = new APIClient(host, AuthenticationType.OAuth, HttpMethod.Get, headers);
-                APIResult result = await client.GetAPIResultAsync(token, timeOut: 2);
+                APIResult result = await client.GetAPIResultAsync(token, timer: 2);
 
                 if (result.HasError && !result.IsSuccess)
                 {
@@ -159,7 +154,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 var headers = authTokenResult.Result;
 
                 var client = new APIClient(host, AuthenticationType.OAuth, HttpMethod.Get, headers);
-                APIResult result = await client.GetAPIResultAsync(token, timeOut: 2);
+                APIResult result = await client.GetAPIResultAsync(token, timer: 2);
 
                 if (result.HasError && !result.IsSuccess)
                 {

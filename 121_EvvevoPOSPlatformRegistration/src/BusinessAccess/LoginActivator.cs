@@ -56,12 +56,12 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 StringHelper.ConvertLower(appLicenceType).Equals("demo", StringComparison.Ordinal) ? string.Empty : GenerateLoginCredenctials());
 
 
-                var result = await client.GetAPIResultAsync(token, 2, logging: true);
+                var result = await client.GetAPIResultAsync(token, 2, WriteResponseInLog: true);
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
                     InternalException internalException = ExceptionHandler.Exception(exception, exception.Message
-                        , type: InternalExceptionType.Api, code: ErrorCode.LoginFailure);
+                        , exceptionHandlerType: InternalExceptionType.Api, exceptionErrorCode: ErrorCode.LoginFailure);
                     operationResult.InternalException = internalException;
                 }
                 else
@@ -83,7 +83,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     {
                         var exception = CustomException(result?.InternalException?.InnerException);
                         InternalException internalException = ExceptionHandler.Exception(exception, exception.Message
-                            , type: InternalExceptionType.MAuthFailed, code: ErrorCode.LoginFailure);
+                            , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginFailure);
                         operationResult.InternalException = internalException;
                     }
                 }
@@ -92,7 +92,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty
-                    , type: InternalExceptionType.MAuthFailed, code: ErrorCode.LoginFailure);
+                    , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginFailure);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -150,7 +150,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 var client = new APIClient(host, AuthenticationType.BaseAppKey, HttpMethod.Get, headers, null);
 
 
-                var result = await client.GetAPIResultAsync(token, 2, logging: false);
+                var result = await client.GetAPIResultAsync(token, 2, WriteResponseInLog: false);
                 if (!result.IsSuccess || result.HasError)
                 {
                     operationResult.InternalException = result.InternalException;
@@ -196,7 +196,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty
-                    , type: InternalExceptionType.MAuthFailed, code: ErrorCode.LoginInfo);
+                    , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginInfo);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -1,17 +1,12 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Localization;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.DataAccess.DatabaseCommon;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.Platform.Registration.DataAccess;
-using Evvevo.POS.Platform.Registration.Helpers;
 using Evvevo.POS.Platform.Registration.Models.HelperModels;
 using Evvevo.POS.Platform.SyncEngine;
 using Evvevo.POS.Platform.SyncEngine.Client;
-using Evvevo.POS.WPF.Shared.Actions;
-using Evvevo.POS.WPF.Shared.ViewModels;
 using System;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;

@@ -17,7 +17,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
     /// </summary>
     public class LocationRepository
     {
-        public async Task<OperationResult<Location>> GetLocationAsync(SyncEngine syncEngine, System.Threading.CancellationToken token)
+        public async Task<OperationResult<Location>> GetLocationAsync(SyncEngine.Helpers.SyncEngine syncEngine, System.Threading.CancellationToken token)
         {
             OperationResult<Location> result = new OperationResult<Location>();
             try
@@ -49,7 +49,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
         /// Returns 0 when the location is missing or has no parent, so callers cannot tell those
         /// cases apart from a real id of 0.
         /// </summary>
-        public async Task<OperationResult<long>> GetParentLocationIdAsync(long locationid, SyncEngine syncEngine, System.Threading.CancellationToken token)
+        public async Task<OperationResult<long>> GetParentLocationIdAsync(long locationid, SyncEngine.Helpers.SyncEngine syncEngine, System.Threading.CancellationToken token)
         {
             OperationResult<long> result = new OperationResult<long>();
             try

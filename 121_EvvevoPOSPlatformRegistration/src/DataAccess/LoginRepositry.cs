@@ -20,7 +20,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
         /// <summary>
         /// Returns a null result with no error when no login has been saved.
         /// </summary>
-        public virtual async Task<OperationResult<LoginDetails>> ReadLoginDetails(SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<LoginDetails>> ReadLoginDetails(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<LoginDetails> operationResult = new OperationResult<LoginDetails>();
             try
@@ -38,7 +38,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             return operationResult;
         }
 
-        public virtual async Task<OperationResult<bool>> CommitLoginDetails(LoginDetails loginDetails, SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> CommitLoginDetails(LoginDetails loginDetails, SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<bool> operationResult = new OperationResult<bool>();
             try

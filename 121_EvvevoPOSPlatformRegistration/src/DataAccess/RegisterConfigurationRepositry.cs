@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Reflection;
-using Evvevo.POS.Core.CommonHelpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
@@ -19,7 +18,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
     /// </summary>
     public class RegisterConfigurationRepositry
     {
-        public virtual async Task<OperationResult<RegisterConfiguration>> ReadRegisterConfigurationByTagIdAsync(string tagId, SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<RegisterConfiguration>> ReadRegisterConfigurationByTagIdAsync(string tagId, SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<RegisterConfiguration> operationResult = new OperationResult<RegisterConfiguration>();
             try
@@ -45,7 +44,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<bool>> WriteRegisterConfigurationAsync(RegisterConfiguration registerConfiguration, SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> WriteRegisterConfigurationAsync(RegisterConfiguration registerConfiguration, SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<bool> operationResult = new OperationResult<bool>();
             try
@@ -79,7 +78,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
         /// On failure the result keeps whatever list was built so far alongside the error, rather
         /// than being null.
         /// </summary>
-        public virtual async Task<OperationResult<List<IRegisterConfiguration>>> FetchRegisterConfigurations(SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<List<IRegisterConfiguration>>> FetchRegisterConfigurations(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<List<IRegisterConfiguration>> operationResult = new OperationResult<List<IRegisterConfiguration>>();
 

@@ -17,7 +17,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
     /// </summary>
     public class RegistrationDataRepositry
     {
-        public virtual async Task<OperationResult<bool>> CommitRegistrationData(SyncEngine syncEngine, RegistrationData registrationData, CancellationToken token)
+        public virtual async Task<OperationResult<bool>> CommitRegistrationData(SyncEngine.Helpers.SyncEngine syncEngine, RegistrationData registrationData, CancellationToken token)
         {
             OperationResult<bool> operationResult = new OperationResult<bool>();
 
@@ -47,7 +47,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<RegistrationData>> ReadRegistrationData(SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<RegistrationData>> ReadRegistrationData(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
         {
             OperationResult<RegistrationData> operationResult = new OperationResult<RegistrationData>();
             

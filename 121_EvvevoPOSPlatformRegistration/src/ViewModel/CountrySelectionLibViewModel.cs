@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Exceptions.Codes.Registration;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
@@ -188,8 +187,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.Json, (ErrorCode)(int)Registrationcodes.CountryList, ExceptionType.OTPModuleException, IsShowWindow: true,
-                    IsCustomeMessage: false, IsXMLParseException: false, IsKnownException: false, creatBackup: false);
+                    InternalExceptionType.Json, ErrorCode.CL_CountryFetchingProcess, ExceptionType.OTPModuleException);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return list;
@@ -216,8 +214,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.Json, (ErrorCode)(int)Registrationcodes.StateList, ExceptionType.OTPModuleException, IsShowWindow: true,
-                    IsCustomeMessage: false, IsXMLParseException: false, IsKnownException: false, creatBackup: false);
+                    InternalExceptionType.Json, ErrorCode.CL_StateFetchingProcess, ExceptionType.OTPModuleException);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return list;

@@ -3,22 +3,14 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Logging;
-using Evvevo.POS.Core.Logging.DataAccess;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.ThirdPartyModelHelper;
-using Evvevo.POS.CoreHelper.ThirdPartyModelHelper.SalesHelper;
-using Evvevo.POS.DataAccess.BusinessAccess.DataAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess.Logging;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.DataEngine.DataAccess.Logging;
 using Evvevo.POS.Platform.Registration.BusinessAccess;
-using Evvevo.POS.Platform.Registration.Email;
 using Evvevo.POS.Platform.Registration.Models.HelperModels;
 using Evvevo.POS.Platform.Registration.View;
 using Evvevo.POS.WPF.Shared.Helpers;
@@ -491,13 +483,13 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 async (token) => await Task.Run(() => PerformGetLocationList(token)),
                 this.Success,
                 ShowWindowHelper.ShowError,
-                isLoadingImage: true,
-                showBusyAnimation: true,
-                busyMsg: Resources.WPF_Shared_Task_InProgress);
+                blurRequired: true,
+                waitIndicatorRequired: true,
+                message: Resources.WPF_Shared_Task_InProgress);
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code163);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code163);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(internalException);
             }
@@ -592,14 +584,14 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                    ShowWindowHelper.ShowError,
                                    null,
                                    this.Model.BindCounterData,
-                                   isLoadingImage: true,
-                                   showBusyAnimation: true,
-                                   busyMsg: "Fetching Counters",
-                                   viewModelContext: AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? this.Model.Model.RegisterViewModel.ThirdPartyRegistrationViewModel : this.Model);
+                                   blurRequired: true,
+                                   waitIndicatorRequired: true,
+                                   message: "Fetching Counters",
+                                   model: AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? this.Model.Model.RegisterViewModel.ThirdPartyRegistrationViewModel : this.Model);
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code156);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code156);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -676,7 +668,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code163);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code163);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -750,14 +742,14 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 }
                 else
                 {
-                    var exception = ExceptionHelper.CustomException(message: "Location List is Empty");
+                    var exception = ExceptionHelper.CustomException("Location List is Empty");
 
                     var internalException = ExceptionHandler.Exception(
                                             exception,
                                             exception.Message,
-                                            exceptionType: InternalExceptionType.RegistrationException,
-                                            errorCode: ErrorCode.Code163,
-                                            isClientLog: false);
+                                            exceptionHandlerType: InternalExceptionType.RegistrationException,
+                                            exceptionErrorCode: ErrorCode.Code163,
+                                            isToSync: false);
 
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -811,7 +803,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code39);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code39);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 result.InternalException = internalException;
@@ -852,14 +844,14 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 ShowWindowHelper.ShowError,
                 null,
                 this.LogoutSuccess,
-                isLoadingImage: true,
-                showBusyAnimation: true,
-                busyMsg: Resources.WPF_Shared_Task_InProgress,
-                viewModelContext: this.Model.Model);
+                blurRequired: true,
+                waitIndicatorRequired: true,
+                message: Resources.WPF_Shared_Task_InProgress,
+                model: this.Model.Model);
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code170);
+                var internalException = ExceptionHandler.Exception(exception, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code170);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -968,7 +960,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     // Sequences fall back to 1 when no counter is selected or its values are null,
                     // so the invoice detail row is always written for third-party or auto-session
                     // products.
-                    var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(this.Model.LocationViewModel.SelectedCounter?.InvoiceSequence ?? 1, this.Model.LocationViewModel.SelectedCounter?.SalesActAsOrderSequence ?? 1);
+                    var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(this.Model.LocationViewModel.SelectedCounter?.InvoiceSequence ?? 1, this.Model.LocationViewModel.SelectedCounter?.SalesActAsOrderSequence ?? 1, CancellationToken.None);
                     var invoiceResult = await new InvoiceDetailRepositryAccess().CommitInvoiceDetailsAsync(this.Model.Model.SyncEngine, invoiceDetail.Result, CancellationToken.None);
                 }
 
@@ -1001,7 +993,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code143);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code143);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -1044,11 +1036,10 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                               this.Model.LocationViewModel.SelectedCounter.Name,
                                               "Active",
                                               token,
-                                              deviceId: AppSettings.WebReporter.DeviceId,
+                                              registerKey: AppSettings.WebReporter.DeviceId,
                                               sessionId: 0,
-                                              allowCretition: true,
                                               locationId: this.Model.LocationViewModel.SelectedLocationId,
-                                              warehouseId: this.Model.LocationViewModel.SelectedWarehouseId);
+                                              wareHouseId: this.Model.LocationViewModel.SelectedWarehouseId);
                 }
                 else
                 {
@@ -1057,11 +1048,10 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                               this.Model.LocationViewModel.SelectedCounter.Name,
                                               "Active",
                                               token,
-                                              deviceId: null,
+                                              registerKey: null,
                                               sessionId: 0,
-                                              allowCretition: true,
                                               locationId: this.Model.LocationViewModel.SelectedLocationId,
-                                              warehouseId: this.Model.LocationViewModel.SelectedWarehouseId);
+                                              wareHouseId: this.Model.LocationViewModel.SelectedWarehouseId);
                 }
 
                 if (registerResult.HasError)
@@ -1105,7 +1095,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 postResult.Status = false;
                 result.Result = postResult;
 
-                var internalException = ExceptionHandler.Exception(ex, exceptionType: InternalExceptionType.RegistrationException, errorCode: ErrorCode.Code40);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code40);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 result.InternalException = internalException;
@@ -1135,7 +1125,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 if (registerResult.Result?.Status == "Inactive")
                 {
                     await this.Model.Model.RegisterViewModel.RegisterBusinessAccess.RegistrationActivator.PostCounterDetailsAsync(
-                        registerResult.Result.Id, registerResult.Result.Name, "Active", CancellationToken.None, AppSettings.WebReporter.DeviceId, sessionId: 0, allowCretition: true);
+                        registerResult.Result.Id, registerResult.Result.Name, "Active", CancellationToken.None, AppSettings.WebReporter.DeviceId, sessionId: 0);
                 }
 
                 this.Model.Model.RegistrationData.Register = registerResult.Result;
@@ -1214,10 +1204,10 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             this.PostAsyncSuceess,
             ShowWindowHelper.ShowError,
             null,
-            isLoadingImage: true,
-            showBusyAnimation: true,
-            busyMsg: "Initialize POST counter Connection",
-            viewModelContext: AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? this.Model.Model.RegisterViewModel.ThirdPartyRegistrationViewModel : this.Model);
+            blurRequired: true,
+            waitIndicatorRequired: true,
+            message: "Initialize POST counter Connection",
+            model: AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? this.Model.Model.RegisterViewModel.ThirdPartyRegistrationViewModel : this.Model);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
     using Evvevo.POS.Core.Domain.Interfaces;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
-    using Evvevo.POS.Core.FieldValidation;
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.Core.Properties;
     using Evvevo.POS.Core.Settings;
@@ -747,7 +746,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         true,
                         true,
                         Resources.WPF_Shared_Task_InProgress,
-                        viewModel: this.Model.RegisterViewModel.ThirdPartyRegistrationViewModel);
+                        model: this.Model.RegisterViewModel.ThirdPartyRegistrationViewModel);
                     }
                     else
                     {

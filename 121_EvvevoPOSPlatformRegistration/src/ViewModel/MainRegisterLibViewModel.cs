@@ -6,12 +6,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Domain.DataAccess;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Platform;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -160,11 +158,11 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
         }
 
-        internal SyncEngine SyncEngine
+        internal SyncEngine.Helpers.SyncEngine SyncEngine
         {
             get
             {
-                return RegisterToClientBridge?.GetSyncEngine() as SyncEngine;
+                return RegisterToClientBridge?.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
             }
         }
 
@@ -183,17 +181,17 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
 
             RegisterToClientBridge.AssignRegisterViewContent();
-            var operationResult = await RegisterViewModel.RegisterDataAccess.RegistrationDataRepositry.ReadRegistrationData(this.SyncEngine);
+            var operationResult = await RegisterViewModel.RegisterDataAccess.RegistrationDataRepositry.ReadRegistrationData(this.SyncEngine, CancellationToken.None);
             if (!operationResult.HasError)
             {
                 RegistrationData = operationResult.Result;
             }
 
-            await RegisterToClientBridge.AssignPeripheralsValues(this.SyncEngine);
+            await RegisterToClientBridge.AssignPeripheralsValues(this.SyncEngine, CancellationToken.None);
             if ((RegistrationData?.InstallationType != null && StringHelper.ConvertLower(RegistrationData.InstallationType).Equals("demo", StringComparison.Ordinal)))
             {
                 this.RegisterToClientBridge.ShowOnlyMainWindow();
-                await RegisterViewModel.DemoProcess();
+                await RegisterViewModel.DemoProcess(CancellationToken.None);
             }
             else if ((RegistrationData?.InstallationType != null && StringHelper.ConvertLower(RegistrationData.InstallationType).Equals("live", StringComparison.OrdinalIgnoreCase) && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess))
             {
@@ -336,7 +334,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             {
                 long locateId = 0;
                 long.TryParse(AppSettings.WebReporter.LocationId, out locateId);
-                var result = this.RegisterViewModel.RegisterDataAccess.LocationRepository.GetParentLocationIdAsync(locateId, this.SyncEngine)?.Result;
+                var result = this.RegisterViewModel.RegisterDataAccess.LocationRepository.GetParentLocationIdAsync(locateId, this.SyncEngine, CancellationToken.None)?.Result;
 
                 if (result != null && result.Result != 0 && !result.HasError)
                 {
@@ -352,15 +350,15 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             if (ConfigFileResolver.ConfigInfo.Registration)
             {
                 var analyticsProcessor = new AnalyticsProcessorAccess();
-                var result = await analyticsProcessor.GetCountOfSales(this.SyncEngine);
+                var result = await analyticsProcessor.GetCountOfSales(this.SyncEngine, CancellationToken.None);
                 if (!result.HasError)
                 {
-                    await this.FeedbackProcessorAccess.PostAnalyticsToSam(result.Result, this.RegistrationData.BaseProductName);
+                    await this.FeedbackProcessorAccess.PostAnalyticsToSam(result.Result, this.RegistrationData.BaseProductName, CancellationToken.None);
                 }
             }
             else
             {
-                await this.FeedbackProcessorAccess.PostAnalyticsToSam(0, this.RegistrationData.BaseProductName);
+                await this.FeedbackProcessorAccess.PostAnalyticsToSam(0, this.RegistrationData.BaseProductName, CancellationToken.None);
             }
         }
 

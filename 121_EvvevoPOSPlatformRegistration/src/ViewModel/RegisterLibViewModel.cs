@@ -6,10 +6,10 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Helpers;
 using Evvevo.POS.DataAccess;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Registration.Models.HelperModels;
 using Evvevo.POS.Platform.Registration.View;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
@@ -75,7 +75,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         public ICommand RegisterClickCommand => registerClickCommand ??
                                                 (registerClickCommand = new RelayCommand(Register));
 
-        public SyncEngine SyncEngine { get; set; }
+        public SyncEngine.Helpers.SyncEngine SyncEngine { get; set; }
 
         internal RegistrationLibViewModel RegistrationViewModel
         {
@@ -504,10 +504,10 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     Model.RegistrationData.Register = register;
                     // The registration is read back after a successful commit, so
                     // Model.RegistrationData holds the stored copy.
-                    OperationResult<bool> operationResult = await RegisterDataAccess.RegistrationDataRepositry.CommitRegistrationData(SyncEngine, Model.RegistrationData);
+                    OperationResult<bool> operationResult = await RegisterDataAccess.RegistrationDataRepositry.CommitRegistrationData(SyncEngine, Model.RegistrationData, CancellationToken.None);
                     if (operationResult.Result)
                     {
-                        OperationResult<RegistrationData> registrationData = await RegisterDataAccess.RegistrationDataRepositry.ReadRegistrationData(SyncEngine);
+                        OperationResult<RegistrationData> registrationData = await RegisterDataAccess.RegistrationDataRepositry.ReadRegistrationData(SyncEngine, CancellationToken.None);
                         Model.RegistrationData = registrationData.Result;
                     }
                     else

@@ -2,6 +2,7 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Registration.Models.HelperModels;
 using Evvevo.POS.Platform.Registration.View;
 using Evvevo.POS.WPF.Shared.ViewModel;

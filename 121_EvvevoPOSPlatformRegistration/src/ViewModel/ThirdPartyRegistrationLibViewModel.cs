@@ -10,7 +10,6 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
     using System.Windows;
     using System.Windows.Input;
     using Evvevo.POS.Core.Common;
-    using Evvevo.POS.Core.Constants;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
@@ -234,7 +233,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         // A missing integration cannot be retried from here, so it is reported as
                         // a client-side business error and not as a login failure.
                         var exception = ExceptionHelper.CustomException(Resources.Auth_Framework_Loading_Issue);
-                        var exc = ExceptionHandler.Exception(exception, exception.Message, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ClientSide, true, false, false, false, false);
+                        var exc = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ClientSide, true, false, false, false, false);
                         Log.Error(exc, MethodBase.GetCurrentMethod());
                         this.Model.Model.ClientException(exc);
                     }
@@ -251,7 +250,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             {
                 // Exceptions end the flow here because Login, the only caller shown, is async void
                 // and could not surface them.
-                var exc = ExceptionHandler.Exception(exception, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnknown, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnknown, ExceptionType.System, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -335,7 +334,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exc;
             }
@@ -454,7 +453,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyWebReporter, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyWebReporter, ExceptionType.System, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -507,14 +506,14 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     AppSettings.WebReporter.SessionIdFromRegister = this.Model.Model.RegistrationData.SessionIdFromRegister;
                     // Registration data is saved before the status changes, so the written
                     // register details show "Active" only after the save succeeds.
-                    OperationResult<bool> registartionResult = await this.Model.Model.RegisterViewModel.RegisterDataAccess.RegistrationDataRepositry.CommitRegistrationData(this.Model.SyncEngine, this.Model.Model.RegistrationData);
+                    OperationResult<bool> registartionResult = await this.Model.Model.RegisterViewModel.RegisterDataAccess.RegistrationDataRepositry.CommitRegistrationData(this.Model.SyncEngine, this.Model.Model.RegistrationData, token);
                     if (registartionResult.Result)
                     {
 
                         valueResult.Status = true;
                         operationResult.Result = valueResult;
                         this.Model.Model.RegistrationData.Register.Status = "Active";
-                        await this.Model.RegisterBusinessAccess.RegistrationActivator.WriteRegisterDetails(this.Model.Model.RegistrationData.Register, this.Model.SyncEngine);
+                        await this.Model.RegisterBusinessAccess.RegistrationActivator.WriteRegisterDetails(this.Model.Model.RegistrationData.Register, this.Model.SyncEngine, token);
 
                     }
                     else
@@ -586,7 +585,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -677,7 +676,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 {
                     var specificViewToShow = ShowWindowHelper.ShowLoadingWindow("Fetching Login Info", this, false);
                     AppSettings.WebReporter.CustomerId = this.Model.Model.RegistrationData.CustomerId;
-                    var loginInfoResult = await this.Model.RegisterBusinessAccess.LoginActivator.GetLoginInfo();
+                    var loginInfoResult = await this.Model.RegisterBusinessAccess.LoginActivator.GetLoginInfo(CancellationToken.None);
                     ShowWindowHelper.ShowLoadingClose(specificViewToShow);
                     if (loginDetailsResult.HasError && loginDetailsResult.InternalException != null)
                     {
@@ -743,7 +742,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                 {
                                     ShowWindowHelper.ShowLoadingClose(specificViewToShowForAlertMessage);
                                 }
-                                var exc = ExceptionHandler.Exception(ex, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnauthorisedAccess, ExceptionType.System, true, false, false, false, false);
+                                var exc = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnauthorisedAccess, ExceptionType.System, true, false, false, false, false);
                                 Log.Error(exc, MethodBase.GetCurrentMethod());
                             }
 
@@ -858,7 +857,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, StringConstants.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyAuthToken, ExceptionType.System, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyAuthToken, ExceptionType.System, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 operationResult.Result = result;

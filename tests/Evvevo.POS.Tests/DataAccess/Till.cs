@@ -12,6 +12,7 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using AuditDetail = Evvevo.POS.CoreHelper.DataBase.Models.AuditDetail;
 using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
+using Customer = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
