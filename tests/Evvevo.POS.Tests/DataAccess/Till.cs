@@ -12,7 +12,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using AuditDetail = Evvevo.POS.CoreHelper.DataBase.Models.AuditDetail;
 using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
-using Customer = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
@@ -35,7 +34,7 @@ namespace Evvevo.POS.Tests.DataAccess
             typeof(AnalyticsRealm), typeof(AuditDetail), typeof(ClientAudit), typeof(BusinessFormula),
             typeof(TaxFormula), typeof(Category), typeof(Configuration), typeof(RegisterConfiguration),
             typeof(AccountConfigurations), typeof(ConversionMapping), typeof(CouponDenomination),
-            typeof(CouponMaster), typeof(Customer), typeof(CustomerAttributesVisibilty), typeof(CustomerCategories),
+            typeof(CouponMaster), typeof(global::Evvevo.POS.CoreHelper.DataBase.Models.Customer), typeof(CustomerAttributesVisibilty), typeof(CustomerCategories),
             typeof(CustomerMasterAttribute), typeof(GstStateMaster), typeof(UnicodeCustomer), typeof(CustomerRoute),
             typeof(Doctor), typeof(PrintFieldDetail), typeof(PrintFunctionField), typeof(PrintProfileDetail),
             typeof(PrintPageTitle), typeof(AccountsPrintProfileDetail), typeof(AccountsPrintFieldDetail),
@@ -225,6 +224,13 @@ namespace Evvevo.POS.Tests.DataAccess
         {
             Connection.Dispose();
             File.Delete(path);
+            // The settings the other tests don't set themselves go back to their start.
+            AppSettings.WebReporter.CurrentVertical = null;
+            AppSettings.WebReporter.TaxList = null;
+            AppSettings.WebReporter.AthuenticationKey = null;
+            AppSettings.WebReporter.CustomerId = null;
+            AppSettings.WebReporter.DeviceId = null;
+            AppSettings.WebReporter.UserName = null;
         }
     }
 }

@@ -111,21 +111,23 @@ namespace Evvevo.POS.Tests.StandIns
             /// </summary>
             public static void CreateTables(SQLiteConnection connection)
             {
+                var created = new HashSet<Type>();
                 foreach (var type in new[] { typeof(Organization), typeof(Category), typeof(Product), typeof(ApiResource), typeof(AccountsApiResource), typeof(ItemFavourite), typeof(Configuration) })
                 {
-                    CreateTables(connection, type);
+                    CreateTables(connection, type, created);
                 }
             }
 
-            private static void CreateTables(SQLiteConnection connection, Type type)
+            private static void CreateTables(SQLiteConnection connection, Type type, HashSet<Type> created)
             {
+                created.Add(type);
                 connection.CreateTable(type);
                 foreach (var property in type.GetProperties().Where(p => p.GetCustomAttribute<RelationshipAttribute>(true) != null))
                 {
                     var child = property.PropertyType.IsGenericType ? property.PropertyType.GetGenericArguments()[0] : property.PropertyType;
-                    if (connection.TableMappings.All(m => m.MappedType != child))
+                    if (!created.Contains(child))
                     {
-                        CreateTables(connection, child);
+                        CreateTables(connection, child, created);
                     }
                 }
             }
