@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -113,23 +114,27 @@ namespace Evvevo.POS.Tests.StandIns
 
         private void CreateSaleTables()
         {
-            CreateTables(engine.SQLiteConnection, typeof(Sale));
-            CreateTables(engine.SQLiteConnection, typeof(Session));
-            CreateTables(engine.SQLiteConnection, typeof(SessionCashTransactions));
+            var created = new HashSet<Type>();
+            CreateTables(engine.SQLiteConnection, typeof(Sale), created);
+            CreateTables(engine.SQLiteConnection, typeof(Session), created);
+            CreateTables(engine.SQLiteConnection, typeof(SessionCashTransactions), created);
         }
 
         /// <summary>
         /// The table of the type and of the types it holds through relationships, as the client creates them.
+        /// The tables made are tracked here: sqlite-net's TableMappings are shared by every connection of the
+        /// process, so they also list types that earlier tests mapped on their own databases.
         /// </summary>
-        private static void CreateTables(SQLiteConnection connection, Type type)
+        private static void CreateTables(SQLiteConnection connection, Type type, HashSet<Type> created)
         {
+            created.Add(type);
             connection.CreateTable(type);
             foreach (var property in type.GetProperties().Where(p => p.GetCustomAttribute<RelationshipAttribute>(true) != null))
             {
                 var child = property.PropertyType.IsGenericType ? property.PropertyType.GetGenericArguments()[0] : property.PropertyType;
-                if (connection.TableMappings.All(m => m.MappedType != child))
+                if (!created.Contains(child))
                 {
-                    CreateTables(connection, child);
+                    CreateTables(connection, child, created);
                 }
             }
         }
