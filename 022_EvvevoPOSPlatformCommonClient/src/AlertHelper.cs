@@ -4,7 +4,6 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Navigation;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -791,11 +790,11 @@ namespace Evvevo.POS.Platform.CommonClient
             return AppSettings.WebReporter.AppType.HelpInfos()?.Where(i => i.Key == key)?.FirstOrDefault();
         }
 
-        public static DialogResult ConfirmBeforePrintMessage(CartType cartType = CartType.Cart)
+        public static DialogResult ConfirmBeforePrintMessage(CartType cartType = CartType.Invoice)
         {
             // Order carts use their own print-confirmation text; every other cart type uses the
             // general one.
-            return ShowWindowHelper.ShowMessage(Resources.Information, cartType == CartType.Order ? Resources.ExportOrder_PrintConfirmationMessage : Resources.Export_PrintConfirmationMessage,
+            return ShowWindowHelper.ShowMessage(Resources.Information, cartType == CartType.SalesOrder ? Resources.ExportOrder_PrintConfirmationMessage : Resources.Export_PrintConfirmationMessage,
               MessageBoxImage.Question, MessageBoxButton.YesNo);
         }
 
@@ -1195,9 +1194,9 @@ namespace Evvevo.POS.Platform.CommonClient
         /// </summary>
         public static void ExpiryAlert(string message)
         {
-            // The key is the resource property's name, produced by nameof, not its localized text.
+            // The key is the help entry's name, not a localized text.
             // A missing help entry leaves the link and caption empty instead of throwing.
-            HelpInfo helpInfo = GetHelpInfo(nameof(Resources.LicenceExpireHelp));
+            HelpInfo helpInfo = GetHelpInfo("LicenceExpireHelp");
             ShowWindowHelper.ShowCustomExcptionMessage(Resources.Warning, message, MessageBoxImage.Warning, MessageBoxButton.OK, hyperLink: helpInfo?.HyperLink ?? string.Empty, helpLinkCaption: helpInfo?.HelpLinkCaption ?? string.Empty);
         }
 
@@ -1453,9 +1452,9 @@ namespace Evvevo.POS.Platform.CommonClient
 
         public static void ShowUserMenuMessage(string menuName)
         {
-            // The key is the resource name, not its translated value. The null checks fall back to
+            // The key is the help entry's name, not a translated value. The null checks fall back to
             // empty link text when no help entry is configured.
-            HelpInfo helpInfo = GetHelpInfo(nameof(Resources.EnableMenuHelp));
+            HelpInfo helpInfo = GetHelpInfo("EnableMenuHelp");
             ShowWindowHelper.ShowCustomExcptionMessage(Resources.Information, string.Format(CultureInfo.InvariantCulture, Resources.UserMenuRestrictionMessage, menuName), MessageBoxImage.Information, MessageBoxButton.OK, hyperLink: helpInfo?.HyperLink ?? string.Empty, helpLinkCaption: helpInfo?.HelpLinkCaption ?? string.Empty);
         }
 

@@ -71,13 +71,13 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                     }
                     else if((token!=null)&&(token.Status==ZErrorCodes.noTokens||token.Status==ZErrorCodes.noUser)&&token.Exception!=null)
                     {
-                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.TokenNotFound);
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.TokenNotFound);
                         Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                         result.InternalException=internalException;
                     }
                     else if (token!.Exception!=null)
                     {
-                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                        var internalException= ExceptionHandler.Exception(token.Exception, token.Exception.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                         Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                         result.InternalException=internalException;
                     }
@@ -85,7 +85,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 }
                 catch (Exception ex)
                 {
-                    var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                     Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                     result.InternalException=internalException;
                     return result;
@@ -128,7 +128,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                 Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                 // On failure the original link is returned unchanged, so callers always get a
                 // usable URL.
@@ -151,7 +151,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 {
                     // With no signed-in user the result stays false and carries an error, so
                     // callers can tell this apart from a plain "no".
-                    var internalException= ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                    var internalException= ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                     Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                     result.InternalException=internalException;
                 }
@@ -159,7 +159,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+                var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                 Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
                 result.InternalException=internalException;
                 return result;
@@ -182,7 +182,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 }
                 else
                 {
-                    var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                    var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.GenericFailure);
                     Log.Error(internalException, MethodBase.GetCurrentMethod()!);
                     resultOR.InternalException = internalException;
                 }
@@ -190,7 +190,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.GenericFailure);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.GenericFailure);
                 Log.Error(internalException, MethodBase.GetCurrentMethod()!);
                 resultOR.InternalException = internalException;
                 return resultOR;

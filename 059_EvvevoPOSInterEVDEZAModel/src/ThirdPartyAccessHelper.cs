@@ -74,7 +74,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
 
        public void TokenFetchFailed(ZErrorCodes errorCode, Exception ex)
        {
-           var internalException= ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+           var internalException= ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
            Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
            // The failure is stored on the shared result, which the waiting login call then returns
            // to its caller.
@@ -90,7 +90,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
            }
            catch (Exception ex)
            {
-               var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UI , ErrorCode.GenericFailure);
+               var internalException= ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty , InternalExceptionType.UIException , ErrorCode.GenericFailure);
                Log.Error(internalException,System.Reflection.MethodBase.GetCurrentMethod()!);
            }
            

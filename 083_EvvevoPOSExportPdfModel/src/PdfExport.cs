@@ -128,8 +128,8 @@ namespace Evvevo.POS.Export.Pdf.Model
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                                                                                    Core.Exceptions.InternalExceptionType.PluginError,
-                                                                                    Core.Exceptions.ErrorCode.ExportToPdfFailure, ExceptionType.Handled, true);
+                                                                                    Core.Exceptions.InternalExceptionType.ExtensionProcess,
+                                                                                    Core.Exceptions.ErrorCode.ExportToPdfFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
             }
             // The same wrapper is returned whether the export succeeded or failed. Failures are
@@ -229,8 +229,8 @@ namespace Evvevo.POS.Export.Pdf.Model
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                                                                                        Core.Exceptions.InternalExceptionType.PluginError,
-                                                                                        Core.Exceptions.ErrorCode.PdfGenerationFailed, ExceptionType.Handled, true);
+                                                                                        Core.Exceptions.InternalExceptionType.ExtensionProcess,
+                                                                                        Core.Exceptions.ErrorCode.PdfGenerationFailed, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 return false;
             }

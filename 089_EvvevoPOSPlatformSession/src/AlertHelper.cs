@@ -157,7 +157,7 @@ namespace Evvevo.POS.Platform.Session
         {
             // Yes is relabelled to try again and No to log out, so callers must read Yes as retry
             // and No as logout.
-            return ShowWindowHelper.ShowMessage(Resources.UnauthorizedAccess, Resources.POSAccess_RestrictionMsg, MessageBoxImage.Warning, MessageBoxButton.YesNo, yesButtonContent: Resources.Try_Again, noButtonContent: Resources.Logout);
+            return ShowWindowHelper.ShowMessage(Resources.UnauthorizedAccess, Resources.POSAccess_RestrictionMsg, MessageBoxImage.Warning, MessageBoxButton.YesNo, primaryButtonLabelCustomText: Resources.Try_Again, secondaryButtonLabelCustomText: Resources.Logout);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Evvevo.POS.Payments.RRN.WPF
             {
                 return null;
             }
-            if (rrnModel.CartType == Core.Domain.Models.CartType.Sales || rrnModel.CartType == Core.Domain.Models.CartType.FastSales)
+            if (rrnModel.CartType == Core.Domain.Models.CartType.Invoice || rrnModel.CartType == Core.Domain.Models.CartType.FastSales)
             {
                 return new RRNPaymentConfigurationViewModel(rrnModel) as ViewModelBase<T>;
             }

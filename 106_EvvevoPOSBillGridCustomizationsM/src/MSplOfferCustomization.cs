@@ -71,7 +71,7 @@ namespace Evvevo.POS.BillGridCustomizations.MSplOffer.Model {
             // vertical is volumetric, and the cart is a sales cart, whatever the return and order
             // flags say.
             customization.Result = (AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed ||  (AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed && AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer))
-                                    && AppSettings.WebReporter.CurrentVertical.IsVolumetric && (this.CartType == CartType.Sales) ;
+                                    && AppSettings.WebReporter.CurrentVertical.IsVolumetric && (this.CartType == CartType.Invoice) ;
             return customization;
         }
     }

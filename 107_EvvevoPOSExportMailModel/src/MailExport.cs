@@ -39,7 +39,7 @@ namespace Evvevo.POS.Export.Mail.Model
             {
                 // Logs as a plug-in failure instead of rethrowing, so the export still completes.
                 var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty,
-                        InternalExceptionType.PluginFailed, ErrorCode.PluginFailed, ExceptionType.ERROR, true, false, false, false, false);
+                        InternalExceptionType.ExtensionProcess, ErrorCode.PluginFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 

@@ -69,7 +69,7 @@ namespace Evvevo.POS.Platform.Payment
         {
             // Titled as a connection failure even though the method name refers to a credit limit.
             // OK is captioned Try_Again, so an OK result from the caller means retry.
-            return ShowWindowHelper.ShowMessage(Resources.Connection_Failure, AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? Resources.Connection_Failure_ZakyaMsg : Resources.CustomerCreditLimitCheck, MessageBoxImage.Exclamation, MessageBoxButton.OKCancel, Resources.Try_Again, "", "", false, true, false, false, false);
+            return ShowWindowHelper.ShowMessage(Resources.Connection_Failure, AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? Resources.Connection_Failure_RalnedexMsg : Resources.CustomerCreditLimitCheck, MessageBoxImage.Exclamation, MessageBoxButton.OKCancel, Resources.Try_Again, "", "", false, true, false, false, false);
         }
 
         public static void CustomerLoyaltyCheck()
@@ -158,9 +158,9 @@ namespace Evvevo.POS.Platform.Payment
 
         public static DialogResult ConfirmBeforePrintMessage(CartType cartType = CartType.Import)
         {
-            // Only CartType.Order gets the order-specific print text. Import, the default, and
+            // Only CartType.SalesOrder gets the order-specific print text. Import, the default, and
             // every other cart type fall through to the export text.
-            return ShowWindowHelper.ShowMessage(Resources.Information, cartType == CartType.Order ? Resources.ExportOrder_PrintConfirmationMessage : Resources.Export_PrintConfirmationMessage, MessageBoxImage.Question, MessageBoxButton.YesNo, "", "", "", false, true, false, false, false);
+            return ShowWindowHelper.ShowMessage(Resources.Information, cartType == CartType.SalesOrder ? Resources.ExportOrder_PrintConfirmationMessage : Resources.Export_PrintConfirmationMessage, MessageBoxImage.Question, MessageBoxButton.YesNo, "", "", "", false, true, false, false, false);
         }
 
         public static DialogResult CreditSaleConfirmation()

@@ -126,7 +126,7 @@ namespace Evvevo.POS.Export.Xps.Model
             }
             catch (Exception exception)
             {
-                InternalException localizedEx = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Export, ErrorCode.CreatingBillPrint, ExceptionType.Exception);
+                InternalException localizedEx = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CreatingBillPrint, ExceptionType.ERROR);
                 Log.Error(localizedEx, System.Reflection.MethodInfo.GetCurrentMethod());
                 return false;
             }

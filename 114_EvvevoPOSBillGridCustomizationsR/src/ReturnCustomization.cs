@@ -72,7 +72,7 @@ namespace Evvevo.POS.BillGridCustomizations.Return.Model
             // allows returns in sales.
             return new OperationResult<bool>()
             {
-                Result = AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales && CartType != Core.Domain.Models.CartType.EstimateSale && CartType != Core.Domain.Models.CartType.SaleOrder && CartType != Core.Domain.Models.CartType.Sale
+                Result = AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales && CartType != Core.Domain.Models.CartType.EstimateSale && CartType != Core.Domain.Models.CartType.SalesOrder && CartType != Core.Domain.Models.CartType.Invoice
             };
         }
 

@@ -554,7 +554,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF
                     // takes priority.
                     if (product.IsFree)
                     {
-                        return OfferType.OfferFree;
+                        return OfferType.Free;
                     }
                     else if (product.IsOfferApplied)
                     {

@@ -394,7 +394,7 @@ namespace Evvevo.POS.Platform.Registration
             }
             catch (Exception systemException)
             {
-                var error = ExceptionHandler.Exception(systemException, string.Empty, "", "", "", InternalExceptionType.ToolKitResourceException, ErrorCode.DisplayVersionNotPresent);
+                var error = ExceptionHandler.Exception(systemException, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.DisplayVersionNotPresent);
                 Log.Error(error, System.Reflection.MethodBase.GetCurrentMethod());
             }
             // An empty or null display version also falls back to the default message, so a format

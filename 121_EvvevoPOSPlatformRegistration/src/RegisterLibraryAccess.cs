@@ -179,7 +179,7 @@ namespace Evvevo.POS.Platform.Registration
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Forms, ErrorCode.NotMapped, ExceptionType.Other, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.NotMapped, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -207,7 +207,7 @@ namespace Evvevo.POS.Platform.Registration
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Forms, ErrorCode.NotMapped, ExceptionType.Other, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.NotMapped, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -292,7 +292,7 @@ namespace Evvevo.POS.Platform.Registration
                     else
                     {
                         var exception = ExceptionHelper.CustomException("Unable to logout the registered user");
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Forms, ErrorCode.LOGOUT_USER_FAILED, ExceptionType.Other, false, false, false, false, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.LOGOUT_USER_FAILED, ExceptionType.ERROR, false, false, false, false, false);
                         exception = null;
                     }
                 }
@@ -300,7 +300,7 @@ namespace Evvevo.POS.Platform.Registration
             else
             {
                 var exception = ExceptionHelper.CustomException(Resources.CounterCloseMessage);
-                operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Forms, ErrorCode.LOGOUT_USER_FAILED, ExceptionType.Other, false, false, false, false, false);
+                operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.LOGOUT_USER_FAILED, ExceptionType.ERROR, false, false, false, false, false);
                 exception = null;
             }
             return operationResult;

@@ -92,7 +92,7 @@ namespace Evvevo.POS.Client
                 // Any failure during startup shows this box on the default desktop, because no
                 // window exists yet, and then exits with code 0.
                 MessageBox.Show(ex.Message, "RalnedexPOS", MessageBoxButton.OK, MessageBoxImage.Asterisk, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
-                Log.Error(ExceptionHandler.Exception(ex,ex.Message,string.Empty,string.Empty,string.Empty,InternalExceptionType.InfrastructureException, ErrorCode.PosException_172, ExceptionType.Critical), MethodBase.GetCurrentMethod());
+                Log.Error(ExceptionHandler.Exception(ex,ex.Message,string.Empty,string.Empty,string.Empty,InternalExceptionType.Application, ErrorCode.PosException_172, ExceptionType.ERROR), MethodBase.GetCurrentMethod());
                 System.Environment.Exit(0);
             }
         }
@@ -409,11 +409,11 @@ namespace Evvevo.POS.Client
                 if (ConfigFileResolver.ConfigInfo.DisplayMinimalItemInformation == true)
                 {
                     ConfigFileResolver.ConfigInfo.DisplayMinimalItemInformation = false;
-                    ConfigFileResolver.ConfigInfo.CartDensitySizeType = AppSettings.CartDensitySizeType.Small;
+                    ConfigFileResolver.ConfigInfo.CartDensitySizeType = AppSettings.CartDensitySizeType.Default;
                 }
                 else
                 {
-                    ConfigFileResolver.ConfigInfo.CartDensitySizeType = AppSettings.CartDensitySizeType.Full;
+                    ConfigFileResolver.ConfigInfo.CartDensitySizeType = AppSettings.CartDensitySizeType.Default;
                 }
             }
 
@@ -474,9 +474,9 @@ namespace Evvevo.POS.Client
                 ProductOverview = "A comprehensive billing application that enables you to sell better with a simple and easy-to-use interface.",
                 SaleCartType = "Default",
                 SolutionName = "Ralnedex POS",
-                TargetPrinter = TargetPrinter.GraphicPrinter,
-                View = Evvevo.POS.Core.Settings.View.Default,
-                Theme = Theme.ModernWhite,
+                TargetPrinter = TargetPrinter.Local,
+                View = Evvevo.POS.Core.Settings.View.Standard,
+                Theme = Theme.Light,
                 WeighingScale = false,
                 AppType = GetAppType(),
                 ThirdPartyAdapterServiceURL = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://pos.vendor-qa.example" : isWindows7 ? "https://pos.vendor.example" : "https://app.pos-vendor.example",
@@ -511,7 +511,7 @@ namespace Evvevo.POS.Client
                 ExecuteJSTaxFormula = true,
                 BrandReference = String.Empty,
                 ItemTileSizeType = AppSettings.ItemTileSizeType.Medium,
-                CartDensitySizeType = AppSettings.CartDensitySizeType.Full,
+                CartDensitySizeType = AppSettings.CartDensitySizeType.Default,
                 EnableRightHandOption = false,
                 AlwaysOnScrollBar = false,
                 ConsiderSystemNameAsDeviceUuid = false,
@@ -582,7 +582,7 @@ namespace Evvevo.POS.Client
             }
             catch (Exception exc)
             {
-                Log.Error(ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InfrastructureException, ErrorCode.PosException_162, ExceptionType.Critical), MethodBase.GetCurrentMethod());               
+                Log.Error(ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.PosException_162, ExceptionType.ERROR), MethodBase.GetCurrentMethod());               
 
                 return envFallBack;
             }
@@ -611,7 +611,7 @@ namespace Evvevo.POS.Client
                     mainViewModel.MainViewModel.SyncHelper.SyncEngine.SQLiteConnection.Close();
                 }
 
-                InternalException exception = ExceptionHandler.Exception(args.Exception, Core.Properties.Resources.UnhandledException_Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Unhandled, ErrorCode.PosException_192, ExceptionType.Critical);
+                InternalException exception = ExceptionHandler.Exception(args.Exception, Core.Properties.Resources.UnhandledException_Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.PosException_192, ExceptionType.ERROR);
                 Log.Error(exception);
                 ClientException.ShowError(exception);
                 // Marking the exception handled stops WPF from ending the process by itself, so

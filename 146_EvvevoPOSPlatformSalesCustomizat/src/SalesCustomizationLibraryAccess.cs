@@ -82,7 +82,7 @@ namespace Evvevo.POS.Platform.SalesCustomization
                 }
                 catch (Exception exception)
                 {
-                    var internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.ApplicationBug, Core.Exceptions.ErrorCode.Retrieving, Core.Exceptions.ExceptionType.WARNING, true);
+                    var internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.Application, Core.Exceptions.ErrorCode.Retrieving, Core.Exceptions.ExceptionType.WARNING, true);
                     Core.Exceptions.Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                     SalesCustomizationViewModel.ClientException(internalException, string.Empty);
                 }

@@ -553,7 +553,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
                 {
                     if (product.IsFree)
                     {
-                        return OfferType.ITFREE;
+                        return OfferType.Free;
                     }
                     if (product.IsOfferApplied)
                     {

@@ -279,7 +279,7 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty,
-                                           InternalExceptionType.ErrorinApplication, ErrorCode.SearchQuery, ExceptionType.LogException, true);
+                                           InternalExceptionType.Application, ErrorCode.SearchQuery, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
             }
             return null;

@@ -33,7 +33,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF.ViewModel
             SelectedBillItem = (Model as PharmacySaleCart).SelectedBillItem;
             // Images show only when the reporter setting allows them and the cart density is Four;
             // otherwise the column is collapsed.
-            ShowProductImageInCart = BoolHelper.ToVisibility(AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Four);
+            ShowProductImageInCart = BoolHelper.ToVisibility(AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default);
         }
 
         private ICommand itemEditMoreClickCommand;

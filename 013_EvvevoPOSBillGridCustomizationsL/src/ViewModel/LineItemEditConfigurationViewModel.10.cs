@@ -75,7 +75,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 IsPriceLevelAvailable = false;
             }
 
-            bool isSaleOrReturn = Model.CartType == CartType.Sale || Model.CartType == CartType.Return;
+            bool isSaleOrReturn = Model.CartType == CartType.Invoice || Model.CartType == CartType.SalesReturn;
 
             // This is assigned even when dontSetVisibility is true, unlike the Show* properties
             // below.
@@ -95,10 +95,10 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             // option shows, and when it is on the mandatory variant shows. They never both come
             // out true.
             IsSalesManAvailable = AppSettings.WebReporter.AppType.ShowSalesMan && !AppSettings.WebReporter.GetConfigBoolValues("ITEMSM")
-                                  && CartType != CartType.Estimation && CartType != CartType.Return && CartType != CartType.SalesOrder && AppSettings.WebReporter.CurrentBaseProduct.ShowSalesMan;
+                                  && CartType != CartType.Estimation && CartType != CartType.SalesReturn && CartType != CartType.SalesOrder && AppSettings.WebReporter.CurrentBaseProduct.ShowSalesMan;
 
             IsSalesManMandatoryUXAvailable = AppSettings.WebReporter.AppType.ShowSalesMan && AppSettings.WebReporter.GetConfigBoolValues("ITEMSM")
-                                             && CartType != CartType.Return && CartType != CartType.SalesOrder && AppSettings.WebReporter.CurrentBaseProduct.ShowSalesMan
+                                             && CartType != CartType.SalesReturn && CartType != CartType.SalesOrder && AppSettings.WebReporter.CurrentBaseProduct.ShowSalesMan
                                              && CartType != CartType.Estimation;
 
             bool isConvEnabled = CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetConfigBoolValues("ORDERCONV") : AppSettings.WebReporter.GetConfigBoolValues("ITMCONV");
@@ -116,7 +116,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                                         && !AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed;
 
             bool isSpecialOfferAvailable = (AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed || (AppSettings.WebReporter.ConfigurationFactory.ItemWiseDiscountAllowed && AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer)) &&
-                               AppSettings.WebReporter.CurrentVertical.IsVolumetric && CartType == CartType.Sale;
+                               AppSettings.WebReporter.CurrentVertical.IsVolumetric && CartType == CartType.Invoice;
 
             IsSpecialOfferAvailable = isSpecialOfferAvailable;
 
@@ -129,7 +129,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 IsFreeAvailable = IsFreeAvailable && product.AllowFree;
             }
 
-            IsReturnAvailable = AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales && CartType != CartType.Return
+            IsReturnAvailable = AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales && CartType != CartType.SalesReturn
                                 && CartType != CartType.Estimation && CartType != CartType.SalesOrder
                                 && (Model.Product as Product).ProductType.ToUpper() != "SERIALIZED"
                                 && (Model.Product as Product).ProductType != "Service"
@@ -160,14 +160,14 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             // Full-bill return locks quantity, so return lines keep the quantities of the source
             // bill.
-            if (CartType == CartType.Return && CartType != CartType.SalesOrder && AppSettings.WebReporter.ConfigurationFactory.IsFullBillReturnEnabled)
+            if (CartType == CartType.SalesReturn && CartType != CartType.SalesOrder && AppSettings.WebReporter.ConfigurationFactory.IsFullBillReturnEnabled)
             {
                 IsQuantityAvailable = false;
                 IsFreeQuantityAvailable = false;
             }
 
             // Serialized items in a sale cannot change quantity here.
-            if (CartType == CartType.Sale && (Model.Product as Product).ProductType.ToUpper() == "SERIALIZED")
+            if (CartType == CartType.Invoice && (Model.Product as Product).ProductType.ToUpper() == "SERIALIZED")
             {
                 IsQuantityAvailable = false;
                 IsFreeQuantityAvailable = false;
@@ -213,7 +213,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             // Return lines keep only quantity, discount, salesman-free options and free processing
             // as computed above.
-            if (CartType == CartType.Return && CartType != CartType.SalesOrder)
+            if (CartType == CartType.SalesReturn && CartType != CartType.SalesOrder)
             {
                 IsConversionAvailable = false;
                 IsOpenItemAvailable = false;
@@ -321,8 +321,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                 InternalExceptionType.ModuleException, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
-                 ExceptionType.Partial);
+                 InternalExceptionType.ExtensionProcess, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
+                 ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             Log.Info("End of ShowSalesHistoryAction", MethodBase.GetCurrentMethod(), "");
@@ -346,8 +346,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                 InternalExceptionType.ModuleException, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
-                 ExceptionType.Partial);
+                 InternalExceptionType.ExtensionProcess, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
+                 ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -364,8 +364,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                   InternalExceptionType.ModuleException, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
-                   ExceptionType.Partial);
+                   InternalExceptionType.ExtensionProcess, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
+                   ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -382,8 +382,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                 InternalExceptionType.ModuleException, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
-                 ExceptionType.Partial);
+                 InternalExceptionType.ExtensionProcess, ErrorCode.FW_BILLGRID_CUSTOMIZATION_MODULE,
+                 ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -408,7 +408,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             {
                 returnQuantity /= (Model?.Product as Product).ConversionFactor;
             }
-            if (isQty && (CartType == CartType.Return || (Model?.Product as Product)?.IsAutoLoadForSo == true))
+            if (isQty && (CartType == CartType.SalesReturn || (Model?.Product as Product)?.IsAutoLoadForSo == true))
             {
                 if (qty > returnQuantity && !string.IsNullOrEmpty(quantity) && quantity != "0" && quantity != ".")
                 {

@@ -47,7 +47,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         // Reads the base Model, while the next line reads the model parameter. Both refer to the
         // same object here.
-        bool isSaleCart = Model.CartType == CartType.Sales || Model.CartType == CartType.SO;
+        bool isSaleCart = Model.CartType == CartType.Invoice || Model.CartType == CartType.SalesOrder;
         CartType = model.CartType;
 
         // The salesman is mandatory only when the line has no rep code and the ITEMSM setting is
@@ -181,7 +181,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         {
             uiDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountPercentage.RoundedString();
         }
-        else if (BillDiscountMode == DiscountMode.Value)
+        else if (BillDiscountMode == DiscountMode.Amount)
         {
             uiDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmount.RoundedString();
         }
@@ -196,7 +196,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         ItemDiscountAmount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmount ?? 0;
 
         IsPercentage = BillDiscountMode == DiscountMode.Percentage;
-        IsAmount = BillDiscountMode == DiscountMode.Value;
+        IsAmount = BillDiscountMode == DiscountMode.Amount;
         ShowPercentageOption = (AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both) && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.AllowedUserItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedUserItemDiscountMode == (int)ItemDiscountMode.Both);
         // Amount discounts are never offered on return lines or when invoices are split by
         // category.
@@ -293,7 +293,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         // if neither flag is set the mode stays at its default.
         if (AppSettings.WebReporter.CurrentVertical.IsVolumetric)
         {
-            BillDiscountModeForVolumeDiscount = DiscountMode.Value;
+            BillDiscountModeForVolumeDiscount = DiscountMode.Amount;
         }
         else
         {
@@ -303,12 +303,12 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
             }
             else if (IsAmount)
             {
-                BillDiscountModeForVolumeDiscount = DiscountMode.Value;
+                BillDiscountModeForVolumeDiscount = DiscountMode.Amount;
             }
         }
         uiVolumeDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmountPerLitre.RoundedString();
         IsPercentageForVolumeDiscount = BillDiscountModeForVolumeDiscount == DiscountMode.Percentage;
-        IsAmountForVolumeDiscount = BillDiscountModeForVolumeDiscount == DiscountMode.Value;
+        IsAmountForVolumeDiscount = BillDiscountModeForVolumeDiscount == DiscountMode.Amount;
         showPercentageOptionForVolumeDiscount = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;
         showAmountOptionForVolumeDiscount = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Amount || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;
         maxVolumeDisCount = GetMaxDiscountPercentageForVolumeDiscount();
@@ -318,7 +318,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         if (AppSettings.WebReporter.CurrentVertical.IsVolumetric)
         {
-            BillDiscountModeForSpecialOffer = DiscountMode.Value;
+            BillDiscountModeForSpecialOffer = DiscountMode.Amount;
         }
         else
         {
@@ -328,13 +328,13 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
             }
             else if (IsAmount)
             {
-                BillDiscountModeForSpecialOffer = DiscountMode.Value;
+                BillDiscountModeForSpecialOffer = DiscountMode.Amount;
             }
         }
         maxSpecialOfferDisCount = GetMaxSpecialOfferDiscountPercentage();
         uiSpecialOfferDiscount = (((LineItemEditCustomization)Model).Product as Product)?.SpecialOfferItemDiscountAmountPerVolume.RoundedString();
         IsPercentageForSpecialOffer = BillDiscountModeForSpecialOffer == DiscountMode.Percentage;
-        IsAmountForSpecialOffer = BillDiscountModeForSpecialOffer == DiscountMode.Value;
+        IsAmountForSpecialOffer = BillDiscountModeForSpecialOffer == DiscountMode.Amount;
         showPercentageOptionForSpecialOffer = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;
         showAmountOptionForSpecialOffer = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Amount || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;
 

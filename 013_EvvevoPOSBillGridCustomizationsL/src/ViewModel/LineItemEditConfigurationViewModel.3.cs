@@ -455,14 +455,14 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                     quantity = value;
                     bool showSkuStock = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
                         && product.SkuDetails.Count > 1
-                        && CartType != CartType.Order;
+                        && CartType != CartType.SalesOrder;
                     if (showSkuStock)
                     {
                         // With more than one SKU, Stock holds the stock before this line, so
                         // clearing shows it unchanged.
                         StockDetails = UpdateStockDetails + AvailableStock + ": " + Stock.ToString("0.######", CultureInfo.InvariantCulture);
                     }
-                    else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartType != CartType.Order)
+                    else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartType != CartType.SalesOrder)
                     {
                         // With a single SKU, PreviousServiceTypeStock already has the current
                         // quantity taken off. Adding product.Quantity back restores it, for
@@ -510,7 +510,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
                             bool showSkuStock = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
                                 && product.SkuDetails.Count > 1
-                                && CartType != CartType.Order;
+                                && CartType != CartType.SalesOrder;
                             if (showSkuStock)
                             {
                                 // With more than one SKU, the figure is computed from the
@@ -529,7 +529,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                                 }
                                 // Order carts leave the running stock and the stock text
                                 // unchanged.
-                                if (CartType != CartType.Order)
+                                if (CartType != CartType.SalesOrder)
                                 {
                                     // The previous quantity is given back before the new one is
                                     // taken off, so PreviousServiceTypeStock always holds stock

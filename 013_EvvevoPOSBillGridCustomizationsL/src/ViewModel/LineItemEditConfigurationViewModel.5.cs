@@ -159,8 +159,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             // A skipped password also unlocks the operation, the same as a password that was
             // entered.
-            if (operationResult.Result == PasswordAuthenticationResult.PasswordHasValue ||
-                operationResult.Result == PasswordAuthenticationResult.PasswordSkipped)
+            if (operationResult.Result == PasswordAuthenticationResult.AuthenticationSuccess ||
+                operationResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
             {
                 ResetVisibilityProperties(operationName);
             }
@@ -176,7 +176,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                     .IsEnableFreeQuantity))
             {
                 Product product = ((Product)(Model as LineItemEditCustomization)?.Product as Product);
-                if (CartType == CartType.Return)
+                if (CartType == CartType.SalesReturn)
                 {
                     // On a return cart, free quantity may not exceed the sale return quantity. At
                     // the limit the click does nothing and no error is shown.
@@ -218,7 +218,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                     product.FreeQuantity = product.FreeQuantity + 1;
                     FreeQuantity = (product.FreeQuantity).ToString();
                 }
-                else if (CartType == CartType.Return)
+                else if (CartType == CartType.SalesReturn)
                 {
                     product.FreeQuantity = product.FreeQuantity;
                     FreeQuantity = (product.FreeQuantity).ToString();

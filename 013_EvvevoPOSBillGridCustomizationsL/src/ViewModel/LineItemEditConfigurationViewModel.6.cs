@@ -331,7 +331,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                         // level from being applied again.
                         if (AppSettings.WebReporter.AppType.IsPriceListItemWiseDiscApplicable && ((Model.Product as Product).DiscountMode == DiscountMode.Amount.ToString() || (Model.Product as Product).PriceListDiscount != discount))
                         {
-                            (Model.Product as Product).ItemPLDiscMode = ItemDiscMode.Discount;
+                            (Model.Product as Product).ItemPLDiscMode = ItemDiscMode.ManualDiscount;
                             (Model.Product as Product).InvokeSetPriceLevel = false;
                         }
                         IsValidMessageForDiscount = Visibility.Collapsed;

@@ -606,7 +606,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.GetSalesManData, ErrorCode.General_Error, (ExceptionType)(int)ExceptionType.WARNING);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.General_Error, (ExceptionType)(int)ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return null;

@@ -40,7 +40,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             {
                 InternalException internalException = ExceptionHandler.Exception(
                     exception, string.Empty, "", "", "",
-                    InternalExceptionType.ValidationError, ErrorCode.InsuranceGetDiseaseError, ExceptionType.DataBase);
+                    InternalExceptionType.BusinessLogic, ErrorCode.InsuranceGetDiseaseError, ExceptionType.ERROR);
 
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
             }

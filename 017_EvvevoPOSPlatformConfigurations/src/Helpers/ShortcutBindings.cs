@@ -4,7 +4,6 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.Configurations.Models;
 using Evvevo.POS.Platform.Configurations.ViewModel;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +42,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                             ShortCutHelper.GetKeyGesture(item).Result
                             )
                             {
-                                CommandParameter = AppSettings.MenuList.SalesMenu
+                                CommandParameter = AppSettings.MenuList.Sales
                             };
                             inputBindings.Add(saleClicktoCreateInvoiceModel);
                         }
@@ -63,7 +62,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.Sessions
+                                CommandParameter = AppSettings.MenuList.Session
                             };
                             inputBindings.Add(showCreateCustomerScreen);
                         }
@@ -107,7 +106,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.HelpMenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.HelpMenuList.ViewShortcuts
+                                CommandParameter = AppSettings.HelpMenuList.ShortcutHelp
                             };
                             inputBindings.Add(viewShortcutsMenu);
                         }
@@ -166,7 +165,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.CreateOrderMenu
+                                CommandParameter = AppSettings.MenuList.SalesOrder
                             };
                             inputBindings.Add(createOrder);
                         }
@@ -176,7 +175,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.SalesOrderMenu
+                                CommandParameter = AppSettings.MenuList.SalesOrder
                             };
                             inputBindings.Add(salesOrder);
                         }
@@ -186,7 +185,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.GenerateInvoice
+                                CommandParameter = AppSettings.MenuList.Invoice
                             };
                             inputBindings.Add(generateInvoice);
                         }
@@ -196,7 +195,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.CreateCollectionEntry
+                                CommandParameter = AppSettings.MenuList.CollectionEntry
                             };
                             inputBindings.Add(createCollectionEntry);
                         }
@@ -206,7 +205,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
                                 configurationViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(item).Result)
                             {
-                                CommandParameter = AppSettings.MenuList.InvoicesMenu
+                                CommandParameter = AppSettings.MenuList.SaleInvoice
                             };
                             inputBindings.Add(invoiceClicktoCreateInvoiceModel);
                         }

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Linq;
 using System.Windows;
-using static Evvevo.POS.Platform.Configurations.Helpers.Constants;
-using static Evvevo.POS.Platform.Configurations.Helpers.StaticNavigationMethods;
 using System;
 
 namespace Evvevo.POS.Platform.Configurations.View

@@ -260,7 +260,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // Parse errors are only logged here, so the screen opens with an empty list rather
                 // than an error dialog.
                 Core.Exceptions.InternalException internalEx = Core.Exceptions.ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-              Core.Exceptions.InternalExceptionType.Generic, ErrorCode.ASSEMBLYCASHDRAWERCONFIGURATION, ExceptionType.Technical);
+              Core.Exceptions.InternalExceptionType.Common, ErrorCode.ASSEMBLYCASHDRAWERCONFIGURATION, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
             }
             return sequenceList;
@@ -288,7 +288,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             catch (Exception ex)
             {
                 Core.Exceptions.InternalException internalEx = Core.Exceptions.ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-              Core.Exceptions.InternalExceptionType.Generic, ErrorCode.ASSEMBLYCASHDRAWERCONFIGURATION, ExceptionType.Technical);
+              Core.Exceptions.InternalExceptionType.Common, ErrorCode.ASSEMBLYCASHDRAWERCONFIGURATION, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
             }
             // Also reached when the file does not exist, with nothing logged in that case.

@@ -62,9 +62,9 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             this.HasVirtualKeypad = ConfigFileResolver.ConfigInfo.IsCashDrawerAvailable && ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        public bool IsVirtualKeyBoardRequired => base.Model.InBuiltKeyBoardRequired && base.Model.SelectedView.Name == Evvevo.POS.Core.Settings.View.Edit;
+        public bool IsVirtualKeyBoardRequired => base.Model.InBuiltKeyBoardRequired && base.Model.SelectedView.Name == Evvevo.POS.Core.Settings.View.Touch;
 
-        public Visibility VirtualKeyBoardVisibility => BoolHelper.ToVisibility(base.Model.InBuiltKeyBoardRequired && base.Model.SelectedView.Name == Evvevo.POS.Core.Settings.View.Edit);
+        public Visibility VirtualKeyBoardVisibility => BoolHelper.ToVisibility(base.Model.InBuiltKeyBoardRequired && base.Model.SelectedView.Name == Evvevo.POS.Core.Settings.View.Touch);
 
         public CashDrawerSequenceViewModel CashDrawerSequenceViewModel { get; set; }
 
@@ -209,7 +209,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     // Fire-and-forget. The sequence is filled in later by
                     // ProcessPeripheralsResult. A failed or empty fetch yields null, which shows
                     // as an empty sequence.
-                    ExecuteAsync<CashDrawerSettings>(@do, onSuccess, onError: onError, isStatusChecking: true, isBackGroundProcess: true, message: Evvevo.POS.Core.Properties.Resources.Fetching_Peripherals, model: base.Model);
+                    ExecuteAsync<CashDrawerSettings>(@do, onSuccess, onError: onError, message: Evvevo.POS.Core.Properties.Resources.Fetching_Peripherals, model: base.Model);
                 }
                 else
                 {
@@ -287,7 +287,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CL_CashDrawerProcess, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -305,7 +305,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CL_CashDrawerProcess, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -349,10 +349,10 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // only through operationResult.InternalException.
                 base.IsBusy = false;
 
-                base.ExecuteAsync<OperationResult<bool>>(async (token) => await Task.Run(() => this.PerformUpdateTask(token)), onSuccess: on =>
+                base.ExecuteAsync<OperationResult<bool>>(async (token) => await Task.Run(() => this.PerformUpdateTask(token)), onResult: on =>
                 {
                     PerformUpdateSuccess(on);
-                }, isStatusChecking: true, isBackGroundProcess: true, message: Evvevo.POS.Core.Properties.Resources.Setup_Initializing);
+                }, message: Evvevo.POS.Core.Properties.Resources.Setup_Initializing);
             }
             catch (Exception ex)
             {
@@ -378,7 +378,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             // afterwards from the in-built keyboard setting only.
             this.HasVirtualKeypad = Visibility.Collapsed;
 
-            if (ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.CashDrawer_Sequence, view: view, minimumWidth: 550, minimumHeight: 490, defaultWidth: 550, defaultHeight: 490) == DialogResult.Yes)
+            if (ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.CashDrawer_Sequence, view, 550, 490, 550, 490) == DialogResult.Yes)
             {
                 // The sequence changes only when the dialog returns Yes. Setting it enables the
                 // update button but does not save it.
@@ -394,11 +394,11 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
 
             try
             {
-                base.ExecuteAsync<OperationResult<bool>>(async (token) => await Task.Run(() => PeripheralsHelper.RestartPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"), base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsInstallationPath"), token)), onSuccess: RestartPeripheralComplete, isStatusChecking: true, isBackGroundProcess: true, message: Evvevo.POS.Core.Properties.Resources.Peripherals_Restart);
+                base.ExecuteAsync<OperationResult<bool>>(async (token) => await Task.Run(() => PeripheralsHelper.RestartPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"), base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsInstallationPath"), token)), onResult: RestartPeripheralComplete, message: Evvevo.POS.Core.Properties.Resources.Peripherals_Restart);
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CL_CashDrawerProcess, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 base.Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
@@ -453,7 +453,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CashDrawerConfigurationFailed, ExceptionType.WARNING);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CL_CashDrawerProcess, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -6,7 +6,6 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.LicenseHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings;
@@ -15,7 +14,6 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.Platform.Configurations.View;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.WPF.Shared.Extension;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -1059,13 +1057,13 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // PropertyChanged is still raised below.
                 if (selectedView != value)
                 {
-                    if (value != null && value.Name == View.SalesView)
+                    if (value != null && value.Name == View.Touch)
                     {
                         Model.MenusToClientBridge.InitializeTouchViewModel();
                     }
                     // The old view's dictionary index is taken before selectedView changes; with
                     // no previous view the Desktop dictionary is assumed loaded.
-                    int resourceIndex = GetResourceIndex(selectedView?.Name.ToString() ?? View.Desktop.ToString(), "View");
+                    int resourceIndex = GetResourceIndex(selectedView?.Name.ToString() ?? View.Standard.ToString(), "View");
                     selectedView = value;
                     ChangeTheme(resourceIndex, selectedView?.Name.ToString(), "View");
 
@@ -1080,8 +1078,8 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     // point throws after the dictionary swap.
                     ConfigFileResolver.ConfigInfo.View = value.Name;
                     ConfigFileResolver.WriteConfigurationFile();
-                    ShowInBuildKeyboardConfig = value.Name == View.SalesView ? Visibility.Visible : Visibility.Collapsed;
-                    if (value.Name == View.SalesView)
+                    ShowInBuildKeyboardConfig = value.Name == View.Touch ? Visibility.Visible : Visibility.Collapsed;
+                    if (value.Name == View.Touch)
                     {
                         TouchOptionsVisibility = Visibility.Visible;
                         // Favorites are offered only when the app type allows them and the base
@@ -1197,6 +1195,112 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
         }
 
+        #region Shortcut Commands
+
+        // The sales view's shortcuts pressed on the configuration screen are passed on to the client.
+        public ICommand MenuAction => menuAction ?? (menuAction = new RelayCommand<object>(parameter => { if (parameter is AppSettings.MenuList menu) Model.MenusToClientBridge.TriggerClientMenus(menu); }));
+
+        public ICommand HelpMenuAction => helpMenuAction ?? (helpMenuAction = new RelayCommand<object>(parameter => { if (parameter is AppSettings.HelpMenuList menu) Model.MenusToClientBridge.TriggerClientHelpMenus(menu); }));
+
+        public ICommand SettingsClickCommand => settingsClickCommand ?? (settingsClickCommand = new RelayCommand(() => Model.MenusToClientBridge.TriggerFlyoutSettingOpenAction()));
+
+        public ICommand IncrementalSyncClickCommand => incrementalSyncClickCommand ?? (incrementalSyncClickCommand = new RelayCommand(() => Model.MenusToClientBridge.TriggerIncrementalSyncAction()));
+
+        public ICommand MenusettingsClickCommand => menusettingsClickCommand ?? (menusettingsClickCommand = new RelayCommand(() => Model.MenusToClientBridge.TriggerFlyoutMenuSettingOpenAction()));
+
+        public ICommand AppExitCommand => appExitCommand ?? (appExitCommand = new RelayCommand(() => Model.MenusToClientBridge.TriggerExitWithValidations()));
+
+        public ICommand CreateSessionCommand => createSessionCommand ?? (createSessionCommand = new RelayCommand(() => Model.MenusToClientBridge.CreateSession()));
+
+        public ICommand CloseSessionCommand => closeSessionCommand ?? (closeSessionCommand = new RelayCommand(() => Model.MenusToClientBridge.CloseSession()));
+
+        public ICommand CashOutCommand => cashOutCommand ?? (cashOutCommand = new RelayCommand<string>(option => Model.MenusToClientBridge.CashOut(option)));
+
+        public ICommand TriggerCreatenewAction => triggerCreatenewAction ?? (triggerCreatenewAction = new RelayCommand(() => Model.MenusToClientBridge.TriggerCreatenewCommand()));
+
+        #endregion Shortcut Commands
+
+        #region Library Methods
+
+        /// <summary>
+        /// Opens the category with the given number (see GetConfigurationCategories).
+        /// </summary>
+        public void SetSelectedCategory(int current)
+        {
+            SelectedCategory = ConfigurationCategories?.FirstOrDefault(i => i.Category == current) ?? SelectedCategory;
+        }
+
+        public void SetSelectedTheme(Theme theme)
+        {
+            SelectedTheme = Themes?.FirstOrDefault(i => i.Name == theme) ?? SelectedTheme;
+        }
+
+        public void SetSelectedView(View view)
+        {
+            SelectedView = Views?.FirstOrDefault(i => i.Name == view) ?? SelectedView;
+        }
+
+        /// <summary>
+        /// Loads the print profiles of each document type and selects the saved ones, which also
+        /// puts their details into AppSettings.WebReporter.PrintSettings.
+        /// </summary>
+        public void AssignPrintConfiguration()
+        {
+            var profiles = PrintProfileSettingsViewModel.GetPrintProfileDetails();
+            PrintProfileSettingsViewModel.PrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.SalesOrderPrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.JobOrderPrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.SalesReturnPrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.KitchenOrdersPrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.CollectionEntryPrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.DueInvoicePrintProfileItems = profiles;
+            PrintProfileSettingsViewModel.ReceiptsPrintProfileItems = PrintProfileSettingsViewModel.GetPrintProfileDetails(true);
+            PrintProfileSettingsViewModel.AssignSelectedPrintProfile();
+        }
+
+        /// <summary>
+        /// Reads the saved print profile codes, or the defaults when none were saved.
+        /// </summary>
+        public void AssignDefaultPrintProfiles()
+        {
+            var readResult = SettingsProcessorAccess.ReadPrintProfileSettingsAsync(SyncEngine, CancellationToken.None).Result;
+            if (!readResult.HasError && readResult.Result != null)
+            {
+                PrintProfileSettings = readResult.Result;
+            }
+        }
+
+        /// <summary>
+        /// The print profile code saved for the document type; "0" means none.
+        /// </summary>
+        public string GetProfileCode(CartType cartType, bool isDueReprint = false)
+        {
+            if (PrintProfileSettings == null)
+            {
+                AssignDefaultPrintProfiles();
+            }
+            switch (cartType)
+            {
+                case CartType.SalesReturn:
+                case CartType.ItemWiseSalesReturn:
+                    return PrintProfileSettings?.SalesReturnPrintProfileCode;
+                case CartType.SalesOrder:
+                    return PrintProfileSettings?.SalesOrderPrintProfileCode;
+                case CartType.JobOrder:
+                    return PrintProfileSettings?.JobOrderPrintProfileCode;
+                case CartType.Receipt:
+                    return PrintProfileSettings?.ReceiptsPrintProfileCode;
+                case CartType.KitchenOrderTicket:
+                    return PrintProfileSettings?.KitchenOrdersPrintProfileCode;
+                case CartType.CollectionEntry:
+                    return PrintProfileSettings?.CollectionEntryPrintProfileCode;
+                default:
+                    return isDueReprint ? PrintProfileSettings?.DueInvoicePrintProfileCode : PrintProfileSettings?.SalesPrintProfileCode;
+            }
+        }
+
+        #endregion Library Methods
+
         #region Public Method
 
         public async void ToggleCommandAction()
@@ -1208,7 +1312,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             // means intranet, unchecked means internet.
             Func<CancellationToken, Task<bool>> func = async (token) => await Task.Run(() => Toggle(IsToggleButtonChecked, token));
             Action<Exception> onError = ShowWindowHelper.ShowError;
-            ExecuteAsync(func, OnToggleActionComplete, onError, null, isBusyWithText: true, isBusy: true, busyText: Resources.Checking_Server_Connection, displayException: false);
+            ExecuteAsync(func, OnToggleActionComplete, onError, null, message: Resources.Checking_Server_Connection);
         }
 
         public async void RestrictTransactionToggle()
@@ -1269,7 +1373,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // Evaluated synchronously against the new server address; LiveStockStatus blocks
                 // on the register configuration request.
                 AppSettings.WebReporter.IsLiveStockEnabled = LiveStockStatus();
-                if (await CheckConnectionHelper.CheckConnection(url: intranetUrl))
+                if (await CheckConnectionHelper.CheckConnection(webReporterLink: intranetUrl))
                 {
                     isSuccess = true;
                 }
@@ -1301,7 +1405,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
 
                 string intranetUrl = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
                 AppSettings.WebReporter.IsLiveStockEnabled = LiveStockStatus();
-                if (await CheckConnectionHelper.CheckConnection(url: intranetUrl))
+                if (await CheckConnectionHelper.CheckConnection(webReporterLink: intranetUrl))
                 {
                     isSuccess = true;
                 }
@@ -1340,7 +1444,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // Failures are logged and reported as live stock disabled rather than raised to
                 // the caller.
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message,
-              string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
+              string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic,
               ErrorCode.GetRegisterConfiguration, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
@@ -1487,7 +1591,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 {
                     var ex = ExceptionHelper.ConnectionException((Model.MenusToClientBridge.RegistrationData as RegistrationData)?.StoreUrl?.IntranetUrl ?? string.Empty);
                     var iEx = ExceptionHandler.Exception(ex, ex.Message,
-                            string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
+                            string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic,
                             ErrorCode.ToggleButton, ExceptionType.ERROR, false);
                     Log.Error(iEx, MethodBase.GetCurrentMethod());
                     Model.MenusToClientBridge.PostClientException(iEx);
@@ -1506,7 +1610,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 {
                     var ex = ExceptionHelper.ConnectionException((Model.MenusToClientBridge.RegistrationData as RegistrationData)?.StoreUrl?.InternetUrl ?? string.Empty);
                         var iEx = ExceptionHandler.Exception(ex, ex.Message,
-                            string.Empty, string.Empty, string.Empty, InternalExceptionType.Business,
+                            string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic,
                             ErrorCode.ToggleButton, ExceptionType.ERROR, false);
                     Log.Error(iEx, MethodBase.GetCurrentMethod());
                     Model.MenusToClientBridge.PostClientException(iEx);

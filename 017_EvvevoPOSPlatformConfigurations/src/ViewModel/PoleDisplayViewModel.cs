@@ -11,6 +11,7 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Evvevo.POS.Platform.Configurations.Helpers;
 using Evvevo.POS.Platform.Configurations.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;

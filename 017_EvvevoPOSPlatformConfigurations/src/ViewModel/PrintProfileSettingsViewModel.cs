@@ -300,7 +300,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             PrintProfileDetail printProfile = null;
             switch (cartType)
             {
-                case CartType.Sales:
+                case CartType.Invoice:
                     printProfileItems = PrintProfileItems;
                     printProfile = SelectedPrintProfile;
                     break;
@@ -316,11 +316,11 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     printProfileItems = JobOrderPrintProfileItems;
                     printProfile = SelectedJobOrderPrintProfile;
                     break;
-                case CartType.Receipts:
+                case CartType.Receipt:
                     printProfileItems = ReceiptsPrintProfileItems;
                     printProfile = SelectedReceiptsPrintProfile;
                     break;
-                case CartType.KitchenOrders:
+                case CartType.KitchenOrderTicket:
                     printProfileItems = KitchenOrdersPrintProfileItems;
                     printProfile = SelectedKitchenOrdersPrintProfile;
                     break;
@@ -375,7 +375,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                         AlertHelper.PrintPreviewConfigEnableWarning(false, "Invoice");
                         return;
                     }
-                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Sales);
+                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Invoice);
                     if (result.HasError)
                     {
                         Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
@@ -486,7 +486,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                         AlertHelper.PrintPreviewConfigEnableWarning(false, "");
                         return;
                     }
-                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(saleReturnResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Receipts);
+                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(saleReturnResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Receipt);
                     if (result.HasError)
                     {
                         Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
@@ -527,7 +527,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                         AlertHelper.PrintPreviewConfigEnableWarning(false, "");
                         return;
                     }
-                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(kitchenOrdersResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.KitchenOrders);
+                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(kitchenOrdersResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.KitchenOrderTicket);
                     if (result.HasError)
                     {
                         Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
@@ -565,7 +565,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                         AlertHelper.PrintPreviewConfigEnableWarning(false, "Due Invoice");
                         return;
                     }
-                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Sales, isDueInvoice: true);
+                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.Invoice, isDueBill: true);
                     if (result.HasError)
                     {
                         Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
@@ -642,7 +642,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                         AlertHelper.PrintPreviewConfigEnableWarning(false, "Collection Entry");
                         return;
                     }
-                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.CollectionEntry, isCollection: true);
+                    OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(salesResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.CollectionEntry, isCollectionPreview: true);
                     if (result.HasError)
                     {
                         Model.Model.MenusToClientBridge.PostClientException(result.InternalException);

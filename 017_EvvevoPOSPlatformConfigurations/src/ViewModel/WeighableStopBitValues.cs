@@ -3,12 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.TrayShared.CommunicationService;
-using Evvevo.POS.DataAccess.ConfigAccess;
-using Evvevo.POS.DataAccess.WindowsDataAccess;
-using Evvevo.POS.TrayShared.DevicesSettings.DataAccess;
-using Evvevo.POS.TrayShared.DevicesSettings.Business.Connection;
-using Evvevo.POS.WPFShared.ValidationRules;
 
 namespace Evvevo.POS.Platform.Configurations.ViewModel
 {

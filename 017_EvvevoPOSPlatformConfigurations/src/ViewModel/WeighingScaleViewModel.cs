@@ -1,16 +1,12 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.DomainModels;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.Cache;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.WPF.Shared.Enums;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -389,7 +385,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 // above, so in practice this depends only on the pole display option.
                 if (!ConfigFileResolver.ConfigInfo.AvailablePoleDisplyOption && !ConfigFileResolver.ConfigInfo.WeighingScale)
                 {
-                    ExecuteAsync(async (token) => await Task.Run(() => PeripheralsHelper.StopPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"))), IsBusyMessage: "PeriPheral Process gets Stopping...");
+                    ExecuteAsync(async (token) => await Task.Run(() => PeripheralsHelper.StopPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"))), message: "PeriPheral Process gets Stopping...");
                 }
             }
             catch (Exception ex)
@@ -435,7 +431,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                     // result is true. It posts any internal exception, and otherwise shows a
                     // generic failure.
                     ExecuteAsync((token) => Task.Run(() => PerformUpdateTask(token)), null, null, null, PerformUpdateSuccess,
-                        IsBusyMessage: "Please wait while setup is getting downloading");
+                        message: "Please wait while setup is getting downloading");
                 }
             }
             catch (Exception ex)
@@ -481,7 +477,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             IsBusy = false;
             try
             {
-                ExecuteAsync((token) => Task.Run(() => PeripheralsHelper.StartPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"), base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsInstallationPath"))), null, null, null, RestartPeripheralComplete, IsBusyMessage: "Restarting the Pheripherals");
+                ExecuteAsync((token) => Task.Run(() => PeripheralsHelper.StartPeripheralsService(base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsApplicationName"), base.Model.Model.MenusToClientBridge.GetBrandingConstants("PeripheralsInstallationPath"))), null, null, null, RestartPeripheralComplete, message: "Restarting the Pheripherals");
             }
             catch (Exception ex)
             {
@@ -508,8 +504,8 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 {
                     IsBusy = false;
 
-                    ExecuteAsync(async (token) => await Task.Run(() => PerformPeripheralsAsync(token)), ProcessPeripheralsResult, (x) => Evvevo.POS.WPF.Shared.Helpers.ShowWindowHelper.ShowError(x), IsBusyMessage: "Fetching peripherals configurations",
-                               hasPreventsAll: true, model: base.Model);
+                    ExecuteAsync(async (token) => await Task.Run(() => PerformPeripheralsAsync(token)), ProcessPeripheralsResult, (x) => Evvevo.POS.WPF.Shared.Helpers.ShowWindowHelper.ShowError(x), message: "Fetching peripherals configurations",
+                               disableParentWindow: true, model: base.Model);
                 }
                 else
                 {

@@ -105,7 +105,7 @@ namespace Evvevo.POS.Platform.Sales.Helpers
             // Returns OK when the cashier accepts the relabelled "Set as Consumer" button and
             // Cancel otherwise; callers decide whether to override the GST treatment from this
             // result.
-            return ShowWindowHelper.ShowMessage(Core.Properties.Resources.Override_GST_Treatment, Core.Properties.Resources.GSTRegularCartValidationForConsumer, MessageBoxImage.Asterisk, MessageBoxButton.OKCancel, okButtonDescription: Core.Properties.Resources.Set_as_Consumer);
+            return ShowWindowHelper.ShowMessage(Core.Properties.Resources.Override_GST_Treatment, Core.Properties.Resources.GSTRegularCartValidationForConsumer, MessageBoxImage.Asterisk, MessageBoxButton.OKCancel, primaryButtonLabelCustomText: Core.Properties.Resources.Set_as_Consumer);
         }
 
         public static void ParameterValidation()

@@ -145,7 +145,7 @@ typeof(BillView), new PropertyMetadata(false));
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -200,7 +200,7 @@ typeof(BillView), new PropertyMetadata(false));
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -238,7 +238,7 @@ typeof(BillView), new PropertyMetadata(false));
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -347,7 +347,7 @@ typeof(BillView), new PropertyMetadata(false));
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -385,7 +385,7 @@ typeof(BillView), new PropertyMetadata(false));
                 }
                 catch (Exception ex)
                 {
-                    InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                    InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                     Log.Error(ie, MethodBase.GetCurrentMethod());
                 }
             }
@@ -412,7 +412,7 @@ typeof(BillView), new PropertyMetadata(false));
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.UIExceptionCode, ExceptionType.ExceptionType3, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.UIExceptionCode, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }

@@ -93,7 +93,7 @@ namespace Evvevo.POS.Platform.Sales.View
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 
@@ -127,7 +127,7 @@ namespace Evvevo.POS.Platform.Sales.View
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 
@@ -159,7 +159,7 @@ namespace Evvevo.POS.Platform.Sales.View
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 
@@ -243,7 +243,7 @@ namespace Evvevo.POS.Platform.Sales.View
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 
@@ -279,7 +279,7 @@ namespace Evvevo.POS.Platform.Sales.View
                 }
                 catch (Exception exception)
                 {
-                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace Evvevo.POS.Platform.Sales.View
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.View, ErrorCode.X116, ExceptionType.X3); Log.Error(internalException, MethodBase.GetCurrentMethod());
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.X116, ExceptionType.ERROR); Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
     }

@@ -160,7 +160,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 Model.CartSegment.RoundOffType = roundOffType;
             }
             var sdRoundOffValue = AppSettings.WebReporter.GetConfigIntValues(100, "RNDVA");
-            double advanceAmount = Model.CartSegment.CartType == CartType.SalesReturnCart ? 0 : Model.CartSegment.AdvanceAmount;
+            double advanceAmount = Model.CartSegment.CartType == CartType.SalesReturn ? 0 : Model.CartSegment.AdvanceAmount;
             double totalAmount = Model.TotalViewModel.TotalAmount + Model.CartSegment.DeliveryCharge + Model.CartSegment.MiscCharges + Model.CartSegment.PackingCharge + Model.CartSegment.FreightCharges;
             // The advance is cut down to the bill total only once after a reset is requested, so a
             // later increase in total does not raise the advance back. Example: total 300, advance
@@ -176,7 +176,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             // The advance is taken off the total here, after it has been capped above. For a sales
             // return cart the advance is ignored. Example: items 900, delivery 50, advance 200
             // gives 750 before rounding.
-            Model.TotalViewModel.TotalAmount = Model.TotalViewModel.TotalAmount + Model.CartSegment.DeliveryCharge + Model.CartSegment.MiscCharges + Model.CartSegment.PackingCharge + Model.CartSegment.FreightCharges - (Model.CartSegment.CartType == CartType.SalesReturnCart ? 0 : Model.CartSegment.AdvanceAmount);
+            Model.TotalViewModel.TotalAmount = Model.TotalViewModel.TotalAmount + Model.CartSegment.DeliveryCharge + Model.CartSegment.MiscCharges + Model.CartSegment.PackingCharge + Model.CartSegment.FreightCharges - (Model.CartSegment.CartType == CartType.SalesReturn ? 0 : Model.CartSegment.AdvanceAmount);
             double totalAmt = Model.TotalViewModel.TotalAmount;
             // This blocks on the async call with .Result, so the UI thread waits until rounding
             // completes.

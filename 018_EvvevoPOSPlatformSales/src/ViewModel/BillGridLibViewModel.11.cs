@@ -46,7 +46,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Fails only for Fixed-policy items, and only while the lookup itself returned
                 // rows. An empty or failed lookup bypasses this check and bills at the scanned
                 // price.
-                if (AppSettings.WebReporter.ConfigurationFactory.DontAllowBillingPriceMaster && priceMaster == null && item.PricePolicyType == PricePolicy.Fixed)
+                if (AppSettings.WebReporter.ConfigurationFactory.DontAllowBillingPriceMaster && priceMaster == null && item.PricePolicyType == PricePolicy.PriceMaster)
                 {
                     result.InternalException = new InternalException
                     {
@@ -56,13 +56,13 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 }
                 switch (item.PricePolicyType)
                 {
-                    case PricePolicy.Fixed:
+                    case PricePolicy.PriceMaster:
                         if (priceMaster != null)
                         {
                             result.Result = AssignItemData(item, priceMaster);
                         }
                         break;
-                    case PricePolicy.MaxEditablePrice:
+                    case PricePolicy.PickWhichEverRateIsHigh:
                         // The master rate replaces the price only when it is higher, e.g. a master
                         // rate of 120 against a price of 100 gives 120, but 90 keeps 100.
                         if (priceMaster != null && priceMaster.SellingRate > item.Price)
@@ -70,7 +70,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             result.Result = AssignItemData(item, priceMaster);
                         }
                         break;
-                    case PricePolicy.MinEditablePrice:
+                    case PricePolicy.PickWhichEverRateIsLow:
                         // The master rate replaces the price only when it is lower, e.g. a master
                         // rate of 80 against a price of 100 gives 80.
                         if (priceMaster != null && priceMaster.SellingRate < item.Price)
@@ -89,17 +89,17 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// </summary>
         private bool ProcessWeiableBarcode(WeighableResult weighableResult)
         {
-            if (weighableResult == WeighableResult.InvalidAmountValue)
+            if (weighableResult == WeighableResult.InvalidRate)
             {
                 AlertHelper.InvalidEmbeddedBarcodeAlert(Core.Properties.Resources.Amount_Smallcase);
                 return false;
             }
-            else if (weighableResult == WeighableResult.InvalidWeightValue)
+            else if (weighableResult == WeighableResult.InvalidQuantity)
             {
                 AlertHelper.InvalidEmbeddedBarcodeAlert(Core.Properties.Resources.Weight_Smallcase);
                 return false;
             }
-            else if (weighableResult == WeighableResult.Sucess)
+            else if (weighableResult == WeighableResult.Success)
             {
                 return true;
             }

@@ -60,7 +60,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
 
                 // Non-MRP items are refused when the customer's type code is 0.
-                if (Model.CartSegment.Customer is { CustomerTypeCode: 0 } && Value.IsNonMRP)
+                if (Model.CartSegment.Customer is Customer { CustomerTypeCode: 0 } && Value.IsNonMRP)
                 {
                     AlertHelper.NonMRPValidation();
                     OnCompleteBindItemRunning();
@@ -89,7 +89,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 if (Value.ConversionApplicable)
                 {
                     Log.Info("Inside ConversionApplicable", System.Reflection.MethodBase.GetCurrentMethod());
-                    var conversionResult = await new ConversionRepositryAccess().GetConversionMappingAsync(Value.Id, Model.Model.SyncEngine);
+                    var conversionResult = await new ConversionRepositryAccess().GetConversionMappingAsync(Value.Id, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
 
                     if (conversionResult != null && !conversionResult.HasError && conversionResult.Result != null && conversionResult.Result.Any())
                     {   // assigning ConversionMapping for the batch based on the product
@@ -272,7 +272,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                         // Line-item customization may cancel the addition. When it returns false,
                         // the item is not added.
-                        bool ok = await ToPreLoadLineItemCustomizationAsync();
+                        bool ok = await EditCartItem(Value);
 
                         if (!ok)
                         {
@@ -281,7 +281,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             return;
                         }
 
-                        if (AppSettings.WebReporter.ConfigurationFactory.RestrictItemAdditionBasedOnCategoryLimit() && (Model.CartSegment.CartType == CartType.Sales || Model.CartSegment.CartType == CartType.Pick))
+                        if (AppSettings.WebReporter.ConfigurationFactory.RestrictItemAdditionBasedOnCategoryLimit() && (Model.CartSegment.CartType == CartType.Invoice || Model.CartSegment.CartType == CartType.Pick))
                         {
                             var catId = Value.CategoryId;
                             var catQty = 0.0;
@@ -306,7 +306,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
                         // Auto batch selection picks the batches itself and continues the flow on
                         // its own, so the merge and stock call below are skipped.
-                        if (AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection && (Value.SkuDetail != null || AppSettings.WebReporter.ConfigurationFactory.DoNotConsiderRatesInBatches) && Value.IsInventoryTracking && !Value.AllowNegativeStock && Model.CartSegment.CartType != CartType.SO && !Value.IsReturn)
+                        if (AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection && (Value.SkuDetail != null || AppSettings.WebReporter.ConfigurationFactory.DoNotConsiderRatesInBatches) && Value.IsInventoryTracking && !Value.AllowNegativeStock && Model.CartSegment.CartType != CartType.SalesOrder && !Value.IsReturn)
                         {
                             Log.Info("Contract - 4", System.Reflection.MethodBase.GetCurrentMethod());
                             await PerformAutoBatchAssignment();
@@ -428,7 +428,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 Log.Info("Exception in BindSalesItemInternel", System.Reflection.MethodBase.GetCurrentMethod());
                 // Any failure is reported as a fatal product-selection error, and the running
                 // state is released.
-                var exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ProductSelection, ErrorCode.ProductSelectionExp, ExceptionType.Fatal);
+                var exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.ProductSelectionExp, ExceptionType.ERROR);
                 Log.Error(exception, System.Reflection.MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(exception);
                 OnCompleteBindItemRunning();

@@ -196,12 +196,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             {
                                 viewModel.OfferDetails.AddRange(offerList3);
                             }
-                            // On cancel, the offer whose ApplyOfferType matches the product's
-                            // current OfferType is kept, provided the product already has an
-                            // OfferCode greater than zero.
-                            if (multipleOffers != null && multipleOffers.Product != null && multipleOffers.Product.OfferCode > 0 && viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer x) => x.ApplyOfferType == multipleOffers.Product.OfferType))
+                            // On cancel, the offer already applied to the product (its OfferId
+                            // equals the product's OfferCode) is kept, provided the OfferCode is
+                            // greater than zero.
+                            if (multipleOffers != null && multipleOffers.Product != null && multipleOffers.Product.OfferCode > 0 && viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer x) => x.OfferId == multipleOffers.Product.OfferCode))
                             {
-                                viewModel.OfferDetails.FirstOrDefault((Offer x) => x.ApplyOfferType == multipleOffers.Product.OfferType).CheckStatus = true;
+                                viewModel.OfferDetails.FirstOrDefault((Offer x) => x.OfferId == multipleOffers.Product.OfferCode).CheckStatus = true;
                                 ObservableCollection<Offer> offerDetails4 = viewModel.OfferDetails;
                                 List<MultipleOffersResult> collection2 = MultipleOffersCheckStatus(offerDetails4, multipleOffers, false);
                                 MultipleOfferList.AddRange(collection2);
@@ -243,7 +243,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 // The quantity suggested with the item is preferred. The selected
                                 // product's own quantity is used only when the list gives none for
                                 // that ItemId.
-                                double? num7 = result.Result.AutoProductCodeList.FirstOrDefault((NextProductList i) => i.ItemId == model.SelectedProductItem.ItemId)?.Quantity;
+                                double? num7 = result.Result.AutoProductCodeList.FirstOrDefault((NextProductList i) => i.ItemId == model.SelectedProductItem.Id)?.Quantity;
                                 double quantity = num7 ?? model.SelectedProductItem.Quantity;
                                 // Marks the line as an added follow-up item before it is bound
                                 // into the bill.
@@ -301,15 +301,15 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                         OfferResult offerResult = result.Result;
                         List<Product> list = offerResult.ProductList.ToList<Product>();
-                        // The cart line is matched by ItemCode. It may be the same object as
+                        // The cart line is matched by product Id. It may be the same object as
                         // product, or another entry for the same item.
-                        Product product2 = result.Result.ProductList.FirstOrDefault((Product i) => i.ItemCode == product.ItemCode);
+                        Product product2 = result.Result.ProductList.FirstOrDefault((Product i) => i.Id == product.Id);
                         if (dialogResult3 == DialogResult.Cancel)
                         {
                             list.Remove(product);
                             list.Remove(product2);
                             // On removal, the product goes from both the offer result and the bill
-                            // grid. Both the validated object and the one matched by ItemCode are
+                            // grid. Both the validated object and the one matched by product Id are
                             // removed.
                             BillItem.Remove(product);
                             BillItem.Remove(product2);
@@ -317,7 +317,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         else
                         {
                             // Only the validated object leaves the result list. The line matched
-                            // by ItemCode stays so its quantity can be edited.
+                            // by product Id stays so its quantity can be edited.
                             list.Remove(product);
                             if (product2 != null)
                             {
@@ -340,7 +340,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     // REDTT user setting, the rate-edit and previous-rates
                                     // settings, AllowRateEdit equal to "Y" on the line, a
                                     // line-item editor, and a Sales cart.
-                                    if (AppSettings.WebReporter.GetUserConfigBoolValues("REDTT") && AppSettings.WebReporter.ConfigurationFactory.AllowRateEditInSales && AppSettings.WebReporter.ConfigurationFactory.ViewPreviousRates && Value != null && Value.AllowRateEdit == "Y" && Model.BillGridCustomizationViewModel.LineItemEdit != null && Model.CartSegment.CartType == CartType.Sales)
+                                    if (AppSettings.WebReporter.GetUserConfigBoolValues("REDTT") && AppSettings.WebReporter.ConfigurationFactory.AllowRateEditInSales && AppSettings.WebReporter.ConfigurationFactory.ViewPreviousRates && Value != null && Value.AllowRateEdit == "Y" && Model.BillGridCustomizationViewModel.LineItemEdit != null && Model.CartSegment.CartType == CartType.Invoice)
                                     {
                                         // The loading window covers the asynchronous history fetch
                                         // and is closed once the fetch completes.
@@ -352,7 +352,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     }
                                     BillGridCustomEdit billGridCustomEdit = new BillGridCustomEdit(customizationEditViewModel);
                                     string text2 = string.Empty;
-                                    ElementType elementTypeEnum = null;
+                                    Type elementTypeEnum = null;
                                     // Works out which field gets focus when the edit dialog opens.
                                     Model.BillGridCustomizationViewModel.SetFocusProperties(Value, null, ref text2, ref elementTypeEnum);
                                     billGridCustomEdit.FocusElementType = elementTypeEnum;
@@ -393,7 +393,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Any failure is reported as a sales business warning with the end-transaction
                 // error code, after the update state is reset.
                 Exception ex2 = ex;
-                Exception publishException = ExceptionHandler.Exception(ex2, string.Empty, "", "", "", InternalExceptionType.Sales, ErrorCode.E_END_TRANSACTION, ExceptionType.BusinessWarning, true, false, false, false, false);
+                InternalException publishException = ExceptionHandler.Exception(ex2, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E_END_TRANSACTION, ExceptionType.WARNING, true, false, false, false, false);
                 ResetUpdateProcessProperties();
                 Model.Model.ClientException(publishException, null);
             }

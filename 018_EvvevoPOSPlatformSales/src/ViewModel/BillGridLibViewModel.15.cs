@@ -45,10 +45,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     item.SkuDetails = getParentItem.Result.SkuDetails.ToList();
                 }
             }
-            // With back-dated stock on and a bill date not after now, only batches with Stock
-            // equal to 1 and positive StockQuantity stay. Otherwise every batch is kept.
+            // With back-dated stock on and a bill date not after now, only batches purchased up
+            // to the bill date with positive StockQuantity stay. Otherwise every batch is kept.
             if (AppSettings.WebReporter.ConfigurationFactory.ConsiderStockUptoBackDatedEntry && Model.CartSegment.BillDate.ToLocalTime() <= DateTime.Now.ToLocalTime())
-                TempskuDetails = item?.SkuDetails?.Where(_ => _.Stock == 1 && _.StockQuantity > 0)?.ToList();
+                TempskuDetails = item?.SkuDetails?.Where(_ => _.PurchaseDate.ToLocalTime() <= Model.CartSegment.BillDate.ToLocalTime() && _.StockQuantity > 0)?.ToList();
             else
                 TempskuDetails = item?.SkuDetails?.ToList();
 
@@ -110,8 +110,6 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     var skuDetail = model.SelectedSkuItem;
 
                     //Child items addition should not be considered
-                    bool isChildItemAvailable = item.PreparationStatus == "Child" || BillItem.Any(i => i.PreparationStatus == "Child");
-
                     List<Product> applicableProductModal = null;
                     //reduce stock of items already in the bill
                     if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !AppSettings.WebReporter.IsLiveStockEnabled)
@@ -119,10 +117,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // Without live stock, quantities already on the bill for the same batch
                         // and item are taken from the displayed stock, so the cashier sees what
                         // remains. For example, stock 10 with 3 already billed shows 7.
-                        applicableProductModal = BillItem.Where(i => i.SkuId == skuDetail.SkuId && i.ItemCode == skuDetail.ItemCode && (CartHelper.CartHelper.IsChildItem(i.PreparationStatus, isChildItemAvailable) || i.PreparationStatus != Constants.Inventory)).ToList();
+                        applicableProductModal = BillItem.Where(i => i.SkuNo == skuDetail.SkuNo && i.Id == skuDetail.ItemId && i.PreparationStatus != "Child").ToList();
                         foreach (var item1 in applicableProductModal)
                         {
-                            var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuId == item1.SkuId && i.ItemCode == item1.ItemCode);
+                            var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == item1.SkuNo);
                             skuItem.StockQuantity -= item1.Quantity;
                             skuItem.DisplayStock = skuItem.StockQuantity.ToString();
                         }
@@ -147,9 +145,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             var result = ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.Batch_Number_Header, skuView,
                                     550, 490, 550, 490,
                                          sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize,
-                                         invokeClosing: true, invokeKeyDown: true, showHeaderBar: false,
-                                         blurBehindEnabled: true, isHeadingOutsideOfTheControl: false,
-                                    showHelp: false,showbackToSecondarySalesScreen:false, hasVirtualKeypad: model.HasVirtualKeypad == Visibility.Visible);
+                                    hasVirtualKeypad: model.HasVirtualKeypad == Visibility.Visible);
                             if (result == DialogResult.OK)
                             {
                                 if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess &&
@@ -159,7 +155,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     // stock values return to their stored amounts.
                                     foreach (var item1 in applicableProductModal)
                                     {
-                                        var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuId == item1.SkuId);
+                                        var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == item1.SkuNo);
                                         skuItem.StockQuantity += item1.Quantity;
                                         skuItem.DisplayStock = skuItem.StockQuantity.ToString();
                                     }
@@ -167,7 +163,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 Model.BillGridCustomizationViewModel.SalesToClientBridge.EnableVirtualKeyBoard();
                                 // The chosen batch must be one of the filtered batches. Any other
                                 // choice is rejected as invalid input.
-                                if (item.SkuDetails != null && model.SelectedSkuItem != null && TempskuDetails.Any(i => i.SkuId == model.SelectedSkuItem.SkuId))
+                                if (item.SkuDetails != null && model.SelectedSkuItem != null && TempskuDetails.Any(i => i.SkuNo == model.SelectedSkuItem.SkuNo))
                                 {
                                     skuDetail = model.SelectedSkuItem;
                                     item.SelectedBatchQty = skuDetail.StockQuantity;
@@ -178,12 +174,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     return false;
                                 }
                                 // Marks the checked batches and their quantities on the product's
-                                // own batch list, matched by SkuId.
+                                // own batch list, matched by SkuNo.
                                 var selectedSkuGroupDetails = model.SkuDetailBindingDetails.Where(i => i.IsChecked).ToList();
                                 foreach (var items in selectedSkuGroupDetails)
                                 {
-                                    item.SkuDetails.Where(_ => _.SkuId == items.SkuId).First().IsChecked = true;
-                                    item.SkuDetails.Where(_ => _.SkuId == items.SkuId).First().SelectedQty = items.SelectedQty;
+                                    item.SkuDetails.Where(_ => _.SkuNo == items.SkuNo).First().IsChecked = true;
+                                    item.SkuDetails.Where(_ => _.SkuNo == items.SkuNo).First().SelectedQty = items.SelectedQty;
                                 }
                             }
                             else

@@ -98,7 +98,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // exception with a retry popup; the result still holds the original product
                 // alongside the exception.
                 var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                InternalExceptionType.DataBase, ErrorCode.SQLite, ExceptionType.Technical, true);
+                InternalExceptionType.Data, ErrorCode.SQLite, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -169,7 +169,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 Exception exception = ex;
                 var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                InternalExceptionType.DataBase, ErrorCode.SQLite, ExceptionType.Technical, true);
+                InternalExceptionType.Data, ErrorCode.SQLite, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

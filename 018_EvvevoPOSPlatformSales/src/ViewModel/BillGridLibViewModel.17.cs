@@ -156,14 +156,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 bool IsDefaultQuantity = Value.DefaultBillingQuantityValue == 0;
                 // In KOT view with no default quantity and no redirect, focus goes to the grid's
                 // Quantity cell instead of opening the dialog.
-                if ((((ConfigFileResolver.ConfigInfo.View == Core.Settings.View.KOT) && !isRedirectToCustomize) && (IsDefaultQuantity)) && (Model.CartSegment.CartType == CartType.Restaurant || Value.ProductType?.ConvertUpper() != "SERIALIZED") && (!AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection && !Value.IsNextAddedItem))
+                if ((((ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Standard) && !isRedirectToCustomize) && (IsDefaultQuantity)) && (Model.CartSegment.CartType == CartType.Restaurant || Value.ProductType?.ConvertUpper() != "SERIALIZED") && (!AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection && !Value.IsNextAddedItem))
                 {
                     Model.BillGridCustomizationViewModel.IsRetainSelectedRowFocus = false;
                     Model.BillGridCustomizationViewModel.SetFocusOnDataGrid = true;
                     Model.BillGridCustomizationViewModel.IsSetFocusOnsearch = false;
                     DataGridFocusColumnName = "Quantity";
                 }
-                else if ((ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Supermarket && IsDefaultQuantity) || AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection)
+                else if ((ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch && IsDefaultQuantity) || AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection)
                 {
                     // In Supermarket view, or with auto batch selection, a line with no default
                     // quantity opens the dialog.

@@ -135,7 +135,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                var error = ExceptionHandler.Exception(ex, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.Sales, Core.Exceptions.ErrorCode.BindSalesItem, Core.Exceptions.ExceptionType.ERROR, true, false, false, false, false);
+                var error = ExceptionHandler.Exception(ex, string.Empty, "", "", "", Core.Exceptions.InternalExceptionType.BusinessLogic, Core.Exceptions.ErrorCode.BindSalesItem, Core.Exceptions.ExceptionType.ERROR, true, false, false, false, false);
                 // Every early exit, including this catch, calls OnCompleteBindItemRunning so the
                 // caller's in-progress state is always released; a new return path must do the
                 // same.

@@ -77,7 +77,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // Child lines are measured in parent units: 2 free-inclusive units with
                         // factor 0.5 become 1 unit of stock.
                         double itemQty = item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
-                        if (skuDetails.Any(x => x.ExpiresAt >= item.InvoiceDate) && totalStock >= itemQty)
+                        if (skuDetails.Any(x => x.ExpiresAt >= Model.CartSegment.BillDate) && totalStock >= itemQty)
                             totalStock -= item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
                     }
                 }

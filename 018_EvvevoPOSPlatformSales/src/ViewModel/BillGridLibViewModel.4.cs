@@ -47,7 +47,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 if (AppSettings.WebReporter.IsLiveStockEnabled)
                 {
                     var liveStockResult = await new StockServiceAccess().BulkLiveStockRegisterAsync(products,
-                        Model.CartSegment, Model.Model.SyncEngine, ReserveStockType.Sales, CancellationToken.None);
+                        Model.CartSegment, Model.Model.SyncEngine, ReserveStockType.UPDATE, CancellationToken.None);
 
                     // This is treated as a connection failure only when an exception is attached.
                     // A result with HasError but no exception falls through and its Result is
@@ -111,8 +111,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         var exception = ExceptionHelper.StockQtyAvilableException(actualStock);
 
                         liveStockActionResult.InternalException = ExceptionHandler.Exception(exception, exception.Message,
-                            "", "", "", InternalExceptionType.UI, ErrorCode.StockNegativeAllowed,
-                            ExceptionType.Exception, false, false, false, false, false);
+                            "", "", "", InternalExceptionType.UIException, ErrorCode.StockNegativeAllowed,
+                            ExceptionType.ERROR, false, false, false, false, false);
 
                         liveStockActionResult.Result = false;
 
@@ -123,8 +123,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             catch (Exception exc)
             {
                 // Any exception leaves Result false, so the caller treats it as not allowed.
-                var internalException = ExceptionHandler.Exception(exc, string.Empty, "", "", "", InternalExceptionType.UI,
-                    ErrorCode.UnhandledException, ExceptionType.Exception, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(exc, string.Empty, "", "", "", InternalExceptionType.UIException,
+                    ErrorCode.CL_UnhandledException, ExceptionType.ERROR, true, false, false, false, false);
                 liveStockActionResult.InternalException = internalException;
             }
 
@@ -195,9 +195,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         NextProductListResult,
                         IsConfirmationAccepted, token)), UpdateOfferCalculation, ShowWindowHelper.ShowError,
                         null, OnSelectCartItemCalculation, true,
-                        showLoadingWindow: showLoadingWindow,
-                        busyMessage: Resources.WPF_Shared_Task_InProgress,
-                        isDealayStart: isDealayStart,
+                        waitIndicatorRequired: showLoadingWindow,
+                        message: Resources.WPF_Shared_Task_InProgress,
                         disableParentWindow: false);
                     return;
                 }
@@ -244,7 +243,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 if (priceLevel != null && priceLevel.Result != null)
                 {
                     // A discount of -1 means none is set.
-                    var priceLevelDisc = priceLevel.Result.PriceLevelDetail?.FirstOrDefault(i => Equals(i.ItemId, product.Id))?.Discount ?? -1;
+                    var priceLevelDisc = priceLevel.Result.PriceLevelDetail?.FirstOrDefault(i => Equals(i.Id, product.Id))?.Discount ?? -1;
                     var priceSlabs = priceLevel.Result.PriceSlabs?.Where(i => Equals(i.ItemId, product.Id)).ToList();
 
                     // When any slab exists for the item, slabs take precedence. If no slab covers
@@ -257,13 +256,13 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         var priceSlab = priceSlabs.FirstOrDefault(i => i.StartValue <= qty && i.EndValue >= qty);
                         if (priceSlab != null && priceSlab.Discount != -1)
                         {
-                            product.ItemPLDiscMode = ItemDiscMode.Percentage;
+                            product.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
                             product.PriceListDiscount = priceSlab.Discount;
                         }
                     }
                     else if (priceLevelDisc != -1)
                     {
-                        product.ItemPLDiscMode = ItemDiscMode.Percentage;
+                        product.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
                         product.PriceListDiscount = priceLevelDisc;
                     }
                 }
@@ -429,7 +428,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             Model.TotalViewModel.TotalSpecialBillDiscount = 0;
             Model.TotalViewModel.SpecialOfferResult = 0;
             Model.TotalViewModel.SchemeOfferResult = 0;
-            Model.CartSegment.SchemeBillDiscountMode = DiscountMode.None;
+            Model.CartSegment.SchemeBillDiscountMode = DiscountMode.Nil;
         }
 
         public void SetLocalListAfterRecall()
@@ -455,38 +454,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
            await UpdateOfferCalculationTask(result);   
         }
         /// <summary>
-        /// Notification runs only for a customer add action and when no next-product result is
-        /// pending. Each selected offer is applied by recursing through this method.
+        /// The offer result goes through updateProductItemAfterAction, which asks for the offer
+        /// confirmations and choices it needs and then applies the result.
         /// </summary>
         public async Task UpdateOfferCalculationTask(OperationResult<OfferResult> result)
         {
-            OfferResult offerResult = result.Result;
-            if (offerResult?.ProductList != null && offerResult.ProductList.Any())
-            {
-                List<Product> productList = offerResult.ProductList.ToList();
-
-                var billItems = OfferCalculationResult(productList);
-                
-                if (MultipleOfferList != null && Model.CartSegment.IsOfferNotificationEnabled && isCustomerAddAction && NextProductListResult == null && MultipleOfferList.Any(i => i.Status.ToLower() == OfferStatus.Availabe.ToLower()))
-                {
-                    // The status match ignores case.
-                    var availableOffers = MultipleOfferList.Where(i => i.Status.ToLower() == OfferStatus.Availabe.ToLower()).ToList();
-
-                    var selected = OfferNotification.Notify(availableOffers);
-
-                    if (selected != null)
-                    {
-                        var offerManagement = new OfferManagementAccess();
-                        foreach (var offer in selected.Offers)
-                        {
-                            var offerResult1 = offerManagement.PerformReferralOfferCalculationAllBillingAsync(offer.OfferId, offer.OfferData.FreeItem_ItemId,
-                                offer.OfferData.FreeItem_Qty, offer.OfferData.FreeItem_SKUId, false, Model.CartSegment,
-                                Model.Model.SyncEngine, CancellationToken.None);
-                            await UpdateOfferCalculationTask(offerResult1.Result);
-                        }
-                    }
-                }
-            }
+            await updateProductItemAfterAction(result, false, false, false);
         }
         public void Scroll(object parameter)
         {
@@ -494,7 +467,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 // In touch sales, the empty header column is shown only while the scrollbar is
                 // visible, to keep the header aligned with the rows.
-                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.TouchSales)
+                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 {
                     if (ConfigFileResolver.ConfigInfo.AlwaysOnScrollBar)
                     {

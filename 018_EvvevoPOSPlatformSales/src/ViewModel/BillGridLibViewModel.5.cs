@@ -88,7 +88,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             // wantedQty 5 and product.Quantity 3 displays "2 + 3".
                             string displayWanted = string.Format("{0} + {1}", (wantedQty - product.Quantity), product.Quantity);
                             Exception ex = new Exception(string.Format("Insufficient stock to add auto offer product to the cart. " + "Click on \'Ok\' to edit the quantity already added in cart " + "or \'Remove\' to remove the row from the cart. " + "In hand stock : {0} Required stock : {1} (offer quantity)", actualstock, displayWanted));
-                            operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.StockValidation, ErrorCode.BillingScreenOfferCalculationFailure, ExceptionType.Exception, false, false, false, false, false);
+                            operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.CA_OfferCalculationError, ExceptionType.ERROR, false, false, false, false, false);
                             operationResult.Result = false;
                         }
                     }
@@ -99,7 +99,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.StockValidation, ErrorCode.BillingScreenOfferCalculationFailure, ExceptionType.Exception, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.CA_OfferCalculationError, ExceptionType.ERROR, true, false, false, false, false);
                 operationResult.InternalException = exception;
                 operationResult.Result = false;
             }
@@ -191,7 +191,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 }
                 // Margin and profit checks run only for sales invoices when profit-margin
                 // calculation is on.
-                if ((AppSettings.WebReporter.ConfigurationFactory.ControlOnMinimumMargin || AppSettings.WebReporter.ConfigurationFactory.WarningOnMinimumMarginControl || AppSettings.WebReporter.ConfigurationFactory.ShowProfitInBilling) && Model.CartSegment.CartType == CartType.SalesInvoice && AppSettings.WebReporter.CurrentBaseProduct.CalculateProfitMargin)
+                if ((AppSettings.WebReporter.ConfigurationFactory.ControlOnMinimumMargin || AppSettings.WebReporter.ConfigurationFactory.WarningOnMinimumMarginControl || AppSettings.WebReporter.ConfigurationFactory.ShowProfitInBilling) && Model.CartSegment.CartType == CartType.Invoice && AppSettings.WebReporter.CurrentBaseProduct.CalculateProfitMargin)
                 {
                     // Auto batch selection checks every row whose profit has not yet been
                     // validated. The first row that fails clears the whole cart.
@@ -364,7 +364,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Resets the update state before reporting the error, so the grid does not stay
                 // mid-update.
                 ResetUpdateProcessProperties();
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BillingOperationFailure, ErrorCode.ModelBillItemCreationFailed, ExceptionType.Exception, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.ModelBillItemCreationFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception, System.Reflection.MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(exception);
             }

@@ -370,20 +370,20 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
             if (this.Model.BillGridCustomizationViewModel.IsQuantityEditUsingShortcutKey)
             {
-                this.Model.BillGridCustomizationViewModel.SalesToClientBridge.CurrentViewBillGridFocus(isSkip: false, index: this.Model.BillGridCustomizationViewModel.SelectedItemIndex);
+                this.Model.BillGridCustomizationViewModel.SalesToClientBridge.CurrentViewBillGridFocus(false, this.Model.BillGridCustomizationViewModel.SelectedItemIndex);
             }
 
             if (this.Model.BillGridCustomizationViewModel.IsRetainSelectedRowFocus)
             {
                 this.SelectedBillItem = this.LastModifiedItem;
-                this.Model.BillGridCustomizationViewModel.SalesToClientBridge.CurrentViewBillGridFocus(isSkip: false, index: this.Model.BillGridCustomizationViewModel.SelectedItemIndex);
+                this.Model.BillGridCustomizationViewModel.SalesToClientBridge.CurrentViewBillGridFocus(false, this.Model.BillGridCustomizationViewModel.SelectedItemIndex);
             }
 
             // The status column's visibility is taken from the first row, and it is always hidden
             // for POS returns.
             if (this.BindModelBillItem != null && this.BindModelBillItem.Count() > 0)
             {
-                this.StatusVisibility = this.Model.CartSegment.CartType == CartType.POSReturn ? Visibility.Collapsed : this.BindModelBillItem.FirstOrDefault().StatusColumnVisibility;
+                this.StatusVisibility = this.Model.CartSegment.CartType == CartType.SalesReturn ? Visibility.Collapsed : this.BindModelBillItem.FirstOrDefault().StatusColumnVisibility;
             }
 
             // Both one-shot flags are cleared after every bind so the next bind falls back to the

@@ -68,7 +68,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     OnSelectCartUpdate(Model.BillGridCustomizationViewModel.PreviousSelectedBillItem);
                     // A serialized line in a normal cart stops here. Its quantity edit is handled
                     // by the validation only.
-                    if (Model.CartSegment.CartType == CartType.Normal &&
+                    if (Model.CartSegment.CartType == CartType.Invoice &&
                         Model.BillGridCustomizationViewModel.PreviousSelectedBillItem?.ProductType
                             ?.ConvertUpper() == "SERIALIZED")
                     {
@@ -571,7 +571,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             // Order matters: an empty list is None, all exempt is NonTaxable, none exempt is
             // Normal, and any mix is CombinationBillNonTaxable. Example: two exempt lines and one
             // taxed line give CombinationBillNonTaxable.
-            return products.Count == 0 ? BillType.None : (products.All(i => i.IsGstExempted) ? BillType.NonTaxable : (products.All(i => !i.IsGstExempted) ? BillType.Normal : BillType.CombinationBillNonTaxable));
+            return products.Count == 0 ? BillType.None : (products.All(i => i.IsGstExempted) ? BillType.Excempted : (products.All(i => !i.IsGstExempted) ? BillType.Taxable : BillType.Both));
         }
         #endregion Private Methods
 

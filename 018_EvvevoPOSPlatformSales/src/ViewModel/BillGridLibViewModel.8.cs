@@ -31,11 +31,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
             // Only a registered, non-exempt customer who is not yet treated as a consumer is
             // checked, and only when the store location is itself registered.
-            if (Model.CartSegment.Customer is Customer customer && !customer.IsTreatAsConsumer && !customer.IsGstExempted && (customer.GstType == CustomerRegType.Registered.ToString() || customer.GstType == CustomerRegType.RegisteredButTemporary.ToString()) && AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Registered)
+            if (Model.CartSegment.Customer is Customer customer && !customer.IsTreatAsConsumer && !customer.IsGstExempted && (customer.GstType == CustomerRegType.Regular.ToString() || customer.GstType == CustomerRegType.RegisteredButTemporary.ToString()) && AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.GST)
             {
                 // A bill is rejected when it pairs a tax-exempt product with an intrastate bill,
                 // or a taxable product with an interstate bill. Any other pairing passes.
-                if ((product.IsGstExempted && (billType == BillType.Intrastate)) || (!product.IsGstExempted && (billType == BillType.Interstate)))
+                if ((product.IsGstExempted && (billType == BillType.Taxable)) || (!product.IsGstExempted && (billType == BillType.Excempted)))
                 {
                     // With the validation setting off, the conflict can only be acknowledged, and
                     // the item is always refused.
@@ -104,7 +104,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception e)
             {
-                var exception = ExceptionHandler.Exception(e, e.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.WeighingScaleFailed, ExceptionType.ERROR, true, false, false, false, false);
+                var exception = ExceptionHandler.Exception(e, e.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.CL_WeighingScaleProcess, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
             }
@@ -127,7 +127,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     Value.IsWeighableFailure = true;
                     // If customization is cancelled, the item is not added, but the bind is still
                     // marked complete so the screen does not wait.
-                    if (!await ToPreLoadLineItemCustomizationAsync(true))
+                    if (!await EditCartItem(Value, true))
                     {
                         Value.IsWeighableFailure = false;
                         OnCompleteBindItemRunning();
@@ -145,7 +145,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             else
             {
                 Value.IsWeighableFailure = true;
-                if (!await ToPreLoadLineItemCustomizationAsync(true))
+                if (!await EditCartItem(Value, true))
                 {
                     Value.IsWeighableFailure = false;
                     OnCompleteBindItemRunning();
@@ -170,10 +170,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 if (Model.BillGridViewModel.BillItem.Any(i => i.Id == product.Id) && actualstock != 0)
                 {
                     double initialValue = actualstock;
-                    // Matching lines share the SKU, invoice number and return flag. For example,
+                    // Matching lines share the SKU, bill number and return flag. For example,
                     // with a stock of 10 and matching lines of 3 and 2, the result is 5. Sum
                     // always yields a double, so the pattern always matches.
-                    actualstock = Model.BillGridViewModel.BillItem.Where(j => j.SkuDetail != null && j.SkuDetail.Id == product.SkuDetail.Id && j.InvoiceNumber == product.InvoiceNumber && j.IsReturn == product.IsReturn).Sum(x => x.Quantity) is double v ? initialValue - v : 0;
+                    actualstock = Model.BillGridViewModel.BillItem.Where(j => j.SkuDetail != null && j.SkuDetail.Id == product.SkuDetail.Id && j.BillNo == product.BillNo && j.IsReturn == product.IsReturn).Sum(x => x.Quantity) is double v ? initialValue - v : 0;
                 }
                 else actualstock = product.SkuDetail?.StockQuantity ?? 0;
             }
@@ -268,10 +268,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         if(wantedFreeQuantity > Value.SkuDetail?.StockFreeQuantity)
                         switch (AppSettings.WebReporter.ConfigurationFactory.FreeSelectionMode)
                         {
-                            case FreeSelectionMode.Free:
+                            case FreeSelectionMode.FreeOnly:
                                     StockValidationException(ExceptionHelper.StockFreeQtyAvailableException(Value.SkuDetail.StockFreeQuantity));
                                 return;
-                            case FreeSelectionMode.FreeUnderOffer:
+                            case FreeSelectionMode.AnyWithOffer:
                                     // Under FreeUnderOffer, extra free quantity is allowed only if
                                     // some flat offer needs no more than the wanted paid quantity.
                                     if (!Value.FlatOffers.Any(offer => offer.Quantity <= wantedQuantity))
@@ -281,7 +281,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                     }
                                 break;
                                 // CannotSelectFree falls through and reserves stock as normal.
-                                case FreeSelectionMode.CannotSelectFree:
+                                case FreeSelectionMode.Any:
                                 break;
                         }
                         Model.ProductAccess.UpdateProductStockAsync(products, Model.Model.SyncEngine, Model.CartSegment.CartType, CancellationToken.None, wantedQty, oldQty);
@@ -322,7 +322,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     if (string.IsNullOrEmpty(Model.CartSegment.SONOContent))
                     {
                         IsBusy = false;
-                        ExecuteAsync(token => Task.Run(() => new StockServiceAccess().LiveStockRegisterAsync(Value, BillItem, Model.CartSegment, Model.Model.SyncEngine, ReserveStockType.Sales, token)), null,
+                        ExecuteAsync(token => Task.Run(() => new StockServiceAccess().LiveStockRegisterAsync(Value, BillItem, Model.CartSegment, Model.Model.SyncEngine, ReserveStockType.UPDATE, token)), null,
                        ShowWindowHelper.ShowError, null, GetResultAsync, true, true, Resources.WPF_Shared_Task_InProgress, true);
                     }
                     else
@@ -348,7 +348,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         private void StockValidationException(Exception ex)
         {
             var result = new OperationResult<bool>();
-            result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Sales, ErrorCode.InsufficientStock, ExceptionType.ERROR, false, false, false, false, false);
+            result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.InsufficientStock, ExceptionType.ERROR, false, false, false, false, false);
             result.Result = false;
             GetResult(result, Resources.Insufficient_Stock);
         }
@@ -363,7 +363,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         private void OnUpdateOfferCalculation(OperationResult<OfferResult> result)
         {
             OfferCalculationResult(result?.Result?.ProductList, creditDetails);
-            Model.NearByOffersViewModel.Offers = result?.Result?.NotificationOffers?.Where(i => i.NotificationOfferType == NotificationOfferType.NearByItem)?.Select(j => j.Offer);
+            Model.NearByOffersViewModel.Offers = result?.Result?.NotificationOffers?.Where(i => i.NotificationOfferType == NotificationOfferType.NearByOffer)?.Select(j => j.Offer);
             // PaymentAction is cleared before it is invoked, so a deferred payment runs only once
             // even if it triggers another offer update.
             if (PaymentAction != null)

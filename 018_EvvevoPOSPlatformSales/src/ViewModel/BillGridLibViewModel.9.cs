@@ -103,7 +103,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataBaseException, ErrorCode.CoreDbErrorDeleteOfferPerformCheck, ExceptionType.Program_Exit);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Data, ErrorCode.CoreDbErrorDeleteOfferPerformCheck, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return null;
             }
@@ -248,7 +248,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 // A database lock error gets the "unable to connect" help link before it is shown,
                 // so the user is pointed to connection guidance.
-                if (operationResult.InternalException.ExceptionHandlerType == InternalExceptionType.DataBaseLockException)
+                if (operationResult.InternalException.ExceptionHandlerType == InternalExceptionType.Data)
                 {
                     HelpInfo helpInfo = AlertHelper.GetHelpInfo("UnableToConnectServerWarning");
                     operationResult.InternalException.HelpLink = helpInfo.HyperLink;
@@ -409,7 +409,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             PoleDisplayContentConfig poleDisplayContentConfig = new PoleDisplayContentConfig
             {
                 Message = message,
-                DisplayContentType = DisplayContentType.CheckoutDisplay
+                DisplayContentType = DisplayContentType.CartSummaryDisplay
             };
             PoleDisplayHelper.PostPoleDisplay(poleDisplayContentConfig);
         }

@@ -83,7 +83,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         private ObservableCollection<Product> bindModelBillItem;
         private Visibility statusVisibility;
 
-        public BillGridLibViewModel(SalesLibViewModel model, CartType cartType = CartType.Sales) : base(model)
+        public BillGridLibViewModel(SalesLibViewModel model, CartType cartType = CartType.Invoice) : base(model)
         {
             // Without a current vertical, only ProductSalesCartAccess is created. BillItem then
             // stays null and the cart view and customer display are not built, so members that
@@ -510,7 +510,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             AllowNegative = SelectedBillItem?.IsReturn ?? false;
             ShowMoreButtonVisibility = this.Model.CartSegment?.CartType != CartType.Recall ? Visibility.Visible : Visibility.Collapsed;
             FreeQuantityVisibility = (AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity
-                                      && (this.Model.CartSegment?.CartType == CartType.Sales || this.Model.CartSegment?.CartType == CartType.Return)).ToVisibility();
+                                      && (this.Model.CartSegment?.CartType == CartType.Invoice || this.Model.CartSegment?.CartType == CartType.SalesReturn)).ToVisibility();
             ShowProductImageInCart = (AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default).ToVisibility();
             int configValue = 0;
             // If AIDISC is missing or not numeric, TryParse leaves configValue at 0, so item
@@ -531,7 +531,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             // Row number layout changes only in the Fast view. In other views the width and margin
             // keep their current values, which start at 0 and an empty Thickness.
-            if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Fast)
+            if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
             {
                 if (ConfigFileResolver.ConfigInfo.EnableRightHandOption)
                 {

@@ -95,7 +95,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                Evvevo.POS.Core.Exceptions.InternalException newException = Evvevo.POS.Core.Exceptions.ExceptionHandler.Exception(ex, ex.Message, "", "", "", Core.Exceptions.InternalExceptionType.HandledException, Core.Exceptions.ErrorCode.POS01023, Core.Exceptions.ExceptionType.Business);
+                Evvevo.POS.Core.Exceptions.InternalException newException = Evvevo.POS.Core.Exceptions.ExceptionHandler.Exception(ex, ex.Message, "", "", "", Core.Exceptions.InternalExceptionType.Common, Core.Exceptions.ErrorCode.POS01023, Core.Exceptions.ExceptionType.ERROR);
                 Evvevo.POS.Core.Exceptions.Log.Error(newException);
                 Content.Model.ClientException(newException);
 

@@ -299,13 +299,13 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 // category. PurchaseReturnDefault searches by serial number. Any
                                 // other mode goes straight to the repository and blocks on the
                                 // task's Result.
-                                result = isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Current);
+                                result = isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Name);
                                 break;
                             case SearchModule.PurchaseReturnDefault:
-                                result = isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.SerialNumber);
+                                result = isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Id);
                                 break;
                             default:
-                                result = isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(this.SearchText, ProductSearchCatagory.Current, Model.Model.SyncEngine, token, false, false).Result.Result;
+                                result = isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(this.SearchText, ProductSearchCatagory.Name, Model.Model.SyncEngine, token, false, false).Result.Result;
                                 break;
                         }
                     }
@@ -343,7 +343,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         {
             // In scanner mode a null result means the scanned code matched nothing, so the user is
             // alerted. In the other modes a null result is ignored.
-            if (CurrentSearchModule == SearchModule.BarcodeScannerMode && result == null)
+            if (CurrentSearchModule == SearchModule.EanCode && result == null)
             {
                 AlertHelper.ScannedItemNotFound();
                 return;
@@ -364,7 +364,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     break;
 
                 case SearchModule.CustomerSearchMode:
-                case SearchModule.BarcodeScannerMode:
+                case SearchModule.EanCode:
                 case SearchModule.SaleDefault:
                 case SearchModule.PurchaseReturnDefault:
                     var item = (((result as LiveSearchTextBox)?.Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as Product);
@@ -386,7 +386,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     loadModel.QuantityInUnit = selectedItem.Pair;
                     // Right maps to "R" and Left to "L"; every other type, including Frame, maps
                     // to "N".
-                    loadModel.OpticalDetail.LensType = FrameAndLensType == FrameAndLensType.Right ? "R" : FrameAndLensType == FrameAndLensType.Left ? "L" : "N";
+                    loadModel.OpticalDetail.LensType = FrameAndLensType == FrameAndLensType.RightLens ? "R" : FrameAndLensType == FrameAndLensType.LeftLens ? "L" : "N";
                     selectedItem.SelectedProduct = loadModel; 
                     PrescriptionViewModel.Refresh();
                     // The product name replaces any existing tag, and the search box is cleared.
@@ -434,7 +434,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             var notFoundItem = new List<Product>() { new Product() {
                 Name = "Item not found."
             } };
-            CurrentSearchModule = SearchModule.ItemNotFound;
+            CurrentSearchModule = SearchModule.EmptyArray;
             return notFoundItem;
         }
 
@@ -445,18 +445,18 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 // Left and Right read their own lens lists; any other type reads the general
                 // Products list.
-                IEnumerable<Product> productsCollection = FrameAndLensType == FrameAndLensType.Left ? PrescriptionViewModel?.LeftLensProducts
-                    : FrameAndLensType == FrameAndLensType.Right ? PrescriptionViewModel?.RightLensProducts : PrescriptionViewModel?.Products;
+                IEnumerable<Product> productsCollection = FrameAndLensType == FrameAndLensType.LeftLens ? PrescriptionViewModel?.LeftLensProducts
+                    : FrameAndLensType == FrameAndLensType.RightLens ? PrescriptionViewModel?.RightLensProducts : PrescriptionViewModel?.Products;
                 if (productsCollection != null && productsCollection.Count() > 0)
                 {
                     List<Product> products = new List<Product>();
                     string searchName = "*" + name + "*";
                     int code = 0;
-                    if (catagory == ProductSearchCatagory.SerialNumber)
+                    if (catagory == ProductSearchCatagory.Id)
                     {
                         bool converResult = int.TryParse(name, out code);
                     }
-                    else if (DoubleHelper.IsNumeric(name) && catagory != ProductSearchCatagory.SerialNumber)
+                    else if (DoubleHelper.IsNumeric(name) && catagory != ProductSearchCatagory.Id)
                     {
                         bool convert = int.TryParse(name, out code);
                         // Numeric text first adds products whose Id equals the number, then the
@@ -468,7 +468,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     // products unfiltered. Name and alias matching is a case-insensitive substring
                     // test, and an Id that does not parse makes code 0.
                     products.AddRange(name == " " ? productsCollection.Take(50)
-                                      : catagory == ProductSearchCatagory.SerialNumber ? productsCollection.Where(p => p.Id == code).Take(50)
+                                      : catagory == ProductSearchCatagory.Id ? productsCollection.Where(p => p.Id == code).Take(50)
                                       : productsCollection.Where(p => p.Name.ToUpper().Contains(name.ToUpper()) || p.AliasName.ToUpper().Contains(name.ToUpper())).Take(50));
                     result = products;
                 }
@@ -495,9 +495,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // SalesMan, Customer and EditCustomer are left out of the tags. Each tag's Id is
                 // its position in the full enum, so after the skipped values the Ids are not
                 // consecutive.
-                if (smartSearch != SearchOption.SalesMan.ToString() && smartSearch != SearchOption.Customer.ToString() && smartSearch != SearchOption.EditCustomer.ToString())
+                if (smartSearch != SearchOption.SalesPerson.ToString() && smartSearch != SearchOption.Customer.ToString() && smartSearch != SearchOption.EditCustomer.ToString())
                 {
-                    smartSearche.Add(new SmartSearch { Name = smartSearch, Id = i, IsVerticalBase = false, BindView = BindView.With_DescriptionAliasNameAndChipCode }); // setting hardcoded bind view for all the Products in search view 
+                    smartSearche.Add(new SmartSearch { Name = smartSearch, Id = i, IsVerticalBase = false, BindView = BindView.None }); // setting hardcoded bind view for all the Products in search view 
                 }
             }
 

@@ -478,14 +478,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             };
             FrameAndLensDtl left = new FrameAndLensDtl()
             {
-                Type = FrameAndLensType.Left,
-                PrescriptionSearchViewModel = new PrescriptionSearchViewModel(Content, this, FrameAndLensType.Left),
+                Type = FrameAndLensType.LeftLens,
+                PrescriptionSearchViewModel = new PrescriptionSearchViewModel(Content, this, FrameAndLensType.LeftLens),
                 IsVisible = true
             };
             FrameAndLensDtl right = new FrameAndLensDtl()
             {
-                Type = FrameAndLensType.Right,
-                PrescriptionSearchViewModel = new PrescriptionSearchViewModel(Content, this, FrameAndLensType.Right),
+                Type = FrameAndLensType.RightLens,
+                PrescriptionSearchViewModel = new PrescriptionSearchViewModel(Content, this, FrameAndLensType.RightLens),
                 IsVisible = true
             };
             // The Original row is kept but hidden. The left and right rows come first, so they are
@@ -561,7 +561,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             FrameAndLensDtls = OLFrame;
             // Focus goes to the first editable lens row so that scanning can start at once.
-            FrameAndLensDtls?.FirstOrDefault(i => i.Type == FrameAndLensType.RightLeft || i.Type == FrameAndLensType.Left)?.PrescriptionSearchViewModel?.Focus();
+            FrameAndLensDtls?.FirstOrDefault(i => i.Type == FrameAndLensType.RightLeft || i.Type == FrameAndLensType.LeftLens)?.PrescriptionSearchViewModel?.Focus();
         }
 
         /// <summary>
@@ -663,7 +663,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ERROR, ErrorCode.DATAFETCH_FAILED, ExceptionType.DATACOMMUNICATION, true);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Common, ErrorCode.DATAFETCH_FAILED, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
                 operationResult.Result = false;

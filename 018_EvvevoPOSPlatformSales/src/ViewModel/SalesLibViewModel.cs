@@ -21,7 +21,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         /// Registers with the mediator before the child view models are created. When the cart is a
         /// retrieved bill, the total view is built in retrieved mode.
         /// </summary>
-        public SalesLibViewModel(MainSalesLibViewModel model, CartType cartType = CartType.None ) : base(model)
+        public SalesLibViewModel(MainSalesLibViewModel model, CartType cartType = CartType.Invoice ) : base(model)
         {
             this.Model.SalesVerticalMediater.SalesViewModelIntialization(this);
 
@@ -98,7 +98,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
         internal void CreateAndMaintainBillGridModel()
         {
             List<Product> billItems = Model.SalesViewModel.BillGridViewModel.BillItem;
-            BillGridViewModel = new BillGridLibViewModel(Model.SalesViewModel, Model.SalesViewModel?.CartSegment?.CartType ?? CartType.None);
+            BillGridViewModel = new BillGridLibViewModel(Model.SalesViewModel, Model.SalesViewModel?.CartSegment?.CartType ?? CartType.Invoice);
             BillGridViewModel.MultipleOfferList = Model.SalesViewModel.BillGridViewModel.MultipleOfferList;
             BillGridViewModel.NextProductListResult = Model.SalesViewModel.BillGridViewModel.NextProductListResult;
             BillGridViewModel.BillItem = billItems;

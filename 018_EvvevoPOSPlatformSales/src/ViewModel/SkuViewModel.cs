@@ -634,7 +634,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             // never get this. Everything else gets it when any of the listed cases holds: a rent
             // return that does not hide zero-stock batches, a purchase return, an open item,
             // negative stock allowed, an assembly preparation, or a service product.
-            var restrictCheckWhile = Core.Helpers.StringHelper.ConvertUpper(product.ProductType.ToString()) != "SERIALIZED" && ((Content.CartSegment.CartType == Core.Domain.Models.CartType.RENT_RETURN && !AppSettings.WebReporter.ConfigurationFactory.DontShowZeroStockBatches)  || Content.CartSegment.CartType == Core.Domain.Models.CartType.PURCHASE_RETURN || product.IsOpenItem || product.AllowNegativeStock || (product.PreparationStatus == null ? null : Core.Helpers.StringHelper.ConvertUpper(product.PreparationStatus)) == "ASSEMBLY"|| product.ProductType =="Service");
+            var restrictCheckWhile = Core.Helpers.StringHelper.ConvertUpper(product.ProductType.ToString()) != "SERIALIZED" && ((Content.CartSegment.CartType == Core.Domain.Models.CartType.RentalReturn && !AppSettings.WebReporter.ConfigurationFactory.DontShowZeroStockBatches)  || Content.CartSegment.CartType == Core.Domain.Models.CartType.PURCHASE_RETURN || product.IsOpenItem || product.AllowNegativeStock || (product.PreparationStatus == null ? null : Core.Helpers.StringHelper.ConvertUpper(product.PreparationStatus)) == "ASSEMBLY"|| product.ProductType =="Service");
 
             var skuDetailGroupViews = new List<SkuDetailGroupView>();
 

@@ -165,7 +165,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 SalesSummaryHeader = Resources.OrderSummary_Header;
             }
-            else if (Model.CartSegment?.CartType == CartType.Collection)
+            else if (Model.CartSegment?.CartType == CartType.CollectionEntry)
             {
                 SalesSummaryHeader = Resources.Collection_Summary_Grouping_UI;
             }
@@ -1025,7 +1025,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 // Non-sales carts show the bridge's BillDiscount in brackets, e.g. "(5%)"; sales
                 // carts show nothing. The text comes from the bridge, not from the value just
                 // assigned.
-                this.BillDiscountPercentageContent = Model.CartSegment.CartType != CartType.Sales ? "(" + DoubleHelper.RoundedDouble(Model.Model.SalesToClientBridge.BillDiscount) + "%)" : string.Empty;
+                this.BillDiscountPercentageContent = Model.CartSegment.CartType != CartType.Invoice ? "(" + DoubleHelper.RoundedDouble(Model.Model.SalesToClientBridge.BillDiscount) + "%)" : string.Empty;
             }
         }
         public string BillDiscountPercentageContent
@@ -1406,7 +1406,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 else
                 {
                     // Collapsed for an empty bill, for collection carts and on the receipt page.
-                    UITotalProductVisibility = value == 0 || Model.CartSegment?.CartType == CartType.Collection || IsReceiptPage? Visibility.Collapsed : Visibility.Visible;
+                    UITotalProductVisibility = value == 0 || Model.CartSegment?.CartType == CartType.CollectionEntry || IsReceiptPage? Visibility.Collapsed : Visibility.Visible;
                 }
             }
         }
@@ -1672,8 +1672,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             MiscChargeVisibility = Model.CartSegment?.MiscCharges > 0 ? Visibility.Visible : Visibility.Collapsed;
             FreightChargeVisibility = Model.CartSegment?.FreightCharges > 0 ? Visibility.Visible : Visibility.Collapsed;
 
-            CollectionEntryVisibility = Model.CartSegment?.CartType == CartType.Collection ? Visibility.Visible : Visibility.Collapsed;
-            SalesViewVisibility = Model.CartSegment?.CartType != CartType.Collection ? Visibility.Visible : Visibility.Collapsed;
+            CollectionEntryVisibility = Model.CartSegment?.CartType == CartType.CollectionEntry ? Visibility.Visible : Visibility.Collapsed;
+            SalesViewVisibility = Model.CartSegment?.CartType != CartType.CollectionEntry ? Visibility.Visible : Visibility.Collapsed;
 
             // The overall profit row is switched on only when a configuration factory exists and
             // the bill has items. Otherwise it keeps its previous value until the final check
@@ -1702,9 +1702,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
         public void SetTaxSummaryMargin()
         {
-            // Only the universal view with the right-hand option uses the right-hand margins.
-            // Every other layout uses the same default set.
-            if (ConfigFileResolver.ConfigInfo.View == View.Universal)
+            // Only the Fast view (whose cart rows also take right-hand margins) with the
+            // right-hand option uses the right-hand margins. Every other layout uses the same
+            // default set.
+            if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
             {
                 if (ConfigFileResolver.ConfigInfo.EnableRightHandOption == true)
                 {

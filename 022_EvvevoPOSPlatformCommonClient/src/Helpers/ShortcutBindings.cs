@@ -86,7 +86,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         // instead.
                         if (entry.Name == "otherPayments" && !filters.Contains("percentageDiscount") && !filters.Contains("salesReturnProceed")
                             && mainViewModel?.SalesViewModel?.PaymentViewModel != null
-                            && ((mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SALES
+                            && ((mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.Invoice
                             || mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SalesOrder) && !isShortcutPage)
                             )
                         {
@@ -385,7 +385,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.Sessions.ToString() };
+                            { CommandParameter = AppSettings.MenuList.Session.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -460,7 +460,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.Settings.ToString() };
+                            { CommandParameter = AppSettings.MenuList.Configuration.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -470,7 +470,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.Order.ToString() };
+                            { CommandParameter = AppSettings.MenuList.SalesOrder.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -492,7 +492,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.SaleToOrder.ToString() };
+                            { CommandParameter = AppSettings.MenuList.SalesOrder.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -502,7 +502,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.AccountInvoice.ToString() };
+                            { CommandParameter = AppSettings.MenuList.Invoice.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -512,7 +512,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.AccountSalesInvoice.ToString() };
+                            { CommandParameter = AppSettings.MenuList.SaleInvoice.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -542,7 +542,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.BulkSalesorder.ToString() };
+                            { CommandParameter = AppSettings.MenuList.BulkOrder.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -552,7 +552,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputBinding = new KeyBinding(
                                 mainViewModel?.SettingsBasicViewModel?.MenuViewModel?.MenuLibViewModel?.MenuAction,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.Reports.ToString() };
+                            { CommandParameter = AppSettings.MenuList.DashBoard.ToString() };
                             inputBindingCollection.Add(inputBinding);
                             continue;
                         }
@@ -617,7 +617,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputbinding = new KeyBinding(
                                 mainViewModel?.SalesViewModel?.CollectionEntryViewModel?.ClearReceiptEntries,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.AccountInvoice.ToString() };
+                            { CommandParameter = AppSettings.MenuList.Invoice.ToString() };
                             inputBindingCollection.Add(inputbinding);
                             continue;
                         }
@@ -627,7 +627,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                             var inputbinding = new KeyBinding(
                                 mainViewModel?.SalesViewModel?.ReceiptsViewModel?.ClearReceiptEntries,
                                 ShortCutHelper.GetKeyGesture(entry).Result)
-                            { CommandParameter = AppSettings.MenuList.AccountInvoice.ToString() };
+                            { CommandParameter = AppSettings.MenuList.Invoice.ToString() };
                             inputBindingCollection.Add(inputbinding);
                             continue;
                         }
@@ -723,7 +723,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         // with otherPayments, it is not bound on the shortcut page.
                         if (entry.Name.Equals("saveOrder", StringComparison.OrdinalIgnoreCase)
                             && mainViewModel?.SalesViewModel != null
-                            && (mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.ORDER) && !isShortcutPage)
+                            && (mainViewModel?.SalesViewModel?.CartSegment?.CartType == CartType.SalesOrder) && !isShortcutPage)
                         {
                             var inputBinding = new KeyBinding(mainViewModel.SalesViewModel.PaymentViewModel.PaymentLibraryInstance.PaymentLibViewModel.PayCommand,
                                 ShortCutHelper.GetKeyGesture(entry).Result);
@@ -759,7 +759,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
         {
             // Both Results block on the async repository call. The inner one unwraps a nested Task
             // result.
-            var filteredDbList = new ShortcutRepositryAccess().GetAllDynamicShortcutsAsync(syncEngine).Result?.Result;
+            var filteredDbList = new ShortcutRepositryAccess().GetAllDynamicShortcutsAsync(syncEngine, System.Threading.CancellationToken.None).Result?.Result;
 
             if (filteredDbList != null)
             {

@@ -1,12 +1,6 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Repositories.SyncEngine;
-using Evvevo.POS.DataAccess.DataBase;
-using Evvevo.POS.DataAccess.DataBase.Helpers;
-using Evvevo.POS.DataAccess.DataBase.Models;
-using Evvevo.POS.DataAccess.DataBase.Repositories.SyncEngine;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared;
-using Menu = Evvevo.POS.DataAccess.DataBase.Models.Menu;
 using System.Threading.Tasks;
 
 namespace Evvevo.POS.Platform.CommonClient.Helpers

@@ -1,7 +1,5 @@
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Entities.DataEngine;
-using Evvevo.POS.Core.Entities.Settings;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
@@ -11,7 +9,6 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.CommonClient.ClientHelper;
 using Evvevo.POS.Platform.Menus;
 using Evvevo.POS.Platform.Sales;
 using Evvevo.POS.Platform.SyncEngine;
@@ -63,7 +60,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 {
                     if (AppSettings.WebReporter.ConfigurationFactory?.AllowSalesOption == false)
                     {
-                        AlertHelper.ShowUserMenuMessage(Core.Helpers.EnumHelper.GetResourceDescription(AppSettings.MenuList.Allow_Sales_Option));
+                        AlertHelper.ShowUserMenuMessage(Core.Helpers.EnumHelper.GetResourceDescription(AppSettings.MenuList.Sales));
                         return false;
                     }
                 }
@@ -150,7 +147,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 }
                 catch (Exception ex)
                 {
-                    InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SaveFailed, ErrorCode.O_115, ExceptionType.Alert, true);
+                    InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.O_115, ExceptionType.WARNING, true);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     ClientException.ShowError(internalException);
                 }
@@ -167,7 +164,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             catch (Exception ex)
             {
                 InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty,
-                    string.Empty, string.Empty, InternalExceptionType.NoLogin, ErrorCode.L020);
+                    string.Empty, string.Empty, InternalExceptionType.AuthenticationTokenProcess, ErrorCode.L020);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(exception);
                 return false;
@@ -217,7 +214,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,
-                string.Empty, string.Empty, string.Empty, InternalExceptionType.SaveFailed,
+                string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic,
                 ErrorCode.D_104);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
@@ -252,7 +249,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,
                     string.Empty, string.Empty, string.Empty,
-                    InternalExceptionType.LoadFailed, ErrorCode.G024);
+                    InternalExceptionType.DataAccessProcess, ErrorCode.G024);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -281,7 +278,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             catch (Exception ex)
             {
                 InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty,
-                    string.Empty, string.Empty, InternalExceptionType.InitializationFailed,
+                    string.Empty, string.Empty, InternalExceptionType.Application,
                     ErrorCode.G033);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(exception);
@@ -573,7 +570,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         {
                             // The incremental sync runs only after the register put succeeds. The
                             // error code is cleared only in that case.
-                            ClientHelper.SyncHelper.SyncEngine.SyncEngineLibraryInstance.SyncEngineLibraryAccess.IncrementalSyncCall(ClientHelper.RegisterViewModel.Model.BaseMainViewModel);
+                            ClientHelper.SyncHelper.SyncEngine.SyncEngineLibraryInstance.SyncEngineLibraryAccess.IncrementalSyncCall(ClientHelper.RegisterViewModel.Model.BaseMainViewModel, true);
                             AppSettings.WebReporter.SalePostErrorCode = null;
                         }
                         else
@@ -802,8 +799,8 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                     }
                     // Reopens the sales view with the current cart type, falling back to Sales
                     // when no cart is set.
-                    ClientHelper.RegisterViewModel.Model?.SettingsBasicViewModel?.MenuViewModel?.Model?.Model?.SalesViewModel.Sales(ClientHelper.RegisterViewModel?.Model.SalesViewModel?.CartSegment?.CartType ?? Core.Domain.Models.CartType.Sales);
-                    OperationResult<Session> result1 = await new SessionRepositry().GetFirstOpenSession(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
+                    ClientHelper.RegisterViewModel.Model?.SettingsBasicViewModel?.MenuViewModel?.Model?.Model?.SalesViewModel.Sales(ClientHelper.RegisterViewModel?.Model.SalesViewModel?.CartSegment?.CartType ?? Core.Domain.Models.CartType.Invoice);
+                    OperationResult<Evvevo.POS.CoreHelper.DataBase.Models.Session> result1 = await new SessionRepositry().GetFirstOpenSession(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
 
                     // The enable or disable prompt appears only when no session is open locally.
                     if (result1?.Result == null)

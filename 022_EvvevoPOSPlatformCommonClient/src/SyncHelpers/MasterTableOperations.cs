@@ -9,8 +9,8 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings;
     using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-    using Evvevo.POS.Platform.CommonClient.Helpers.ClientHelper;
     using Evvevo.POS.Platform.SyncEngine.Helpers;
+    using static Evvevo.POS.Platform.CommonClient.Helpers.ClientHelper;
     using SQLiteNetExtensions.Extensions;
     using System;
     using System.IO;
@@ -452,7 +452,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess, ErrorCode.BACKUP_DATABASE_FAILED, ExceptionType.SD, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.BACKUP_DATABASE_FAILED, ExceptionType.ERROR, true, false, false, false, false);
                 operationResult.Result = false;
                 operationResult.InternalException = internalException;
                 Core.Exceptions.Log.Error(internalException);
@@ -587,7 +587,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                             goto case 4;
                         case 4:
                             SettingsProcessorAccess settingsProcessorAccess = new SettingsProcessorAccess();
-                            OperationResult<ApplicationProperties> result = await settingsProcessorAccess.ReadApplicationPropertiesAsync(syncEngine);
+                            OperationResult<ApplicationProperties> result = await settingsProcessorAccess.ReadApplicationPropertiesAsync(syncEngine, CancellationToken.None);
                             // The application tour is shown only when both HasFirstLaunch and
                             // Registration are set. The stored properties are kept when they can
                             // be read; only that flag is overwritten, and Id 1 is used when
@@ -598,7 +598,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                                 applicationProperties = result.Result;
                                 applicationProperties.ShowApplicationTour = (ConfigFileResolver.ConfigInfo.HasFirstLaunch && ConfigFileResolver.ConfigInfo.Registration);
                             }
-                            await settingsProcessorAccess.WriteApplicationPropertiesAsync(applicationProperties, syncEngine);
+                            await settingsProcessorAccess.WriteApplicationPropertiesAsync(applicationProperties, syncEngine, CancellationToken.None);
                             goto case 5;
                         case 5:
                             int taxResourceCount = syncEngine.SQLiteConnection.ExecuteScalar<int>("SELECT COUNT(1) FROM ApiResource");
@@ -618,7 +618,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                             }
                             // This step also changes the config file: the built-in keyboard is
                             // turned off for SpecialApp views and the setting is saved.
-                            if (ConfigFileResolver.ConfigInfo.View == View.SpecialApp && ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired)
+                            if (ConfigFileResolver.ConfigInfo.View == View.Standard && ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired)
                             {
                                 ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired = false;
                                 ConfigFileResolver.WriteConfigurationFile();

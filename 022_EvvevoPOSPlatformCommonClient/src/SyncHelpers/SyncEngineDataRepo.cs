@@ -62,7 +62,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
             AuditRepositry auditRepositry = new AuditRepositryAccess();
             // The audit is cast with "as", so an object of another type reaches the repository as
             // null.
-            return await auditRepositry.SaveAuditsAsync(audit as ClientAudit, ClientHelper.SyncHelper.SyncEngine, sync, token);
+            return await auditRepositry.SaveAuditsAsync(audit as Evvevo.POS.CoreHelper.HelperModels.ClientAudit, ClientHelper.SyncHelper.SyncEngine, sync, token);
         }
         public async Task<OperationResult<bool>> SaveMenuAuditAsync(bool isSync, CancellationToken token)
         {

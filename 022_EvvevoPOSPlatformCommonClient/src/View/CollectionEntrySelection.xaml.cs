@@ -50,7 +50,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ApplicationException, ErrorCode.View, ExceptionType.System, true);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.View, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -77,7 +77,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ApplicationException, ErrorCode.View, ExceptionType.System, true);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.View, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -196,7 +196,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ApplicationException, ErrorCode.View, ExceptionType.System, true);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.View, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }

@@ -3,16 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Evvevo.POS.Core.Repository;
-using Evvevo.POS.Core.DataBase.Models;
-using Evvevo.POS.Core.LanguageResources;
-using Evvevo.POS.Core.Model;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Registration.Model.Registration;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.CoreHelper.Helpers;
 using System.Reflection;
-using Evvevo.POS.Core.Log;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 

@@ -7,9 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media;
-using Evvevo.POS.Core.LanguageResources;
-using Evvevo.POS.Core.DataBase.Models;
-using Evvevo.POS.Registration.Model.Registration;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 
 namespace Evvevo.POS.Platform.CommonClient.View

@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.LanguageResources;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using System.Windows.Controls;
 

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Platform.CommonClient.Enums;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 

@@ -95,7 +95,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.View, ErrorCode.IndentList, ExceptionType.Fatal, true);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.IndentList, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }

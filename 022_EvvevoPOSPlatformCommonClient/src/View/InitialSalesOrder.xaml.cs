@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Evvevo.POS.Core.Factory;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 

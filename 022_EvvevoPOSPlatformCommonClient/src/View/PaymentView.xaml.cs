@@ -9,7 +9,6 @@ using Evvevo.POS.Platform.Payment.ViewModel;
 using Evvevo.POS.WPF.Shared;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -78,7 +77,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             if (e.Key == Key.Escape)
             {
                 PaymentPageViewModel model = this.DataContext as PaymentPageViewModel;
-                model.Cancel();
+                model.Cancel(true);
             }
             else if(e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.Key == Key.Left)
             {

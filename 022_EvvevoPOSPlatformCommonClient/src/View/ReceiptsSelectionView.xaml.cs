@@ -102,7 +102,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
                 // save-sales view.
                 if (VisualTreeHelper.GetChildrenCount(Receipts) != 0 && viewModel.Model.IsSaveSalesView && this.DataContext != null)
                 {
-                    Receipts.RowStyle = (Style)App.Current.Resources["DisableRowStyle"];
+                    Receipts.RowStyle = (Style)Application.Current.Resources["DisableRowStyle"];
                 }
             }
             catch (Exception ex)

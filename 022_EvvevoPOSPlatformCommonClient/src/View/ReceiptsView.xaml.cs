@@ -1,8 +1,6 @@
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.CoreHelper.HelperEnums;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.WPF.Shared.RuleEngineActionInterface;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,4 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Infrastructure;
-using Evvevo.POS.CoreHelper.RuntimeInstaller;
-using Evvevo.POS.CoreHelper.ViewModel;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Quartz.Util;
 using System.Windows.Controls;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static Evvevo.POS.CoreHelper.CoreAppManager;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {

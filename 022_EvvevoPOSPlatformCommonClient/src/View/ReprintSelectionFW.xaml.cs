@@ -42,7 +42,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
                 ReprintSelectionFWViewModel viewModel = this.DataContext as ReprintSelectionFWViewModel;
                 if (VisualTreeHelper.GetChildrenCount(SalesReturn) != 0 && this.DataContext != null)
                 {
-                    SalesReturn.RowStyle = (Style)App.Current.Resources["DisableRowStyle"];
+                    SalesReturn.RowStyle = (Style)Application.Current.Resources["DisableRowStyle"];
                 }
             }
             catch (Exception ex)

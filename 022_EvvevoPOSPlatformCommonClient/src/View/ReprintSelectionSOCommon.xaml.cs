@@ -1,4 +1,3 @@
-using Evvevo.POS.CoreHelper.HelperEnums;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.Sales.View;

@@ -1,13 +1,11 @@
 using System.Windows.Controls;
 using System.Windows.Input;
-using Evvevo.POS.CoreHelper.ViewModel;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using System.Linq;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using System.Collections.Generic;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using System.Windows;
-using Evvevo.POS.CoreHelper.RuntimeInstaller;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {
@@ -82,7 +80,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
 
             else if (e.KeyboardDevice.Modifiers == ModifierKeys.Shift && e.Key == Key.Down)
             {
-                var saleList = viewModel.SalesItems;
+                var saleList = viewModel.SalesItems.Cast<Sale>();
                 var index = saleList.ToList().FindIndex(a => a.ClientUID == viewModel?.SelectedSale?.ClientUID);
                 // Example: with 3 sales and index 2, 2 + 1 is not below 3, so selection wraps to
                 // the first sale.
@@ -98,7 +96,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
             else if (e.KeyboardDevice.Modifiers == ModifierKeys.Shift && e.Key == Key.Up)
             {
-                var saleList = viewModel.SalesItems;
+                var saleList = viewModel.SalesItems.Cast<Sale>();
                 // Shift+Up stops at the first sale; it does not wrap to the last.
                 var index = saleList.ToList().FindIndex(a => a.ClientUID == viewModel.SelectedSale?.ClientUID);
                 if (index - 1 >= 0)

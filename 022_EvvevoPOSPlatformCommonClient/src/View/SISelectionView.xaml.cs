@@ -1,9 +1,6 @@
 using System.Windows.Controls;
-using Evvevo.POS.Client.ViewModel;
-using Evvevo.POS.WPF.Shared.SharedViewModels;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using System.Windows.Input;
-using Evvevo.POS.Core.Factory;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {

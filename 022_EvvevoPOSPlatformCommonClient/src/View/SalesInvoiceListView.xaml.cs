@@ -4,10 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using System.Windows.Media.Animation;
-using Evvevo.POS.Platform.Model;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using StockGridView = Evvevo.POS.DataAccess.DBAccess.DataAccess.CustomReports.Stock;
-using Company = Evvevo.POS.CoreHelper.DataBase.Models.Company;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {
@@ -63,9 +60,9 @@ namespace Evvevo.POS.Platform.CommonClient.View
             ScrollViewer scrollView = e.OriginalSource as ScrollViewer;
 
             var viewModel = this.DataContext as SalesInvoiceViewModel;
-            // Older items are fetched only when paging is enabled, the view sits at the very
+            // Older items are fetched only when no page load is running, the view sits at the very
             // bottom, and the user was scrolling down.
-            if (viewModel.LoadingPrevious &&
+            if (viewModel.LoadingPrevious != Visibility.Visible &&
                 scrollView.VerticalOffset == scrollView.ScrollableHeight &&
                 e.VerticalChange > 0)
             {

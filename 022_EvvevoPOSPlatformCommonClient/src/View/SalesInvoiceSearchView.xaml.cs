@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.WPF.Shared.Extensions;
-using Evvevo.POS.WPF.Shared.Utilities;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.WPF.Shared.Utilities;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.Platform.CommonClient.ViewModel.DataGrid;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 
 namespace Evvevo.POS.Platform.CommonClient.View
@@ -117,7 +115,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
                 var ReprintListContent = (salesInvoice.SalesListContent as SalesInvoiceListView);
                 ReprintListContent.InvoiceListView.ScrollIntoView(ReprintListContent.InvoiceListView.SelectedItem);
             }
-            else if (salesInvoice.SalesInvoiceSearchViewModel != null && !salesInvoice.SalesInvoiceSearchViewModel.ShowSearchResetButton && (e.Key == Key.Escape || e.Key == Key.Delete))
+            else if (salesInvoice.SalesInvoiceSearchViewModel != null && salesInvoice.SalesInvoiceSearchViewModel.ShowSearchResetButton != Visibility.Visible && (e.Key == Key.Escape || e.Key == Key.Delete))
             {
                 salesInvoice.SalesInvoiceSearchViewModel.ResetSearch();
             }

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows.Input;
-using Evvevo.POS.CoreHelper.ViewModel;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Evvevo.POS.CoreHelper.ViewModel;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 
 namespace Evvevo.POS.Platform.CommonClient.View

@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.Domain.Modal;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
@@ -69,9 +68,9 @@ namespace Evvevo.POS.Platform.CommonClient.View
             var scrollViewer = e.OriginalSource as ScrollViewer;
             var salesInvoiceViewModel = this.DataContext as SalesOrderCommonLoadViewModel;
 
-            // Paging runs only while LoadingPrevious is true and the scroll moved down to exactly
+            // Paging runs only while no page load is showing and the scroll moved down to exactly
             // the end of the scrollable height.
-            if (salesInvoiceViewModel.LoadingPrevious is true)
+            if (salesInvoiceViewModel.LoadingPrevious != Visibility.Visible)
                 if (scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight && e.VerticalChange > 0)
                 {
                     // The index is captured before loading; for example, with 20 rows it is 19,

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.WPF.Shared.Controls;
-using Evvevo.POS.WPF.Shared.ViewModels;
 
 namespace Evvevo.POS.Platform.CommonClient.View
 {

@@ -3,7 +3,6 @@ using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.View.Converters;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -43,7 +42,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             {
                 // Failures are logged rather than rethrown, so a grid that cannot take focus
                 // leaves the screen usable.
-                InternalException exception1 = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Runtime, ErrorCode.AdditionalDataSaveError, ExceptionType.Display, true, false, false, false, false);
+                InternalException exception1 = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Application, ErrorCode.AdditionalDataSaveError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception1, System.Reflection.MethodBase.GetCurrentMethod());
             }
         }

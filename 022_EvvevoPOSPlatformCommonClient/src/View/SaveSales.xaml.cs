@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Evvevo.POS.Platform.CommonClient.Enums;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.Platform.Payment.Dailog;
 using Evvevo.POS.Platform.Payment.View;
 
 namespace Evvevo.POS.Platform.CommonClient.View
@@ -29,10 +27,10 @@ namespace Evvevo.POS.Platform.CommonClient.View
                 model.Model.Model.SalesViewModel?.SetMinWidthForPanel();
                 // Shortcuts of this save screen, minus the cash drawer one, added here without
                 // taking them from config.
-                InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model.Model, "Evvevo.POS.Platform.CommonClient.View.SaveSales", hideInSynbox: true, ignoreMethods: new List<string> { "SaveSalesCashDrawer" }, add: false, showFromConfig: false));
+                InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model.Model, "Evvevo.POS.Platform.CommonClient.View.SaveSales", isGlobal: true, filters: new List<string> { "SaveSalesCashDrawer" }));
                 // Sales-screen shortcuts stay usable here, except the ones that would open
                 // invoices, transactions, settings or the shortcut list.
-                InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model.Model, "Evvevo.POS.Client.View.SalesView", hideInSynbox: true, ignoreMethods: new List<string> { "invoices", "transactions", "settings", "viewShortcuts" }, add: false, showFromConfig: false));
+                InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model.Model, "Evvevo.POS.Client.View.SalesView", isGlobal: true, filters: new List<string> { "invoices", "transactions", "settings", "viewShortcuts" }));
             }
             InitializeComponent();
             // Runs on every key press, not only Escape, and always clears the selected bill line.

@@ -29,7 +29,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
                 {
                     viewModel.Model.Model.SettingsBasicViewModel.FlyoutSetting();
                     viewModel.Model.Model.SalesViewModel.SalesCustmizationViewModel.FlyoutSettingClose = true;
-                    if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Classic)
+                    if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Standard)
                     {
                         viewModel.Model.BillGridViewModel.SelectedBillItem = null;
                     }
@@ -43,7 +43,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
         /// </summary>
         private void AutoSearch_LostFocus(object sender, RoutedEventArgs e)
         {
-            if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Default)
+            if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Standard)
             {
                 if (DataContext is SearchViewModel viewModel)
                 {

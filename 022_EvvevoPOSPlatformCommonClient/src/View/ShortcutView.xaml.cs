@@ -15,7 +15,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
         {
             // The bindings are added before InitializeComponent, and exit and search are left out
             // so those keys reach this view.
-            InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model, "Evvevo.POS.Client.View.SalesView", hideInSynbox: false, ignoreMethods: new System.Collections.Generic.List<string> { "exitApp", "shortcutScreenSearch" }));
+            InputBindings.AddRange(ShortcutBindings.GetBindingCollection(model.Model, "Evvevo.POS.Client.View.SalesView", isGlobal: false, filters: new System.Collections.Generic.List<string> { "exitApp", "shortcutScreenSearch" }));
             ShortcutViewModel = model;
             PreviewKeyDown += CloseOnEscape;
             // The model becomes the DataContext before the markup loads, so the list bindings

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Evvevo.POS.Platform.CommonClient.Enums;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 
 namespace Evvevo.POS.Platform.CommonClient.View

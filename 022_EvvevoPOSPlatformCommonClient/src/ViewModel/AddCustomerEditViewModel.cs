@@ -8,8 +8,6 @@ using System.Windows;
 
 using System.Diagnostics.CodeAnalysis;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.Core.Constants;
-using Evvevo.POS.CoreHelper.Constants;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

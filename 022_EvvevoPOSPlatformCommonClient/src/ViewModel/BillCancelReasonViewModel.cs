@@ -129,11 +129,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             var billCancelReasonType = AppSettings.WebReporter.ConfigurationFactory.BillCancelReasonType;
 
-            if (billCancelReasonType == BillCancelReasonType.Manual_Dropdown || billCancelReasonType == BillCancelReasonType.Dropdown_Others)
+            if (billCancelReasonType == BillCancelReasonType.Master || billCancelReasonType == BillCancelReasonType.Both)
             {
                 var reasons = new List<ReasonMaster>();
 
-                var result = await new BillCancelRepositryAccess().GetReasonMasterAsync(Content.Model.Model.Model.SyncHelper.SyncEngine);
+                var result = await new BillCancelRepositryAccess().GetReasonMasterAsync(Content.Model.Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                 // An empty or failed lookup leaves the list empty; with Dropdown_Others the list
                 // then holds only "Others".
@@ -143,7 +143,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
 
                 // "Others" is added last, so it is preselected only when no stored reasons exist.
-                if (billCancelReasonType == BillCancelReasonType.Dropdown_Others)
+                if (billCancelReasonType == BillCancelReasonType.Both)
                 {
                     var cancelReason = new ReasonMaster
                     {

@@ -146,7 +146,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         private async void GetOperationAsync(Sale sale)
         {
-            var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(sale.RepCode, Model.Model.SyncHelper.SyncEngine);
+            var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(sale.RepCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
             if (result != null && result.Result != null && result.HasError == false)
             {
                 // SalesMan has no change notification, so bound views may not show this later

@@ -10,7 +10,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Interface;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
@@ -27,6 +26,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using SearchOption = Evvevo.POS.Core.Domain.Models.SearchOption;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -381,7 +381,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (value.Id != -1 && Model?.SearchViewModel?.CurrentSearchModule == SearchModule.FavoriteAdd && !DontCheckProduct)
                     {
                         // Setting search type as Item after product is displayed based on the category				
-                        Model.SearchViewModel.CurrentSearchModule = SearchModule.Item;
+                        Model.SearchViewModel.CurrentSearchModule = SearchModule.ItemName;
                         Model.SearchViewModel.ClearTagItem();
                     }
                     DontCheckProduct = false;
@@ -477,7 +477,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             switch (ConfigFileResolver.ConfigInfo.ItemTileSizeType)
             {
-                case AppSettings.ItemTileSizeType.Big:
+                case AppSettings.ItemTileSizeType.Large:
                     ItemHeight = 145;
                     ItemWidth = 140;
                     break;
@@ -662,9 +662,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
         public void ShowCategoryList()
         {
-            Model.SearchViewModel.CurrentSearchModule = SearchModule.CategoryList;
-            Model.SearchViewModel.CurrentsmartSearch = new SmartSearch { Name = SearchOption.Categories.ToString() };
-            Model.SearchViewModel.AddNewTagItem(SearchOption.Categories.ToString());
+            Model.SearchViewModel.CurrentSearchModule = SearchModule.Category;
+            Model.SearchViewModel.CurrentsmartSearch = new SmartSearch { Name = SearchOption.Category.ToString() };
+            Model.SearchViewModel.AddNewTagItem(SearchOption.Category.ToString());
             Model.SearchViewModel.Focus();
             Model.SearchViewModel.SearchText = " ";
             Model.SearchViewModel.Focus();
@@ -718,7 +718,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 SelectedAddedFavProduct = null;
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.FAVORITIES, ErrorCode.FAVORITIES_ADD, ExceptionType.Business, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.FAVORITIES_ADD, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -776,7 +776,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.FAVORITIES, ErrorCode.FAVORITIES_ADD, ExceptionType.Business, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.FAVORITIES_ADD, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return result;
             }
@@ -850,15 +850,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     SelectedFavProduct = product;
                     Model.SearchViewModel.CurrentSearchModule = SearchModule.FavoriteAdd;
-                    Model.SearchViewModel.CurrentsmartSearch = new SmartSearch { Name = SearchOption.AddFavItem.ToString() };
-                    Model.SearchViewModel.AddNewTagItem(SearchOption.AddFavItem.ToString());
+                    Model.SearchViewModel.CurrentsmartSearch = new SmartSearch { Name = SearchOption.Favorite.ToString() };
+                    Model.SearchViewModel.AddNewTagItem(SearchOption.Favorite.ToString());
                     Model.SearchViewModel.Focus();
                 }
             }
             catch (Exception ex)
             {
                 Model.BillGridViewModel.IsBindItemRunning = false;
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.FAVORITIES, ErrorCode.FAVORITIES_ADD, ExceptionType.Business, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.FAVORITIES_ADD, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -879,7 +879,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 SelectedDelFavProduct = null;
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.FAVORITIES, ErrorCode.FAVORITIES_ADD, ExceptionType.Business, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.FAVORITIES_ADD, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -926,7 +926,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.FAVORITIES, ErrorCode.FAVORITIES_ADD, ExceptionType.Business, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.FAVORITIES_ADD, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return result;
             }

@@ -27,18 +27,15 @@ using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.View.CollectionEntry;
-using Evvevo.POS.Platform.CoreHelper;
 using Evvevo.POS.Platform.Registration.DataAccess;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.Xps.View;
 using Evvevo.POS.Core;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.DataAccess;
 using Evvevo.POS.CoreHelper.DataBase;
 using System.Globalization;
-using SalesCustomization.ViewModel;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using Evvevo.POS.Platform.Sales;
 
@@ -1138,7 +1135,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 Model.BillGridViewModel.IsBindItemRunning = false;
-                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.RegistrationError, ErrorCode.ESSales_LoadSale_2, ExceptionType.RegistrationException);
+                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.AuthenticationTokenProcess, ErrorCode.ESSales_LoadSale_2, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1249,7 +1246,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             CurrentSearchModule = SearchModule.PerformCollectionEntryID;
             // A failed year-end check clears the search and stops the search from running.
-            if (!ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == CartType.Sale).Result)
+            if (!ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == CartType.Invoice).Result)
             {
                 SearchText = string.Empty;
                 return;
@@ -1428,7 +1425,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // ActualPriceWithBillDisc type are filtered out of what the grid applies to
                     // the reloaded bill.
                     Model.BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                    Model.BillGridViewModel.MultipleOfferList = Model.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.ActualPriceWithBillDisc)?.ToList();
+                    Model.BillGridViewModel.MultipleOfferList = Model.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 }
 
                 var locationRepository = new LocationRepository();
@@ -1493,7 +1490,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async Task BuildSalesMan(long salesManCode)
         {
             var SalesManRepository = new SalesManRepositryAccess();
-            var result = await SalesManRepository.GetSalesManByIdAsync(salesManCode, Model.Model.SyncHelper.SyncEngine);
+            var result = await SalesManRepository.GetSalesManByIdAsync(salesManCode, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
             if (result != null && !result.HasError && result.Result != null)
             {
                 var salesMan = result.Result;
@@ -1653,7 +1650,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Lines are rebuilt first and totals after them, using the cart's
                 // tax-before-discount flag. Model.Sale is assigned again after both, so it still
                 // points to this invoice when they finish.
-                Model.BillGridViewModel.UpdateProductItem(isRecordpayment: false, isFullClose: false, isexchange: false);
+                Model.BillGridViewModel.UpdateProductItem();
                 Model.TotalViewModel.GetTotalViewOrder(Model.CartSegment.IsTaxBeforeDiscount);
                 Model.Sale = SalesInvoice;
             }
@@ -1674,7 +1671,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             var products = new List<Product>();
             foreach (var saleProduct in saleProducts)
             {
-                var productResult = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct.Id.ToString(CultureInfo.InvariantCulture), Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isProductMapping: false);
+                var productResult = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct.Id.ToString(CultureInfo.InvariantCulture), Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
 
                 if (!productResult.HasError && productResult.Result != null)
                 {
@@ -1944,7 +1941,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 IsBusy = false;
                 ExecuteAsync(
-                        (token) => Task.Run(async () => await SaleRepositry.GetSalesAllAsync(filter, customer?.Id ?? 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, false, updatedTime: 0)),
+                        (token) => Task.Run(async () => await SaleRepositry.GetSalesAllAsync(filter, customer?.Id ?? 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, false)),
                         null,
                         ShowWindowHelper.ShowError,
                         null,
@@ -1974,14 +1971,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 SelectedCustomer = customerResult.Result;
             }
 
-            var liveResult = await Model.CustomerViewViewModel.GetCustomerLiveInfoAsync(SelectedCustomer);
+            var liveResult = await Model.CustomerViewViewModel.GetCustomerLiveInfoAsync(SelectedCustomer, token);
             if (!liveResult.HasError && liveResult.Result != null)
             {
                 // The live record replaces the selection and is saved locally.
                 SelectedCustomer = liveResult.Result;
                 var newCustomer = SelectedCustomer.ToModel();
                 SelectedCustomer = newCustomer;
-                await new CustomerRepositryAccess().SaveLiveCustomerAsync(newCustomer, Model.Model.SyncHelper.SyncEngine);
+                await new CustomerRepositryAccess().SaveLiveCustomerAsync(newCustomer, Model.Model.SyncHelper.SyncEngine, token);
             }
 
             if (customerResult.HasError && customerResult.InternalException != null)
@@ -1996,7 +1993,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             else
             {
                 var ex = Evvevo.POS.Core.Helpers.ExceptionHelper.CustomException(Resources.CustomerNotFound);
-                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, Resources.CustomerNotFound, string.Empty, string.Empty, string.Empty, InternalExceptionType.RegistrationError, ErrorCode.ESSales_CustomerView_3, ExceptionType.RegistrationException);
+                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, Resources.CustomerNotFound, string.Empty, string.Empty, string.Empty, InternalExceptionType.AuthenticationTokenProcess, ErrorCode.ESSales_CustomerView_3, ExceptionType.ERROR);
                 customerResult.InternalException = internalException;
             }
 
@@ -2046,7 +2043,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             ShowVirtualKeypad = !ShowVirtualKeypad;
             // Focus moves back to the view only when opening the keypad in the default view.
-            if (ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Default)
+            if (ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
             {
                 Model.SalesLibraryInstance.SalesToClientBridge.CurrentViewOnFocus(false, false);
             }
@@ -2492,7 +2489,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, String.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.RegistrationError, ErrorCode.ESSales_DeleteHold_2, ExceptionType.RegistrationException);
+                var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, String.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.AuthenticationTokenProcess, ErrorCode.ESSales_DeleteHold_2, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, string.Empty);
             }

@@ -2,6 +2,7 @@ using ThinkSharp.FeatureTouring.ViewModels;
 using ThinkSharp.FeatureTouring;
 using System.Windows.Input;
 using System.Windows;
+using Evvevo.POS.WPF.Shared.ViewModel;
 
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel

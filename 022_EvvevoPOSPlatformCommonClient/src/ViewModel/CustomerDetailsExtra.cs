@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Properties;

@@ -22,7 +22,6 @@ using System.Reflection;
 
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.CommonClient.View.Customer;
-using Evvevo.POS.CoreHelper.Models;
 using Evvevo.POS.Core.Helpers;
 
 using Evvevo.POS.BusinessEngine.DataAccess;
@@ -31,7 +30,6 @@ using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.CoreHelper.ModelsHelper;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -639,7 +637,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_ViewModel_CustomerViewViewModel_GetLastSaleProducts, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_ViewModel_CustomerViewViewModel_GetLastSaleProducts, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
@@ -693,7 +691,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_SaveBindCustomerItem, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_SaveBindCustomerItem, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -716,7 +714,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -828,7 +826,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -958,7 +956,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (loadingWindow != null)
                     ShowWindowHelper.ShowLoadingClose(loadingWindow);
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -997,7 +995,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                    InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.App);
+                    InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1096,7 +1094,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                     InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.App);
+                     InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindCustomerItem, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1434,7 +1432,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception exception)
             {
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
-                       InternalExceptionType.Exception, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindViewCart, ExceptionType.App);
+                       InternalExceptionType.Common, ErrorCode.CommonClient_Customer_CustomerViewViewModel_BindViewCart, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -1746,7 +1744,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private bool RegularCustomerValidation(Customer customer, List<Product> products)
         {
-            if (customer != null && !customer.IsGstExempted && !customer.IsTreatAsConsumer && (customer.GstType == CustomerRegType.UnRegular.ToString() || customer.GstType == CustomerRegType.Regular.ToString()) &&
+            if (customer != null && !customer.IsGstExempted && !customer.IsTreatAsConsumer && (customer.GstType == CustomerRegType.UnRegistered.ToString() || customer.GstType == CustomerRegType.Regular.ToString()) &&
                 AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.GST)
             {
                 // A mixed cart, where some items are GST-exempt and some are not, needs
@@ -1795,11 +1793,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Applies to GST types other than Regular, Interstate, UnRegular and Composition, at a
             // GST-registered location.
             if (customer != null && !customer.IsTreatAsConsumer && customer.GstType != CustomerRegType.Regular.ToString() &&
-                customer.GstType != CustomerRegType.Interstate.ToString() && customer.GstType != CustomerRegType.UnRegular.ToString()
-                && customer.GstType != CustomerRegType.Composition.ToString()
+                customer.GstType != CustomerRegType.Interstate.ToString() && customer.GstType != CustomerRegType.UnRegistered.ToString()
+                && customer.GstType != CustomerRegType.Composite.ToString()
                 && AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.GST)
             {
-                var regType = customer.GstType.TryParseEnum(AppSettings.WebReporter.AppType.DefaultCustomerRegType).GetDescription<CustomerRegType>();
+                var regType = EnumHelper.TryParseEnum(customer.GstType, AppSettings.WebReporter.AppType.DefaultCustomerRegType).GetDescription<CustomerRegType>();
                 if (AlertHelper.GSTRegularBusinessCustomerValidation(regType) == DialogResult.Yes)
                 {
                     customer.IsTreatAsConsumer = true;
@@ -1830,7 +1828,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             var poleDisplayConfig = new PoleDisplayContentConfig();
             poleDisplayConfig.Message = "Cus:" + name + "," + Mobile;
-            poleDisplayConfig.DisplayContentType = DisplayContentType.Submitted;
+            poleDisplayConfig.DisplayContentType = DisplayContentType.CustomerDisply;
             PoleDisplayHelper.PostPoleDisplay(poleDisplayConfig);
         }        
 
@@ -1874,7 +1872,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // Customers cannot be removed from sales or Covid19 carts linked to a sales order,
                 // unless the "AllowJantaSales" config setting is on. Only a toast is shown.
-                if (!AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && Model.CartSegment.SalesOrderNumber > 0 && (Model.CartSegment.CartType == CartType.Sales || Model.CartSegment.CartType == CartType.Covid19))
+                if (!AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && Model.CartSegment.SalesOrderNumber > 0 && (Model.CartSegment.CartType == CartType.Invoice || Model.CartSegment.CartType == CartType.Covid19))
                 {
                     Model.PaymentViewModel.PaymentLibraryInstance.PaymentLibViewModel.ShowAlertToastMsg = Visibility.Visible;
                     Model.PaymentViewModel.PaymentLibraryInstance.PaymentLibViewModel.ToastAlertMessage = Resources.CustomerRemoveRestrictMsg;

@@ -11,7 +11,7 @@ using Evvevo.POS.Core.Settings;
 using System.Threading;
 using System.Globalization;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.DomainHelper.BusinessEngine;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.Core.Common;
 
@@ -152,7 +152,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Any failure while building or starting the post is logged and shown as the
                 // generic failure text. It is not rethrown, because an exception escaping an async
                 // void method would crash the dispatcher.
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.UnMannaged, ExceptionType.ERROR);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.UnMannaged, ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 PostResponse = Resources.FailureFeedbackPosting;
             }
@@ -164,8 +164,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // post can be cancelled through it.
             Func<CancellationToken, Task<OperationResult<bool>>> myMethod = async (token) => await Task.Run(() => FeedbackProcessorAccess.PostFeedbackToSam(feedback, token));
 
-            ExecuteAsync(myMethod, OnSuccess, ShowWindowHelper.ShowError, showFailureMessage: true,
-                         useCustomLoading: true, loadingMessage: Resources.WPF_Shared_Task_InProgress);
+            ExecuteAsync(myMethod, OnSuccess, ShowWindowHelper.ShowError, message: Resources.WPF_Shared_Task_InProgress);
         }
 
         private void OnSuccess(OperationResult<bool> result)

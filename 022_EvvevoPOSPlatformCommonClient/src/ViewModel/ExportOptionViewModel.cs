@@ -121,7 +121,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     // The loading window stays up until the sales order has been loaded into a new
                     // sales model, and it is closed before the cart is shown.
-                    var loadingWindow=   ShowWindowHelper.ShowLoadingWindow("Fetching Details...", this, isClose: false);
+                    var loadingWindow=   ShowWindowHelper.ShowLoadingWindow("Fetching Details...", this);
 
                     // A new sales model and view are created first, so the order is loaded into a
                     // fresh cart rather than the current one.
@@ -129,9 +129,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     Model.Model.AssignNewContent(Model.Model.GetView());
                     var viewModel = new SalesOrderCommonLoadViewModel(this.Model.Model.SalesViewModel);
                     viewModel.SelectedSalesOrderItem = (this.Model.SalesOrderCommon);
-                    SOLoadState soLoadState = await viewModel.InitializeSOToSales();
+                    SOLoadState soLoadState = await viewModel.InitializeSOToSales(CancellationToken.None);
 
-                    ShowWindowHelper.ShowLoadingClose(loadingWindow, isClose: false);
+                    ShowWindowHelper.ShowLoadingClose(loadingWindow, false);
 
                     await viewModel.LoadSaleCartSuccessTask(soLoadState);
                     return;
@@ -295,13 +295,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     // The last argument is true only for receipts, so receipt profiles are read
                     // from the receipt source.
-                    var profileResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintProfileDetailAsync(profileCode, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.RECEIPTS);
+                    var profileResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintProfileDetailAsync(profileCode, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.Receipt);
 
                     if (profileResult?.Result != null)
                     {
                         // Field details are fetched only when the profile itself was found, so a
                         // missing profile never adds fields without a profile.
-                        var fieldResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintFieldDetailAsync(profileCode, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.RECEIPTS);
+                        var fieldResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintFieldDetailAsync(profileCode, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.Receipt);
 
                         profileWrapperDataList.Add(new ProfileWrapperData
                         {
@@ -421,7 +421,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // fixed profile for the cart type.
             if (Preferences.ConfigurationFactory.PrintingSelectionAtEveryTime && !sendMail)
             {
-                var printProfileDetailResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintProfileDetailAsync(profile, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.RECEIPTS);
+                var printProfileDetailResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintProfileDetailAsync(profile, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.Receipt);
 
                 return printProfileDetailResult.Result;
             }
@@ -437,13 +437,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     return Preferences.PrintSettings.SalesOrderPrintProfileDetail as PrintProfileDetail;
                 case CartType.JobOrder:
                     return Preferences.PrintSettings.JobOrderPrintProfileDetail as PrintProfileDetail;
-                case CartType.RETURNS:
+                case CartType.ItemWiseSalesReturn:
                     return Preferences.PrintSettings.SalesReturnPrintProfileDetail as PrintProfileDetail;
-                case CartType.RECEIPTS:
+                case CartType.Receipt:
                     return Preferences.PrintSettings.ReceiptsPrintProfileDetail as PrintProfileDetail;
                 case CartType.CollectionEntry:
                     return Preferences.PrintSettings.CollectionEntryPrintProfileDetail as PrintProfileDetail;
-                case CartType.KOT:
+                case CartType.KitchenOrderTicket:
                     return Preferences.PrintSettings.KitchenOrdersPrintProfileDetail as PrintProfileDetail;
                 default:
                     if(isDueBill)
@@ -472,7 +472,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // for mail.
             if (Preferences.ConfigurationFactory.PrintingSelectionAtEveryTime)
             {
-                var printFieldDetailsResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintFieldDetailAsync(profile, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.RECEIPTS);
+                var printFieldDetailsResult = await ((ExportRepositry)this.ExportRepositry)?.GetPrintFieldDetailAsync(profile, this.Model.Model.SyncHelper.SyncEngine, new CancellationToken(), cartType == CartType.Receipt);
 
                 return printFieldDetailsResult.Result;
             }
@@ -486,13 +486,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     return isOnlineOrder ? Preferences.PrintSettings.SalesPrintFieldDetails as List<PrintFieldDetail> : Preferences.PrintSettings.SalesOrderPrintFieldDetails as List<PrintFieldDetail>;
                 case CartType.JobOrder:
                     return Preferences.PrintSettings.JobOrderPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.RETURNS:
+                case CartType.ItemWiseSalesReturn:
                     return Preferences.PrintSettings.SalesReturnPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.RECEIPTS:
+                case CartType.Receipt:
                     return Preferences.PrintSettings.ReceiptsPrintFieldDetails as List<PrintFieldDetail>;
                 case CartType.CollectionEntry:
                     return Preferences.PrintSettings.CollectionEntryPrintFieldDetails as List<PrintFieldDetail>;
-                case CartType.KOT:
+                case CartType.KitchenOrderTicket:
                     return Preferences.PrintSettings.KitchenOrdersPrintFieldDetails as List<PrintFieldDetail>;
                 default:
                     if(isDueBill)
@@ -576,7 +576,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     case CartType.SalesOrder:
                     case CartType.JobOrder:
-                    case CartType.KOT:
+                    case CartType.KitchenOrderTicket:
                         {
                             // The common sales-order process uses SalesOrderCommon with a bulk
                             // product lookup. Other verticals use SalesOrder with one lookup per
@@ -687,7 +687,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                             break;
                         }
-                    case CartType.SALES:
+                    case CartType.Invoice:
                     case CartType.DYNAMICSALE:
                         {
                             var productResult = new OperationResult<List<Product>>();
@@ -807,7 +807,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             break;
                         }
                     case CartType.SalesReturn:
-                    case CartType.RETURNS:
+                    case CartType.ItemWiseSalesReturn:
                         {
                             var saleReturn = localObject as SaleReturn ?? this.Model.SaleReturn;
                             var productAccess = new ProductRepositryAccess();
@@ -879,7 +879,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(saleReturn, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             break;
                         }
-                    case CartType.RECEIPTS:
+                    case CartType.Receipt:
                         {
                             var salesReceipt = localObject as Receipts ?? this.Model.Receipts;
                             // Only the first receipt customer is kept. No GST state lookup is done

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.DomainHelper.BusinessEngine;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using System.Threading;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.Core.Common;
@@ -101,8 +101,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             Func<CancellationToken, Task<OperationResult<bool>>> myMethod = async (token) => await Task.Run(() => FeedbackProcessorAccess.PostFeedbackToSam(feedback, token));
 
-            ExecuteAsync(myMethod, OnSuccess, ShowWindowHelper.ShowError, showFailureMessage: true,
-                                       useCustomLoading: true, loadingMessage: Resources.WPF_Shared_Task_InProgress);
+            ExecuteAsync(myMethod, OnSuccess, ShowWindowHelper.ShowError, message: Resources.WPF_Shared_Task_InProgress);
         }
 
         private void OnSuccess(OperationResult<bool> result)

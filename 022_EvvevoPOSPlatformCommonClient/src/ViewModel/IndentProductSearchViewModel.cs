@@ -8,7 +8,6 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.ThinkSharp;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
@@ -187,7 +186,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // the chosen smart search.
                 if (TagItems.Count == 0)
                 {
-                    CurrentSearchModule = SearchModule.Item;
+                    CurrentSearchModule = SearchModule.ItemName;
                 }
                 else if (TagItems.Count > 0)
                 {
@@ -200,21 +199,21 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         // The default enum value is treated like Item.
                         case default(SearchModule):
-                        case SearchModule.Item:
-                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Item);
-                        case SearchModule.Code:
-                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Barcode);
+                        case SearchModule.ItemName:
+                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Name);
+                        case SearchModule.ItemCode:
+                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Id);
                         default:
                             // Other modes search by item name too, but they skip the "not found"
                             // entry and use the caller's token. Blocking on .Result runs on the
                             // calling thread.
-                            return (isScanOnly) ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Item, Model.Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
+                            return (isScanOnly) ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Name, Model.Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
                     }
                 }
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.OperationNotAllowed, ErrorCode.IsServiceSearchLoad, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.IsServiceSearchLoad, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return null;
@@ -224,7 +223,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A scan that matched nothing has a null result, so only barcode mode alerts the user.
             // In other modes a null result is simply ignored.
-            if (CurrentSearchModule == SearchModule.BarCode && result == null)
+            if (CurrentSearchModule == SearchModule.EanCode && result == null)
             {
                 AlertHelper.ScannedItemNotFound();
                 return;
@@ -234,18 +233,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             switch (CurrentSearchModule)
             {
                 case default(SearchModule):
-                case SearchModule.Item:
-                case SearchModule.Code:
+                case SearchModule.ItemName:
+                case SearchModule.ItemCode:
                     // After an item is bound, the mode goes back to Item and the tags are cleared,
                     // ready for the next search. Barcode mode differs only in passing true to
                     // BindProductItem.
                     await Model.BindProductItem(result, false);
-                    CurrentSearchModule = SearchModule.Item;
+                    CurrentSearchModule = SearchModule.ItemName;
                     TagItems.Clear();
                     break;
-                case SearchModule.BarCode:
+                case SearchModule.EanCode:
                     await Model.BindProductItem(result, true);
-                    CurrentSearchModule = SearchModule.Item;
+                    CurrentSearchModule = SearchModule.ItemName;
                     TagItems.Clear();
                     break;
             }
@@ -273,21 +272,21 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             if (smartSearch.IsVerticalBase)
             {
-                CurrentSearchModule = SearchModule.Vertical;
+                CurrentSearchModule = SearchModule.VerticalBase;
             }
             else
             {
                 // Names that do not map to Item or Code fall back to Item.
-                switch (smartSearch.Name.ParseEnum<SearchOption>())
+                switch (EnumHelper.ParseEnum<SearchOption>(smartSearch.Name))
                 {
-                    case SearchOption.Item:
-                        CurrentSearchModule = SearchModule.Item;
+                    case SearchOption.ItemName:
+                        CurrentSearchModule = SearchModule.ItemName;
                         break;
-                    case SearchOption.Code:
-                        CurrentSearchModule = SearchModule.Code;
+                    case SearchOption.ItemCode:
+                        CurrentSearchModule = SearchModule.ItemCode;
                         break;
                     default:
-                        CurrentSearchModule = SearchModule.Item;
+                        CurrentSearchModule = SearchModule.ItemName;
                         break;
                 }
             }
@@ -307,7 +306,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             for (int i = 0; i < 2; i++)
             {
                 string name = availableSearchTypes.GetValue(i)?.ToString();
-                smartSearches.Add(new SmartSearch() { Name = name, Id = i, IsVerticalBase = false, BindView = BindView.Item });
+                smartSearches.Add(new SmartSearch() { Name = name, Id = i, IsVerticalBase = false, BindView = BindView.SaleCart });
             }
             return smartSearches;
         }
@@ -316,7 +315,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // In scan-only mode, typed item and code searches show an empty template, because
             // those searches return nothing.
-            if (isScanOnly && (searchModule == SearchModule.Item || searchModule == SearchModule.Code))
+            if (isScanOnly && (searchModule == SearchModule.ItemName || searchModule == SearchModule.ItemCode))
             {
                 SearchViewTemplateName = "EmptyTemplate";
             }
@@ -324,9 +323,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (searchModule)
                 {
-                    case SearchModule.Item:
-                    case SearchModule.Code:
-                    case SearchModule.BarCode:
+                    case SearchModule.ItemName:
+                    case SearchModule.ItemCode:
+                    case SearchModule.EanCode:
                     case SearchModule.Enquiry:
                         // When the DISPS flag is set, the list shows either alias or stock
                         // columns, depending on the vertical's ShowAliasInLOV. When it is not set,
@@ -335,7 +334,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case SearchModule.ProductGroup:
                     case SearchModule.Focused:
                     case SearchModule.Plugin:
-                    case SearchModule.Vertical:
+                    case SearchModule.VerticalBase:
                     default:
                         SearchViewTemplateName = "DefaultTemplate";
                         break;

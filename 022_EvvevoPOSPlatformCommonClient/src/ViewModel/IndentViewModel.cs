@@ -259,7 +259,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }
@@ -313,7 +313,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }
@@ -326,7 +326,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A fresh sales model is created before Model is replaced. The view assigned
             // afterwards comes from that new sales model.
-            this.Model.Model.CreateNewSalesModel(false, Core.Domain.Models.CartType.Sales, false, false);
+            this.Model.Model.CreateNewSalesModel(false, Core.Domain.Models.CartType.Invoice, false, false);
             this.Model = this.Model.Model.SalesViewModel;
             this.Model.Model.AssignNewContent(this.Model.Model.GetView());
         }
@@ -409,7 +409,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }
@@ -434,7 +434,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }
@@ -505,13 +505,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // An empty server answer is raised as a business exception so the success
                     // callback shows it as an error.
                     Exception ex = ExceptionHelper.CustomException("No Result Found!");
-                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalBusinessException, ErrorCode.EMPTY_TAX_ACCOUNT, ExceptionType.Critical, false, false, false, false, false);
+                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.EMPTY_TAX_ACCOUNT, ExceptionType.ERROR, false, false, false, false, false);
                     return result;
                 }
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }
@@ -553,13 +553,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 else
                 {
                     Exception ex = ExceptionHelper.CustomException("No Result Found!");
-                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalBusinessException, ErrorCode.EMPTY_TAX_ACCOUNT, ExceptionType.Critical, false, false, false, false, false);
+                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.EMPTY_TAX_ACCOUNT, ExceptionType.ERROR, false, false, false, false, false);
                     return result;
                 }
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.InternalFunctionalException, ErrorCode.NoDataFound, ExceptionType.Critical, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException, null);
             }

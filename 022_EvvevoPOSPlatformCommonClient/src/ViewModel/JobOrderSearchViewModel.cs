@@ -1,14 +1,7 @@
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.CoreHelper.HQv2;
-using Evvevo.POS.CoreHelper.PlatformCommon.Common.Trans;
-using Evvevo.POS.CoreHelper.PlatformCommon.Customizations.DataModel;
 using Evvevo.POS.DataAccess;
-using Evvevo.POS.Platform.CommonClient.Filter;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.Sales.SearchFilters;
-using Evvevo.POS.Platform.SalesCustomization.SearchFilters;
-using Evvevo.POS.Platform.SalesCustomization.Styling;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections;

@@ -3,16 +3,13 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Models.OptReference;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.Configuration;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.ViewModel;
 using Evvevo.POS.Platform.Registration.ViewModel;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
@@ -292,8 +289,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Without a sync engine, the token overload is used. With one, the sync-engine
             // overload is used and the token is not passed.
             var outLets = this.Model.Model.Model.SyncHelper.SyncEngine == null ?
-               await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", token) :
-               await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", this.Model?.Model?.Model?.SyncHelper?.SyncEngine);
+               await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", null, token) :
+               await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", this.Model?.Model?.Model?.SyncHelper?.SyncEngine, token);
 
             foreach (var salesOrderitem in salesOrderDetailsTmp)
             {
@@ -313,7 +310,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (item.ItemType.Equals("F", StringComparison.OrdinalIgnoreCase) || itemtype.Equals("Own Lens", StringComparison.OrdinalIgnoreCase) || item.ItemType.Equals("", StringComparison.OrdinalIgnoreCase))
                     {
                         item.JobSourcing = this.OpticalSources.FirstOrDefault();
-                        item.IsEnableSourceSelection = !(item.JobSourcing != null && item.JobSourcing.OpticalSource == OpticalSource.Direct);
+                        item.IsEnableSourceSelection = !(item.JobSourcing != null && item.JobSourcing.OpticalSource == OpticalSource.IAmSending);
                         item.SourcingOutLetId = 0;
                         item.LensType = itemtype.Equals("Own Lens", StringComparison.OrdinalIgnoreCase) ? "N" : item.ItemType;
                         item.SourcingContent = "Choose from source";
@@ -525,7 +522,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (salesOrderGridViewsTmp == null || salesOrderGridViewsTmp.Count == 0)
             {
                 var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("Please check at least one item!");
-                operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                 operationResult.Result = false;
                 return operationResult;
             }
@@ -539,20 +536,20 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (item.SalesOrderDetails.Any(i => i.JobSourcing == null && i.ItemType.Equals("F", StringComparison.OrdinalIgnoreCase)))
                 {
                     var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("Please select Job sourcing type!");
-                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                     operationResult.Result = false;
                     return operationResult;
                 }
 
-                if (item.SalesOrderDetails.Any(i => i?.JobSourcing?.OpticalSource == OpticalSource.Internal))
+                if (item.SalesOrderDetails.Any(i => i?.JobSourcing?.OpticalSource == OpticalSource.Warehouse))
                 {
                     // Because at least one detail here is Internal, the All-External test fails
                     // whenever the group has more than one detail. As a result, only a
                     // single-detail group reaches the stock transfer branch below.
-                    if (item.SalesOrderDetails.Count != 1 && (!item.SalesOrderDetails.All(i => i?.JobSourcing?.OpticalSource == OpticalSource.External) || item.SalesOrderDetails.Any(i => i?.LensSourcing?.LensSource != LensSource.Direct)))
+                    if (item.SalesOrderDetails.Count != 1 && (!item.SalesOrderDetails.All(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet) || item.SalesOrderDetails.Any(i => i?.LensSourcing?.LensSource != LensSource.Direct)))
                     {
                         var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("Invalid lab sourcing selection!");
-                        operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                         operationResult.Result = false;
                         return operationResult;
                     }
@@ -564,8 +561,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         CartType cartType = this.Model.Model.CartSegment.CartType;
                         this.Model.Model.CartSegment = new CartSegment(Guid.NewGuid());
                         this.Model.Model.CartSegment.CartType = cartType;
-                        var saleProducts = item.SalesOrderDetails.Where(i => i?.JobSourcing?.OpticalSource == OpticalSource.External);
-                        var outletTmp = item.SalesOrderDetails.FirstOrDefault(i => i?.JobSourcing?.OpticalSource == OpticalSource.External);
+                        var saleProducts = item.SalesOrderDetails.Where(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet);
+                        var outletTmp = item.SalesOrderDetails.FirstOrDefault(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet);
 
                         this.Model.Model.CreateSubSalesElements(this.Model.Model.CartSegment.CartType);
 
@@ -577,7 +574,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // constructor throws FormatException. The stock register for that
                             // segment is cleared before any product is added.
                             CartSegment cartSegment = new CartSegment(new Guid(this.SalesOrder.ClientUID));
-                            var result = await new StockServiceAccess().LiveStockRegisterDirectClearAsync(cartSegment, Model.Model.Model.SyncHelper.SyncEngine, token);
+                            var clearResult = await new StockServiceAccess().LiveStockRegisterDirectClearAsync(cartSegment, Model.Model.Model.SyncHelper.SyncEngine, token);
                         }
 
                         foreach (var saleProduct in saleProducts)
@@ -618,13 +615,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         if (item.SalesOrderDetails.All(i => i.LensSourcing.LensSource == LensSource.Direct))
                         {
                             var outLets = this.Model.Model.Model.SyncHelper.SyncEngine == null ?
-                            await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", token) :
-                            await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", this.Model?.Model?.Model?.SyncHelper?.SyncEngine);
+                            await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", null, token) :
+                            await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", this.Model?.Model?.Model?.SyncHelper?.SyncEngine, token);
 
                             outletLabTmp = outLets?.Result?.FirstOrDefault() ?? outletLabTmp;
                         }
 
-                        var stockTransferBuilder = await new StockTransferBuilderAccess().GetStockTransferBuilderAsync(this.SalesOrder, this.Model.Model.BillGridViewModel.ModelBillItem, this.Model.Model.CartSegment, this.Model.Model.Model.RegistrationData, this.Model.Model.Model.SessionLibrary.ActiveSession as Session, outletLabTmp, token);
+                        var stockTransferBuilder = await new StockTransferBuilderAccess().GetStockTransferBuilderAsync(this.SalesOrder, this.Model.Model.BillGridViewModel.ModelBillItem, this.Model.Model.CartSegment, this.Model.Model.Model.RegistrationData, this.Model.Model.Model.SessionLibrary.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session, outletLabTmp, token);
                         if (stockTransferBuilder != null && stockTransferBuilder.Result != null)
                         {
                             // Only a stock transfer result changes itemType. Every other path
@@ -633,10 +630,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                     }
                 }
-                else if (item.SalesOrderDetails.Any(i => i?.JobSourcing?.OpticalSource == OpticalSource.External))
+                else if (item.SalesOrderDetails.Any(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet))
                 {
                     var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("Invalid lab sourcing selection!");
-                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                     operationResult.Result = false;
                     return operationResult;
                 }
@@ -654,7 +651,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (jobOrder == null || jobOrder.HasError || jobOrder.Result == null)
                 {
                     var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("There is an issue in job order builder. Please try again!");
-                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                     operationResult.Result = false;
                     return operationResult;
                 }
@@ -664,7 +661,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (result == null || result.HasError)
                 {
                     var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("There is an issue in job order builder. Please try again!");
-                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.Model, ErrorCode.InvalidPhoneNumber, ExceptionType.Exoected, false, false, false, false, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
                     operationResult.Result = false;
                     return operationResult;
                 }
@@ -778,7 +775,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // A free item gets an edited price of 0 and is flagged as a manual offer.
                 temp.EditedPrice = saleProduct.Free ? 0 : temp.Price;
                 temp.IsPriceEditApplied = saleProduct.Free;
-                temp.OfferAppliedType = saleProduct.Free ? OfferType.Manual : OfferType.None;
+                temp.OfferAppliedType = saleProduct.Free ? OfferType.Free : OfferType.None;
                 temp.RepCode = saleProduct.RepCode;
 
                 var prodUnicode = await this.Model.Model.SearchViewModel.ProductAccess.GetProductUniCodeName(temp.Id, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
@@ -984,7 +981,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // This dereferences saleProduct before its null test, so a null argument lands in
                 // the catch. A Direct source locks selection, and the outlet is reset.
-                saleProduct.IsEnableSourceSelection = !(saleProduct != null && saleProduct.JobSourcing != null && saleProduct.JobSourcing.OpticalSource == OpticalSource.Direct);
+                saleProduct.IsEnableSourceSelection = !(saleProduct != null && saleProduct.JobSourcing != null && saleProduct.JobSourcing.OpticalSource == OpticalSource.IAmSending);
                 saleProduct.SourcingOutLetId = 0;
                 saleProduct.SourcingContent = "Choose from source";
                 this.UpdateSourcing();

@@ -15,7 +15,6 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.Payment.Business.Entities;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.WPF.Shared.Helpers;
@@ -317,11 +316,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // The repository call runs on a worker thread so the UI stays responsive; the
                 // token lets the sync be cancelled.
-                Func<CancellationToken, Task<OperationResult<IEnumerable<SalesOrder>>>> codeFunction = async (CancellationToken token) => await Task.Run(() => SalesOrderRepoAccess.GetSalesOrderAccess(attributes, Model.Model.SyncHelper.SyncEngine, cancellationTokenSource: token));
+                Func<CancellationToken, Task<OperationResult<IEnumerable<SalesOrder>>>> codeFunction = async (CancellationToken token) => await Task.Run(() => SalesOrderRepoAccess.GetSalesOrderAccess(attributes, Model.Model.SyncHelper.SyncEngine, false, token));
                 Action<Exception> exceptionFunction = ShowWindowHelper.ShowError;
                 // On completion SalesOrderSuccess handles the result, and SalesOrderSuccessFocus
                 // returns focus to the search box.
-                ExecuteAsync(codeFunction, SalesOrderSuccess, exceptionFunction, displayProgressFunction: SalesOrderSuccessFocus, displayProgressMessage: "Sales Order...");
+                ExecuteAsync(codeFunction, SalesOrderSuccess, exceptionFunction, onCompleted: SalesOrderSuccessFocus, message: "Sales Order...");
             }
             catch (Exception exception)
             {
@@ -343,9 +342,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Initial load takes no search attributes, unlike SalesOrderSyncAlone.
                 Func<CancellationToken, Task<OperationResult<IEnumerable<SalesOrder>>>> codeFunction = async (CancellationToken token) => await Task.Run(() => SalesOrderRepoAccess.GetSalesOrderInitailizeAccess
-                    (Model.Model.SyncHelper.SyncEngine, cancellationTokenSource: token));
+                    (Model.Model.SyncHelper.SyncEngine, false, token));
                 Action<Exception> exceptionFunction = ShowWindowHelper.ShowError;
-                ExecuteAsync(codeFunction, SalesOrderInitializeSuccess, exceptionFunction, viewModel: Model.Model, displayProgressMessage: "Sales Order...");
+                ExecuteAsync(codeFunction, SalesOrderInitializeSuccess, exceptionFunction, model: Model.Model, message: "Sales Order...");
             }
             catch (Exception exception)
             {
@@ -493,7 +492,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // reports success or failure.
                 Func<CancellationToken, Task<OperationResult<bool>>> codeFunction = async (CancellationToken token) => await Task.Run(() => GetSalesOrderFromId(saleOrder, token));
                 Action<Exception> exceptionFunction = ShowWindowHelper.ShowError;
-                ExecuteAsync(codeFunction, SalesOrderIdSuccess, exceptionFunction, displayProgressFunction: SalesOrderIdFocus, displayProgressMessage: "Sale Return...");
+                ExecuteAsync(codeFunction, SalesOrderIdSuccess, exceptionFunction, onCompleted: SalesOrderIdFocus, message: "Sale Return...");
             }
             catch (Exception ex)
             {
@@ -527,7 +526,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (operationResult?.Result == null)
                 {
                     var exception = ExceptionHelper.CustomException("No items found from the given id!");
-                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessException, ErrorCode.Default, ExceptionType.WARN);
+                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.Default, ExceptionType.WARNING);
                     result.Result = false;
                     return result;
                 }
@@ -543,7 +542,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Any failure, including cancellation, is logged and returned as a warning result
                 // instead of being thrown to the UI.
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessException, ErrorCode.Default, ExceptionType.WARN, true);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.Default, ExceptionType.WARNING, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 result.Result = false;

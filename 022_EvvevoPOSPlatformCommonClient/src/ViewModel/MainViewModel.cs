@@ -9,14 +9,9 @@ using System.Windows.Controls;
 using Evvevo.POS.Core.Domain.Models;
 using System.Windows.Input;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Utility.Misc;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Settings.Models;
 using Evvevo.POS.Core.Domain.Interfaces;
-using Evvevo.POS.Core.Printer.Interfaces;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.CoreHelper.WPF.Shared;
-using Evvevo.POS.Core.Settings.Interfaces;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -24,11 +19,8 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.WPF.Shared.Helpers.WindowProvider.Interfaces;
-using Evvevo.POS.WPF.Shared.Views.Interfaces;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.Payment.Helpers;
-using Evvevo.POS.Core.Sales.Model;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -297,7 +289,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (this.SalesViewModel != null &&
                     this.SalesViewModel.SalesCustomizationClientViewModel != null &&
                     this.SalesViewModel.CartSegment != null &&
-                    this.SalesViewModel.CartSegment.CartType == Core.Domain.Models.CartType.Sales &&
+                    this.SalesViewModel.CartSegment.CartType == Core.Domain.Models.CartType.Invoice &&
                     this.SalesViewModel.ReprintViewModel == null)
                 {
                     //This bill will be saved only if app crashed
@@ -310,7 +302,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 /// <Mode ="Catch" name ="POS_TS_78"/>
                 /// <Handler-For-Addon ="POS_TS_78_H2"/>
-                InternalException exception = ExceptionHandler.Exception(e, true);
+                InternalException exception = ExceptionHandler.Exception(e, isToSync: true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(exception);
             }
@@ -399,7 +391,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // confirm that the recorded payments will be removed.
                 if (SalesViewModel.PaymentViewModel.PaymentLibViewModel.IsPaymentPage && SalesViewModel.PaymentViewModel.PaymentLibViewModel.TotalPaidAmt > 0)
                 {
-                    if (SalesViewModel.PaymentViewModel.PaymentLibViewModel.SplitPayments != null && SalesViewModel.PaymentViewModel.PaymentLibViewModel.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.STOREGIFTCARD))
+                    if (SalesViewModel.PaymentViewModel.PaymentLibViewModel.SplitPayments != null && SalesViewModel.PaymentViewModel.PaymentLibViewModel.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.VOUCHER))
                     {
                         AlertHelper.ProcessedPaymentAlert(false);
                         return false;
@@ -610,7 +602,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public bool CustomerValidaion(bool ignoreBillViewCase)
         {
             var returnValue = false;
-            Customer defaultCustomerDetails;
+            Customer defaultCustomerDetails = null;
             // When a customer is mandatory, a cart that only holds the configured default customer
             // does not block. Comparison is by Id.
             if (!ignoreBillViewCase && AppSettings.WebReporter.ConfigurationFactory != null
@@ -639,7 +631,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         /// <returns></returns>
         public void CreateNewSalesModel(bool isLoginCreation = false
-            , Core.Domain.Models.CartType cartType = Core.Domain.Models.CartType.Sales
+            , Core.Domain.Models.CartType cartType = Core.Domain.Models.CartType.Invoice
             , bool isBulkOrderSales = false
             , bool isReceipts = false)
         {
@@ -660,7 +652,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             this.SalesViewModel = null;
             // A ReceiptEntry cart always counts as receipts, even when isReceipts is false.
-            this.SalesViewModel = new SalesViewModel(this, isLoginCreation, cartType, isBulkOrderSales, isReceipts || cartType == Core.Domain.Models.CartType.ReceiptEntry);
+            this.SalesViewModel = new SalesViewModel(this, isLoginCreation, cartType, isBulkOrderSales, isReceipts || cartType == Core.Domain.Models.CartType.Receipt);
             this.SalesViewModel.SaleSelectionViewModel = new SaleSelectionViewModel(this.SalesViewModel);
             this.CommonClientBridge.NewSalesModelCreation();
             Log.Info("CreateNewSalesModel ends ---", MethodBase.GetCurrentMethod(), "");

@@ -100,7 +100,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (Model.Model.SalesViewModel.CartSegment.IsPrintScreen && Model.Model.SalesViewModel.ReprintViewModel != null) return true;
             else if (Model.Model.SalesViewModel.CartSegment.IsSaveSalesScreen) return true;
             else if (Model.Model.SalesViewModel.CartSegment.CartType == CartType.SalesReturn && Model.Model.SalesViewModel.SalesReturnViewModel != null && !Model.Model.SalesViewModel.IsProductAvailable) return true;
-            else if (Model.Model.SalesViewModel.CartSegment.CartType == CartType.Collection && Model.Model.SalesViewModel.CollectionEntryViewModel?.CollectionEntrySale != null
+            else if (Model.Model.SalesViewModel.CartSegment.CartType == CartType.CollectionEntry && Model.Model.SalesViewModel.CollectionEntryViewModel?.CollectionEntrySale != null
                     && Model.Model.SalesViewModel.CollectionEntryViewModel?.CollectionEntrySale.Count() > 0 && !Model.Model.SalesViewModel.CartSegment.IsSaveSalesScreen) return true;
             else return false;
         }
@@ -123,7 +123,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // it fails, only the flyout is closed.
                         if (ValidationHelper.ValidateYearEndProcessCheck().Result)
                         {
-                            if (ConfigurationFactory.AllowSalesReturnOption) { SaleReturn(); }
+                            if (AppSettings.WebReporter.ConfigurationFactory.AllowSalesReturnOption) { SaleReturn(); }
                             else 
                             {
                                 AlertHelper.ShowUserMenuMessage(MenuList.NewSaleReturn.GetResourceDescription());
@@ -138,7 +138,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case MenuList.Receipts:
                         if (ValidationHelper.ValidateYearEndProcessCheck().Result)
                         {
-                            if (ConfigurationFactory.AllowReceiptOption) { Receipts(); }
+                            if (AppSettings.WebReporter.ConfigurationFactory.AllowReceiptOption) { Receipts(); }
                             else
                             {
                                 AlertHelper.ShowUserMenuMessage(MenuList.Receipts.GetResourceDescription());
@@ -151,24 +151,24 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         break;
                     case MenuList.CollectionEntry:
-                        if (ConfigurationFactory.AllowCollectionEntry) { CollectionEntry(); }
+                        if (AppSettings.WebReporter.ConfigurationFactory.AllowCollectionEntry) { CollectionEntry(); }
                         else
                         {
                             AlertHelper.ShowUserMenuMessage(MenuList.CollectionEntry.GetResourceDescription());
                             Model.FlyoutSetting();
                         }
                         break;
-                    case MenuList.NewSale:
+                    case MenuList.Cart:
                         Cart();
                         break;
                     case MenuList.Indent:
                         Indent();
                         break;
                     case MenuList.SalesReturn:
-                    case MenuList.Reprints:
+                    case MenuList.RePrint:
                         // True only when neither sales order edit nor sales order cancel is
                         // allowed. The flag means "nothing to offer here", not "allowed".
-                        bool orderEditCancel = ConfigurationFactory.SalesOrderEdit || ConfigurationFactory.SalesOrderCancel ? false : true;
+                        bool orderEditCancel = AppSettings.WebReporter.ConfigurationFactory.SalesOrderEdit || AppSettings.WebReporter.ConfigurationFactory.SalesOrderCancel ? false : true;
                         // && binds tighter than ||, which binds tighter than ?:. So this is false
                         // when either (bill edit option and SALEDIT) or ALWCANCEL holds, and true
                         // otherwise.
@@ -177,9 +177,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // The reprint screen is refused only when all four hold: no third-party
                         // login, transaction option off or factory null, no order edit or cancel,
                         // and no bill edit or cancel. Any one permission is enough to open it.
-                        if (!AppType.ThirdPartyLoginAccess && !(ConfigurationFactory?.AllowTransactionOption ?? false) && orderEditCancel && billEditCancel)
+                        if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !(AppSettings.WebReporter.ConfigurationFactory?.AllowTransactionOption ?? false) && orderEditCancel && billEditCancel)
                         {
-                            AlertHelper.ShowUserMenuMessage(MenuList.Reprints.GetResourceDescription());
+                            AlertHelper.ShowUserMenuMessage(MenuList.RePrint.GetResourceDescription());
                             // Leaves the switch without opening Reprint and without closing the
                             // flyout.
                             break;
@@ -189,7 +189,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case MenuList.SalesOrder:
                         // With OnlyFromHome this pick is ignored silently, and the flyout stays
                         // open.
-                        if (ConfigurationFactory.AllowSalesOrderCreate != AllowSOCreate.OnlyFromHome) { SalesOrder(); }
+                        if (AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate != (int)AllowSOCreate.OnlyFromHome) { SalesOrder(); }
                         break;
                     case MenuList.JobOrderConvertion:
                         JobOrderConvertion();
@@ -216,8 +216,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case MenuList.Session:
                         // Session opens only when exit validations pass, a configuration factory
                         // exists and session tracking is enabled.
-                        if (MenusLibraryInstance.MenusToClientBridge.TriggerExitValidations(false, false, true) && ConfigurationFactory != null
-                                && ConfigurationFactory.HasSessionTrackingEnabled)
+                        if (MenusLibraryInstance.MenusToClientBridge.TriggerExitValidations(false, false, true) && AppSettings.WebReporter.ConfigurationFactory != null
+                                && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled)
                         {
                             MenuLibViewModel.Session();
                         }
@@ -234,10 +234,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         };
                         Model.FlyoutSetting();
                         break;
-                    case MenuList.BulkOrderConversion:
-                        if (!ConfigurationFactory.AllowBulkOrderConversionOption)
+                    case MenuList.BulkOrder:
+                        if (!AppSettings.WebReporter.ConfigurationFactory.AllowBulkOrderConversionOption)
                         {
-                            AlertHelper.ShowUserMenuMessage(MenuList.BulkOrderConversion.GetResourceDescription());
+                            AlertHelper.ShowUserMenuMessage(MenuList.BulkOrder.GetResourceDescription());
                             Model.FlyoutSetting();
                             // Returns rather than breaks. Nothing follows the switch, so the
                             // effect is the same.
@@ -249,10 +249,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // Physical inventory opens a sales order cart only when order creation is
                         // neither OnlyFromHome nor NoRestriction. Third-party logins are turned
                         // away without a message.
-                        if (ConfigurationFactory.AllowSalesOrderCreate == AllowSOCreate.OnlyFromHome
-                            || ConfigurationFactory.AllowSalesOrderCreate == AllowSOCreate.NoRestriction)
+                        if (AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate == (int)AllowSOCreate.OnlyFromHome
+                            || AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate == (int)AllowSOCreate.NoRestriction)
                         {
-                            if (!AppType.ThirdPartyLoginAccess)
+                            if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                             {
                                 AlertHelper.ShowUserMenuMessage(MenuList.PhysicalInventory.GetResourceDescription());
                                 Model.FlyoutSetting();
@@ -264,15 +264,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case MenuList.Invoice:
                         SaleInvoice();
                         break;
-                    case MenuList.Sale:
-                        TransactionClick(CartType.Sales);
+                    case MenuList.Sales:
+                        TransactionClick(CartType.Invoice);
                         break;
                 }
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.ZAK0193,
-                           ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.ZAK0193,
+                           ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -335,7 +335,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (selectedMenu)
                 {
-                    case GeneralMenuList.Sync:
+                    case GeneralMenuList.ForceFullSync:
                         // Sync is not attempted at all while POS access is restricted.
                         if (!(await CheckPOSAccess()))
                         {
@@ -360,8 +360,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.ZAK0193,
-                            ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.ZAK0193,
+                            ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -372,20 +372,20 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (selectedMenu)
                 {
-                    case HelpMenuList.LiveChat:
+                    case HelpMenuList.LiveChatSupport:
                         LiveChat();
                         Model.FlyoutSetting();
                         break;
-                    case HelpMenuList.ShortCuts:
+                    case HelpMenuList.ShortcutHelp:
                         if (MenusLibraryInstance.MenusToClientBridge.TriggerExitValidations(false, false, true))
                         {
                             ShortcutHelp();
                         };
                         Model.FlyoutSetting();
                         break;
-                    case HelpMenuList.Help:
+                    case HelpMenuList.Tour:
                         // Help is never launched from a collection cart. The flyout still closes.
-                        if ((Model?.Model?.SalesViewModel?.CartSegment?.CartType != CartType.Collection) && MenusLibraryInstance.MenusToClientBridge.TriggerExitValidations(false, false, true))
+                        if ((Model?.Model?.SalesViewModel?.CartSegment?.CartType != CartType.CollectionEntry) && MenusLibraryInstance.MenusToClientBridge.TriggerExitValidations(false, false, true))
                         {
                             Help();
                         };
@@ -401,7 +401,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         Resource();
                         Model.FlyoutSetting();
                         break;
-                    case HelpMenuList.Logs:
+                    case HelpMenuList.AppLogs:
                         Logs();
                         Model.FlyoutSetting();
                         break;
@@ -409,8 +409,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.ZAK0193,
-                            ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.ZAK0193,
+                            ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -443,7 +443,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void BulkOrderConversion()
         {
             // Exit validations run without a warning alert, before the year-end check.
-            if (!Model.Model.ExitValidations(isWarningAlert: false))
+            if (!Model.Model.ExitValidations())
                 return;
             if (!await ValidationHelper.ValidateYearEndProcessCheck())
             {
@@ -476,7 +476,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (Model.Model.SalesViewModel?.BillGridCustomizationViewModel != null)
                 {
                     // The GoBlack view uses no border. Every other view uses a 1-pixel border.
-                    Model.Model.SalesViewModel.BillGridCustomizationViewModel.Borderthickness = value.Name == Core.Settings.View.GoBlack ? new Thickness(0, 0, 0, 0) : new Thickness(1, 1, 1, 1);
+                    Model.Model.SalesViewModel.BillGridCustomizationViewModel.Borderthickness = value.Name == Core.Settings.View.Touch ? new Thickness(0, 0, 0, 0) : new Thickness(1, 1, 1, 1);
                 }
                 if (Model.Model.SalesViewModel != null)
                 {
@@ -501,7 +501,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 saveSalesViewModel.Model.IsSaveSalesView = false;
                 isAlerValid = Model.Model.SalesViewModel.PaymentViewModel.PaymentLibraryInstance.PaymentToClientBridge.PrinterConfigValidationTrigger
                             (saveSalesViewModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(
-                                i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), CartType.Sales, saveSalesViewModel);
+                                i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), CartType.Invoice, saveSalesViewModel);
             }
             return isAlerValid;
         }
@@ -509,7 +509,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async Task SaleReturn()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -534,7 +534,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ClearScreens();
             // When returns need a bill number, the type dialog is skipped and the bill-wise flow
             // opens directly.
-            if (!ConfigurationFactory.AllowReturnOnlyWithBillNumber)
+            if (!AppSettings.WebReporter.ConfigurationFactory.AllowReturnOnlyWithBillNumber)
             {
                 SalesReturnTypeSelectionViewModel salesReturnTypeSelectionViewModel = new SalesReturnTypeSelectionViewModel(this);
                 SalesReturnTypeSelectionView salesReturnTypeSelectionView = new SalesReturnTypeSelectionView(salesReturnTypeSelectionViewModel);
@@ -542,7 +542,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Sales_Return, salesReturnTypeSelectionView,
                                                     500, 400, 500, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.OK)
                 {
-                    if (salesReturnTypeSelectionViewModel.SelectedSalesReturnType.Name == SalesReturnType.ItemWiseReturn)
+                    if (salesReturnTypeSelectionViewModel.SelectedSalesReturnType.Name == SalesReturnType.ItemWise)
                     {
                         InitiateItemWiseReturnFlow();
                     }
@@ -568,7 +568,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Order matters: a fresh POS container, then an item-wise return sales model, then
             // settings bound to that model, then the view built from it.
             Model.Model.POS = new POSViewModel(new Core.Common.POSContainer());
-            Model.Model.CreateNewSalesModel(cartType: CartType.ItemWiseReturn);
+            Model.Model.CreateNewSalesModel(cartType: CartType.ItemWiseSalesReturn);
             Model.Model.SettingsBasicViewModel = new SettingsBasicViewModel(Model.Model);
             Model.Model.AssignNewContent(Model.Model.GetView());
             ConfigurationViewModel.AssignPrintConfiguration();
@@ -579,12 +579,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void InitiateBillWiseReturnFlow()
         {
             Model.Model.SalesViewModel.SalesReturnViewModel = new SalesReturnViewModel(Model.Model.SalesViewModel);
-            Model.Model.SalesViewModel.SalesReturnViewModel.SaleReturnSyncAlone();
+            Model.Model.SalesViewModel.SalesReturnViewModel.SaleReturnSyncAlone(null);
         }
         private async void Receipts()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -597,14 +597,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 return;
             }
             ClearScreens();
-            Model.Model.CreateNewSalesModel(cartType: CartType.Receipt,isCloseSales: true);
+            Model.Model.CreateNewSalesModel(cartType: CartType.Receipt,isReceipts: true);
             Model.Model.AssignNewContent(Model.Model.GetView());
             Model.FlyoutSetting();
         }
         private async void SaleInvoice()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -627,7 +627,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 ShowWindowHelper.DialogWindow = null;
             }
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -640,10 +640,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ClearScreens();
             // The loading window has no owner and closes only after the sync call returns.
             Window collectionEntryLoading = ShowWindowHelper.ShowLoadingWindow(Core.Properties.Resources.Loading_Collection, this, owner: null);
-            Model.Model.CreateNewSalesModel(cartType: CartType.Collection);
+            Model.Model.CreateNewSalesModel(cartType: CartType.CollectionEntry);
             Model.Model.SalesViewModel.CollectionEntryViewModel = new CollectionEntryViewModel(Model.Model.SalesViewModel);
             Model.Model.AssignNewContent(Model.Model.GetView());
-            Model.Model.SalesViewModel.CollectionEntryViewModel.CollectionEntrySyncAlone();
+            Model.Model.SalesViewModel.CollectionEntryViewModel.CollectionEntrySyncAlone(null, null);
             Model.FlyoutSetting();
             ShowWindowHelper.ShowLoadingClose(collectionEntryLoading);
         }
@@ -651,7 +651,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void JobOrderConvertion()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -670,7 +670,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void JobOrderReceipt()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -700,7 +700,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             try
             {
                 bool isClearApplicable = IsClearScreensApplicable();
-                if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+                if (!Model.Model.ExitValidations(isClearApplicable))
                 {
                     Model.FlyoutSetting();
                     return;
@@ -733,8 +733,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     ShowWindowHelper.ShowLoadingClose(salesLoading);
                 }
                 // The error is logged but not shown to the user.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.ZAK0135,
-                                ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.ZAK0135,
+                                ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -743,7 +743,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public async void SaleOrder()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -760,19 +760,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public async void Invoice()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
             } 
             ClearScreens();
-            Model.Model.SalesViewModel.Sales(CartType.Sales);
+            Model.Model.SalesViewModel.Sales(CartType.Invoice);
             Model.FlyoutSetting();
         }
         private async void Indent()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -785,7 +785,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void Reprint(MenuList menuList)
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -793,7 +793,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ClearScreens();
             Model.Model.SalesViewModel.CartSegment.IsPrintScreen = true;
             Model.Model.SalesViewModel.ReprintViewModel = new ReprintViewModel(Model.Model.SalesViewModel, CartType.Reprint, menuList);
-            Model.Model.SalesViewModel.ReprintViewModel.GetSalesReturnAccess();
+            Model.Model.SalesViewModel.ReprintViewModel.GetSalesReturnAccess(string.Empty);
             Model.Model.AssignNewContent(new ReprintView(Model.Model.SalesViewModel.ReprintViewModel));
             Model.FlyoutSetting();
         }
@@ -801,7 +801,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async void SalesOrder()
         {
             bool isClearApplicable = IsClearScreensApplicable();
-            if (!Model.Model.ExitValidations(isClearScreen: isClearApplicable, isWarningAlert: true))
+            if (!Model.Model.ExitValidations(isClearApplicable))
             {
                 Model.FlyoutSetting();
                 return;
@@ -810,7 +810,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.SalesViewModel.CartSegment.IsPrintScreen = true;
             Model.Model.SalesViewModel.SalesOrderViewModel = new SalesOrderViewModel(Model.Model.SalesViewModel);
             // Content is assigned here only for third-party logins.
-            if (AppType.ThirdPartyLoginAccess)
+            if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 Model.Model.AssignNewContent(Model.Model.GetView());
             }
@@ -856,7 +856,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             FeedBackView issueReportView = new FeedBackView(Model.Model.SalesViewModel.FeedBackViewModel);
             // The virtual keyboard is turned off while the feedback dialog is open.
             Model.Model.SalesViewModel.SalesCustmizationViewModel.SalesCustomizationLibraryInstance.SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Feedback, issueReportView, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, textBoxFocused: true) == DialogResult.OK)
+            if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Feedback, issueReportView, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.OK)
             {
                 Model.Model.SalesViewModel.SalesCustmizationViewModel.SalesCustomizationLibraryInstance.SalesCustomizationToClientBridge.EnableVirtualKeyBoard();
                 // Feedback with no type picked is not sent. A validation alert is shown instead.
@@ -888,11 +888,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // PerformFullSync.
             ExecuteAsync(
                 async (token) => await Task.Run(() => CheckConnectionHelper.CheckConnection(WebReporterLink)),
-                operationCompleted: PerformFullSync,
-                operationFail: ShowWindowHelper.ShowError,
+                onResult: PerformFullSync,
+                onError: ShowWindowHelper.ShowError,
                 onRequestCancel: null,
-                onOperationCompleted: null,
-                showBusyIndicator: true, isKeyVerificationCheck: true, message: Core.Properties.Resources.WPF_Shared_Task_InProgress, model: Model.Model
+                onCompleted: null,
+                waitIndicatorRequired: true, message: Core.Properties.Resources.WPF_Shared_Task_InProgress, model: Model.Model
                 );
         }
         private void PerformFullSync(bool result)
@@ -905,16 +905,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 return;
             }
             bool isClearScreens = IsClearScreensApplicable();
-            if (Model.Model.ExitValidations(isWarningAlert: false, isClearScreen: isClearScreens,
-                        isLoginScreenNavigation: false, cacheClear: false, isPopup: false, isAutoLogout: true))
+            if (Model.Model.ExitValidations(isClearScreens))
             {
                 // An open or required session blocks a plain full sync. Third-party logins may
                 // still force one by choosing Cancel. Other logins can only close the session and
                 // must start the sync again.
-                if (!Model.Model.SessionLibrary.IsCreateSession && ConfigurationFactory.HasSessionTrackingEnabled &&
+                if (!Model.Model.SessionLibrary.IsCreateSession && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled &&
                     CurrentVertical.HasSessionRequired)
                 {
-                    if (AppType.ThirdPartyLoginAccess)
+                    if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
                         DialogResult result1 = AlertHelper.ActiveSessionWarningForFullSync();
                         if (result1 == DialogResult.OK)
@@ -960,7 +959,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             try
             {
                 bool isClearScreens = IsClearScreensApplicable();
-                if (Model.Model.ExitValidations(isWarningAlert: false, isClearScreen: isClearScreens, isLoginScreenNavigation: false, cacheClear: false, isPopup: false, isAutoLogout: false))
+                if (Model.Model.ExitValidations(isClearScreens))
                 {
                     // Refreshes the offline counts before they are tested just below.
                     SetOfflineBillsCount();
@@ -971,7 +970,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         await SyncOfflineBills();
                     }
-                    else if (!(!Model.Model.SessionLibrary.IsCreateSession && ConfigurationFactory.HasSessionTrackingEnabled &&
+                    else if (!(!Model.Model.SessionLibrary.IsCreateSession && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled &&
                                 CurrentVertical.HasSessionRequired) || SalePostErrorCode == "ZAK-6002")
                     {
                         // A logout started from an alert popup has already been confirmed, so the
@@ -998,8 +997,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI, ErrorCode.ZAK0122,
-                        ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.ZAK0122,
+                        ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1024,16 +1023,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // runs on completion so later counts reflect what was pushed.
                 ExecuteAsync(
                      async (token) => await Task.Run(() => new SaleRepositryAccess().SyncUnsyncedSales(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None)),
-                     operationCompleted: null,
-                     operationFail: ShowWindowHelper.ShowError, onRequestCancel: null, onOperationCompleted: SetOfflineBillsCount,
-                     showBusyIndicator: true, isKeyVerificationCheck: true, message: "Saving offline transactions", model: null
+                     onResult: null,
+                     onError: ShowWindowHelper.ShowError, onRequestCancel: null, onCompleted: SetOfflineBillsCount,
+                     waitIndicatorRequired: true, message: "Saving offline transactions", model: null
                      );
             }
         }
 
         public async void SetOfflineBillsCount()
         {
-            await Model.Model.SalesViewModel.SetOfflineBillsCount();
+            await Model.Model.SalesViewModel.UpdateOfflineBillsCount();
         }
 
         private void LogoutConfirmation()
@@ -1044,17 +1043,17 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 ExecuteAsync(
                     async (token) => await Task.Run(() => Model.Model.RegisterViewModel.RegisterLibraryAccess.LogoutTrigger(token)),
-                    operationCompleted: null,
-                    operationFail: ShowWindowHelper.ShowError,
+                    onResult: null,
+                    onError: ShowWindowHelper.ShowError,
                     onRequestCancel: null,
-                    onOperationCompleted: LogoutSuccess,
-                    showBusyIndicator: true, isKeyVerificationCheck: true, message: Core.Properties.Resources.WPF_Shared_Task_InProgress, model: Model.Model
+                    onCompleted: LogoutSuccess,
+                    waitIndicatorRequired: true, message: Core.Properties.Resources.WPF_Shared_Task_InProgress, model: Model.Model
                     );
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UI,
-                                                            ErrorCode.ZAK0122, ExceptionType.Operational, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, String.Empty, String.Empty, string.Empty, InternalExceptionType.UIException,
+                                                            ErrorCode.ZAK0122, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }

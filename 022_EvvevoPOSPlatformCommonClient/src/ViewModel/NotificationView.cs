@@ -15,7 +15,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.Platform.CommonClient.Helpers;
     using Evvevo.POS.Platform.CommonClient.View;
-    using Evvevo.POS.WPF.Shared.Common;
     using Evvevo.POS.WPF.Shared.Helpers;
     using Evvevo.POS.WPF.Shared.ViewModel;
 
@@ -224,7 +223,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         return new System.Windows.Media.BrushConverter().ConvertFromString("#ECB529") as System.Windows.Media.SolidColorBrush;
                     case SalesOrderStaus.OUTLETRECEIVED:
                         return new System.Windows.Media.BrushConverter().ConvertFromString("#FFFF00") as System.Windows.Media.SolidColorBrush;
-                    case SalesOrderStaus.COMPLETED:
+                    case SalesOrderStaus.Completed:
                         return new System.Windows.Media.BrushConverter().ConvertFromString("#498739") as System.Windows.Media.SolidColorBrush;
                 }
             }
@@ -371,7 +370,7 @@ public class JobOrderStockLookupViewModel : OkCancelViewModel<JobOrderSelectionV
                 {
                     // Stock is looked up by the outlet's Domain and the line's ItemCode. The
                     // figure shown for an outlet is whatever this call returns in Result.
-                    var res = await new DomainHelper.BusinessEngine.DataAccess.LiveStockCheckAccess().GetLiveStockAsync(outlet.Domain, SalesOrderDetail.ItemCode,Content?.Model?.Model?.Model?.SyncHelper?.SyncEngine);
+                    var res = await new DomainHelper.BusinessEngine.DataAccess.LiveStockCheckAccess().GetLiveStockAsync(outlet.Domain, SalesOrderDetail.ItemCode,Content?.Model?.Model?.Model?.SyncHelper?.SyncEngine, token);
                     // Every row starts unselected. The existing sourcing outlet is marked only
                     // later, in LoadOutletViewSuccess, once the full list is known.
                     OutletSelectionView.Add(new OutletSelectionView { OutletName = outlet.Name, OutletId = outlet.Id, CurrentStockLevel =res.Result,IsSelected=false,Outlet=outlet });
@@ -384,8 +383,8 @@ public class JobOrderStockLookupViewModel : OkCancelViewModel<JobOrderSelectionV
                 // The exception is wrapped and put on the result instead of being rethrown. The
                 // method therefore always returns, and the success callback decides what to show
                 // from HasError and InternalException.
-                var internalException=ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Others,
-                    ErrorCode.FailedToFetchOutletDetails, shouldDisplayDefaultErrorMessage: true);
+                var internalException=ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Common,
+                    ErrorCode.FailedToFetchOutletDetails);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -410,7 +409,7 @@ public class JobOrderStockLookupViewModel : OkCancelViewModel<JobOrderSelectionV
                 }
                 // On the OK path, CanValidate stops Validate from running unless at least one row
                 // is selected.
-                if (ShowWindowHelper.ShowDialog(Resources.Stock_Look_Up, model, 550, 490, 550, 490, ResizeMode: System.Windows.ResizeMode.NoResize) == DialogResult.OK)
+                if (ShowWindowHelper.ShowDialog(Resources.Stock_Look_Up, model, 550, 490, 550, 490, resizeMode: System.Windows.ResizeMode.NoResize) == DialogResult.OK)
                 {
 
                     // If several rows are ticked, the first selected row in list order wins. The

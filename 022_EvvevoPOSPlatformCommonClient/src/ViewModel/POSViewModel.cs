@@ -4,7 +4,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
     using Evvevo.POS.Core.Common;
     using Evvevo.POS.Core.Exceptions;
-    using Evvevo.POS.Core.Utilities;
     using Evvevo.POS.WPF.Shared.ViewModel;
 
     /// <summary>

@@ -7,27 +7,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using System.Windows.Input;
 
     using Evvevo.POS.Core.Common;
-    using Evvevo.POS.Core.DataAccessHelper;
-    using Evvevo.POS.Core.DataAccessHelper.DataBase.Models;
-    using Evvevo.POS.Core.Domain.DataAccess;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
-    using Evvevo.POS.Core.Platform.DomainHelper;
-    using Evvevo.POS.Core.Platform.Payment.Common;
-    using Evvevo.POS.Core.Platform.Payment.Interfaces;
-    using Evvevo.POS.Core.Platform.Sales.Helpers;
-    using Evvevo.POS.Core.Platform.Sales.Library;
-    using Evvevo.POS.Core.Platform.SalesCustomization.Common;
-    using Evvevo.POS.Core.Platform.SalesCustomization.Helpers;
-    using Evvevo.POS.Core.ProductHelpers;
     using Evvevo.POS.Core.Properties;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Utilities;
     using Evvevo.POS.CoreHelper;
-    using Evvevo.POS.CoreHelper.Configuration;
     using Evvevo.POS.CoreHelper.DataBase.Models;
-    using Evvevo.POS.CoreHelper.Enums;
     using Evvevo.POS.CoreHelper.HelperModels;
     using Evvevo.POS.Platform.CommonClient.Helpers;
     using Evvevo.POS.WPF.Shared.Helpers;
@@ -45,6 +31,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     {
         private ICommand cancelCommand;
 
+        private ICommand okCommand;
+
         public PaymentPageViewModel(SalesViewModel model)
             : base(model)
         {
@@ -56,8 +44,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             get
             {
-                // The cancel and OK commands share one cached field, so whichever property is read
-                // first decides the command both return.
                 return this.cancelCommand ??
                        (this.cancelCommand =
                         new RelayCommand<bool>(this.CancelCommand, null));
@@ -68,8 +54,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             get
             {
-                return this.cancelCommand ??
-                       (this.cancelCommand =
+                return this.okCommand ??
+                       (this.okCommand =
                         new RelayCommand(this.Tender, null));
             }
         }
@@ -127,7 +113,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A payment still processing can never be abandoned here, whatever the other flags
             // say.
-            if (this.Model.PaymentViewModel.PaymentLibViewModel.SplitPayments != null && this.Model.PaymentViewModel.PaymentLibViewModel.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.Processing))
+            if (this.Model.PaymentViewModel.PaymentLibViewModel.SplitPayments != null && this.Model.PaymentViewModel.PaymentLibViewModel.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.IntegratedPayment))
             {
                 AlertHelper.ProcessedPaymentAlert(isSelectCustomerClicked);
                 return false;

@@ -12,19 +12,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
-    using Evvevo.POS.Core.Platform.DomainHelper;
-    using Evvevo.POS.Core.Platform.Sales.Helpers;
-    using Evvevo.POS.Core.Platform.Sales.Library;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Utilities;
     using Evvevo.POS.CoreHelper.DataBase.Models;
-    using Evvevo.POS.CoreHelper.Enums;
     using Evvevo.POS.DataAccess.DBAccess.DataAccess;
     using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
     using Evvevo.POS.Platform.CommonClient.Helpers;
     using Evvevo.POS.WPF.Shared.Controls;
     using Evvevo.POS.WPF.Shared.ViewModel;
-    using Platform.Payment.Common;
     using Core.Properties;
 
     /// <summary>
@@ -72,7 +66,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             this.ShowFocus = true;
             this.SmartSearches = this.GetSearchTypes();
             this.DefaultValues();
-            this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+            this.CurrentSearchModule = SearchModule.Customer;
             // The watermark shows the customer-selection shortcut key, e.g. "Search Customer [F3]"
             // if the key is F3.
             this.WaterMarkText = Resources.Search_Customer + " [" + ShortcutBindings.GetKey(this.Model.Model.SyncHelper.SyncEngine, "selectCustomer") + "]";
@@ -270,7 +264,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             List<SmartSearch> result = new List<SmartSearch>
             {
-                new SmartSearch { Name = "Customer", Id = 1, IsVerticalBase = false, BindView = BindView.CommonOnly }
+                new SmartSearch { Name = "Customer", Id = 1, IsVerticalBase = false, BindView = BindView.None }
             };
 
             return result;
@@ -285,7 +279,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             try
             {
                 this.SearchViewTemplateName = "CustomerTemplate";
-                this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+                this.CurrentSearchModule = SearchModule.Customer;
 
                 // Since the module was just set to customer search, the switch below always takes
                 // the customer branch.
@@ -299,7 +293,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     switch (this.CurrentSearchModule)
                     {
-                        case SearchModule.SearchWithCustomer:
+                        case SearchModule.Customer:
                             return this.CustomerSearch(this.searchText);
                     }
                 }
@@ -321,7 +315,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if(result == null) return;
             // The module is customer search in most cases, so the reset button is shown for nearly
             // any non-null selection.
-            if (!string.IsNullOrEmpty(result.ToString()) || this.CurrentSearchModule == SearchModule.SearchWithCustomer)
+            if (!string.IsNullOrEmpty(result.ToString()) || this.CurrentSearchModule == SearchModule.Customer)
             {
                 ShowSearchResetButton = true;
             }
@@ -334,7 +328,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     this.TagItems.Add(this.CurrentsmartSearch.Name);
                     this.SetSearchModule(this.CurrentsmartSearch);
                     break;
-                case SearchModule.SearchWithCustomer:
+                case SearchModule.Customer:
                     this.TagItems.Clear();
                     Customer selectedCustomer = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", result as LiveSearchTextBox) as System.Windows.Controls.ListBox).SelectedItem as Customer;
                     // Selecting the "not found" placeholder still yields a Customer, so receipts
@@ -376,7 +370,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 return;
             }
 
-            this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+            this.CurrentSearchModule = SearchModule.Customer;
             this.CurrentsmartSearch = smartSearch;
             // A null smartSearch passes a null name, which is then added as a tag.
             this.AddNewTagItem(smartSearch?.Name.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -412,7 +406,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException ie = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ExceptionOccured, ErrorCode.ErrorWhileFetchingSalesReturnDetails, ExceptionType.Failure, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.ErrorWhileFetchingSalesReturnDetails, ExceptionType.ERROR, true, false, false, false, false);
 
                 Log.Error(ie, MethodBase.GetCurrentMethod());
                 this.WaterMarkText = Resources.Type_here_to_search;
@@ -425,7 +419,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         public void AssingVerticalContent(object value, SmartSearch smartSearch)
         {
-            this.Model.CartSegment.CartType = CartType.GeneralCartType;
+            this.Model.CartSegment.CartType = CartType.Invoice;
             this.Model.VerticalTabContentViewModel = new VerticalTabContentViewModel(this.Model, smartSearch, value);
             this.Model.TabViewContentViewModel.SetContent(smartSearch);
 
@@ -444,13 +438,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (result == null)
             {
                 this.CurrentsmartSearch = null;
-                this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+                this.CurrentSearchModule = SearchModule.Customer;
             }
         }
 
         private void DefaultValues()
         {
-            this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+            this.CurrentSearchModule = SearchModule.Customer;
             this.TagItems = new ObservableCollection<string>();
             this.CurrentsmartSearch = null;
         }
@@ -469,7 +463,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
 
             List<Customer> customers = new List<Customer>() { new Customer() { Name = "Customer not found!" } };
-            this.CurrentSearchModule = SearchModule.NoResult;
+            this.CurrentSearchModule = SearchModule.EmptyArray;
             this.SearchViewTemplateName = "ShortcutTemplate";
             return customers;
         }
@@ -479,14 +473,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         private void SetSearchModule(SmartSearch smartSearch)
         {
-            SearchOption smartSearchOption = smartSearch.Name.ParseEnum<SearchOption>();
+            SearchOption smartSearchOption = EnumHelper.ParseEnum<SearchOption>(smartSearch.Name);
             switch (smartSearchOption)
             {
                 case SearchOption.Customer:
-                    this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+                    this.CurrentSearchModule = SearchModule.Customer;
                     break;
                 default:
-                    this.CurrentSearchModule = SearchModule.SearchWithCustomer;
+                    this.CurrentSearchModule = SearchModule.Customer;
                     break;
             }
         }

@@ -12,7 +12,6 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Printing;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -444,7 +443,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A return cart is swapped back to the cart type saved in MainCartType, so the new
             // sales model never starts in return mode from this screen.
-            this.Model.Model.CreateNewSalesModel(false, this.Model.CartSegment.CartType == CartType.Return ? this.MainCartType : this.Model.CartSegment.CartType, false, false);
+            this.Model.Model.CreateNewSalesModel(false, this.Model.CartSegment.CartType == CartType.SalesReturn ? this.MainCartType : this.Model.CartSegment.CartType, false, false);
             // The host replaces its sales model, so this reference is moved to the new one. Later
             // calls then act on the live model and not on the one that was discarded.
             this.Model = this.Model.Model.SalesViewModel;
@@ -533,8 +532,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 var ex = ExceptionHelper.CustomException(Resources.CustomerNotFound);
                 var internalException = ExceptionHandler.Exception(ex, Resources.CustomerNotFound, "", "", ""
-                    , InternalExceptionType.LocalDataBaseException, ErrorCode.LocalCustomerNotFound,
-                    ExceptionType.WithDataLoss,
+                    , InternalExceptionType.Data, ErrorCode.LocalCustomerNotFound,
+                    ExceptionType.ERROR,
                     true, false, false);
                 result.InternalException = internalException;
             }
@@ -579,7 +578,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             this.ShowVirtualKeypad = !this.ShowVirtualKeypad;
             // Focus is moved to the search box only when the keypad has just been opened and this
             // is the client view.
-            if (this.ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.ClientView)
+            if (this.ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
             {
                 ReceiptSearchViewModel.Focus();
             }

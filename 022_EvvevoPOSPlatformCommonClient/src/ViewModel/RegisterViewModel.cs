@@ -3,7 +3,6 @@ using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.UserController;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.Registration;

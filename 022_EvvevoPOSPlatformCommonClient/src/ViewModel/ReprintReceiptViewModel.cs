@@ -169,7 +169,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // When the printer is chosen at every print no stored profile is needed, so the lookup
             // is skipped.
-            var profile = ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(Core.Domain.Models.CartType.Receipts);
+            var profile = ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(Core.Domain.Models.CartType.Receipt);
             try
             {
                 // A profile code of null, empty or "0" counts as not configured.
@@ -177,7 +177,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     // Builds from the receipt stored on the shared model in the constructor, not
                     // from this view model's Receipts property.
-                    var result = await Model.Model.GetFlowDocument(Model.Model.Receipts, CancellationToken.None, "Receipts - Copy", Core.Domain.Models.CartType.Receipts);
+                    var result = await Model.Model.GetFlowDocument(Model.Model.Receipts, CancellationToken.None, "Receipts - Copy", Core.Domain.Models.CartType.Receipt);
                     if (result.HasError)
                     {
                         ClientException.ShowError(result.InternalException);

@@ -283,7 +283,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // With selection at every print, the profile is left empty on purpose, and the check
             // below is skipped.
-            string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : base.Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.SaleOrder, false);
+            string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : base.Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.SalesOrder, false);
             try
             {
                 // A profile of "0" is treated the same as none.
@@ -313,7 +313,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // and "Tax Invoice - Copy" stays unchanged. An empty header falls back to
                     // "Invoice - Copy".
                     var invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy" : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                    var result = await base.Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader, CartType.SaleOrder, false, false);
+                    var result = await base.Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader, CartType.SalesOrder, false, false);
                     if (result.HasError)
                     {
                         ClientException.ShowError(result.InternalException, null);
@@ -373,7 +373,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             // Only the first customer is enriched from the cart's Customer. The list is then cut
             // down to that single entry.
-            if (!ListHelper.IsNullOrEmpty(Sale.Customers) && cart.Customer != null && cart.Customer is Customer customer)
+            if (!ListHelper.IsNullOrEmpty(Sale.Customers) && (object)cart.Customer != null && cart.Customer is Customer customer)
             {
                 SalesOrderCommonCustomer saleCustomer = Sale.Customers.FirstOrDefault();
                 saleCustomer.Pincode = customer.Pincode;
@@ -497,7 +497,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // "1250" and 12.5 gives "12.5".
             var saleId = Sale.OrderNo.ToString("0.################", CultureInfo.InvariantCulture) ?? string.Empty;
             // Server-side printers are refused before any print fields are built.
-            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.SERVER)
+            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Server)
             {
                 AlertHelper.ReprintThroughServerRestrictions();
                 return;
@@ -516,7 +516,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Same " - Copy" rule as the preview, but the empty-header fallback is "Sales
                 // Order - Copy".
                 var invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Sales Order - Copy" : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.SaleOrder, base.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true, false);
+                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.SalesOrder, base.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true, false);
             }
             else
             {
@@ -550,7 +550,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Replaces the parent model with a new sale-order session, so nothing from an
                 // earlier cart carries over. BillGridViewModel must be re-read from it on the next
                 // line.
-                base.Model = base.Model.ToCreateNewSales(CartType.SaleOrder);
+                base.Model = base.Model.ToCreateNewSales(CartType.SalesOrder);
                 BillGridViewModel = base.Model.Model.BillGridViewModel;
                 bool isValidGuid = false;
                 if (!string.IsNullOrEmpty(Sale.ClientUID))
@@ -585,7 +585,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // Offers marked DontApply and voucher offers are dropped from the restored
                     // cart.
                     BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.VoucherOffer)?.ToList();
+                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 }
 
                 return true;
@@ -691,7 +691,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         IsAvailableAddress = Visibility.Visible;
                     }
 
-                    if (base.Model.Model.CartSegment.Customer != null && base.Model.Model.CartSegment.Customer is Customer cartCustomer)
+                    if ((object)base.Model.Model.CartSegment.Customer != null && base.Model.Model.CartSegment.Customer is Customer cartCustomer)
                     {
                         await base.Model.Model.CustomerViewViewModel.BindViewCart(cartCustomer, false, false, false, false, true, true);
                     }
@@ -769,7 +769,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         private CartSegment ToAssignCartValues(CartSegment cartSegment, SalesOrderCommon saleOrder)
         {
-            cartSegment.CartType = CartType.SaleOrder;
+            cartSegment.CartType = CartType.SalesOrder;
             cartSegment.PriceLevelId = saleOrder.PriceLevelId;
             cartSegment.SaleReturn = saleOrder;
             cartSegment.PackingCharge = saleOrder.PackingCharge;
@@ -787,7 +787,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             else if (saleOrder.TotalBillDiscountAmount > 0)
             {
                 cartSegment.BillDiscountAmount = saleOrder.TotalBillDiscountAmount;
-                cartSegment.BillDiscountMode = DiscountMode.Flat;
+                cartSegment.BillDiscountMode = DiscountMode.Amount;
                 base.Model.Model.BillDiscount = cartSegment.BillDiscountAmount;
                 base.Model.Model.TotalViewModel.BillDiscountAmount = saleOrder.TotalBillDiscountAmount;
             }
@@ -798,8 +798,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             base.Model.Model.TotalViewModel.SpecialBillDiscountPercent = saleOrder.BillOfferPercentage;
 
             base.Model.Model.TotalViewModel.SchemeOfferResult = this.SaleProducts?.Sum(i => i.BillSchemeOfferAmount) ?? 0;
-            cartSegment.SchemeBillDiscountMode = DiscountMode.Flat;
-            cartSegment.SpecialBillDiscountMode = DiscountMode.Flat;
+            cartSegment.SchemeBillDiscountMode = DiscountMode.Amount;
+            cartSegment.SpecialBillDiscountMode = DiscountMode.Amount;
             // An amount field is assigned to a Percent property here; change it only with the
             // total view's handling.
             base.Model.Model.TotalViewModel.SchemeBillDiscountPercent = saleOrder.SchemeBillDiscountAmount;
@@ -1191,7 +1191,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             var orders = base.Model.SalesItems as IEnumerable<SalesOrderCommon>;
             Window window = ShowWindowHelper.ShowLoadingWindow("Fetching Cancelled status", null, false, null, false, false);
-            var result = await base.Model.SalesOrderCommonAccess.GetSaleFromID(Sale.Id, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+            var result = await base.Model.SalesOrderCommonAccess.GetSaleFromID(Sale.Id, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false);
             ShowWindowHelper.ShowLoadingClose(window);
             if (result.Result != null)
             {
@@ -1261,8 +1261,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Products are reloaded with isEdit set, which divides quantities by the
                 // conversion factor.
                 BillGridViewModel.BillItem = await GetProductsAsync(SaleProducts, Sale, true);
-                base.Model.Model.CartSegment.CartType = CartType.SaleOrder;
-                base.Model.Model.Model.CartType = CartType.SaleOrder.ToString();
+                base.Model.Model.CartSegment.CartType = CartType.SalesOrder;
+                base.Model.Model.Model.CartType = CartType.SalesOrder.ToString();
                 base.Model.Model.Model.SalesViewModel.PaymentViewModel = new PaymentViewModel(base.Model.Model.Model.SalesViewModel, false);
                 base.Model.Model.PaymentViewModel = base.Model.Model.Model.SalesViewModel.PaymentViewModel;
                 base.Model.Model.Model.SalesViewModel.SalesCustomizationClientViewModel = new SalesCustomizationClientViewModel(base.Model.Model.Model.SalesViewModel, false);

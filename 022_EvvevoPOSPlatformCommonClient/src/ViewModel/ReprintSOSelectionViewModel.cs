@@ -3,9 +3,7 @@ using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Extenstions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Printing.Print;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -81,7 +79,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             if (SaleOrder.RepCode > 0)
             {
-                var SalesManResult = await new SalesManRepositryAccess().GetSalesManByIdAsync(SaleOrder.RepCode, Model.Model.Model.SyncHelper.SyncEngine);
+                var SalesManResult = await new SalesManRepositryAccess().GetSalesManByIdAsync(SaleOrder.RepCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                 if (SalesManResult is { HasError: false })
                 {
                     SaleOrder.SalesManName = SalesManResult.Result.Name;
@@ -132,7 +130,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             if(SaleOrder.RepCode > 0)
             {
-                var SalesManResult = await new SalesManRepositryAccess().GetSalesManByIdAsync(SaleOrder.RepCode,Model.Model.Model.SyncHelper.SyncEngine);
+                var SalesManResult = await new SalesManRepositryAccess().GetSalesManByIdAsync(SaleOrder.RepCode,Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                 if (SalesManResult is { HasError: false })
                 {
                     SaleOrder.SalesManName = SalesManResult.Result.Name;
@@ -256,9 +254,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 var subProduct = await ProductBuilder(salesOrderDetail, token);
                                 FrameAndLensType frameAndLensType = salesOrderDetail.ItemType switch
                                 {
-                                    "RL" => FrameAndLensType.Right,
-                                    "LL" => FrameAndLensType.Left,
-                                    _ => FrameAndLensType.None
+                                    "RL" => FrameAndLensType.RightLens,
+                                    "LL" => FrameAndLensType.LeftLens,
+                                    _ => FrameAndLensType.Original
                                 };
                                 AssignFrameAndLensDetails(frameAndLensDtls.FirstOrDefault(i => i.Type == frameAndLensType),
                                     subProduct, frameAndLensType);
@@ -316,18 +314,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             var frameAndLensDtls = new List<FrameAndLensDtl>();
             var norml = new FrameAndLensDtl
             {
-                Type = FrameAndLensType.None,
+                Type = FrameAndLensType.Original,
                 IsVisible = false,
             };
 
             var right = new FrameAndLensDtl
             {
-                Type = FrameAndLensType.Right,
+                Type = FrameAndLensType.RightLens,
                 IsVisible = true
             };
             var left = new FrameAndLensDtl
             {
-                Type = FrameAndLensType.Left,
+                Type = FrameAndLensType.LeftLens,
                 IsVisible = true
             };
             frameAndLensDtls.Add(norml);
@@ -437,8 +435,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 temp.QuantityInUnit = frameAndLensDtl.Pair;
                 temp.OpticalDetail.LensType = frameAndLensType switch
                 {
-                    FrameAndLensType.Right => "R",
-                    FrameAndLensType.Left => "L",
+                    FrameAndLensType.RightLens => "R",
+                    FrameAndLensType.LeftLens => "L",
                     _ => "N"
                 };
                 frameAndLensDtl.SelectedProduct = temp;

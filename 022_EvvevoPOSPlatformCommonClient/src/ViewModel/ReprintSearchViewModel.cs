@@ -1,5 +1,3 @@
-using Evvevo.POS.Core.Contracts.DAO;
-using Evvevo.POS.Core.Contracts.Platform.CommonClient;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
@@ -7,11 +5,9 @@ using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.BusinessAccess.Prints;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.Models.Print;
 using Evvevo.POS.WPF.Shared;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -138,11 +134,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             bool isCDApply = ConfigFileResolver.ConfigInfo.IsCashDrawerAvailable;
             if(!isCDApply)
             {
-                Base.Model.ToastMessage = Resources.Cash_Drawer_Err_msg;
+                Model.ToastMessage = Resources.Cash_Drawer_Err_msg;
                 // Setting Collapsed first makes sure a change is raised, so the toast shows again
                 // even when it is already Visible from an earlier message.
-                Base.Model.ShowToastMsg = System.Windows.Visibility.Collapsed;
-                Base.Model.ShowToastMsg = System.Windows.Visibility.Visible;
+                Model.ShowToastMsg = System.Windows.Visibility.Collapsed;
+                Model.ShowToastMsg = System.Windows.Visibility.Visible;
             }
             else { 
                 PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
@@ -152,9 +148,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // The popup is 180 high when the on-screen keyboard is needed in the default view,
             // leaving room for the keypad. In every other case it is 400.
-            PopupHeight = this.Base.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Default ? 180 : 400;
-            this.Base.ShowVirtualKeypad = this.Base.Model.IsVirtualKeyBoardRequired;
-            this.Base.ShowVirtualKeypadVisibility = this.Base.ShowVirtualKeypad.ToVisibility();
+            PopupHeight = this.Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
+            this.Model.ShowVirtualKeypad = this.Model.Model.IsVirtualKeyBoardRequired;
+            this.Model.ShowVirtualKeypadVisibility = this.Model.ShowVirtualKeypad.ToVisibility();
             // Going false then true always raises a change, so the view goes back into edit mode
             // even if the value was already true.
             this.UserShouldEditValueNow = false;
@@ -170,8 +166,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             // Without sales-as-orders, the hint is the generic one. With it, the hint follows the
             // third-party mode: order number or invoice number.
-            Base.Model.ReprintSearchWaterMark = !AppSettings.WebReporter.AppType.SalesActAsOrder ? Resources.Type_here_to_search :
-                 Base.Model.SelectedThirdPartReprintMode.Name.Equals(ThirdPartyReprintSearch.OrderNo) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
+            Model.ReprintSearchWaterMark = !AppSettings.WebReporter.AppType.SalesActAsOrder ? Resources.Type_here_to_search :
+                 Model.SelectedThirdPartReprintMode.Name.Equals(ThirdPartyReprintSearch.OrderNumber) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
             // Reloads the unfiltered list for the current mode once the tags are cleared.
             this.ReprintSearchAccess(string.Empty);
         }
@@ -181,8 +177,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // as it is.
             if (result == null)
             {
-                Base.Model.ReprintSearchWaterMark = !AppSettings.WebReporter.AppType.SalesActAsOrder ? Resources.Type_here_to_search :
-                     Base.Model.SelectedThirdPartReprintMode.Name.Equals(ThirdPartyReprintSearch.OrderNo) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
+                Model.ReprintSearchWaterMark = !AppSettings.WebReporter.AppType.SalesActAsOrder ? Resources.Type_here_to_search :
+                     Model.SelectedThirdPartReprintMode.Name.Equals(ThirdPartyReprintSearch.OrderNumber) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
                 this.Focus();
             }
         }
@@ -202,29 +198,29 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 ShowRepintComboForThirdParty = Visibility.Collapsed;
             }
 
-            switch (Base.Model.SelectedReprintMode)
+            switch (Model.SelectedReprintMode)
             {
-                case ReprintMode.Sales:
+                case ReprintMode.Sale:
                     // When sales act as orders and the order-number mode is picked, the extra true
                     // flag makes the sales search go by order number rather than invoice number.
-                    if ((AppSettings.WebReporter.AppType.SalesActAsOrder) && Base.Model.SelectedThirdPartReprintMode.Name == ThirdPartyReprintSearch.OrderNo)
+                    if ((AppSettings.WebReporter.AppType.SalesActAsOrder) && Model.SelectedThirdPartReprintMode.Name == ThirdPartyReprintSearch.OrderNumber)
                     {
-                        this.Base.SalesSyncAlone(filter, customerId, isCustomerSearch, true);
+                        this.Model.SalesSyncAlone(filter, customerId, isCustomerSearch, true);
                     }
                     else
                     {
-                        this.Base.SalesSyncAlone(filter, customerId, isCustomerSearch);
+                        this.Model.SalesSyncAlone(filter, customerId, isCustomerSearch);
                     }
                     break;
                 // With the common sales-order process, customer searches are passed on. The other
                 // path takes only the text filter.
-                case ReprintMode.SalesOrder:
+                case ReprintMode.SaleOrder:
                     if (AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
-                        this.Base.GetSalesOrderCommonAccess(filter, customerId, isCustomerSearch);
+                        this.Model.GetSalesOrderCommonAccess(filter, customerId, isCustomerSearch);
                     else
-                        this.Base.GetSalesOrderAccess(filter);
+                        this.Model.GetSalesOrderAccess(filter);
                     break;
-                case ReprintMode.SalesReturn:
+                case ReprintMode.SaleReturn:
                     // The sales-return query is built by hand. For customer 42 and filter "B7" it
                     // is "q=customerId==42,billNo==B7". With no customer and filter "B7" it is
                     // "q=billNo==B7&". With neither, it stays empty and goes through as "".
@@ -246,10 +242,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                     }
 
-                    this.Base.GetSalesReturnAccess(query);
+                    this.Model.GetSalesReturnAccess(query);
                     break;
-                case ReprintMode.Receipt:
-                    this.Base.GetReceiptAccess(filter);
+                case ReprintMode.Receipts:
+                    this.Model.GetReceiptAccess(filter);
                     break;
             }
         }
@@ -271,7 +267,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 case SearchModule.Customer:
                     // The module is reset before the lookup, so later typing is not treated as a
                     // customer search unless the tag puts it back.
-                    CurrentSearchModule = SearchModule.Item;
+                    CurrentSearchModule = SearchModule.ItemName;
                     TagItems.Clear();
                     var listbox = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", result as LiveSearchTextBox)) as ListBox;
 
@@ -313,7 +309,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public void GetReprintSearchAccessResult(object result)
         {
             // Any direct text search puts the module back to item search.
-            this.CurrentSearchModule = SearchModule.Item;
+            this.CurrentSearchModule = SearchModule.ItemName;
 
             // Empty text reloads the unfiltered list for the current reprint mode.
             if (string.IsNullOrEmpty(result.ToString()))
@@ -341,7 +337,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // customer search.
                 if (this.TagItems.Count == 0)
                 {
-                    this.CurrentSearchModule = SearchModule.Item;
+                    this.CurrentSearchModule = SearchModule.ItemName;
                 }
                 else if (this.TagItems.Count > 0)
                 {
@@ -403,7 +399,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // This waits on the async repository call on the calling thread and returns its inner
             // result.
-            var result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, Base.Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result.Result;
+            var result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, true).Result.Result;
             // A list is returned only when it has at least one customer. Otherwise the empty
             // template shows and null is returned.
             if ((result != null) && result.GetEnumerator().MoveNext())
@@ -422,15 +418,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // The tag name must parse as a SearchOption. Only Customer switches to customer
             // search. Every other value falls back to item search.
-            SearchOption searchOption = smartSearch.Name.ParseEnum<SearchOption>();
+            SearchOption searchOption = EnumHelper.ParseEnum<SearchOption>(smartSearch.Name);
             switch (searchOption)
             {
                 case SearchOption.Customer:
                     CurrentSearchModule = SearchModule.Customer;
-                    Base.Model.ReprintSearchWaterMark = Resources.Type_here_to_search;
+                    Model.ReprintSearchWaterMark = Resources.Type_here_to_search;
                     break;
                 default:
-                    CurrentSearchModule = SearchModule.Item;
+                    CurrentSearchModule = SearchModule.ItemName;
                     break;
             }
         }
@@ -441,15 +437,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private List<SmartSearch> GetSearchTypes()
         {
             var searchTypes = new List<SmartSearch>();
-            searchTypes.Add(new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.LeftSideGridView });
+            searchTypes.Add(new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.None });
             return searchTypes;
         }
 
         private void GotFocus()
         {
-            PopupHeight = this.Base.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Default ? 180 : 400;
-            this.Base.ShowVirtualKeypad = this.Base.Model.IsVirtualKeyBoardRequired;
-            this.Base.ShowVirtualKeypadVisibility = this.Base.ShowVirtualKeypad.ToVisibility();
+            PopupHeight = this.Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
+            this.Model.ShowVirtualKeypad = this.Model.Model.IsVirtualKeyBoardRequired;
+            this.Model.ShowVirtualKeypadVisibility = this.Model.ShowVirtualKeypad.ToVisibility();
         }
 
         public bool UserShouldEditValueNow

@@ -33,7 +33,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Evvevo.POS.Core.Entities;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -555,7 +554,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             this.IsBusy = false;
             this.ExecuteAsync(LoadSale, null, exception => exception.ShowError(), null, LoadSaleCartSuccess,
-                processMessage: "Fetching Transaction details");
+                message: "Fetching Transaction details");
         }
 
         /// <summary>
@@ -567,7 +566,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime
                ? string.Empty
-               : this.Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.Bill, false);
+               : this.Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.Invoice, false);
             try
             {
                 if (!AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime && (string.IsNullOrEmpty(profile) || profile == "0"))
@@ -592,7 +591,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     string invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy"
                        : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                    var saleExportData = await this.Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader, CartType.Bill, false);
+                    var saleExportData = await this.Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader, CartType.Invoice, false);
                     if (saleExportData.HasError)
                     {
                         ClientException.ShowError(saleExportData.InternalException,null);
@@ -606,7 +605,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.DataAccessException, errorCode: ErrorCode.SaleProcessException, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.SaleProcessException, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException,null);
             }
@@ -655,7 +654,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             this.Sale.BillOfferAmount = cart.TotalSpecialBillDiscountAmount;
             // For a value-mode special bill discount, the percentage is taken against the total
             // before all bill discounts. Example: 50 off a pre-discount total of 500 gives 10.
-            this.Sale.BillOfferPercentage = (cart.SpecialBillDiscountMode == DiscountMode.Value && cart.TotalSpecialBillDiscountAmount > 0) ?
+            this.Sale.BillOfferPercentage = (cart.SpecialBillDiscountMode == DiscountMode.Amount && cart.TotalSpecialBillDiscountAmount > 0) ?
                                GetDiscountPercentageFromAmount(cart.TotalSpecialBillDiscountAmount, cart.TotalAmount + cart.TotalBillDiscountAmount + cart.TotalSpecialBillDiscountAmount + cart.TotalSchemeBillDiscountAmount) : cart.SpecialBillDiscountPercent;
             this.Sale.OfferCode = cart.OfferCode;
             // Customers are built from the cart only when the sale stored none. An empty GST state
@@ -690,9 +689,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     saleProduct.BillDiscountAmount = product.ItemBillDiscountAmount;
                     // A line is printed as free either when it is flagged free or when a free
                     // offer was applied to it.
-                    saleProduct.IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.OfferFree);
+                    saleProduct.IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.Free);
                     saleProduct.OfferItemDiscountAmount = product.SpecialOfferItemDiscountAmount;
-                    saleProduct.OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.OfferFree ? 0 : product.SpecialOfferItemDiscountPercentage;
+                    saleProduct.OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free ? 0 : product.SpecialOfferItemDiscountPercentage;
                     saleProduct.SchemeOfferItemDiscountAmount = product.SchemeOfferItemDiscountAmount;
                     saleProduct.SchemeItemDiscountPercent = product.SchemeOfferItemDiscountPercentage;
                     saleProduct.FlatOfferDiscountAmount = product.FlatOfferItemDiscountAmount;
@@ -736,7 +735,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 this.ExecuteAsync(
                     async tempToken => await Task.Run(() => this.GetSalesServiceReprintAsync(tempToken, true)),
-                    null, exception => exception.ShowError(), null, this.PerformReprint, processMessage: "Posting service sales", showProcessWindow: true);
+                    null, exception => exception.ShowError(), null, this.PerformReprint, message: "Posting service sales", waitIndicatorRequired: true);
             }
             else
             {
@@ -848,15 +847,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     await model.AssignCancelReasons(view);
                     // Dropdown and manual reason modes need at least one reason master, or the
                     // cancel stops.
-                    if ((Core.Settings.AppSettings.WebReporter.ConfigurationFactory.BillCancelReasonType == BillCancelReasonType.Dropdown
+                    if ((Core.Settings.AppSettings.WebReporter.ConfigurationFactory.BillCancelReasonType == BillCancelReasonType.Master
                         || Core.Settings.AppSettings.WebReporter.ConfigurationFactory.BillCancelReasonType == BillCancelReasonType.Manual) &&
                         (model?.BillCancelReasons == null || model.BillCancelReasons.Count() == 0))
                     {
                         AlertHelper.NoReasonMasterForBillCancel();
                         return;
                     }
-                    if (ShowWindowHelper.ShowDialog("Submit reason", view, windowHeight: 200, windowMaxHeight: 490, windowMinWidth: 550, windowMaxWidth: 550,
-                        sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, showOk: true, showCancel: true) == DialogResult.Yes)
+                    if (ShowWindowHelper.ShowDialog("Submit reason", view, height: 200, maxHeight: 490, minWidth: 550, maxWidth: 550,
+                        sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.Yes)
                     {
                         // A picked reason with an id of -1 falls back to the manually typed
                         // reason. If the dialog is not confirmed, the reason stays empty and the
@@ -889,7 +888,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         this.ExecuteAsync(async tempToken => await Task.Run(() => this.BillCancelAsync(reason, tempToken)),
                             null, exception => exception.ShowError(), null, this.BillCancelSuccess,
-                            processMessage: "Cancel sales bill");
+                            message: "Cancel sales bill");
                     }
                 }
                 catch (Exception exception)
@@ -898,7 +897,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         ShowWindowHelper.ShowLoadingClose(waitingWindow);
                     }
-                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.UserInterfaceException, errorCode: ErrorCode.SystemOrApplication, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.SystemOrApplication, exceptionType: ExceptionType.ERROR);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     ShowWindowHelper.ShowError(internalException.InnerException);
                 }
@@ -922,7 +921,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exceptionMessage: string.Empty, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.UserInterfaceException, errorCode: ErrorCode.SystemOrApplication, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(exception, message: string.Empty, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.SystemOrApplication, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -939,9 +938,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             double result = totalItemOfferAmount;
             try
             {
-                if (products.Any(i => i.OfferAppliedType == OfferType.OfferFree))
+                if (products.Any(i => i.OfferAppliedType == OfferType.Free))
                 {
-                    foreach (Product product in products.Where(i => i.OfferAppliedType == OfferType.OfferFree))
+                    foreach (Product product in products.Where(i => i.OfferAppliedType == OfferType.Free))
                     {
                         result = result + product.OfferAppliedPrice;
                     }
@@ -949,7 +948,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, exceptionMessage: ex.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.UserInterfaceException, errorCode: ErrorCode.SystemOrApplication, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(ex, message: ex.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.SystemOrApplication, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 
@@ -1050,7 +1049,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // before BillEditSuccess switches the screen.
                         this.ExecuteAsync(async tempToken => await Task.Run(() => this.StockTransferChanges(tempToken)),
                             null, exception => exception.ShowError(), null, this.BillEditSuccess, false,
-                            processMessage: "Bill Edit process");
+                            message: "Bill Edit process");
                     }
                 }
                 catch (Exception ex)
@@ -1059,7 +1058,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         ShowWindowHelper.ShowLoadingClose(waitingWindow);
                     }
-                    InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.UserInterfaceException, errorCode: ErrorCode.SystemOrApplication, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                    InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.SystemOrApplication, exceptionType: ExceptionType.ERROR);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     ShowWindowHelper.ShowError(internalException.InnerException);
                 }
@@ -1067,7 +1066,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 AlertHelper.BillEditLoadFailure();
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.DataAccessException, errorCode: ErrorCode.DetailEditCannotRetrieveEditSale, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.DetailEditCannotRetrieveEditSale, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -1083,8 +1082,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 if (result != null && result.Result)
                 {
-                    this.Model.Model.CartSegment.CartType = CartType.Bill;
-                    this.Model.Model.Model.CartType = CartType.Bill.ToString();
+                    this.Model.Model.CartSegment.CartType = CartType.Invoice;
+                    this.Model.Model.Model.CartType = CartType.Invoice.ToString();
                     this.Model.Model.PaymentViewModel = new PaymentViewModel(this.Model.Model);
                     this.Model.Model.SalesCustomizationClientViewModel = new SalesCustomizationClientViewModel(this.Model.Model);
                     this.Model.Model.HeaderContentVisibility = Core.Settings.AppSettings.WebReporter.AppType.HeaderContentType ?
@@ -1148,7 +1147,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 AlertHelper.BillEditLoadFailure();
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.DataAccessException, errorCode: ErrorCode.DetailEditCannotRetrieveEditSale, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.DetailEditCannotRetrieveEditSale, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -1198,7 +1197,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 ToEnableActiveIcon = Visibility.Visible;
                 // After a cancel, only sales are synced, up to the current point, in the
                 // foreground.
-                this.Model.SalesSyncAlone(sequenceName: string.Empty, sequenceNumber: 0, backgroundSync: false, syncUnSyncBill: false, syncNonUploadedBill: false, syncUpToCurrent: true);
+                this.Model.SalesSyncAlone(string.Empty, isCallfromCancel: true);
             }
             else
             {
@@ -1224,7 +1223,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, exceptionMessage: ex.Message, methodBase: string.Empty, exceptionOccurredClass: string.Empty, reProcessMethod: string.Empty, internalExceptionType: InternalExceptionType.UserInterfaceException, errorCode: ErrorCode.SystemOrApplication, exceptionModuleType: ExceptionType.BusinessProcessException, hasInnerException: true, showPopup: false, exitApplication: false, isHType: false, sendMail: false);
+                InternalException internalException = ExceptionHandler.Exception(ex, message: ex.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.SystemOrApplication, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 
@@ -1270,15 +1269,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Gateway printing both exports the copy and triggers the reprint. Local printing does
             // one or the other: it exports when an export type and a default exist, and otherwise
             // it triggers the reprint.
-            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Gateway)
+            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Both)
             {
                 // The header always ends in " - Copy", and the suffix is added only once. Example:
                 // "Tax Invoice" becomes "Tax Invoice - Copy", "Tax Invoice - Copy" stays as it is,
                 // and an empty or null header gives "Invoice - Copy".
                 string invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy"
                     : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Bill, this.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true);
-                this.ExecuteAsync(async token => await Task.Run(() => this.ReprintProcessorAccess.TriggerReprint(reprint: reprint, ct: token)), this.ReprintSuccess, exception => exception.ShowError(), processMessage: Resources.WPF_Shared_Task_InProgress);
+                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice, this.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true);
+                this.ExecuteAsync(async token => await Task.Run(() => this.ReprintProcessorAccess.TriggerReprint(reprint: reprint, token: token)), this.ReprintSuccess, exception => exception.ShowError(), message: Resources.WPF_Shared_Task_InProgress);
             }
             else
             {
@@ -1286,11 +1285,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     string invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy"
                     : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                    exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Bill, this.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true);
+                    exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice, this.Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, true);
                 }
                 else
                 {
-                    this.ExecuteAsync(async token => await Task.Run(() => this.ReprintProcessorAccess.TriggerReprint(reprint: reprint, ct: token)), this.ReprintSuccess, exception => exception.ShowError(), processMessage: Resources.WPF_Shared_Task_InProgress);
+                    this.ExecuteAsync(async token => await Task.Run(() => this.ReprintProcessorAccess.TriggerReprint(reprint: reprint, token: token)), this.ReprintSuccess, exception => exception.ShowError(), message: Resources.WPF_Shared_Task_InProgress);
                 }
             }
         }
@@ -1367,7 +1366,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The parent model is replaced with a fresh bill-type sales model. Everything
                 // below therefore writes into the new model, not the one passed to the
                 // constructor.
-                this.Model = this.Model.ToCreateNewSales(CartType.Bill);
+                this.Model = this.Model.ToCreateNewSales(CartType.Invoice);
                 this.BillGridViewModel = this.Model.Model.BillGridViewModel;
                 // The cart keeps the sale's client UID so that it stays tied to the original
                 // transaction. A new GUID is used only when the sale has none. A client UID that
@@ -1415,7 +1414,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // replaced by one without QuadvaOffer entries, so the grid does not reapply
                     // them on a reprint.
                     this.BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                    this.BillGridViewModel.MultipleOfferList = this.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.QuadvaOffer)?.ToList();
+                    this.BillGridViewModel.MultipleOfferList = this.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 }
 
                 return true;
@@ -1561,7 +1560,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // A missing salesman or a lookup error leaves the salesman view untouched and
             // ShowSalesMan collapsed.
             var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(salesManCode,
-                (object)this.Model.Model.Model.SyncHelper.SyncEngine);
+                (object)this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
             if (result != null && !result.HasError && result.Result != null)
             {
                 ShowSalesMan = !string.IsNullOrEmpty(result.Result.Name) ? Visibility.Visible : Visibility.Collapsed;
@@ -1667,7 +1666,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private CartSegment ToAssignCartValues(CartSegment cartSegment, Sale sale)
         {
-            cartSegment.CartType = CartType.Bill;
+            cartSegment.CartType = CartType.Invoice;
             cartSegment.PriceLevelId = sale.PriceLevelId;
             cartSegment.SaleReturn = sale;
             DateTime date;
@@ -1697,11 +1696,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 this.Model.Model.BillDiscount = cartSegment.BillDiscountPercentage;
                 this.Model.Model.TotalViewModel.BillDiscountPercentage = sale.TotalBillDiscountPercentage;
             }
-            else if (((Core.Settings.AppSettings.WebReporter.AppType.ConsiderBillDiscountMode && sale.BillDiscountMode == DiscountMode.Value.ToString())
+            else if (((Core.Settings.AppSettings.WebReporter.AppType.ConsiderBillDiscountMode && sale.BillDiscountMode == DiscountMode.Amount.ToString())
                   || !Core.Settings.AppSettings.WebReporter.AppType.ConsiderBillDiscountMode) && sale.TotalBillDiscountAmount > 0)
             {
                 cartSegment.BillDiscountAmount = sale.TotalBillDiscountAmount;
-                cartSegment.BillDiscountMode = DiscountMode.Value;
+                cartSegment.BillDiscountMode = DiscountMode.Amount;
                 this.Model.Model.BillDiscount = cartSegment.BillDiscountAmount;
                 this.Model.Model.TotalViewModel.BillDiscountAmount = sale.TotalBillDiscountAmount;
             }
@@ -1711,8 +1710,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             this.Model.Model.TotalViewModel.SpecialOfferResult = this.SaleProducts?.Sum(i => i.OfferBillDiscountAmount) ?? 0;
             this.Model.Model.TotalViewModel.SpecialBillDiscountPercent = sale.BillOfferPercentage;
             this.Model.Model.TotalViewModel.SchemeOfferResult = this.SaleProducts?.Sum(i => i.SchemeBillDiscountAmount) ?? 0;
-            cartSegment.SchemeBillDiscountMode = DiscountMode.Value;
-            cartSegment.SpecialBillDiscountMode = DiscountMode.Value;
+            cartSegment.SchemeBillDiscountMode = DiscountMode.Amount;
+            cartSegment.SpecialBillDiscountMode = DiscountMode.Amount;
             this.Model.Model.TotalViewModel.SchemeBillDiscountPercent = sale.SchemeBillDiscountPercentage;
             cartSegment.SalesOrderNumber = Sale.OrderNo;
             this.UiBillDiscountPercentage = sale.TotalBillDiscountPercentage + "%";
@@ -1739,7 +1738,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // gaps where a product lookup fails.
             foreach (SaleProduct saleProduct in saleProducts.OrderBy(i => i.RowNo))
             {
-                var operationResult = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct.Id.ToString(CultureInfo.InvariantCulture), this.Model.Model.Model.SyncHelper.SyncEngine);
+                var operationResult = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct.Id.ToString(CultureInfo.InvariantCulture), this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                 if (operationResult != null && !operationResult.HasError && operationResult.Result != null)
                 {
                     var temp = operationResult.Result.ToModel();
@@ -1809,7 +1808,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
                     else if (!AppSettings.WebReporter.CurrentBaseProduct.IsRestaurantVerticalAvailable)
                     {
-                        if (saleProduct.BillDiscountAmount != 0 && this.Model.Model.CartSegment.BillDiscountMode == DiscountMode.Value)
+                        if (saleProduct.BillDiscountAmount != 0 && this.Model.Model.CartSegment.BillDiscountMode == DiscountMode.Amount)
                         {
                             temp.ItemBillDiscountAmount = sale.TotalBillDiscountAmount;
                         }
@@ -1838,7 +1837,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.RepCode = saleProduct.RepCode;
                     temp.RepCommision = saleProduct.RepCommision;
                     temp.IsFree = saleProduct.IsFree;
-                    temp.OfferAppliedType = saleProduct.IsFree ? OfferType.OfferFree : OfferType.None;
+                    temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Free : OfferType.None;
                     temp.Volume = saleProduct.VolumePerUnit;
                     temp.TotalWithDiscount = saleProduct.TotalWithDiscount;
                     // Negative quantities mark return lines.
@@ -1847,7 +1846,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.ItemDiscountAmountPerLitre = saleProduct.ProductDiscountAmountPerLitre;
                     temp.IsAutoLoadItemForEdit = isEditCall;
                     temp.ItemPLDiscMode = saleProduct.PriceListItemDiscMode;
-                    temp.DiscountMode = Core.Settings.AppSettings.WebReporter.AppType.ConsiderBillDiscountMode ? saleProduct.ItemDiscountMode : saleProduct.ItemDiscountAmount > 0 ? DiscountMode.Value.ToString() : DiscountMode.Percentage.ToString();
+                    temp.DiscountMode = Core.Settings.AppSettings.WebReporter.AppType.ConsiderBillDiscountMode ? saleProduct.ItemDiscountMode : saleProduct.ItemDiscountAmount > 0 ? DiscountMode.Amount.ToString() : DiscountMode.Percentage.ToString();
                     if (!sale.IsLiveFetchedBill)
                     {
                         temp.IsGstExempted = saleProduct.IsGstExempted;

@@ -144,7 +144,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <param name="model">The model.</param>
         /// <param name="cartType">Type of the cart.</param>
         /// <param name="menu">The menu.</param>
-        public ReprintViewModel(SalesViewModel model, CartType cartType = CartType.Sale, AppSettings.MenuList menu = AppSettings.MenuList.Retailer)
+        public ReprintViewModel(SalesViewModel model, CartType cartType = CartType.Invoice, AppSettings.MenuList menu = AppSettings.MenuList.RePrint)
             : base(model)
         {
             ReprintModes = ReprintModeSettings.Values;
@@ -153,7 +153,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if ((AppSettings.WebReporter.CurrentBaseProduct != null && !AppSettings.WebReporter.CurrentBaseProduct.HasSalesOrderOption) ||
                 (AppSettings.WebReporter.AppType != null && !AppSettings.WebReporter.AppType.HasSalesOrderOption))
             {
-                ReprintModes = ReprintModes.Where(i => i != ReprintMode.SalesOrder);
+                ReprintModes = ReprintModes.Where(i => i != ReprintMode.SaleOrder);
             }
 
             // Sales returns are hidden when either the app type or the base product turns them
@@ -161,20 +161,20 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (AppSettings.WebReporter.AppType != null && !AppSettings.WebReporter.AppType.HasSalesReturnOption ||
                 (AppSettings.WebReporter.CurrentBaseProduct != null && !AppSettings.WebReporter.CurrentBaseProduct.HasSalesReturn))
             {
-                ReprintModes = ReprintModes.Where(i => i != ReprintMode.SalesReturn);
+                ReprintModes = ReprintModes.Where(i => i != ReprintMode.SaleReturn);
             }
 
             // Receipts are hidden only when the configuration factory is present and both the
             // receipt setting and the base product's receipt option are off.
             if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowReceiptOption && !AppSettings.WebReporter.CurrentBaseProduct.HasReceiptOption)
             {
-                ReprintModes = ReprintModes.Where(i => i != ReprintMode.Receipt);
+                ReprintModes = ReprintModes.Where(i => i != ReprintMode.Receipts);
             }
 
             #region Handing Combo ony for SalesAsSalesOrder
             // After the per-setting filters above, Sales and SalesOrder are always removed, so
             // only SalesReturn and Receipt can remain in the mode list shown to staff.
-            ReprintModes = ReprintModes.Where(i => i != ReprintMode.Sales && i != ReprintMode.SalesOrder);
+            ReprintModes = ReprintModes.Where(i => i != ReprintMode.Sale && i != ReprintMode.SaleOrder);
             #endregion
 
             this.SaleRepositryAccess = new SaleRepositryAccess();
@@ -182,12 +182,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // The mode must be set before ReprintViewChangesAction runs, because that method picks
             // the mode view from SelectedReprintMode. SalesReturn is the starting mode whether or
             // not it is still in ReprintModes.
-            this.SelectedReprintMode = ReprintMode.SalesReturn;
+            this.SelectedReprintMode = ReprintMode.SaleReturn;
             this.ReprintViewChangesAction();
             // The cart type is captured before line 184 overwrites it with the cartType argument.
             // ClearReprintScreen later rebuilds the sales model with this captured value, so this
             // line must stay ahead of the overwrite.
-            this.MainCartType = this.Model?.CartSegment?.CartType ?? CartType.None;
+            this.MainCartType = this.Model?.CartSegment?.CartType ?? CartType.Invoice;
             // The back button takes its width from the app type, 40 when shown and 0 when not, so
             // hidden buttons take no space.
             this.BackButtonWidth = AppSettings.WebReporter.AppType.ShowBackButton ? 40 : 0;
@@ -426,7 +426,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 this.selectedThirdPartReprintMode = value;
                 // Searching by order number hides the invoice-number column. Any other entry shows
                 // it and searches by invoice number. Both paths move focus back to the search box.
-                if (value.Name == ThirdPartyReprintSearch.Order)
+                if (value.Name == ThirdPartyReprintSearch.OrderNumber)
                 {
                     this.ReprintSearchWaterMark = Resources.Reprint_SearchBy_OrderNo;
                     this.ShowInVoiceNumberWithSO = Visibility.Collapsed;
@@ -787,7 +787,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception(ex: InternalExceptionType.Tender);
+                var internalException = ExceptionHandler.Exception(exception, exceptionHandlerType: InternalExceptionType.BusinessLogic);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -810,7 +810,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -838,7 +838,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -872,7 +872,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -906,7 +906,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -933,7 +933,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             switch (this.SelectedReprintMode)
             {
-                case ReprintMode.Sales:
+                case ReprintMode.Sale:
                     {
                         if (AppSettings.WebReporter.AppType.SalesActAsOrder == true)
                         {
@@ -948,7 +948,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                         break;
                     }
-                case ReprintMode.SalesOrder:
+                case ReprintMode.SaleOrder:
                     {
                         if (AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                         {
@@ -964,14 +964,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesReturn:
+                case ReprintMode.SaleReturn:
                     {
                         SalesReturnMode sales = new SalesReturnMode(this);
                     this.ReprintModeContent = sales;
                         break;
                     }
 
-                case ReprintMode.Receipt:
+                case ReprintMode.Receipts:
                     {
                         ReprintReceiptMode sales = new ReprintReceiptMode(this);
                     this.ReprintModeContent = sales;
@@ -985,7 +985,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         /// <param name="cartType">Type of the cart.</param>
         /// <returns>Reprint view model.</returns>
-        public ReprintViewModel ToCreateNewSales(CartType cartType = CartType.Sale)
+        public ReprintViewModel ToCreateNewSales(CartType cartType = CartType.Invoice)
         {
             // The new sales view model is given this same reprint model, so its reprint state
             // survives the rebuild. Stale search tags are then cleared.
@@ -1033,7 +1033,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1070,7 +1070,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1097,7 +1097,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1133,7 +1133,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1146,7 +1146,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<SalesOrderCommon>> operationResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
             try
             {
-                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token);
+                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token, 100, false);
                 if (!jobOrderResult.HasError)
                 {
                     if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
@@ -1161,7 +1161,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1345,7 +1345,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1391,7 +1391,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1516,13 +1516,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Each mode starts with an unfiltered load of its own transactions.
             switch (this.SelectedReprintMode)
             {
-                case ReprintMode.Sales:
+                case ReprintMode.Sale:
                     {
                         this.SalesSyncAlone(string.Empty);
                         break;
                     }
 
-                case ReprintMode.SalesOrder:
+                case ReprintMode.SaleOrder:
                     {
                         if (!AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                         {
@@ -1536,13 +1536,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesReturn:
+                case ReprintMode.SaleReturn:
                     {
                         this.GetSalesReturnAccess(string.Empty);
                         break;
                     }
 
-                case ReprintMode.Receipt:
+                case ReprintMode.Receipts:
                     {
                         this.GetReceiptAccess(string.Empty);
                         break;
@@ -1558,7 +1558,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             switch (this.SelectedReprintMode)
             {
-                case ReprintMode.Sales:
+                case ReprintMode.Sale:
                     {
                         if (sale is Sale salesView)
                         {
@@ -1585,7 +1585,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                             // The cart type is set to match the transaction before its selection
                             // view loads: Sale, SalesOrder, Return, or POSIN for receipts.
-                            this.Model.CartSegment.CartType = CartType.Sale;
+                            this.Model.CartSegment.CartType = CartType.Invoice;
                             this.ReprintSelectionModel = new ReprintSelectionViewModel(this, sale as Sale);
                             await this.ReprintSelectionModel.LoadSaleView();
                         }
@@ -1593,7 +1593,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesOrder:
+                case ReprintMode.SaleOrder:
                     {
                         if (sale != null && sale is SalesOrder)
                         {
@@ -1611,11 +1611,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesReturn:
+                case ReprintMode.SaleReturn:
                     {
                         if (sale != null && sale is SaleReturn returnobj)
                         {
-                            this.Model.CartSegment.CartType = CartType.Return;
+                            this.Model.CartSegment.CartType = CartType.SalesReturn;
 
                             //---------------SalesMan
                             if (returnobj != null && returnobj.RepCode > 0)
@@ -1627,7 +1627,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 await this.BuildSalesMan(returnobj.RepCode);
                             }
 
-                            RePrintContent rePrintContent = this.GetRePrintContent(CartType.Return, sale as SaleReturn);
+                            RePrintContent rePrintContent = this.GetRePrintContent(CartType.SalesReturn, sale as SaleReturn);
                             // The selection view model is built only for its side effects. The
                             // result is not kept.
                             ReprintSelectionFWViewModel reprintSelectionFWViewModel = new ReprintSelectionFWViewModel(this, rePrintContent);
@@ -1636,7 +1636,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.Receipt:
+                case ReprintMode.Receipts:
                     {
                         if (sale != null && sale is Receipts)
                         {
@@ -1688,7 +1688,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (cartType)
                 {
-                    case CartType.Return:
+                    case CartType.SalesReturn:
                         SaleReturn saleReturn = new SaleReturn();
                         saleReturn = (SaleReturn)transaction;
                         rePrintContent = this.GenerateRePrintBuilderForSalesReturn(saleReturn);
@@ -1794,7 +1794,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     var liveSerialRepo = new SerialItemRepositryAccess();
                     // This call is not awaited. Reading .Result.Result further down blocks the
                     // calling thread until the serial lookup finishes.
-                    var liveSerialResult = liveSerialRepo.GetSerialNumberDataAsync(saleSerialDetail.AId, this.Model.Model.SyncHelper.SyncEngine);
+                    var liveSerialResult = liveSerialRepo.GetSerialNumberDataAsync(saleSerialDetail.AId, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                     if (liveSerialResult != null)
                     {
                         var liveSerial = liveSerialResult.Result.Result;
@@ -1864,7 +1864,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // Box is read from the product master. If the product is not found, the live value
                 // is left unchanged.
-                OperationResult<Product> result = await new ProductRepositryAccess().GetProuctByIdAsync(item.Id, this.Model.Model.SyncHelper.SyncEngine);
+                OperationResult<Product> result = await new ProductRepositryAccess().GetProuctByIdAsync(item.Id, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                 if (result.Result != null)
                 {
                     item.Box = result.Result.Box;
@@ -1882,7 +1882,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<object> operationResult = new OperationResult<object>();
             switch (this.SelectedReprintMode)
             {
-                case ReprintMode.Sales:
+                case ReprintMode.Sale:
                     {
                         if (sale is Sale)
                         {
@@ -2008,7 +2008,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesReturn:
+                case ReprintMode.SaleReturn:
                     {
                         if (sale != null && sale is SaleReturn returnobj)
                         {
@@ -2096,7 +2096,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.Receipt:
+                case ReprintMode.Receipts:
                     {
                         if (sale != null && sale is Receipts receipt)
                         {
@@ -2141,7 +2141,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         break;
                     }
 
-                case ReprintMode.SalesOrder:
+                case ReprintMode.SaleOrder:
                     {
                         if (AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                         {
@@ -2293,7 +2293,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The guard is cleared here so that a failure does not block every later
                 // selection.
                 this.Model.BillGridViewModel.IsBindItemRunning = false;
-                var internalException = exception.Exception();
+                var internalException = ExceptionHandler.Exception(exception);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }

@@ -513,7 +513,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // earlier busy state. The load runs LoadSale and then calls LoadSaleCartSuccess with
             // its result.
             IsBusy = false;
-            ExecuteAsync(async (token) => { return await LoadSale(token); }, null, ShowWindowHelper.ShowError, null, LoadSaleCartSuccess, showProgress: true, true, Resources.SalesOrdersFetching);
+            ExecuteAsync(async (token) => { return await LoadSale(token); }, null, ShowWindowHelper.ShowError, null, LoadSaleCartSuccess, blurRequired: true, true, Resources.SalesOrdersFetching);
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // With online orders the order is printed as a sale order, otherwise as a bill. The
             // same cart type picks the profile and the layout.
             CartType cartType = AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders
-               ? CartType.SaleOrder : CartType.Bill;
+               ? CartType.SalesOrder : CartType.Invoice;
             string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty :
                Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(cartType, false);
 
@@ -543,7 +543,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (dialogResult == DialogResult.Yes)
                     {
                         Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewFromVariousView(Model.Model.Model.Content);
-                        Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SetSelectedCategory((int)ConfigurationTabList.PrintLayoutView);
+                        // Category 3 is the printer page of the configuration.
+                        Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SetSelectedCategory(3);
                     }
                 }
                 else
@@ -574,11 +575,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders)
                     {
-                        result = await Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader,cartType, false, isShowCopy: false);
+                        result = await Model.Model.GetFlowDocument(Sale, CancellationToken.None, invoiceTypeHeader,cartType, false);
                     }
                     else
                     {
-                        result = await Model.Model.GetFlowDocument(SalesOrder, CancellationToken.None, invoiceTypeHeader, cartType, false, isShowCopy: false);
+                        result = await Model.Model.GetFlowDocument(SalesOrder, CancellationToken.None, invoiceTypeHeader, cartType, false);
                     }
 
                     if (result.HasError)
@@ -594,7 +595,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Every failure here is reported with the same exception type and error code,
                 // whatever the actual cause.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.VariantDetailsNotFound);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.VariantDetailsNotFound);
                 Log.Error(internalException);
                 ClientException.ShowError(internalException);
             }
@@ -651,7 +652,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // The first stored customer is enriched with master-data fields from the cart
             // customer, and the list is reduced to that one entry.
-            if (!ListHelper.IsNullOrEmpty(SalesOrder.Customers) && cart.Customer != null && cart.Customer is Customer customerMaster)
+            if (!ListHelper.IsNullOrEmpty(SalesOrder.Customers) && (object)cart.Customer != null && cart.Customer is Customer customerMaster)
             {
                 var customer = SalesOrder.Customers.FirstOrDefault();
                 customer.Pincode = customerMaster.Pincode;
@@ -806,7 +807,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             confirmSale.ClientUID = Model.Model.CartSegment.CartId.ToString();
             confirmSale.RegisterId = Model.Model.Model.RegistrationData.Register.Id.ToString();
             confirmSale.Status = status.ToLower(CultureInfo.InvariantCulture);
-            var session = Model.Model?.PaymentViewModel?.PaymentLibViewModel?.PaymentToClientBridge?.SessionLibrary?.ActiveSession as Session;
+            var session = Model.Model?.PaymentViewModel?.PaymentLibViewModel?.PaymentToClientBridge?.SessionLibrary?.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session;
             // With session tracking on, the active session id is sent when third-party login or
             // the current vertical requires a session, or "0" when there is none. Otherwise "0" is
             // sent. Without session tracking, the session id from the register is used.
@@ -969,7 +970,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // Offers marked DontApply and flat offers are removed from the offer list
                     // shown for the order.
                     BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.FlatOffer).ToList();
+                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill).ToList();
                 }
 
                 BranchVisibility = AppSettings.WebReporter.ConfigurationFactory.LocationDetails != null ? Visibility.Visible : Visibility.Collapsed;
@@ -1214,7 +1215,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.Content = reprintReturnSelection;
                 // The order's config details are passed so the grid uses the stored tax settings
                 // while it recalculates the loaded lines.
-                BillGridViewModel.UpdateProductItem(false, false, isAddItem: false, true, synch: true, updateTaxSplitUp: false, isOrderLoad: true, SalesOrder.ConfigDetails);
+                BillGridViewModel.UpdateProductItem(false, false, false, true, configDetails: SalesOrder.ConfigDetails);
                 Model.Model.TotalViewModel.GetTotalViewOrder(Model.Model.CartSegment.IsTaxBeforeDiscount);
                 await new TaxCalculator().PerformUpdateTaxSplitUp(Model.Model.BillGridViewModel.ModelBillItem, Model.Model.CartSegment, CancellationToken.None);
                
@@ -1716,7 +1717,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ReprintProcessorAccess = new ReprintProcessorAccess();
             // The order number is used as the print number.
             var saleId = SalesOrder.OrderNo.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
-            if (ConfigFileResolver.ConfigInfo.TargetPrinter == Core.Settings.TargetPrinter.MobilePrinter)
+            if (ConfigFileResolver.ConfigInfo.TargetPrinter == Core.Settings.TargetPrinter.Server)
             {
                 AlertHelper.ReprintThroughServerRestrictions();
                 return;
@@ -1745,11 +1746,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 CommitSalesBill(new SaleConverter().ConvertSaleToRestaurantSale(Sale));
             }
 
-            var cartType = isKOTPrint ? CartType.KOT : CartType.Bill;
+            var cartType = isKOTPrint ? CartType.KitchenOrderTicket : CartType.Invoice;
             // The export path is used only with the default target printer, at least one export
             // type available and a default export set. Every other case goes to the server
             // reprint.
-            if (Core.Settings.ConfigFileResolver.ConfigInfo.TargetPrinter == Core.Settings.TargetPrinter.Default &&
+            if (Core.Settings.ConfigFileResolver.ConfigInfo.TargetPrinter == Core.Settings.TargetPrinter.Local &&
                 exportOptViewModel?.AvailableTypes != null && exportOptViewModel.AvailableTypes.Any() &&
                 !string.IsNullOrEmpty(Core.Settings.ConfigFileResolver.ConfigInfo?.DefaultExport))
             {
@@ -1760,12 +1761,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // Online-order bills are exported as a sale order built from the fetched Sale.
                 // Kitchen tickets and offline orders use the order record itself.
-                if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && Equals(CartType.Bill, cartType))
+                if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && Equals(CartType.Invoice, cartType))
                 {
                     exportOptViewModel.Export(
                     exportOptViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == export),
                     false,
-                    CartType.SaleOrder,
+                    CartType.SalesOrder,
                     Model.Model.GetHelperSale(Sale, invoiceTypeHeader),
                     false,
                     true);
@@ -1785,7 +1786,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // The reprint call runs on a worker thread, so the progress window can update
                 // while it runs.
-                ExecuteAsync(async (token) => { return await Task.Run(async () => await ReprintProcessorAccess.TriggerReprint(model, token)); }, ReprintSuccess, ShowWindowHelper.ShowError, null, null, showProgress: true, true, Resources.WPF_Shared_Task_InProgress);
+                ExecuteAsync(async (token) => { return await Task.Run(async () => await ReprintProcessorAccess.TriggerReprint(model, token)); }, ReprintSuccess, ShowWindowHelper.ShowError, null, null, blurRequired: true, true, Resources.WPF_Shared_Task_InProgress);
             }
         }
 

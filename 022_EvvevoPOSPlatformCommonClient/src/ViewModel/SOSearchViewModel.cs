@@ -15,11 +15,9 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.Core.Constants;
 using System.Collections.ObjectModel;
 using Evvevo.POS.Core.Helpers;
 using System.Linq.Expressions;
-using Evvevo.POS.Core.Domain.Customizations;
 using System.Collections;
 using Evvevo.POS.Core.Properties;
 using System.Text.RegularExpressions;
@@ -344,7 +342,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // The popup is 180 high only when the virtual keyboard is required and the view is
             // Touch. That leaves room for the keypad. In every other case it is 400.
-            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == View.Touch ? 180 : 400;
+            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
             Model.ShowVirtualKeypad = Model.Model.IsVirtualKeyBoardRequired;
             // Setting the flag to false and then back to true raises two change notifications. A
             // binding therefore sees a transition even when the value was already true.
@@ -423,10 +421,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // The watermark is chosen in order. A non-restaurant vertical gets order number. When
             // sales do not act as orders, the generic hint is used. Otherwise it follows the
             // selected third-party mode: order number or invoice number.
-            Model.SalesOrderSearchWaterMark = !AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical ? Resources.Reprint_SearchBy_OrderNo : AppSettings.WebReporter.AppType.SalesActAsOrder == false ? Resources.Type_here_to_search : Model.SelectedThirdPartSalesOrderMode.Name.Equals(SalesOrder.ThirdPartySalesOrderSearch.OrderNo) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
+            Model.SalesOrderSearchWaterMark = !AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical ? Resources.Reprint_SearchBy_OrderNo : AppSettings.WebReporter.AppType.SalesActAsOrder == false ? Resources.Type_here_to_search : Model.SelectedThirdPartSalesOrderMode.Name.Equals(Core.Domain.Models.SalesOrder.ThirdPartySalesOrderSearch.OrderNumber) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
             // Customer-name mode overrides the watermark picked above, so this check must come
             // after it.
-            if (Model.SelectedThirdPartSalesOrderMode.Name.Equals(SalesOrder.ThirdPartySalesOrderSearch.CustomerName))
+            if (Model.SelectedThirdPartSalesOrderMode.Name.Equals(Core.Domain.Models.SalesOrder.ThirdPartySalesOrderSearch.Customer))
             {
                 Model.SalesOrderSearchWaterMark = Resources.SearchCustomerOrMobile;
             }
@@ -453,7 +451,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // ignored.
             if (result == null)
             {
-                Model.SalesOrderSearchWaterMark = !AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical ? Resources.Reprint_SearchBy_OrderNo : AppSettings.WebReporter.AppType.SalesActAsOrder == false ? Resources.Type_here_to_search : Model.SelectedThirdPartSalesOrderMode.Name.Equals(SalesOrder.ThirdPartySalesOrderSearch.OrderNo) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
+                Model.SalesOrderSearchWaterMark = !AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical ? Resources.Reprint_SearchBy_OrderNo : AppSettings.WebReporter.AppType.SalesActAsOrder == false ? Resources.Type_here_to_search : Model.SelectedThirdPartSalesOrderMode.Name.Equals(Core.Domain.Models.SalesOrder.ThirdPartySalesOrderSearch.OrderNumber) ? Resources.Reprint_SearchBy_OrderNo : Resources.Reprint_SearchBy_InvoiceNo;
                 Focus();
             }
         }
@@ -523,7 +521,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     SetSearchModeule(CurrentsmartSearch);
                     break;
 
-                case SearchModule.OnlineOrderSearch:
+                case SearchModule.OrderStatus:
                     string resultFilter = result.ToString();
                     // Online order text is sent as an order-status and order search, so the
                     // visibility block in ReprintSearchAccess does not collapse the text box.
@@ -662,7 +660,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             var list = new List<SmartSearch>();
             // Only the Customer search type is offered, so the First call in the constructor
             // always finds an item.
-            list.Add(new SmartSearch { Name = SearchOption.Customer.ToString(), Id = (long)SearchOption.Customer, IsVerticalBase = false, BindView = BindView.Customer });
+            list.Add(new SmartSearch { Name = SearchOption.Customer.ToString(), Id = (long)SearchOption.Customer, IsVerticalBase = false, BindView = BindView.None });
             return list;
         }
 
@@ -676,7 +674,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // Same sizing rule as Focus. Unlike Focus, this does not toggle
             // UserShouldEditValueNow.
-            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == View.Touch ? 180 : 400;
+            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
             Model.ShowVirtualKeypad = Model.Model.IsVirtualKeyBoardRequired;
         }
 

@@ -21,6 +21,7 @@ using System.Windows.Controls;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.CommonClient.Helpers;
+using Evvevo.POS.WPF.Shared.ViewModel;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -143,7 +144,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.IsProductSelected = false;
             // The popup is kept short (180) only when the touch-single view also needs the virtual
             // keyboard, leaving room for the keyboard. Every other case uses 400.
-            PopupHeight = ((Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == View.TouchSingle) ? 180 : 400);
+            PopupHeight = ((Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch) ? 180 : 400);
             Model.SalesReturnViewModel.ShowVirtualKeypad = Model.IsVirtualKeyBoardRequired;
             Model.SalesReturnViewModel.ShowVirtualKeypadVisibility = Model.SalesReturnViewModel.ShowVirtualKeypad.ToVisibility();
         }
@@ -158,7 +159,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // present, the mode is restored from CurrentsmartSearch.
                 if (TagItems.Count == 0)
                 {
-                    CurrentSearchModule = SearchModule.InvoiceNoSearch;
+                    CurrentSearchModule = SearchModule.InvoiceNo;
                 }
                 else if (TagItems.Count > 0)
                 {
@@ -179,7 +180,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else if (SearchText.ToLower(CultureInfo.InvariantCulture).StartsWith("@c ", StringComparison.OrdinalIgnoreCase) && SearchText.Length > 3)
                         {
-                            CurrentSearchModule = SearchModule.CustomerSearch;
+                            CurrentSearchModule = SearchModule.Customer;
                             return CustomerSerach(SearchText.Substring(3));
                         }
                         else if (SearchText.ToLower(CultureInfo.InvariantCulture).StartsWith("@i ", StringComparison.OrdinalIgnoreCase) && SearchText.Length > 3)
@@ -209,7 +210,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // empty template and leaves the actual query to ExecuteSearch.
                         switch (CurrentSearchModule)
                         {
-                            case SearchModule.CustomerSearch:
+                            case SearchModule.Customer:
                                 return CustomerSerach(SearchText);
                             case SearchModule.ProductSearch:
                                 return ItemNameSerach(SearchText);
@@ -222,7 +223,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ProductSearchException, ErrorCode.LoadSalesProductsFailed, ExceptionType.ERROR);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.LoadSalesProductsFailed, ExceptionType.ERROR);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return null;
@@ -234,7 +235,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // The reset button appears for any non-empty input. It also appears for every customer
             // or item selection, even an empty one, because those replace the search with a tag.
-            if ((!string.IsNullOrEmpty(result.ToString())) || CurrentSearchModule == SearchModule.CustomerSearch || CurrentSearchModule == SearchModule.ProductSearch)
+            if ((!string.IsNullOrEmpty(result.ToString())) || CurrentSearchModule == SearchModule.Customer || CurrentSearchModule == SearchModule.ProductSearch)
             {
                 ShowSearchResetButton = true;
             }
@@ -251,13 +252,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         SetSearchModeule(CurrentsmartSearch);
                         break;
                     }
-                case SearchModule.CustomerSearch:
+                case SearchModule.Customer:
                     {
                         // The backing field is written directly, so no SearchText change
                         // notification fires. This keeps the bound search from running again while
                         // the tag is being replaced.
                         searchText = string.Empty;
-                        CurrentSearchModule = SearchModule.InvoiceNoSearch;
+                        CurrentSearchModule = SearchModule.InvoiceNo;
                         TagItems.Clear();
                         Customer selectedCustomer = ((result as LiveSearchTextBox)?.Template?.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox)?.SelectedItem as Customer;
                         if (selectedCustomer != null)
@@ -275,7 +276,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 case SearchModule.ProductSearch:
                     {
                         searchText = string.Empty;
-                        CurrentSearchModule = SearchModule.InvoiceNoSearch;
+                        CurrentSearchModule = SearchModule.InvoiceNo;
                         TagItems.Clear();
                         Product selectedProduct = ((result as LiveSearchTextBox)?.Template?.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox)?.SelectedItem as Product;
                         if (selectedProduct != null)
@@ -287,9 +288,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         break;
                     }
-                case SearchModule.InvoiceNoSearch:
+                case SearchModule.InvoiceNo:
                     {
-                        CurrentSearchModule = SearchModule.InvoiceNoSearch;
+                        CurrentSearchModule = SearchModule.InvoiceNo;
                         if (string.IsNullOrEmpty(result.ToString()))
                         {
                             Model.SalesReturnViewModel.SaleReturnSyncAlone(string.Empty, false);
@@ -354,12 +355,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // This blocks the UI thread on the async lookup through .Result. A fault surfaces as
             // an AggregateException, which the catch in GetSearchValues logs and turns into a null
             // result.
-            IEnumerable result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result.Result;
+            IEnumerable result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, true).Result.Result;
             // MoveNext is used only to test for at least one row. An empty result switches to the
             // empty template and returns null rather than an empty sequence.
             if (result != null && result.GetEnumerator().MoveNext())
             {
-                CurrentSearchModule = SearchModule.CustomerSearch;
+                CurrentSearchModule = SearchModule.Customer;
                 return result;
             }
             SearchViewTemplateName = "EmptyTemplate1";
@@ -367,7 +368,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
         private IEnumerable ItemNameSerach(string text)
         {
-            IEnumerable result = new ProductRepositryAccess().GetProuctsBySearchAsync(text, ProductSearchCatagory.AsObservableCollection,
+            IEnumerable result = new ProductRepositryAccess().GetProuctsBySearchAsync(text, ProductSearchCatagory.Name,
                                                                                           Model.Model.SyncHelper.SyncEngine, CancellationToken.None, true).Result.Result;
             if (result != null && result.GetEnumerator().MoveNext())
             {
@@ -381,29 +382,29 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // The names must match SearchOption members so that SetSearchModeule can map them, and
             // "@" prefix filtering runs against these names.
-            List<SmartSearch> searchModule = new List<SmartSearch>() { new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.CustomerSearch },
-                                                                     new SmartSearch() {Name = "ItemName", Id = 3, IsVerticalBase =false,BindView = BindView.CustomerSearch}
+            List<SmartSearch> searchModule = new List<SmartSearch>() { new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.None },
+                                                                     new SmartSearch() {Name = "ItemName", Id = 3, IsVerticalBase =false,BindView = BindView.None}
                                                                     };
             return searchModule;
         }
         private void SetSearchModeule(SmartSearch smartSearch)
         {
-            switch (smartSearch.Name.ParseEnum<SearchOption>())
+            switch (EnumHelper.ParseEnum<SearchOption>(smartSearch.Name))
             {
                 case SearchOption.Customer:
-                    CurrentSearchModule = SearchModule.CustomerSearch;
+                    CurrentSearchModule = SearchModule.Customer;
                     break;
                 case SearchOption.ItemName:
                     CurrentSearchModule = SearchModule.ProductSearch;
                     break;
                 default:
-                    CurrentSearchModule = SearchModule.InvoiceNoSearch;
+                    CurrentSearchModule = SearchModule.InvoiceNo;
                     break;
             }
         }
         private void GotFocus()
         {
-            PopupHeight = ((Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == View.TouchSingle) ? 180 : 400);
+            PopupHeight = ((Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch) ? 180 : 400);
             Model.SalesReturnViewModel.ShowVirtualKeypad = Model.IsVirtualKeyBoardRequired;
             Model.SalesReturnViewModel.ShowVirtualKeypadVisibility = Model.SalesReturnViewModel.ShowVirtualKeypad.ToVisibility();
         }

@@ -8,12 +8,10 @@ using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Extensions;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.Core.Settings.ConfigFileResolver;
 using Evvevo.POS.Core.Exceptions;
 using static Evvevo.POS.Core.Exceptions.ExceptionHandler;
 
@@ -60,7 +58,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             AddType();
             // Preselects the type matching the cart being edited; if that type was filtered out,
             // FirstOrDefault leaves SelectedType null.
-            if (Model.CartSegment?.CartType == CartType.Order) // if it comes from ord edit
+            if (Model.CartSegment?.CartType == CartType.SalesOrder) // if it comes from ord edit
             {
                 SelectedType = AddList.FirstOrDefault(i => object.Equals(i.Name, SalesType.Order));
             }
@@ -145,7 +143,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // AllowSalesOrderCreate is neither zero nor None.
                     case SalesType.Order:
                         //need to check the configuration whether it need to show the order or not
-                        if ((AppSettings.WebReporter.ConfigurationFactory != null && AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate != 0) && AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate != Core.Domain.Models.AllowSalesOrderCreate.None)
+                        if ((AppSettings.WebReporter.ConfigurationFactory != null && AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate != 0) && AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate != (int)AllowSOCreate.None)
                         {
                             SalesTypeSettings Order = new SalesTypeSettings();
                             Order.Name = SalesType.Order;

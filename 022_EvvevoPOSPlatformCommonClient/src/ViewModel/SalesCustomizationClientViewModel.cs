@@ -1,4 +1,5 @@
 using Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge;
+using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;

@@ -16,11 +16,9 @@ using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Extensions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.DataEngine;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
@@ -183,7 +181,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // The popup is 180 high on a tablet that needs the on-screen keyboard, so it leaves
             // room for the keypad; otherwise it is 400.
-            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == View.Tablet ? 180 : 400;
+            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
             base.Model.ShowVirtualKeypad = Model.Model.IsVirtualKeyBoardRequired;
             // Setting the flag to false and then back to true raises two change notifications, so
             // the view asks for edit focus again even when the flag was already true.
@@ -246,7 +244,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 TagItems.Clear();
             }
-            Model.SalesOrderSearchWaterMark = Model.SelectedThirdPartSalesMode.Name == Core.Domain.Models.SalesOrder.ThirdPartySalesSearch.SalesInvoiceNo ? Resources.Reprint_SearchBy_InvoiceNo : Resources.SearchCustomerOrMobile;
+            Model.SalesOrderSearchWaterMark = Model.SelectedThirdPartSalesMode.Name == Core.Domain.Models.SalesOrder.ThirdPartySalesSearch.OrderNumber ? Resources.Reprint_SearchBy_InvoiceNo : Resources.SearchCustomerOrMobile;
             // Not awaited, so the lines below run straight away, before the reload has finished.
             ReprintSearchAccess(string.Empty);
             Model.DisableSerachDropDown = true;
@@ -428,7 +426,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private List<SmartSearch> GetSearchTypes()
         {
             var searchTypes = new List<SmartSearch>();
-            searchTypes.Add(new SmartSearch() { Name = "Customer", Id = (long)SearchOption.Customer, IsVerticalBase = false, BindView = Core.Domain.Models.BindView.ExtendedView });
+            searchTypes.Add(new SmartSearch() { Name = "Customer", Id = (long)SearchOption.Customer, IsVerticalBase = false, BindView = Core.Domain.Models.BindView.None });
             return searchTypes;
         }
 
@@ -436,7 +434,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Uses the same popup height rule as Focus: 180 on a tablet that needs the keyboard,
             // otherwise 400.
-            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == View.Tablet ? 180 : 400;
+            PopupHeight = Model.Model.IsVirtualKeyBoardRequired && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? 180 : 400;
             base.Model.ShowVirtualKeypad = Model.Model.IsVirtualKeyBoardRequired;
         }
 

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.BusinessAccess.DataAccess;
-using Evvevo.POS.BusinessAccess.HelperClasses;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
@@ -24,7 +23,6 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.Export;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Payment.ViewModel;
@@ -46,7 +44,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private Visibility showSalesMan = Visibility.Collapsed;
         private string uiBillDiscountAmount;
         private string uiBillDiscountPercentage;
-        private SaleOrder.RiderInfo riderInfo;
+        private Evvevo.POS.CoreHelper.DataBase.Models.SaleOrder.RiderInfo riderInfo;
         private System.Windows.Visibility riderInfoVisibility = Visibility.Collapsed;
         private System.Windows.Visibility salesPersonVisibility = Visibility.Visible;
         private System.Windows.Visibility deliveryModeVisibility = Visibility.Visible;
@@ -461,7 +459,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         LoadSaleCartSuccess,
                         blurRequired: true,
                         waitIndicatorRequired: true,
-                        waitIndicatorText: Resources.SalesInvoiceFetching);
+                        message: Resources.SalesInvoiceFetching);
         }
 
         public async void PrintPreviewClick()
@@ -473,7 +471,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // When the printer is picked at every print, no profile is needed. Otherwise an empty
             // profile, or "0", means printing is not set up and the user is offered the
             // configuration screen.
-            string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.SaleInvoice, isDueReprint);
+            string profile = AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime ? string.Empty : Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.GetProfileCode(CartType.Invoice, isDueReprint);
             try
             {
                 if (!AppSettings.WebReporter.ConfigurationFactory.PrintingSelectionAtEveryTime && (string.IsNullOrEmpty(profile) || profile == "0"))
@@ -498,7 +496,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // the suffix. Example: "Tax Invoice" becomes "Tax Invoice - Copy", and a header
                 // that already has the suffix is left as it is.
                 string invoiceTypeHeader = string.IsNullOrEmpty(SalesInvoice?.HeaderBillTypeName) ? "Invoice - Copy" : SalesInvoice?.HeaderBillTypeName + (SalesInvoice.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
-                var result = await Model.Model.GetFlowDocument(SalesInvoice, CancellationToken.None, invoiceTypeHeader, CartType.SaleInvoice, reportMode: false, isDueReprint: isDueReprint);
+                var result = await Model.Model.GetFlowDocument(SalesInvoice, CancellationToken.None, invoiceTypeHeader, CartType.Invoice);
                 if (result.HasError)
                 {
                     ClientException.ShowError(result.InternalException);
@@ -508,7 +506,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalExp = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.PrintFailed, ErrorCode.PrintPreviewFailed);
+                InternalException internalExp = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ExtensionProcess, ErrorCode.CL_PrintPreviewProcessError);
                 Log.Error(internalExp, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalExp);
             }
@@ -600,9 +598,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     saleProduct.BillDiscountPercentage = product.ItemBillDiscountPercentage;
                     saleProduct.BillDiscountAmount = product.ItemBillDiscountAmount;
                     // Flat-offer items print as free, with no item offer percentage.
-                    saleProduct.IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.Flat);
+                    saleProduct.IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.Free);
                     saleProduct.OfferItemDiscountAmount = product.SpecialOfferItemDiscountAmount;
-                    saleProduct.OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.Flat ? 0 : product.SpecialOfferItemDiscountPercentage;
+                    saleProduct.OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free ? 0 : product.SpecialOfferItemDiscountPercentage;
                     saleProduct.SchemeOfferItemDiscountAmount = product.SchemeOfferItemDiscountAmount;
                     saleProduct.SchemeItemDiscountPercent = product.SchemeOfferItemDiscountPercentage;
                     saleProduct.FlatOfferDiscountAmount = product.FlatOfferItemDiscountAmount;
@@ -646,7 +644,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 InternalException internalExp = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty,
-                    InternalExceptionType.POSOperationFailed, ErrorCode.OperationFailed);
+                    InternalExceptionType.BusinessLogic, ErrorCode.OperationFailed);
                 Log.Error(internalExp, System.Reflection.MethodBase.GetCurrentMethod());
                 // The original exception is rethrown and the wrapper is only logged. This drops
                 // the original stack trace.
@@ -664,9 +662,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             double overalActualAmt = totalItemOfferAmount;
             try
             {
-                if (products.Any(i => i.OfferAppliedType == OfferType.Flat))
+                if (products.Any(i => i.OfferAppliedType == OfferType.Free))
                 {
-                    foreach (var product in products.Where(i => i.OfferAppliedType == OfferType.Flat))
+                    foreach (var product in products.Where(i => i.OfferAppliedType == OfferType.Free))
                     {
                         overalActualAmt = overalActualAmt + product.OfferAppliedPrice;
                     }
@@ -675,7 +673,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty,
-                        InternalExceptionType.POSOperationFailed, ErrorCode.OperationFailed);
+                        InternalExceptionType.BusinessLogic, ErrorCode.OperationFailed);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
             }
             return overalActualAmt;
@@ -685,7 +683,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             Model.RecordToastMsgVisibility = System.Windows.Visibility.Collapsed;
             Model.ToastMsgVisibility = System.Windows.Visibility.Collapsed;
-            Model.Model.CartSegment.CartType = CartType.SaleInvoice;
+            Model.Model.CartSegment.CartType = CartType.Invoice;
 
             // The record-payment flow reads the amount still due from the cart. The already-paid
             // amount is the difference between the total and the pending amount, for example |200
@@ -752,7 +750,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             confirmInvoice.ClientUID = Model.Model.CartSegment.CartId.ToString();
             confirmInvoice.RegisterId = Model.Model.Model.RegistrationData.Register.Id.ToString();
             confirmInvoice.Status = status;
-            Session session = Model.Model?.PaymentViewModel?.PaymentLibViewModel?.PaymentToClientBridge?.SessionLibrary?.ActiveSession as Session;
+            Evvevo.POS.CoreHelper.DataBase.Models.Session session = Model.Model?.PaymentViewModel?.PaymentLibViewModel?.PaymentToClientBridge?.SessionLibrary?.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session;
 
             // With session tracking on, the active session id is sent only for third-party-login
             // setups or verticals that need a session; otherwise "0" is sent, and "0" is also the
@@ -898,7 +896,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     PerformReprint,
                     blurRequired: true,
                     waitIndicatorRequired: true,
-                    waitIndicatorText: "Posting service sales",
+                    message: "Posting service sales",
                     true);
             }
             else
@@ -1000,23 +998,23 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 string invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy" : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
                 // For server printing, the document is exported with the default export type
                 // first, and then the server reprint is triggered.
-                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.SaleInvoice, Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, reportMode: true);
+                exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice, Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false);
                 ExecuteAsync(async token => await Task.Run(() => ReprintProcessorAccess.TriggerReprint(reprint, token)),
                    ReprintSuccess,
                    ShowWindowHelper.ShowError,
                    null,
                     blurRequired: true,
                     waitIndicatorRequired: true,
-                    waitIndicatorText: Resources.WPF_Shared_Task_InProgress);
+                    message: Resources.WPF_Shared_Task_InProgress);
             }
-            else if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.None && exportOptionViewModel?.AvailableTypes != null && exportOptionViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
+            else if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Local && exportOptionViewModel?.AvailableTypes != null && exportOptionViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
             {
                 string invoiceTypeHeader = string.IsNullOrEmpty(Sale?.HeaderBillTypeName) ? "Invoice - Copy" : Sale?.HeaderBillTypeName + (Sale.HeaderBillTypeName.Contains(" - Copy") ? string.Empty : " - Copy");
                 // A default export of "None" is treated as "Print".
                 string export = ConfigFileResolver.ConfigInfo.DefaultExport.Equals("None") ? "Print" : ConfigFileResolver.ConfigInfo.DefaultExport;
                 bool isDueReprint = Sale?.Status == "Pending Collection";
                 exportOptionViewModel.Export(exportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == export),
-                            false, CartType.SaleInvoice, Model.Model.GetHelperSale(SalesInvoice, invoiceTypeHeader), false, reportMode: true, isDueReprint: isDueReprint);
+                            false, CartType.Invoice, Model.Model.GetHelperSale(SalesInvoice, invoiceTypeHeader), false, isDueReprint: isDueReprint);
             }
             else
             {
@@ -1026,7 +1024,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     null,
                     blurRequired: true,
                     waitIndicatorRequired: true,
-                    waitIndicatorText: Resources.WPF_Shared_Task_InProgress);
+                    message: Resources.WPF_Shared_Task_InProgress);
             }
         }
 
@@ -1044,7 +1042,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty,
-                        InternalExceptionType.POSOperationFailed, ErrorCode.OperationFailed);
+                        InternalExceptionType.BusinessLogic, ErrorCode.OperationFailed);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
             }
             return isAtLeastOneItemOfferApplied;
@@ -1061,7 +1059,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Example: 105 gives "105" and 105.5 gives "105.5".
             string saleId = SalesInvoice.OrderNo.ToString("0.################", System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
 
-            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Workplace)
+            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Server)
             {
                 AlertHelper.ReprintThroughServerRestrictions();
                 return;
@@ -1084,19 +1082,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Sale = saleResult.Result;
                 CommitSalesBill(new SaleConverter().ConvertSaleToRestaurantSale(Sale));
             }
-            CartType cartType = isKOTPrint ? CartType.KOT : CartType.SalesOrder;
+            CartType cartType = isKOTPrint ? CartType.KitchenOrderTicket : CartType.SalesOrder;
 
-            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.None && exportOptViewModel?.AvailableTypes != null && exportOptViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
+            if (ConfigFileResolver.ConfigInfo.TargetPrinter == TargetPrinter.Local && exportOptViewModel?.AvailableTypes != null && exportOptViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
             {
                 string invoiceTypeHeader = string.IsNullOrEmpty(SalesInvoice?.HeaderBillTypeName) ? "Sales Order - Copy" : SalesInvoice?.HeaderBillTypeName + (SalesInvoice.HeaderBillTypeName.Contains(" - Copy", StringComparison.InvariantCulture) ? string.Empty : " - Copy");
                 if (Evvevo.POS.Core.Settings.AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && CartType.SalesOrder.Equals(cartType))
                 {
                     exportOptViewModel.Export(exportOptViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport),
-                        false, CartType.SaleInvoice, Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false, reportMode: true);
+                        false, CartType.Invoice, Model.Model.GetHelperSale(Sale, invoiceTypeHeader), false);
                 }
                 else
                 {
-                    exportOptViewModel.Export(exportOptViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, cartType, Model.Model.GetHelperSale(SalesInvoice, invoiceTypeHeader), false, reportMode: true);
+                    exportOptViewModel.Export(exportOptViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, cartType, Model.Model.GetHelperSale(SalesInvoice, invoiceTypeHeader), false);
                 }
             }
             else
@@ -1107,7 +1105,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     null,
                     blurRequired: true,
                     waitIndicatorRequired: true,
-                    waitIndicatorText: Resources.WPF_Shared_Task_InProgress);
+                    message: Resources.WPF_Shared_Task_InProgress);
             }
         }
 
@@ -1189,7 +1187,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // the reprint cart, so they are not applied again when totals are
                     // recalculated.
                     BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Quantity)?.ToList();
+                    BillGridViewModel.MultipleOfferList = BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 }
                 Model.SelectedSalesMenus = Model.SalesMenus.FirstOrDefault();
                 BranchVisibility = AppSettings.WebReporter.ConfigurationFactory.LocationDetails != null ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
@@ -1567,7 +1565,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.IsFree = saleProduct.IsFree;
                     // Free lines are tagged as flat offers. GenerateSalePrintFields relies on this
                     // tag to print them as free with no item offer percentage.
-                    temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Flat : OfferType.Quantity;
+                    temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Free : OfferType.None;
                     // A negative quantity marks a returned line.
                     temp.IsReturn = saleProduct.Quantity < 0;
                     temp.Volume = saleProduct.VolumePerUnit;

@@ -233,24 +233,24 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             set
             {
                 selectedThirdPartSalesOrderMode = value;
-                if (value.Name == ThirdPartySalesSearch.ByInvoiceNo)
+                if (value.Name == ThirdPartySalesSearch.OrderNumber)
                 {
                     if (!string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent))
                     {
                         this.SalesInvoiceSearchViewModel.ResetSearch();
                     }
                     this.SalesOrderSearchWaterMark = Evvevo.POS.Core.Properties.Resources.Reprint_SearchBy_InvoiceNo;
-                    this.SalesInvoiceSearchViewModel.CurrentSearchModule = SearchModule.ReprintByInvoiceNo;
+                    this.SalesInvoiceSearchViewModel.CurrentSearchModule = SearchModule.InvoiceNo;
                     SalesInvoiceSearchViewModel.Focus();
                 }
-                else if (value.Name == ThirdPartySalesSearch.ByCustomerName)
+                else if (value.Name == ThirdPartySalesSearch.Customer)
                 {
                     if (!string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent))
                     {
                         this.SalesInvoiceSearchViewModel.ResetSearch();
                     }
                     this.SalesOrderSearchWaterMark = Evvevo.POS.Core.Properties.Resources.SearchCustomerOrMobile;
-                    this.SalesInvoiceSearchViewModel.CurrentSearchModule = SearchModule.CustomerOrMobile;
+                    this.SalesInvoiceSearchViewModel.CurrentSearchModule = SearchModule.Customer;
                     SalesInvoiceSearchViewModel.Focus();
                 }
                 OnPropertyChanged(nameof(SelectedThirdPartSalesMode));
@@ -430,7 +430,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
+                InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.SOSI, ExceptionType.INFO, true);
                 Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                 ClientException.ShowError(exceptions);
             }
@@ -776,7 +776,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 catch (Exception ex)
                 {
                     Model.BillGridViewModel.IsBindItemRunning = false;
-                    InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Evvevo.POS.Core.Exceptions.InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
+                    InternalException exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Evvevo.POS.Core.Exceptions.InternalExceptionType.BusinessLogic, ErrorCode.SOSI, ExceptionType.INFO, true);
                     Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                     Evvevo.POS.Platform.CommonClient.Helpers.ClientException.ShowError(exceptions);
                 }
@@ -1050,7 +1050,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             else
             {
-                MainCartType = CartType.Sales;
+                MainCartType = CartType.Invoice;
             }
             ClearSalesScreen();
             Model.Model.AssignNewContent(Model.Model.GetView(null));
@@ -1268,7 +1268,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         private async Task<bool> InitiateSales()
         {
-            Model.Model.SalesViewModel.Sales(CartType.Sales);
+            Model.Model.SalesViewModel.Sales(CartType.Invoice);
             IsClearScreensApplicable();
             return true;
         }
@@ -1368,7 +1368,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Polling for new invoices is skipped while a search is typed or applied, while the
             // unsynced filter is shown, or while a filter change is loading. Merging into those
             // lists would mix in unrelated rows.
-            if (string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchText) && string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent) && !SelectedInvoicetype.Type.Equals(InvoiceType.unsync) && !IsFilterChangeInprocess)
+            if (string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchText) && string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent) && !SelectedInvoicetype.Type.Equals(InvoiceType.UnsynedInvoice) && !IsFilterChangeInprocess)
             {
                 LoadingNew = Visibility.Visible;
                 // When unsynced bills exist and the network is up, a full refresh is run instead.
@@ -1380,7 +1380,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     LoadingNew = Visibility.Collapsed;
                     return;
                 }
-                var reult = await new SaleRepositryAccess().GetSalesAllAsync(string.Empty, 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, false, 0, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.All) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
+                var reult = await new SaleRepositryAccess().GetSalesAllAsync(string.Empty, 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, false, 0, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
 
                 if (!reult.HasError && reult.Result != null && reult.Result.Count() > 0 && string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchText))
                 {
@@ -1435,7 +1435,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The unsynced filter reads only local inactive bills. A typed filter matches
                 // inside the prefixed invoice number, and a customer search matches CustomerId
                 // exactly.
-                if (SelectedInvoicetype.Type.Equals(InvoiceType.unsync))
+                if (SelectedInvoicetype.Type.Equals(InvoiceType.UnsynedInvoice))
                 {
                     OperationResult<IEnumerable<Sale>> salesOrderResult = new SaleRepositryAccess().GetSalesInActive(Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result;
                     if (!string.IsNullOrEmpty(filter))
@@ -1460,7 +1460,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     var salesOrderResult = await new SaleRepositryAccess()
                     .GetSalesAllAsync(filter, customerId, isCustomerSearch, Model.Model.SyncHelper.SyncEngine, token, false,false,0,!AppSettings.WebReporter.IsInternetAvailable(),
-                                        SelectedInvoicetype.Type.Equals(InvoiceType.All) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
+                                        SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
                                         // Local bills that are not yet uploaded are placed ahead
                                         // of the server page, newest first, only on an unfiltered
                                         // load while online. When offline, they are expected to
@@ -1479,7 +1479,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             unsyncedResult = null;
                                             unsyncedList = null;
                                         }
-                                        else if (!SelectedInvoicetype.Type.Equals(InvoiceType.All) && !AppSettings.WebReporter.IsInternetAvailable())
+                                        else if (!SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice) && !AppSettings.WebReporter.IsInternetAvailable())
                                         {
                                             switch (SelectedInvoicetype.Type)
                                             {
@@ -1495,7 +1495,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                                     // here.
                                                     salesOrderResult.Result = salesOrderResult.Result.Where(i => i.Payments.Where(k => k.ProcessingType != "credit_sale").Sum(j=>j.Amount) != i.TotalAmount).ToList();
                                                     break;
-                                                case InvoiceType.partiallypaid:
+                                                case InvoiceType.partially_paid:
                                                     // Partially paid means the non-credit sum differs
                                                     // from the total and the sum of all payments is not
                                                     // zero. The second sum includes credit-sale entries.
@@ -1511,7 +1511,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                                     // of 500 matches.
                                                     salesOrderResult.Result = salesOrderResult.Result.Where(i => i.Payments.Where(k => k.ProcessingType != "credit_sale").Sum(j=>j.Amount) == i.TotalAmount).ToList();
                                                     break;
-                                                case InvoiceType.voided:
+                                                case InvoiceType.Void:
                                                     // Voided is read from Status alone, and the result
                                                     // stays a lazy query rather than a list.
                                                     salesOrderResult.Result = salesOrderResult.Result.Where(i => i.Status == "Void");
@@ -1537,7 +1537,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ORGManagement, ErrorCode.SOSI, ExceptionType.INFO, true);
+                var exceptions = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.SOSI, ExceptionType.INFO, true);
                 Log.Error(exceptions, System.Reflection.MethodInfo.GetCurrentMethod());
                 result.InternalException = exceptions;
                 exceptions = null;
@@ -1587,16 +1587,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 LoadingPrevious = Visibility.Visible;
                 PageNo = PageNo + 1;
                 OperationResult<IEnumerable<Sale>> salesOrderResult = new OperationResult<IEnumerable<Sale>>();
-                if (SelectedThirdPartSalesMode.Name == ThirdPartySalesSearch.ByCustomerName && !string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent))
+                if (SelectedThirdPartSalesMode.Name == ThirdPartySalesSearch.Customer && !string.IsNullOrEmpty(SalesInvoiceSearchViewModel.SearchTextContent))
                 {
                     // In a customer search, the customer id is taken from the first loaded sale,
                     // so this relies on SalesItems holding at least one sale with a customer.
                     long customerid = SalesItems.FirstOrDefault().Customers.FirstOrDefault().CustomerId;
-                    salesOrderResult = await new SaleRepositryAccess().GetSalesAllAsync(string.Empty, customerid, true, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, true, pageNo, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.All) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
+                    salesOrderResult = await new SaleRepositryAccess().GetSalesAllAsync(string.Empty, customerid, true, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, true, pageNo, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
                 }
                 else
                 {
-                    salesOrderResult = await new SaleRepositryAccess().GetSalesAllAsync(SalesInvoiceSearchViewModel.SearchTextContent, 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, true, pageNo, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.All) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
+                    salesOrderResult = await new SaleRepositryAccess().GetSalesAllAsync(SalesInvoiceSearchViewModel.SearchTextContent, 0, false, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, true, pageNo, !IsNetworkConnected, SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice) ? string.Empty : SelectedInvoicetype.Type.ToString().ToLowerInvariant());
                 }
                 if (!salesOrderResult.HasError && salesOrderResult.Result != null)
                 {
@@ -1623,7 +1623,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             OfflineEmptyScreen = Visibility.Collapsed;
             OnlineEmptyScreen = Visibility.Collapsed;
-            SearchEmptyText = SalesInvoiceSearchViewModel.CurrentSearchModule == SearchModule.CustomerOrMobile ? Evvevo.POS.Core.Properties.Resources.EmptySOSICustomerSerach : Evvevo.POS.Core.Properties.Resources.EmptySalesOrderSearch;
+            SearchEmptyText = SalesInvoiceSearchViewModel.CurrentSearchModule == SearchModule.Customer ? Evvevo.POS.Core.Properties.Resources.EmptySOSICustomerSerach : Evvevo.POS.Core.Properties.Resources.EmptySalesOrderSearch;
 
             if (operationResult.HasError)
             {
@@ -1649,23 +1649,23 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     SalesItems = new List<Sale>(operationResult.Result);
                     Content = new EmptySalesInvoice();
                 }
-                else if (!SelectedInvoicetype.Type.Equals(InvoiceType.All))
+                else if (!SelectedInvoicetype.Type.Equals(InvoiceType.AllInvoice))
                 {
                     switch (SelectedInvoicetype.Type)
                     {
-                        case InvoiceType.unsync:
+                        case InvoiceType.UnsynedInvoice:
                             SearchEmptyText = Evvevo.POS.Core.Properties.Resources.UnsyncedInvoiceNotAvailable;
                             break;
                         case InvoiceType.unpaid:
                             SearchEmptyText = Evvevo.POS.Core.Properties.Resources.NoUnpaidInvoiceAvailable;
                             break;
-                        case InvoiceType.partiallypaid:
+                        case InvoiceType.partially_paid:
                             SearchEmptyText = Evvevo.POS.Core.Properties.Resources.NoPartiallypaidInvoiceAvailable;
                             break;
                         case InvoiceType.paid:
                             SearchEmptyText = Evvevo.POS.Core.Properties.Resources.NoPaidInvoiceAvailable;
                             break;
-                        case InvoiceType.voided:
+                        case InvoiceType.Void:
                             SearchEmptyText = Evvevo.POS.Core.Properties.Resources.NoVoidInvoiceAvailable;
                             break;
                     }
@@ -1715,7 +1715,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         private void LoadSalesSearchSuccess(OperationResult<IEnumerable<Sale>> operationResult)
         {
-            SearchEmptyText = SalesInvoiceSearchViewModel.CurrentSearchModule == SearchModule.CustomerOrMobile ? Evvevo.POS.Core.Properties.Resources.EmptySOSICustomerSerach : Evvevo.POS.Core.Properties.Resources.EmptySalesOrderSearch;
+            SearchEmptyText = SalesInvoiceSearchViewModel.CurrentSearchModule == SearchModule.Customer ? Evvevo.POS.Core.Properties.Resources.EmptySOSICustomerSerach : Evvevo.POS.Core.Properties.Resources.EmptySalesOrderSearch;
             if (operationResult.HasError)
             {
                 FooterMenuVisibility = Visibility.Collapsed;
@@ -1854,7 +1854,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // PageNo is set to 0 here, while refresh uses 1, so the first LoadMore after a
                 // filter change asks for page 1.
                 PageNo = 0;
-                SalesOrderSearchWaterMark = SelectedThirdPartSalesMode?.Name == ThirdPartySalesSearch.ByInvoiceNo ? Evvevo.POS.Core.Properties.Resources.Reprint_SearchBy_InvoiceNo : Evvevo.POS.Core.Properties.Resources.SearchCustomerOrMobile;
+                SalesOrderSearchWaterMark = SelectedThirdPartSalesMode?.Name == ThirdPartySalesSearch.OrderNumber ? Evvevo.POS.Core.Properties.Resources.Reprint_SearchBy_InvoiceNo : Evvevo.POS.Core.Properties.Resources.SearchCustomerOrMobile;
                 DisableSerachDropDown = true;
                 SalesInvoiceSearchViewModel.SearchText = string.Empty;
                 SalesInvoiceSearchViewModel.SearchTextContent = string.Empty;

@@ -1,15 +1,9 @@
-using Evvevo.POS.Core.Common.Configuration;
-using Evvevo.POS.Core.Common.Interface.Model;
-using Evvevo.POS.Core.Common.Interface.View;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Platform;
-using Evvevo.POS.Core.Services;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.DataManagement;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
 using System;
@@ -20,12 +14,7 @@ using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows.Controls;
-using Evvevo.POS.CoreHelper.DataBase.BillGridModel;
-using Evvevo.POS.Platform.CommonClient.Commands;
 using System.Windows.Input;
-using Evvevo.POS.Core.Domain.Models.Segments;
-using Evvevo.POS.Core.Helpers.Products;
-using Evvevo.POS.CoreHelper.UtilityHelper;
 using Evvevo.POS.WPF.Shared;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
@@ -65,7 +54,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 name = value;
                 Model.Model.SalesViewModel.SalesManName = value;
                 Model.Model.SalesViewModel.SalesManTagVisibility = !string.IsNullOrEmpty(value) ? Visibility.Visible : Visibility.Collapsed;
-                if (ConfigFileResolver.ConfigInfo.View == View.RestoWise)
+                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 {
                     Model.Model.SalesViewModel.SalesManTagMargin = (byte)Model.Model.SalesViewModel.VisibleBasedOnProdcutAvailable == 0 ? (Thickness)(Application.Current.Resources["SalesManTagMargin"]) : (Thickness)(Application.Current.Resources["SalesManTagMarginWithoutProduct"]);
                 }
@@ -114,7 +103,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public Visibility ShowSalesManButton
         {
-            get { return Evvevo.POS.Core.Helpers.BoolHelper.ToVisibility(AppSettings.WebReporter.GetConfigBoolValues("BILLSM")); }
+            get { return Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToVisibility(AppSettings.WebReporter.GetConfigBoolValues("BILLSM")); }
         }
 
         public async Task GetLiveAndBindSalesManItem(object item)
@@ -145,7 +134,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 SalesMan = selectedSalesman;
 
-                if (SalesMan != null && !string.IsNullOrEmpty(SalesMan.Password) && Model.CartSegment.CartType == Core.Domain.Models.CartType.Bill && AppSettings.WebReporter.ConfigurationFactory.IsSalesManPasswordRequired)
+                if (SalesMan != null && !string.IsNullOrEmpty(SalesMan.Password) && Model.CartSegment.CartType == Core.Domain.Models.CartType.Invoice && AppSettings.WebReporter.ConfigurationFactory.IsSalesManPasswordRequired)
                 {
                     SalesManPasswordViewModel salesManPasswordViewModel = new SalesManPasswordViewModel(this);
                     SalesManPassword salesmanPassword = new SalesManPassword(salesManPasswordViewModel);
@@ -167,7 +156,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     await BindViewCart(SalesMan);
                 }
-                InternalException exceptionObj = Core.Exceptions.ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.GetSalesManData, ErrorCode.GetSalesManDataError, ExceptionType.Bl, true);
+                InternalException exceptionObj = Core.Exceptions.ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.CL_BindSalesManError, ExceptionType.ERROR, true);
                 Core.Exceptions.Log.Error(exceptionObj, MethodBase.GetCurrentMethod());
             }
         }
@@ -177,8 +166,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             try
             {
                 Model.ShowSalesManView = true;
-                Model.ShowSalesManViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToVisibility(Model.ShowSalesManView);
-                Model.HideSalesManViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
+                Model.ShowSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToVisibility(Model.ShowSalesManView);
+                Model.HideSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
                 Model.CartSegment.SalesMan = salesMan;
 
                 SalesMan = salesMan;
@@ -193,7 +182,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException exceptionObj = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.GetSalesManData, ErrorCode.GetSalesManDataError, ExceptionType.Bl, true);
+                InternalException exceptionObj = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.CL_BindSalesManError, ExceptionType.ERROR, true);
                 Core.Exceptions.Log.Error(exceptionObj, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(exceptionObj);
             }
@@ -201,7 +190,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
        public async void SalesManRemove()
         {
-            if (Model.CartSegment.CartType == CartType.Return)
+            if (Model.CartSegment.CartType == CartType.SalesReturn)
             {
                 AlertHelper.SaleReturnEnableError();
                 return;
@@ -225,8 +214,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (!result.HasError && result.Result && Model.CartSegment.VerticalObjects != null)
             {
                 Model.VerticalTabContentViewModel.ShowCartView = false;
-                Model.VerticalTabContentViewModel.ShowCartViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToVisibility(Model.VerticalTabContentViewModel.ShowCartView);
-                Model.VerticalTabContentViewModel.HideCartViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToInverseVisibility(Model.VerticalTabContentViewModel.ShowCartView);
+                Model.VerticalTabContentViewModel.ShowCartViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToVisibility(Model.VerticalTabContentViewModel.ShowCartView);
+                Model.VerticalTabContentViewModel.HideCartViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(Model.VerticalTabContentViewModel.ShowCartView);
             }
 
             if (Model.CartSegment.IsEditMode)
@@ -236,8 +225,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
 
             Model.ShowSalesManView = false;
-            Model.ShowSalesManViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToVisibility(Model.ShowSalesManView);
-            Model.HideSalesManViewVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
+            Model.ShowSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToVisibility(Model.ShowSalesManView);
+            Model.HideSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
         }
 
         private void SetRepCode(int repCode)

@@ -4,7 +4,6 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Enums;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Sales.ViewModel;
@@ -188,7 +187,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 else
                 {
                     var customException = ExceptionHelper.CustomException(Evvevo.POS.Core.Properties.Resources.Customer_fetching_Error);
-                    InternalException internalException = ExceptionHandler.Exception(customException, customException.Message, String.Empty, String.Empty, String.Empty, InternalExceptionType.BO_ENG_CUST_TYPE, ErrorCode.BO_ENG_ERROR, ExceptionType.BO_DB_ERROR);
+                    InternalException internalException = ExceptionHandler.Exception(customException, customException.Message, String.Empty, String.Empty, String.Empty, InternalExceptionType.BusinessLogic, ErrorCode.BO_ENG_ERROR, ExceptionType.ERROR);
                     // The failure is recorded on the result, yet Result is still set to true
                     // below.
                     result.InternalException = internalException;

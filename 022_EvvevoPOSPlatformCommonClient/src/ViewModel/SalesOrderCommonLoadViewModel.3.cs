@@ -9,25 +9,19 @@ using System.Windows;
 using System.Windows.Input;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Resources.Main;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Domain.IDataEngine.RepositryAccess;
 using Evvevo.POS.Core;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.Utils;
-using Evvevo.POS.CoreHelper.Export.Helper;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Evvevo.POS.Core.Preferences;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.Core.Classes.SalesCustomization.Cyvevia;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
@@ -264,7 +258,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     // reservation takes them into account. Only a true result
                                     // binds the item; a null or false result lists it as a
                                     // live-stock mismatch.
-                                    var jobResult = await new StockServiceAccess().LiveStockRegisterAsync(product, stockValidationResponse.BindingProducts, Model.CartSegment, Model.Model.SyncHelper.SyncEngine, ReserveStockType.Regular, token);
+                                    var jobResult = await new StockServiceAccess().LiveStockRegisterAsync(product, stockValidationResponse.BindingProducts, Model.CartSegment, Model.Model.SyncHelper.SyncEngine, ReserveStockType.UPDATE, token);
 
                                     if (jobResult != null && jobResult.Result)
                                     {
@@ -315,7 +309,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             products.Add(product);
             // The stock update is started and not awaited, so the list comes back before the
             // update finishes, and any fault there is not seen here.
-            new ProductRepositryAccess().UpdateProductStockAsync(products, Model.Model.SyncHelper.SyncEngine, CartType.Vat, CancellationToken.None, product.Quantity);
+            new ProductRepositryAccess().UpdateProductStockAsync(products, Model.Model.SyncHelper.SyncEngine, CartType.Vat, CancellationToken.None, product.Quantity, 0);
 
             return products;
         }

@@ -1,13 +1,9 @@
 using Evvevo.POS.BusinessAccess;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Configuration;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.InternalExceptions;
-using Evvevo.POS.Core.Localization;
-using Evvevo.POS.Core.NotificationEvents;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
@@ -16,13 +12,7 @@ using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.Models;
-using Evvevo.POS.Platform.CommonClient.Views;
-using Evvevo.POS.Platform.Sales.HelperClasses;
 using Evvevo.POS.Platform.Sales.ViewModel;
-using Evvevo.POS.Platform.SalesCustomization.ViewModels;
-using Evvevo.POS.Shared.CommonService.DataPackages;
-using Evvevo.POS.SyncEngine.Api.SyncBase.Models;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -41,7 +31,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// SOLoadState. Early returns leave the cart partly filled: the order and customer are
         /// applied before the customer, connection and stock checks run.
         /// </summary>
-        private async Task<SOLoadState> LoadSalesOrder(CancellationToken token, IEnumerable<Tenant> domain, bool fromGenerateInvoice = false, bool fromBulkOrder = false)
+        public async Task<SOLoadState> InitializeSOToSales(CancellationToken token, bool fromBulkOrder = false, bool fromGenerateInvoice = false)
         {
             try
             {
@@ -51,7 +41,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 bool caching = await ValidationHelper.ValidateSalesOrderLoad(SelectedSalesOrderItem.OrderNo, SelectedSalesOrderItem.OrderNoWithPrefix, Model.Model.SyncHelper.SyncEngine, token);
                 if (!caching)
                 {
-                    sOLoadState = SOLoadState.Cancel;
+                    sOLoadState = SOLoadState.SoAlreadyLoadedInHold;
                     if (window != null)
                     {
                         window.Close();
@@ -77,19 +67,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // rather than a generic load error.
                         if (AppSettings.WebReporter.SaleOrderPostErrorCode == "ZAK-3000-9255")
                         {
-                            sOLoadState = SOLoadState.SOTimeMismatch;
+                            sOLoadState = SOLoadState.Fail;
                             return sOLoadState;
                         }
                         else
                         {
-                            sOLoadState = SOLoadState.LoadError;
+                            sOLoadState = SOLoadState.SoFetchingFail;
                             return sOLoadState;
                         }
                     }
                 }
                 else
                 {
-                    sOLoadState = SOLoadState.LoadError;
+                    sOLoadState = SOLoadState.SoFetchingFail;
                     return sOLoadState;
                 }
                 // The wait window closes only after a successful fetch. The load-error returns
@@ -126,7 +116,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // stops the load.
                 if (!AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && (Model.CartSegment.Customer == null || (Model.CartSegment.Customer as Customer)?.Status == "I"))
                 {
-                    sOLoadState = SOLoadState.InactiveCustomer;
+                    sOLoadState = SOLoadState.InActiveCustomer;
                     return sOLoadState;
                 }
                 // Bulk orders also switch the cart to synchronous mode.
@@ -139,26 +129,26 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // server, so the load stops instead of falling back to local stock.
                     if (!await CheckConnectionHelper.CheckConnection(AppSettings.WebReporter.WebReporterLink, 2))
                     {
-                        sOLoadState = SOLoadState.ErrorLoadingStock;
+                        sOLoadState = SOLoadState.ServerConnectionFailed;
                         return sOLoadState;
                     }
                 }
                 Model.BillGridCustomizationViewModel.BillGridToSalesBridge.IsAutoLoadDiscrepencyClosed = false;
-                var products = await GetProductsAsync(LoadedSalesOrderItem.Products, LoadedSalesOrderItem);
+                var products = await GetSaleProducts(LoadedSalesOrderItem.Products.ToArray(), LoadedSalesOrderItem);
                 StockValidationResponse stockResponse = await ToCheckStockValidation(products, token);
 
                 // A null response means stock validation itself failed. This is different from an
                 // empty result.
                 if (stockResponse == null)
                 {
-                    sOLoadState = SOLoadState.StockValidationError;
+                    sOLoadState = SOLoadState.SoToSalesStockValidationFailed;
                     return sOLoadState;
                 }
                 // Any product that could not be fetched stops the whole load, even if the other
                 // items resolved.
                 if (products.Any(i => i.IsUnableToFetch))
                 {
-                    sOLoadState = SOLoadState.NewItemInSOConvert;
+                    sOLoadState = SOLoadState.YetToSyncProduct;
                     return sOLoadState;
                 }
                 // Products with insufficient stock are still added to the grid, flagged with a
@@ -168,7 +158,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     foreach (var product in stockResponse.InsufficientStockProduct)
                     {
                         product.IsSODiscrepancy = true;
-                        product.SODiscrepancyDetail = SODiscrepancyDetails.InsufficientStockIsAvailable;
+                        product.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                         product.SODiscrepancy = "Insufficient Stock";
                         product.SODiscrepancyVisibility = Visibility.Visible;
                         product.SkuDetail = null;
@@ -181,7 +171,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // left out of the grid.
                 if (stockResponse?.MatchProductList?.Count > 0)
                 {
-                    sOLoadState = SOLoadState.MisMatchProducts;
+                    sOLoadState = SOLoadState.SoToSalesStockMisMatch;
                     List<Product> matchproduct = stockResponse.MatchProductList.Select(i => i.Product).ToList();
                     foreach (var currentItem in matchproduct)
                     {
@@ -192,21 +182,21 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (StringHelper.ConvertUpper(currentItem.ProductType) == "STANDARD" && !(currentItem.SkuDetails.Count() > 1))
                             {
                                 currentItem.IsSODiscrepancy = true;
-                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.InsufficientStockIsAvailable;
+                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                                 currentItem.SODiscrepancy = "Insufficient Stock";
                                 currentItem.SODiscrepancyVisibility = Visibility.Visible;
                             }
                             else if (StringHelper.ConvertUpper(currentItem.ProductType) == "SERIALIZED" && currentItem.SerialNumber == null && LoadedSalesOrderItem.IsTrackSerialBatchInPackage == false)
                             {
                                 currentItem.IsSODiscrepancy = true;
-                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.YettoMapSerialNumber;
+                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyDuetoSerialItem;
                                 currentItem.SODiscrepancy = "Yet to map serial number";
                                 currentItem.SODiscrepancyVisibility = Visibility.Visible;
                             }
                             else if (!AppSettings.WebReporter.CurrentBaseProduct.LubricantVertical && StringHelper.ConvertUpper(currentItem.ProductType) == "STANDARD" && currentItem.SkuDetails.Count() > 1 && LoadedSalesOrderItem.IsTrackSerialBatchInPackage == false)
                             {
                                 currentItem.IsSODiscrepancy = true;
-                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.YettoMapSku;
+                                currentItem.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyDuetoBatchItem;
                                 currentItem.SODiscrepancy = "Yet to map batch";
                                 currentItem.SODiscrepancyVisibility = Visibility.Visible;
                                 currentItem.SkuDetail = null;
@@ -234,7 +224,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // is case-sensitive, unlike the matched branch.
                     if (stockResponse != null && stockResponse?.BindingProducts?.Count() == 0)
                     {
-                        sOLoadState = SOLoadState.NoMatchProducts;
+                        sOLoadState = SOLoadState.SoToSalesVoidProducts;
                         stockResponse.BindingProducts = products;
                         foreach (var product in stockResponse.BindingProducts)
                         {
@@ -242,7 +232,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             product.SODiscrepancyVisibility = Visibility.Visible;
                             if ((product.ProductType == "Standard") && !(product.SkuDetails.Count() > 0))
                             {
-                                product.SODiscrepancyDetail = SODiscrepancyDetails.InsufficientStockIsAvailable;
+                                product.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                                 product.SODiscrepancy = "Insufficient Stock";
                             }
                         }
@@ -255,7 +245,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     foreach (var item in stockResponse.BindingProducts.Where(i => i.Status.ToUpperInvariant() == "Inactive".ToUpperInvariant()))
                     {
                         item.IsSODiscrepancy = true;
-                        item.SODiscrepancyDetail = SODiscrepancyDetails.InsufficientStockIsAvailable;
+                        item.SODiscrepancyDetail = SODiscrepancyDetails.SODiscrepancyInsufficientStock;
                         item.SODiscrepancy = "Inactive Item";
                         item.SODiscrepancyVisibility = Visibility.Visible;
                     }
@@ -280,7 +270,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Offers marked DontApply and price-breakup offers are dropped from the list
                 // before the customer's price and discount confirmations run.
                 Model.BillGridViewModel.MultipleOfferList?.RemoveAll(i => i.DontApply);
-                Model.BillGridViewModel.MultipleOfferList = Model.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.PriceBreakUp)?.ToList();
+                Model.BillGridViewModel.MultipleOfferList = Model.BillGridViewModel.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 if (Model.CustomerViewViewModel.Customer != null)
                 {
                     await Model.CustomerViewViewModel.ToCheckPriceAndBillDiscountConfirmations(true);
@@ -302,10 +292,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     window = null;
                 }
 
-                var excep = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SalesOrderToSales,
-                    ErrorCode.FailedSalesOrderLookup, ExceptionType.CustomError, true, false, false, false, false);
+                var excep = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic,
+                    ErrorCode.FailedSalesOrderLookup, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(excep, System.Reflection.MethodBase.GetCurrentMethod());
-                return SOLoadState.Error;
+                return SOLoadState.Fail;
             }
         }
     }

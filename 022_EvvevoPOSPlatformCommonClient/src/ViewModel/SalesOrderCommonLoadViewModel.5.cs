@@ -8,11 +8,10 @@ using System.Windows.Threading;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
+using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.Platform.CommonClient.ViewModels.Contracts;
-using Evvevo.POS.CoreHelper.ExtensionMethods;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
@@ -29,49 +28,48 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// show their alert and then reset to a new sale cart screen; the default branch handles a
         /// successful load.
         /// </summary>
-        public async Task LoadAsync(SOLoadState sOLoadState, Window window)
+        public async Task LoadSaleCartSuccessTask(SOLoadState sOLoadState, Window window = null)
         {
             switch (sOLoadState)
             {
                 // This is the only failure that returns focus to search without resetting the sale
                 // cart screen.
-                case SOLoadState.SoToSalesConversionFailed:
+                case SOLoadState.Fail:
                     AlertHelper.SoToSalesConversionFailed();
                     Model.SearchViewModel.Focus();
                     break;
 
-                case SOLoadState.SOFetchingFailed:
+                case SOLoadState.SoFetchingFail:
                     AlertHelper.SOFetchingFailed();
                     await LoadSaleCartNewScreen();
                     break;
 
-                case SOLoadState.WareHouseRestrictionFailed:
+                case SOLoadState.WarehouseRestriction:
                     AlertHelper.WarehouseRestriction();
                     await LoadSaleCartNewScreen();
                     break;
 
                 // The void-products alert comes first, and the grid is then told about the
                 // mismatch before the cart screen is reset.
-                case SOLoadState.SalesStockMismatch:
+                case SOLoadState.SoToSalesVoidProducts:
                     AlertHelper.SoToSalesVoidProducts();
                     Model.BillGridViewModel.SOToSalesStockMismatch();
                     await LoadSaleCartNewScreen();
                     break;
 
-                case SOLoadState.StockValidationFailed:
+                case SOLoadState.SoToSalesStockValidationFailed:
                     AlertHelper.SoToSalesStockValidationFailed();
                     await LoadSaleCartNewScreen();
                     break;
 
-                // Despite the state's name, this shows the server connection alert.
-                case SOLoadState.CustomerFromInActiveToActive:
+                case SOLoadState.ServerConnectionFailed:
                     AlertHelper.ServerConnectionFailed();
                     await LoadSaleCartNewScreen();
                     break;
 
                 // The cart screen is reset before the prompt, so a Yes only starts an incremental
                 // sync and does not reload the order.
-                case SOLoadState.SOProduct:
+                case SOLoadState.YetToSyncProduct:
                     await LoadSaleCartNewScreen();
                     if (AlertHelper.UnableToLoadProduct() == DialogResult.Yes)
                     {
@@ -80,7 +78,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     break;
 
-                case SOLoadState.FetchAndLoadSalesOrderExistInHold:
+                case SOLoadState.SoAlreadyLoadedInHold:
                     var messageRes = AlertHelper.ShowSalesOrderAlreadyLoadedInHold();
                     if (messageRes == DialogResult.Yes)
                     {
@@ -116,14 +114,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     break;
 
-                case SOLoadState.CustomerFromActiveToInActive:
+                case SOLoadState.InActiveCustomer:
                     AlertHelper.SalesOrderInActiveCustomer();
                     await LoadSaleCartNewScreen();
                     break;
 
                 default:
                     Model.SearchViewModel.ClearTagItem();
-                    OnPropertyChanged(nameof(IsOtherChargesApplied));
+                    Model.SalesCustmizationViewModel.OnPropertyChanged(nameof(Model.SalesCustmizationViewModel.IsOtherChargesApplied));
                     Model.BillGridViewModel.UpdateProductItem(false, false, true, true, true, true, true, "");
                     Model.SearchViewModel.Focus();
                     // Closes the loading window opened for the order fetch before any discrepancy
@@ -144,7 +142,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         var ispriceLevelConflict =
                             Model.BillGridViewModel?.ModelBillItem
                                 .Where(i => i.SaleCartProductPriceLevelConflictVisiblity ==
-                                    SaleCartProductPriceLevelConflictVisiblity.Show && i.PriceLevelId > 0).Select(i => i.PriceLevelId.ToString()).ToList();
+                                    Visibility.Visible && i.PriceLevelId > 0).Select(i => i.PriceLevelId.ToString()).ToList();
                         // Counts each price level once. For example, three items flagged on levels
                         // 4, 4 and 7 add 2 to the total.
                         var loginterminalConflict = ispriceLevelConflict?.Distinct().Count();
@@ -166,7 +164,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     // The guided walk-through only starts when an item is over or short. Once it
                     // starts, it also visits every other discrepancy type except MissedProduct.
-                    if (Model.BillGridViewModel.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.Over || i.SODiscrepancyDetail == SODiscrepancyDetails.Short))
+                    if (Model.BillGridViewModel.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.Higher || i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock))
                     {
                         if (ShowWindowHelper.DialogWindow != null && ShowWindowHelper.DialogWindow != null)
                         {

@@ -5,24 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.CoreHelper.CachingHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.LicenseData;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.Platform.Sales.App.Model;
-using Evvevo.POS.WPF.Shared.View.Controls;
-using Evvevo.POS.WPF.Shared.View.FormValidation;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.ExportRuntime.View;
 using System.Threading.Tasks;
-using Evvevo.POS.CoreHelper.LogHelper;
-using Evvevo.POS.CoreHelper.Constants;
-using Evvevo.POS.CoreHelper.AppSettings;
-using Evvevo.POS.Platform.Sales.App;
-using Evvevo.POS.DomainHelper.LogHelper;
-using Evvevo.POS.Core.MessageHandler;
-using Evvevo.POS.Core.Common.ProductHelper;
-using Evvevo.POS.CoreHelper.Metrics;
 
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel

@@ -6,13 +6,8 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.BusinessEngine.ViewModel;
-using Evvevo.POS.CoreHelper.DataAccess;
-using Evvevo.POS.CoreHelper.DataAccess.ViewModels;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Common.ErrorHandling.Enums;
-using Evvevo.POS.Core.Common.POSError.ViewModel;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
@@ -22,12 +17,8 @@ using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.CartHelpers;
 using Evvevo.POS.Platform.Sales.ViewModel;
-using Evvevo.POS.Runtime.ViewModel.SalesOrder;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Platform.Sales.ViewModel.Cart;
-using Evvevo.POS.Core.Common.AppControl;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -37,14 +28,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// Builds cart products for each order line in order. One line can yield several products
         /// when stock is split across batches.
         /// </summary>
-        public async Task<List<Product>> GetSaleProducts(SalesOrderCommonProduct[] saleProducts, SalesOrderCommonData sale)
+        public async Task<List<Product>> GetSaleProducts(SalesOrderCommonProduct[] saleProducts, SalesOrderCommon sale)
         {
             List<Product> products = new List<Product>();
             List<SalesOrderCommonProduct> saleProduct = saleProducts.ToList();
             var sno = 1;
             foreach (var saleProduct1 in saleProduct)
             {
-                OperationResult<Product> result = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct1.Id.ToString(CultureInfo.InvariantCulture), Model.Model.SyncHelper.SyncEngine);
+                OperationResult<Product> result = await new ProductRepositryAccess().GetProuctByEanCodeAsync(saleProduct1.Id.ToString(CultureInfo.InvariantCulture), Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                 //Live product
                 if (!result.HasError && AppSettings.WebReporter.AppType.LiveProductFetching && AppSettings.WebReporter.IsLiveStockEnabled)
@@ -52,7 +43,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (result?.Result != null)
                     {
                         Log.Info("Inside server Live Product", MethodBase.GetCurrentMethod());
-                        OperationResult<Product> liveResult = await new ProductLiveAccess().GetLiveProductAsync(result.Result, Model.Model.SyncHelper.SyncEngine);
+                        OperationResult<Product> liveResult = await new ProductLiveAccess().GetLiveProductAsync(result.Result, Model.Model.SyncHelper.SyncEngine, false, System.Threading.CancellationToken.None);
                         if (liveResult?.Result != null)
                         {
                             result = liveResult;
@@ -88,7 +79,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.ItemDiscountAmount = saleProduct1.ItemDiscountAmount;
                     // Lines carrying their own item or bill discount are marked as item-level. All
                     // others follow the bill discount.
-                    temp.ItemPLDiscMode = (temp.ItemDiscountAmount > 0 || temp.ItemBillDiscountPercentage > 0) ? ItemDiscMode.Item : ItemDiscMode.Bill;
+                    temp.ItemPLDiscMode = (temp.ItemDiscountAmount > 0 || temp.ItemBillDiscountPercentage > 0) ? ItemDiscMode.ManualDiscount : ItemDiscMode.Default;
                     if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
                         // For third-party login the bill discount follows the sale's bill discount
@@ -137,7 +128,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.RepCode = saleProduct1.RepCode;
                     temp.RepCommision = saleProduct1.RepCommision;
                     temp.IsFree = saleProduct1.IsFree;
-                    temp.OfferAppliedType = saleProduct1.IsFree ? OfferType.Free : OfferType.Nil;
+                    temp.OfferAppliedType = saleProduct1.IsFree ? OfferType.Free : OfferType.None;
                     temp.OfferAppliedPrice = temp.EditedPrice;
                     temp.GetOriginalPrice = saleProduct1.OriginalPrice;
                     temp.Volume = saleProduct1.VolumePerUnit;
@@ -166,7 +157,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // to get offer name
                         if (saleProduct1.OfferCode > 0)
                         {
-                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine);
+                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                             if (offeName != null && !offeName.HasError && !string.IsNullOrEmpty(offeName.Result))
                             {
@@ -179,7 +170,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         temp.SpecialOfferItemDiscountPercentage = saleProduct1.OfferItemDiscountPercent;
                         if (saleProduct1.SchemeofferCode > 0)
                         {
-                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine);
+                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                             if (offeName != null && !offeName.HasError && !string.IsNullOrEmpty(offeName.Result))
                             {
@@ -201,7 +192,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         temp.SpecialOfferItemDiscountAmountPerVolume = saleProduct1.ItemSpecialOfferAmountPerVolume;
                         temp.ItemSpecialBillDiscountAmount = saleProduct1.OfferBillDiscountAmount;
                         temp.ItemSpecialBillDiscountPercentage = saleProduct1.OfferBillDiscountPercent;
-                        var uniCodeMapping = await Model.SearchViewModel.ProductAccess.GetProductUniCodeName(temp.Id, Model.Model.SyncHelper.SyncEngine);
+                        var uniCodeMapping = await Model.SearchViewModel.ProductAccess.GetProductUniCodeName(temp.Id, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                         if (uniCodeMapping != null && !uniCodeMapping.HasError && !string.IsNullOrEmpty(uniCodeMapping.Result))
                         {
@@ -216,7 +207,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         if (temp.PriceLevelId > 0)
                         {
                             temp.IsItemWisePriceLevelApplied = true;
-                            var getPriceLevel = await new PriceLevelAccess().GetPriceLevelByIdAsync(temp.PriceLevelId, Model?.Model?.SyncHelper?.SyncEngine);
+                            var getPriceLevel = await new PriceLevelAccess().GetPriceLevelByIdAsync(temp.PriceLevelId, Model?.Model?.SyncHelper?.SyncEngine, System.Threading.CancellationToken.None);
 
                             if (getPriceLevel != null && !getPriceLevel.HasError && getPriceLevel.Result != null)
                             {
@@ -229,7 +220,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // held on the parent.
                         if (temp.PreparationStatus == "Child")
                         {
-                            product1 = await Model.SearchViewModel.ProductAccess.GetProuctByIdAsync(temp.ParentItemCode, Model?.Model?.SyncHelper?.SyncEngine);
+                            product1 = await Model.SearchViewModel.ProductAccess.GetProuctByIdAsync(temp.ParentItemCode, Model?.Model?.SyncHelper?.SyncEngine, System.Threading.CancellationToken.None);
                             if (product1?.Result != null)
                             {
                                 temp.SkuDetails = product1.Result.SkuDetails.ToList();
@@ -496,7 +487,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                                 if (temp.ConversionApplicable)
                                 {
-                                    var conversionResults = await new ConversionRepositryAccess().GetConversionMappingAsync(temp.Id, Model?.Model?.SyncHelper?.SyncEngine);
+                                    var conversionResults = await new ConversionRepositryAccess().GetConversionMappingAsync(temp.Id, Model?.Model?.SyncHelper?.SyncEngine, System.Threading.CancellationToken.None);
                                     if (conversionResults != null && !conversionResults.HasError && conversionResults.Result != null && conversionResults.Result.Any())
                                     {
                                         temp.ConversionMappings = new List<ConversionMapping>();
@@ -513,7 +504,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             // order price is per base unit, so a price of 10 with
                                             // a factor of 12 gives 120 for the converted unit.
                                             var conversionFactor = DoubleHelper.RoundedMaxDouble(temp.SelectedConversion.Dividend / temp.SelectedConversion.Divisor);
-                                            var conversionMappedBarCodes = await new ConversionRepositryAccess().GetConversionMappedEanCodes(temp.Id, temp.SelectedConversion.Name, Model?.Model?.SyncHelper?.SyncEngine);
+                                            var conversionMappedBarCodes = await new ConversionRepositryAccess().GetConversionMappedEanCodes(temp.Id, temp.SelectedConversion.Name, Model?.Model?.SyncHelper?.SyncEngine, System.Threading.CancellationToken.None);
                                             // When a barcode mapped to this conversion has exactly
                                             // the converted price, that barcode is selected as the
                                             // source of the price.

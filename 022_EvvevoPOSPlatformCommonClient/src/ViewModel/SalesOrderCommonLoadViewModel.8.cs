@@ -1,10 +1,6 @@
-using Evvevo.POS.Core.Database;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Sync.ViewModel.Utils;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.BusinessEngine.Sales.ViewModel;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataEngine.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using System.Windows;
 

@@ -15,7 +15,6 @@ using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
 using DataBase = Evvevo.POS.CoreHelper.DataBase;
-using Evvevo.POS.DomainHelper.BusinessEngine.Sales;
 using Evvevo.POS.Core.Settings;
 using System.Threading.Tasks;
 using Evvevo.POS.Platform.CommonClient.Helpers;
@@ -23,7 +22,7 @@ using Evvevo.POS.BusinessAccess;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
-    public class SalesOrderCommonLoadViewModel : OkCancelViewModel<SalesViewModel>
+    public partial class SalesOrderCommonLoadViewModel : OkCancelViewModel<SalesViewModel>
     {
         public SalesViewModel Model { get; set; }
 
@@ -84,7 +83,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public SalesOrderCommonRepoAccess SalesOrderRepoAccess { get; set; } = null;
 
-        public SalesOrderCommonLoadViewModel(SalesViewModel model, bool isEdit) : base(model, null, null, true, null, false, true)
+        public SalesOrderCommonLoadViewModel(SalesViewModel model, bool isEdit = false) : base(model, null, null, true, null, false, true)
         {
             SalesOrderRepoAccess = new SalesOrderCommonRepoAccess();
             SalesOrderSearchViewModel = new SalesOrderCommonSearchViewModel(this);
@@ -278,112 +277,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
         public async Task LoadSOToSales()
         {
-            // IsBusy is cleared before the conversion starts. LoadSaleCartSuccessTask sets
-            // Model.IsBusy back to true when the load fails.
+            // IsBusy is cleared before the conversion starts.
             IsBusy = false;
             ExecuteAsync(token => InitializeSOToSales(token), null, ShowWindowHelper.ShowError, null, LoadSaleCartSuccess, true, true, "Fetching Transaction details");
         }
-        public async Task<SOLoadState> InitializeSOToSales(CancellationToken token, bool fromBulkOrder = false, bool fromGenerateInvoice = false)
-        {
-            SOLoadState sOLoadState = new SOLoadState();
-            if (!AppSettings.WebReporter.IsInternetAvailable())
-            {
-                sOLoadState.IsLoaded = false; 
-                AlertHelper.SaleOrderInternetError();
-                return sOLoadState;
-            }
-            var result = await SalesOrderRepoAccess.GetSalesOrderRelationObject(token, LoadedSalesOrderItem, fromGenerateInvoice);
-            // A failed fetch returns a state whose IsLoaded is left at its default, and the caller
-            // treats that as a failed load.
-            if (result.InternalException != null || result.Result == null)
-            {
-                ClientException.ShowError(result.InternalException);
-                return sOLoadState;
-            }
-            var salesOrder = result.Result; 
-            // Orders that belong to another store are refused before any product or UoM data is
-            // loaded.
-            if (salesOrder.SalesOrder.STORE_ID != AppSettings.WebReporter.ConfigurationFactory.Store.Id)
-            {
-                AlertHelper.DifferentStore();
-                return sOLoadState;
-            }
-            var commonAccess = new SalesOrderCommonAccess();
-            var commonResult = await commonAccess.GetSalesOrderProductUoMSkueToLoad(salesOrder, false, true);
-            salesOrder = commonResult.Result;
-            // The default "REJECT" reason code is applied only when invoicing, before the order is
-            // converted to a retail cart.
-            if (fromGenerateInvoice)
-            {
-                var reasonCode = new ReasonCodeAccess();
-                string defaultRejectionReasonCodeText = await reasonCode.GetDefaultReasonCodeText("REJECT");
-                commonResult = await commonAccess.UpdateDefaultReasonCode(salesOrder, false, false, defaultRejectionReasonCodeText);
-                salesOrder = commonResult.Result;
-            }
-            var access = new SalesOrderRetailAccess();
-            var saleOrderRetailResult = await access.ConvertSalesOrderCommonToRetail(salesOrder, CommonDataEvent.LoadSalesOrder, null, fromBulkOrder);
-            if(saleOrderRetailResult.Result != null)
-            {
-                sOLoadState.LoadedSalesOrderRetail = saleOrderRetailResult.Result;
-                sOLoadState.IsLoaded = true;
-                // When the cart is locked, the main window is switched back to the POS view so
-                // that the loaded sale can be shown.
-                if (Model.CartSegment.IsLocked)
-                {
-                    if (Application.Current.MainWindow != null)
-                    {
-                        Application.Current.MainWindow.Content = Model.CACSAccess.GetPOSView();
-                    }
-                }     
-            }
-            return sOLoadState;
-        }
-
-        public async Task LoadSaleCartSuccessTask(SOLoadState sOLoadState, Window window = null)
-        {
-            // On failure, every loader error is shown first, then the generic load error is shown
-            // after any waiting window has closed.
-            if(!sOLoadState.IsLoaded)
-            {
-                if(sOLoadState.SOLoaderResult != null)
-                {
-                    foreach (var error in sOLoadState.SOLoaderResult.Errors)
-                    {
-                        ShowWindowHelper.ShowMessageBox(error.ResultMessage, Resources.CART_ERROR_TITLE, MessageBoxImage.Warning);
-                    }
-                }
-                if (Model.CartSegment.IsLocked)
-                {
-                    await LoadSaleCartNewScreen();
-                }
-                Model.IsBusy = true;
-                if (window != null)
-                {
-                    Model.WaitingScreenClose(window);
-                }
-                AlertHelper.ErroredLoadSalesOrder();
-                return;
-            }
-            var salesOrderAccess = new SalesOrderCommonAccess();
-            // The order is marked INPROCESS only after it has been converted successfully. The
-            // SOLoadState is attached to the cart only when the status update reports changed
-            // rows.
-            var result = await salesOrderAccess.UpdateOrderStatus(LoadedSalesOrderItem.Id, SalesOrderCommon.SalesOrderStatus.INPROCESS);
-            if(result.InternalException != null)
-            {
-                ClientException.ShowError(result.InternalException);
-            }
-            else if(result.Result > 0)
-            {
-                Model.CartSegment.SOLoadState = sOLoadState;
-                // If the update changes no rows, the waiting window passed in is left open.
-                if (window != null)
-                {
-                    Model.WaitingScreenClose(window);
-                }
-            }
-        }
-        
         private async Task LoadSaleCartNewScreen()
         {
             // The bulk-order flag of the current cart is passed on, so that the new screen keeps
@@ -411,7 +308,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 DateTime fromDateFilter = AppSettings.WebReporter.ConfigurationFactory.SalesOrderExpiryDate <= 0 ? default(DateTime) : DateTime.Now.Date.AddDays(-1 * Math.Abs(AppSettings.WebReporter.ConfigurationFactory.SalesOrderExpiryDate - 1));
                 // Results are capped at 50 rows per request, and the upper bound is the current
                 // moment rather than the end of today.
-                var salesOrderResult = await ((SalesOrderCommonAccess)SalesOrderRepoAccess).GetSalesOrderAccess(filter,customerId, isCustomerSearch, Content.Model.SyncHelper.SyncEngine, token: token, limit: 50, fromDateFilter:fromDateFilter, toDateFilter:DateTime.Now);
+                var salesOrderResult = await ((SalesOrderCommonAccess)SalesOrderRepoAccess).GetSalesOrderAccess(filter,customerId, isCustomerSearch, Content.Model.SyncHelper.SyncEngine, false, token, 50, false, fromDate: fromDateFilter, toDate: DateTime.Now);
                 if (!salesOrderResult.HasError)
                 {
                     // An empty list is treated like no result: Result stays null, so callers see a

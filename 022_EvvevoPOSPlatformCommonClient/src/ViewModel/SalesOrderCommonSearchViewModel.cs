@@ -1,9 +1,5 @@
-using Evvevo.POS.Core.EntityModel;
-using Evvevo.POS.Core.KeyboardLayoutChange;
-using Evvevo.POS.Core.Operations;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataEngine.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
@@ -17,9 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.BusinessEngine.Sales.ViewModel;
-using Evvevo.POS.Core.Database;
-using Evvevo.POS.DataAccess.DataAccess.UpdateHelper;
 using Evvevo.POS.CoreHelper;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel

@@ -185,7 +185,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         {
                             InternalException internalExceptionForEmpty = null;
                             Exception exception = ExceptionHelper.CustomException("Unable to find the salesOrderItems from local data!");
-                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow);
+                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR);
                             result.InternalException = internalExceptionForEmpty;
                             return result;
                         }
@@ -197,7 +197,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             result.Result = false;
                             InternalException internalExceptionForEmpty = null;
                             Exception exception = ExceptionHelper.CustomException("Unable to find the batches from local data!");
-                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow);
+                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR);
                             result.InternalException = internalExceptionForEmpty;
                             return result;
                         }
@@ -205,13 +205,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         var parentProdut = await ParentProductBuilder(product.Result, operationResult.Result, token);
                         parentProdut.Key = count;
                         parentProdut.RowSeQ = count;
-                        OperationResult<bool> liveCheck = await new StockServiceAccess().LiveStockRegisterAsync(parentProdut, this.Content.BillGridViewModel.BillItem, this.Content.CartSegment, Content.Model.SyncHelper.SyncEngine, ReserveStockType.SalesOrder, token);
+                        OperationResult<bool> liveCheck = await new StockServiceAccess().LiveStockRegisterAsync(parentProdut, this.Content.BillGridViewModel.BillItem, this.Content.CartSegment, Content.Model.SyncHelper.SyncEngine, ReserveStockType.UPDATE, token);
                         if (liveCheck == null || !liveCheck.Result)
                         {
                             result.Result = false;
                             InternalException internalExceptionForEmpty = null;
                             Exception exception = ExceptionHelper.CustomException("Unable to reserve the stock!");
-                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow);
+                            internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR);
                             result.InternalException = internalExceptionForEmpty;
                             return result;
                         }
@@ -249,7 +249,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         result.Result = false;
                         InternalException internalExceptionForEmpty = null;
                         Exception exception = ExceptionHelper.CustomException("Unable to get the salesOrderItems from server!");
-                        internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow);
+                        internalExceptionForEmpty = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR);
                         result.InternalException = internalExceptionForEmpty;
                         return result;
                     }
@@ -265,7 +265,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception sysex)
             {
-                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow, true);
+                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 result.Result = false;
@@ -326,7 +326,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 PrescriptionDate = gridView.PrescriptionDtl.PrescriptionDate,
                                 DueDate = gridView.PrescriptionDtl.DueDate,
                             };
-                            if (this.Content.CartSegment.PrescriptionDetails != null && this.Content.CartSegment.PrescriptionDetails is List<OptPrescriptionDtl> prescriptionDtls)
+                            if ((object)this.Content.CartSegment.PrescriptionDetails != null && this.Content.CartSegment.PrescriptionDetails is List<OptPrescriptionDtl> prescriptionDtls)
                             {
                                 optPrescription.PrescriptionDtls = prescriptionDtls.Where(i => i.ReferenceNo == gridView.PrescriptionDtl.PrescriptionId).ToList();
                             }
@@ -347,8 +347,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             {
                                 Product subProduct = await ProductBuilder(salesOrderDetail, token);
                                 var frameAndLensType = salesOrderDetail.ItemType == "RL"
-                                    ? FrameAndLensType.Right :
-                                      salesOrderDetail.ItemType == "LL" ? FrameAndLensType.Left : FrameAndLensType.Kit;
+                                    ? FrameAndLensType.RightLens :
+                                      salesOrderDetail.ItemType == "LL" ? FrameAndLensType.LeftLens : FrameAndLensType.Original;
 
                                 this.AssignFrameAndLensDetails(parentProdut.FirstOrDefault(i => i.Type == frameAndLensType), subProduct, frameAndLensType);
                                 if (subProduct != null)
@@ -392,7 +392,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception sysex)
             {
-                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow, true);
+                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 result.Result = false;
@@ -422,9 +422,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             else
             {
                 cartSegment.BillDiscountAmount = this.SelectedSalesOrderItem.BillDiscountAmount;
-                cartSegment.BillDiscountMode = DiscountMode.Value;
+                cartSegment.BillDiscountMode = DiscountMode.Amount;
                 this.Content.BillDiscount = this.SelectedSalesOrderItem.BillDiscountAmount;
-                this.Content.BillDiscountMode = DiscountMode.Value;
+                this.Content.BillDiscountMode = DiscountMode.Amount;
             }
 
             cartSegment.SalesOrderPk = SelectedSalesOrderItem.OrderPk;
@@ -442,7 +442,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 product.Price = frameAndLensDtl.Price;
                 product.EditedPrice = frameAndLensDtl.Price;
                 product.QuantityInUnit = frameAndLensDtl.Pair;
-                product.OpticalDetail.LensType = frameAndLensType == FrameAndLensType.Right ? "R" : frameAndLensType == FrameAndLensType.Left ? "L" : "N";
+                product.OpticalDetail.LensType = frameAndLensType == FrameAndLensType.RightLens ? "R" : frameAndLensType == FrameAndLensType.LeftLens ? "L" : "N";
                 frameAndLensDtl.SelectedProduct = product;
             }
         }
@@ -455,7 +455,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     OperationResult<Customer> customerResult = await new CustomerBuildHelperAccess().GetLiveCustomerByIdAsync(this.SelectedSalesOrderItem.CustCode, Content.Model.SyncHelper.SyncEngine, token);
                     await this.Content.CustomerViewViewModel.BindViewCart(customerResult?.Result);
-                    if (this.Content.CartSegment.Customer != null && this.Content.CartSegment.Customer is Customer customer)
+                    if ((object)this.Content.CartSegment.Customer != null && this.Content.CartSegment.Customer is Customer customer)
                     {
                         OperationResult<List<OptPrescriptionDtl>> prescriptionDtlsResult = await new PrescriptionProcessorAccess().GetPrescriptionListAsync(customer.Id.ToString(), token);
                         if (prescriptionDtlsResult.Result != null && !prescriptionDtlsResult.HasError)
@@ -512,9 +512,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private List<FrameAndLensDtl> ToGenerteDefaultFrameAndLensPairs()
         {
             List<FrameAndLensDtl> dtlItems = new List<FrameAndLensDtl>();
-            var dtlKit = new FrameAndLensDtl { Type = FrameAndLensType.Kit, IsVisible = false };
-            var dtlRight = new FrameAndLensDtl { Type = FrameAndLensType.Right, IsVisible = true };
-            var dtlLeft = new FrameAndLensDtl { Type = FrameAndLensType.Left, IsVisible = true };
+            var dtlKit = new FrameAndLensDtl { Type = FrameAndLensType.Original, IsVisible = false };
+            var dtlRight = new FrameAndLensDtl { Type = FrameAndLensType.RightLens, IsVisible = true };
+            var dtlLeft = new FrameAndLensDtl { Type = FrameAndLensType.LeftLens, IsVisible = true };
             dtlItems.Add(dtlKit);
             dtlItems.Add(dtlRight);
             dtlItems.Add(dtlLeft);
@@ -535,7 +535,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.ItemDiscountPercentage = salesOrderDetail.DiscountPercentage;
                     temp.ItemDiscountAmount = salesOrderDetail.DiscountAmount;
                     temp.Quantity = salesOrderDetail.Quantity;
-                    temp.OfferAppliedType = salesOrderDetail.Free ? OfferType.Bogo : OfferType.None;
+                    temp.OfferAppliedType = salesOrderDetail.Free ? OfferType.Free : OfferType.None;
                     temp.Price = salesOrderDetail.ItemRate;
                     temp.EditedPrice = salesOrderDetail.Free ? 0 : salesOrderDetail.ItemRate;
                     temp.IsPriceEditApplied = salesOrderDetail.Free ? true : false;
@@ -610,7 +610,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception sysex)
             {
-                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow, true);
+                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -629,7 +629,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
                     {
                         operationResult.Result = IsEditMode ? jobOrderResult.Result.Where(i => i.SalesOrderStatus != SalesOrderStaus.Sales)
-                            : jobOrderResult.Result.Where(i => i.SaleToSOStatus == SalesOrderStaus.PartialConverted &&
+                            : jobOrderResult.Result.Where(i => i.SaleToSOStatus == SalesOrderStaus.PartiallyCompleted &&
                             i.SalesOrderDetails != null && i.SalesOrderDetails.Any(j => j.JobOrderStatus == JobOrderStaus.CustomerPickup));
                     }
                 }
@@ -640,7 +640,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception sysex)
             {
-                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DatabaseRead, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.Flow, true);
+                var internalException = ExceptionHandler.Exception(sysex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.SALESORDERITEMNOTFOUND, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -669,7 +669,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 this.JobOrderLoadViewModel = new JobOrderLoadViewModel(this);
                 this.JobOrderLoadViewModel.JobOrders = operationResult.Result;
                 JobOrderLoadView jobOrderSearch = new JobOrderLoadView(this.JobOrderLoadViewModel);
-                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Select_Job_order, jobOrderSearch) == Helpers.DialogResult.OK)
+                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Select_Job_order, jobOrderSearch) == Evvevo.POS.WPF.Shared.Helpers.DialogResult.OK)
                 {
                     LoadSaleCart();
                 }
@@ -694,7 +694,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 SalesOrders = operationResult.Result;
                 SalesOrderLoadView salesOrderLoadView = new SalesOrderLoadView(this);
-                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Select_Sales_order, salesOrderLoadView) == Helpers.DialogResult.OK)
+                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Select_Sales_order, salesOrderLoadView) == Evvevo.POS.WPF.Shared.Helpers.DialogResult.OK)
                 {
                     if (IsEditMode)
                     {

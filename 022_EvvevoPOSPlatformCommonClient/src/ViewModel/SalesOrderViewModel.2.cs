@@ -1,16 +1,11 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.AttributeRequirements;
-using Evvevo.POS.Core.Domain.Models.OnlineOrders;
 using Evvevo.POS.Core.Domain.Models.SalesOrder;
-using Evvevo.POS.Core.Domain.Models.SalesOrderDetail;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.HardKeys;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.Secure;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -26,44 +21,19 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Application = System.Windows.Application;
-using ApplicationInitializer = Evvevo.POS.DataAccess.APIHelpers.ApplicationInitializer;
 using FontFamily = System.Windows.Media.FontFamily;
 using ListView = System.Windows.Controls.ListView;
 using MessageBox = System.Windows.MessageBox;
-using ModuleHelper = Evvevo.POS.Core.Helpers.ModuleHelper;
 using Padding = System.Windows.Forms.Padding;
-using PrinterTask = Evvevo.POS.Core.Domain.Models.PrinterTask;
 using ProgressBar = System.Windows.Controls.ProgressBar;
-using RecentlyUsedCustomer = Evvevo.POS.CoreHelper.DataBase.Models.RecentlyUsedCustomer;
 using Resources = Evvevo.POS.Core.Properties.Resources;
 using Sale = Evvevo.POS.CoreHelper.DataBase.Models.Sale;
 using System.Media;
 using System.Reflection;
 using System.Timers;
 using System.IO;
-using Evvevo.POS.DataAccess.CoreData;
 using Evvevo.POS.DataAccess;
-using System.Data.SQLite;
-using Evvevo.POS.Core.Domain.Models.AdditionalFeatures.Customer;
-using Evvevo.POS.Core.Domain.Models.WebReporter;
-using Dapper;
-using Evvevo.POS.DataAccess.Interface;
 using System.Windows.Controls.Primitives;
-using Evvevo.POS.DataAccess.APIHelpers;
-using HttpHelper = Evvevo.POS.Core.Helpers.HttpHelper;
-using Evvevo.POS.Core.Helpers.RestHelper;
-using Evvevo.POS.Core.Helpers.RestHelper.Interfaces;
-using Evvevo.POS.DataAccess.Customize.CloudServices.Interface;
-using Evvevo.POS.DataAccess.Customize.CloudServices;
-using static Evvevo.POS.DataAccess.APIHelpers.ApplicationInitializer;
-using Evvevo.POS.Platform.Sales.Utility;
-using Evvevo.POS.POSHardwareHelper.Printer;
-using Evvevo.POS.POSHardwareHelper.Tablet;
-using System.Data.Entity;
-using Evvevo.POS.POSHardwareHelper.BarcodeScanner;
-using Evvevo.POS.POSHardwareHelper.Printer.AddSerialPort;
-using Evvevo.POS.Platform.POSHardware.Printer;
-using Evvevo.POS.Core.Domain.Models.CustomerInfo;
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
 	public partial class SalesOrderViewModel : ViewModelBase<SalesViewModel>
@@ -508,7 +478,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.WPF, ErrorCode.SalesOrderCommonDetail, ExceptionType.WARN,
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.SalesOrderCommonDetail, ExceptionType.WARNING,
                     true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
@@ -579,7 +549,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             else if (Model.Model.SalesViewModel.CartSegment.IsSaveSalesScreen && Model.Model.Content is SaveSales)
                 return true;
 
-            else if (Model.Model.SalesViewModel.CartSegment.CartType == CartType.ReturnCart &&
+            else if (Model.Model.SalesViewModel.CartSegment.CartType == CartType.SalesReturn &&
                 Model.Model.SalesViewModel.SalesReturnViewModel != null && !Model.Model.SalesViewModel.IsProductAvailable)
                 return true;
             else

@@ -14,7 +14,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using System.Linq;
     using System.Windows;
     using WPF.Shared.Helpers;
-    using WPF.Shared.OperationUI;
     using WPF.Shared.ViewModel;
     public partial class SalesOrderViewModel : ViewModelBase<SalesViewModel>
     {
@@ -40,7 +39,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The save runs through ExecuteAsync with a busy message. Errors go to
                 // ShowWindowHelper.ShowError, and only a successful call reaches
                 // ConfirmOnlineOrderSuccess.
-                ExecuteAsync(async token => await salesOrderProcessorAccess.AddorUpdate(salesOrderCommon, salesOrderCommon.Status == "Accepted" ? false : true, Modifiers), null, ShowWindowHelper.ShowError, null, ConfirmOnlineOrderSuccess, true, true, Resources.SalesOrderUpdating);
+                ExecuteAsync(async token => await salesOrderProcessorAccess.PostSalesOrderCommonAsync(salesOrderCommon, salesOrderCommon.Status == "Accepted" ? false : true, Model.Model.SyncHelper.SyncEngine, token), null, ShowWindowHelper.ShowError, null, ConfirmOnlineOrderSuccess, true, true, Resources.SalesOrderUpdating);
             }
         }
 
@@ -62,7 +61,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             System.Windows.Window window = ShowWindowHelper.ShowLoadingWindow("Fetching Details...", this);
             // A new Sales cart and its view must exist before the load view model is built,
             // because that view model takes the new SalesViewModel as its target.
-            Model.Model.CreateNewSalesModel(cartType: CartType.Sales);
+            Model.Model.CreateNewSalesModel(cartType: CartType.Invoice);
             Model.Model.AssignNewContent(Model.Model.GetView());
 
             SalesOrderCommonLoadViewModel salesOrderViewModel = new SalesOrderCommonLoadViewModel(Model.Model.SalesViewModel);
@@ -71,7 +70,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // Loading the order into the cart is awaited before the loading window closes, and the
             // load state it returns decides what LoadSaleCartSuccessTask does next.
-            SOLoadState soLoadResult = await salesOrderViewModel.InitializeSOToSales();
+            SOLoadState soLoadResult = await salesOrderViewModel.InitializeSOToSales(System.Threading.CancellationToken.None);
 
             ShowWindowHelper.ShowLoadingClose(window);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
@@ -12,46 +11,24 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.Platform.CommonClient.Enums;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.WPF.Shared.Events;
 using System.Reflection;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.Platform.CommonClient.Events;
 using System.Globalization;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Diagnostics;
 using System.Windows.Controls;
-using Evvevo.POS.Core.Domain.Constants;
-using Evvevo.POS.ExportRuntime.XMLOperations;
-using Evvevo.POS.CoreHelper.SyncEngine;
-using Evvevo.POS.WPF.Shared.ViewModalBase;
-using Evvevo.POS.WPF.Shared.Helpers.CommandHelpers;
-using Evvevo.POS.WPF.Shared.Events.BillGridMessageEvent;
-using Evvevo.POS.Core.Others.SalesCustomization.Model;
 using System.Windows.Media;
-using Evvevo.POS.CoreHelper.DataBase.Models.Subscriber;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.Core.Domain.Helper;
 using FontFamily=System.Windows.Media.FontFamily;
 using System.Linq.Expressions;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Vertical.Food;
-using Evvevo.POS.Core.Others.MQTT;
 using Newtonsoft.Json;
-using Evvevo.POS.CoreHelper.DataBase.Models.RMS;
 using Evvevo.POS.Core.Domain;
-using Evvevo.POS.Platform.CommonClient.Others.Constants;
 using CommonClient = Evvevo.POS.Platform.CommonClient;
-using Evvevo.POS.CoreHelper.RequestModels.RMS;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Vertical.Common;
-using Evvevo.POS.Core.Others.SalesCustomization;
-using Evvevo.POS.CoreHelper.DataBase.Models.Common;
-using Evvevo.POS.CoreHelper.Helper;
-using Evvevo.POS.Core.Domain.Helpers;
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
     public partial class SalesOrderViewModel : ViewModelBase<SalesViewModel>
@@ -79,7 +56,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             catch (Exception ex)
             {
                 Model.BillGridViewModel.IsBindItemRunning = false;
-                InternalException exception = ExceptionHandler.Exception(ex, String.Empty, className, "SaleOrder", "", InternalExceptionType.SalesOrder);
+                InternalException exception = ExceptionHandler.Exception(ex, String.Empty, nameof(SalesOrderViewModel), "SaleOrder", "", InternalExceptionType.BusinessLogic);
                 Log.Error(exception, MethodInfo.GetCurrentMethod());
                 ClientException.ShowError(exception);
             }
@@ -239,7 +216,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // The build uses the Id of the first open session. The result is read without
                 // checking HasError, so an open session has to exist.
-                OperationResult<Session> sessionresult = await new SessionRepositryAccess()
+                OperationResult<Evvevo.POS.CoreHelper.DataBase.Models.Session> sessionresult = await new SessionRepositryAccess()
                     .GetFirstOpenSession(Model.Model.SyncHelper.SyncEngine, token);
 
                 SalesOrderCommonBuilderAccess salesOrderCommonBuilderAccess = new SalesOrderCommonBuilderAccess();
@@ -463,7 +440,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 ExecuteAsync(async (token) =>
                 {
-                    await salesOrderProcessorAccess.UpdateSalesOrderCommon(salesOrderCommon, Model.Model.SyncHelper.SyncEngine, token, true, false);
+                    await salesOrderProcessorAccess.PostSalesOrderCommonAsync(salesOrderCommon, true, Model.Model.SyncHelper.SyncEngine, token);
                 }, null, ShowWindowHelper.ShowError, null, CancelOnlineOrderSuccess, true, true, Resources.SalesOrderUpdating);
             }
         }

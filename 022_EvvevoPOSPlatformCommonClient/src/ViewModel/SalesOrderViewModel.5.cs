@@ -1,8 +1,5 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.Cart;
-using Evvevo.POS.Core.Domain.Models.Configuration;
-using Evvevo.POS.Core.Domain.Models.ThirdParty;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
@@ -11,8 +8,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.View.Transaction.SalesOrder;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.CoreHelper.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.ViewModel.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,25 +18,19 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Evvevo.POS.CoreHelper.BusinessEngineTypes;
 using _RepoAccess = Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using System.Runtime.CompilerServices;
 using System.Net.NetworkInformation;
 using Evvevo.POS.Core.Domain.Models.SalesOrder;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.Payment.SalesCustomization.ViewModel;
 using Evvevo.POS.BusinessAccess;
 using _RepoModels = Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using System.Reflection;
-using Evvevo.POS.Core.Domain.Models.ReferralEngine;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.Platform.Sales.Argument;
-using Evvevo.POS.WPF.Shared.ViewModel.Common;
-using Evvevo.POS.Platform.CommonClient.View.InvoiceLog;
 using Evvevo.POS.Platform.Sales;
 using System.Collections.Concurrent;
-using Evvevo.POS.Core.Settings.Helpers;
 using System.Windows.Threading;
+using OrderType = Evvevo.POS.Core.Domain.Models.SalesOrder.OrderType;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -106,15 +95,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // back to the Sales cart.
             if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Collection Entry"))
             {
-                MainCartType = CartType.Collection;
+                MainCartType = CartType.CollectionEntry;
             }
             else if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order"))
             {
-                MainCartType = CartType.Order;
+                MainCartType = CartType.SalesOrder;
             }
             else
             {
-                MainCartType = CartType.Sales;
+                MainCartType = CartType.Invoice;
             }
             ClearSalesOrderScreen();
             Model.Model.AssignNewContent(Model.Model.GetView());
@@ -142,7 +131,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 return true;
             }
             IsClearScreensApplicable();
-            Model.Model.SalesViewModel.Sales(CartType.Order);
+            Model.Model.SalesViewModel.Sales(CartType.SalesOrder);
             return true;
         }
 
@@ -225,18 +214,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     SalesOrderItems = new List<SalesOrderCommon>(operationResult.Result);
                     Content = new EmptySalesOrder();
                 }
-                else if (!SelectedOrdertype.Type.Equals(OrderType.SalesOrder))
+                else if (!SelectedOrdertype.Type.Equals(OrderType.AllOrder))
                 {
                     // Order types without a case keep the search empty text set above.
                     switch (SelectedOrdertype.Type)
                     {
-                        case OrderType.ToInvoice:
+                        case OrderType.to_be_invoiced:
                             SearchEmptyText = Resources.NoToInvoiceOrderAvailable; break;
-                        case OrderType.Pending:
+                        case OrderType.pending:
                             SearchEmptyText = Resources.NoPendingOrderAvailable; break;
-                        case OrderType.Closed:
+                        case OrderType.closed:
                             SearchEmptyText = Resources.NoClosedOrderAvailable; break;
-                        case OrderType.MobileStore:
+                        case OrderType.pos_online_store:
                            SearchEmptyText = Resources.NoMobileStoreAvailable; break;
                         case OrderType.Void:
                             SearchEmptyText = Resources.NoVoidOrderAvailable; break;
@@ -366,7 +355,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 FooterMenuVisibility = Visibility.Collapsed;
                 ShowSalesOrderTabMenus = Visibility.Collapsed;
-                Model.CartSegment.CartType = CartType.Order;
+                Model.CartSegment.CartType = CartType.SalesOrder;
                 Model.Model.Content = new View.SalesOrderView(this);
                 Content = new EmptySalesOrder();
             }
@@ -378,7 +367,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     ShowSalesOrderTabMenus = Visibility.Collapsed;
                     SectionBorderVisibiity = Visibility.Collapsed;
                     FooterMenuVisibility = Visibility.Collapsed;
-                    Model.CartSegment.CartType = CartType.Order;
+                    Model.CartSegment.CartType = CartType.SalesOrder;
                     Model.Model.Content = new View.SalesOrderView(this);
                     SalesListContent = new SalesOrderListView(this);
 
@@ -416,7 +405,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     // Asks for pages of 100 orders. The last argument filters by order type in the
                     // same way as in LoadMore.
-                    var jobOrderResults = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, isSerach, false, 0, false, SelectedOrdertype.Type.Equals(OrderType.SalesOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                    var jobOrderResults = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, isSerach, false, 0, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
 
                     if (!jobOrderResults.HasError)
                     {
@@ -505,7 +494,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Any exception becomes an InternalException on the result, so callers receive a
                 // result object instead of a throw.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Order, ErrorCode.SalesOrderLoadFailed, ExceptionType.Unmangaed);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SalesOrderLoadFailed, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
@@ -528,11 +517,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 long custID = SalesOrderItems.FirstOrDefault().Customers.FirstOrDefault().CustomerId;
                 // Passes an empty string for the plain sales-order type and the lower-case enum
                 // name for any other type, for example "pending".
-                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(string.Empty, custID, true, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.SalesOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(string.Empty, custID, true, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
             }
             else
             {
-                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(SalesOrderSearchViewModel.SearchTextContent, 0, false, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.SalesOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(SalesOrderSearchViewModel.SearchTextContent, 0, false, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
             }
             if (!jobResult.HasError && jobResult.Result != null)
             {

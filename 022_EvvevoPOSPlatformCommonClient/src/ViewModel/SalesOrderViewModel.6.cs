@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Evvevo.POS.Core.ApplicationContext;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models.SalesOrder;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -11,115 +10,25 @@ using Evvevo.POS.Core.Exceptions;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Evvevo.POS.Core.Common.Transaction;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Core.BusinessAccess.ThirdPartyAccess.cloudPC_Invoicing;
-using Evvevo.POS.Core.Domain.Models.Report;
-using Evvevo.POS.Core.Service;
-using Evvevo.POS.Core.Constants;
-using Evvevo.POS.Core.BusinessAccess.ThirdPartyAccess;
-using Evvevo.POS.Core.Interface;
-using Evvevo.POS.Core.DAL;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Platform.Core.Base;
-using Evvevo.POS.Platform.Template;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.PrintEngine.Constant;
-using Evvevo.POS.PrintEngine;
-using Evvevo.POS.WPF.Shared.LocalSettingProvider;
-using Evvevo.POS.Core.Config;
 using System.Threading.Tasks.Dataflow;
-using Evvevo.POS.Core.DataProcessor;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using System.Globalization;
-using Evvevo.POS.Core.BusinessAccess.Delivery;
-using Evvevo.POS.Core.Domain.Models.Payment;
-using Evvevo.POS.Core.Interface.Services.Domain;
-using Evvevo.POS.Core.Constant;
 using System.Windows;
 using System.Timers;
-using TinyMVVM.Extension;
 using static Evvevo.POS.Platform.CommonClient.ViewModel.SalesViewModel;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Platform.SalesCustomization.Base.Common.SalesOrder.ViewModel;
-using Evvevo.POS.Core.Config.CurrentTransaction;
-using Evvevo.POS.Core.Constant._3PAppIntegration.CPC.Model.Response;
-using Evvevo.POS.Core.BusinessAccess;
-using Evvevo.POS.Core.Constant._3PAppIntegration;
-using Evvevo.POS.Core.Domain.Models.CloudConfig;
-using Evvevo.POS.Core.Service.Exceptions;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Service;
-using Evvevo.POS.Core.Helpers.Exceptions;
-using Evvevo.POS.Core.Common._3PApp;
-using Evvevo.POS.Core.Common._3PAppIntegration;
-using Evvevo.POS.Platform.Core.ProcessModule;
-using Evvevo.POS.Platform.Core.ProcessModuleProcessor;
-using Evvevo.POS.Core.Constant.DELIVERY;
-using Evvevo.POS.Platform.Core.ProcessModule._3PApps;
-using Evvevo.POS.Core.Domain.Models.SalesOrder.Webservice;
 using SQLite;
-using Evvevo.POS.Core.Migrator;
-using Evvevo.POS.Core.DataAccess.Mobile.Delivery;
-using Evvevo.POS.Core.Interface.ThirdParty.Request;
-using Evvevo.POS.Core.Interface.ThirdParty;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using Evvevo.POS.Core.Interface.Context;
-using static Evvevo.POS.Core.Constants.Constants;
-using Evvevo.POS.Core.Helper;
-using Evvevo.POS.Core.Domain.Models.Preference;
-using Evvevo.POS.Platform.Core.BusinessProcess;
-using Evvevo.POS.Core.Constant.GeneratedPrintFormat;
-using Evvevo.POS.Core.Domain.Models.Sales;
-using Evvevo.POS.Core.Common.WebServiceExecution;
-using Evvevo.POS.Core.Config.CurrentPreference;
-using Evvevo.POS.Core.Common.Printer;
-using LocalSettingConstants = Evvevo.POS.Core.Constant.LocalSettingConstants;
 using OnlineOrderStatusFilter = Evvevo.POS.Core.Domain.Models.SalesOrder.OnlineOrderStatusFilter;
-using Evvevo.POS.Core.Domain.Models.SalesProcessTax;
-using Evvevo.POS.Core.Domain.Models.Performance.PerformanceLog;
-using Evvevo.POS.Core.Common.Printer.BusinessProcess;
-using Evvevo.POS.Core.Helpers.Printer;
-using Evvevo.POS.Core.Domain.Models.Payment.Report;
-using Evvevo.POS.Core.Remote;
-using Evvevo.POS.Core.Common.Printer.Processor;
-using Evvevo.POS.Core.Enum;
-using Evvevo.POS.Core.Common.Printer.SocketTCPPrinter;
-using Evvevo.POS.Core.Model;
-using Evvevo.POS.Core.PrintModules;
-using Evvevo.POS.Core.Helpers.Printer.ControlBuilder;
-using Evvevo.POS.Core.Helpers.Printer.PrintingController;
-using Evvevo.POS.Core.Helper.UnitOfMeasure;
-using Evvevo._3PApps;
-using Evvevo.POS.Core.BusinessProcess;
-using Evvevo.POS.Platform.ImportExport.Interface;
-using Evvevo.POS.Platform.CommonClient.Model;
-using Evvevo.POS.Core.BusinessAccess.ECommerceAccess;
-using POS.Platform.SalesOrder.Bulk;
 using Newtonsoft.Json;
-using static Evvevo.POS.BOCoreHelper.SyncUtils.LiveUpdate;
-using Evvevo.POS.CoreHelper.DataBase.Models.POST;
-using Evvevo.POS.Core.BusinessAccess.Preference;
-using Evvevo.POS.Core.Domain.Models.CloudConfig._3PApps;
-using Evvevo.POS.Platform.Customization.Client.Common.Logger;
 using OnlineOrderStatus = Evvevo.POS.Core.Domain.Models.SalesOrder.OnlineOrderStatus;
-using Evvevo.POS.Core.Domain.Models.Common;
-using Evvevo.POS.Core.Constant._3PAppIntegration.OwnIntegration;
-using Evvevo.POS.Core.ApplicationContext;
-using Evvevo.POS.Core.Domain.Model.AuditTrail;
-using Evvevo.POS.Platform.Customization.Client.Common.BackOfficeHelper.Services;
-using Evvevo.POS.Core.Common.AuditTrail.BusinessProcessor;
-using Evvevo.POS.BOCoreHelper.Utility;
-using Evvevo.POS.Core.Comparer;
-using Evvevo.POS.BOCoreHelper;
 using Task = System.Threading.Tasks.Task;
-using Evvevo.POS.BOCoreHelper.StockManagement;
-using Evvevo.POS.Core.Constant.Sync;
-using Evvevo.POS.Core.Domain.Models.CustomerFeedback;
-using Evvevo.POS.Platform.CommonClient.IService.CFB;
-using Evvevo.POS.Platform.CommonClient.Service.CFB;
-using Evvevo.POS.Core.Domain.Models.SalesOrder.Webservice.WebAppAPI.Requests;
+using OrderType = Evvevo.POS.Core.Domain.Models.SalesOrder.OrderType;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -140,7 +49,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 LoadingNew = Visibility.Visible;
                 // Fetches up to 100 orders. For OrderType.All it passes an empty type, so no type
                 // restriction applies; otherwise it passes the lower-case enum name.
-                var jobResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(string.Empty, 0, false, Model.Model.SyncHelper.SyncEngine, loadItemInfo: false, CancellationToken.None, 100, false, null, null, 0, false, false, false, false, 0, false, SelectedOrdertype.Type == OrderType.All ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                var jobResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(string.Empty, 0, false, Model.Model.SyncHelper.SyncEngine, isFulldata: false, CancellationToken.None, 100, false, null, null, 0, false, false, false, false, 0, false, SelectedOrdertype.Type == OrderType.AllOrder ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
                 if (!jobResult.HasError && jobResult.Result?.Count() > 0)
                 {
                     List<SalesOrderCommon> list = SalesOrderItems.ToList();
@@ -230,7 +139,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<SalesOrderCommon>> operationResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
             try
             {
-                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderStatusSearchResultAsync(filter, Model.Model.SyncHelper.SyncEngine, string.Empty, token, is3PAppOrderList: true, 100);
+                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderStatusSearchResultAsync(filter, Model.Model.SyncHelper.SyncEngine, string.Empty, token, true, 100);
                 if (!jobOrderResult.HasError)
                 {
                     // When the result is empty or there is an error, SalesOrderItems is left
@@ -240,10 +149,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // Status grouping applies only when online orders are enabled and the ALL
                         // status is selected. In every other case the orders are shown in the
                         // order the repository returned them.
-                        if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatus.ALL.ToString())
+                        if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatus.AllOrders.ToString())
                         {
                             operationResult.Result = await SortOrdersByDateAndStatus(jobOrderResult.Result);
-                            if (SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatusFilter.ALL.ToString())
+                            if (SelectedOnlineOrderStatus.Name.ToString() == OnlineOrderStatusFilter.AllOrders.ToString())
                             {
                                 // ListOfNewOrders is only added to here, so repeated searches can
                                 // add the same Ordered rows again.
@@ -267,7 +176,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Data access failures are logged and returned in InternalException rather than
                 // thrown or shown to the user.
-                var iex = ExceptionHandler.Exception(ex, string.Empty, source: "", target: "", message: "", internalExceptionType: InternalExceptionType.MobileApplication, errorCode: ErrorCode.DataAccess, exceptionType: ExceptionType.DataAccessException, log: true, logNonCritical: false, displayException: false, displayConfirmation: false, regulateException: false);
+                var iex = ExceptionHandler.Exception(ex, string.Empty, exceptionHandlerType: InternalExceptionType.Application, exceptionErrorCode: ErrorCode.DataAccess, exceptionType: ExceptionType.ERROR);
                 Log.Error(iex, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = iex;
             }

@@ -1,44 +1,21 @@
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.Controller;
-using Evvevo.POS.Core.Domain.BusinessLogic.Sales;
-using Evvevo.POS.Core.Domain.BusinessLogic.SalesOrder;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Domain.Models.SalesOrder;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.MathRound;
-using Evvevo.POS.Core.Events;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.DataBase.Models.SaleOrder;
 using Evvevo.POS.DataAccess;
-using Evvevo.POS.DataAccess.DataBase;
 using Evvevo.POS.DataAccess.DBAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.Domain.Core;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.Export;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Payment.TabContent;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.CommonClient.View.SalesOrder;
-using Evvevo.POS.Platform.CommonClient.View.SalesView;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Common;
-using Evvevo.POS.Platform.CommonClient.ViewModel.SalesView;
-using Evvevo.POS.Platform.CommonClient.ViewModel.TouchKeyBoard;
 using Evvevo.POS.Platform.Sales;
-using Evvevo.POS.POSValidation;
-using Evvevo.POS.Printing;
-using Evvevo.POS.Reporting;
-using Evvevo.POS.Reporting.Modules.SalesOrder;
-using Evvevo.POS.Service.SyncEngine.Event;
-using Evvevo.POS.WPF.Shared.Helper;
-using Evvevo.POS.WPF.Shared.View;
-using Evvevo.POS.WPF.Shared.View.SalesView.Common;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.ViewModel.SalesView.Common;
 using Newtonsoft.Json;
 using Quartz;
 using Quartz.Impl;
@@ -48,16 +25,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Evvevo.POS.Core.Domain.Models.Common;
-using NInject = Evvevo.POS.Printing;
 using System.Collections.ObjectModel;
-using Evvevo.POS.Platform.Api;
-using Evvevo.POS.Transaction.BusinessService;
-using Evvevo.POS.CoreHelper.Helper;
 using System.Media;
-using Evvevo.POS.Core.Domain.BusinessLogic.TokenSystem;
 using SQLiteNetExtensions.Extensions;
-using Evvevo.POS.DataAccess.DataBase.DataLogic.SalesOrder;
+using OrderType = Evvevo.POS.Core.Domain.Models.SalesOrder.OrderType;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -67,8 +38,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public bool IsCloseWindowEvent { get; set; } = false;
 
         private bool isKOTNeeded = false;
-        private ICommand salesOrderCommand;
-        private ICommand cancelCommand;
         private object content;
         private Visibility showVirtualKeypadVisibility;
         private Visibility salesListVisibility;
@@ -78,31 +47,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private Visibility nextButtonVisibility = Visibility.Collapsed;
         private Visibility previousButtonVisibility = Visibility.Collapsed;
         private bool showVirtualKeypad;
-        private ICommand fullCloseCommand;
-        private ICommand viewMoreInfoCommand;
-        private ICommand saleClickCommand;
-        private ICommand refreshScreenCommand;
-        private ICommand syncNowCommand;
-        private ICommand tryagainCommand;
-        private ICommand overViewClickCommand;
-        private ICommand invoicesClickCommand;
-        private ICommand acceptSalesOrderCommand;
-        private ICommand cancelSalesOrderCommand;
-        private ICommand foodReadyCommand;
-        private ICommand kOTPrintCommand;
-        private ICommand invoicePrintCommand;
-        private ICommand exitCommand;
-        private ICommand proceedCommand;
-        private ICommand rejectOrder;
         private bool isSearchEnabled = true;
-        private ICommand confirmOrderCommand;
         private Visibility toastMsgVisibility = Visibility.Collapsed;
         private bool isStatusFilter = false;
         private bool isChangeOrder = false;
-        private ICommand keyPadEnableCommand;
-        private ICommand closeNotificationWindow;
-        private ICommand goToNextOrderCommand;
-        private ICommand goToPreviousOrderCommand;
         private Visibility confirmOrderToastMsgVisibility = Visibility.Collapsed;
         private object salesListContent;
         private List<Evvevo.POS.CoreHelper.DataBase.Models.SalesOrderCommon> salesOrderItems;
@@ -147,7 +95,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         #region Command
         private ICommand confirmSOOrderCommand;
-        private ICommand generateInvoiceCommand;
         private Visibility hideBackButton;
         private double backButtonWidth;
         private Key keyPressed;
@@ -155,7 +102,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public Window NotificationUI { get; set; }
         private SalesOrderCommon selectedOrder;
         private string newInvoiceCount;
-        private ICommand loadNewCommand;
         private string updateStatusOrderToastMsg;
         private string voidReason;
         private Visibility isRestuarantVerticalVisibility;
@@ -445,7 +391,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // PageNo is reset before the reload so that paging starts over for the new filter.
                 PageNo = 0;
-                this.SalesOrderSearchWaterMark = SelectedThirdPartSalesOrderMode?.Name == ThirdPartySalesOrderSearch.ThreeDSearch ? Resources.Reprint_SearchBy_OrderNo : Resources.SearchCustomerOrMobile;
+                this.SalesOrderSearchWaterMark = SelectedThirdPartSalesOrderMode?.Name == ThirdPartySalesOrderSearch.OrderNumber ? Resources.Reprint_SearchBy_OrderNo : Resources.SearchCustomerOrMobile;
                 SalesOrderSearchViewModel.SearchText = string.Empty;
                 SalesOrderSearchViewModel.SearchTextContent = string.Empty;
                 IsFilterIsInProcess = true;
@@ -635,7 +581,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // reset applies to the eatery bill search.
                 if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
                 {
-                    this.SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.EateryBill;
+                    this.SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.OrderStatus;
                 }
 
                 this.SalesOrderSearchViewModel.ResetSearch();
@@ -656,7 +602,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 selectedThirdPartSalesOrderMode = value;
 
                 //3D Searching
-                if (value.Name == ThirdPartySalesOrderSearch.ThreeDSearch)
+                if (value.Name == ThirdPartySalesOrderSearch.OrderNumber)
                 {
                     // An existing search text is cleared only when there is one, so that a result
                     // from the other mode is not kept under the new watermark.
@@ -666,11 +612,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
 
                     SalesOrderSearchWaterMark = Resources.Reprint_SearchBy_OrderNo;
-                    SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.ThirdPartySearch;
+                    SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.InvoiceNo;
                     ShowInVoiceNumberWithSO = Visibility.Visible;
                     SalesOrderSearchViewModel.Focus();
                 }
-                else if (value.Name == ThirdPartySalesOrderSearch.CustomerOrMobileSearch)
+                else if (value.Name == ThirdPartySalesOrderSearch.Customer)
                 {
 
                     if (!string.IsNullOrEmpty(SalesOrderSearchViewModel.SearchTextContent))
@@ -679,7 +625,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
 
                     SalesOrderSearchWaterMark = Resources.SearchCustomerOrMobile;
-                    SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.SearchOrder;
+                    SalesOrderSearchViewModel.CurrentSearchModule = SearchModule.Customer;
                     ShowInVoiceNumberWithSO = Visibility.Visible;
                     SalesOrderSearchViewModel.Focus();
                 }

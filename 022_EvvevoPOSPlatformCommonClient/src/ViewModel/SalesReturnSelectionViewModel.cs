@@ -490,7 +490,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (!AppSettings.WebReporter.IsInternetAvailable())
                     {
                         OperationResult<bool> operationResult = new OperationResult<bool>();
-                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Evvevo.POS.Core.Properties.Resources.UnableToConnectServerWarning), Evvevo.POS.Core.Properties.Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Warning, ErrorCode.Occuerd150, ExceptionType.Alert, false, false, false, false, false);
+                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Evvevo.POS.Core.Properties.Resources.UnableToConnectServerWarning), Evvevo.POS.Core.Properties.Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Common, ErrorCode.Occuerd150, ExceptionType.WARNING, false, false, false, false, false);
                         operationResult.InternalException = internalException;
                         ShowException.ShowError(internalException);
                         operationResult.Result = false;
@@ -559,7 +559,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         if (SaleReturn.TotalBillDiscountPercentage > 0)
                         {
                             this.Model.Model.CartSegment.BillDiscountPercentage = SaleReturn.TotalBillDiscountPercentage;
-                            this.Model.Model.CartSegment.BillDiscountMode = DiscountMode.Percent;
+                            this.Model.Model.CartSegment.BillDiscountMode = DiscountMode.Percentage;
                             this.Model.Model.BillDiscount = this.Model.Model.CartSegment.BillDiscountPercentage;
                             this.Model.Model.TotalViewModel.BillDiscountPercentage = SaleReturn.TotalBillDiscountPercentage;
                         }
@@ -661,7 +661,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async Task<OperationResult<CartSegment>> ToAssignCartValues(CartSegment cartSegment, Sale saleReturn)
         {
             OperationResult<CartSegment> operationResult = new OperationResult<CartSegment>();
-            cartSegment.CartType = CartType.SaleCart;
+            cartSegment.CartType = CartType.Invoice;
             cartSegment.PriceLevelId = saleReturn.PriceLevelId;
             cartSegment.SaleReturn = saleReturn;
 
@@ -706,7 +706,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 else
                 {
                     Exception exception = ExceptionHelper.CustomException(Resources.Customer_fetching_Error);
-                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Payment, ErrorCode.Occuerd153, ExceptionType.Exception, false, false, false, false, false);
+                    InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.Occuerd153, ExceptionType.ERROR, false, false, false, false, false);
                     operationResult.InternalException = internalException;
                 }
             }

@@ -3,14 +3,10 @@ using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Exceptions;
 using System.Windows;
 using System.Collections.Generic;
-using Evvevo.POS.Core.Domain.Models.Actions;
-using Evvevo.POS.Core.Domain.Models.Authentication.UserGroups;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.DomainHelper.BusinessEngine.Models;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Domain.Models.SaleReturn;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
@@ -65,21 +61,21 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 switch (returnMode)
                 {
-                    case SalesReturnType.Transaction:
+                    case SalesReturnType.BillWise:
                         SalesReturnTypeSettings salesReturnMode = new SalesReturnTypeSettings
                         {
-                            Name = SalesReturnType.Transaction,
+                            Name = SalesReturnType.BillWise,
                             ImagePath = ConfigFileResolver.ConfigInfo.Theme == Core.Settings.Theme.Light ? "/Images/BillWiseLight.png" : "/Images/BillWiseDark.png",
-                            TypeName = SalesReturnType.Transaction.ToString()
+                            TypeName = SalesReturnType.BillWise.ToString()
                         };
                         returnModeSettings.Add(salesReturnMode);
                         break;
-                    case SalesReturnType.Item:
+                    case SalesReturnType.ItemWise:
                         SalesReturnTypeSettings salesReturnMode1 = new SalesReturnTypeSettings
                         {
-                            Name = SalesReturnType.Item,
+                            Name = SalesReturnType.ItemWise,
                             ImagePath = ConfigFileResolver.ConfigInfo.Theme == Core.Settings.Theme.Light ? "/Images/ItemWiseLight.png" : "/Images/ItemWiseDark.png",
-                            TypeName = SalesReturnType.Item.ToString()
+                            TypeName = SalesReturnType.ItemWise.ToString()
                         };
                         returnModeSettings.Add(salesReturnMode1);
                         break;

@@ -7,7 +7,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.Logger;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.CommonClient.Helpers;
@@ -23,11 +22,7 @@ using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using System.Dynamic;
 using Evvevo.POS.Core.Helpers;
 using System.Windows;
-using Evvevo.POS.CoreHelper.DataBase.Helper;
-using Evvevo.POS.WPF.Shared.View.ItemGrid.VariantItemGrid;
 using System.Windows.Controls;
-using Evvevo.POS.WPF.Shared.Helpers.Infrastructure;
-using Evvevo.POS.Core.Domain.Models.CustomerTag;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -249,7 +244,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ShowVirtualKeypadVisibility = ShowVirtualKeypad.ToVisibility();
             // In the Classic view, focus moves to the search box when the keypad opens, so the
             // keys type there.
-            if (ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Classic)
+            if (ShowVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 SaleReturnSearchViewModel.Focus();
         }
 
@@ -391,7 +386,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Sale sale = operationResult.Result;
                 SalesReturnSelectionViewModel = new SalesReturnSelectionViewModel(this, sale);
                 // All lines start ticked when the full-bill return setting is on.
-                SalesReturnSelectionViewModel.SelectAll =  ConfigurationFactory.IsFullBillReturnEnabled;
+                SalesReturnSelectionViewModel.SelectAll =  AppSettings.WebReporter.ConfigurationFactory.IsFullBillReturnEnabled;
                 var selectionView = new SalesReturnSelection(SalesReturnSelectionViewModel);
                 Content = selectionView;
             }

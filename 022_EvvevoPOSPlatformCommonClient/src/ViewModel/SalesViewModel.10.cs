@@ -1,48 +1,20 @@
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.CommonAttributes;
-using Evvevo.POS.Core.Domain.Delegates;
-using Evvevo.POS.Core.Domain.Helpers;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.RegisterLibrary;
-using Evvevo.POS.Core.Domain.Services;
-using Evvevo.POS.Core.Domain.Validations;
-using Evvevo.POS.Core.EventHandlers;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.LAI;
-using Evvevo.POS.Core.Observables;
-using Evvevo.POS.Core.Payments;
-using Evvevo.POS.Core.Payments.ViewLibrary;
-using Evvevo.POS.Core.Sales;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.CommonClient.View.ASP;
-using Evvevo.POS.Platform.CommonClient.View.DailyFlash;
 using Evvevo.POS.Platform.CommonClient.View.SpotlightSearch;
-using Evvevo.POS.Platform.CommonClient.View.Spotling;
-using Evvevo.POS.Platform.CommonClient.View.StockMoveHistory;
-using Evvevo.POS.Platform.CommonClient.View.Order;
-using Evvevo.POS.Platform.CommonClient.View.CustomerViewDisplay;
-using Evvevo.POS.Platform.CommonClient.View.WarrantyExchange;
-using Evvevo.POS.Platform.CommonClient.ViewModel.ASP;
-using Evvevo.POS.Platform.Payment.Model;
 using Evvevo.POS.Platform.Payment.ViewModel;
-using Evvevo.POS.Platform.Registration.Commands;
-using Evvevo.POS.Platform.Registration.EventsHandler;
 using Evvevo.POS.Platform.Registration.ViewModel;
-using Evvevo.POS.Platform.Sales.Model;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
-using Evvevo.POS.WPF.Shared.Commands;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.UserControlPopup;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.Reporter.Android.Domain.Sync;
-using Evvevo.Reporter.Android.ModelHelpers;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -53,25 +25,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
-using ThinkSharp.FeatureTour;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Spotling;
-using Evvevo.POS.Platform.CommonClient.ViewModel.StockMoveHistory;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Order;
-using Evvevo.POS.Platform.CommonClient.ViewModel.CustomerViewDisplay;
-using Evvevo.POS.Platform.CommonClient.ViewModel.WarrantyExchange;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.Platform.Sync.ViewModel;
-using static Evvevo.POS.Platform.CommonClient.PluginLibrary.ExternalSystemIntegration.B2BPublisher;
-using Evvevo.POS.Core.Domain.Service.ViewLibrary;
-using Evvevo.POS.Platform.Sales.Enums;
 using Evvevo.POS.Platform.BulkSalesOrder.ViewModel;
-using Evvevo.POS.Core.Domain.MetaData;
-using Evvevo.POS.Platform.Sales.ViewModel.Notification;
-using Evvevo.POS.Platform.Payment.ViewServicesCommunication;
-using Evvevo.POS.CoreHelper.DataBase.Models.Selections;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -86,7 +44,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// (customer restriction, auth token, year-end check, cart type) must pass before the
         /// customer search opens.
         /// </summary>
-        internal async void OnCategoryGridMouseDoubleClick(object param)
+        public async void CustomerClick()
         {
             // Captured before the spotlight search runs so the category selection can be put back
             // afterwards.
@@ -97,7 +55,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (IsSessionAvialble)
                 {
                     DialogResult dialogResult = AlertHelper.OpenSessionMessage();
-                    if (dialogResult == DialogResult.CREATE_SESSION)
+                    if (dialogResult == DialogResult.OK)
                     {
                         InvokeSessionCreation();
                     }
@@ -107,10 +65,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     PaymentViewModel.PaymentLibViewModel.ShowAlertToastMsg = Visibility.Collapsed;
                     // Unless AllowJantaSales is set, a SALES or DELIVERY cart that already has a
                     // sales order number shows a toast instead of opening customer search.
-                    if (!AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && CartSegment.SalesOrderNumber > 0 && (CartSegment.CartType == CartType.SALES || CartSegment.CartType == CartType.DELIVERY))
+                    if (!AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && CartSegment.SalesOrderNumber > 0 && (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.DeliveryBill))
                     {
                         PaymentViewModel.PaymentLibViewModel.ShowAlertToastMsg = Visibility.Visible;
-                        PaymentViewModel.PaymentLibViewModel.ToastAlertMessage = Properties.Resources.CustomerRemoveRestrictMsg;
+                        PaymentViewModel.PaymentLibViewModel.ToastAlertMessage = Core.Properties.Resources.CustomerRemoveRestrictMsg;
                     }
                     else if (!ValidationHelper.ValidateAuthTokenStatus())
                     {
@@ -122,13 +80,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             ValidationHelper.RestartApplication();
                         }
                     }
-                    else if (CartSegment != null && await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.SALES))
+                    else if (CartSegment != null && await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.Invoice))
                     {
                         // Customer association proceeds only when ValidateCustomerOperation
                         // returns false.
                         if (!ValidateCustomerOperation())
                         {
-                            if (CartSegment.CartType == CartType.RETURN)
+                            if (CartSegment.CartType == CartType.SalesReturn)
                             {
                                 AlertHelper.SaleReturnEnableError();
                                 return;
@@ -139,7 +97,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             {
                                 if (!AppSettings.WebReporter.IsInternetAvailable())
                                 {
-                                    CollectionEntryViewModel.ShowAlertToastMessage(Properties.Resources.Check_Internet_Connection);
+                                    CollectionEntryViewModel.ShowAlertToastMessage(Core.Properties.Resources.Check_Internet_Connection);
                                     return;
                                 }
                                 if (CollectionEntryViewModel?.IsDueBillAvailable ?? false)
@@ -151,14 +109,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // HOME_SERVICE, ORDER, DELIVERY or CASHOUT carts. Other types, apart
                             // from RETURN which has already returned, skip the search but still
                             // run the delivery-address handling below.
-                            if (!((CartSegment.CartType != CartType.SALES && CartSegment.CartType != CartType.HOME_SERVICE) &&
-                                (CartSegment.CartType != CartType.ORDER && CartSegment.CartType != CartType.DELIVERY)) ||
+                            if (!((CartSegment.CartType != CartType.Invoice && CartSegment.CartType != CartType.HOME_SERVICE) &&
+                                (CartSegment.CartType != CartType.SalesOrder && CartSegment.CartType != CartType.DeliveryBill)) ||
                                 CartSegment.CartType == CartType.CASHOUT)
                             {
                                 IsSpotlightSearch = true;
                                 SearchViewModel.SearchText = string.Empty;
                                 SearchViewModel.ClearTagItem();
-                                SearchViewModel.AddNewSpotlightTagItem(Properties.Resources.Associate_Customer, SearchOption.Customer.ToString());
+                                SearchViewModel.AddNewSpotlightTagItem(Core.Properties.Resources.Associate_Customer, SearchOption.Customer.ToString());
                                 SearchViewModel.CurrentSearchModule = SearchModule.Customer;
                                 SearchViewModel.CurrentsmartSearch = new SmartSearch() { Name = SearchOption.Customer.ToString() };
                                 // The dialog is built from the searchViewModel field before
@@ -170,7 +128,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 {
                                     SearchViewModel.AddCustomerButtonVisibility = Visibility.Visible;
                                 }
-                                InvokeSpotLightSearch(Properties.Resources.Associate_Customer, Properties.Resources.Search_Customer_WaterMark, SearchOption.Customer.ToString(), SearchModule.Customer, null, true, false);
+                                InvokeSpotLightSearch(Core.Properties.Resources.Associate_Customer, Core.Properties.Resources.Search_Customer_WaterMark, SearchOption.Customer.ToString(), SearchModule.Customer, null, true, false);
                                 // If the cart was cleared during the search and a consumer
                                 // customer was chosen, the flag is reset and nothing further is
                                 // done.
@@ -205,8 +163,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 // at the top of the list and selected. The repository call blocks
                                 // on .Result. Count() == 0 is false when the lookup returns null,
                                 // so a null lookup falls to the else branch.
-                                if (CartSegment.CartType == CartType.SALES && CartSegment.Customer != null && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
-                                    && ((DeliveryAddressRepository)DeliveryAddressRepositoryAccess).GetDeliveryAddressesForCustomerId(CustomerViewViewModel.Customer.Id).Result?.Result.Count() == 0)
+                                if (CartSegment.CartType == CartType.Invoice && CartSegment.Customer != null && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
+                                    && ((DeliveryAddressRepository)DeliveryAddressRepositoryAccess).GetDeliveryAddressesForCustomerId(CustomerViewViewModel.Customer.Id, CancellationToken.None).Result?.Result.Count() == 0)
                                 {
                                     DeliveryAddress deliveryAddress = new DeliveryAddress();
                                     deliveryAddress = SalesCustmizationViewModel.AssignDeliveryAddress();
@@ -222,7 +180,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     // A delivery address that belongs to a different customer than
                                     // the one now attached is cleared from both the cart and the
                                     // delivery view.
-                                    if (CartSegment.DeliveryAddress != null && CartSegment.Customer != null && CartSegment.DeliveryAddress is DeliveryAddress deliveryAddress 
+                                    if (CartSegment.DeliveryAddress != null && (object)CartSegment.Customer != null && CartSegment.DeliveryAddress is DeliveryAddress deliveryAddress 
                                         && CartSegment.Customer is Customer customer && customer.Id != deliveryAddress.CustomerId)
                                     {
                                         CartSegment.DeliveryAddress = null;
@@ -258,8 +216,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 var count = priceLevelConflicts.Distinct().Count();
                 // ConflictCount drives both the "Clear conflict (n)" label and the visibility of
                 // the clear option. The option is shown only when n > 0.
-                SalesCustmizationViewModel.ConflictCount = BillGridViewModel.BillItem.Where(i => i.SODiscrepancyDetail != ConsistencyErrors.NONE).Count() + count;
-                SalesCustmizationViewModel.Conflicts = Properties.Resources.ClearConflict + " (" + SalesCustmizationViewModel.ConflictCount + ")";
+                SalesCustmizationViewModel.ConflictCount = BillGridViewModel.BillItem.Where(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None).Count() + count;
+                SalesCustmizationViewModel.Conflicts = Core.Properties.Resources.ClearConflict + " (" + SalesCustmizationViewModel.ConflictCount + ")";
                 SalesCustmizationViewModel.ShowClearConflictOption = SalesCustmizationViewModel.ConflictCount > 0 ? Visibility.Visible : Visibility.Collapsed;
             }
             SalesCustomizationClientViewModel.SalesCustomizationLibraryAccess.RefreshPriceLevelUI();
@@ -273,7 +231,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Toggling applies only to SALES or DELIVERY carts, outside third-party login builds,
             // with no session alert pending. When ToCheckLastSaleValue is set, a last bill payment
             // mode must also exist.
-            if ((CartSegment?.CartType == CartType.SALES || CartSegment?.CartType == CartType.DELIVERY) && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !IsSessionAvialble && (!ToCheckLastSaleValue || !string.IsNullOrEmpty(LastbillPaymentMode)))
+            if ((CartSegment?.CartType == CartType.Invoice || CartSegment?.CartType == CartType.DeliveryBill) && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !IsSessionAvialble && (!ToCheckLastSaleValue || !string.IsNullOrEmpty(LastbillPaymentMode)))
             {
                 // With an empty cart the panel and its border toggle together.
                 if (!SalesCustmizationViewModel.IsProductAvailable)

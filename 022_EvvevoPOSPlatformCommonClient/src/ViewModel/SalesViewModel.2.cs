@@ -11,7 +11,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using Evvevo.POS.Core.Properties;
     using Evvevo.POS.Core.Settings;
     using Evvevo.POS.CoreHelper.DataBase.Models;
-    using Evvevo.POS.DomainHelper.BusinessEngine;
+    using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
     using Evvevo.POS.Platform.SalesCustomization.ViewModel;
     using Evvevo.POS.WPF.Shared.ViewModel;
 
@@ -233,7 +233,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 salesManTagVisibility = value;
                 // In the Classic view a change here also recomputes the tag border, so the border
                 // follows the salesman tag; other views leave the border as it was.
-                if (ConfigFileResolver.ConfigInfo.View == View.Classic)
+                if (ConfigFileResolver.ConfigInfo.View == View.Touch)
                 {
                     SetTagBorderVisibility();
                 }
@@ -798,7 +798,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
         public ICommand LastSaleInfoCommand
         {
-            get { return lastSaleInfoCommand ?? (lastSaleInfoCommand = new RelayCommand(LastSaleInfoShortcut)); }
+            get { return lastSaleInfoCommand ?? (lastSaleInfoCommand = new RelayCommand(ShowLastSaleInformation)); }
         }
         public ICommand AddItemCommand
         {

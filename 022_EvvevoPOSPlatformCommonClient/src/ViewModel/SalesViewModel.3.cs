@@ -1,22 +1,13 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.ControlHelper;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Localizations;
-using Evvevo.POS.Core.Logger;
-using Evvevo.POS.Core.MasterDomain.Models;
-using Evvevo.POS.Core.Mongo;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Repository;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.SQLite;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.BillGridCustomization.ViewModel;
 using Evvevo.POS.Platform.BulkSalesOrder;
-using Evvevo.POS.Platform.Payment.Models;
-using Evvevo.POS.Platform.Payment.ViewModels;
 using Evvevo.POS.Platform.Sales;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
@@ -26,11 +17,6 @@ using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Evvevo.POS.Core.Domain.Cloud.Sales;
-using Evvevo.POS.Core.Domain.Models.Sales;
-using Evvevo.POS.CoreHelper.POSDomain.Models;
-using Evvevo.POS.Domain.Cloud.Masters;
-using Evvevo.POS.Domain.Masters;
 using Evvevo.POS.Platform.Registration;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
@@ -449,24 +435,24 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (IsSessionAvialble && !IsProductAvailable)
                 {
                     SessionVisibility = Visibility.Collapsed;
-                    saleCartDefaultText = Properties.Resources.OpenSessionContentNew;
+                    saleCartDefaultText = Core.Properties.Resources.OpenSessionContentNew;
                 }
                 else if (!IsProductAvailableInServer)
                 {
                     SessionVisibility = Visibility.Visible;
                     // With no items on the server, the modern-trade view shows a no-items text,
                     // and every other view keeps the open-session prompt.
-                    saleCartDefaultText = ConfigFileResolver.ConfigInfo.View != Core.Settings.View.ModernTrade ? Properties.Resources.OpenSessionContent : Properties.Resources.No_Items_Found;
+                    saleCartDefaultText = ConfigFileResolver.ConfigInfo.View != Core.Settings.View.Touch ? Core.Properties.Resources.OpenSessionContent : Core.Properties.Resources.No_Items_Found;
                 }
                 else if (!IsProductAvailable)
                 {
                     SessionVisibility = Visibility.Visible;
-                    saleCartDefaultText = Properties.Resources.OpenSessionContent;
+                    saleCartDefaultText = Core.Properties.Resources.OpenSessionContent;
                 }
                 else if (LoadSOVisibility == Visibility.Visible)
                 {
                     SessionVisibility = Visibility.Visible;
-                    saleCartDefaultText = Properties.Resources.MandateSOLoadOrder;
+                    saleCartDefaultText = Core.Properties.Resources.MandateSOLoadOrder;
                 }
                 return saleCartDefaultText;
             }
@@ -486,23 +472,23 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (IsSessionAvialble)
                 {
                     SearchOrScanItemTextVisibility = Visibility.Visible;
-                    saleCartDefaultText = Properties.Resources.OpenSessionAddItemContent;
+                    saleCartDefaultText = Core.Properties.Resources.OpenSessionAddItemContent;
                 }
                 else if (!IsProductAvailableInServer)
                 {
                     SearchOrScanItemTextVisibility = IsSessionAvialble ? Visibility.Collapsed : Visibility.Visible;
                     // Third-party login access picks between the view-specific hint texts. Without
                     // it, the user is told to create the item on the server.
-                    saleCartDefaultText = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? ConfigFileResolver.ConfigInfo.View == Settings.View.ModernTrade ? Properties.Resources.No_Item_Found_Description : Properties.Resources.Search_or_Scan_Items : Properties.Resources.No_Item_Found_Desc_Create_Item_In_Server;
+                    saleCartDefaultText = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? Core.Properties.Resources.No_Item_Found_Description : Core.Properties.Resources.Search_or_Scan_Items : Core.Properties.Resources.No_Item_Found_Desc_Create_Item_In_Server;
                 }
                 else if (LoadSOVisibility == Visibility.Visible)
                 {
-                    saleCartDefaultText = Properties.Resources.MandateSOContent;
+                    saleCartDefaultText = Core.Properties.Resources.MandateSOContent;
                 }
                 else
                 {
                     SearchOrScanItemTextVisibility = Visibility.Visible;
-                    saleCartDefaultText = IsSessionAvialble ? Properties.Resources.Session_Start_Desc : Properties.Resources.Search_or_Scan_Items;
+                    saleCartDefaultText = IsSessionAvialble ? Core.Properties.Resources.Session_Start_Desc : Core.Properties.Resources.Search_or_Scan_Items;
                 }
                 return saleCartDefaultText;
             }
@@ -529,7 +515,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 else if (LoadSOVisibility == Visibility.Visible)
                 {
-                    if (ConfigFileResolver.ConfigInfo.View == Settings.View.ModernTrade)
+                    if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                     {
                         cartIcon = Application.Current.Resources["MandateLoadSO"];
                     }
@@ -540,7 +526,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 else
                 {
-                    cartIcon = ConfigFileResolver.ConfigInfo.View == Settings.View.ModernTrade ? Application.Current.Resources["NoItemFoundInServer"] : Application.Current.Resources["EmptyCart"];
+                    cartIcon = ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch ? Application.Current.Resources["NoItemFoundInServer"] : Application.Current.Resources["EmptyCart"];
                 }
                 return cartIcon;
             }
@@ -556,7 +542,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // The action button reads Clear Cart while items are in the cart and New Sale when
                 // the cart is empty.
-                newSaleText = IsProductAvailable == true ? Properties.Resources.Clear_Cart : Properties.Resources.New_Sale;
+                newSaleText = IsProductAvailable == true ? Core.Properties.Resources.Clear_Cart : Core.Properties.Resources.New_Sale;
                 return newSaleText;
             }
             set
@@ -748,7 +734,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     TagContainerMargin = ConfigFileResolver.ConfigInfo.EnableRightHandOption ? (Thickness)Application.Current.Resources["TagContainerMarginWithoutItemRHV"] : (Thickness)Application.Current.Resources["TagContainerMarginWithoutItemLHV"];
                 }
-                if (Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == Core.Settings.View.TouchScreen)
+                if (Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 {
                     SalesManTagMargin = value is Visibility.Visible ? (Thickness)Application.Current.Resources["SalesManTagMargin"] : (Thickness)Application.Current.Resources["SalesManTagMarginWithoutProduct"];
                     // In the touch view with an empty cart, the last-sale container keeps its
@@ -788,8 +774,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // generic cart on the touch-screen sales page.
                 TotalViewModel.SetTaxSummaryMargin();
                 TotalViewModel.SetVisibilityForSalesSummaryHeader = (CartSegment.CartType == CartType.Estimate && CartSegment.IsPrintScreen) ? Visibility.Collapsed :
-                    (Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SelectedView.Name == Core.Settings.View.TouchScreen && IsSalesPage && CartSegment.CartType == CartType.Generic) ? Visibility.Collapsed : Visibility.Visible;
-                return Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SelectedView.Name == Core.Settings.View.TouchScreen;
+                    (Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SelectedView.Name == Core.Settings.View.Touch && IsSalesPage && CartSegment.CartType == CartType.Generic) ? Visibility.Collapsed : Visibility.Visible;
+                return Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewModel.SelectedView.Name == Core.Settings.View.Touch;
             }
         }
 

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Linq;
-using Evvevo.POS.Core.DataSource.ItemDB;
-using Evvevo.POS.Core.Events;
 using System.Windows;
 using Evvevo.POS.Core.Helpers;
 using System.Threading.Tasks;
@@ -9,33 +7,15 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using System.Windows.Input;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.Core.SecurityHelpers;
-using Evvevo.POS.CoreHelper.CommonTypes;
 using Evvevo.POS.Core.Domain.Models;
 using System.Reflection;
 using System.Security.Cryptography;
-using Evvevo.POS.WPF.Shared.Helper;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.Barcode;
-using Evvevo.POS.CoreHelper.Enums;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Engine;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.WPF.Shared.Control;
 using Evvevo.POS.ExportRuntime;
-using Evvevo.POS.Core.WPF.Extensions;
-using Evvevo.POS.CoreHelper.DataSource.ItemDB;
-using Evvevo.POS.CoreHelper.DataSource.ItemDB.MetaDataModels;
-using Evvevo.POS.CoreHelper.MetaInfo.DataSource.MetaTable;
-using Evvevo.POS.CoreHelper.CommonDownload;
-using Evvevo.POS.Core.Business;
-using Evvevo.POS.Core.Cache;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Models.SpecialOrder;
-using Evvevo.POS.CoreHelper.WPF.Reusable;
 using Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge;
-using Evvevo.POS.Core.Database.DataAccess;
-using Evvevo.POS.Core.Factorys.HelperFactory;
 using Evvevo.POS.CoreHelper.HelperModels;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
@@ -223,7 +203,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public void ShowLastSaleInformation()
         {
             // Blocks on the task result, so the UI thread waits until the last sale is read.
-            OperationResult<Sale> opResult = new SaleRepositryAccess().GetLastSaleInCart(CartSegment, Model.SyncHelper.SyncEngine).Result;
+            OperationResult<Sale> opResult = new SaleRepositryAccess().GetLastSaleInCart(CartSegment, Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None).Result;
             // Flags that no previous sale exists for this cart.
             ToCheckLastSaleValue = opResult.Result == null ? true : false;
             if (opResult.Result != null)
@@ -273,7 +253,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 LoadSOVisibility = (AppSettings.WebReporter.ConfigurationFactory != null ? AppSettings.WebReporter.ConfigurationFactory.AllowInvoiceThroughSO : false).ToVisibility();
                 // This branch applies only to an empty normal cart when sales-order invoicing is
                 // off.
-                if (LoadSOVisibility == Visibility.Collapsed && !IsProductAvailable && CartSegment?.CartType == CartType.Normal)
+                if (LoadSOVisibility == Visibility.Collapsed && !IsProductAvailable && CartSegment?.CartType == CartType.Invoice)
                 {
                     // Tests the IsCustomerAvailable property, not the isCustomerAvailable
                     // parameter.
@@ -347,8 +327,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 DisableBasedOnSession = sessionPropertyValue;
                 // The session flag is inverted, so true collapses session-based content and the
                 // open session prompt.
-                VisibilityBasedOnSession = Evvevo.POS.Core.Helpers.BoolHelper.ToInverseVisibility(sessionPropertyValue);
-                OpenSessionContentVisibility = Evvevo.POS.Core.Helpers.BoolHelper.ToInverseVisibility(sessionPropertyValue);
+                VisibilityBasedOnSession = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(sessionPropertyValue);
+                OpenSessionContentVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(sessionPropertyValue);
             }
             // Category products are enabled only when both the load sales order control and the
             // customer-required prompt are hidden, so it must be computed after those are set.
@@ -361,7 +341,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Touch view outside the save-sales view gives the 65% panel half its width as a
             // minimum and the 35% panel 90%; the right-handed branch swaps which side gets each.
-            if (ConfigFileResolver.ConfigInfo.View == View.Touch && !IsSaveSalesView)
+            if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch && !IsSaveSalesView)
             {
                 if (!ConfigFileResolver.ConfigInfo.EnableRightHandOption)
                 {
@@ -424,15 +404,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             TagBorderVisibility = BillDateVisibility != Visibility.Visible && BillGridViewModel.BillNoVisiblity != Visibility.Visible
                                 && SalesCustmizationViewModel.IsPriceLevelAppliedForTagBorderVisibility != Visibility.Visible
                                 && SalesCustmizationViewModel.IsDeliveryBillVisibility != Visibility.Visible
-                                && (ConfigFileResolver.ConfigInfo.View == View.Standard ? SalesCustmizationViewModel.ShowRemarks != Visibility.Visible : true)
+                                && (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Standard ? SalesCustmizationViewModel.ShowRemarks != Visibility.Visible : true)
                                 && (SalesCustmizationViewModel.ShowDoNoTag != Visibility.Visible && SalesCustmizationViewModel.ShowPrescription != Visibility.Visible)
-                                && (ConfigFileResolver.ConfigInfo.View != View.Touch ? true : SalesManTagVisibility != Visibility.Visible)
+                                && (ConfigFileResolver.ConfigInfo.View != Core.Settings.View.Touch ? true : SalesManTagVisibility != Visibility.Visible)
                                     ? Visibility.Visible
                                     : Visibility.Collapsed;
 
             // The touch view adds bottom space under last sale info while the tag border or
             // product content shows.
-            LastSaleInfoContainerMargin = ConfigFileResolver.ConfigInfo.View == View.Touch
+            LastSaleInfoContainerMargin = ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch
                                           && (TagBorderVisibility == Visibility.Visible || VisibleBasedOnProdcutAvailable == Visibility.Visible) ? (Thickness)Application.Current.Resources["BottomThirtyMargin"] : (Thickness)Application.Current.Resources["ZeroMargin"];
         }
 
@@ -451,7 +431,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (preserveCurrentCartType)
             {
                 // Keeps the current cart type, read before the new model replaces it.
-                Model.CreateNewSalesModel(cartType: Model.SalesViewModel.CartSegment.CartType, fromBulkBillPayment: fromBulkOrder);
+                Model.CreateNewSalesModel(cartType: Model.SalesViewModel.CartSegment.CartType, isBulkOrderSales: fromBulkOrder);
             }
            
             else

@@ -1,58 +1,22 @@
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.BusinessModels.Spaces.Helpers;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain;
-using Evvevo.POS.Core.Domain.AppSettings;
-using Evvevo.POS.Core.Domain.Extension.Interfaces;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Entity;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
-using Evvevo.POS.Core.Customer;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
-using Evvevo.POS.CoreHelper.LabelEditor.Domain.Base;
-using Evvevo.POS.CoreHelper.LabelEditor.Domain.Models.Enums;
-using Evvevo.POS.CoreHelper.LabelEditor.Domain.Services.PrintManager;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.DataAccess;
-using Evvevo.POS.Payment.LibraryAccess.DataAccess;
-using Evvevo.POS.Platform.BulkSalesOrder.LibraryAccess.DataAccess;
 using Evvevo.POS.Platform.BulkSalesOrder.ViewModel;
-using Evvevo.POS.Reporting.DataAccess;
-using Evvevo.POS.Sales.LibraryAccess.DataAccess;
-using Evvevo.POS.SalesCustomization.LibraryAccess.DataAccess;
-using Evvevo.POS.Scan.LibraryAccess.DataAccess;
-using Evvevo.POS.Scan.ViewModel.ViewModel.Base;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.Models;
 using Evvevo.POS.Platform.CommonClient.View;
-using Evvevo.POS.Platform.CommonClient.View.ExpensesCustomizationView;
-using Evvevo.POS.Platform.CommonClient.View.MessageBanner;
 using Evvevo.POS.Platform.CommonClient.View.SpotlightSearch;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Accounting;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Cart;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Payment;
-using Evvevo.POS.Platform.CommonClient.ViewModel.Refund;
-using Evvevo.POS.Platform.CommonClient.ViewModel.ShoppingMode;
-using Evvevo.POS.Platform.CommonClient.ViewModel.WeighingMachine;
-using Evvevo.POS.Platform.CommonClient.ViewModel.WeighMachine;
-using Evvevo.POS.Platform.Payment.LibraryAccess.DataAccess;
-using Evvevo.POS.Reporting.LibraryAccess.DataAccess;
-using Evvevo.POS.Platform.Sales.LibraryAccess.DataAccess;
-using Evvevo.POS.Services.LibraryAccess.DataAccess;
-using Evvevo.POS.SyncAdapter.DataAccess;
-using Evvevo.POS.WPF.Shared.Core;
-using Evvevo.POS.WPF.Shared.DataAccess;
-using Evvevo.POS.WPF.Shared.Framework;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.SalesCustomization.LibraryAccess.LibraryAccess.DataAccess;
 using Quartz.Util;
 using System;
 using System.Collections.Generic;
@@ -64,69 +28,20 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Evvevo.POS.CoreHelper.LabelEditor.Domain.Utilities;
-using Evvevo.POS.CoreHelper.LabelEditor.Domain.Services.Builder;
-using Evvevo.POS.CompositeLogger;
-using Evvevo.POS.WPF.Shared.FacadeAccess.DataAccess;
 using System.Management;
-using Evvevo.POS.Payment.LibraryAccess.Core;
 using System.Linq.Expressions;
 
 using Evvevo.POS.ExportRuntime;
-using Evvevo.POS.Core.Domain.Models.ConfigSettings;
 using System.Globalization;
-using Evvevo.POS.WPF.Shared.ViewModel.Home;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.SalesCustomization.View.SalesCustomization.SplitBill;
 using System.ComponentModel.Design;
-using Evvevo.POS.Core.Settings.ApplicationId;
-using Evvevo.POS.Sales.LibraryAccess.DataAccess.SalesInstance;
 using static Evvevo.POS.Core.Settings.AppSettings;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
-using Evvevo.POS.SalesCustomization.View.SalesCustomization.SplitBill.OldSplitBill;
 
-using Evvevo.POS.SalesCustomization.View.Dialog;
-using Evvevo.POS.SalesCustomization.View.SalesCustomization.BillNumber;
-using Evvevo.POS.SalesCustomization.ViewModel.SalesCustomization.Customer;
-using Evvevo.POS.SalesCustomization.ViewModel.SalesCustomization.WeighingScale;
 using Quartz;
-using Evvevo.POS.Platform.Menus.Common.Domain.Extension;
-using Evvevo.POS.Platform.Menus.Common.Domain.Models;
-using Evvevo.POS.Platform.Menus.Common.View;
-using Evvevo.POS.Platform.Menus.Common.ViewModel;
-using Evvevo.POS.Core.Common.DataAccess.MasterPush;
 using Category = Evvevo.POS.CoreHelper.DataBase.Models.Category;
 using Evvevo.POS.BusinessAccess.DataAccess;
-using Evvevo.POS.Core.Application.ResourceFiles;
-using Evvevo.POS.SalesCustomization.Services.LibraryAccess.DataAccess;
-using Evvevo.POS.Core.Backup;
-using Evvevo.POS.DataAccess.DataAccess;
-using Evvevo.POS.WebReporter;
-using Evvevo.POS.Core.Extension.KeyBoardShortcuts.Interface;
-using Evvevo.POS.CommonClient;
-using Evvevo.POS.Platform.Registration.LibraryAccess.DataAccess;
 
-using Evvevo.POS.Platform.SyncEngine.Interface.DataAccess;
-using Evvevo.POS.Core.Domain.Entities;
-using Evvevo.POS.Platform.CommonClient.Shared;
-using Evvevo.POS.Platform.Sales.Domain.Model.Collection;
-using Evvevo.POS.Platform.Sales.Domain.Model.Cart;
-using Evvevo.POS.Registration.LibraryAccess.DataAccess;
-using Evvevo.POS.SalesCustomization.LibraryAccess.LibraryAccess.DataAccess.SalesCustomization.Image;
-using Evvevo.POS.SalesCustomization.LibraryAccess.LibraryAccess.DataAccess.SalesCustomization.BillGridLineImageCustomization;
-using Evvevo.POS.SalesCustomization.LibraryAccess.LibraryAccess.DataAccess.SalesCustomization.Image.Interfaces;
-using Evvevo.POS.WPF.Shared.ViewModel.AutoComplete;
-using Evvevo.POS.Core.Splunk;
-using Evvevo.POS.CoreHelper.DataBase.DataAccess;
-using Evvevo.POS.Core.Enums.Summary;
-using Label = Evvevo.POS.SystemConfigurationsLibrary.Label;
-using Evvevo.POS.SalesCustomization.ViewModel.SalesCustomization.Base;
-using Evvevo.POS.CoreHelper.ConfigSettings.ConfigurationManager;
-using EntityFramework = Evvevo.POS.WPF.Shared.Helpers.Entity.EntityFramework;
-using Evvevo.POS.Core.Interfaces;
-using Evvevo.POS.CommonClient.ViewModel.ScriptConfigurations;
-using Evvevo.POS.CommonClient.ViewModel.ToggleMode;
-using Evvevo.POS.Platform.CommonClient.View.Sales.SearchView.CustomerSearch;
 using System.Collections.ObjectModel;
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -156,11 +71,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // value, including the collection-entry menu label, opens collection entry.
                     if (ConfigFileResolver.ConfigInfo.LandingScreenValue == "Order")
                     {
-                        tempType = Core.Domain.Models.CartType.Order;
+                        tempType = Core.Domain.Models.CartType.SalesOrder;
                     }
                     else if (ConfigFileResolver.ConfigInfo.LandingScreenValue == "Invoice")
                     {
-                        tempType = Core.Domain.Models.CartType.Invoices;
+                        tempType = Core.Domain.Models.CartType.Invoice;
 
                     }
                     else
@@ -232,7 +147,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
 
                         splashScreen = ShowWindowHelper.ShowLoadingWindow("Loading Invoices screen..", this.Model.SalesViewModel);
-                        await this.Sales(Core.Domain.Models.CartType.Invoices);
+                        await this.Sales(Core.Domain.Models.CartType.Invoice);
                         // The landing value is stored and written to the config file only after
                         // the screen loads. CartAction reads it to reopen the same kind of screen
                         // next time.
@@ -250,7 +165,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
 
                         splashScreen = ShowWindowHelper.ShowLoadingWindow("Loading Order screen..", this.Model);
-                        await this.Sales(Core.Domain.Models.CartType.Order);
+                        await this.Sales(Core.Domain.Models.CartType.SalesOrder);
                         ConfigFileResolver.ConfigInfo.LandingScreenValue = "Order";
                         ConfigFileResolver.WriteConfigurationFile();
                     }
@@ -299,22 +214,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 cartId = new CartId { CartUUIDId = currentCartId };
 
             await new CartIDRepositryAccess().SaveCurrentCartID(cartId, Model.SyncHelper.SyncEngine, token);
-        }
-
-        /// <summary>
-        /// Deletes a saved cart id, defaulting to the active cart when none is given. The
-        /// ongoing-bill list is reloaded afterwards so it stops showing the deleted cart.
-        /// </summary>
-        public async Task DeleteCartId(CancellationToken token, string cartId = "")
-        {
-            if (string.IsNullOrEmpty(cartId))
-            {
-                cartId = CartSegment.CartId.ToString();
-            }
-
-
-            await new CartIDRepositryAccess().DeleteCurrentCartIdById(cartId, Model.SyncHelper.SyncEngine, token);
-            await OngoingBill.LoadOngoingBillData();
         }
 
         public void PaymentShortcut(ExtensionViewModel extension)
@@ -367,7 +266,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             Evvevo.POS.Core.Exceptions.Log.Info("Item customization line item customization after complete", MethodBase.GetCurrentMethod(), "");
                         }
                         // The Traditional view gets its focus reset again after either branch.
-                        if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Traditional)
+                        if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Standard)
                         {
                             this.Model.CommonClientBridge.CurrentViewOnFocus(false);
                         }
@@ -404,11 +303,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Orders are never audited here. Every other cart type builds an audit from the cart
             // and products given.
-            if (CartSegment.CartType != CartType.Order)
+            if (CartSegment.CartType != CartType.SalesOrder)
             {
                 var auditBuilderAccess = new AuditBuilderAccess();
                 var auditResult = await auditBuilderAccess.GetAuditBuilderAsync(CartSegment, products, Model.RegistrationData, type, token);
-                ClientAudit audit = auditResult.Result;
+                var audit = auditResult.Result;
                 var repositryAccess = new AuditRepositryAccess();
                 // The save is not awaited, so the caller continues before the audit is stored.
                 repositryAccess.SaveAuditsAsync(audit, Model.SyncHelper.SyncEngine, false, token);
@@ -444,142 +343,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             DeliveryViewModel.DeliveryAddressEdit();
         }
        
-        public async void CustomerClick()
-        {
-            // Ignored while busy so that two customer dialogs cannot stack.
-            if (IsBusy) return;
-            if (CartSegment.CartType == Core.Domain.Models.CartType.Invoices)
-            {
-                // On invoices, a delivery address belonging to a different customer is cleared
-                // before the customer changes.
-                SetDeliveryBillAsync();
-            }
-            Window splashScreen = null;
-            // Wizard mode runs the Customer extension instead of showing a loading window, so the
-            // splash stays null there.
-            if (Model.WizardController.IsWizardMode)
-            {
-                await Model.CommonClientViewModel.WireUPBillGridDiscountExtension.GetExtensionByName("Customer").ExecuteExtension();
-            }
-            else
-            {
-                if (CartSegment.CartType == Core.Domain.Models.CartType.Invoices)
-                {
-                    splashScreen = ShowWindowHelper.ShowLoadingWindow("Please wait ...", this.Model.SalesViewModel);
-                }
-                else
-                {
-                    splashScreen = ShowWindowHelper.ShowLoadingWindow("Please wait ...", this.Model);
-                }
-            }
-            CustomerRegistrationHelper help = new CustomerRegistrationHelper(Model);
-            var customerResult = await help.CustomerClick();
-            // In wizard mode, a confirmed pick that is not an edit keeps the wizard flow going, so
-            // no window is closed here.
-            if (customerResult != null && customerResult.Confirmation == DialogResult.Yes && Model.WizardController.IsWizardMode && customerResult.Navigation != NavigationType.EditCustomer)
-            {
-            }
-            else
-            {
-                if (splashScreen != null)
-                {
-                    if (CartSegment.CartType == Core.Domain.Models.CartType.Invoices)
-                    {
-                        ShowWindowHelper.ShowLoadingClose(splashScreen);
-                    }
-                    else
-                    {
-                        // Non-invoice loading windows belong to the main model and are closed with
-                        // the second argument false.
-                        ShowWindowHelper.ShowLoadingClose(splashScreen, false);
-                    }
-                }
-            }
-            if (customerResult != null)
-            {
-                if (customerResult.Confirmation == DialogResult.Yes)
-                {
-                    if (customerResult.Navigation == NavigationType.EditCustomer)
-                    {
-                        GenericResultModal salesResult = null;
-                        // Only Order, Estimation, CollectionEntry and Quotation are updated on
-                        // edit. For invoices, salesResult stays null.
-                        if (CartSegment.CartType == Core.Domain.Models.CartType.Order)
-                        {
-                            salesResult = UpdateCustomerToSalesOrder();
-                        }
-                        else if (CartSegment.CartType == Core.Domain.Models.CartType.Estimation)
-                        {
-                            salesResult = UpdateCustomerToSalesEstimate();
-                        }
-                        else if (CartSegment.CartType == Core.Domain.Models.CartType.CollectionEntry)
-                        {
-                            salesResult = UpdateCustomerToCollectionEntry();
-                        }
-                        else if (CartSegment.CartType == Core.Domain.Models.CartType.Quotation)
-                        {
-                            salesResult = UpdateCustomerToSalesQuotation();
-                        }
-
-                        if (salesResult != null && salesResult.Result == DialogResult.Yes && Model.WizardController.IsWizardMode)
-                        {
-                        }
-                        else
-                        {
-                            ShowWindowHelper.ShowLoadingClose(splashScreen);
-                        }
-                        // After a successful edit, the customer view text, the search box and the
-                        // sales form are refreshed with the returned customer.
-                        if (salesResult != null && salesResult.Result == DialogResult.Yes)
-                        {
-                            GetText(Model.CustomerViewViewModel, false);
-                            Model.SearchViewModel.SearchText = string.Empty;
-                            Customer salesCustomer = salesResult.AdditionalData as Customer;
-                            Model.SalesLibraryAccess.RefreshForm(salesCustomer);
-                        }
-                    }
-
-                }
-                else if (help.IsOpenChangeCustomerView)
-                {
-                    if (CartSegment.CartType == Core.Domain.Models.CartType.Order)
-                    {
-                        RemoveCustmoerFromSalesOrder(customerResult);
-                    }
-                    else if (CartSegment.CartType == Core.Domain.Models.CartType.Estimation)
-                    {
-                        RemoveCustmoerFromSalesEstimate(customerResult);
-                    }
-                    else if (CartSegment.CartType == Core.Domain.Models.CartType.CollectionEntry)
-                    {
-                        RemoveCustmoerFromCollectionEntry(customerResult);
-                    }
-                    else if (CartSegment.CartType == Core.Domain.Models.CartType.Quotation)
-                    {
-                        RemoveCustmoerFromSalesQuotation(customerResult);
-                    }
-                    else if (CartSegment.CartType == Core.Domain.Models.CartType.Invoices)
-                    {
-                        OnCustomerDataReceived(customerResult, splashScreen);
-                    }
-
-                }
-                else if (customerResult.Confirmation == DialogResult.Cancel)
-                {
-                    ShowWindowHelper.ShowLoadingClose(splashScreen);
-                }
-            }
-            else
-            {
-                ShowWindowHelper.ShowLoadingClose(splashScreen);
-            }
-        }
-
         public void SetDeliveryBillAsync()
         {
             // Third-party-login orders with a customer get a home-delivery bill set up
             // automatically.
-            if (CartSegment.CartType == CartType.Order && (this.CustomerViewViewModel.Customer != null && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess))
+            if (CartSegment.CartType == CartType.SalesOrder && (this.CustomerViewViewModel.Customer != null && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess))
             {
                 SetDeliveryBill();
             }
@@ -660,7 +428,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // The add-customer button shows for permission 1 or 3 and above, but not for 0 or 2.
             // It applies to customer search without auto session creation, or to collection entry.
-            this.SearchViewModel.AddCustomerButtonVisibility = (AppSettings.WebReporter.ConfigurationFactory.CustomerPermission == 1 || AppSettings.WebReporter.ConfigurationFactory.CustomerPermission >= 3) && ((SearchViewModel.CurrentSearchModule == SearchModule.CustomerSearch && !AppSettings.WebReporter.CurrentBaseProduct.IsAutoSessionCreation) || SearchViewModel.CurrentSearchModule == SearchModule.CollectionEntry) ? Visibility.Visible : Visibility.Collapsed;
+            this.SearchViewModel.AddCustomerButtonVisibility = (AppSettings.WebReporter.ConfigurationFactory.CustomerPermission == 1 || AppSettings.WebReporter.ConfigurationFactory.CustomerPermission >= 3) && ((SearchViewModel.CurrentSearchModule == SearchModule.Customer && !AppSettings.WebReporter.CurrentBaseProduct.IsAutoSessionCreation) || SearchViewModel.CurrentSearchModule == SearchModule.CollectionEntry) ? Visibility.Visible : Visibility.Collapsed;
             SetFocus();
 
             DisableVirtualKeyBoard();
@@ -686,7 +454,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // that customer's collections, with the summary header hidden.
                 if (CartSegment.CartType == CartType.CollectionEntry && this.SearchViewModel.Model.CustomerViewViewModel.Customer != null)
                 {
-                    this.CollectionEntryViewModel.CurrentSearchModule = SearchModule.CustomerSearch;
+                    this.CollectionEntryViewModel.CurrentSearchModule = SearchModule.Customer;
                     TotalViewModel.SetVisibilityForSalesSummaryHeader = Visibility.Collapsed;
                     this.CollectionEntryViewModel.CollectionEntrySyncAlone(null, this.SearchViewModel.Model.CustomerViewViewModel.Customer);
                 }
@@ -799,7 +567,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 BillGridCustomizationViewModel.SalesToClientBridge.CurrentViewOnFocus();
             }
-            else if ((ConfigFileResolver.ConfigInfo.View != Core.Settings.View.Modern && LoadSOVisibility != Visibility.Visible && DisableBasedOnCustomerAvailable != Visibility.Visible) && !this.IsSessionAvialble)
+            else if ((ConfigFileResolver.ConfigInfo.View != Core.Settings.View.Touch && LoadSOVisibility != Visibility.Visible && DisableBasedOnCustomerAvailable != Visibility.Visible) && !this.IsSessionAvialble)
             {
                 SearchViewModel.Focus();
             }
@@ -819,14 +587,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 SearchViewModel.Focus();
             }
-            var appliedPriceLevelId = this.GetPriceLevelId(CartSegment.Customer);
+            var appliedPriceLevelId = (CartSegment.Customer as Customer)?.PriceLevelId ?? 0;
             if (CartSegment.PriceLevelId > 0)
             {
                 if (IsProductAvailable)
                 {
                     // A customer without a price level (Id 0) keeps the current one, except during
                     // payment.
-                    if (appliedPriceLevelId.FirstOrDefault().Value.Id == 0 && !isPayment)
+                    if (appliedPriceLevelId == 0 && !isPayment)
                         return;
                     DialogResult dialogresult = DialogResult.Yes;
                     if (!checkInactivePricelist)
@@ -864,14 +632,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // refreshed once the id has been cleared.
                 if (IsProductAvailable)
                 {
-                    this.ApplyPriceLevel();
+                    BillGridViewModel.UpdateProductItem(false, false, false, false, true, false, true, string.Empty);
                 }
                 this.SalesCustomizationClientViewModel.SalesCustomizationLibraryAccess.RefreshPriceLevelUI();
             }
         }
         /// <summary>
-        /// Same flow as RemoveInactivePriceLevel, without the customer price level check. Lines are
-        /// repriced through the bill grid update instead.
+        /// Same flow as RemoveInactivePriceLevel, without the customer price level check.
         /// </summary>
         public async void RemovePriceLevel(bool checkInactivePricelist = false)
         {

@@ -6,8 +6,6 @@ using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.Views;
-using ThinkSharp.FeatureTour.Events;
 using System;
 using Evvevo.POS.Core.Exceptions;
 using System.Windows;
@@ -17,7 +15,6 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Helpers;
-using System.Util;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -84,8 +81,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public async void CustomerEditClick(Customer customer)
         {
-            SearchViewModel.CurrentSearchModule = SearchModule.CustomerEdit;
-            SearchViewModel.CurrentsmartSearch = new SmartSearch() { Name = SearchOption.CustomerID.ToString() };
+            SearchViewModel.CurrentSearchModule = SearchModule.EditCustomer;
+            SearchViewModel.CurrentsmartSearch = new SmartSearch() { Name = SearchOption.Customer.ToString() };
             SearchViewModel.Focus();
             await SearchViewModel.EditCustomerAction(customer);
         }
@@ -115,7 +112,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 return;
             }
-            if (!await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.RetailSales, false))
+            if (!await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.Invoice, false))
                 return;
             if (IsSaveSalesView)
                 return;
@@ -124,11 +121,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // doctor. The user gets a toast and the search does not open.
             if (AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && CartSegment.SalesOrderNumber != 0)
             {
-                SalesLibraryInstance.SalesToClientBridge.ShowAlertToast(Properties.Resources.JantaSales_RestrictionMessage);
+                SalesLibraryInstance.SalesToClientBridge.ShowAlertToast(Core.Properties.Resources.JantaSales_RestrictionMessage);
                 return;
             }
 
-            InvokeSpotLightSearch(Properties.Resources.Associate_Doctor, Properties.Resources.Associate_Docter_Watermark_Content, SearchOption.Docter.ToString(), SearchModule.ItemSearch, null, false, false, 0);
+            InvokeSpotLightSearch(Core.Properties.Resources.Associate_Doctor, Core.Properties.Resources.Associate_Docter_Watermark_Content, SearchOption.Doctor.ToString(), SearchModule.ItemSearch, null, false, false, 0);
             SearchViewModel.Focus();
             // Setting a space and then clearing SearchText means the value really changes, so
             // change notification and any search refresh fire even when the text was already
@@ -156,23 +153,23 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 return;
             }
-            if (!await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.RetailSales, false))
+            if (!await ValidationHelper.ValidateYearEndProcessCheck(CartSegment.CartType == CartType.Invoice, false))
                 return;
             if (IsSaveSalesView)
                 return;
 
             if (AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales && CartSegment.SalesOrderNumber != 0)
             {
-                SalesLibraryInstance.SalesToClientBridge.ShowAlertToast(Properties.Resources.JantaSales_RestrictionMessage);
+                SalesLibraryInstance.SalesToClientBridge.ShowAlertToast(Core.Properties.Resources.JantaSales_RestrictionMessage);
                 return;
             }
 
 
             // Salesperson search opens only for RetailSales, ReSales, OrderSales and SalesOrder
             // carts; for any other cart type this method does nothing after the checks above.
-            if (!(CartSegment.CartType != CartType.RetailSales && CartSegment.CartType != CartType.ReSales && CartSegment.CartType != CartType.OrderSales) || CartSegment.CartType == CartType.SalesOrder)
+            if (!(CartSegment.CartType != CartType.Invoice && CartSegment.CartType != CartType.ReSales && CartSegment.CartType != CartType.OrderSales) || CartSegment.CartType == CartType.SalesOrder)
             {
-                InvokeSpotLightSearch(Properties.Resources.Associate_Salesperson, Properties.Resources.Salesperson_Watermarkcontent, SearchOption.SalesMan.ToString(), SearchModule.Docter, null, false, false, 0);
+                InvokeSpotLightSearch(Core.Properties.Resources.Associate_Salesperson, Core.Properties.Resources.Salesperson_Watermarkcontent, SearchOption.SalesPerson.ToString(), SearchModule.SalesPerson, null, false, false, 0);
                 SearchViewModel.Focus();
                 SearchViewModel.SearchText = " ";
                 SearchViewModel.SearchText = string.Empty;
@@ -221,19 +218,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 PrintPreviewView printPreviewView = new PrintPreviewView(this);
                 printPreviewView.SetContent(flowDocuments);
 
-                ShowWindowHelper.ShowDialog(Properties.Resources.Print_Preview, printPreviewView, 50, 50, 550, 490);
+                ShowWindowHelper.ShowDialog(Core.Properties.Resources.Print_Preview, printPreviewView, 50, 50, 550, 490);
 
             }
             catch (Exception e)
             {
-                InternalException ex = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.System, ErrorCode.PrintPreview, ExceptionType.ApplicationLevel, true);
+                InternalException ex = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.CL_PrintPreviewProcessError, ExceptionType.ERROR, true);
                 Log.Error(ex, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(ex);
             }
         }
 
 
-        public async Task<OperationResult<List<FlowDocument>>> GetFlowDocument(object sale, CancellationToken token, string invoiceTypeName = "Retail Invoice", CartType cartType = CartType.RetailSales, bool isDueBill = false, bool isCollectionPreview = false)
+        public async Task<OperationResult<List<FlowDocument>>> GetFlowDocument(object sale, CancellationToken token, string invoiceTypeName = "Retail Invoice", CartType cartType = CartType.Invoice, bool isDueBill = false, bool isCollectionPreview = false)
         {
             OperationResult<List<FlowDocument>> result = new OperationResult<List<FlowDocument>>();
             try
@@ -245,7 +242,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.System, ErrorCode.PrintFormat, ExceptionType.ApplicationLevel, true);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.PrintFormat, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -359,7 +356,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     ShowWindowHelper.ShowLoadingClose(loadingViewWindow);
                 }
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.System, ErrorCode.HeaderWindowInitilization, ExceptionType.ApplicationLevel, true);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.HeaderWindowInitilization, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
             }
         }
@@ -376,7 +373,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
         }
 
-        public async Task Sales(CartType cartType = CartType.RetailSales)
+        public async Task Sales(CartType cartType = CartType.Invoice)
         {
             // A new POS model is created before the sales model, and settings are created before
             // the view is assigned. Print configuration is applied last so it targets the new

@@ -14,83 +14,29 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Evvevo.POS.BusinessAccess.DataAccess;
-using Evvevo.POS.BusinessAccess.Providers;
-using Evvevo.POS.BusinessEngine.AsyncCallLibrary.APIRequest;
-using Evvevo.POS.BusinessEngine.AsyncCallLibrary.Logging;
 using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.BusinessEngine.DataAccess.CRM;
-using Evvevo.POS.BusinessEngine.DataAccess.CRM.Loyalty;
-using Evvevo.POS.BusinessEngine.Platform.ProcessHandler;
-using Evvevo.POS.CommonClient.CustomControls.FoodTicket;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.CommonClient.UserControls;
-using Evvevo.POS.Core.CommonClient.Views;
-using Evvevo.POS.Core.DBContracts;
-using Evvevo.POS.Core.DomainMapper;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.KPISettings;
-using Evvevo.POS.Core.Models;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CommonClient.ViewModel.AlertsMessage;
-using Evvevo.POS.CommonClient.ViewModel.Reports;
-using Evvevo.POS.CommonClient.ViewModel.Sales;
-using Evvevo.POS.CommonClient.ViewModels.Report;
-using Evvevo.POS.CommonClient.Views;
 using Evvevo.POS.CoreHelper;
-using Evvevo.POS.CoreHelper.APIRequest;
-using Evvevo.POS.CoreHelper.APIRequest.AsyncCallLibrary;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Logging;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.ExportRuntime.Model;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.Platform.CommonClient.Views.Util;
-using Evvevo.POS.Platform.CommonClient.Windows;
-using Evvevo.POS.Platform.CommonClient.Windows.ConfigCheckView;
-using Evvevo.POS.Platform.Payment.Interfaces;
-using Evvevo.POS.Platform.Registration.UserControls;
-using Evvevo.POS.Platform.Registration.Views;
-using Evvevo.POS.Platform.Sales.Common.Utils;
-using Evvevo.POS.WPF.Shared.Commands;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.Views;
-using Evvevo.POS.WPF.Shared.Views.AboutView;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Evvevo.POS.WPF.Shared.CustomControls;
-using Evvevo.POS.Platform.CommonClient.ViewModel.ConfigCheck;
-using Evvevo.POS.Platform.CommonClient.Windows.ErrorView;
-using Evvevo.POS.WPF.Shared.Views.ErrorView;
 using Evvevo.POS.Platform.BillGridCustomization.View;
-using Evvevo.POS.CommonClient.ViewModel.WebReporter;
-using Evvevo.POS.Core.DomainContext;
-using Evvevo.POS.Core.DBContracts.HelpMenu;
-using Evvevo.POS.CommonClient.Views.Help;
-using Evvevo.POS.CommonClient.Windows;
-using Evvevo.POS.Platform.NightAuditHistory.ViewModel;
-using Evvevo.POS.CommonClient.ViewModel.BarcodeConfiguration;
-using Evvevo.POS.Core.DataAccess;
-using Evvevo.POS.Core.CustomDirectory;
-using Evvevo.POS.Platform.SalesCustomization.Common.Interfaces.Enums;
-using Evvevo.POS.Core.Resources;
-using Evvevo.POS.BillGridCustomization.ViewModel;
-using Evvevo.POS.CoreHelper.Localization;
-using Evvevo.POS.Platform.Menus.Util;
-using Evvevo.POS.Platform.SalesCustomization.Common.Core;
-using Evvevo.POS.Platform.SalesCustomization.Common.Interfaces;
-using Evvevo.POS.WPF.Shared.ViewModel.Helper;
 using Evvevo.POS.DomainHelper.BusinessEngine;
-using Evvevo.POS.DomainHelper.BusinessEngine.Common.Utils;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -108,7 +54,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Window loadingWindow = null;
             try
             {
-                if (CartSegment.CartType == Core.Domain.Models.CartType.Sales || CartSegment.CartType == Core.Domain.Models.CartType.Expense)
+                if (CartSegment.CartType == Core.Domain.Models.CartType.Invoice || CartSegment.CartType == Core.Domain.Models.CartType.Expense)
                 {
                     var userConfiguration = AppSettings.WebReporter.ConfigurationFactory.UserConfiguration.FirstOrDefault(i => i.TagId == tagId);
 
@@ -140,40 +86,40 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                                 if (authResult.HasError)
                                 {
-                                    result.Result = PasswordAuthenticationResult.AuthenticationFailed;
+                                    result.Result = PasswordAuthenticationResult.Error;
                                     result.InternalException = authResult.InternalException;
                                 }
                                 else if (authResult.Result == true)
                                 {
-                                    result.Result = PasswordAuthenticationResult.Success;
+                                    result.Result = PasswordAuthenticationResult.AuthenticationSuccess;
                                 }
                                 else
                                 {
-                                    result.Result = PasswordAuthenticationResult.InvalidCredentials;
+                                    result.Result = PasswordAuthenticationResult.AuthenticationFailure;
                                 }
                             }
                             else
                             {
-                                result.Result = PasswordAuthenticationResult.Cancelled;
+                                result.Result = PasswordAuthenticationResult.ManualExit;
                             }
                         }
                         else if (userConfiguration.ConfigValue == "1")
                         {
-                            result.Result = PasswordAuthenticationResult.Success;
+                            result.Result = PasswordAuthenticationResult.AuthenticationSuccess;
                         }
                         else
                         {
-                            result.Result = PasswordAuthenticationResult.NotRequired;
+                            result.Result = PasswordAuthenticationResult.ConfigurationDisabled;
                         }
                     }
                     else
                     {
-                        result.Result = PasswordAuthenticationResult.ConfigurationNotFound;
+                        result.Result = PasswordAuthenticationResult.ConfigurationUnAvailable;
                     }
                 }
                 else
                 {
-                    result.Result = PasswordAuthenticationResult.Success;
+                    result.Result = PasswordAuthenticationResult.AuthenticationSuccess;
                 }
             }
             catch (Exception ex)
@@ -186,7 +132,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 // Any exception becomes AuthenticationFailed with a wrapped exception, so callers
                 // always get a result rather than a throw.
-                result.Result = PasswordAuthenticationResult.AuthenticationFailed;
+                result.Result = PasswordAuthenticationResult.Error;
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(ex);
                 result.InternalException = internalException;
             }
@@ -345,7 +291,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             if (ConfigFileResolver.ConfigInfo.IsCashDrawerAvailable)
             {
-                PeripheralsHelper.OpenCashDrawer();
+                PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
             }
 
             else

@@ -1,41 +1,25 @@
 #region NameSpaces
 
-using Evvevo.POS.Core.Domain.EventSystem;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Services;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.CoreHelper.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.Core.Helpers.SpotLightSearch;
-using Evvevo.POS.Core.Settings.RegisteredModules;
-using Evvevo.POS.Platform.CommonClient.Defaults;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.Services;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Sales.ViewModel;
-using Evvevo.POS.Platform.CommonClient.Helpers.HistoryReport;
 using Evvevo.POS.Platform.Payment.Helpers;
 
 using static Evvevo.POS.Core.Properties.Resources;
-using static Evvevo.POS.Core.Terminologies.PosTerminologies;
-using static Evvevo.POS.Platform.CommonClient.Constants.SalesConstants;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using ThinkSharp.FeatureTour;
-using Evvevo.POS.Platform.SyncEngine.Helpers.Sync;
-using Evvevo.POS.POS.Core.Helpers;
 using Evvevo.POS.Platform.Payment.ViewModel;
 using Evvevo.POS.Platform.Payment.View;
-using Evvevo.POS.Core.Settings.WebReporter.DefaultPlaceHolder;
-using Evvevo.POS.Core.Helpers.DefaultPlaceHolder;
-using Evvevo.POS.Platform.Sales.Interface;
 using Evvevo.POS.ExportRuntime;
 
 #endregion
@@ -74,7 +58,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // Blocks on the async year-end check through Result; the check is told whether the
             // cart is a sales entry.
-            var validYearEnd = ValidationHelper.ValidateYearEndProcessCheck(this.CartSegment.CartType == CartType.SalesEntry).Result;
+            var validYearEnd = ValidationHelper.ValidateYearEndProcessCheck(this.CartSegment.CartType == CartType.Invoice).Result;
             if (!validYearEnd)
             {
                 return;
@@ -99,7 +83,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         this.GetDefaultTags();
                     }
-                    this.SearchViewModel.CurrentSearchModule = SearchModule.CustomerSearch;
+                    this.SearchViewModel.CurrentSearchModule = SearchModule.Customer;
                 }
                 // Returns whether or not the user agreed, so the item is never added here; it must
                 // be scanned again after a customer is chosen.
@@ -132,7 +116,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // over it.
                 if (ShowWindowHelper.DialogWindow == null)
                 {
-                    this.InvokeSpotLightSearch(string.Empty, this.SearchWaterMarkContent, SearchOption.ProductSearch.ToString(), SearchModule.ProductSearch, strValue);
+                    this.InvokeSpotLightSearch(string.Empty, this.SearchWaterMarkContent, SearchOption.ItemName.ToString(), SearchModule.ProductSearch, strValue);
                 }
                 AppSettings.WebReporter.IsRemoveTagItem = false;
                 this.SearchViewModel.ButtonContent = string.Empty;
@@ -199,10 +183,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case CartType.SalesReturn:
                         TransactionTypeContent = Resources.Menu_SaleReturn;
                         break;
-                    case CartType.DebitCollection:
+                    case CartType.Receipt:
                         TransactionTypeContent = Resources.Menu_Receipts;
                         break;
-                    case CartType.DebitReturn:
+                    case CartType.CollectionEntry:
                         TransactionTypeContent = Resources.Menu_Collection_Entry;
                         break;
                     default:
@@ -217,7 +201,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     case CartType.SalesOrder:
                         TransactionTypeContent = Resources.CreateOrder;
                         break;
-                    case CartType.DebitReturn:
+                    case CartType.CollectionEntry:
                         TransactionTypeContent = Resources.Menu_Collection_Entry;
                         break;
                     default:

@@ -13,24 +13,18 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Printer;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings;
-using Evvevo.POS.Core.Trainingmode;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Settings.ApplicationTypes;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.Report;
 using Evvevo.POS.DomainHelper.BusinessEngine;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.View.SpotlightSearch;
-using Evvevo.POS.Platform.CommonClient.View.VerticalTabContentView;
-using Evvevo.POS.Platform.Menus.Helpers;
 using Evvevo.POS.Platform.Payment;
 using Evvevo.POS.Platform.Registration;
 using Evvevo.POS.Platform.Sales;
@@ -39,12 +33,9 @@ using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Validator;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using static Evvevo.POS.Core.Settings.ConfigFileResolver;
 using Customer = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
-using DomainProductDiscount = Evvevo.POS.CoreHelper.DataBase.Models.ProductDiscount;
-using DomainProductPrice = Evvevo.POS.CoreHelper.DataBase.Models.ProductPrice;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -99,7 +90,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private void LogoClick()
         {
-            Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.MenuDirectTriggerFromOtherViews(AppSettings.MenuList.SettingsPage);
+            Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.MenuDirectTriggerFromOtherViews(AppSettings.MenuList.About);
         }
 
         private void LogFileShortcut()
@@ -121,7 +112,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Failures are logged and shown to the user rather than rethrown, so a missing or
                 // locked logs folder does not stop the sales screen.
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Api, ErrorCode.ClientApi, ExceptionType.UIException);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.ClientApi, ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -147,11 +138,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             HasVirtualKeypadVisibility = BoolHelper.ToVisibility(HasVirtualKeypad);
             // Manual focus requests send focus to the sales view instead of the search box;
             // otherwise the search box gets focus only when the keyboard has just been shown.
-            if (isSetManualFocusOnSearch && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.SALES)
+            if (isSetManualFocusOnSearch && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
             {
                 this.SalesCustmizationViewModel.SalesViewFocus(false);
             }
-            else if (HasVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.SALES)
+            else if (HasVirtualKeypad && ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
             {
                 this.SearchViewModel.Focus();
             }
@@ -212,7 +203,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             // Sales orders skip the default price level when the base product restricts it, unless
             // third-party login access is allowed.
-            if (AppSettings.WebReporter.CurrentBaseProduct != null && AppSettings.WebReporter.CurrentBaseProduct.RestrictPriceLevelInSO && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartSegment.CartType == Core.Domain.Models.CartType.ORDER)
+            if (AppSettings.WebReporter.CurrentBaseProduct != null && AppSettings.WebReporter.CurrentBaseProduct.RestrictPriceLevelInSO && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartSegment.CartType == Core.Domain.Models.CartType.SalesOrder)
             {
                 isBindDefaultPriceLevel = false;
             }
@@ -276,7 +267,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 this.SalesCustomizationClientViewModel?.SalesCustomizationLibraryAccess?.SetHoldItemCount();
                 HasVirtualKeypadVisibility = BoolHelper.ToVisibility(ConfigInfo.InBuiltKeyboardRequired);
                 this.TotalViewModel.SetVisibilityForSalesSummaryHeader = Visibility.Visible;
-                this.TotalViewModel.SalesSummaryHeader = CartSegment?.CartType == Core.Domain.Models.CartType.ORDER ? Resources.OrderSummary_Header : Resources.Sales_Summary_Grouping_UI;
+                this.TotalViewModel.SalesSummaryHeader = CartSegment?.CartType == Core.Domain.Models.CartType.SalesOrder ? Resources.OrderSummary_Header : Resources.Sales_Summary_Grouping_UI;
                 // The summary collapse state is the inverse of the configured flag.
                 this.TotalViewModel.IsStandardsalesSummaryCollapse = !ConfigInfo.IsStandardsalesSummaryCollapse;
                 SetMinWidthForPanel();

@@ -10,39 +10,22 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.ModuleHelper;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.Settings.Constants;
-using Evvevo.POS.Core.Settings.LicenseValidation;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
-using Evvevo.POS.DomainHelper.DataEngine.DataContext;
-using Evvevo.POS.Platform.CommonClient.ExpirayAlert;
 using Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.Platform.CommonClient.PrintExport;
 using Evvevo.POS.Platform.Payment.ViewModel;
-using Evvevo.POS.Platform.SalesCustomization.SalesCustomizationViewModel;
-using Evvevo.POS.WPF.Shared.Common;
-using Evvevo.POS.WPF.Shared.ExtendedControl;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Properties;
-using NetworkChangeReconnectService;
 using Evvevo.POS.Platform.Sales;
-using Evvevo.POS.Core.Logger;
-using Evvevo.POS.Platform.SyncEngine.ServerConfigurations;
-using Evvevo.POS.Platform.CommonClient.SaveSales;
 using Evvevo.POS.Core.LibraryHelper.VerticalSales;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.Core.Logger.Enums;
-using Evvevo.POS.WPF.Shared.Behaviors;
-using Cart = Evvevo.POS.CoreHelper.DataBase.Models.Cart;
 using Timer = System.Timers.Timer;
-using Evvevo.POS.Core.Attributes;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -136,7 +119,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private Visibility hasVirtualKeypadVisibility;
 
-        private bool isSessionAvialble;
 
         private bool isProductAvailableInServer = false;      
 
@@ -407,7 +389,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// step that reads CartSegment or CustomerViewViewModel must tolerate null; the closing
         /// steps already use null checks for that reason.
         /// </summary>
-        public SalesViewModel(MainViewModel model, bool isLoginCreation = false, CartType cartType = CartType.Sales, bool isBulkOrderSales = false, bool isReceipts = false)
+        public SalesViewModel(MainViewModel model, bool isLoginCreation = false, CartType cartType = CartType.Invoice, bool isBulkOrderSales = false, bool isReceipts = false)
             : base(model)
         {
             Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel constructor starts ---", MethodInfo.GetCurrentMethod(), string.Empty);
@@ -441,7 +423,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             IsProductAvailableInServer = IsProductAvailableInServer ? IsProductAvailableInServer : new ProductRepositryAccess().GetProuctAvailableAsync(Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result?.Result ?? false;
             // Runs before the isLoginCreation branch, so the offline bill count is refreshed for
             // login-time creation too.
-            SetOfflineBillsCount();
+            UpdateOfflineBillsCount();
 
             Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel before !isLoginCreation ---", MethodInfo.GetCurrentMethod(), string.Empty);
             if (!isLoginCreation)
@@ -465,7 +447,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 IsReceiptPage = isReceipts;
                 // The receipt panels are built either when the caller asks for receipts or when
                 // the cart type itself is Receipts, so either signal is enough.
-                if (isReceipts || cartType == CartType.Receipts)
+                if (isReceipts || cartType == CartType.Receipt)
                 {
                     ReceiptsSearchViewModel = new ReceiptsSearchViewModel(this);
                     ReceiptsViewModel = new ReceiptsViewModel(this);
@@ -474,14 +456,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // For third-party login the landing screen is rewritten to match this cart type
                 // and saved to the configuration file, so the next start opens on the same screen.
                 // Receipts carts never change it.
-                if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartSegment != null && (CartSegment.CartType == CartType.Sales || CartSegment.CartType == CartType.Order || CartSegment.CartType == CartType.Collection))
+                if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && CartSegment != null && (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.SalesOrder || CartSegment.CartType == CartType.CollectionEntry))
                 {
-                    if (CartSegment.CartType == CartType.Sales)
+                    if (CartSegment.CartType == CartType.Invoice)
                     {
                         Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.LandingScreenValue = "Invoice";
                         SalesVisibility = Visibility.Visible;
                     }
-                    else if (CartSegment.CartType == CartType.Order)
+                    else if (CartSegment.CartType == CartType.SalesOrder)
                     {
                         Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.LandingScreenValue = "Order";
                         SalesVisibility = Visibility.Visible;
@@ -504,7 +486,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 CustomerViewViewModel = new CustomerViewViewModel(this);
                 SalesManViewModel = new SalesManViewModel(this);
                 DeliveryViewModel = new DeliveryViewModel(this);
-                if (cartType == CartType.Collection)
+                if (cartType == CartType.CollectionEntry)
                 {
                     CollectionEntryViewModel = new CollectionEntryViewModel(this);
                 }
@@ -515,16 +497,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.IsSupportSO = AppSettings.WebReporter.AppType.HasSalesOrderOption;
                 // Every cart type except Order counts as a sales page, including Receipts and
                 // Collection.
-                IsSalesPage = CartSegment.CartType != CartType.Order;
+                IsSalesPage = CartSegment.CartType != CartType.SalesOrder;
                 Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel before saveCartID ---", MethodInfo.GetCurrentMethod(), string.Empty);                             
                 // The cart id is saved only after the cart type and the panels above are set.
-                SaveCartId();
+                SaveCartId(CancellationToken.None);
                 Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel before !isLoginCreation ---", MethodInfo.GetCurrentMethod(), string.Empty);
 
                 // The category panel exists only in category view; in other views
                 // CategoryProductsViewModel stays null and ShowCategoriesInSalesCart keeps its
                 // default.
-                if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.CategoryView)
+                if (ConfigFileResolver.ConfigInfo.View == Evvevo.POS.Core.Settings.View.Touch)
                 {
                     CategoryProductsViewModel = new CategoryProductsViewModel(this);
                     ShowCategoriesInSalesCart = CategoryProductsViewModel.ShowCategoriesInSalesCart;
@@ -537,7 +519,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel initializing reprint viewmodel ---", MethodInfo.GetCurrentMethod(), string.Empty);
                 // The reprint panel gets the cart type and the bill copy menu entry, so its
                 // options follow the kind of cart being shown.
-                ReprintViewModel = new ReprintViewModel(this, cartType, AppSettings.MenuList.BillCopy);
+                ReprintViewModel = new ReprintViewModel(this, cartType, AppSettings.MenuList.RePrint);
                 Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel after tabview, salesreturn, reprint vms ---", MethodInfo.GetCurrentMethod(), string.Empty);
                 BillDiscount = AppSettings.WebReporter.ConfigurationFactory.DefaultBillDiscount;
 
@@ -574,7 +556,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Tags and channels are loaded only for order carts that do not use the common
                 // sales order process. The channel list is read by blocking on the repository
                 // task.
-                if (CartSegment != null && CartSegment.CartType == CartType.Order && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
+                if (CartSegment != null && CartSegment.CartType == CartType.SalesOrder && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
                     GetDefaultTags();
                     Channels = new ChannelRepositryAccess().GetChannelList(Model.SyncHelper.SyncEngine, CancellationToken.None).Result.Result;
@@ -637,7 +619,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Evvevo.POS.Core.Exceptions.Log.Info("SalesViewModel constructor ends ---", MethodInfo.GetCurrentMethod(), string.Empty);
             // The last sale summary is shown only on ordinary sales carts without third-party
             // login; every other case, including login-time creation, hides it.
-            if (CartSegment != null && CartSegment.CartType == CartType.Sales && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            if (CartSegment != null && CartSegment.CartType == CartType.Invoice && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 ShowLastSaleInformation();
             }
@@ -657,11 +639,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             StandardUserFirstColumnDefinitionWidth = AppSettings.WebReporter.GridSplitterWidth == 0 ? "6.5*" : AppSettings.WebReporter.GridSplitterWidth + "";
             // The summary header follows the cart type; Receipts and the null case of login
             // creation use the sales header.
-            if (CartSegment?.CartType == CartType.Order)
+            if (CartSegment?.CartType == CartType.SalesOrder)
             {
                 TotalViewModel.SalesSummaryHeader = Evvevo.POS.Core.Properties.Resources.OrderSummary_Header;
             }
-            else if (CartSegment?.CartType == CartType.Collection)
+            else if (CartSegment?.CartType == CartType.CollectionEntry)
             {
                 TotalViewModel.SalesSummaryHeader = Evvevo.POS.Core.Properties.Resources.Collection_Summary_Grouping_UI;
             }

@@ -76,19 +76,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // leaves this screen by ClearScreen restores them.
             model.CartSegment.IsSaveSalesScreen = true;
             Model.IsSaveSalesView = true;
-            ShowBalanceVisibility = (Model.CartSegment.CartType == CartType.Proforma) ? Visibility.Collapsed : Visibility.Visible;
+            ShowBalanceVisibility = (Model.CartSegment.CartType == CartType.SalesOrder) ? Visibility.Collapsed : Visibility.Visible;
             ExportOptionViewModel = new ExportOptionViewModel(Model);
             // Only the first payment's type is read. If Receipts is non-null, it needs at least
             // one payment or First throws.
             ReceiptTenderType = Model.Receipts?.Payments.First().Type;
-            InvoiceContent = Model.CartSegment.CartType == CartType.CashRefund ? "Receipt No " : Model.CartSegment.CartType == CartType.Proforma ? "Order Number " : Model.CartSegment.CartType == CartType.DueBillCollection ? Resources.DueBill_Collection_Number : Resources.Invoice_Number;
-            InvoiceDetails = Model.CartSegment.CartType == CartType.Proforma || Model.CartSegment.CartType == CartType.CashRefund || Model.CartSegment.CartType == CartType.DueBillCollection ? returnItem : (Model.Sale != null) ? Model.Sale?.InvoiceNoWithPrefix : returnItem;
-            PaymentDoneContent = Model.CartSegment.CartType == CartType.Sales ? Resources.New_Sale : Model.CartSegment.CartType == CartType.Proforma ? Resources.New_Order : Model.CartSegment.CartType == CartType.Return || Model.CartSegment.CartType == CartType.GCLoad ? Resources.New_Return : Model.CartSegment.CartType == CartType.CashRefund ? Resources.Back_To_Receipt : Model.CartSegment.CartType == CartType.DueBillCollection ? Resources.New_DueBill_Collection : Resources.Done;
+            InvoiceContent = Model.CartSegment.CartType == CartType.Receipt ? "Receipt No " : Model.CartSegment.CartType == CartType.SalesOrder ? "Order Number " : Model.CartSegment.CartType == CartType.CollectionEntry ? Resources.DueBill_Collection_Number : Resources.Invoice_Number;
+            InvoiceDetails = Model.CartSegment.CartType == CartType.SalesOrder || Model.CartSegment.CartType == CartType.Receipt || Model.CartSegment.CartType == CartType.CollectionEntry ? returnItem : (Model.Sale != null) ? Model.Sale?.InvoiceNoWithPrefix : returnItem;
+            PaymentDoneContent = Model.CartSegment.CartType == CartType.Invoice ? Resources.New_Sale : Model.CartSegment.CartType == CartType.SalesOrder ? Resources.New_Order : Model.CartSegment.CartType == CartType.SalesReturn || Model.CartSegment.CartType == CartType.GCLoad ? Resources.New_Return : Model.CartSegment.CartType == CartType.Receipt ? Resources.Back_To_Receipt : Model.CartSegment.CartType == CartType.CollectionEntry ? Resources.New_DueBill_Collection : Resources.Done;
             SalesActAsOrderContent = Resources.Order_Number;
             // Sales and Exchange carts with no SO number get the invoice summary heading. Sales or
             // Exchange with an SO number, and Proforma, get the order heading. Every other cart
             // type gets an empty heading.
-            SummaryContent = (Model.CartSegment.CartType == CartType.Sales || Model.CartSegment.CartType == CartType.Exchange || Model.CartSegment.CartType == CartType.Proforma) ? (Model.CartSegment.CartType == CartType.Sales || Model.CartSegment.CartType == CartType.Exchange) && string.IsNullOrEmpty(Model.CartSegment.SONOContent) ? Resources.InvoiceSummary : Resources.OrderSummary_Header : string.Empty;
+            SummaryContent = (Model.CartSegment.CartType == CartType.Invoice || Model.CartSegment.CartType == CartType.Exchange || Model.CartSegment.CartType == CartType.SalesOrder) ? (Model.CartSegment.CartType == CartType.Invoice || Model.CartSegment.CartType == CartType.Exchange) && string.IsNullOrEmpty(Model.CartSegment.SONOContent) ? Resources.InvoiceSummary : Resources.OrderSummary_Header : string.Empty;
             if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
             {
                 // With third-party login, an SO number already on the bill grid wins. Only when it
@@ -114,31 +114,31 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // In SalesActAsOrder mode any non-empty number is shown. Otherwise the number is shown
             // only on a Sales cart and only when it is neither empty nor "0", which hides the
             // OrderNo.ToString() case above.
-            SalesActAsOrderVisiblity = ((AppSettings.WebReporter.AppType.SalesActAsOrder && !string.IsNullOrEmpty(SalesActAsOrderDetails)) || (!AppSettings.WebReporter.AppType.SalesActAsOrder && !string.IsNullOrEmpty(SalesActAsOrderDetails) && SalesActAsOrderDetails != "0" && Model.CartSegment.CartType == CartType.Sales)) ? Visibility.Visible : Visibility.Collapsed;
+            SalesActAsOrderVisiblity = ((AppSettings.WebReporter.AppType.SalesActAsOrder && !string.IsNullOrEmpty(SalesActAsOrderDetails)) || (!AppSettings.WebReporter.AppType.SalesActAsOrder && !string.IsNullOrEmpty(SalesActAsOrderDetails) && SalesActAsOrderDetails != "0" && Model.CartSegment.CartType == CartType.Invoice)) ? Visibility.Visible : Visibility.Collapsed;
             IsLocalPrint = ConfigFileResolver.ConfigInfo?.TargetPrinter.IsLocalPrint() ?? false;
             // A sale whose first payment is "DUE BILL" shows the saved message instead of the
             // sale's own message, since nothing was paid yet. The same rule decides
             // PaymentSummaryVisibility, DueBillPaymentVisibility and PaymentType below.
-            TransactionTypeMessage = Model.CartSegment.CartType == CartType.Proforma ? Resources.SavedSuccessfully : Model.CartSegment.CartType == CartType.CashRefund ? Resources.Receipt_Paid_Successfully : Model.CartSegment.CartType == CartType.DueBillCollection ? Resources.Paid_Successfully : (Model?.Sale != null && Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL") ? Resources.SavedSuccessfully : Model?.Sale?.TransactionTypeMessage;
+            TransactionTypeMessage = Model.CartSegment.CartType == CartType.SalesOrder ? Resources.SavedSuccessfully : Model.CartSegment.CartType == CartType.Receipt ? Resources.Receipt_Paid_Successfully : Model.CartSegment.CartType == CartType.CollectionEntry ? Resources.Paid_Successfully : (Model?.Sale != null && Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL") ? Resources.SavedSuccessfully : Model?.Sale?.TransactionTypeMessage;
             // The tender picked on the payment screen can override the message again. A Sales cart
             // paid by "Credit Sale" or "Due Bill" always shows the saved message, whatever the
             // first payment type is.
-            if (Model.CartSegment.CartType == CartType.Sales && (Model.PaymentViewModel.PaymentLibViewModel.SelectedTenderPayment?.Name == "Credit Sale" || Model.PaymentViewModel.PaymentLibViewModel.SelectedTenderPayment?.Name == "Due Bill"))
+            if (Model.CartSegment.CartType == CartType.Invoice && (Model.PaymentViewModel.PaymentLibViewModel.SelectedTenderPayment?.Name == "Credit Sale" || Model.PaymentViewModel.PaymentLibViewModel.SelectedTenderPayment?.Name == "Due Bill"))
             {
                 TransactionTypeMessage = Resources.SavedSuccessfully;
             }
-            PaymentTotalAmountcontent = Model.CartSegment.CartType == CartType.Proforma ? Resources.Tobepaid : Resources.Amount_Paid;
-            SalesOrderVissibility = Model.CartSegment.CartType == CartType.Proforma? Visibility.Collapsed : Visibility.Visible;
-            PaymentSummaryVisibility = (Model.CartSegment.CartType == CartType.Proforma || Model.CartSegment.CartType == CartType.CashRefund || (Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL")) ? Visibility.Collapsed : Visibility.Visible;
-            ReceiptDataShow = Model.CartSegment.CartType == CartType.CashRefund ? Visibility.Collapsed : Visibility.Visible;
-            CollectionEntryDataVisibility = Model.CartSegment.CartType == CartType.CashRefund || Model.CartSegment.CartType == CartType.DueBillCollection ? Visibility.Collapsed :  Visibility.Visible ;
+            PaymentTotalAmountcontent = Model.CartSegment.CartType == CartType.SalesOrder ? Resources.Tobepaid : Resources.Amount_Paid;
+            SalesOrderVissibility = Model.CartSegment.CartType == CartType.SalesOrder? Visibility.Collapsed : Visibility.Visible;
+            PaymentSummaryVisibility = (Model.CartSegment.CartType == CartType.SalesOrder || Model.CartSegment.CartType == CartType.Receipt || (Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL")) ? Visibility.Collapsed : Visibility.Visible;
+            ReceiptDataShow = Model.CartSegment.CartType == CartType.Receipt ? Visibility.Collapsed : Visibility.Visible;
+            CollectionEntryDataVisibility = Model.CartSegment.CartType == CartType.Receipt || Model.CartSegment.CartType == CartType.CollectionEntry ? Visibility.Collapsed :  Visibility.Visible ;
             DueBillPaymentVisibility = (Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL") ? Visibility.Visible : Visibility.Collapsed;
-            ReceiptDataNotShow = Model.CartSegment.CartType != CartType.CashRefund ? Visibility.Collapsed : Visibility.Visible;
-            CollectionEntryDataShow = Model.CartSegment.CartType == CartType.DueBillCollection ? Visibility.Visible : Visibility.Collapsed;
+            ReceiptDataNotShow = Model.CartSegment.CartType != CartType.Receipt ? Visibility.Collapsed : Visibility.Visible;
+            CollectionEntryDataShow = Model.CartSegment.CartType == CartType.CollectionEntry ? Visibility.Visible : Visibility.Collapsed;
             // The total panel on the wrapped model is switched here too, so it shows collection
             // entry data only for due-bill collection and the sales totals for every other cart.
             model.TotalViewModel.CollectionEntryVisibility = CollectionEntryDataShow;
-            model.TotalViewModel.SalesViewVisibility = Model.CartSegment.CartType != CartType.DueBillCollection ? Visibility.Visible : Visibility.Collapsed;
+            model.TotalViewModel.SalesViewVisibility = Model.CartSegment.CartType != CartType.CollectionEntry ? Visibility.Visible : Visibility.Collapsed;
             PaymentType = (Model.Sale?.Payments.Any() == true && Model.Sale.Payments.FirstOrDefault().Type == "DUE BILL") ? Resources.PaymentsExtension_Due_Bill : string.Empty;
             SaveSalesList = Model.SaleList;
             SaveSales = Model.Sale;
@@ -158,11 +158,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             // Both helpers are async void. They run to their first await and then return, so the
             // constructor does not wait for them to finish.
-            if (Model.CartSegment.CartType == CartType.CashRefund)
+            if (Model.CartSegment.CartType == CartType.Receipt)
             {
                 ReceiptSuccess();
             }
-            if (Model.CartSegment.CartType == CartType.DueBillCollection)
+            if (Model.CartSegment.CartType == CartType.CollectionEntry)
             {
                 CollectionEntrySuccess();
             }
@@ -182,7 +182,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // A Sales cart with no delivery type name takes its name from the home delivery
                 // attribute. This also writes the name back onto the wrapped model.
-                if(string.IsNullOrEmpty(Model.DeliveryTypeName) && Model.CartSegment.CartType == CartType.Sales)
+                if(string.IsNullOrEmpty(Model.DeliveryTypeName) && Model.CartSegment.CartType == CartType.Invoice)
                 {
                     Model.DeliveryTypeName = (Model.CartSegment.HomeDeliveryAttribute as HomeDeliveryAttribute).DeliveryType.ToString();
                 }
@@ -744,12 +744,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         public void ClearScreen(bool isMenuClicked = true)
         {
-            if (Model.CartSegment.CartType == CartType.Return)
+            if (Model.CartSegment.CartType == CartType.SalesReturn)
             {
                 // Inside this branch the cart is always Return, so the conditional always takes
                 // the return view model's MainCartType, or the default cart type when that is
                 // null.
-                Model.Model.CreateNewSalesModel(false, Model.CartSegment.CartType != CartType.Return? Model.CartSegment.CartType : Model?.SalesReturnViewModel?.MainCartType ?? AppSettings.WebReporter.DefaultCartType,false,false);       
+                Model.Model.CreateNewSalesModel(false, Model.CartSegment.CartType != CartType.SalesReturn? Model.CartSegment.CartType : Model?.SalesReturnViewModel?.MainCartType ?? AppSettings.WebReporter.DefaultCartType,false,false);       
                 // Only a menu-driven clear rebuilds the return view model and syncs it again, and
                 // it does this against the newly created sales model.
                 if (isMenuClicked)
@@ -764,7 +764,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             else
             {
-                Model.Model.CreateNewSalesModel(false,Model.CartSegment.CartType == CartType.Proforma ? CartType.Proforma : Model.CartSegment.CartType == CartType.GCLoad ? CartType.GCLoad : CartType.Sales,false,false);
+                Model.Model.CreateNewSalesModel(false,Model.CartSegment.CartType == CartType.SalesOrder ? CartType.SalesOrder : Model.CartSegment.CartType == CartType.GCLoad ? CartType.GCLoad : CartType.Invoice,false,false);
                 Model = Model.Model.SalesViewModel;
             }
             Model.CartSegment.IsSaveSalesScreen = false;
@@ -837,9 +837,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         public void Sales()
         {
-            if (Model.CartSegment.CartType == CartType.CashRefund)
+            if (Model.CartSegment.CartType == CartType.Receipt)
             {
-                Model.Model.CreateNewSalesModel(false, CartType.CashRefund, false, false);
+                Model.Model.CreateNewSalesModel(false, CartType.Receipt, false, false);
                 // In this branch the new model is set up directly, so ClearScreen is not called
                 // and the save screen flags are left as they are.
                 Model.Model.SalesViewModel.IsReceiptPage = true;
@@ -847,14 +847,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.Model.SalesViewModel.ReceiptsViewModel.InitialReceiptsScreen(false);
                 Model.HasVirtualKeypadVisibility = Model.HasVirtualKeypad.ToVisibility();
             }
-            else if (Model.CartSegment.CartType == CartType.DueBillCollection)
+            else if (Model.CartSegment.CartType == CartType.CollectionEntry)
             {
-                Model.Model.CreateNewSalesModel(false, CartType.DueBillCollection, false, false);
+                Model.Model.CreateNewSalesModel(false, CartType.CollectionEntry, false, false);
                 Model.Model.SalesViewModel.CollectionEntryViewModel = new CollectionEntryViewModel(Model.Model.SalesViewModel);
                 Model.Model.AssignNewContent(Model.Model.GetView());
                 // Builds the new collection entry screen, shows the view, and then syncs, in that
                 // order.
-                Model.Model.SalesViewModel.CollectionEntryViewModel.CollectionEntrySyncAlone(null);
+                Model.Model.SalesViewModel.CollectionEntryViewModel.CollectionEntrySyncAlone(null, null);
             }
             else
             {               

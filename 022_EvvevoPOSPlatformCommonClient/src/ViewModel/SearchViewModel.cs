@@ -34,6 +34,7 @@ using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
+using SearchOption = Evvevo.POS.Core.Domain.Models.SearchOption;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
@@ -498,7 +499,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             else
             {
-                CurrentSearchModule = SearchModule.AddNewCustomer;
+                CurrentSearchModule = SearchModule.AddCustomer;
                 ExecuteSearch(null);
             }
         }
@@ -538,7 +539,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 ButtonContent = string.Empty;
             }
-            else if (CurrentSearchModule == SearchModule.CustomerType)
+            else if (CurrentSearchModule == SearchModule.Customer)
             {
                 if (!AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit
                      && Model.CartSegment?.CartType != CartType.VSG
@@ -578,7 +579,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     && AppSettings.WebReporter.ConfigurationFactory.SameDaySettlement
                     && Model.CartSegment?.CartType == CartType.PI)
                 {
-                    Session activeSession = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Session;
+                    Evvevo.POS.CoreHelper.DataBase.Models.Session activeSession = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session;
                     // The result of the async validation is read with .Result, which blocks the
                     // calling thread until the check completes. When it returns true, both search
                     // boxes are cleared and no results are shown.
@@ -602,8 +603,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // With the Janta sales option on and a sales order number set, only customer
                 // searches may go on. Product and other searches are stopped with a toast message.
-                if (CurrentSearchModule != SearchModule.CustomerType
-                    && CurrentSearchModule != SearchModule.AddNewCustomer
+                if (CurrentSearchModule != SearchModule.Customer
+                    && CurrentSearchModule != SearchModule.AddCustomer
                     && AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales
                     && Model.CartSegment.SalesOrderNumber != 0)
                 {
@@ -627,7 +628,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // as it is.
                 if (TagItems.Count == 0 && SpotlightTagItems.Count == 0)
                 {
-                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.CustomerType : SearchModule.ProductType;
+                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.Customer : SearchModule.ProductType;
                 }
                 else if (TagItems.Count > 0)
                 {
@@ -661,7 +662,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // is treated as a type filter.
                         if (SearchText.ConvertLower().StartsWith("@c ", StringComparison.OrdinalIgnoreCase) && SearchText.Length > 3)
                         {
-                            CurrentSearchModule = SearchModule.CustomerType;
+                            CurrentSearchModule = SearchModule.Customer;
                             return CustomerSerach(SearchText.Substring(3));
                         }
                         if (SearchText.ConvertLower().StartsWith("@", StringComparison.OrdinalIgnoreCase) && SearchText.Length > 1)
@@ -680,26 +681,26 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         case SearchModule.Default:
                         case SearchModule.ProductType:
-                        case SearchModule.FavouriteProductType:
+                        case SearchModule.Favorite:
                             // In scan-only mode, typed product searches return nothing, so
                             // products can only come in through the scan path in GetSearchResult.
                             // Spotlight mode searches the spotlight text and otherwise the main
                             // text.
-                            return isScanOnly ? null : ProductSearch(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, ProductSearchCatagory.Spotlight);
+                            return isScanOnly ? null : ProductSearch(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, ProductSearchCatagory.Name);
                         case SearchModule.ProductTypeWithCode:
-                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.ProductWithCode);
-                        case SearchModule.CustomerType:
-                        case SearchModule.AddNewCustomer:
+                            return isScanOnly ? null : ProductSearch(SearchText, ProductSearchCatagory.Code);
+                        case SearchModule.Customer:
+                        case SearchModule.AddCustomer:
                             return CustomerSerach(SpotlightSearchText);
-                        case SearchModule.SalesManType:
+                        case SearchModule.SalesPerson:
                             return SalesManSerach(SpotlightSearchText);
-                        case SearchModule.EditCustomerType:
+                        case SearchModule.EditCustomer:
                             return CustomerSerach(SpotlightSearchText, true);
                         case SearchModule.VerticalBase:
                             // SpotlightTagItems.First() throws when the list is empty. The catch
                             // below logs the exception and the method returns null.
                             return VerticalSearch(SpotlightSearchText, SpotlightTagItems?.First());
-                        case SearchModule.SpotlightCategory:
+                        case SearchModule.Category:
                             // This passes the backing field searchText, which holds the same value
                             // as SearchText.
                             return GetCategorySearch(searchText);
@@ -707,7 +708,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // Any module not listed above gets a plain spotlight product search
                             // that honours the cancellation token. Only this branch uses the
                             // token.
-                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Spotlight, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
+                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Name, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
                     }
                 }
             }
@@ -715,7 +716,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Every failure is logged and swallowed, so the caller receives null, the same as
                 // for "no results".
-                InternalException expense = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.SearchViewModel, ExceptionType.Logged, true, false, false, false, false);
+                InternalException expense = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.SearchViewModel, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(expense, MethodBase.GetCurrentMethod());
             }
             return null;
@@ -827,7 +828,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 // SR carts, open items, items allowing negative stock and assembly
                                 // items may take a batch with no stock. All other items prefer the
                                 // first grouped batch with stock above zero.
-                                bool add = Model.CartSegment.CartType == CartType.SR
+                                bool add = Model.CartSegment.CartType == CartType.SalesReturn
                                         || product.IsOpenItem
                                         || product.AllowNegativeStock
                                         || product.PreparationStatus?.ConvertUpper() == "ASSEMBLY";
@@ -899,7 +900,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // Besides the cases in the EAN stage, grouping SKUs by SKU number also
                             // allows a batch with no stock. The check reads product before the
                             // null test further down, so a missing product would throw here.
-                            bool add = Model.CartSegment.CartType == CartType.SR
+                            bool add = Model.CartSegment.CartType == CartType.SalesReturn
                                        || product.IsOpenItem
                                        || product.AllowNegativeStock
                                        || product.PreparationStatus?.ConvertUpper() == "ASSEMBLY"
@@ -1162,7 +1163,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException expense = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UI, ErrorCode.GetSuggestions, ExceptionType.Logged, true, false, false, false, false);
+                InternalException expense = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UIException, ErrorCode.GetSuggestions, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(expense, MethodBase.GetCurrentMethod());
             }
             return null;
@@ -1199,8 +1200,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // opens further down. Because && binds tighter than ||, the "Customer" tag only counts
             // together with CustomerCodeType.
             if (!IsCustomerScanning
-                && (CurrentSearchModule == SearchModule.CustomerType
-                    || CurrentSearchModule == SearchModule.EditCustomerType
+                && (CurrentSearchModule == SearchModule.Customer
+                    || CurrentSearchModule == SearchModule.EditCustomer
                     || TagItems.Any(i => i.Equals("Customer", StringComparison.OrdinalIgnoreCase))
                           && CurrentSearchModule == SearchModule.CustomerCodeType)
                  && result == null
@@ -1209,10 +1210,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 DialogResult defaultResult = AlertHelper.CustomerNotfoundMessage(AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit, true);
                 if (!AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit && defaultResult == DialogResult.Yes)
                 {
-                    CurrentSearchModule = SearchModule.AddNewCustomer;
+                    CurrentSearchModule = SearchModule.AddCustomer;
                 }
             }
-            else if ((CurrentSearchModule == SearchModule.SalesManType || (CurrentsmartSearch != null && CurrentsmartSearch.Name == "SalesPerson"))
+            else if ((CurrentSearchModule == SearchModule.SalesPerson || (CurrentsmartSearch != null && CurrentsmartSearch.Name == "SalesPerson"))
                 && result == null)
             {
                 AlertHelper.SalesManNotFound();
@@ -1221,14 +1222,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             IsPopupCancelled = false;
             // Past this point a null result goes on only for customer scans and add flows. Every
             // other null result stops here.
-            if (!IsCustomerScanning && result == null && CurrentSearchModule != SearchModule.AddNewCustomer && CurrentSearchModule != SearchModule.AddVerticalMasterItem)
+            if (!IsCustomerScanning && result == null && CurrentSearchModule != SearchModule.AddCustomer && CurrentSearchModule != SearchModule.AddVerticalItem)
             {
                 return;
             }
             // This repeats the Janta sales restriction, because a result can arrive without
             // passing through GetSearchValues.
-            if (CurrentSearchModule != SearchModule.CustomerType
-                && CurrentSearchModule != SearchModule.AddNewCustomer
+            if (CurrentSearchModule != SearchModule.Customer
+                && CurrentSearchModule != SearchModule.AddCustomer
                 && AppSettings.WebReporter.ConfigurationFactory.AllowJantaSales
                 && Model.CartSegment.SalesOrderNumber != 0)
             {
@@ -1245,7 +1246,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     AddNewTagItem(CurrentsmartSearch?.Name);
                     SetSearchModeule(CurrentsmartSearch);
                     break;
-                case SearchModule.CustomerType:
+                case SearchModule.Customer:
                     {
                         // The customer of a sale return cannot be changed once set.
                         if (Model.IsAlreadyCustomerInSaleReturn == true)
@@ -1354,7 +1355,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         break;
                     }
-                case SearchModule.SalesManType:
+                case SearchModule.SalesPerson:
                     {
                         var salesMan = result is SpotLightLiveSearchTextBox ? (((ListBox)((SpotLightLiveSearchTextBox)result).Template.FindName("PART_ListBox", (SpotLightLiveSearchTextBox)result)).SelectedItem as SalesMan) :
                                    (((ListBox)((LiveSearchTextBox)result).Template.FindName("PART_ListBox", (LiveSearchTextBox)result)).SelectedItem as SalesMan);
@@ -1375,7 +1376,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         if (salesMan != null && salesMan.UserId > 0)
                         {
                             await Model.SalesManViewModel.GetLiveAndBindSalesManItem(result);
-                            CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.CustomerType : SearchModule.ProductType;
+                            CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.Customer : SearchModule.ProductType;
                             ClearTagItem();
                             Model.TabViewContentViewModel = new TabViewContentViewModel(Model);
                             var values = Model.Model.CurrentVertical.OnBindDefaultCartSegement(SmartSearches, salesMan, Model.Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result?.Result;
@@ -1396,14 +1397,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         break;
                     }
-                case SearchModule.AddNewCustomer:
+                case SearchModule.AddCustomer:
                     // The guard stops a second add dialog while one is already open.
                     if (!IsAddCustomerInvoked)
                     {
                         await AddCustomerExecution("");
                     }
                     break;
-                case SearchModule.EditCustomerType:
+                case SearchModule.EditCustomer:
                     {
                         Model.DisableVirtualKeyBoard();
                         var searchCustomer = (((ListBox)((LiveSearchTextBox)result).Template.FindName("PART_ListBox", (LiveSearchTextBox)result)).SelectedItem as Customer);
@@ -1411,7 +1412,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         {
                             // On SR carts the customer already set cannot be replaced by editing a
                             // different customer.
-                            if (Model.CartSegment.CartType == CartType.SR && Model.CartSegment.Customer != null)
+                            if (Model.CartSegment.CartType == CartType.SalesReturn && Model.CartSegment.Customer != null)
                             {
                                 Customer customer = Model.CartSegment.Customer as Customer;
                                 if (customer.Id != searchCustomer.Id)
@@ -1435,12 +1436,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     CurrentSearchModule = SearchModule.ProductType;
                     ClearTagItem();
                     break;
-                case SearchModule.FavouriteProductType:
+                case SearchModule.Favorite:
                     await Model.CategoryProductsViewModel.AddFavProductInSegment(result);
                     CurrentSearchModule = SearchModule.ProductType;
                     ClearTagItem();
                     break;
-                case SearchModule.SpotlightCategory:
+                case SearchModule.Category:
                     {
                         await Model.CategoryProductsViewModel.SetSelectedCategory(result);
                         ClearTagItem();
@@ -1462,13 +1463,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         if (CurrentsmartSearch.Name == "Doctor")
                         {
-                            CurrentsmartSearch.BindView = BindView.VerticalTab;
+                            CurrentsmartSearch.BindView = BindView.Tab;
                             CurrentsmartSearch.ResourceName = Resources.Data_Access_Doctor;
                             CurrentsmartSearch.UIResourceName = Resources.DOCTOR_UI;
                             CurrentsmartSearch.UITouchResourceName = Resources.DOCTOR_TOUCH_UI;
                             CurrentsmartSearch.IsVerticalBase = true;
                         }
-                        if (CurrentsmartSearch.BindView == BindView.VerticalTab)
+                        if (CurrentsmartSearch.BindView == BindView.Tab)
                         {
                             AssingVerticalContent(value, CurrentsmartSearch);
                         }
@@ -1490,12 +1491,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                     }
                     break;
-                case SearchModule.AddVerticalMasterItem:
+                case SearchModule.AddVerticalItem:
                     if (CustomerMasters != null)
                     {
                         if (CurrentsmartSearch.Name == "Doctor")
                         {
-                            CurrentsmartSearch.BindView = BindView.VerticalTab;
+                            CurrentsmartSearch.BindView = BindView.Tab;
                             CurrentsmartSearch.ResourceName = Resources.Data_Access_Doctor;
                             CurrentsmartSearch.UIResourceName = Resources.DOCTOR_UI;
                             CurrentsmartSearch.UITouchResourceName = Resources.DOCTOR_TOUCH_UI;
@@ -1527,7 +1528,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             }
                         }
                     }
-                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.CustomerType : SearchModule.ProductType;
+                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.Customer : SearchModule.ProductType;
                     ClearTagItem();
                     break;
             }
@@ -1728,7 +1729,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 new SmartSearch()
                 {
                     Name = "Doctor",
-                    BindView = BindView.VerticalTab,
+                    BindView = BindView.Tab,
                     IsVerticalBase = true,
                     ResourceName = Resources.Data_Access_Doctor,
                     UIResourceName = Resources.DOCTOR_UI,
@@ -1737,7 +1738,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 new SmartSearch()
                 {
                     Name = "Generic",
-                    BindView = BindView.ItemAddition,
+                    BindView = BindView.SaleCart,
                     IsVerticalBase = true,
                     IsSubCategory = true
                 }
@@ -1869,7 +1870,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 this.ClearSerachText();
                 if (TagItems.Count == 0)
                 {
-                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.CustomerType : SearchModule.ProductType;
+                    CurrentSearchModule = Model.IsSaleReturnPage ? SearchModule.Customer : SearchModule.ProductType;
                 }
                 else if (TagItems.Count > 0)
                 {
@@ -1885,7 +1886,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Tag names that do not parse as a SearchOption fall to the default watermark,
                 // which shows the search shortcut when one is bound.
-                switch (searchName.TryParseEnum(SearchOption.None))
+                switch (EnumHelper.TryParseEnum(searchName, SearchOption.None))
                 {
                     case SearchOption.Customer:
                     case SearchOption.EditCustomer:
@@ -1907,7 +1908,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException expense = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.SetWaterMarkText, ExceptionType.Logged, true, false, false, false, false);
+                InternalException expense = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.SetWaterMarkText, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(expense, MethodBase.GetCurrentMethod());
                 this.WaterMarkText = string.IsNullOrEmpty(ShortcutBindings.GetKey(Model.Model.SyncHelper.SyncEngine, "search")) ? Resources.Type_here_to_search : Resources.Type_here_to_search + " [" + ShortcutBindings.GetKey(Model.Model.SyncHelper.SyncEngine, "search") + "]";
             }
@@ -1943,14 +1944,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (customers != null && customers.GetEnumerator().MoveNext())
             {
                 ButtonContentReset();
-                CurrentSearchModule = isEdit ? SearchModule.EditCustomerType : SearchModule.CustomerType;
+                CurrentSearchModule = isEdit ? SearchModule.EditCustomer : SearchModule.Customer;
                 return customers;
             }
             else
             {
                 if (Model.IsSpotlightSearch)
                 {
-                    CurrentSearchModule = SearchModule.CustomerType;
+                    CurrentSearchModule = SearchModule.Customer;
                     EmptyListCustomTextContent = Resources.Customer_Not_Found_Message;
                     if (!String.IsNullOrWhiteSpace(text) && !AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit
                         && Model.CartSegment?.CartType != CartType.VSG
@@ -1979,7 +1980,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         {
                             Name = "Customer not found. Add new customer."
                         });
-                        CurrentSearchModule = SearchModule.AddNewCustomer;
+                        CurrentSearchModule = SearchModule.AddCustomer;
                     }
                     return Customer;
                 }
@@ -1996,13 +1997,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             var customers = new SalesManRepositryAccess().GetSalesManBySearchAsync(text, Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result.Result;
             if (customers != null && customers.GetEnumerator().MoveNext())
             {
-                CurrentSearchModule = SearchModule.SalesManType;
+                CurrentSearchModule = SearchModule.SalesPerson;
                 return customers;
             }
             else
             {
                 EmptyListCustomTextContent = Resources.Salesperson_Not_Found_Content;
-                CurrentSearchModule = SearchModule.SalesManType;
+                CurrentSearchModule = SearchModule.SalesPerson;
                 return customers;
             }
         }
@@ -2013,13 +2014,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // process, or the setting that requires a customer before billing), the user is
             // prompted. Yes returns a single blank product and switches to CustomerCodeType, so
             // the suggestion box does not select it. No goes on with the product search.
-            if (Model.CartSegment.Customer == null && ((Model.CartSegment.CartType == CartType.SR && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess) || AppSettings.WebReporter.ConfigurationFactory.PerformCustomerAdditionFirstBeforeBilling))
+            if (Model.CartSegment.Customer == null && ((Model.CartSegment.CartType == CartType.SalesReturn && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess) || AppSettings.WebReporter.ConfigurationFactory.PerformCustomerAdditionFirstBeforeBilling))
             {
                 DialogResult result = AlertHelper.CustomerSelectionMandate();
                 if (result == DialogResult.Yes)
                 {
                     List<Product> invalidObj = new List<Product>() { new Product() { Name = string.Empty } };
-                    if ((Model.CartSegment.CartType == CartType.SR && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess) || AppSettings.WebReporter.ConfigurationFactory.PerformCustomerAdditionFirstBeforeBilling)
+                    if ((Model.CartSegment.CartType == CartType.SalesReturn && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess) || AppSettings.WebReporter.ConfigurationFactory.PerformCustomerAdditionFirstBeforeBilling)
                     {
                         Model.SetCustomerSearchTag();
                     }
@@ -2036,7 +2037,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 : ProductAccess.GetProuctsBySearchAsync(searchText, catagory, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false, false).Result.Result;
             // In touch view, results go to the category grid instead of the dropdown, so this
             // returns null. The load-more button is hidden when the results fit on one page.
-            if (Model.IsTouchView && CurrentSearchModule != SearchModule.FavouriteProductType)
+            if (Model.IsTouchView && CurrentSearchModule != SearchModule.Favorite)
             {
                 SearchViewTemplateName = "NullTemplate";
                 Model.CategoryProductsViewModel.DontCheckProduct = true;
@@ -2086,7 +2087,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // allows creating that item, so a pick opens the add dialog.
                 if (isConstant != null && isConstant.Result)
                 {
-                    CurrentSearchModule = SearchModule.AddVerticalMasterItem;
+                    CurrentSearchModule = SearchModule.AddVerticalItem;
                 }
                 else
                 {
@@ -2136,7 +2137,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         Name = value,
                         Id = i,
                         IsVerticalBase = false,
-                        BindView = BindView.VerticalTab
+                        BindView = BindView.Tab
                     });
                 }
                 else if (value == "DeliveryAddress")
@@ -2146,7 +2147,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         Name = value,
                         Id = i,
                         IsVerticalBase = false,
-                        BindView = BindView.VerticalTab
+                        BindView = BindView.Tab
                     });
                 }
                 else if (value != "SalesPerson" && value != "None" && value != "Favorite")
@@ -2158,7 +2159,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         Name = value,
                         Id = i,
                         IsVerticalBase = false,
-                        BindView = value == "Customer" ? BindView.VerticalTab : BindView.ItemAddition
+                        BindView = value == "Customer" ? BindView.Tab : BindView.SaleCart
                     });
                 }
             }
@@ -2212,7 +2213,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         CustomerRepositry customerRepositry = new CustomerRepositry();
 
                         var operationResult = await customerRepositry.GetGstMasterByStateCode(custObj.StateCode, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
-                        var customer = customerBuildHelper.BuildQuickAddCustomer(custObj, unicodeCustObj, Model.CartSegment, Model.Model.SyncHelper.SyncEngine, operationResult.Result, Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Session);
+                        var customer = customerBuildHelper.BuildQuickAddCustomer(custObj, unicodeCustObj, Model.CartSegment, Model.Model.SyncHelper.SyncEngine, operationResult.Result, Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session);
                         // An id above zero marks an existing customer, so the post updates that
                         // record instead of creating one.
                         bool customerExists = custObj.Id > 0;
@@ -2288,25 +2289,25 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 switch (Core.Helpers.EnumHelper.ParseEnum<SearchOption>(smartSearch.Name))
                 {
                     case SearchOption.Customer:
-                        CurrentSearchModule = SearchModule.CustomerType;
+                        CurrentSearchModule = SearchModule.Customer;
                         break;
                     case SearchOption.ItemName:
                         CurrentSearchModule = SearchModule.ProductType;
                         break;
                     case SearchOption.Favorite:
-                        CurrentSearchModule = SearchModule.FavouriteProductType;
+                        CurrentSearchModule = SearchModule.Favorite;
                         break;
                     case SearchOption.Category:
-                        CurrentSearchModule = SearchModule.SpotlightCategory;
+                        CurrentSearchModule = SearchModule.Category;
                         break;
                     case SearchOption.ItemCode:
                         CurrentSearchModule = SearchModule.ProductTypeWithCode;
                         break;
                     case SearchOption.EditCustomer:
-                        CurrentSearchModule = SearchModule.EditCustomerType;
+                        CurrentSearchModule = SearchModule.EditCustomer;
                         break;
                     case SearchOption.SalesPerson:
-                        CurrentSearchModule = SearchModule.SalesManType;
+                        CurrentSearchModule = SearchModule.SalesPerson;
                         break;
                     default:
                         CurrentSearchModule = SearchModule.ProductType;
@@ -2373,35 +2374,35 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 case SearchModule.ProductType:
                 case SearchModule.ProductTypeWithCode:
                 case SearchModule.SpotlightSearchWithCode:
-                case SearchModule.EmptySearchResult:
-                case SearchModule.FavouriteProductType:
+                case SearchModule.EmptyArray:
+                case SearchModule.Favorite:
                     // Touch view uses the grid instead of the dropdown, except for favourites.
                     // With the DISPS setting on, the alias or stock column template is chosen.
-                    SearchViewTemplateName = (Model.IsTouchView && searchModule != SearchModule.FavouriteProductType) ? "NullTemplate"
+                    SearchViewTemplateName = (Model.IsTouchView && searchModule != SearchModule.Favorite) ? "NullTemplate"
                      : AppSettings.WebReporter.GetConfigBoolValues("DISPS") ? (AppSettings.WebReporter.CurrentVertical.ShowAliasInLOV ? "ProductTemplateWithAlias" : "ProductTemplateWithStock") : AppSettings.WebReporter.AppType.ProductSerachTemplateName;
                     return;
 
-                case SearchModule.CustomerType:
-                case SearchModule.EditCustomerType:
+                case SearchModule.Customer:
+                case SearchModule.EditCustomer:
                     SearchViewTemplateName = GetCustomerSearchTemplate();
                     return;
 
-                case SearchModule.SalesManType:
+                case SearchModule.SalesPerson:
                     SearchViewTemplateName = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? "SalesManTemplate" : "SalesManTemplateWithCode";
                     return;
 
-                case SearchModule.AddNewCustomer:
+                case SearchModule.AddCustomer:
                 case SearchModule.HashtagSearchType:
                     SearchViewTemplateName = "ShortcutTemplate";
                     return;
 
-                case SearchModule.AddVerticalMasterItem:
+                case SearchModule.AddVerticalItem:
                 case SearchModule.VerticalBase:
                     SearchViewTemplateName = "VerticalDoctorTemplate";
                     return;
 
                 case SearchModule.Default:
-                case SearchModule.SpotlightCategory:
+                case SearchModule.Category:
                 default:
                     SearchViewTemplateName = "DefaultTemplate";
                     return;

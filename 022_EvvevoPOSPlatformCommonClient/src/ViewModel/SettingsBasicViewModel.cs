@@ -285,7 +285,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionType: InternalExceptionType.DataInitializationException, errorCode: ErrorCode.Settings_UserImage_Failed, assignExceptionTo: ExceptionType.ERROR);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.Data, exceptionErrorCode: ErrorCode.Settings_UserImage_Failed, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -293,7 +293,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
 
             Model.SyncProcessViewModel.SetGridSplitterWidth();
-            MenuViewModel.TriggerClientMenus(AppSettings.MenuList.View_UserProfile);
+            MenuViewModel.TriggerClientMenus(AppSettings.MenuList.Logout);
         }
         public void FlyoutSettingOpenAction()
         {
@@ -398,7 +398,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         var dialogResult = AlertHelper.ExitAppSessionCloseMandate();
                         if (dialogResult == DialogResult.Save)
                         {
-                            MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.MenuDirectTriggerFromOtherViews(AppSettings.MenuList.View_CloseSession);
+                            MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.MenuDirectTriggerFromOtherViews(AppSettings.MenuList.Session);
                         }
                         else
                         {
@@ -422,7 +422,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // handler instead, so the application stays open.
                             ExecuteAsync(async (token) => await Task.Run(() => MasterTableOperations.PerformBackUpOperation(Model.SyncHelper.SyncEngine, token)),
                                PerformExit,
-                               ex => WPF.Shared.Helpers.ShowWindowHelper.ShowError(ex), showBusy: true, loadingText: Resources.Exit_BackupInProgress);
+                               ex => WPF.Shared.Helpers.ShowWindowHelper.ShowError(ex), waitIndicatorRequired: true, message: Resources.Exit_BackupInProgress);
                         }
                         else
                         {
@@ -437,7 +437,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         IsBusy = false;
                         ExecuteAsync(async (token) => await Task.Run(() => MasterTableOperations.PerformBackUpOperation(Model.SyncHelper.SyncEngine, token)),
                               PerformExit,
-                              ex => WPF.Shared.Helpers.ShowWindowHelper.ShowError(ex), showBusy: true, loadingText: Resources.Exit_BackupInProgress);
+                              ex => WPF.Shared.Helpers.ShowWindowHelper.ShowError(ex), waitIndicatorRequired: true, message: Resources.Exit_BackupInProgress);
                     }
                     else
                     {
@@ -454,7 +454,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private void PerformExit(Core.Common.OperationResult<bool> backupResult)
         {
             if (backupResult.HasError && backupResult.InternalException != null)
-                _ = ClientException.SaveException(backupResult.InternalException).Result;
+                _ = ClientException.SaveException(backupResult.InternalException, System.Threading.CancellationToken.None).Result;
 
             if (Model.RegistrationData.IsEvaluationUser)
             {

@@ -2,23 +2,13 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows;
-using Evvevo.POS.Core.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Models;
-using Evvevo.POS.EnumConstants;
-using Evvevo.POS.Interface.Model;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Microsoft.Win32;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.CommonRuntime.Resources;
-using Evvevo.POS.Core.EventAggregatorEvents;
-using Evvevo.POS.Core.Constants;
-using Evvevo.POS.Core.Enumeration;
-using Evvevo.POS.Core.Models.Location;
-using Evvevo.POS.Platform.CommonClient.ClientToServer;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

@@ -1,6 +1,4 @@
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.Models;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;

@@ -155,7 +155,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // Any failure is logged and gives no suggestions, so typing in the search box
                 // never throws to the UI.
-                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.POSTransactionError, ErrorCode.Generic, ExceptionType.BackEnd, true, false, false, false, false);
+                InternalException ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.Generic, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, System.Reflection.MethodBase.GetCurrentMethod());
                 return null;
             }
@@ -262,7 +262,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 return true;
                             }
 
-                            if (searchModel.CurrentSearchModule == SearchModule.Vertical)
+                            if (searchModel.CurrentSearchModule == SearchModule.VerticalBase)
                             {
                                 // A vertical search hands the text and the current smart search
                                 // name over and skips the product lookups.
@@ -280,7 +280,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 Log.Info("Weighable barcode scan -------- starts", MethodBase.GetCurrentMethod(), "");
                                 // Blocks on the async call. The flag tells the lookup whether the
                                 // cart is a Job cart.
-                                var result = new WeighableBarcodeAccess().GetWeighableProduct(searchModel.Model.Model.SyncHelper.SyncEngine, filter, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job)?.Result;
+                                var result = new WeighableBarcodeAccess().GetWeighableProduct(searchModel.Model.Model.SyncHelper.SyncEngine, filter, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder)?.Result;
                                 // Only a product whose status is ACTIVE, compared without regard
                                 // to case, is taken from a weighable barcode.
                                 if (result != null && !result.HasError && result.Result?.Status?.ConvertUpper() == "ACTIVE")
@@ -295,7 +295,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // An easy barcode match is taken without a status check.
                             if (product == null && AppSettings.WebReporter.ConfigurationFactory.ShouldCheckEasyBarcodeForScanning)
                             {
-                                var products = searchModel.ProductAccess.GetProductByEasyBarcodeAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result;
+                                var products = searchModel.ProductAccess.GetProductByEasyBarcodeAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result;
                                 if (products != null && !products.HasError)
                                 {
                                     if (products.Result != null)
@@ -311,7 +311,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (product == null && (AppSettings.WebReporter.ConfigurationFactory.ShouldCheckEancodeDetailForScanning))
                             {
                                 Log.Info("Product eancode detail scan -------- starts", MethodBase.GetCurrentMethod(), "");
-                                product = searchModel.ProductAccess.GetProuctByEanCodeDetailAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job)
+                                product = searchModel.ProductAccess.GetProuctByEanCodeDetailAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder)
                                    .Result?.Result;
                                 if (product != null)
                                 {
@@ -374,7 +374,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (product == null && AppSettings.WebReporter.ConfigurationFactory.ScanOnlyByItemAliasName)
                             {
                                 Log.Info("Scan only by item alias name scan -------- starts", MethodBase.GetCurrentMethod(), "");
-                                var products = searchModel.ProductAccess.GetProuctByAliasNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result;
+                                var products = searchModel.ProductAccess.GetProuctByAliasNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result;
                                 if (products != null && !products.HasError && products.Result != null)
                                 {
                                     product = products.Result;
@@ -387,7 +387,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (product == null)
                             {
                                 Log.Info("Product header eancode scan -------- starts", MethodBase.GetCurrentMethod(), "");
-                                var prdList = searchModel.ProductAccess.GetProuctListByEanCodeAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result.Result;
+                                var prdList = searchModel.ProductAccess.GetProuctListByEanCodeAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result.Result;
                                 if (!prdList.IsNullOrEmpty())
                                 {
                                     // Several products for one ean code are left to
@@ -414,7 +414,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 if (skudetail != null)
                                 {
                                     var skuDetails = skudetail.ToModel();
-                                    product = searchModel.ProductAccess.GetProductBySkuDetailsAsync(skuDetails, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job)
+                                    product = searchModel.ProductAccess.GetProductBySkuDetailsAsync(skuDetails, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder)
                                         .Result?.Result;
                                     // The batch list is kept only for a sales invoice, open item
                                     // or negative-stock product that is not ASSEMBLY, or when skus
@@ -495,7 +495,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (product == null && !AppSettings.WebReporter.ConfigurationFactory.ScanOnlyByItemAliasName)
                             {
                                 Log.Info("Item alias name (not config) scan -------- starts", MethodBase.GetCurrentMethod(), "");
-                                var products = searchModel.ProductAccess.GetProuctByAliasNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result;
+                                var products = searchModel.ProductAccess.GetProuctByAliasNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result;
                                 if (products != null && !products.HasError && products.Result != null)
                                 {
                                     product = products.Result;
@@ -540,7 +540,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         .Append(matrixEancode.Category10).ToString();
                                     // The product is looked up by the matrix ItemId and accepted
                                     // only when ACTIVE, and then receives the matrix key.
-                                    var products = searchModel.ProductAccess.GetProuctByEanCodeAsync(matrixEancode.ItemId, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result?.Result;
+                                    var products = searchModel.ProductAccess.GetProuctByEanCodeAsync(matrixEancode.ItemId, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result?.Result;
                                     if (products != null && products.Status.ConvertUpper() == "ACTIVE")
                                     {
                                         product = products;
@@ -603,7 +603,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             {
                                 // The name lookup is the last attempt; a match clears the item
                                 // search text and puts focus back on the till.
-                                var products = searchModel.ProductAccess.GetProductByNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.Job).Result;
+                                var products = searchModel.ProductAccess.GetProductByNameAsync(filter, searchModel.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, searchModel.Model.CartSegment.CartType == CartType.JobOrder).Result;
                                 if (products != null && products.Result != null)
                                 {
                                     product = products.Result;

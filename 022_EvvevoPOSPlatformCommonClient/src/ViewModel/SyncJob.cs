@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.Platform.CommonClient.Helpers.ClientHelper;
 using Quartz;
+using static Evvevo.POS.Platform.CommonClient.Helpers.ClientHelper;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

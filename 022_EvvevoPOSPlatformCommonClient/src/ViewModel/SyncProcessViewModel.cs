@@ -34,10 +34,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using global::Evvevo.POS.DomainHelper.DataEngine.DataAccess;
     using global::Evvevo.POS.Platform.CommonClient.Helpers;
     using global::Evvevo.POS.Platform.Payment.Helpers;
-    using global::Evvevo.POS.Platform.Registration.Libraries;
-    using global::Evvevo.POS.Platform.Sales.Libraries;
-    using global::Evvevo.POS.Platform.Sales.ViewModels;
-    using global::Evvevo.POS.Platform.SalesCustomization.Libraries;
     using global::Evvevo.POS.Platform.SyncEngine;
     using global::Evvevo.POS.WPF.Shared.ViewModel;
     using Microsoft.Win32;
@@ -47,7 +43,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
     using Quartz.Impl;
     using global::Evvevo.POS.WPF.Shared.Helpers;
     using Newtonsoft.Json;
-    using Evvevo.POS.WPF.Shared.FeatureTour;
     using global::Evvevo.POS.CoreHelper.DataBase.Models;
     using ThinkSharp.FeatureTouring.Navigation;
 
@@ -160,7 +155,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <returns></returns>
         public async Task ValidateYearEndProcessCheck()
         {
-            ValidationHelper.ValidateYearEndProcessCheck(this.Model.SalesViewModel.CartSegment.CartType == CartType.Sales, false);
+            ValidationHelper.ValidateYearEndProcessCheck(this.Model.SalesViewModel.CartSegment.CartType == CartType.Invoice, false);
         }
 
         /// <summary>
@@ -186,7 +181,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.FullSyncDone, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -197,7 +192,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         public async Task IncrementalSyncSuccessResponse()
         {
-            this.Model.SalesViewModel.Sales(!this.IsNotManualSync ? this.Model?.SalesViewModel?.CartSegment?.CartType ?? AppSettings.WebReporter.DefaultCartType : string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order") ? CartType.Order : string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Collection Entry") ? CartType.CollectionEntry : CartType.Sales);
+            this.Model.SalesViewModel.Sales(!this.IsNotManualSync ? this.Model?.SalesViewModel?.CartSegment?.CartType ?? AppSettings.WebReporter.DefaultCartType : string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order") ? CartType.SalesOrder : string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Collection Entry") ? CartType.CollectionEntry : CartType.Invoice);
             this.Model.CommonClientBridge.CurrentViewOnFocus(false); // Force updation of sales view in case if logout is there fromt he previous user.
             this.CopyPOSConfiguration();
             await this.Model?.SalesViewModel?.SalesCustomizationClientViewModel?.SalesCustomizationLibraryAccess?.PerformRecallCrashedSaleAsync(this.IsNotManualSync);
@@ -298,9 +293,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 else
                 {
-                    if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order")) cartType = CartType.Order;
+                    if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order")) cartType = CartType.SalesOrder;
                     else if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Collection Entry") && AppSettings.WebReporter.ConfigurationFactory.AllowCollectionEntry) cartType = CartType.CollectionEntry;
-                    else cartType = CartType.Sales;
+                    else cartType = CartType.Invoice;
                 }
 
                 this.Model.SalesViewModel.Sales(cartType);
@@ -582,7 +577,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             AppSettings.WebReporter.ConfigurationFactory.AllowBackDatedEntries = AppSettings.WebReporter.GetUserConfigBoolValues("BKDTSLR"); //BKDTSLR
             AppSettings.WebReporter.ConfigurationFactory.RestrictPaymentTypes = AppSettings.WebReporter.GetUserConfigBoolValues("RESTRICTPAYMENT"); //RESTRICTPAYMENT
             AppSettings.WebReporter.ConfigurationFactory.DefaultTender = AppSettings.WebReporter.GetUserConfigStringValues("DEFAULTTENDER"); //DEFAULTTENDER
-            AppSettings.WebReporter.ConfigurationFactory.FreeSelectionMode = AppSettings.WebReporter.GetUserConfigEnumValue(FreeSelectionMode.None, "FREESELECTION"); //FREESELECTION
+            AppSettings.WebReporter.ConfigurationFactory.FreeSelectionMode = AppSettings.WebReporter.GetUserConfigEnumValue(FreeSelectionMode.Any, "FREESELECTION"); //FREESELECTION
             AppSettings.WebReporter.ConfigurationFactory.NoOfDaysAllowedForBackDateEntries = AppSettings.WebReporter.GetConfigIntValues(default, "BKDTDAY"); //BKDTDAY
             AppSettings.WebReporter.ConfigurationFactory.ConsiderStockUptoBackDatedEntry = AppSettings.WebReporter.GetConfigBoolValues("BKDTSTK"); //BKDTSTK
             AppSettings.WebReporter.ConfigurationFactory.AcceptLastNDaysBillsForEdit = AppSettings.WebReporter.GetConfigIntValues(0, "DYALEDT"); //DYALEDT
@@ -800,7 +795,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.UnableToFetchPrinters, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.UnableToFetchPrinters, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return installedPrinters;
             }
@@ -958,7 +953,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.InternalRepositry, true, false, false, false, false);
+                    InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.ERROR, true, false, false, false, false);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                 }
             }
@@ -977,7 +972,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// </summary>
         public async Task SetOfflineBillsCount()
         {
-            await this.Model.SalesViewModel.SetOfflineBillsCount();
+            await this.Model.SalesViewModel.UpdateOfflineBillsCount();
         }
 
         public async void SetGridSplitterWidth()
@@ -1006,7 +1001,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.FullSyncDone, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1030,9 +1025,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 CartType cartType;
 
-                if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order")) { cartType = CartType.Order; }
+                if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Order")) { cartType = CartType.SalesOrder; }
                 else if (string.Equals(ConfigFileResolver.ConfigInfo.LandingScreenValue, "Collection Entry")) { cartType = CartType.CollectionEntry; }
-                else { cartType = CartType.Sales; }
+                else { cartType = CartType.Invoice; }
 
                 this.Model.CreateNewSalesModel(true, cartType);
                 this.Model.AssignNewContent(this.Model.GetView());
@@ -1048,7 +1043,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     ShowWindowHelper.ShowLoadingClose(window);
                 }
 
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.IssueInLoadingSalesView, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.IssueInLoadingSalesView, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
                 return false;
@@ -1075,7 +1070,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1162,7 +1157,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.LoadBillSeriesInNetworkOfflineFalied, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -1189,7 +1184,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.VersionUpdateFailed, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.VersionUpdateFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1227,7 +1222,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.VersionCheckFailed, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.VersionCheckFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1263,7 +1258,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.FullSyncDone, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1350,7 +1345,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.InitializerFullSyncError, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.InitializerFullSyncError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1405,7 +1400,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.FullSyncDone, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1543,7 +1538,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.ShortcutDataLoadFailed, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.ShortcutDataLoadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 
@@ -1575,7 +1570,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.SyncSalesViewInitialization, ErrorCodeConstants.MissingFileInAssets, ExceptionType.InternalRepositry, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.MissingFileInAssets, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 

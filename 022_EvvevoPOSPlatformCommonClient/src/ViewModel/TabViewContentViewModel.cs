@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Evvevo.POS.Core.Platform.CommonClient.Model;
-using Evvevo.POS.Core.POSClient.Ext;
-using Evvevo.POS.Core.SDK.DataTransfers;
-using Evvevo.POS.Core.Threading;
 using Newtonsoft.Json;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.Common;
 using System.Windows;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Runtime.Builder;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.DomainHelper.Model.Common;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
@@ -33,7 +28,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // breaks after one pass, yet the count covers every tab.
             if (model.CartSegment.CartType == CartType.SalesReturn && model.ReceiptsSearchViewModel != null && model.Model.CurrentVertical != null)
             {
-                CategoryItem = model.ReceiptsSearchViewModel?.SmartSearches.Where(i => i.BindView == BindView.Product);
+                CategoryItem = model.ReceiptsSearchViewModel?.SmartSearches.Where(i => i.BindView == BindView.Tab);
                 foreach (var g in CategoryItem)
                 {
                     g.Content = SetContent(g);
@@ -45,15 +40,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // above and replaces the tabs and count it set.
             if (model.SearchViewModel != null && model.Model.CurrentVertical != null)
             {
-                CategoryItem = model.SearchViewModel?.SmartSearches.Where(i => i.BindView == BindView.Product);
+                CategoryItem = model.SearchViewModel?.SmartSearches.Where(i => i.BindView == BindView.Tab);
                 // Touch layout never offers the delivery address tab.
                 if (base.Model.IsTouchView)
-                    CategoryItem = CategoryItem.Where(i => i.Name != Constants.DeliveryAddress);
+                    CategoryItem = CategoryItem.Where(i => i.Name != POSClientConstants.DeliveryAddress);
                 // The salesperson tab is dropped only when the salesperson setting is disabled and
                 // third-party login access is on together.
-                if (WebReporter.ConfigurationFactory.SalesPersonDisabled && WebReporter.AppType.ThirdPartyLoginAccess)
+                if (AppSettings.WebReporter.ConfigurationFactory.SalesPersonDisabled && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                 {
-                    CategoryItem = CategoryItem.Where(i => i.Name != Constants.SalesPerson);
+                    CategoryItem = CategoryItem.Where(i => i.Name != POSClientConstants.SalesMan);
                 }
                 foreach (var g in CategoryItem)
                 {

@@ -1,6 +1,4 @@
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.Domain.Contracts;
-using Evvevo.POS.Core.Domain.Logger;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
-using Evvevo.POS.Core.Platform.CommonClient.Model;
-using Evvevo.POS.Core.SDK.DataTransfers;
-using Evvevo.POS.Core.Threading;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows.Input;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.Platform.Task;
 using Evvevo.POS.Core.Extension;
 
 using System.Windows;
-using Evvevo.POS.Core.Extension.ReleasablePools;
-using Evvevo.POS.Core.POSClient.Data;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {

@@ -97,7 +97,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
             this.ExtensionCount = this.AvailableTypes?.Count() ?? 0;
             // The PC view draws no border and other views draw a 1-pixel border on every side.
-            this.Borderthickness = ConfigFileResolver.ConfigInfo.View == View.PC ? new Thickness(0, 0, 0, 0) : new Thickness(1, 1, 1, 1);
+            this.Borderthickness = ConfigFileResolver.ConfigInfo.View == View.Touch ? new Thickness(0, 0, 0, 0) : new Thickness(1, 1, 1, 1);
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                             // plain item name takes its place.
                             if (AppSettings.WebReporter.GetUserConfigBoolValues("REDTT") && AppSettings.WebReporter.ConfigurationFactory.AllowRateEditInSales && AppSettings.WebReporter.ConfigurationFactory.ViewPreviousRates &&
                             this.SelectedBillItem != null && this.SelectedBillItem.AllowRateEdit == "Y"
-                            && this.SalesToClientBridge.CartSegment.CartType == CartType.RetailSales)
+                            && this.SalesToClientBridge.CartSegment.CartType == CartType.Invoice)
                             {
                                 customizationEdit.SetVisibilityForRateHistoryElements(customizationEdit.SaleHistoryListView, true);
                             }
@@ -1134,9 +1134,9 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         return;
                     }
 
-                    if (authentication.Result != PasswordAuthenticationResult.Success
-                        && authentication.Result != PasswordAuthenticationResult.Overridden
-                        && authentication.Result != PasswordAuthenticationResult.NotRequired)
+                    if (authentication.Result != PasswordAuthenticationResult.AuthenticationSuccess
+                        && authentication.Result != PasswordAuthenticationResult.ConfigurationDisabled
+                        && authentication.Result != PasswordAuthenticationResult.ConfigurationDisabled)
                     {
                         return;
                     }
@@ -1644,7 +1644,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 // is the other lines of the category, with this line's Key left out, plus this
                 // line's new value. A limit of 0 means no limit. Going over it restores LiveClone.
                 if (Result != null && AppSettings.WebReporter.ConfigurationFactory.RestrictItemAdditionBasedOnCategoryLimit()
-                    && (SalesToClientBridge.CartSegment.CartType == CartType.RetailSales || SalesToClientBridge.CartSegment.CartType == CartType.TaxInvoice || SalesToClientBridge.CartSegment.CartType == CartType.SalesOrder))
+                    && (SalesToClientBridge.CartSegment.CartType == CartType.Invoice || SalesToClientBridge.CartSegment.CartType == CartType.Invoice || SalesToClientBridge.CartSegment.CartType == CartType.SalesOrder))
                 {
                     var catId = this.Result.CategoryId;
 
@@ -1812,11 +1812,11 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         {
                             // A delete always reserves as credit. An edit reserves as debit, or as
                             // credit when the line is a return.
-                            this.ExecuteAsync(token => new StockServiceAccess().LiveStockRegisterAsync(this.SelectedBillItem, this.BillGridModelItems.BillItem, this.SalesToClientBridge.CartSegment, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, ReserveStockType.CreditReserve, token), null, ShowWindowHelper.ShowError, null, this.DeleteResult, true, true, Resources.WPF_Shared_Task_InProgress, true, null, false, null);
+                            this.ExecuteAsync(token => new StockServiceAccess().LiveStockRegisterAsync(this.SelectedBillItem, this.BillGridModelItems.BillItem, this.SalesToClientBridge.CartSegment, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, ReserveStockType.DELETE, token), null, ShowWindowHelper.ShowError, null, this.DeleteResult, true, true, Resources.WPF_Shared_Task_InProgress, true, null, false, null);
                         }
                         else
                         {
-                            this.ExecuteAsync(token => new StockServiceAccess().LiveStockRegisterAsync(this.Result, this.BillGridModelItems.BillItem, this.SalesToClientBridge.CartSegment, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, this.Result.IsReturn ? ReserveStockType.CreditReserve : ReserveStockType.DebitReserve, token), null, ShowWindowHelper.ShowError, null, this.GetResult, true, false, Resources.WPF_Shared_Task_InProgress, true, null, false, null);
+                            this.ExecuteAsync(token => new StockServiceAccess().LiveStockRegisterAsync(this.Result, this.BillGridModelItems.BillItem, this.SalesToClientBridge.CartSegment, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, this.Result.IsReturn ? ReserveStockType.DELETE : ReserveStockType.UPDATE, token), null, ShowWindowHelper.ShowError, null, this.GetResult, true, false, Resources.WPF_Shared_Task_InProgress, true, null, false, null);
                         }
 
                         Log.Info($@"LiveStockAction contract - 14", MethodBase.GetCurrentMethod());
@@ -1890,7 +1890,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         // Under this rule, a bill discount on the line removes any item discount.
                         if (AppSettings.WebReporter.ConfigurationFactory.RestrictBillDiscIfItemDiscApplied && result != null && (result.ItemBillDiscountAmount > 0 || result.ItemBillDiscountPercentage > 0))
                         {
-                            result.ItemPLDiscMode = ItemDiscMode.None;
+                            result.ItemPLDiscMode = ItemDiscMode.Default;
                             result.ItemDiscountAmount = 0;
                             result.ItemDiscountPercentage = 0;
                         }
@@ -1913,7 +1913,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                             {
                                 result.ItemDiscountPercentage = 0;
                                 result.ItemDiscountAmount = 0;
-                                result.ItemDiscMode = ItemDiscMode.None;
+                                result.ItemDiscMode = ItemDiscMode.Default;
                                 IsClearPriceLevelId = false;
                             }
                         }
@@ -2070,7 +2070,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         /// </summary>
         public async void SaleHistoryInfoAction()
         {
-            if (this.SalesToClientBridge.CartSegment.CartType == CartType.RetailSales && this.ValidateEmptyCustomerAndItem())
+            if (this.SalesToClientBridge.CartSegment.CartType == CartType.Invoice && this.ValidateEmptyCustomerAndItem())
             {
                 this.IsBusy = false;
                 var customer = (Customer)this.SalesToClientBridge.CartSegment.Customer;
@@ -2185,7 +2185,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 return;
             }
 
-            if (this.SalesToClientBridge.CartSegment.CartType != CartType.RetailSales)
+            if (this.SalesToClientBridge.CartSegment.CartType != CartType.Invoice)
             {
                 return;
             }
@@ -2436,7 +2436,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     List<Product> list = new List<Product>();
                     list.Add(this.SelectedBillItem);
                     this.BillGridModelItems.Remove();
-                    this.SalesToClientBridge.POSTAuditClient(AuditType.ProductLineItemEditorDelete, list, CancellationToken.None);
+                    this.SalesToClientBridge.POSTAuditClient(AuditType.Delete, list, CancellationToken.None);
                     list = null;
                     Log.Info($"DeleteResult contract - 5", MethodBase.GetCurrentMethod());
                 }

@@ -193,7 +193,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 ShowException.ShowError(operationResult.InternalException, Resources.AuthenticationRequired);
                 return;
             }
-            else if (operationResult.Result == PasswordAuthenticationResult.Success || operationResult.Result == PasswordAuthenticationResult.NotRequired)
+            else if (operationResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || operationResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
             {
                 IsDeleteButtonEnabled = true;
                 DeletePwdAuthVisibility = Visibility.Collapsed;
@@ -822,7 +822,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             // the delete button is shown at all. It also needs an "ALWITMDEL" user configuration
             // entry with PasswordRequired set and ConfigValue exactly "1". If no such entry
             // exists, FirstOrDefault yields null, the pattern fails and the button stays enabled.
-            if ((ParentModel?.SalesToClientBridge?.CartSegment?.CartType == CartType.V1Sales || ParentModel?.SalesToClientBridge?.CartSegment?.CartType == CartType.V1ParkBill) && showDeleteButton && AppSettings.WebReporter.ConfigurationFactory.UserConfiguration.FirstOrDefault(i => i.TagId == "ALWITMDEL") is { } allowItemDeleteConfiguration && allowItemDeleteConfiguration.PasswordRequired && allowItemDeleteConfiguration.ConfigValue == "1")
+            if ((ParentModel?.SalesToClientBridge?.CartSegment?.CartType == CartType.Invoice || ParentModel?.SalesToClientBridge?.CartSegment?.CartType == CartType.V1ParkBill) && showDeleteButton && AppSettings.WebReporter.ConfigurationFactory.UserConfiguration.FirstOrDefault(i => i.TagId == "ALWITMDEL") is { } allowItemDeleteConfiguration && allowItemDeleteConfiguration.PasswordRequired && allowItemDeleteConfiguration.ConfigValue == "1")
             {
                 // Delete stays disabled until PasswordAuthenticationAction reports Success or
                 // NotRequired. The tag passed there must match the one checked here.
@@ -836,7 +836,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             // Rate history data is set up only for V1Sales carts. In other carts SelectedCustomer
             // stays null, so SetVisibilityForRateHistoryElements later hides the dropdown. The
             // cast throws InvalidCastException if the cart customer is not a Customer.
-            if (ParentModel.SalesToClientBridge.CartSegment.CartType == CartType.V1Sales)
+            if (ParentModel.SalesToClientBridge.CartSegment.CartType == CartType.Invoice)
             {
 
                 SelectedProduct = ParentModel.SelectedBillItem;
@@ -881,7 +881,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.FATAL, true);
+                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.ERROR, true);
                 Log.Error(exeption, MethodBase.GetCurrentMethod());
             }
             Log.Info("End of ShowSalesHistoryAction", MethodBase.GetCurrentMethod());
@@ -901,7 +901,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.FATAL, true);
+                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.ERROR, true);
                 Log.Error(exeption, MethodBase.GetCurrentMethod());
             }
         }
@@ -917,7 +917,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.FATAL, true);
+                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.ERROR, true);
                 Log.Error(exeption, MethodBase.GetCurrentMethod());
             }
         }
@@ -937,7 +937,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.FATAL, true);
+                InternalException exeption = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.UI_ERROR_LINEITEM_EDIT, ExceptionType.ERROR, true);
                 Log.Error(exeption, MethodBase.GetCurrentMethod());
             }
         }
@@ -961,7 +961,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         /// </summary>
         private void ItemDelete(Window window)
         {
-            if (ParentModel.SalesToClientBridge.CartSegment.CartType == CartType.V1SaleReturn &&
+            if (ParentModel.SalesToClientBridge.CartSegment.CartType == CartType.SalesReturn &&
                 ParentModel.SalesToClientBridge.CartSegment.CartType != CartType.Exchange &&
                 AppSettings.WebReporter.ConfigurationFactory.IsFullBillReturnEnabled)
             {

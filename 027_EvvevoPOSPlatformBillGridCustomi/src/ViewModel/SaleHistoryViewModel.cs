@@ -1536,8 +1536,8 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             {
                 // Any failure in the search is logged to the Windows log only and is not shown to
                 // the user. The method then returns an empty result.
-                var exceptionExtracted = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.GetDataFailed,
-                             ErrorCode.NullReference, ExceptionType.HandledException, true, false, false, false, false);
+                var exceptionExtracted = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                             ErrorCode.NullReference, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exceptionExtracted, MethodBase.GetCurrentMethod());
             }
 
@@ -1657,7 +1657,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             // The only smart search offered is the customer search, with Id 2.
             var result = new List<SmartSearch>()
             {
-                new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.MvvmGridView }
+                new SmartSearch() { Name = "Customer", Id = 2, IsVerticalBase = false, BindView = BindView.None }
             };
             return result;
         }

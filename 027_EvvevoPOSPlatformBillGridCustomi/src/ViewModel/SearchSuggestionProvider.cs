@@ -42,7 +42,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             {
                 // Any failure is logged, and the caller then gets null, so callers must handle a
                 // null result as well as an empty one.
-                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BGC, ErrorCode.BGC_ERR_Search, ExceptionType.ERROR, true);
+                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.BGC_ERR_Search, ExceptionType.ERROR, true);
                 Core.Exceptions.Log.Error(iex, MethodBase.GetCurrentMethod());
                 return null;
             }

@@ -84,6 +84,11 @@ namespace Evvevo.POS.CoreHelper.HelperModels
         Task<List<SkuDetail>> GetGroupedSkuDetails(Product product, long rowId = 0);
         List<Product> AddSubItem(List<Product> temp, bool value);
 
+        /// <summary>
+        /// Called for a variant parent line in place of putting the line itself back on the bill.
+        /// </summary>
+        void VariantChildItems(Product product);
+
         double GetItemQuantity(Product product);
 
         OperationResult<bool> Update(Product updateItem);

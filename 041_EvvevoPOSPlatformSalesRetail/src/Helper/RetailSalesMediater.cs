@@ -71,7 +71,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
             // With dynamic assembly on, the ingredients chosen in the dialog are queued for
             // addition instead. False is returned whatever the dialog result, so the assembly
             // product itself is not reported as validated.
-            if (ConfigurationFactory.IsDynamicAssembly && product?.PreparationStatus?.ConvertUpper() == "ASSEMBLY" && product.Ingredients.Any())
+            if (Core.Settings.AppSettings.WebReporter.ConfigurationFactory.IsDynamicAssembly && product?.PreparationStatus?.ConvertUpper() == "ASSEMBLY" && product.Ingredients.Any())
             {
                 await PerformDynamicAssemblyTask(product);
                 validationStatus = false;
@@ -201,8 +201,8 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                     {
                         SerialNumberDetails = new ObservableCollection<SerialNumberDetail>(serialDetails),
                         Product = product,
-                        SerialSelectionVisibility = !(!product.IsSODiscrepancy && product.SODiscrepancyDetail == SODiscrepancyDetails.SerialExcess) ? Visibility.Visible : Visibility.Collapsed,
-                        SerialNameVisibility = !(!product.IsSODiscrepancy && product.SODiscrepancyDetail == SODiscrepancyDetails.SerialExcess) ? Visibility.Collapsed : Visibility.Visible,
+                        SerialSelectionVisibility = !(!product.IsSODiscrepancy && product.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyDuetoSerialItem) ? Visibility.Visible : Visibility.Collapsed,
+                        SerialNameVisibility = !(!product.IsSODiscrepancy && product.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyDuetoSerialItem) ? Visibility.Collapsed : Visibility.Visible,
                         SelectedQty = 0.0,
                         TotalQty = product.TotalSerialQuantity
                     };
@@ -221,9 +221,8 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                     // again on both the OK and the cancel path.
                     Model.Model.SalesLibraryInstance.SalesToClientBridge.DisableVirtualKeyBoard();
                     var response = ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.Serial_Number_Header, view, minWidth: 380, width: 380, minHeight: 250,
-                        height: 250, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, showMinimized: true,
-                        showMaximized: true, showHelp: false, showActivated: true, isDialog: false, showMimunized: false, showNormal: false
-                         , hasVirtualKeypad: (SerialViewModel.HasVirtualKeypad).Equals(Visibility.Visible), showTitleBar: false);
+                        height: 250, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize,
+                        hasVirtualKeypad: (SerialViewModel.HasVirtualKeypad).Equals(Visibility.Visible));
                     if (response == DialogResult.OK)
                     {
                         Model.Model.SalesLibraryInstance.SalesToClientBridge.EnableVirtualKeyBoard();
@@ -326,10 +325,10 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
 
         private async void SetUsedSerialNumber(Product product)
         {
-            // For SerialExcess only the single assigned serial, matched by SerialNo1, is marked
+            // For a serial discrepancy only the single assigned serial, matched by SerialNo1, is marked
             // used and committed. In every other case all checked serials are marked and committed
             // as a list.
-            if (product.SODiscrepancyDetail != SODiscrepancyDetails.SerialExcess)
+            if (product.SODiscrepancyDetail != SODiscrepancyDetails.SODiscrepancyDuetoSerialItem)
             {
                 foreach (var seialitems in product?.SerialNumberDetailsInternal.Where(i => i.IsChecked))
                 {
@@ -338,7 +337,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
 
                 // Used flags are set in memory before the commit, so later calls to
                 // UnusedSerialNumbers already exclude them.
-                var response = await new SerialItemRepositryAccess().CommitSerialNumberDataListAsync(product?.SerialNumberDetailsInternal.Where(i => i.IsChecked).ToList(), Model.Model.SyncEngine);
+                var response = await new SerialItemRepositryAccess().CommitSerialNumberDataListAsync(product?.SerialNumberDetailsInternal.Where(i => i.IsChecked).ToList(), Model.Model.SyncEngine, System.Threading.CancellationToken.None);
             }
             else
             {
@@ -353,7 +352,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 }
 
                 serialnumber.Used = true;
-                var response = await new SerialItemRepositryAccess().CommitSerialNumberDataAsync(serialnumber, Model.Model.SyncEngine);
+                var response = await new SerialItemRepositryAccess().CommitSerialNumberDataAsync(serialnumber, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
             }
         }
 
@@ -366,8 +365,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
             DynamicAssemblyViewModel.OkCaption = Evvevo.POS.Core.Properties.Resources.Done;
             var dynamicAssemblyView = new DynamicAssemblyView(DynamicAssemblyViewModel, this);
             if (ShowWindowHelper.ShowDialog("Select ingredients", dynamicAssemblyView, minWidth: 550, width: 550, minHeight: 490,
-                            height: 490, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, showMinimized: true,
-                            showMaximized: false, showHelp: false, showActivated: true, isDialog: false, showMimunized: false, showNormal: false, hasVirtualKeypad: false, showTitleBar: false).Equals(DialogResult.OK))
+                            height: 490, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, hasVirtualKeypad: false).Equals(DialogResult.OK))
             {
                 List<Product> products = new List<Product>();
                 var billList = Model.BillGridViewModel;
@@ -376,7 +374,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 billList.AutoLoadProductList = await GetProductListFromIngredients(DynamicAssemblyViewModel.Ingredients.Where(i => i.IsChecked).ToList());
                 foreach (var item in DynamicAssemblyViewModel.Ingredients.Where(i => i.IsChecked).ToList())
                 {
-                    var operationResult = await Model.ProductAccess.GetProuctByIdAsync(item.IngredientProductCode, Model.Model.SyncEngine);
+                    var operationResult = await Model.ProductAccess.GetProuctByIdAsync(item.IngredientProductCode, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                     if (!operationResult.HasError && operationResult.Result != null)
                     {
                         var res = operationResult.Result.ToModel();
@@ -400,7 +398,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
             if (!ListHelper.IsNullOrEmpty(ingredients))
             {
                 var ids = ingredients.Select(i => i.ProductCode).ToList();
-                var productResult = await new ProductRepositryAccess().GetItemByIdList(ids, Model.Model.SyncEngine);
+                var productResult = await new ProductRepositryAccess().GetItemByIdList(ids, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                 if (productResult.Result != null && productResult.Result.Count > 0)
                 {
                     products = productResult.Result;
@@ -492,8 +490,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                             var view = new MatrixView(MatrixViewModel, this);
                             Model.Model.SalesLibraryInstance.SalesToClientBridge.DisableVirtualKeyBoard();
                             if (ShowWindowHelper.ShowDialog(item.Name, view, minWidth: 550, width: 550, minHeight: 490,
-                                    height: 490, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, showMinimized: true,
-                                    showMaximized: true, showHelp: false, showActivated: true, isDialog: false, showMimunized: false, showNormal: false, hasVirtualKeypad: false, showTitleBar: false) == DialogResult.OK)
+                                    height: 490, sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize, hasVirtualKeypad: false) == DialogResult.OK)
                             {
                                 Model.Model.SalesLibraryInstance.SalesToClientBridge.EnableVirtualKeyBoard();
                                 if (MatrixViewModel.SelectedMatrixItem != null)
@@ -585,7 +582,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 // Only the first ingredient is handled per call. It is removed even when the
                 // lookup returns nothing, so the queue always shrinks.
                 var item = OnBindingIngredients.FirstOrDefault();
-                var operationResult = await Model.ProductAccess.GetProuctByIdAsync(item.IngredientProductCode, Model.Model.SyncEngine);
+                var operationResult = await Model.ProductAccess.GetProuctByIdAsync(item.IngredientProductCode, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                 OnBindingIngredients.Remove(item);
 
                 if (operationResult.Result != null)

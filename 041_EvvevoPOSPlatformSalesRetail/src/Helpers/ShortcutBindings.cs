@@ -78,7 +78,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helpers
 
         }
 
-        static List<Shortcut> GetShortcutEntries(SyncEngine syncEngine,string classNameSpace, bool isGlobal)
+        static List<Shortcut> GetShortcutEntries(SyncEngine.Helpers.SyncEngine syncEngine,string classNameSpace, bool isGlobal)
         {
             // Blocks on the async repository call with .Result, and a null outer or inner result
             // makes the method return null rather than an empty list.

@@ -1,6 +1,5 @@
 using Evvevo.POS.Platform.SalesRetail.Helpers;
 using Evvevo.POS.Platform.SalesRetail.Helper;
-using Evvevo.POS.Platform.SalesRetail.CustomControls;
 using Evvevo.POS.Platform.SalesRetail.ViewModel;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -2,12 +2,8 @@ using System;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Print;
-using Evvevo.POS.CoreHelper.Util;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.DataAccess.Interface;
 using Evvevo.POS.Platform.Sales.ViewModel;
-using Evvevo.POS.Platform.SalesRetail.CustomControls;
 using Evvevo.POS.Platform.SalesRetail.Helper;
 using Evvevo.POS.Platform.SalesRetail.Helpers;
 using Evvevo.POS.Platform.SalesRetail.ViewModel;
@@ -52,7 +48,7 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             catch (Exception ex)
             {
                 var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_MatrixView_1
-                                                        , ExceptionType.Exception, true, false, false, false, false);
+                                                        , ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -66,7 +62,7 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             catch (Exception ex)
             {
                 var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_MatrixView_1
-                                                        , ExceptionType.Exception, true, false, false, false, false);
+                                                        , ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }

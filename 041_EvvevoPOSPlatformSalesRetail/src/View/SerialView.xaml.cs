@@ -2,9 +2,7 @@ using System;
 using System.Reflection;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Util;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.DataAccess.Interface;
 using Evvevo.POS.Platform.Sales.Helpers;
 using Evvevo.POS.Platform.Sales.View;
 using Evvevo.POS.Platform.SalesRetail.Helpers;
@@ -54,7 +52,7 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             catch (Exception ex)
             {
                 var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_SerialView_1
-                                                        , ExceptionType.Exception, true, false, false, false, false);
+                                                        , ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }
@@ -68,7 +66,7 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             catch (Exception ex)
             {
                 var ie = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Application, ErrorCode.UI_SerialView_2
-                                                        , ExceptionType.Exception, true, false, false, false, false);
+                                                        , ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ie, MethodBase.GetCurrentMethod());
             }
         }

@@ -4,14 +4,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Print;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Resource.Resources;
-using Evvevo.POS.WPF.Shared.Util;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.CoreHelper.DataBase.DTO;
 
 namespace Evvevo.POS.Platform.SalesRetail.ViewModel
 {

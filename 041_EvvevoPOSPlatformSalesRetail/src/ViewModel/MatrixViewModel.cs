@@ -5,11 +5,9 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.DBAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.DTO;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.Platform.SalesRetail.Helper;
 using Evvevo.POS.Platform.SalesRetail.View;
-using Evvevo.POS.WPF.Shared.Util;
 using Evvevo.POS.WPF.Shared.ViewModel;
 
 namespace Evvevo.POS.Platform.SalesRetail.ViewModel

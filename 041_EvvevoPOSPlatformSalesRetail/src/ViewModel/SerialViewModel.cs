@@ -14,11 +14,8 @@ using Evvevo.POS.WPF.Shared.Helpers;
 
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Printing;
-using Evvevo.POS.Core.Logger;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.DataAccess.DataEngine.Select;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.WPF.Shared.ViewModel;

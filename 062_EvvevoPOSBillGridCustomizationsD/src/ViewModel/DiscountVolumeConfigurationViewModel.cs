@@ -49,6 +49,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
             // the editor shows the current value.
             uiDiscount = ((DiscountVolumeCustomization)base.Model).Product is Product product?DoubleHelper.RoundedString(product.ItemDiscountAmountPerLitre):null;
             dafaultValue = (((DiscountVolumeCustomization)base.Model).Product as Product).ItemDiscountAmountPerLitre;
+            maxDisCount = GetMaxDiscountPercentage();
             // Only the mode set to true applies its symbol, so IsPercentage is set false first and
             // IsAmount true last; reversing this would leave the symbol unset.
             IsPercentage = BillDiscountMode == DiscountMode.Percentage;
@@ -56,7 +57,6 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
             // AllowedItemDiscountMode 0 allows both modes, 1 only percentage, 2 only amount.
             ShowPercentageOption = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 1 || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 0;
             ShowAmountOption = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 2 || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == 0;
-            maxDisCount = GetMaxDiscountPercentage();
         }
 
         public int DecimalPlaces

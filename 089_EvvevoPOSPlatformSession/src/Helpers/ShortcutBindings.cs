@@ -1,4 +1,3 @@
-using Evvevo.POS.Core.Common.Helpers;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
@@ -59,7 +58,7 @@ namespace Evvevo.POS.Platform.Session.Helpers
                         }
                         else if (entry.Name == "settings" && sessionViewModel != null)
                         {
-                            KeyBinding settingsKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.Settings.ToString() };
+                            KeyBinding settingsKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.Configuration.ToString() };
                             shortcutBindings.Add(settingsKeyBinding);
                         }
                         else if (entry.Name == "openSession" && sessionViewModel != null)
@@ -108,13 +107,13 @@ namespace Evvevo.POS.Platform.Session.Helpers
                         }
                         else if (entry.Name == "viewShortcuts" && sessionViewModel != null)
                         {
-                            KeyBinding viewShortcut = new KeyBinding(sessionViewModel.HelpMenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.HelpMenuList.ViewAllShortcuts.ToString() };
+                            KeyBinding viewShortcut = new KeyBinding(sessionViewModel.HelpMenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.HelpMenuList.ShortcutHelp.ToString() };
                             shortcutBindings.Add(viewShortcut);
                         }
                          else if (entry.Name == "createOrder" && sessionViewModel != null)
                         {
 
-                            KeyBinding orderKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.CreateOrder.ToString() };
+                            KeyBinding orderKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.SalesOrder.ToString() };
                             shortcutBindings.Add(orderKeyBinding);
                         }
                         else if (entry.Name == "salesOrder" && sessionViewModel != null)
@@ -124,12 +123,12 @@ namespace Evvevo.POS.Platform.Session.Helpers
                         }
                         else if (entry.Name == "generateInvoice" && sessionViewModel != null)
                         {
-                            KeyBinding generateInvoiceKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.GenerateInvoice.ToString() };
+                            KeyBinding generateInvoiceKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.Invoice.ToString() };
                             shortcutBindings.Add(generateInvoiceKeyBinding);
                         }
                         else if (entry.Name == "invoices" && sessionViewModel != null)
                         {
-                            KeyBinding InvoicesKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.Invoices.ToString() };
+                            KeyBinding InvoicesKeyBinding = new KeyBinding(sessionViewModel.MenuAction, ShortCutHelper.GetKeyGesture(entry).Result) { CommandParameter = AppSettings.MenuList.SaleInvoice.ToString() };
                             shortcutBindings.Add(InvoicesKeyBinding);
                         }
                         else if (entry.Name.Equals("createNew", System.StringComparison.OrdinalIgnoreCase) && sessionViewModel != null)
@@ -138,7 +137,7 @@ namespace Evvevo.POS.Platform.Session.Helpers
                             // in the help menu binding above.
                             KeyBinding openAccessCode = new KeyBinding(sessionViewModel?.CreateNewCommand, ShortCutHelper.GetKeyGesture(entry).Result)
                             {
-                                CommandParameter = AppSettings.HelpMenuList.ViewAllShortcuts
+                                CommandParameter = AppSettings.HelpMenuList.ShortcutHelp
                             };
                             shortcutBindings.Add(openAccessCode);
                         }

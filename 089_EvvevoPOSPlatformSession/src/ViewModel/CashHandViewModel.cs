@@ -1,8 +1,7 @@
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Shortcuts;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,12 +18,10 @@ using Evvevo.POS.Core.Domain.Models;
 using System.Windows;
 using System.Linq;
 using System.Globalization;
-using Evvevo.POS.Core.Exceptions.PartialActiveView;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Core.Properties;
 using System.Windows.Threading;
-using Evvevo.POS.Core.Domain.BusinessEngine.Entity;
 
 namespace Evvevo.POS.Platform.Session.ViewModel
 {
@@ -168,7 +165,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     CreateSessionExecution();
                 }
             }
-            else if (Model.Model.MenusToClientBridge.IsProductAvailable || Model.Model.MenusToClientBridge.CustomerValidation())
+            else if (Model.Model.MenusToClientBridge.IsProductAvailable || Model.Model.MenusToClientBridge.CustomerValidation(false))
             {
                 AlertHelper.RemoveCustomerMessage();
             }
@@ -237,7 +234,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException);
                 Model.Model.MenusToClientBridge.PostClientException(internalException); ;
             }
@@ -317,7 +314,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException);
                 Model.Model.MenusToClientBridge.PostClientException(internalException); ;
             }
@@ -380,7 +377,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException);
                 Model.Model.MenusToClientBridge.PostClientException(internalException); ;
             }
@@ -433,9 +430,32 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ex.Exception();
+                var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException);
                 Model.Model.MenusToClientBridge.PostClientException(internalException); ;
+            }
+        }
+
+        /// <summary>
+        /// Closes the open session with HandCash as the counted cash and no denominations, after
+        /// the unsynced sales are sent; a zero amount needs explicit confirmation.
+        /// </summary>
+        public async Task CloseSessionExecution()
+        {
+            try
+            {
+                if (HandCash == 0 && AlertHelper.ToCheckCashHandZeroValidationClose() != DialogResult.Yes) return;
+                Model.ActiveSession.Remarks = Remarks;
+                await SyncUnsyncedSalesAsync(CancellationToken.None);
+                var result = await Model.SessionRepositry.CloseSessionAsync(Model.ActiveSession, HandCash, new List<SessionDenomination>(), Model.SyncEngine, CancellationToken.None);
+                OnCloseSuccess(result);
+                CheckErrorCode(result);
+            }
+            catch (Exception ex)
+            {
+                var internalException = ExceptionHandler.Exception(ex);
+                Log.Error(internalException);
+                Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
         }
 

@@ -3,17 +3,14 @@ namespace Evvevo.POS.Platform.Session.ViewModel
   using Evvevo.POS.Core.Common;
   using Evvevo.POS.Core.Domain.Models;
   using Evvevo.POS.Core.Exceptions;
-  using Evvevo.POS.Core.Factory.Configuration;
   using Evvevo.POS.Core.Helpers;
   using Evvevo.POS.Core.Properties;
-  using Evvevo.POS.Core.Services;
   using Evvevo.POS.Core.Settings;
   using Evvevo.POS.CoreHelper.DataBase.Models;
   using Evvevo.POS.DataAccess.DBAccess.DataAccess;
   using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
   using Evvevo.POS.Platform.Session.View;
   using Evvevo.POS.WPF.Shared.Helpers;
-  using Evvevo.POS.WPF.Shared.Utilities;
   using Evvevo.POS.WPF.Shared.ViewModel;
   using System;
   using System.Collections.Generic;
@@ -747,9 +744,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       catch (Exception exception)
       {
         var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                                                 InternalExceptionType.FailedToAddToCart,
+                                                 InternalExceptionType.BusinessLogic,
                                                  ErrorCode.DenominationViewModelError,
-                                                 ExceptionType.UnhandledException, true, errorAlert: false);
+                                                 ExceptionType.ERROR, true);
         Log.Error(internalException, MethodBase.GetCurrentMethod());
         Model.Model.MenusToClientBridge.PostClientException(internalException);
       }
@@ -844,9 +841,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       catch (Exception exception)
       {
         var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "",
-                                                 InternalExceptionType.FailedToAddToCart,
+                                                 InternalExceptionType.BusinessLogic,
                                                  ErrorCode.DenominationViewModelError,
-                                                 ExceptionType.UnhandledException, true, errorAlert: false);
+                                                 ExceptionType.ERROR, true);
         Log.Error(internalException, MethodBase.GetCurrentMethod());
         Model.Model.MenusToClientBridge.PostClientException(internalException);
       }
@@ -869,6 +866,48 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       }
 
       Cancel(window);
+    }
+
+    /// <summary>
+    /// Closes the open session with the counted cash: the denomination total when the table is
+    /// shown, otherwise the cash in hand figure. The counted denominations go with the close; a
+    /// zero amount needs explicit confirmation. OnCloseSuccess closes the dialog.
+    /// </summary>
+    private async Task CloseSessionExecution()
+    {
+      bool byDenomination = DenominationTableVisibility == Visibility.Visible;
+      double countedCash = byDenomination ? TotalValues : HandCash;
+      if (countedCash == 0 && AlertHelper.ToCheckCashHandZeroValidationClose() != DialogResult.Yes)
+      {
+        return;
+      }
+
+      var session = Model.ActiveSession;
+      var sessionDenominations = !byDenomination || DenominationMasters == null ? new List<SessionDenomination>()
+        : DenominationMasters.Where(i => i.DenominationCount > 0).Select(i => new SessionDenomination
+        {
+          SessionId = session.Id,
+          DenominationId = i.DenominationId,
+          DenominationName = i.DenominationDescription,
+          DenominationValue = i.DenominationValue,
+          Count = i.DenominationCount,
+          TotalValue = i.DenominationTotal
+        }).ToList();
+      session.Remarks = Remarks;
+      var syncEngine = Model.SyncEngine;
+      ExecuteAsync(
+        async (token) =>
+        {
+          await BackgroundSync(token);
+          return await Model.SessionRepositry.CloseSessionAsync(session, countedCash, sessionDenominations, syncEngine, token);
+        },
+        OnCloseSuccess,
+        ShowWindowHelper.ShowError,
+        null,
+        null,
+        false,
+        true,
+        Resources.WPF_Shared_Task_InProgress);
     }
 
     private async Task BackgroundSync(CancellationToken token)

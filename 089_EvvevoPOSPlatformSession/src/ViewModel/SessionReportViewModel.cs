@@ -502,7 +502,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
         {
             // The base is 431 plus 32 per header row. That gives 7 rows when print time is shown,
             // 431 + 224 = 655, or 6 rows otherwise, 431 + 192 = 623.
-            double height = 431 + (32 * (this.Model.ShowSessionPrintTime == VisibleActiveOptions.Active ? 7 : 6));
+            double height = 431 + (32 * (this.Model.ShowSessionPrintTime == Visibility.Visible ? 7 : 6));
             if (this.Session != null)
             {
                 if (this.Session.PaymentSummaries != null && this.Session.PaymentSummaries.Count > 0)
@@ -556,7 +556,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     if (dialogResult == DialogResult.Yes)
                     {
                         this.Model.Model.MenusToClientBridge.PrintConfigureRedirection();
-                        this.Model.Model.ConfigurationLibrary.SetSelectedCategory(Evvevo.POS.Core.Data.ConfigSections.CategoryType.General);
+                        this.Model.Model.ConfigurationLibrary.SetSelectedCategory(3);
                     }
 
                     // Returns whether or not the user accepted the redirect.
@@ -589,7 +589,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 // Every failure in this method, including printer and queue errors, is reported
                 // through the same handler. That handler logs the error and posts it to the client
                 // bridge instead of letting it escape the async void method.
-                var ex = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Client, ErrorCode.Unknown, ExceptionType.DBException, true, false, false, false, false);
+                var ex = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.Unknown, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(ex, MethodBase.GetCurrentMethod());
                 this.Model.Model.MenusToClientBridge.PostClientException(ex);
             }

@@ -25,21 +25,13 @@ namespace Evvevo.POS.Platform.Session.ViewModel
     using Core.Common;
     using Core.Exceptions;
     using Core.LibraryHelper;
-    using Core.Model.Logging;
-    using Core.Model.Peripherals;
     using Core.Settings;
-    using Core.Utility;
     using Core.Helpers;
     using CoreHelper.DataBase.Models;
-    using CoreHelper.SignalR;
-    using CoreHelper.OtherModels;
-    using Domain;
     using DomainHelper.BusinessEngine.DataAccess;
-    using DomainHelper.Context;
     using DomainHelper.DataEngine.DataAccess;
     using Core.Domain.Models;
     using WPF.Shared.Helpers;
-    using WPF.Shared.Helpers.FormatControl;
     using WPF.Shared.ViewModel;
     using Platform.Session.View.Session;
     using Platform.Session.View;
@@ -783,9 +775,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     {
                         ButtonName = CashInOutContent,
                         ClickAction = CashOutCommand,
-                        Style = (Style)App.Current.Resources["SessionFooterCashOutButtonStyle"],
+                        Style = (Style)Application.Current.Resources["SessionFooterCashOutButtonStyle"],
                         Visibility = Visibility.Collapsed,
-                        Foreground = (SolidColorBrush)App.Current.Resources["Foreground"],
+                        Foreground = (SolidColorBrush)Application.Current.Resources["Foreground"],
                         LabelMargin = thickness
                     });
                 }
@@ -794,9 +786,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 {
                     ButtonName = Properties.Resources.Close_Session,
                     ClickAction = CloseSessionCommand,
-                    Style = (Style)App.Current.Resources["SessionFooterEndSessionButtonStyle"],
+                    Style = (Style)Application.Current.Resources["SessionFooterEndSessionButtonStyle"],
                     Visibility = Visibility.Collapsed,
-                    Foreground = (SolidColorBrush)App.Current.Resources["CloseSessionForegroundBrush"],
+                    Foreground = (SolidColorBrush)Application.Current.Resources["CloseSessionForegroundBrush"],
                     LabelMargin = thickness
                 });
             }
@@ -809,8 +801,8 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     ButtonName = Properties.Resources.Print,
                     ClickAction = PrintClickCommand,
                     Visibility = Visibility.Visible,
-                    Style = (Style)App.Current.Resources["SessionPrintFooterButtonStyle"],
-                    Foreground = (SolidColorBrush)App.Current.Resources["Foreground"],
+                    Style = (Style)Application.Current.Resources["SessionPrintFooterButtonStyle"],
+                    Foreground = (SolidColorBrush)Application.Current.Resources["Foreground"],
                     LabelMargin = thickness
                 });
             }
@@ -859,7 +851,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 LabelName = Properties.Resources.TotalSales,
                 LabelValues = this.SessionObject?.TotalSalesValue == 0 ? sessionReportModel.PaymentUITotal : this.SessionObject?.TotalSalesValue.RoundedStringWithCurrency(),
                 Transactions = this.SessionObject?.SalesCount + " " + Properties.Resources.Invoices,
-                FillColor = (SolidColorBrush)App.Current.Resources["Foreground"],
+                FillColor = (SolidColorBrush)Application.Current.Resources["Foreground"],
                 Visibility = Visibility.Visible,
                 ShowClosedList = Visibility.Visible,
                 ShowActiveList = Visibility.Collapsed,
@@ -872,7 +864,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 LabelName = Properties.Resources.Orders_Value,
                 LabelValues = this.SessionObject?.TotalOrdersValue.RoundedStringWithCurrency(),
                 Transactions = this.SessionObject?.OrdersCount + " " + Properties.Resources.Orders,
-                FillColor = (SolidColorBrush)App.Current.Resources["Foreground"],
+                FillColor = (SolidColorBrush)Application.Current.Resources["Foreground"],
                 Visibility = Visibility.Visible,
                 ShowClosedList = Visibility.Visible,
                 ShowActiveList = Visibility.Collapsed,
@@ -887,8 +879,8 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 LabelName = Properties.Resources.SessionDiscrepancy,
                 LabelValues = SessionObject.ShortageWithCurrency,
                 Transactions = !string.IsNullOrEmpty(sessionReportModel.ExcessShortageContent) ? sessionReportModel.ExcessShortageContent : "No discrepancy",
-                FillColor = sessionReportModel.ExcessShortageContent == Properties.Resources.Discrepancy_ExcessAmount ? (SolidColorBrush)App.Current.Resources["ExcessAmountForegroundBrush"]
-                             : sessionReportModel.ExcessShortageContent == Properties.Resources.Discrepancy_ShortageAmount ? (SolidColorBrush)App.Current.Resources["SessionDiscrepancyForegroundBrush"] : (SolidColorBrush)App.Current.Resources["Foreground"],
+                FillColor = sessionReportModel.ExcessShortageContent == Properties.Resources.Discrepancy_ExcessAmount ? (SolidColorBrush)Application.Current.Resources["ExcessAmountForegroundBrush"]
+                             : sessionReportModel.ExcessShortageContent == Properties.Resources.Discrepancy_ShortageAmount ? (SolidColorBrush)Application.Current.Resources["SessionDiscrepancyForegroundBrush"] : (SolidColorBrush)Application.Current.Resources["Foreground"],
                 Visibility = Visibility.Visible,
                 ShowClosedList = Visibility.Visible,
                 ShowActiveList = Visibility.Collapsed,
@@ -901,7 +893,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 LabelName = Properties.Resources.TotalRefunds,
                 LabelValues = sessionReportModel.RefundUITotal,
                 Transactions = Properties.Resources.NoOfRefunds ?? "",
-                FillColor = (SolidColorBrush)App.Current.Resources["Foreground"],
+                FillColor = (SolidColorBrush)Application.Current.Resources["Foreground"],
                 Visibility = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess == false ? Visibility.Visible : Visibility.Collapsed,
                 ShowClosedList = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess == false ? Visibility.Visible : Visibility.Collapsed,
                 ShowActiveList = Visibility.Collapsed,
@@ -916,7 +908,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     LabelName = Properties.Resources.TotalDiscountOffered,
                     LabelValues = this.SessionObject?.DiscountAmount.RoundedStringWithCurrency(),
                     Transactions = Properties.Resources.NoOfTransactions + ": " + this.SessionObject?.DiscountCount,
-                    FillColor = (SolidColorBrush)App.Current.Resources["Foreground"],
+                    FillColor = (SolidColorBrush)Application.Current.Resources["Foreground"],
                     Visibility = Visibility.Visible,
                     ShowClosedList = Visibility.Visible,
                     ShowActiveList = Visibility.Collapsed,
@@ -1021,8 +1013,8 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DatabaseOperationFailed, ErrorCode.Error_Session,
-                    ExceptionType.UI, true);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.CL_SessionProcessError,
+                    ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
             }
@@ -1073,7 +1065,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                         // reads SessionItems to decide whether the create button is shown.
                         GetAllSessionHistory();
                         this.IsCreateSession = true;
-                        Model.MenusToClientBridge.NewSaleTask(isNewSale: false, newInvoice: true);
+                        Model.MenusToClientBridge.NewSaleTask(triggerIncSyncAfterClear: false, clearCartWithoutAlert: true);
                         ShowSessionFooterMenus = Visibility.Visible;
                         ShowViewVisibility = Visibility.Visible;
                         ShowActiveView = Visibility.Collapsed;
@@ -1085,13 +1077,13 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 }
                 else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7001")
                 {
-                    Model.MenusToClientBridge.NewSaleTask(isNewSale: false, newInvoice: true);
+                    Model.MenusToClientBridge.NewSaleTask(triggerIncSyncAfterClear: false, clearCartWithoutAlert: true);
                 }
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DatabaseOperationFailed, ErrorCode.Error_Session,
-                    ExceptionType.UI, true);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.CL_SessionProcessError,
+                    ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
             }
@@ -1200,7 +1192,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                         {
                             continue;
                         }
-                        Model.MenusToClientBridge.TriggerClientMenus(AppSettings.MenuList.GoToHomepage);
+                        Model.MenusToClientBridge.TriggerClientMenus(AppSettings.MenuList.Cart);
                         return true;
                     }
                     else
@@ -1212,7 +1204,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 // navigating, so the caller aborts its action.
                 if (result == DialogResult.Cancel)
                 {
-                    Model.MenusToClientBridge.TriggerClientMenus(AppSettings.MenuList.SignOut);
+                    Model.MenusToClientBridge.TriggerClientMenus(AppSettings.MenuList.Logout);
                     return false;
                 }
                 else

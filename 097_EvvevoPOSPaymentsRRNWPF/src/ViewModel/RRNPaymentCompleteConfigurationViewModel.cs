@@ -333,7 +333,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 {
                     validationResult.Result = false;
                     Exception exception = new Exception("RRN created with customer cannot be redeemed without customer. Please add customer to cart and try again");
-                    InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Validation);
+                    InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     validationResult.InternalException = internalException;
                 }
@@ -341,7 +341,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 {
                     validationResult.Result = false;
                     Exception exception = new Exception("RRN created without customer cannot be redeemed with customer in cart. Please remove customer and try again.");
-                    InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Validation);
+                    InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     validationResult.InternalException = internalException;
                 }

@@ -64,7 +64,7 @@ namespace Evvevo.POS.Platform.Menus.Alert
         public static void DownloadLatestVersionInOfflineMode()
         {
             ShowWindowHelper.ShowCustomExcptionMessage(Resources.Warning, Resources.DownloadLatestVersionInOfflineMode,
-              Image: MessageBoxImage.Warning, Button: MessageBoxButton.OK);
+              image: MessageBoxImage.Warning, button: MessageBoxButton.OK);
             return;
         }
     }

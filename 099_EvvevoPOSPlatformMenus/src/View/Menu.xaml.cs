@@ -1,5 +1,4 @@
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DataAccess.DataAccessResource;
 using Evvevo.POS.Platform.Menus.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,34 +4,17 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Domain.Enum;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Models.Configurations.DataMigration;
-using Evvevo.POS.Core.Domain.Models.Configurations.Tax;
-using Evvevo.POS.Core.Domain.Models.Locations;
-using Evvevo.POS.Core.Domain.Models.Reason;
-using Evvevo.POS.Core.Domain.Models.Tax;
-using Evvevo.POS.Core.Domain.Sync;
-using Evvevo.POS.Core.Domain.Sync.Details;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Resources; using Evvevo.POS.Core.UIModels.Backup;
 using Evvevo.POS.DataAccess;
-using Evvevo.POS.DataAccess.Model;
 using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.BusinessAccess.CloudAccess;
-using Evvevo.POS.DataAccess.BusinessAccess.LocalAccess;
 using Evvevo.POS.Platform.Configurations;
-using Evvevo.POS.Platform.Menus.Helpers;
 using Evvevo.POS.Platform.Menus.Alert;
-using Evvevo.POS.Platform.Menus.ViewModel.ViewModel;
 using Evvevo.POS.Platform.SyncEngine;
-using Evvevo.POS.WPF.Shared.Alert;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Navigation;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.Views;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -584,32 +567,32 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             {
                 switch (item)
                 {
-                    case AboutMenu.Website:
+                    case AboutMenu.WebSite:
                         AboutUI websiteMenu = new AboutUI()
                         {
                             Name = Resources.AboutGoToWebsite,
                             HyperLink = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? AppSettings.WebReporter.WebReporterURlWithoutExtension : Content.MenusToClientBridge.GetBrandingConstants("CompanyUrl"),
-                            AboutMenu = AboutMenu.Website,
+                            AboutMenu = AboutMenu.WebSite,
                             ImageName = "Website"
                         };
                         aboutMenu.Add(websiteMenu);
                         break;
-                    case AboutMenu.Privacy:
+                    case AboutMenu.PrivacyPolicy:
                         AboutUI privacyMenu = new AboutUI()
                         {
                             Name = Resources.AboutPrivacyPolicy,
                             HyperLink = Content.MenusToClientBridge.GetBrandingConstants("PrivacyPolicyUrl"),
-                            AboutMenu = AboutMenu.Privacy,
+                            AboutMenu = AboutMenu.PrivacyPolicy,
                             ImageName = "PrivacyPolicy"
                         };
                         aboutMenu.Add(privacyMenu);
                         break;
-                    case AboutMenu.Terms:
+                    case AboutMenu.TermsOfService:
                         AboutUI termsMenu = new AboutUI()
                         {
                             Name = Resources.AboutTermsOfServices,
                             HyperLink = Content.MenusToClientBridge.GetBrandingConstants("TermsOfServiceUrl"),
-                            AboutMenu = AboutMenu.Terms,
+                            AboutMenu = AboutMenu.TermsOfService,
                             ImageName = "Terms"
                         };
                         aboutMenu.Add(termsMenu);
@@ -674,7 +657,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             catch (System.Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                        string.Empty, InternalExceptionType.PlatFormBusinessExceptions, ErrorCode.UpdateChecking, ExceptionType.Native);
+                        string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.UpdateChecking, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw ex;
             }
@@ -697,7 +680,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             catch (System.Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.PlatFormBusinessExceptions, ErrorCode.UpdateChecking, ExceptionType.Native);
+                    string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.UpdateChecking, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -755,7 +738,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             {
                 UpdateButtonEnable = true;
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                        string.Empty, InternalExceptionType.PlatFormBusinessExceptions, ErrorCode.NotableFailMigrate, ExceptionType.Native);
+                        string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NotableFailMigrate, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw ex;
             }
@@ -784,7 +767,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             {
                 UpdateButtonEnable = true;
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                        string.Empty, InternalExceptionType.PlatFormBusinessExceptions, ErrorCode.UpdateDownloadFail, ExceptionType.Native);
+                        string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.UpdateDownloadFail, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw ex;
             }

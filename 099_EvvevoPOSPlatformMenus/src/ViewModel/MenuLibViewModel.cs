@@ -1,8 +1,8 @@
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper;
+using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings;
-using Evvevo.POS.Core.Settings.SettingsHelper;
 using Evvevo.POS.Platform.Configurations.View;
 using Evvevo.POS.Platform.Configurations.ViewModel;
 using Evvevo.POS.Platform.Menus.View;
@@ -332,15 +332,15 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             }
             foreach (var menu in helpeMenuValues)
             {
-                // Help items other than MailUs and Support carry a single space as their value,
+                // Help items other than EMail and ContactNumber carry a single space as their value,
                 // not null.
                 var value = " ";
-                if (menu == HelpMenuList.MailUs)
+                if (menu == HelpMenuList.EMail)
                 {
-                    // Values for MailUs and Support come from the host's branding constants.
+                    // Values for EMail and ContactNumber come from the host's branding constants.
                     value = Model.MenusToClientBridge.GetBrandingConstants("MailUsUrlContent");
                 }
-                else if (menu == HelpMenuList.Support)
+                else if (menu == HelpMenuList.ContactNumber)
                 {
                     value = Model.MenusToClientBridge.GetBrandingConstants("CompanyContactNumber");
                 }
@@ -366,36 +366,36 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             // removes them.
             if (AppSettings.WebReporter.CurrentVertical?.IsAvailableJobOrderOption != null && !AppSettings.WebReporter.CurrentVertical.IsAvailableJobOrderOption)
             {
-                menuValues = menuValues.Where(i => i != MenuList.SendJobOrder && i != MenuList.CompletedJobOrder);
+                menuValues = menuValues.Where(i => i != MenuList.JobOrderConvertion && i != MenuList.JobOrderReceipt);
             }
-            // Demo installations always keep UnsettledDocuments, even if the base product hides
+            // Demo installations always keep DashBoard, even if the base product hides
             // reports.
             if (AppSettings.WebReporter.InstallationType == null || !AppSettings.WebReporter.InstallationType.Equals("demo", StringComparison.OrdinalIgnoreCase))
             {
                 if (AppSettings.WebReporter.CurrentBaseProduct?.DontShowReportMenu != null && AppSettings.WebReporter.CurrentBaseProduct.DontShowReportMenu)
                 {
-                    menuValues = menuValues.Where(i => i != MenuList.UnsettledDocuments ).ToList();
+                    menuValues = menuValues.Where(i => i != MenuList.DashBoard ).ToList();
                 }
             }
             if (AppSettings.WebReporter.ConfigurationFactory?.AllowBulkOrderConversionOption != null && !AppSettings.WebReporter.ConfigurationFactory.AllowBulkOrderConversionOption)
             {
-                menuValues = menuValues.Where(i => i != MenuList.SalesConvert);
+                menuValues = menuValues.Where(i => i != MenuList.BulkOrder);
             }
 
-            // Only the value 0 removes Orders, SalesCancel and UnsettledSale. A null factory keeps
-            // all three.
+            // Only the value 0 removes OnlineOrders and SalesOrder (the sales cancel and unsettled sale
+            // entries). A null factory keeps them.
             if (AppSettings.WebReporter.ConfigurationFactory?.AllowSalesOrderCreate != null && AppSettings.WebReporter.ConfigurationFactory.AllowSalesOrderCreate == 0)
             {
-                menuValues = menuValues.Where(i => i != MenuList.Orders);
+                menuValues = menuValues.Where(i => i != MenuList.OnlineOrders);
 
-                menuValues = menuValues.Where(i => i != MenuList.SalesCancel);
+                menuValues = menuValues.Where(i => i != MenuList.SalesOrder);
 
-                menuValues = menuValues.Where(i => i != MenuList.UnsettledSale);
+                menuValues = menuValues.Where(i => i != MenuList.SalesOrder);
             }
-            // Restaurant verticals never show Orders, even when sales order creation is allowed.
+            // Restaurant verticals never show OnlineOrders, even when sales order creation is allowed.
             if (AppSettings.WebReporter.CurrentVertical != null && AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
             {
-                menuValues = menuValues.Where(i => i != MenuList.Orders);
+                menuValues = menuValues.Where(i => i != MenuList.OnlineOrders);
             }
 
             if (AppSettings.WebReporter.CurrentVertical != null && !AppSettings.WebReporter.CurrentBaseProduct.IsRestaurantVerticalAvailable)
@@ -408,18 +408,18 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             // server and the configuration denies returns.
             if (AppSettings.WebReporter.CurrentBaseProduct?.ValidateSaleReturnFromServerMenuRights != null && AppSettings.WebReporter.CurrentBaseProduct.ValidateSaleReturnFromServerMenuRights && AppSettings.WebReporter.ConfigurationFactory?.AllowSalesReturnOption != null && !AppSettings.WebReporter.ConfigurationFactory.AllowSalesReturnOption)
             {
-                menuValues = menuValues.Where(i => i != MenuList.Return);
+                menuValues = menuValues.Where(i => i != MenuList.SalesReturn);
             }
 
             // These three filters apply only when a ConfigurationFactory exists. With none,
-            // CashTransaction, Collection and Session all stay.
+            // Receipts, CollectionEntry and Session all stay.
             if (AppSettings.WebReporter.ConfigurationFactory != null  && !AppSettings.WebReporter.ConfigurationFactory.AllowReceiptOption)
             {
-                menuValues = menuValues.Where(i => i != MenuList.CashTransaction);
+                menuValues = menuValues.Where(i => i != MenuList.Receipts);
             }
             if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowCollectionEntry)
             {
-                menuValues = menuValues.Where(i => i != MenuList.Collection);
+                menuValues = menuValues.Where(i => i != MenuList.CollectionEntry);
             }
             if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowSession)
             {
@@ -427,19 +427,19 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             }
 
 
-            // WidgetTokenManagement needs the add-on licence, and is removed when the factory
+            // Widget needs the add-on licence, and is removed when the factory
             // exists but the dealer code is empty. With an add-on licence and a null factory it
             // stays.
             if (AppSettings.WebReporter.AppType.IsAddonLicenseApplicable)
             {
                 if (AppSettings.WebReporter.ConfigurationFactory != null && string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.Location.DealerCode))
                 {
-                    menuValues = menuValues.Where(i => i != MenuList.WidgetTokenManagement);
+                    menuValues = menuValues.Where(i => i != MenuList.Widget);
                 }
             }
             else
             {
-                menuValues = menuValues.Where(i => i != MenuList.WidgetTokenManagement);
+                menuValues = menuValues.Where(i => i != MenuList.Widget);
             }
 
             return menuValues;
@@ -497,7 +497,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                         }
                         break;
 
-                    case MenuList.UnsettledDocuments:
+                    case MenuList.DashBoard:
                         // The dashboard opens only when reports are not hidden, and this reads
                         // CurrentBaseProduct without a null check. The flyout closes in both
                         // cases.
@@ -511,7 +511,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                         FlyoutSetting();
                         break;
 
-                    case MenuList.WidgetTokenManagement:
+                    case MenuList.Widget:
                         WidgetClick();
                         FlyoutSetting();
                         break;
@@ -530,7 +530,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                 var internalException = ExceptionHandler.Exception(
                             exception,
                             string.Empty, string.Empty, string.Empty, string.Empty,
-                            InternalExceptionType.SystemError, ErrorCode.RetailScreenLoadError, ExceptionType.User,
+                            InternalExceptionType.Application, ErrorCode.RetailScreenLoadError, ExceptionType.ERROR,
                             true, false);
                 Evvevo.POS.Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.MenusToClientBridge.PostClientException(internalException);
@@ -563,7 +563,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             var internalException = ExceptionHandler.Exception(
                         exception,
                         string.Empty, string.Empty, string.Empty, string.Empty,
-                        InternalExceptionType.SystemError, ErrorCode.RetailScreenLoadError, ExceptionType.User,
+                        InternalExceptionType.Application, ErrorCode.RetailScreenLoadError, ExceptionType.ERROR,
                         true, false);
             Evvevo.POS.Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
             Model.MenusToClientBridge.PostClientException(internalException);
@@ -640,7 +640,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                 var internalException = ExceptionHandler.Exception(
                             exception,
                             string.Empty, string.Empty, string.Empty, string.Empty,
-                            InternalExceptionType.SystemError, ErrorCode.RetailScreenLoadError, ExceptionType.User,
+                            InternalExceptionType.Application, ErrorCode.RetailScreenLoadError, ExceptionType.ERROR,
                             true, false);
                 Evvevo.POS.Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.MenusToClientBridge.PostClientException(internalException);

@@ -1,10 +1,7 @@
 #region Packages
 using System;
 using System.ComponentModel;
-using Evvevo.POS.Core.Runtime;
-using Evvevo.POS.Core.LoggerHelper;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.WPF.Shared.Commands;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.Session.ViewModel;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
@@ -13,7 +10,6 @@ using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.Platform.Menus.Properties;
-using Evvevo.POS.Core.Utilities;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.BusinessAccess.DataAccess;
@@ -129,7 +125,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
                 // success and ShowError on failure.
                 return await Task.Run(() => GetSmartReportToken(token));
 
-            },null, ShowWindowHelper.ShowError, null, InvokeSmartReport, true, true, Resources.WPF_Shared_Task_InProgress, isControlEnabled: false, parentViewModel: model);
+            },null, ShowWindowHelper.ShowError, null, InvokeSmartReport, true, true, Resources.WPF_Shared_Task_InProgress, disableParentWindow: true, model: model);
         }
         internal void Widget()
         {
@@ -168,7 +164,7 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.PluginException, ErrorCode.WebReporterError, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(e, e.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.WebReporterError, ExceptionType.ERROR, true, false, false, false, false);
                 operationResult.InternalException = internalException;
             }
             return operationResult;

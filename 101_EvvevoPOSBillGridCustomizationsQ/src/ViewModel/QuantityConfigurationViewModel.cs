@@ -48,7 +48,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
             // The constructor casts Model to QtyCustomization and its Product to Product
             // throughout; only this first read tolerates a null product.
             bool isFree = ((QtyCustomization)Model)?.Product is Product product && product.IsFree;
-            bool isSales = Model.CartType == CartType.Sales || Model.CartType == CartType.SalesOrder;
+            bool isSales = Model.CartType == CartType.Invoice || Model.CartType == CartType.SalesOrder;
             CartType = model.CartType;
             // Products with AllowUnit "Y" are whole units only, so decimalDigit becomes 0 and any
             // '.' is rejected by the setters.

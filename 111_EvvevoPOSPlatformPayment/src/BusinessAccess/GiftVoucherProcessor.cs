@@ -24,7 +24,7 @@ namespace Evvevo.POS.Platform.Payment.BusinessAccess
     /// </summary>
     public class GiftVoucherProcessor
     {
-        public virtual async Task<OperationResult<IEnumerable<GiftVoucher>>> GetGiftVouchersAsync(CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<GiftVoucher>>> GetGiftVouchersAsync(CancellationToken token = default)
         {
             OperationResult<IEnumerable<GiftVoucher>> returnResult = new OperationResult<IEnumerable<GiftVoucher>>();
             try
@@ -71,7 +71,7 @@ namespace Evvevo.POS.Platform.Payment.BusinessAccess
             {
                 InternalException internalException = new InternalException();
                 // Any failure here, JSON parsing included, is classified as a network error.
-                internalException = ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.NetworkError);
+                internalException = ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.NetworkError);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 returnResult.InternalException = internalException;
             }

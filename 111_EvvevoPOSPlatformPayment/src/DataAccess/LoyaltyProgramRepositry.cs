@@ -33,7 +33,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetDataFromTable, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetDataFromTable, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 getOperationResult.InternalException = internalException;
                 return getOperationResult;
@@ -54,7 +54,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetDataFromTable, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetDataFromTable, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 getOperationResult.InternalException = internalException;
                 return getOperationResult;

@@ -33,7 +33,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -33,7 +33,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -45,7 +45,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
         /// so the store is not read again on enumeration.
         /// </summary>
         public virtual async Task<OperationResult<IEnumerable<PaymentGroup>>> GetPaymentGroupsAsync(SyncEngine.Helpers.SyncEngine syncEngine,
-            CancellationToken token)
+            CancellationToken token = default)
         {
             OperationResult<IEnumerable<PaymentGroup>> operationResult = new OperationResult<IEnumerable<PaymentGroup>>();
 
@@ -59,7 +59,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -69,7 +69,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
         /// Same ACTIVE filter as payment groups, applied to the account payment group table.
         /// </summary>
         public virtual async Task<OperationResult<IEnumerable<AccountPaymentGroup>>> GetAccountPaymentGroupsAsync(SyncEngine.Helpers.SyncEngine syncEngine,
-      CancellationToken token)
+      CancellationToken token = default)
         {
             OperationResult<IEnumerable<AccountPaymentGroup>> operationResult = new OperationResult<IEnumerable<AccountPaymentGroup>>();
 
@@ -85,7 +85,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             {
                 // Errors are logged and returned in InternalException instead of rethrown, so
                 // callers must check it alongside a null Result.
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, type: InternalExceptionType.DBOperationFailed, errorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.Fatal, isLog: true);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, exceptionHandlerType: InternalExceptionType.DataAccessProcess, exceptionErrorCode: ErrorCode.CouldNotGetRecord, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

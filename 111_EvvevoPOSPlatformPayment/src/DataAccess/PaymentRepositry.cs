@@ -10,10 +10,8 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Core.Exceptions;
-using Evvevo.POS.CoreHelper.DataBase.Models.Helper;
 using Evvevo.POS.CoreHelper.DataBase;
 using SQLiteNetExtensions.Extensions;
-using Evvevo.POS.CoreHelper.DataBase.Models.Report.Helper;
 using Evvevo.POS.DataAccess;
 
 namespace Evvevo.POS.Platform.Payment.DataAccess
@@ -50,7 +48,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<IEnumerable<CoreHelper.DataBase.Models.Payment>>> GetActivePayment(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<CoreHelper.DataBase.Models.Payment>>> GetActivePayment(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             OperationResult<IEnumerable<CoreHelper.DataBase.Models.Payment>> returnResult = new OperationResult<IEnumerable<CoreHelper.DataBase.Models.Payment>>();
             List<CoreHelper.DataBase.Models.Payment> payments = new List<CoreHelper.DataBase.Models.Payment>();
@@ -100,7 +98,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
         /// <param name="syncEngine">syncEngine</param>
         /// <param name="token">CancellationToken</param>
         /// <returns>IEnumerable of AccountPayments</returns>
-        public virtual async Task<OperationResult<IEnumerable<AccountPayments>>> GetActiveAccountPayment(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<AccountPayments>>> GetActiveAccountPayment(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             OperationResult<IEnumerable<AccountPayments>> returnResult = new OperationResult<IEnumerable<AccountPayments>>();
             try
@@ -123,7 +121,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
             }
         }
 
-        public virtual async Task<OperationResult<IEnumerable<CouponMaster>>> GetActiveCouponMasters(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token)
+        public virtual async Task<OperationResult<IEnumerable<CouponMaster>>> GetActiveCouponMasters(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken token = default)
         {
             OperationResult<IEnumerable<CouponMaster>> returnResult = new OperationResult<IEnumerable<CouponMaster>>();
             try
@@ -152,7 +150,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
         /// <param name="syncEngine">syncEngine</param>
         /// <param name="cancellationToken">CancellationToken</param>
         /// <returns>List of CurrencyMaster</returns>
-        public virtual async Task<OperationResult<List<CurrencyMaster>>> GetCurrencyMasters(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken)
+        public virtual async Task<OperationResult<List<CurrencyMaster>>> GetCurrencyMasters(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken = default)
         {
             OperationResult<List<CurrencyMaster>> returnResult = new OperationResult<List<CurrencyMaster>>();
             try
@@ -191,7 +189,7 @@ namespace Evvevo.POS.Platform.Payment.DataAccess
         /// <param name="syncEngine">syncEngine</param>
         /// <param name="cancellationToken">CancellationToken</param>
         /// <returns>List of AddonSaaSConfig</returns>
-        public virtual async Task<OperationResult<List<AddonSaasConfig>>> GetAllAddonSaaSConfig(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken)
+        public virtual async Task<OperationResult<List<AddonSaasConfig>>> GetAllAddonSaaSConfig(SyncEngine.Helpers.SyncEngine syncEngine, CancellationToken cancellationToken = default)
         {
             OperationResult<List<AddonSaasConfig>> returnResult = new OperationResult<List<AddonSaasConfig>>();
             try

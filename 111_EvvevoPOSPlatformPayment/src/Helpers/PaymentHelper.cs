@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.Settings;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Payment.DataAccess;
@@ -14,6 +15,7 @@ using Evvevo.POS.WPF.Shared.ViewModel;
 
 namespace Evvevo.POS.Platform.Payment.Helpers {
     using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
+    using SyncEngine = Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine;
 
     /// <summary>
     /// Manages the available types of payment. 
@@ -347,7 +349,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                     foreach (var p in payments)
                     {
                         var paymentName = StringHelper.ConvertUpper(p.CustomTypeName) ==
-                                          PaymentCatagory.Card.GetDescription()
+                                          PaymentCatagory.CREDIT_CARD.GetDescription()
                             ? "Card"
                             : p.UniqueName;
                         // With third-party login, the shortcut is looked up by the custom type
@@ -448,7 +450,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                 {
                     foreach (var p in payments)
                     {
-                        var paymentName = StringHelper.ConvertUpper(p.CustomTypeName) == PaymentCatagory.Card.GetDescription()
+                        var paymentName = StringHelper.ConvertUpper(p.CustomTypeName) == PaymentCatagory.CREDIT_CARD.GetDescription()
                             ? "Card"
                             : p.CustomTypeName;
                     }

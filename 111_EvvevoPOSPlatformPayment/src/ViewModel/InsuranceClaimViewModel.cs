@@ -2,7 +2,6 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.UserHelp;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using Evvevo.POS.Platform.Payment.View;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -600,7 +599,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     OperationResult<Terminals> terminals;
                     IntegratedPaymentHeaderMessage = Content?.PaymentBase?.CustomTypeName;
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Fetching terminal details...", this);
-                    terminals = await PaymentProcessor.GetTerminalSettings(Content.SyncEngine);
+                    terminals = await PaymentProcessor.GetTerminalSettings(Content.SyncEngine, CancellationToken.None);
                     OperationResult<List<Terminals>> terminalDetails = await PaymentProcessor.GetTerminals(Content.SyncEngine, Content.PaymentBase.PaymentWrapper.Payment, 0);
                     ShowWindowHelper.ShowLoadingClose(loadingWindow);
 
@@ -718,7 +717,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.EmailException, ErrorCode.IntegratedPaymentError, ExceptionType.Critical);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.IntegratedPaymentError, ExceptionType.ERROR);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 throw;
             }
@@ -807,7 +806,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.PrintReceiptException);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 posApiResult.InternalException = exception;
             }
@@ -873,7 +872,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.PrintReceiptException);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 posApiResult.InternalException = exception;
             }
@@ -939,7 +938,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.PrintReceiptException);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 posApiResult.InternalException = exception;
             }
@@ -1152,7 +1151,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                var exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.EmailException, ErrorCode.CancelTransactionError, ExceptionType.Critical);
+                var exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CancelTransactionError, ExceptionType.ERROR);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 paymentResult.InternalException = exception;
             }
@@ -1212,7 +1211,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.PrintReceiptException);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 posApiResult.InternalException = exception;
                 return posApiResult;

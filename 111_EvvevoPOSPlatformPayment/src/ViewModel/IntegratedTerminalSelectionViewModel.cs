@@ -1,17 +1,15 @@
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Enums;
-using Evvevo.POS.Core.Events;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DomainHelper.Models.Business.Transaction;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -122,7 +120,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             ConfigFileResolver.WriteConfigurationFile();
 
             var loader = ShowWindowHelper.ShowLoadingWindow("Assigning terminal...", this);
-            await PaymentProcessor.WriteTerminalSettings(SelectedTerminal, Content.Content.SyncEngine);
+            await PaymentProcessor.WriteTerminalSettings(SelectedTerminal, Content.Content.SyncEngine, CancellationToken.None);
             ShowWindowHelper.ShowLoadingClose(loader);
             // Integrated payment restarts only when the chosen terminal's provider matches the
             // active payment provider.
@@ -153,7 +151,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             else
             {
-                OperationResult<Terminals> terminal = await PaymentProcessor.GetTerminalSettings(Content.Content.SyncEngine);
+                OperationResult<Terminals> terminal = await PaymentProcessor.GetTerminalSettings(Content.Content.SyncEngine, CancellationToken.None);
                 // A null list means the fetch failed and shows a network error; an empty list
                 // shows the not-connected message.
                 TerminalErrorMsg = terminals == null ? Resources.Network_Error : string.Format(CultureInfo.InvariantCulture, Resources.Terminal_NotConnected_Msg, Content.Content.PaymentBase.PaymentWrapper.Payment.PaymentProvider == "paytm" ? Resources.Paytm : Resources.Pinelabs);

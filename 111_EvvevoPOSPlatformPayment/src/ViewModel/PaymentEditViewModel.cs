@@ -1,7 +1,6 @@
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.Core.UserHelp;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

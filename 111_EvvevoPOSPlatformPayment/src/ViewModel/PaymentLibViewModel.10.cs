@@ -37,7 +37,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             catch (Exception exception)
             {
                 // Errors are logged and payment re-enabled rather than rethrown.
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.GenericError, ErrorCode.POSPAYMENTEXCEPTION, ExceptionType.Application, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.POSPAYMENTEXCEPTION, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 EnablePaymentRunning();
             }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Evvevo.POS.BusinessAccess;
@@ -14,29 +15,24 @@ using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Enums;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Payment.DataAccess;
 using Evvevo.POS.Platform.Payment.Helpers;
-using Evvevo.POS.Platform.Payment.Models;
 using Evvevo.POS.Platform.Payment.View;
 using Evvevo.POS.Platform.SyncEngine;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Newtonsoft.Json.Linq;
-using Evvevo.POS.Core.ExceptionHelpers;
-using Evvevo.POS.Core.VoucharModels;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
 {
@@ -45,9 +41,28 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         #region Events
 
         /// <summary>
+        /// Pays with the given tender: it becomes the current extension and the OK step runs with
+        /// it.
+        /// </summary>
+        public async Task PaymentTask(ExtensionViewModel extension)
+        {
+            StartPaymentRunning();
+            CurrentExtensionViewModel = extension;
+            await ExtensionPaymentTask();
+        }
+
+        /// <summary>
         /// On ok command, it will take the ViewModel and proceed the funcitonality as on model.
         /// </summary>
         protected async override void OnOkCommand()
+        {
+            await ExtensionPaymentTask();
+        }
+
+        /// <summary>
+        /// Runs the OK step for CurrentExtensionViewModel, so that callers can await it.
+        /// </summary>
+        private async Task ExtensionPaymentTask()
         {
             var item = CurrentExtensionViewModel;
             // The extension view model is cleared before any awaits, so the selected tender is
@@ -73,7 +88,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
             if (response != null && response.HasError)
             {
-                response.InternalException.ExceptionType = ExceptionType.POS;
+                response.InternalException.ExceptionType = ExceptionType.ERROR;
                 ClientException(response.InternalException);
                 PaymentToClientBridge.EnableDefaultSmartSerach();
                 EnablePaymentRunning();
@@ -92,7 +107,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 Payment = new PaymentType(),
                 Amount = CartSegment.CartType == CartType.AnyAmountSale ? CartSegment.AdvanceAmount + CartSegment.TotalNetLoanAmount : totalAmount,
                 Customer = CartSegment.Customer,
-                Doctor = ((CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor] as Doctor),
+                Doctor = ((CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor),
                 Payments = (CartSegment.CartType == CartType.AnyAmountSale || CartSegment.CartType == CartType.Receipt) ?
                     PaymentHelper.ActiveAccountPaymentTypes : PaymentHelper.ActivePaymentTypes,
                 CouponMasters = PaymentHelper.ActiveCouponMasters
@@ -109,7 +124,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Returns and pending sales returns stop silently here when the tender does not
             // support sales returns. The later check shows an alert, but only plain returns can
             // reach it.
-            if ((CartSegment.CartType == CartType.Return || CartSegment.CartType == CartType.PendingSalesReturn) && !payment.IsWorkForSalesReturn)
+            if ((CartSegment.CartType == CartType.SalesReturn || CartSegment.CartType == CartType.SalesReturn) && !payment.IsWorkForSalesReturn)
             {
                 EnablePaymentRunning();
                 return;
@@ -117,10 +132,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // A previously saved prescription must belong to the selected customer. New
             // prescriptions skip this check, and the alert names the customer the prescription was
             // written for.
-            if (CartSegment?.VerticalObjects != null && CartSegment.VerticalObjects.ContainsKey(Constants.Prescription))
-                if (CartSegment.VerticalObjects[Constants.Prescription] is Prescription prescriptionObj && CartSegment.Customer != null && CartSegment.Customer is Customer customer && !Equals(prescriptionObj.Prescriptionforcustomer, customer.Id) && !prescriptionObj.PrescriptionTypeNew)
+            if (CartSegment?.VerticalObjects != null && CartSegment.VerticalObjects.ContainsKey(POSConstants.Prescription))
+                if (CartSegment.VerticalObjects[POSConstants.Prescription] is Prescription prescriptionObj && CartSegment.Customer is Customer customer && !Equals(prescriptionObj.Prescriptionforcustomer, customer.Id) && !prescriptionObj.PrescriptionTypeNew)
                 {
-                    var response1 = await new CustomerRepositryAccess().GetAllCustomerIdORMobileBySearchAsync(prescriptionObj.Prescriptionforcustomer, string.Empty, SyncEngine);
+                    var response1 = await new CustomerRepositryAccess().GetAllCustomerIdORMobileBySearchAsync(prescriptionObj.Prescriptionforcustomer, string.Empty, SyncEngine, CancellationToken.None);
                     AlertHelper.PrescriptionNotMatchCustomer(response1.Result.Name);
                     EnablePaymentRunning();
                     return;
@@ -161,7 +176,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         PaymentToClientBridge.CustomerClick();
                     return;
                 }
-                if (CartSegment.Customer != null && ((CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor]) == null)
+                if (CartSegment.Customer != null && ((CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor]) == null)
                 {
                     AlertHelper.DoctorSelectionMandate();
                     PaymentToClientBridge.DoctorClick();
@@ -176,7 +191,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     EnablePaymentRunning();
                     return;
                 }
-                if (CartSegment.VerticalObjects != null && CartSegment.VerticalObjects.ContainsKey(Constants.Doctor) && (CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor] is Doctor doctor && (doctor.PracticeNumber == null || doctor.PrescriberBhfNumber == null))
+                if (CartSegment.VerticalObjects != null && CartSegment.VerticalObjects.ContainsKey(POSConstants.Doctor) && (CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] is Doctor doctor && (doctor.PracticeNumber == null || doctor.PrescriberBhfNumber == null))
                 {
                     AlertHelper.DoctorFeildsMandatory();
                     EnablePaymentRunning();
@@ -188,18 +203,18 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     EnablePaymentRunning();
                     return;
                 }
-                if (CartSegment.VerticalObjects != null && !CartSegment.VerticalObjects.ContainsKey(Constants.Prescription))
+                if (CartSegment.VerticalObjects != null && !CartSegment.VerticalObjects.ContainsKey(POSConstants.Prescription))
                 {
                     AlertHelper.PrescriptionMandatory();
                     EnablePaymentRunning();
                     return;
                 }
-                wrapper.Doctor = ((CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor] as Doctor);
+                wrapper.Doctor = ((CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor);
                 // The payment type is loaded before the dialog because its InsurancePk selects the
                 // insurer for the claim.
                 var activePaymentType = await GetPaymentType(payment.CustomTypeId, wrapper);
 
-                var insuranceClaimView = new InsuranceClaimViewModel(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, wrapper);
+                var insuranceClaimView = new InsuranceClaimViewModel(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, wrapper);
                 insuranceClaimView.OkCaption = Resources.Proceed_To_Claim;
                 var view = new InsuranceClaimView(insuranceClaimView);
                 var dialogResult = ShowWindowHelper.ShowDialog("Insurance Claim", view, 700, 500, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true);
@@ -210,20 +225,20 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 var insuranceClaimAccess = new InsuranceClaimAccess();
                 var insuranceClaimBuilderAcces = new InsuranceClaimBuilderAccess();
-                var response1 = await insuranceClaimAccess.GetInsurance(activePaymentType.InsurancePk);
+                var response1 = await insuranceClaimAccess.GetInsurance(activePaymentType.InsurancePk, CancellationToken.None);
                 InvoiceReturnDetail invoiceNumber;
                 InvoiceDetailRepositryAccess = new InvoiceDetailRepositryAccess();
                 // The invoice number is fetched before the claim is built, so the claim carries
                 // the invoice number.
                 invoiceNumber = await GetInvoiceNumber();
-                var response4 = await insuranceClaimBuilderAcces.GetInsuranceClaimBuilderAsync(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[Constants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, response1?.Result.FirstOrDefault(), invoiceNumber.InvoiceNumber);
+                var response4 = await insuranceClaimBuilderAcces.GetInsuranceClaimBuilderAsync(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, response1?.Result.FirstOrDefault(), invoiceNumber.InvoiceNumber, CancellationToken.None);
 
                 insuranceClaimResponseNew = response4.Result;
 
                 var loadingWindow = ShowWindowHelper.ShowLoadingWindow(Resources.Post_SaleReturn, null, false, null, false, false, false);
 
 
-                response2 = await insuranceClaimAccess.POSTInsuranceClaimAsync(insuranceClaimResponseNew, SyncEngine);
+                response2 = await insuranceClaimAccess.POSTInsuranceClaimAsync(insuranceClaimResponseNew, SyncEngine, CancellationToken.None);
 
 
                 ShowWindowHelper.ShowLoadingClose(loadingWindow);
@@ -276,7 +291,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return;
                 }
             }
-            if ((CartSegment.CartType == CartType.Return) && !payment.IsWorkForSalesReturn)
+            if ((CartSegment.CartType == CartType.SalesReturn) && !payment.IsWorkForSalesReturn)
             {
                 AlertHelper.SaleReturnEnableError();
                 EnablePaymentRunning();
@@ -286,7 +301,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // The NIF is required only when the threshold is above zero, the bill exceeds it, and
             // a customer is selected. A NIF that is blank or only whitespace counts as missing.
             if (payment.IsNifMandatory && AppSettings.WebReporter.ConfigurationFactory.NifMandatoryForBillMoreThan > 0 &&
-                CartSegment.TotalAmount > AppSettings.WebReporter.ConfigurationFactory.NifMandatoryForBillMoreThan && CartSegment.Customer != null &&
+                CartSegment.TotalAmount > AppSettings.WebReporter.ConfigurationFactory.NifMandatoryForBillMoreThan &&
                 CartSegment.Customer is Customer customer1 && (string.IsNullOrEmpty(customer1.NifNumber) || string.IsNullOrWhiteSpace(customer1.NifNumber.Trim())))
             {
                 AlertHelper.NifNumberMandatoryForCustomer(AppSettings.WebReporter.ConfigurationFactory.NifMandatoryForBillMoreThan);
@@ -319,9 +334,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             IsPaymentAdded = false;
             Prescription prescription = null;
             if (CartSegment.VerticalObjects != null &&
-                CartSegment.VerticalObjects.ContainsKey(Constants.Prescription))
+                CartSegment.VerticalObjects.ContainsKey(POSConstants.Prescription))
             {
-                prescription = CartSegment.VerticalObjects[Constants.Prescription] as Prescription;
+                prescription = CartSegment.VerticalObjects[POSConstants.Prescription] as Prescription;
             }
             // Bills without a prescription record "-" as the prescription number.
             wrapper.PrescriptionNumber = prescription == null ? "-" : prescription.UserPrescriptionid;
@@ -330,14 +345,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 InvoicePrefix = paymentGroup?.InvoicePrefix,
                 OrderPrefix = paymentGroup?.SalesActAsOrderPrefix,
                 PaymentGroupId = paymentGroup.Id,
-                BillType = ((payment.Catagory == PaymentCatagory.INTEGRATED) ? EnumHelper.GetDescription(payment.Catagory) : paymentGroup.Name),
+                BillType = ((payment.Catagory == PaymentCatagory.IntegratedPayment) ? EnumHelper.GetDescription(payment.Catagory) : paymentGroup.Name),
             };
             // Zero or negative bills, except any-amount sales, go straight to the non-view payment
             // with ToBePaid set to 0. Unless all tenders are allowed for zero billing, only cash
             // can complete them.
             if (CartSegment.TotalAmount <= 0 && CartSegment.CartType != CartType.AnyAmountSale)
             {
-                if (!AppSettings.WebReporter.AppType.AllowZeroBillingWithAllTenders && payment.Catagory != PaymentCatagory.CASHONLY)
+                if (!AppSettings.WebReporter.AppType.AllowZeroBillingWithAllTenders && payment.Catagory != PaymentCatagory.CASH)
                 {
                     AlertHelper.BillAmountEqualToZeroMessage();
                     EnablePaymentRunning();
@@ -378,7 +393,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         DialogResult result = DialogResult.Cancel;
                         if (payment.Catagory == PaymentCatagory.ADVANCECOLLECTION)
                         {
-                            if (CartSegment.CartType == CartType.Return)
+                            if (CartSegment.CartType == CartType.SalesReturn)
                                 AlertHelper.SaleReturnEnableError();
                             else
                                 result = AlertHelper.CustomerSelectionMandateTender();
@@ -409,7 +424,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         return;
                     }
-                    if (payment.Catagory == PaymentCatagory.INTEGRATED)
+                    if (payment.Catagory == PaymentCatagory.IntegratedPayment)
                     {
                         PaymentBase = payment;
                         PaymentMadeEvent = paymentMadeEvent;
@@ -421,7 +436,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (payment.IsCustomerNeed && payment.IsGetCreditPoints && CartSegment.Customer != null && CartSegment.Customer is Customer)
                 {
                     var calculateResult = await IsValidCustomerLoyaltyPointsOperations(payment, wrapper);
-                    if (calculateResult != LoyaltytSaleValidation.None)
+                    if (calculateResult != LoyaltytSaleValidation.Success)
                     {
                         LoyaltyPointsValidationErrors(calculateResult);
                         EnablePaymentRunning();
@@ -544,7 +559,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // When multi-currency splits are restricted, a currency tender cannot join a split
                 // that already has one. A non-currency tender cannot be added to a split that
                 // already contains a currency-exchange-rate entry.
-                if (AppSettings.WebReporter.CurrentBaseProduct.RestrictMultiCurrencyInSplit && ((payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.GetCurrencyDetails)) || (!payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.CURRENCYEXCHANGERATE))))
+                if (AppSettings.WebReporter.CurrentBaseProduct.RestrictMultiCurrencyInSplit && ((payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.GetCurrencyDetails)) || (!payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.Multi_Currency))))
                 {
                     AlertHelper.MultiCurrencySplitTenderRestriction();
                     PreviousPaymentAction = AssignPreviousTenderScreen;
@@ -556,7 +571,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 ShowTenderButton = Visibility.Visible;
                 // Advance, integrated and due-bill tenders show their own view only on the payment
                 // page. Elsewhere they are recorded without a view.
-                if (content != null && (content.Model.Catagory == PaymentCatagory.ADVANCECOLLECTION || content.Model.Catagory == PaymentCatagory.INTEGRATED || content.Model.Catagory == PaymentCatagory.DUE_BILL) && !IsPaymentPage)
+                if (content != null && (content.Model.Catagory == PaymentCatagory.ADVANCECOLLECTION || content.Model.Catagory == PaymentCatagory.IntegratedPayment || content.Model.Catagory == PaymentCatagory.DUE_BILL) && !IsPaymentPage)
                     content = null;
                 if (content != null)
                 {

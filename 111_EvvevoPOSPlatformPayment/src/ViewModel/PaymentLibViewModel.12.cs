@@ -49,7 +49,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// </summary>
         public async Task<LoyaltytSaleValidation> HandleLoyaltyCards(PaymentBase payment, PaymentWrapper wrapper)
         {
-            var loyaltySaleValidation = LoyaltytSaleValidation.Complete;
+            var loyaltySaleValidation = LoyaltytSaleValidation.Success;
             var customerBuildHelper = new CustomerBuildHelperAccess();
             Window loadingwindow = null;
             if (this.IsExpressTender)
@@ -72,7 +72,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         }
                         // With no loyalty scheme available, nothing else is checked and the sale
                         // is reported as not associated.
-                        return LoyaltytSaleValidation.LoyaltySchemeNotAssociated;
+                        return LoyaltytSaleValidation.NoActive;
                     }
 
                     var checkLiveFetch = AppSettings.WebReporter.AppType.LiveCustomerFetching;
@@ -96,14 +96,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             // The failed live fetch is recorded, but the code carries on with the
                             // customer already in the cart, so the checks below can overwrite this
                             // status.
-                            loyaltySaleValidation = LoyaltytSaleValidation.NotLinkedWithLoyalty;
+                            loyaltySaleValidation = LoyaltytSaleValidation.LiveFetchFail;
                         }
 
                         // The customer checked here is the live one if it was fetched, otherwise
                         // the cart's customer.
                         if (!customer.IsLoyaltyApplicable)
                         {
-                            loyaltySaleValidation = LoyaltytSaleValidation.LoyaltySchemeNotLinked;
+                            loyaltySaleValidation = LoyaltytSaleValidation.NotAllowed;
                         }
                         else
                         {
@@ -123,22 +123,22 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 // LoyaltyPointsNotAvailable.
                                 if (tempCustomer.LoyaltyPoints?.Count is 0 || (tempCustomer.LoyaltyPoints.Sum(i => i.LoyaltyPoints) <= 0 && tempCustomer.LoyaltyPoints.Sum(i => i.LoyaltyAmount) <= 0))
                                 {
-                                    loyaltySaleValidation = LoyaltytSaleValidation.LoyaltyPointsNotAvailable;
+                                    loyaltySaleValidation = LoyaltytSaleValidation.NoPoints;
                                 }
                                 else
                                 {
-                                    loyaltySaleValidation = LoyaltytSaleValidation.Complete;
+                                    loyaltySaleValidation = LoyaltytSaleValidation.Success;
                                 }
                             }
                             else
                             {
-                                loyaltySaleValidation = LoyaltytSaleValidation.NotLinkedWithLoyalty;
+                                loyaltySaleValidation = LoyaltytSaleValidation.LiveFetchFail;
                             }
                         }
                     }
                     else
                     {
-                        loyaltySaleValidation = LoyaltytSaleValidation.NoInternet;
+                        loyaltySaleValidation = LoyaltytSaleValidation.Fail;
                     }
                 }
             }
@@ -150,7 +150,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 // Any exception during the scheme or live lookups is reported as NoInternet, and
                 // the loading window is closed first so it is not left open.
-                return loyaltySaleValidation = LoyaltytSaleValidation.NoInternet;
+                return loyaltySaleValidation = LoyaltytSaleValidation.Fail;
             }
 
             if (this.IsExpressTender && loadingwindow is not null)
@@ -196,7 +196,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // the extra charges, so a total of 1000 with misc 20, packing 10, freight 0 and
                 // delivery 30 gives 940.
                 var offerCalculation = await Task.Run(() =>
-                    new OfferCalculationAccess().PerformOfferCalculation((this.CartSegment.CartType == Core.Domain.Models.CartType.Return || this.CartSegment.CartType == Core.Domain.Models.CartType.OrderReturn) ? null : this.activeOffers,
+                    new OfferCalculationAccess().PerformOfferCalculation((this.CartSegment.CartType == Core.Domain.Models.CartType.SalesReturn || this.CartSegment.CartType == Core.Domain.Models.CartType.OrderReturn) ? null : this.activeOffers,
                         item,
                         null,
                         this.SyncEngine,

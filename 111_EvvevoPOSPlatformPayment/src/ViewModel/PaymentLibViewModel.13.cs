@@ -181,7 +181,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // A Yes here ends tendering for a Normal or Exchange cart that has a DO number and
                 // no sales order number. The tender name comes from the active payment type with
                 // that addon key.
-                if ((CartSegment.CartType == CartType.Normal || CartSegment.CartType == CartType.Exchange) && (!string.IsNullOrEmpty(CartSegment.DONumber) && CartSegment.SalesOrderNumber == 0) && (AlertHelper.BFLSaveSaleMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) == DialogResult.Yes))
+                if ((CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.Exchange) && (!string.IsNullOrEmpty(CartSegment.DONumber) && CartSegment.SalesOrderNumber == 0) && (AlertHelper.BFLSaveSaleMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) == DialogResult.Yes))
                 {
                     return;
                 }
@@ -222,7 +222,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     // Sales-order offers are dropped from the list before offers are gathered
                     // again.
-                    BillGridModelItems.MultipleOfferList = BillGridModelItems.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.SalesOrder)?.ToList();
+                    BillGridModelItems.MultipleOfferList = BillGridModelItems.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                     var activeOffers = ConfirmBeforeBillingOffers();
                     // IsBusy is cleared before the offer task starts, and the task passes its own
                     // progress text.

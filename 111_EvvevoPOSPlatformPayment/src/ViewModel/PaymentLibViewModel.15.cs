@@ -72,7 +72,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Return and exchange build two documents: the return from the returned lines, and a
             // sale built from the same cart. The return is built first, so a failure there stops
             // before any sale exists.
-            if (CartSegment.CartType == CartType.RETURN || CartSegment.CartType == CartType.EXCHANGE)
+            if (CartSegment.CartType == CartType.SalesReturn || CartSegment.CartType == CartType.Exchange)
             {
                 SaleReturnBuilderAccess saleReturnBuilderAccess = new SaleReturnBuilderAccess();
                 var saleReturnResult = await saleReturnBuilderAccess.GetSaleReturnBuilderAsync(CartSegment, BillGridModelItems.ModelBillItem, paymentMadeEvent,
@@ -195,7 +195,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     });
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
-            else if (CartSegment.CartType == CartType.SALES_ORDER_RETURN)
+            else if (CartSegment.CartType == CartType.SalesOrderReturn)
             {
                 IsBusy = false;
                 ExecuteAsync(async (cancellation) =>
@@ -203,7 +203,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return await PostVerticalSavedSalesReturnAsync(paymentMadeEvent, stateMaster, cancellation).ConfigureAwait(false);
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
-            else if (CartSegment.CartType == CartType.ESTIMATE)
+            else if (CartSegment.CartType == CartType.Estimate)
             {
                 IsBusy = false;
                 ExecuteAsync(async (cancellation) =>

@@ -8,17 +8,8 @@ using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.Domain.BusinessEngine.Sync.Helpers;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
-using Evvevo.POS.EventBinding;
-using Evvevo.POS.POS.CoreHelper;
-using Evvevo.POS.POS.Domain.Helpers;
-using Evvevo.POS.Registration;
-using Evvevo.POS.Shims.DBPlatform;
-using Evvevo.POS.Utility;
-using Evvevo.POS.V5.Core.BusinessEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Logger;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -67,7 +58,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         Window window = ShowWindowHelper.ShowLoadingWindow("Performing Sales operation");
                         foreach (Sale sale in saleList)
                         {
-                            OperationResult<InvoiceReturnDetail> invoiceResult = await PerformInvoiceAssignment(CancellationToken.None, sale);
+                            OperationResult<InvoiceReturnDetail> invoiceResult = await OnAssignInvoiceAsync(CancellationToken.None, sale);
                             // With counter sequencing on, an invoice number of zero counts as a
                             // failure even when HasError is false. The whole batch then stops
                             // before PerformSale, so sales numbered earlier in the loop are never
@@ -76,9 +67,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             {
                                 // For WebServiceUnavailable only, help link details are attached
                                 // before the error is shown.
-                                if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.WebServiceUnavailable)
+                                if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.UnableToAccessServer)
                                 {
-                                    HelpInfo helpInfo = Shims.DBPlatform.AlertHelper.GetHelpInfo("UnableToConnectServerWarning");
+                                    HelpInfo helpInfo = AlertHelper.GetHelpInfo("UnableToConnectServerWarning");
                                     invoiceResult.InternalException.HelpLink = helpInfo.HyperLink;
                                     invoiceResult.InternalException.HelpLinkCaption = helpInfo.HelpLinkCaption;
                                 }
@@ -130,19 +121,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             // The flag derived from CounterInvoiceSequence is passed through when
                             // counter sequencing is off. What it controls is decided inside
                             // ExecuteAsync.
-                            ExecuteAsync<OperationResult<InvoiceReturnDetail>>(InvokeAssignInvoice, null, ShowWindowHelper.ShowError, null, invoiceSuccess, true, true, Resources.WPF_Shared_Task_InProgress, !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence, ParentModel);
+                            ExecuteAsync<OperationResult<InvoiceReturnDetail>>(PerformInvoiceReturnAssignment, null, ShowWindowHelper.ShowError, null, invoiceSuccess, true, true, Resources.WPF_Shared_Task_InProgress, !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence, ParentModel);
                         }
                         else
                         {
-                            OperationResult<InvoiceReturnDetail> invoiceResult = await PerformInvoiceAssignment(CancellationToken.None);
-                            await InvoiceSuccessTask(invoiceResult);
+                            OperationResult<InvoiceReturnDetail> invoiceResult = await OnAssignInvoiceAsync(CancellationToken.None);
+                            await PostingSale(invoiceResult);
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, internalExceptionType: InternalExceptionType.UnHandledUIException);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UIException);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 ClientException(internalException, string.Empty);
                 EnablePaymentRunning();
@@ -273,7 +264,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 // Exceptions are converted into the result, so callers always receive a result
                 // object rather than an exception.
-                InternalException internalException = ExceptionHandler.Exception(ex, Resources.Invoice_Number_Error, internalExceptionType: InternalExceptionType.UnHandledUIException);
+                InternalException internalException = ExceptionHandler.Exception(ex, Resources.Invoice_Number_Error, exceptionHandlerType: InternalExceptionType.UIException);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -7,20 +7,11 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.HotKey;
-using Evvevo.POS.Core.Interface;
-using Evvevo.POS.Core.Model;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.Cache;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.Dto;
-using Evvevo.POS.DataAccess.Repositories;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Model;
-using Evvevo.POS.WPF.Shared.View.Questionnaire;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using Evvevo.POS.WPF.Shared.WPFModel;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
 {
@@ -43,7 +34,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     // A zero invoice number without HasError still reaches this line and reads
                     // InternalException.
-                    if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.WebserviceOperationalError)
+                    if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.ServerAccessProcess)
                     {
                         // Adds the connection-help link and caption to web service operational
                         // errors before they are shown.
@@ -97,16 +88,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // service result.
                     if (AppSettings.WebReporter.ConfigurationFactory.ShouldCallServiceSale)
                     {
-                        this.ExecuteAsync(ctx => PerformServiceSale(ctx), result => PerformSale(result),
-                            ShowWindowHelper.ShowError, actionName: "Posting service sales", isThreaded: true);
+                        this.ExecuteAsync(ctx => SavePaymentOrdersAsync(ctx), result => PerformSale(result),
+                            ShowWindowHelper.ShowError, message: "Posting service sales");
                     }
                     else if (CartSegment.IsBillEdit)
                     {
                         // An edited bill keeps its existing SaleId, so posting updates that sale
                         // rather than creating a new one.
                         localSale.SaleId = CartSegment.SaleId;
-                        this.ExecuteAsync(ctx => BillEditPosting(ctx), result => PerformBillEditSuccess(result),
-                            ShowWindowHelper.ShowError, actionName: "Posting Edit sales", isThreaded: false);
+                        this.ExecuteAsync(ctx => PerformPaymentCompletion(ctx), result => PerformBillEditSuccess(result),
+                            ShowWindowHelper.ShowError, message: "Posting Edit sales");
                     }
                     else
                     {
@@ -122,8 +113,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // Unexpected errors are logged with the after-invoice error code and payment is
                 // re-enabled. Nothing is shown to the user.
                 var internalEx = Core.Exceptions.ExceptionHandler.Exception(ex, ex.Message,
-                    exceptionHandlerType: InternalExceptionType.NativeExceptionCaught,
-                    errorCode: ErrorCode.Sales_Payment_AfterInvoiceResult);
+                    exceptionHandlerType: InternalExceptionType.Application,
+                    exceptionErrorCode: ErrorCode.Sales_Payment_AfterInvoiceResult);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 EnablePaymentRunning();
                 internalEx = null;

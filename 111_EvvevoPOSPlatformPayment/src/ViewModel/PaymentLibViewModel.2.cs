@@ -2,7 +2,6 @@ using Evvevo.POS.BusinessAccess.DataAccess;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Domain.Extension;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.LibraryHelper;
@@ -12,24 +11,18 @@ using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.DBAccess.DataBase;
-using Evvevo.POS.DomainHelper.BusinessEngine.Account.Receivables.Register;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.Platform.ThirdpartyConnector.BusinessAccess.DataAccess;
-using Evvevo.POS.Reports.ViewModel.NormalGrid;
 using Evvevo.POS.WPF.Shared;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
-using MultipleModifierSaleOffer.POS.Product;
-using Platform_Account.UI.POS.Payment.View;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -448,7 +441,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// Sends the exception to the client side, which decides how to show it under the given
         /// title.
         /// </summary>
-        internal void ClientException(InternalException internalException, string title)
+        internal void ClientException(InternalException internalException, string title = "")
         {
             this.PaymentToClientBridge.PostClientException(internalException, title);
         }
@@ -637,7 +630,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     BillGridModelItems.RefreshCartItems(true);
                 }
                 // Drops offers with no type. A null list stays null.
-                BillGridModelItems.MultipleOfferList = BillGridModelItems.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.None)?.ToList();
+                BillGridModelItems.MultipleOfferList = BillGridModelItems.MultipleOfferList?.Where(i => i.MultipleOffertype != MultipleOffertype.Bill)?.ToList();
                 IEnumerable<Offer> activeOffers = ConfirmBeforeBillingOffers();
 
                 // The busy flags are cleared before the long calculation so that any confirmation
@@ -655,7 +648,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // Sales order returns and issues are calculated without active offers. The amount
                 // passed excludes the extra charges. For example, a total of 1000 with misc 20,
                 // packing 10, freight 0 and delivery 30 passes 940.
-                var result = await new OfferCalculationAccess().PerformOfferCalculation(CartSegment.CartType is CartType.SalesOrderReturn or CartType.Issue ? null : activeOffers, sortItems, null, this.SyncEngine, true, (PaymentToClientBridge.TotalAmount - (CartSegment.MiscCharges + CartSegment.PackingCharge + CartSegment.FreightCharges + CartSegment.DeliveryCharge)), CartSegment, BillGridModelItems.MultipleOfferList, BillGridModelItems.NextProductListResult, BillGridModelItems.IsConfirmationAccepted);
+                var result = await new OfferCalculationAccess().PerformOfferCalculation(CartSegment.CartType is CartType.SalesOrderReturn or CartType.Issue ? null : activeOffers, sortItems, null, this.SyncEngine, true, (PaymentToClientBridge.TotalAmount - (CartSegment.MiscCharges + CartSegment.PackingCharge + CartSegment.FreightCharges + CartSegment.DeliveryCharge)), CartSegment, BillGridModelItems.MultipleOfferList, BillGridModelItems.NextProductListResult, BillGridModelItems.IsConfirmationAccepted, CancellationToken.None);
                 await BillGridModelItems.UpdateOfferCalculationTask(result);
             }
         }
@@ -696,8 +689,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Advance usage, and the two payments identified here by addon key, are treated as
             // already processed. The cashier only gets an alert and the payment is not removed.
             if (paymentWrapper.PaymentCatagory == PaymentCatagory.AdvanceUsage ||
-               (paymentWrapper.PaymentCatagory == PaymentCatagory.Extension &&  paymentWrapper.Payment.AddonPk == 757) ||
-                (paymentWrapper.PaymentCatagory == PaymentCatagory.OrderPayment && paymentWrapper.Payment.AddonPk == 933))
+               (paymentWrapper.PaymentCatagory == PaymentCatagory.Loyalty &&  paymentWrapper.Payment.AddonPk == 757) ||
+                (paymentWrapper.PaymentCatagory == PaymentCatagory.WALLET && paymentWrapper.Payment.AddonPk == 933))
             {
                
                 AlertHelper.ProcessedPaymentAlert(paymentWrapper.Payment.Name);
@@ -730,7 +723,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
         public async Task<IEnumerable<Banks>> Banks(PaymentWrapper wrapper)
         {
-            OperationResult<IEnumerable<Banks>> resultMsg = await new BanksAccess().GetBankDetails(this.SyncEngine);
+            OperationResult<IEnumerable<Banks>> resultMsg = await new BanksAccess().GetBankDetails(this.SyncEngine, CancellationToken.None);
 
             if (resultMsg.Result != null)
             {

@@ -17,17 +17,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
     using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
     using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
     using Evvevo.POS.Platform.Payment.BusinessAccess;
+    using Evvevo.POS.Platform.Payment.DataAccess;
     using Evvevo.POS.Platform.Payment.View;
     using Evvevo.POS.Platform.SyncEngine.Helpers;
     using Evvevo.POS.WPF.Shared.Helpers;
-    using Evvevo.POS.WPF.Shared.Logger;
     using Evvevo.POS.WPF.Shared.ViewModel;
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading;
     using System.Threading.Tasks;
     using System.Windows;
-    using static Evvevo.POS.Core.ApplicationConstants;
+    using Helpers = Evvevo.POS.WPF.Shared.Helpers;
+    using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 
     /// <summary>
     /// Class PaymentLibViewModel.
@@ -55,10 +57,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // The walk-in customer can never take a credit sale. Focus goes back to the search
                 // box and the running flags are cleared, then the method returns with
                 // result.Result still false.
-                if (ConfigurationFactory.WalkInCustomerID == (CartSegment?.Customer as Customer).Id)
+                if (AppSettings.WebReporter.ConfigurationFactory.WalkInCustomerID == (CartSegment?.Customer as Customer).Id)
                 {
                     AlertHelper.CreditSaleRestrictionForWlkcx();
-                    if (CartType.Collection == CartSegment.CartType)
+                    if (CartType.CollectionEntry == CartSegment.CartType)
                     {
                         this.PaymentToClientBridge.CollectionSearchFocus();
                     }
@@ -73,7 +75,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // This may refresh CartSegment.Customer with live data, so read the customer again
                 // after this call and not before it.
                 CreditSaleValidation creditSaleValidation = await IsValidCustomerCreditSaleOperations(payment);
-                if (CreditSaleValidation.WarnAmountExceedCreditLimit == creditSaleValidation)
+                if (CreditSaleValidation.AllowAfterWarning == creditSaleValidation)
                 {
                     this.CreditSaleExceedViewModel = new CreditSaleExceedViewModel(this);
                     this.CreditSaleExceedViewModel.OkCaption = Resources.Mark_As_CreditSale;                    
@@ -85,12 +87,12 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {                       
                         // The internet is checked again here because the dialog may stay open long
                         // enough for the connection to drop after the limit check.
-                        if (!ConfigurationFactory.IsInternetAvailable())
+                        if (!AppSettings.WebReporter.IsInternetAvailable())
                         {
                             // This turns the accepted warning into an Error, so
                             // CrediSaleValidationErrors below shows the credit limit check dialog.
                             // Answering Yes there runs the whole validation again.
-                            creditSaleValidation = CreditSaleValidation.Error;
+                            creditSaleValidation = CreditSaleValidation.Fail;
                             this.PaymentToClientBridge.SearchViewFocus();
                             this.EnablePaymentRunning();
                         }
@@ -103,7 +105,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     }
                     else
                     {
-                        if (CartType.Collection == CartSegment.CartType)
+                        if (CartType.CollectionEntry == CartSegment.CartType)
                         {
                             this.PaymentToClientBridge.CollectionSearchFocus();
                         }
@@ -118,7 +120,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 // Every status except WithinLimit lands here, which includes a warning made into
                 // Error when offline.
-                if (CreditSaleValidation.WithinLimit != creditSaleValidation)
+                if (CreditSaleValidation.Success != creditSaleValidation)
                 {
                     Helpers.DialogResult dialogResult = this.CrediSaleValidationErrors(creditSaleValidation, payment);
                     if (dialogResult == Helpers.DialogResult.Yes)
@@ -144,7 +146,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     }
                     else
                     {
-                        if (CartType.Collection == CartSegment.CartType)
+                        if (CartType.CollectionEntry == CartSegment.CartType)
                         {
                             this.PaymentToClientBridge.CollectionSearchFocus();
                         }
@@ -188,7 +190,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // call returns false, the payment stops and nothing is recalculated.
             if (IsExpressTender &&
                 result?.Result?.NotificationOffers != null &&
-                result.Result.NotificationOffers.Any(i => i.NotificationOfferType == NotificationOfferType.ScanToBill))
+                result.Result.NotificationOffers.Any(i => i.NotificationOfferType == NotificationOfferType.NotifyWhenAmountReach))
             {
                 if (!NotifyOffers(result.Result.NotificationOffers))
                 {
@@ -262,7 +264,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     item.ExchangeRateMasters = ex;
                     // With dynamic exchange rates on, a currency is kept even when it has no valid
                     // fixed rate.
-                    if (ConfigurationFactory.CurrentBaseProduct.ConsiderDynamicExchangeRate || !ListHelper.IsNullOrEmpty(item.ExchangeRateMasters))
+                    if (AppSettings.WebReporter.CurrentBaseProduct.ConsiderDynamicExchangeRate || !ListHelper.IsNullOrEmpty(item.ExchangeRateMasters))
                     {
                         cList.Add(item);
                     }
@@ -298,9 +300,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// </summary>
         public async void OpenCashDrawer()
         {
-            if (ConfigInfo.IsCashDrawerAvailable)
+            if (ConfigFileResolver.ConfigInfo.IsCashDrawerAvailable)
             {
-                PeripheralsHelper.OpenCashDrawer();
+                PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
             }
             else
             {
@@ -334,6 +336,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         }
 
         /// <summary>
+        /// Marks a payment as running; EnablePaymentRunning clears it again.
+        /// </summary>
+        public void StartPaymentRunning()
+        {
+            this.isPaymentRunning = true;
+        }
+
+        /// <summary>
         /// Notifies the offers.
         /// </summary>
         /// <param name="notificationOffers">The notification offers.</param>
@@ -352,7 +362,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 // When the customer cannot be shown as a Customer, a generic excess alert is used
                 // in place of the detail dialog.
-                case CreditSaleValidation.RestrictAmountExceedCreditLimit:
+                case CreditSaleValidation.Exceed:
                     if (CartSegment.Customer is Customer customer)
                     {                                      
                         this.CreditSaleExceedViewModel = new CreditSaleExceedViewModel(this);
@@ -364,19 +374,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         AlertHelper.CustomerExcessCheck();
                     }
                     break;
-                case CreditSaleValidation.RestrictCreditSaleOption:
+                case CreditSaleValidation.NotAllowed:
                     AlertHelper.ToAllowCustomerCredit();
                     break;
                 // Only Error, and any status not listed here, return the user's answer to the
                 // credit limit check dialog. All the other cases return None, so the caller never
                 // retries them.
-                case CreditSaleValidation.Error:
+                case CreditSaleValidation.Fail:
                     dialogResutltemp =  AlertHelper.CustomerCreditLimitCheck();
                     break;
-                case CreditSaleValidation.CustomerFetchingException:
+                case CreditSaleValidation.LiveFetchFail:
                     AlertHelper.CustomerFetchingException();
                     break;
-                case CreditSaleValidation.WithinLimit:
+                case CreditSaleValidation.Success:
                     break;              
                 default:
                     dialogResutltemp = AlertHelper.CustomerCreditLimitCheck();
@@ -393,22 +403,22 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             switch (loyaltySaleValidation)
             {
-                case LoyaltytSaleValidation.RestrictCreditSaleOption:
+                case LoyaltytSaleValidation.NotAllowed:
                     AlertHelper.ToAllowCustomerLoyalty();
                     break;
-                case LoyaltytSaleValidation.Error:
+                case LoyaltytSaleValidation.Fail:
                     AlertHelper.CustomerLoyaltyCheck();
                     break;
-                case LoyaltytSaleValidation.CustomerFetchingException:
+                case LoyaltytSaleValidation.LiveFetchFail:
                     AlertHelper.CustomerFetchingException();
                     break;
-                case LoyaltytSaleValidation.NoActiveLoyalty:
+                case LoyaltytSaleValidation.NoActive:
                     AlertHelper.NoActiveLoyalty();
                     break;
-                case LoyaltytSaleValidation.NoPointsOrAmountForLoyalty:
+                case LoyaltytSaleValidation.NoPoints:
                     AlertHelper.NoPointsOrAmountForLoyalty();
                     break;
-                case LoyaltytSaleValidation.WithinLimit:
+                case LoyaltytSaleValidation.Success:
                     break;
                 default:
                     AlertHelper.CustomerLoyaltyCheck();
@@ -424,16 +434,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             switch (giftVoucherValidation)
             {
-                case GiftVoucherValidation.None:
+                case GiftVoucherValidation.Success:
                     // No operation case.
                     break;
-                case GiftVoucherValidation.GiftVoucherFail:
+                case GiftVoucherValidation.Fail:
                     AlertHelper.GiftVoucherFailMessage();
                     break;
-                case GiftVoucherValidation.GiftVoucherAllVoucherLimitReached:
+                case GiftVoucherValidation.NoVouchers:
                     AlertHelper.GiftVoucherNoVouchersAvailable();
                     break;
-                case GiftVoucherValidation.GiftVoucherNoVoucherInStock:
+                case GiftVoucherValidation.NoSoldVouchers:
                     AlertHelper.GiftVoucherNoVouchersSoldMessage();
                     break;
             }
@@ -450,7 +460,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // data, and it also sets Amount. The loading window is closed on both the normal and
             // the exception path.
             Customer customer;
-            CreditSaleValidation finalResult = CreditSaleValidation.WithinLimit;
+            CreditSaleValidation finalResult = CreditSaleValidation.Success;
             var customerBuildHelperAccess = new CustomerBuildHelperAccess();
 
             Window window = null;
@@ -458,20 +468,20 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 window = ShowWindowHelper.ShowLoadingWindow("Credit Sale Processing...", this, false);
             try
             {
-                if (payment.IsCustomerNeed && payment.IsCheckCustomerCreditLimit && CartSegment.Customer != null &&
+                if (payment.IsCustomerNeed && payment.IsCheckCustomerCreditLimit &&
                     CartSegment.Customer is Customer customerData)
                 {
                     // Online, the live customer data is used. Offline, the cached flags are used
                     // and the sale is blocked unless the credit limit is ignored or the cart is a
                     // return.
-                    if (ConfigurationFactory.IsInternetAvailable())
+                    if (AppSettings.WebReporter.IsInternetAvailable())
                     {
                         Customer cartSegmentCustomer = CartSegment.Customer as Customer;
                         // Only customers with a positive Id are fetched live. Others keep the data
                         // in the cart.
                         if (cartSegmentCustomer.Id > 0)
                         {
-                            OperationResult<Customer> customerResult = await customerBuildHelperAccess.GetLiveCustomerAsync(customerData, SyncEngine);
+                            OperationResult<Customer> customerResult = await customerBuildHelperAccess.GetLiveCustomerAsync(customerData, SyncEngine, CancellationToken.None);
                             if (customerResult != null && !customerResult.HasError && customerResult.Result != null)
                             {
                                 customerData = customerResult.Result;
@@ -484,9 +494,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 customerData.LoyaltyAmount = cartSegmentCustomer.LoyaltyAmount;
                                 CartSegment.Customer = customerData;
                             }
-                            else if (CartSegment.CartType != CartType.Return && CartSegment.CartType != CartType.ExchangeReturns)
+                            else if (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn)
                             {
-                                finalResult = CreditSaleValidation.CustomerFetchingException;
+                                finalResult = CreditSaleValidation.LiveFetchFail;
                             }
                         }
                         // If the fetch failed, customer is still the cart's copy, and the checks
@@ -494,15 +504,15 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         customer = customerData;
                         if (!customer.IsCreditAllowed)
                         {
-                            finalResult = CreditSaleValidation.RestrictCreditSaleOption;
+                            finalResult = CreditSaleValidation.NotAllowed;
                         }
                         else if (customer.CreditLimit == 0)
                         {
-                            finalResult = CreditSaleValidation.WithinLimit;
+                            finalResult = CreditSaleValidation.Success;
                         }
-                        else if (CartSegment.CartType != CartType.Return && CartSegment.CartType != CartType.ExchangeReturns)
+                        else if (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn)
                         {
-                            OperationResult<CreditInfo> creditResult = await customerBuildHelperAccess.GetLiveCustomerCreditInfosAsync(customer, SyncEngine);
+                            OperationResult<CreditInfo> creditResult = await customerBuildHelperAccess.GetLiveCustomerCreditInfosAsync(customer, SyncEngine, CancellationToken.None);
                             if (creditResult != null && !creditResult.HasError && creditResult.Result != null)
                             {
                                 var outstanding = creditResult.Result.Outstanding;
@@ -520,40 +530,40 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 CartSegment.Customer = newCustomer;
                                 // The fresh outstanding is saved locally before the limit
                                 // decision, so it stays even if the sale is later cancelled.
-                                await new CustomerRepositryAccess().SaveLiveCustomerAsync(newCustomer, SyncEngine);
+                                await new CustomerRepositryAccess().SaveLiveCustomerAsync(newCustomer, SyncEngine, CancellationToken.None);
 
                                 // DontConsiderCreditLimit turns off the over-limit result here, so
                                 // an over-limit payment is treated as within the limit.
-                                if (Amount > availableBalanceCredit && !ConfigurationFactory.DontConsiderCreditLimit)
+                                if (Amount > availableBalanceCredit && !AppSettings.WebReporter.ConfigurationFactory.DontConsiderCreditLimit)
                                 {
-                                    if (!ConfigurationFactory.RestrictCreditSaleAfterLimitReached)
+                                    if (!AppSettings.WebReporter.ConfigurationFactory.RestrictCreditSaleAfterLimitReached)
                                     {
-                                        finalResult = CreditSaleValidation.WarnAmountExceedCreditLimit;
+                                        finalResult = CreditSaleValidation.AllowAfterWarning;
                                     }
                                     else
                                     {
-                                        finalResult = CreditSaleValidation.RestrictAmountExceedCreditLimit;
+                                        finalResult = CreditSaleValidation.Exceed;
                                     }
                                 }
                                 else
                                 {
-                                    finalResult = CreditSaleValidation.WithinLimit;
+                                    finalResult = CreditSaleValidation.Success;
                                 }
                             }
                             else
                             {
-                                finalResult = CreditSaleValidation.CustomerFetchingException;
+                                finalResult = CreditSaleValidation.LiveFetchFail;
                             }
                         }
                     }
                     else if (!customerData.IsCreditAllowed)
                     {
-                        finalResult = CreditSaleValidation.Error;
+                        finalResult = CreditSaleValidation.Fail;
                     }
                     else if (
-                        !ConfigurationFactory.DontConsiderCreditLimit && (CartSegment.CartType != CartType.Return && CartSegment.CartType != CartType.ExchangeReturns))
+                        !AppSettings.WebReporter.ConfigurationFactory.DontConsiderCreditLimit && (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn))
                     {
-                        finalResult = CreditSaleValidation.Error;
+                        finalResult = CreditSaleValidation.Fail;
                     }
                 }
             }
@@ -565,13 +575,60 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 // Any exception, including one from the live fetch or the local save, gives Error.
                 // The caller turns Error into a retry prompt.
-                return finalResult = CreditSaleValidation.Error;
+                return finalResult = CreditSaleValidation.Fail;
             }
             if (window != null)
             {
                 ShowWindowHelper.ShowLoadingClose(window, false);
             }
             return finalResult;
+        }
+
+        /// <summary>
+        /// Checks that the cart's customer may redeem loyalty with this tender. None lets the
+        /// redemption go on, with the loyalty programs handed to the wrapper; any other value names
+        /// the alert that LoyaltyPointsValidationErrors shows.
+        /// </summary>
+        private async Task<LoyaltytSaleValidation> IsValidCustomerLoyaltyPointsOperations(PaymentBase payment, PaymentWrapper wrapper)
+        {
+            try
+            {
+                var loyaltyPrograms = await new LoyaltyProgramRepositry().GetLoyaltyProgram(SyncEngine, CancellationToken.None);
+                if (loyaltyPrograms == null || loyaltyPrograms.HasError || ListHelper.IsNullOrEmpty(loyaltyPrograms.Result))
+                {
+                    return LoyaltytSaleValidation.NoActive;
+                }
+                // The points live on the server, so they cannot be checked offline.
+                if (!AppSettings.WebReporter.IsInternetAvailable())
+                {
+                    return LoyaltytSaleValidation.Fail;
+                }
+                Customer customer = CartSegment.Customer as Customer;
+                if (!customer.IsLoyaltyApplicable)
+                {
+                    return LoyaltytSaleValidation.NotAllowed;
+                }
+                var pointsResult = await new CustomerBuildHelperAccess().GetLiveCustomerLoyaltyPointsInfosAsync(customer, SyncEngine, CancellationToken.None);
+                if (pointsResult == null || pointsResult.HasError || pointsResult.Result == null)
+                {
+                    return LoyaltytSaleValidation.LiveFetchFail;
+                }
+                // The cart gets a copy carrying the live points; the customer object it held is not
+                // changed in place.
+                var loyaltyCustomer = customer.ToModel();
+                loyaltyCustomer.LoyaltyPoints = pointsResult.Result;
+                CartSegment.Customer = loyaltyCustomer;
+                if (pointsResult.Result.Sum(i => i.LoyaltyPoints) <= 0 && pointsResult.Result.Sum(i => i.LoyaltyAmount) <= 0)
+                {
+                    return LoyaltytSaleValidation.NoPoints;
+                }
+                wrapper.LoyaltyPrograms = loyaltyPrograms.Result;
+                return LoyaltytSaleValidation.Success;
+            }
+            catch
+            {
+                return LoyaltytSaleValidation.Fail;
+            }
         }
 
         /// <summary>
@@ -582,7 +639,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         private async Task<GiftVoucherValidation> IsFetchGiftVoucherDetails(PaymentWrapper wrapper)
         {
             // None means success, and it also means no alert in GiftVoucherValidationErrors.
-            GiftVoucherValidation finalResult = GiftVoucherValidation.None;
+            GiftVoucherValidation finalResult = GiftVoucherValidation.Success;
 
             Window loadingWindow = null;
             // The loading window is shown only in express tender mode, and the close calls below
@@ -603,26 +660,26 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // all have empty detail lists mean none are in stock.
                     if (voucherResult.Result.Count() == 0)
                     {                     
-                        finalResult = GiftVoucherValidation.GiftVoucherAllVoucherLimitReached;                      
+                        finalResult = GiftVoucherValidation.NoVouchers;                      
                     }
                     else if (voucherResult.Result.Count() > 0 && voucherResult.Result.All(i => i.GiftVoucherDetails?.Count == 0))
                     {
-                        finalResult = GiftVoucherValidation.GiftVoucherNoVoucherInStock;
+                        finalResult = GiftVoucherValidation.NoSoldVouchers;
                     }
                     else if (voucherResult.Result.Count() > 0 && voucherResult.Result.Any(i => i.GiftVoucherDetails.Count > 0))
                     {
                         // The vouchers are attached to the wrapper only on success.
                         wrapper.GiftVouchers = voucherResult.Result;                        
-                        finalResult = GiftVoucherValidation.None;
+                        finalResult = GiftVoucherValidation.Success;
                     }                   
                     else
                     {
-                        finalResult = GiftVoucherValidation.GiftVoucherFail;
+                        finalResult = GiftVoucherValidation.Fail;
                     }
                 }
                 else
                 {
-                    finalResult = GiftVoucherValidation.GiftVoucherFail;
+                    finalResult = GiftVoucherValidation.Fail;
                 }
             }
             catch
@@ -631,7 +688,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     ShowWindowHelper.ShowLoadingClose(loadingWindow, false);
                 }
-                return finalResult = GiftVoucherValidation.GiftVoucherFail;
+                return finalResult = GiftVoucherValidation.Fail;
             }
 
             if (IsExpressTender && loadingWindow != null)

@@ -1,23 +1,15 @@
-using Evvevo.POS.Core.Attribute;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.Constants;
-using Evvevo.POS.Core.Domain.Manager;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Enums;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.AppConfig;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.ModelHelper;
-using Evvevo.POS.CoreHelper.DataBase.Renderer;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper;
-using Evvevo.POS.Platform.Payment.AttributeProviders;
 using Evvevo.POS.Platform.Payment.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
@@ -29,7 +21,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Evvevo.POS.Core.Domain.Models.CartHelper;
 using EvvevoPOSException = Evvevo.POS.Core.Exceptions;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
@@ -43,7 +34,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// no active payment type has that id. Pre-account carts look the id up among the account
         /// payment types and every other cart type among the regular active ones.
         /// </summary>
-        private async Task<PaymentType> GetPaymentType(long id, PaymentWrapper wrapper, CancellationToken token)
+        private async Task<PaymentType> GetPaymentType(long id, PaymentWrapper wrapper, CancellationToken token = default)
         {
 
             OperationResult<IEnumerable<AddonSaasConfig>> addonsaas = new OperationResult<IEnumerable<AddonSaasConfig>>();
@@ -229,7 +220,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         // Collection carts need a live connection, and that check runs even on the
                         // payment page.
-                        if (!AppSettings.WebReporter.IsInternetAvailable() && CartSegment.CartType == CartType.Collection)
+                        if (!AppSettings.WebReporter.IsInternetAvailable() && CartSegment.CartType == CartType.CollectionEntry)
                         {
                             PaymentToClientBridge.CollectionEntryToast(Resources.Check_Internet_Connection);
                             EnablePaymentRunning();
@@ -242,9 +233,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         if (!CartSegment.IsSynchronousMode && CartSegment.CartType != CartType.PostSale)
                         {
                             ExecuteAsync(async token => await Task.Run(() => payment.OnPerformPaymentCustomization(token)),
-                                taskResult: null,
-                                exception: ShowWindowHelper.ShowError,
-                                action: PaymentSuccess);
+                                onResult: null,
+                                onError: ShowWindowHelper.ShowError,
+                                onCompleted: PaymentSuccess);
                         }
                         else
                         {

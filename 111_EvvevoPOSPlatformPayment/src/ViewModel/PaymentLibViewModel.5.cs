@@ -80,7 +80,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // 150 to be paid.
                 ToBePaid = (CartSegment.CartType == CartType.Advance ? CartSegment.AdvanceAmount + CartSegment.TotalNetLoanAmount : PaymentToClientBridge.TotalAmount) - TotalPaidAmt;
 
-                if (splitPay.FirstOrDefault(i => i.PaymentCatagory == PaymentCatagory.Multi) is PaymentWrapper multiTender)
+                if (splitPay.FirstOrDefault(i => i.PaymentCatagory == PaymentCatagory.Multi_Currency) is PaymentWrapper multiTender)
                 {
                     // When any multi-category tender is present, the currency text comes from the
                     // first tender in the list, which need not be the multi tender.
@@ -92,8 +92,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // shown only when it has entries.
                 if (AppSettings.WebReporter.AppType.PaymentSummaryExcludingOutstanding)
                 {
-                    SplitPaymentsUI = splitPay?.Where(i => i.PaymentCatagory != PaymentCatagory.LY && i.PaymentCatagory != PaymentCatagory.Multi).ToList();
-                    OutstandingSplitPaymentsUI = splitPay?.Where(i => i.PaymentCatagory == PaymentCatagory.LY || i.PaymentCatagory == PaymentCatagory.Multi).ToList();
+                    SplitPaymentsUI = splitPay?.Where(i => i.PaymentCatagory != PaymentCatagory.Loyalty && i.PaymentCatagory != PaymentCatagory.Multi_Currency).ToList();
+                    OutstandingSplitPaymentsUI = splitPay?.Where(i => i.PaymentCatagory == PaymentCatagory.Loyalty || i.PaymentCatagory == PaymentCatagory.Multi_Currency).ToList();
 
                     if (SplitPaymentsUI != null && SplitPaymentsUI.Count() > 0)
                     {
@@ -129,7 +129,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // exception is rethrown so callers see the original error.
                 InternalException internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Others,
+                    InternalExceptionType.Common,
                     ErrorCode.PaymentCalculation, ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
@@ -191,7 +191,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         OperationResult<bool> result = new OperationResult<bool>();
 
-                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(ExceptionType.WARNING.ToString()), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Others, ErrorCode.WarningMessage, ExceptionType.WARNING);
+                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(ExceptionType.WARNING.ToString()), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Common, ErrorCode.WarningMessage, ExceptionType.WARNING);
 
                         result.InternalException = internalException;
 
@@ -230,7 +230,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 return;
             }
 
-            if (result?.Result?.NotificationOffers != null && result.Result.NotificationOffers.Any() && result.Result.NotificationOffers.Any((i) => i.NotificationOfferType == NotificationOfferType.Message))
+            if (result?.Result?.NotificationOffers != null && result.Result.NotificationOffers.Any() && result.Result.NotificationOffers.Any((i) => i.NotificationOfferType == NotificationOfferType.NotifyWhenAmountReach))
             {
                 // When the user declines the message offers, payment stops and the offer
                 // calculation is not updated.
@@ -287,7 +287,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         OperationResult<bool> result = new OperationResult<bool>();
 
-                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.Network, ErrorCode.WarningMessage, ExceptionType.ERROR, false);
+                        InternalException internalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning), Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.WarningMessage, ExceptionType.ERROR, false);
 
                         result.InternalException = internalException;
 
@@ -302,7 +302,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // returns null and .Name throws.
                     if (!string.IsNullOrEmpty(CartSegment.DONumber))
                     {
-                        if (AlertHelper.BFLSalesOrderAdvanceMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), Payment.Helpers.PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) != DialogResult.Yes)
+                        if (AlertHelper.BFLSalesOrderAdvanceMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) != DialogResult.Yes)
                             return;
                     }
 
@@ -320,7 +320,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         AdvanceCashHandViewModel = new AdvanceCashHandViewModel(this);
                         var view = new AdvanceCashHand(AdvanceCashHandViewModel);
-                        if (ShowWindowHelper.ShowDialog(Resources.Advance, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, allowsTransparency: true, isModal: true) == DialogResult.Yes)
+                        if (ShowWindowHelper.ShowDialog(Resources.Advance, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, isDialog: true) == DialogResult.Yes)
                         {
                             CartSegment.AdvanceAmount = AdvanceCashHandViewModel.HandCash;
                             // An advance of zero keeps IsAdvance unchanged, which routes to
@@ -396,15 +396,15 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             wrapper.Amount = CartSegment.TotalAmount;
             wrapper.Customer = CartSegment.Customer;
             wrapper.Doctor = CartSegment.VerticalObjects?["Doctor"] as Doctor;
-            wrapper.Payments = (CartSegment.CartType == CartType.Credit || CartSegment.CartType == CartType.Advance) ? Payment.Helpers.PaymentHelper.ActiveAccountPaymentTypes : Payment.Helpers.PaymentHelper.ActivePaymentTypes;
-            wrapper.CouponMasters = Payment.Helpers.PaymentHelper.ActiveCouponMasters;
+            wrapper.Payments = (CartSegment.CartType == CartType.Credit || CartSegment.CartType == CartType.Advance) ? PaymentHelper.ActiveAccountPaymentTypes : PaymentHelper.ActivePaymentTypes;
+            wrapper.CouponMasters = PaymentHelper.ActiveCouponMasters;
 
             // Requires a payment extension named ThirdPartyFinance and an active tender with
             // AddonPk 757. Without either, a null reference is thrown.
             var extensionViewModel = CoreConfigurationHelper.GetPaymentWPFExtensions().Select(p => new ExtensionViewModel(p)).FirstOrDefault(i => i.UniqueName == "ThirdPartyFinance");
 
-            extensionViewModel.CustomTypeName = Payment.Helpers.PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name;
-            extensionViewModel.CustomTypeId = Payment.Helpers.PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Id;
+            extensionViewModel.CustomTypeName = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name;
+            extensionViewModel.CustomTypeId = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Id;
             var payment = (extensionViewModel.Model as IPaymentWPFExtension ?? CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault()).BuildNew(wrapper);
 
             payment.CustomTypeName = extensionViewModel.CustomTypeName;

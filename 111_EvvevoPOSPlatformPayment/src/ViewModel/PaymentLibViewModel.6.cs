@@ -3,7 +3,6 @@ using Evvevo.POS.BusinessEngine;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.CurrentTransaction;
 using Evvevo.POS.Core.Domain;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
@@ -16,6 +15,7 @@ using Evvevo.POS.CoreHelper.DataBase;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
@@ -57,7 +57,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     isPaymentSubmitRunning = true;
                 }
-                if (!AppSettings.WebReporter.IsInternetAvailable() && CartSegment.CartType == CartType.OrderCreation)
+                if (!AppSettings.WebReporter.IsInternetAvailable() && CartSegment.CartType == CartType.SalesOrder)
                 {
                     ShowAlertToastMessage(Resources.Check_Internet_Connection);
                     EnablePaymentRunning();
@@ -66,7 +66,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
               
                 // A direct call skips tender checks and builds the sale with a null event. This
                 // happens when direct orders are not allowed or the cart is not an Order.
-                if (isdirectCall && (!AppSettings.WebReporter.AppType.AllowDirectOrder || CartSegment.CartType != CartType.Order))
+                if (isdirectCall && (!AppSettings.WebReporter.AppType.AllowDirectOrder || CartSegment.CartType != CartType.SalesOrder))
                 {
                     await RedirectSaleBuilder(null, CancellationToken.None);
                     return;
@@ -168,7 +168,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         paymentMadeEvent.PaymentGroupId = paymentGroup.Id;
                         // API payments are billed under the category's description. All other
                         // payments are billed under the payment group name.
-                        paymentMadeEvent.BillType = PaymentBase?.Catagory == PaymentCatagory.Payment_API ? EnumHelper.GetDescription(PaymentBase.Catagory) : paymentGroup.Name;
+                        paymentMadeEvent.BillType = PaymentBase?.Catagory == PaymentCatagory.IntegratedPayment ? EnumHelper.GetDescription(PaymentBase.Catagory) : paymentGroup.Name;
                     }
                 }
                 // Balance is the change due. For example, ToBePaid = -50 gives a balance of 50,
@@ -205,7 +205,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             IsEnableTender = false;
             ShowToastMsg = Visibility.Collapsed;
-            if (PaymentBase.Catagory == PaymentCatagory.Payment_API)
+            if (PaymentBase.Catagory == PaymentCatagory.IntegratedPayment)
             {
                 // API tenders are refused once nothing is left to pay, unless integration payment
                 // is enabled.
@@ -228,7 +228,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             if (PaymentBase.Name.Equals("Credit Sale", StringComparison.Ordinal))
             {
                 IsCreditSalePopup = true;
-                if (CartSegment.CartType == CartType.OrderCreation && !IsExpressTender)
+                if (CartSegment.CartType == CartType.SalesOrder && !IsExpressTender)
                 {
                     // The walk-in customer cannot take an order on credit, since there is no
                     // account to bill.
@@ -270,11 +270,11 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         // cancellable loader and reports through PaymentSuccess. Synchronous mode
                         // awaits it inline.
                         ExecuteAsync(
-                     performOperation: async (token) => await Task.Run(() => PaymentBase.OnPerformPaymentCustomization(token)),
-                     partialDataPerformAction: null,
-                     afterOperationExceptionHandler: ShowWindowHelper.ShowError,
-                     afterOperationSuccessHandler:
-                     PaymentSuccess, cancellable: true, showLoader: true, loadingMessage: Resources.WPF_Shared_Task_InProgress, showFailure: true);
+                     operation: async (token) => await Task.Run(() => PaymentBase.OnPerformPaymentCustomization(token)),
+                     onResult: null,
+                     onError: ShowWindowHelper.ShowError,
+                     onCompleted:
+                     PaymentSuccess, isCancellable: true, waitIndicatorRequired: true, message: Resources.WPF_Shared_Task_InProgress);
                     }
                     else
                     {
@@ -306,7 +306,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             return value;
         }
-        private async Task SubmitPaymentAsync(PaymentBase payment, PaymentMadeEvent paymentMadeEvent, PaymentWrapper wrapper, CancellationToken token)
+        private async Task SubmitPaymentAsync(PaymentBase payment, PaymentMadeEvent paymentMadeEvent, PaymentWrapper wrapper, CancellationToken token = default)
         {
             try
             {
@@ -350,7 +350,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // Cash change is refused on order sale, order modify and estimation carts. A
                 // positive wrapper balance means the tender exceeded the amount due.
                 if (payment.Catagory == PaymentCatagory.CASH
-                    && (CartSegment.CartType == CartType.OrderSale || CartSegment.CartType == CartType.OrderModify)
+                    && (CartSegment.CartType == CartType.SalesOrder || CartSegment.CartType == CartType.SalesOrder)
                     && payment.PaymentWrapper.Balance > 0)
                 {
                     AlertHelper.ExcesstenderNotAllowed();
@@ -402,13 +402,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
         private async Task RedirectSaleBuilder(PaymentMadeEvent paymentMadeEvent, CancellationToken token)
         {
-            // GST state source, in priority order: the held invoice first, then the editable
-            // invoice's SaleWithGST when it has one, and otherwise the cart's own state master.
-            var saleResult = await PerformSplitOperation(paymentMadeEvent,
-                CartSegment.HoldItemInvoiceSegment == null ?
-                ((CartSegment.EditableInvoiceSegment != null && CartSegment.EditableInvoiceSegment.SaleWithGST != null) ?
-                (AsyncPageOperation<OperationResult<GstStateMaster>>)CartSegment.EditableInvoiceSegment.SaleWithGST.GetGstStateMaster
-                : CartSegment.GetGstMasterState) : (AsyncPageOperation<OperationResult<GstStateMaster>>)CartSegment.HoldItemInvoiceSegment.SaleWithGST.GetGstStateMaster, CancellationToken.None);
+            // The GST state master is the one of the cart customer's state; state code 0 without a
+            // customer.
+            var stateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode((CartSegment.Customer as Customer)?.StateCode ?? 0, SyncEngine, CancellationToken.None);
+            var saleResult = await PerformSplitOperation(paymentMadeEvent, stateMaster, CancellationToken.None);
 
             // The result is posted even when building failed. PostInvoiceTask routes an error to
             // ClientException instead of saving.
@@ -498,30 +495,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             return operationResult;
         }
 
+        /// <summary>
+        /// Hands the built sales to InvoiceSuccess, which numbers and saves them, or reports the
+        /// build error.
+        /// </summary>
         public async Task PostInvoiceTask(OperationResult<List<Sale>> saleResult)
         {
-            if (!saleResult.HasError)
-            {
-                if (!CartSegment.IsSynchronousMode)
-                {
-                    // In asynchronous mode the result goes to PostInvoiceResult through the
-                    // success handler. In synchronous mode it is called directly, so both paths
-                    // finish the same way.
-                    ExecuteAsync(performOperation: async (token) => await Task.Run(() => PaymentToClientBridge.SalesLibraryAccess.SaveSaleAsync(saleResult.Result, token)),
-                  partialDataPerformAction: null,
-                  afterOperationExceptionHandler: ClientException,
-                  afterOperationSuccessHandler:
-                  PaymentToClientBridge.PostInvoiceResult, cancellable: true, showLoader: false);
-                }
-                else
-                {
-                    var switchCaseResult = new OperationResult<bool>();
-                    switchCaseResult = await PaymentToClientBridge.SalesLibraryAccess.SaveSaleAsync(saleResult.Result, CancellationToken.None);
-                    PaymentToClientBridge.PostInvoiceResult(switchCaseResult);
-                }
-            }
-            else
-                ClientException(saleResult.InternalException);
+            await InvoiceSuccess(saleResult);
         }
         public async void PostInvoice(OperationResult<List<Sale>> saleResult)
         {

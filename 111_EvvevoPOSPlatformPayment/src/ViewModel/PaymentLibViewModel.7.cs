@@ -3,22 +3,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
     using Evvevo.POS.BusinessAccess.DataAccess;
     using Evvevo.POS.BusinessEngine.DataAccess;
     using Evvevo.POS.Core.Common;
-    using Evvevo.POS.Core.DataConnection;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
     using Evvevo.POS.Core.LibraryHelper;
-    using Evvevo.POS.Core.Print;
     using Evvevo.POS.Core.Properties;
     using Evvevo.POS.Core.Settings;
-    using Evvevo.POS.Core.Utility;
     using Evvevo.POS.CoreHelper.DataBase.Models;
     using Evvevo.POS.CoreHelper.HelperModels;
     using Evvevo.POS.DataAccess.BusinessAccess;
     using Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry;
     using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-    using Evvevo.POS.Domain.Models;
-    using Evvevo.POS.Domain.Session;
-    using Evvevo.POS.Domain.SyncEngine.DataBase.Repository.PrintService;
     using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
     using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess.Collection;
     using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
@@ -364,7 +358,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 ExecuteAsync(async (tempToken) =>
                 {
                     return await Task.Run(() => SalesReturnTask(operationResult, tempToken));
-                }, showError: ShowWindowHelper.ShowError, showResult: Success, isAnimationRequired: true, canAnimationCloseOnTaskComplete: true, message: Resources.WPF_Shared_Task_InProgress, isAnyNumberRequired: !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence, parentModelView: ParentModel);
+                }, onError: ShowWindowHelper.ShowError, onResult: Success, waitIndicatorRequired: true, message: Resources.WPF_Shared_Task_InProgress, model: ParentModel);
             }
         }
 

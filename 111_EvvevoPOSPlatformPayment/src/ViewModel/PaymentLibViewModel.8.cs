@@ -29,7 +29,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
     using Evvevo.POS.Platform.SyncEngine.Helpers;
     using Evvevo.POS.WPF.Shared.ExtensionHelper;
     using Evvevo.POS.WPF.Shared.Helpers;
-    using Evvevo.POS.WPF.Shared.Settings;
     using Evvevo.POS.WPF.Shared.ViewModel;
 
     /// <summary>
@@ -37,102 +36,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
     /// </summary>
     public partial class PaymentLibViewModel : OkCancelViewModel<ViewModelBase>
     {
-        /// <summary>
-        /// Payment Group
-        /// </summary>
-        private PaymentGroup paymentGroup;
-
-        /// <summary>
-        /// member field for LocalSale
-        /// </summary>
-        private Sale localSale;
-
-        private List<Sale> saleList;
-
-        /// <summary>
-        /// transactionSequenceNumber
-        /// </summary>
-        private string transactionSequenceNumber;
-
-        /// <summary>
-        /// Disabling button 
-        /// </summary>
-        private bool invokeCashDrawer;
-        /// <summary>
-        /// Disabling payment button
-        /// </summary>
-        private bool isPaymentSubmitRunning;
-
-        /// <summary>
-        /// Gets the PaymentToClient Bridge.
-        /// </summary>
-        public IPaymentToClientBridge PaymentToClientBridge { get; }
-
-        /// <summary>
-        /// Gets the BillGridModelItems
-        /// </summary>
-        internal IBillGridModelItems BillGridModelItems { get; }
-
-        /// <summary>
-        /// Gets the SyncEngine
-        /// </summary>
-        internal SyncEngine SyncEngine { get; }
-
-        /// <summary>
-        /// Gets the CartSegment
-        /// </summary>
-        internal CartSegment CartSegment { get; }
-
-        /// <summary>
-        /// Gets or sets the Advance Cash Hand ViewModel
-        /// </summary>
-        public AdvanceCashHandViewModel AdvanceCashHandViewModel { get; set; }
-
-        /// <summary>
-        /// Gets or sets the PaymentBase
-        /// </summary>
-        public PaymentBase PaymentBase { get; set; }
-
-        /// <summary>
-        /// Gets or sets the DirectPrintString 
-        /// </summary>
-        public DirectPrintString DirectPrintString { get; set; }
-
-        /// <summary>
-        /// Gets or sets whether ExpressTender is enabled
-        /// </summary>
-        public bool IsExpressTender { get; set; }
-
-        /// <summary>
-        /// Gets or sets Total Amount to be paid
-        /// </summary>
-        public string TotalAmount { get; set; }
-
-        /// <summary>
-        /// Gets or sets the Split Payments
-        /// </summary>
-        public IEnumerable<PaymentWrapper> SplitPayments { get; set; }
-
-        /// <summary>
-        /// Gets or sets the Local SalesOrder
-        /// </summary>
-        public SalesOrder LocalSalesOrder { get; set; }
-
-        /// <summary>
-        /// Gets or sets the Local SalesOrder For Common
-        /// </summary>
-        public SalesOrderCommon LocalSalesOrderCommon { get; set; }
-
-        /// <summary>
-        /// member field for InvoiceDetailBuilderAccess
-        /// </summary>
-        public InvoiceDetailBuilderAccess InvoiceDetailBuilderAccess { get; set; }
-
-        /// <summary>
-        /// member field for InvoiceDetailRepositryAccess
-        /// </summary>
-        public InvoiceDetailRepositryAccess InvoiceDetailRepositryAccess { get; set; }
-
         /// <summary>
         /// Perform sales on billing
         /// </summary>
@@ -192,7 +95,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         // whichever runs first opens it.
                         if (this.invokeCashDrawer)
                         {
-                            PeripheralsHelper.OpenCashDrawer();
+                            PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
                             this.invokeCashDrawer = false;
                         }
 
@@ -293,7 +196,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 // Return carts use SaleReturn and plain sales use Sale. Both go to the same
                 // builder as an object.
-                var helperSale = (this.CartSegment.CartType != CartType.SALE) ? (object)this.BillGridModelItems.SaleReturn : BillGridModelItems.Sale;
+                var helperSale = (this.CartSegment.CartType != CartType.Invoice) ? (object)this.BillGridModelItems.SaleReturn : BillGridModelItems.Sale;
                 var operationServiceBuilderResult = await new SaleBuilderAccess().GetServiceSalesBuilderAsync(helperSale, BillGridModelItems.ModelBillItem, false, token);
                 if (!operationServiceBuilderResult.HasError && operationServiceBuilderResult.Result != null)
                 {
@@ -318,7 +221,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         this.BillGridModelItems.Sale.PrintString = directPrintString;
                         this.BillGridModelItems.Sale.TransactionRefNo = result.Result.IN;
                         operationResult.Result = true;
-                        if (this.CartSegment.CartType == CartType.SALE)
+                        if (this.CartSegment.CartType == CartType.Invoice)
                         {
                             this.localSale.TransactionRefNo = result.Result.IN;
                             this.localSale.PrintString = directPrintString;
@@ -357,7 +260,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// <param name="invoiceResult">Invoice Result</param>
         private async void InvoiceSuccess(OperationResult<InvoiceReturnDetail> invoiceResult)
         {
-            await this.InvoiceSuccessTask(invoiceResult);
+            await this.PostingSale(invoiceResult);
         }
 
         /// <summary>
@@ -395,7 +298,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 // Runs for every error code except "ZAK-7003", always with the sales-order cart
                 // type.
-                this.PaymentToClientBridge.ValidateYearEndProcessCheck(CartType.SALEORDER);
+                this.PaymentToClientBridge.ValidateYearEndProcessCheck(CartType.SalesOrder);
             }
             else if (!result.HasError && result.Result)
             {
@@ -408,13 +311,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 //Bug 70666 - [POS][Nepal]- Delivery postpaid confirm window close button is blocked
                 if (this.invokeCashDrawer)
                 {
-                    PeripheralsHelper.OpenCashDrawer();
+                    PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
                     this.invokeCashDrawer = false;
                 }
 
                 PoleDisplayHelper.ThankyouPoleDisplay();
 
-                if (cartType == CartType.SALEORDER && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
+                if (cartType == CartType.SalesOrder && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
                     //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     this.BillGridModelItems.SalesOrder = this.LocalSalesOrder;
@@ -424,7 +327,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     this.BillGridModelItems.SalesOrder.OrderNo = isOrderNoParsed ? orderNo : 0;
                     this.PaymentToClientBridge.TriggerExport(clientResultObject, cartType);
                 }
-                else if (cartType == CartType.SALEORDER && AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
+                else if (cartType == CartType.SalesOrder && AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
                     //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     this.BillGridModelItems.SalesOrderCommon = this.LocalSalesOrderCommon;
@@ -432,13 +335,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     this.BillGridModelItems.SalesOrderCommon.OrderNo = isOrderNoParsed ? orderNo : 0;
                     this.PaymentToClientBridge.TriggerExport(clientResultObject, cartType);
                 }
-                else if (cartType == CartType.SALERETURN || cartType == CartType.RSI)
+                else if (cartType == CartType.SalesReturn || cartType == CartType.SalesReturn)
                 {
                     // Started without waiting, so InvoiceNo below and TriggerExport can run before
                     // the invoice date and store fields are filled in.
                     Task.Run(async () =>
                     {
-                        var invResult = await this.PerformInvoiceAssignment(CancellationToken.None);
+                        var invResult = await this.OnAssignInvoiceAsync(CancellationToken.None);
                         //// For SalesReturn, During InvoiceAssignment bill item assignment will be cleared.So Grid will be cleared. Variable will be used in CallSaveSales export. Do not apply for sales and sales order.
                         if (invResult != null && invResult.Result != null && this.BillGridModelItems.SaleReturn.SaleReturnId == 0 && invResult.Result.IsTempUpdate == 1)
                         {
@@ -466,18 +369,18 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     });
 
                     this.BillGridModelItems.SaleReturn.InvoiceNo = this.transactionSequenceNumber;
-                    // Return, receipt and collection carts all export with CartType.SALE.
-                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.SALE);
+                    // Return, receipt and collection carts all export with CartType.Invoice.
+                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.Invoice);
                 }
-                else if (cartType == CartType.RECEIPTS)
+                else if (cartType == CartType.Receipt)
                 {
                     this.BillGridModelItems.Receipts.ReceiptId = this.transactionSequenceNumber;
-                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.SALE);
+                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.Invoice);
                 }
-                else if (cartType == CartType.COLLECTION)
+                else if (cartType == CartType.CollectionEntry)
                 {
                     this.BillGridModelItems.CollectionEntry.SuccessId = this.transactionSequenceNumber;
-                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.SALE);
+                    this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.Invoice);
                 }
 
                 this.EnablePaymentRunning();
@@ -485,13 +388,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             else if (result.HasError)
             {
                 //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
-                if (!AppSettings.WebReporter.IsInternetAvailable() && this.CartSegment.CartType == CartType.SALEORDER)
+                if (!AppSettings.WebReporter.IsInternetAvailable() && this.CartSegment.CartType == CartType.SalesOrder)
                 {
                     //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderInternetError();
                 }
-                else if ((this.CartSegment.CartType == CartType.SALEORDER ||
-                    this.CartSegment.CartType == CartType.COLLECTION) && result.InternalException != null)
+                else if ((this.CartSegment.CartType == CartType.SalesOrder ||
+                    this.CartSegment.CartType == CartType.CollectionEntry) && result.InternalException != null)
                 {
                     // Express tender clears the split payments so a retry does not reuse them.
                     if (this.IsExpressTender)
@@ -501,7 +404,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                     this.ClientException(result.InternalException, string.Empty);
                 }
-                else if (this.CartSegment.CartType == CartType.SALEORDER)
+                else if (this.CartSegment.CartType == CartType.SalesOrder)
                 {
                     //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderError();
@@ -511,7 +414,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             else
             {
-                if (this.CartSegment.CartType == CartType.SALEORDER)
+                if (this.CartSegment.CartType == CartType.SalesOrder)
                 {
                     //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderError();
@@ -553,11 +456,11 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// <param name="name">name</param>
         /// <param name="token">cancellation token</param>
         /// <returns>return task</returns>
-        private async Task<PaymentGroup> GetPaymentGroup(string name, CancellationToken token)
+        private async Task<PaymentGroup> GetPaymentGroup(string name, CancellationToken token = default)
         {
             // Receipts search the account payment groups and other carts search the active groups.
             // Names match without regard to case.
-            PaymentGroup paymentGroup = (this.CartSegment.CartType == CartType.RECEIPTS) ? PaymentHelper.ActiveAccountPaymentGroups.FirstOrDefault(i => i.Name.ToUpper() == name.ToUpper())
+            PaymentGroup paymentGroup = (this.CartSegment.CartType == CartType.Receipt) ? PaymentHelper.ActiveAccountPaymentGroups.FirstOrDefault(i => i.Name.ToUpper() == name.ToUpper())
                 : PaymentHelper.ActivePaymentGroups.FirstOrDefault(i => i.Name.ToUpper() == name.ToUpper());
             if (paymentGroup == null)
             {
@@ -581,7 +484,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// </summary>
         /// <param name="token">cancellation token</param>
         /// <returns>returns recent invoiceNumber</returns>
-        public async Task<InvoiceReturnDetail> GetInvoiceNumber(CancellationToken token)
+        public async Task<InvoiceReturnDetail> GetInvoiceNumber(CancellationToken token = default)
         {
             // Defaults to 1 for both numbers when the read fails, throws, or returns no row.
             InvoiceReturnDetail invoiceReturnDetail = new InvoiceReturnDetail() { InvoiceNumber = 1, SaleActAsOrderNumber = 1 };
@@ -606,7 +509,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
+                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 return invoiceReturnDetail;
             }
@@ -635,7 +538,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception exception)
             {
-                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
+                InternalException internalEx = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.UpdateRecordFailed, ExceptionType.ERROR);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 return 1;
             }
@@ -742,7 +645,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
 
             // Returns are refused on this path, before the shared validations run.
-            if (this.CartSegment.CartType == CartType.SALERETURN || this.CartSegment.CartType == CartType.RSI)
+            if (this.CartSegment.CartType == CartType.SalesReturn || this.CartSegment.CartType == CartType.SalesReturn)
             {
                 AlertHelper.SaleReturnEnableError();
                 return false;
@@ -764,7 +667,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 return false;
             }
 
-            if (this.CartSegment.CartType == CartType.SALEORDER)
+            if (this.CartSegment.CartType == CartType.SalesOrder)
             {
                 // The advance dialog is shown only when the vertical enables advance charges.
                 // Otherwise a sales order passes.

@@ -1,18 +1,12 @@
 using Evvevo.POS.Core;
-using Evvevo.POS.Core.CoreHelpers;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Localisation;
-using Evvevo.POS.Core.Platform;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.Payment.Helpers;
-using Evvevo.POS.Platform.Payment.Model;
-using Evvevo.POS.Platform.SyncEngine.SyncEngineHelper;
-using Evvevo.POS.WPF.Shared.Behaviours;
 using Evvevo.POS.WPF.Shared.Controls;
 using Evvevo.POS.WPF.Shared.Helpers;
 using Evvevo.POS.WPF.Shared.ViewModel;
@@ -92,7 +86,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Batch problems are checked before stock problems, so a cart with both shows the
             // batch alert first. On Yes, the removal also drops any item flagged IsSODiscrepancy
             // or with any detail other than None, not just the batch ones.
-            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.BatchNoMissing || i.SODiscrepancyDetail == SODiscrepancyDetails.BatchExpired))
+            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyDuetoBatchItem))
             {
                 if (AlertHelper.SODiscrepencyBatch() == DialogResult.Yes)
                 {
@@ -114,13 +108,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             // Inactive items arrive as InsufficientStock with a text marker, so this check must
             // come before the general InsufficientStock check or they would get the wrong alert.
-            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.InsufficientStock && i.SODiscrepancy == "Inactive Item"))
+            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock && i.SODiscrepancy == "Inactive Item"))
             {
                 if (AlertHelper.InactiveItemInCart() == DialogResult.Yes)
                 {
                     List<Product> discprod = new List<Product>();
                     discprod = BillGridModelItems.BillItem.ToList();
-                    foreach (var items in BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail == SODiscrepancyDetails.InsufficientStock && i.SODiscrepancy == "Inactive Item"))
+                    foreach (var items in BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock && i.SODiscrepancy == "Inactive Item"))
                     {                        
                         discprod.Remove(items);
                     }
@@ -130,13 +124,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 EnablePaymentRunning();
                 return false;
             }
-            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.InsufficientStock))
+            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock))
             {
                 if (AlertHelper.SODiscrepencyInsufficientStock() == DialogResult.Yes)
                 {
                     List<Product> discprod = new List<Product>();
                     discprod = BillGridModelItems.BillItem.ToList();
-                    foreach (var items in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy == true || i.SODiscrepancyDetail == SODiscrepancyDetails.InsufficientStock))
+                    foreach (var items in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy == true || i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock))
                     {
                         discprod.Remove(items);
                     }
@@ -201,17 +195,17 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
 
             // A due-bill collection cannot itself be paid with the Due Bill tender.
-            if (SelectedTenderPayment?.UniqueName == "Due Bill" && CartSegment.CartType == CartType.DueBillCollection)
+            if (SelectedTenderPayment?.UniqueName == "Due Bill" && CartSegment.CartType == CartType.CollectionEntry)
             {
                 return false;
             }
 
             //If Cart is Full with free item then we shouldnt not be Allowing to do any Payment for Normal Product
-            if (BillGridModelItems.BillItem.All(i => i.IsFree == true) && (CartSegment.CartType == CartType.SalesOrderReturn || CartSegment.CartType == CartType.DueBillCollection))
+            if (BillGridModelItems.BillItem.All(i => i.IsFree == true) && (CartSegment.CartType == CartType.SalesOrderReturn || CartSegment.CartType == CartType.CollectionEntry))
             {
                 return true;
             }
-            else if (BillGridModelItems.BillItem.All(i => i.IsFree == true) && !(CartSegment.CartType == CartType.DueBillCollection))
+            else if (BillGridModelItems.BillItem.All(i => i.IsFree == true) && !(CartSegment.CartType == CartType.CollectionEntry))
             {
                 AlertHelper.OnlyFreeItemsCannotBeSoldMessage();
                 PaymentToClientBridge.SearchViewFocus();
@@ -311,7 +305,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 AvailableTypes = Helpers.PaymentHelper.PaymentReceiptsAvailableTypes;
             }
-            else if (cartSegment?.CartType == CartType.DueBillCollection)
+            else if (cartSegment?.CartType == CartType.CollectionEntry)
             {
                 AvailableTypes = Helpers.PaymentHelper.PaymentDueBillCollectionAvailableTypes;
             }
@@ -357,7 +351,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
         private async Task<Core.Common.OperationResult<InvoiceReturnDetail>> PerformInvoiceReturnAssignment(CancellationToken tempToken)
         {
-            return await Task.Run(() => PerformInvoiceAssignment(tempToken));
+            return await Task.Run(() => OnAssignInvoiceAsync(tempToken));
         }
 
         private async Task<Core.Common.OperationResult<bool>> SavePaymentOrdersAsync(CancellationToken tempToken)

@@ -1,15 +1,12 @@
-using Evvevo.POS.Core.Events.UIEvent;
-using Evvevo.POS.Core.Events.VirtualKeyBoardEvents;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.DataSchemas;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.WPF.Shared.Events;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -17,11 +14,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static Evvevo.POS.Core.LibraryHelper.ClientLibHelper;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.DataAccess.Repositories;
-using Evvevo.POS.Core.Helpers.EncryptionDecryptionHelper;
-using Evvevo.POS.Core.General;
 using static Evvevo.POS.Core.Settings.AppSettings.WebReporter;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
@@ -245,7 +238,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (cartSegment != null)
                 {
                     //Enable or disable the Payment Button based on the Validation key
-                    IsPaymentButtonVisible = (cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.SALERETURN_WITHOUT_REF)
+                    IsPaymentButtonVisible = (cartSegment.CartType == CartType.Invoice || cartSegment.CartType == CartType.SalesReturn)
                         && AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation ? Visibility.Collapsed
                         : IsSalesPage && cartSegment.CartType != CartType.SalesOrder && cartSegment.CartType != CartType.SALES_ORDER_APPROVAL
                         ? Visibility.Visible : Visibility.Collapsed;
@@ -255,16 +248,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // isEntirePaymentVisible :: This property is to hide Entire Payment buttons
                     IsEntirePaymentVisible = cartSegment.CartType != CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
 
-                    ShowPaymenetSummaryForSales = (cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.COLLECTION) ? Visibility.Visible : Visibility.Collapsed;
+                    ShowPaymenetSummaryForSales = (cartSegment.CartType == CartType.Invoice || cartSegment.CartType == CartType.CollectionEntry) ? Visibility.Visible : Visibility.Collapsed;
 
-                    ShowPaymentSummary = cartSegment.CartType == CartType.SALES || cartSegment.CartType == CartType.COLLECTION || cartSegment.CartType == CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
+                    ShowPaymentSummary = cartSegment.CartType == CartType.Invoice || cartSegment.CartType == CartType.CollectionEntry || cartSegment.CartType == CartType.SalesOrder ? Visibility.Visible : Visibility.Collapsed;
 
                     ShowTotalAmountForSO = (cartSegment.CartType == CartType.SalesOrder || cartSegment.CartType == CartType.SalesReturn || cartSegment.CartType == CartType.SALES_ORDER_APPROVAL) ? Visibility.Visible : Visibility.Collapsed;
-                    HeaderName = cartSegment.CartType == CartType.COLLECTION ? Resources.Collection_Summary_Grouping_UI : Resources.Sales_Summary_Grouping_UI;
-                    BackContent = cartSegment.CartType == CartType.COLLECTION ? Resources.Back : Resources.Back_to_sale;
+                    HeaderName = cartSegment.CartType == CartType.CollectionEntry ? Resources.Collection_Summary_Grouping_UI : Resources.Sales_Summary_Grouping_UI;
+                    BackContent = cartSegment.CartType == CartType.CollectionEntry ? Resources.Back : Resources.Back_to_sale;
                     // IsCollection is Visible for every cart except a collection, the reverse of
                     // what the name suggests, so bindings treat it as "not a collection".
-                    IsCollection = cartSegment.CartType == CartType.COLLECTION ? Visibility.Collapsed : Visibility.Visible;
+                    IsCollection = cartSegment.CartType == CartType.CollectionEntry ? Visibility.Collapsed : Visibility.Visible;
                 }
 
                 AssignAvailableTenderTypes(AvailableTypes);

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Common;
-using Evvevo.POS.Core.WPFModel;
 using System.Linq;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
@@ -501,7 +500,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.WebserviceResponseNull, errorCode: ErrorCode.Payment_IsValidMobileNumber);
+                InternalException iex = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.ServerAccessProcess, exceptionErrorCode: ErrorCode.Payment_IsValidMobileNumber);
                 Log.Error(iex, MethodBase.GetCurrentMethod());
                 return false;
             }

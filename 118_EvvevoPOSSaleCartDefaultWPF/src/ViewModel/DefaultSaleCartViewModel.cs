@@ -38,7 +38,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF.ViewModel
             // Free quantity needs both inline free quantity on the base product and the show
             // setting, and applies only to Normal and Return carts. Scanner and any other cart
             // types hide it.
-            FreeQuantityVisibility = BoolHelper.ToVisibility(AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity && (Model.CurrentCartType == CartType.Normal || this.Model.CurrentCartType == CartType.Return));
+            FreeQuantityVisibility = BoolHelper.ToVisibility(AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity && (Model.CurrentCartType == CartType.Invoice || this.Model.CurrentCartType == CartType.SalesReturn));
             // The image shows only at the density size whose enum value is 0, since other
             // densities give no room for it.
             ShowProductImageInCart = BoolHelper.ToVisibility((AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart) && (ConfigFileResolver.ConfigInfo.CartDensitySizeType == (AppSettings.CartDensitySizeType)0));

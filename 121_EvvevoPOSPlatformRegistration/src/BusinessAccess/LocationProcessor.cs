@@ -76,7 +76,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.UnExpectedError, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -123,7 +123,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.UnExpectedError, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -173,7 +173,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.UnExpectedError, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegistrationGetLocation32, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;

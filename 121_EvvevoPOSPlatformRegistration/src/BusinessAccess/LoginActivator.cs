@@ -61,7 +61,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
                     InternalException internalException = ExceptionHandler.Exception(exception, exception.Message
-                        , exceptionHandlerType: InternalExceptionType.Api, exceptionErrorCode: ErrorCode.LoginFailure);
+                        , exceptionHandlerType: InternalExceptionType.ServerAccessProcess, exceptionErrorCode: ErrorCode.LoginFailure);
                     operationResult.InternalException = internalException;
                 }
                 else
@@ -83,7 +83,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     {
                         var exception = CustomException(result?.InternalException?.InnerException);
                         InternalException internalException = ExceptionHandler.Exception(exception, exception.Message
-                            , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginFailure);
+                            , exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.LoginFailure);
                         operationResult.InternalException = internalException;
                     }
                 }
@@ -92,7 +92,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty
-                    , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginFailure);
+                    , exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.LoginFailure);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -196,7 +196,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception exception)
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty
-                    , exceptionHandlerType: InternalExceptionType.MAuthFailed, exceptionErrorCode: ErrorCode.LoginInfo);
+                    , exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.LoginInfo);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -90,7 +90,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                 // Any exception, including cancellation through the token, is turned into a
                 // Network-type InternalException. It is returned rather than thrown, so callers
                 // never see a raw exception from this method.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.SendOtpFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_SendOTP);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -134,7 +134,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             {
                 // OTP generation failures are reported with the SendOtpFailed code, not a code of
                 // their own.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.SendOtpFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_SendOTP);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -183,7 +183,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             catch (Exception exception)
             {
                 // Store lookup failures are reported with the SendOtpFailed code.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.SendOtpFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_SendOTP);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -231,7 +231,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.SendOtpFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_SendOTP);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -276,7 +276,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             {
                 // Only this method reports VerifyOtpFailed. The other OTP steps all use
                 // SendOtpFailed.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.VerifyOtpFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_VerifyOTP);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -385,7 +385,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.GetCounterDetailsFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_CounterDetails);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
 
@@ -449,7 +449,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.InvoiceSequencePostFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.InvoiceSequencePostFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -510,7 +510,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     else
                     {
                         var exception = ExceptionHelper.CustomException(apiResult?.InternalException?.InnerException?.Message + " " + apiResult.Description);
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
                     }
                 }
                 else
@@ -559,7 +559,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.InvoiceSequencePostFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.InvoiceSequencePostFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -610,7 +610,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.GetRegisterDetailsFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_GetRegisterDetails);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -709,7 +709,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.GetRegisterDetailsFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_GetRegisterDetails);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -744,7 +744,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.GetLocationDetailsFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.AS_LocationFectchingError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -785,12 +785,12 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     if (Convert.ToInt32(apiResult.ErrorCode, CultureInfo.InvariantCulture) == 4417)
                     {
                         var exception = ExceptionHelper.CustomException(apiResult.Description + ". Kindly inactive the counter " + registerName + " and proceed.");
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, ErrorCode.RegisterPostFailed, ExceptionType.ERROR, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.RegisterPostFailed, ExceptionType.ERROR, false);
                     }
                     else
                     {
                         var exception = ExceptionHelper.CustomException(apiResult?.InternalException?.InnerException?.Message + ". " + apiResult.Description + ". Kindly inactive the register and proceed.");
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Custom, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, apiResult?.InternalException?.ExceptionErrorCode == ErrorCode.JRNEndDateMappingFailed ? ErrorCode.JRNEndDateMappingFailed : ErrorCode.InvoiceSequencePostFailed, ExceptionType.ERROR, false);
                     }
                 }
                 else
@@ -810,7 +810,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.RegisterPostFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.RegisterPostFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -859,7 +859,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.GetCustomerDetailsFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.GetCustomerDetailsFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -896,7 +896,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.DatabaseWriteFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DatabaseWriteFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -918,7 +918,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.DatabaseReadFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DatabaseReadFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -950,7 +950,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.DatabaseWriteFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DatabaseWriteFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -983,7 +983,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.DatabaseDeleteFailed);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DatabaseDeleteFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -26,7 +26,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception ex)
             {
-                operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UI, exceptionErrorCode: ErrorCode.VL_ValidateEmailError);
+                operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.VL_ValidateEmailError);
                 Log.Error(operationResult.InternalException, MethodBase.GetCurrentMethod());
             }
             return operationResult;
@@ -44,7 +44,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             }
             catch (Exception ex)
             {
-                operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UI, exceptionErrorCode: ErrorCode.VL_ValidateMobileNumberError);
+                operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, exceptionHandlerType: InternalExceptionType.UIException, exceptionErrorCode: ErrorCode.VL_ValidateMobileNumberError);
                 Log.Error(operationResult.InternalException, MethodBase.GetCurrentMethod());
             }
             return operationResult;

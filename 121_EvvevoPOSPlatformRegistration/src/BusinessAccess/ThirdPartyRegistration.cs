@@ -82,7 +82,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                         {
                             Exception ex = ExceptionHelper.CustomException(error["message"].ToString());
 
-                            operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessError, ErrorCode.ProductActivationFailed, ExceptionType.Technical);
+                            operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.ProductActivationFailed, ExceptionType.ERROR);
                         }
                     }
                     else
@@ -108,7 +108,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             {
                 // Any exception, including a malformed JSON reply or a cancelled token, is logged
                 // and returned as a RegistrationFailed result instead of being thrown.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessError, ErrorCode.RegistrationFailed, ExceptionType.Technical, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.RegistrationFailed, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
 

@@ -38,7 +38,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.RegLocation176, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegLocation176, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 result.InternalException = internalexception;
                 return result;
@@ -65,7 +65,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.RegLocation176, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegLocation176, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 result.InternalException = internalexception;
                 return result;

@@ -30,7 +30,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.Login68, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.Login68, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -60,7 +60,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.Login68, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.Login68, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;

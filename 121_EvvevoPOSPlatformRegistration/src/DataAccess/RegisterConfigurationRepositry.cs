@@ -37,7 +37,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                       string.Empty, InternalExceptionType.FatalError, ErrorCode.InserationDBError79, exceptionType: ExceptionType.SQLite);
+                       string.Empty, InternalExceptionType.Common, ErrorCode.InserationDBError79, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -67,7 +67,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.InserationDBError97, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.InserationDBError97, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -93,7 +93,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.RegConfigGetCode79, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.RegConfigGetCode79, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
             }

@@ -40,7 +40,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.InserationDBError96, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.InserationDBError96, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;
@@ -61,7 +61,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
             catch (Exception ex)
             {
                 InternalException internalexception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty,
-                    string.Empty, InternalExceptionType.FatalError, ErrorCode.InserationDBError96, exceptionType: ExceptionType.SQLite);
+                    string.Empty, InternalExceptionType.Common, ErrorCode.InserationDBError96, exceptionType: ExceptionType.ERROR);
                 Log.Error(internalexception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalexception;
                 return operationResult;

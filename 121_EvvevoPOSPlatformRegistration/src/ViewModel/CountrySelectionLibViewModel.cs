@@ -187,7 +187,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.Json, ErrorCode.CL_CountryFetchingProcess, ExceptionType.OTPModuleException);
+                    InternalExceptionType.Data, ErrorCode.CL_CountryFetchingProcess, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return list;
@@ -214,7 +214,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.Json, ErrorCode.CL_StateFetchingProcess, ExceptionType.OTPModuleException);
+                    InternalExceptionType.Data, ErrorCode.CL_StateFetchingProcess, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
             return list;

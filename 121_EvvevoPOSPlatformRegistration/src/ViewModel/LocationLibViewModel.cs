@@ -489,7 +489,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code163);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code163);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(internalException);
             }
@@ -591,7 +591,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code156);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code156);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -668,7 +668,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code163);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code163);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -747,7 +747,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     var internalException = ExceptionHandler.Exception(
                                             exception,
                                             exception.Message,
-                                            exceptionHandlerType: InternalExceptionType.RegistrationException,
+                                            exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess,
                                             exceptionErrorCode: ErrorCode.Code163,
                                             isToSync: false);
 
@@ -803,7 +803,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code39);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code39);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 result.InternalException = internalException;
@@ -851,7 +851,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code170);
+                var internalException = ExceptionHandler.Exception(exception, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code170);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -968,7 +968,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
 
                 // Server installs go straight to personalisation and never post counter details
                 // from here.
-                if (installedAs == InstalledAsType.ExternalServers || installedAs == InstalledAsType.InternalServers)
+                if (installedAs == InstalledAsType.SERVER || installedAs == InstalledAsType.SERVER)
                 {
                     return await this.Model.Model.RegisterViewModel.ToPerfomPersonalize();
                 }
@@ -993,7 +993,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code143);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code143);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 this.Model.Model.ClientException(internalException);
@@ -1095,7 +1095,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 postResult.Status = false;
                 result.Result = postResult;
 
-                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.RegistrationException, exceptionErrorCode: ErrorCode.Code40);
+                var internalException = ExceptionHandler.Exception(ex, exceptionHandlerType: InternalExceptionType.AuthenticationTokenProcess, exceptionErrorCode: ErrorCode.Code40);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 result.InternalException = internalException;

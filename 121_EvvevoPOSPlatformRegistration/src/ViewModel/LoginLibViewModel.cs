@@ -293,7 +293,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_GetAuthToken);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_AuthTokenError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.ClientException(internalException);
             }
@@ -321,7 +321,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 this.CounterDetails = result.Result;
                 var type = this.Model.RegistrationData.InstalledAs;
 
-                if (type == InstalledAsType.MultiSignage || type == InstalledAsType.SingleCounter)
+                if (type == InstalledAsType.MultiSignage || type == InstalledAsType.CLIENT)
                 {
                     this.LocationViewModel.CounterList = this.CounterDetails?.Registers;
                     var registerAlready = this.LocationViewModel.CounterList?.Any(i => i.Name.Equals(this.Model.RegisterViewModel.LocalRegistration.CounterName, StringComparison.OrdinalIgnoreCase));
@@ -331,7 +331,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     }
                     else
                     {
-                        var registerResult = await this.Model.RegisterViewModel.RegisterBusinessAccess.RegistrationActivator.CreateRegisterLiveAsync(this.Model.RegisterViewModel.LocalRegistration.CounterName, "Active", (int)InstalledAsType.SingleCounter, CancellationToken.None);
+                        var registerResult = await this.Model.RegisterViewModel.RegisterBusinessAccess.RegistrationActivator.CreateRegisterLiveAsync(this.Model.RegisterViewModel.LocalRegistration.CounterName, "Active", (int)InstalledAsType.CLIENT, CancellationToken.None);
                         if (registerResult.HasError)
                         {
                             this.Model.ClientException(registerResult.InternalException);
@@ -444,7 +444,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_BindCounterData);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_BindCounterError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.ClientException(internalException);
             }
@@ -669,7 +669,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_VerifyuserCredentials);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_LoginInfoError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.ClientException(internalException);
             }
@@ -780,7 +780,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     ShowWindowHelper.ShowLoadingClose(window);
                 }
 
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_InitializeWebReporter);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_InitializeWebReporterError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -893,7 +893,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_InitializeWebReporter);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_InitializeWebReporterError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -1117,7 +1117,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 ShowWindowHelper.ShowLoadingClose(window);
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_Login);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_LoginProcessError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.ClientException(internalException);
             }
@@ -1142,7 +1142,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_ValidatePendingTransactions);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.VL_PendingTransactionsError);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 result = false;
                 ShowWindowHelper.ShowError(exception.InnerException);
@@ -1180,7 +1180,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_PerformPracticeDataCleanUpAction);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_PracticeDataCleanUpError);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
 
@@ -1268,7 +1268,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientException, ErrorCode.Registration_LoginViewModel_Login);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ClientLogic, ErrorCode.CL_LoginProcessError);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 this.Model.ClientException(internalException);
             }

@@ -309,7 +309,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(
-                    ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.APPLICATIONS_EXCEPTION, ErrorCode.SETTING_EXCEPTION);
+                    ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.SETTING_EXCEPTION);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 isConnected = false;
@@ -398,7 +398,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(
-                  ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.APPLICATIONS_EXCEPTION, ErrorCode.FEEDBACK_EXCEPTION);
+                  ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.AS_FeedbackProcessError);
 
                 operationResult.InternalException = internalException;
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
@@ -559,7 +559,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(
-                        ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.APPLICATIONS_EXCEPTION, ErrorCode.MAIN_WINDOW_PROCESS_COMMAND_LINE_EXCEPTION);
+                        ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.MAIN_WINDOW_PROCESS_COMMAND_LINE_EXCEPTION);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }

@@ -118,7 +118,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_69, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_69, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
             }
@@ -222,7 +222,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 // A SaaS server install returns before location lookup and the live store setup.
                 // GetCustomerDetailsAsync returns false whatever the lookup gives, so this path
                 // never reaches the login view.
-                if (LocalRegistration.InstallationType == InstalledAsType.SaaSServer)
+                if (LocalRegistration.InstallationType == InstalledAsType.SERVER)
                 {
                     result.Result = await GetCustomerDetailsAsync(LocalRegistration.CustomerId, token);
                     return result;
@@ -274,7 +274,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_69, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_69, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -380,7 +380,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_87, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_87, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
             }
@@ -427,7 +427,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_20, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_20, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
                 Model.Content = new RegistrationLibView(RegistrationViewModel);
@@ -475,7 +475,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_69, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_69, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
             }
@@ -543,7 +543,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_18, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_18, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
             }
@@ -573,7 +573,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_19, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_19, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.ClientException(internalException);
             }
@@ -592,7 +592,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception e)
             {
-                InternalException exception = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_107, ExceptionType.FATAL, true);
+                InternalException exception = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_107, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 Model.ClientException(exception);
             }
@@ -619,7 +619,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UI, ErrorCode.CTR_REG_88, ExceptionType.FATAL, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UIException, ErrorCode.CTR_REG_88, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -108,7 +108,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          {
             // Every failure here is reported as a fatal client-side error under one error code,
             // and then handed to the parent for display.
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_143, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_143, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }

@@ -166,7 +166,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          }
          catch (Exception exception)
          {
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_143, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_143, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }

@@ -133,7 +133,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          }
          catch (Exception exception)
          {
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_164, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_164, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }
@@ -157,7 +157,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          }
          catch (Exception exception)
          {
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_164, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_164, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }
@@ -195,7 +195,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          }
          catch (Exception exception)
          {
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_38, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_38, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }
@@ -228,7 +228,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
          }
          catch (Exception exception)
          {
-            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientSide, ErrorCode.Segment_5_38, ExceptionType.Fatal, true);
+            InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.Segment_5_38, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod()!);
             Model.Model.ClientException(internalException);
          }

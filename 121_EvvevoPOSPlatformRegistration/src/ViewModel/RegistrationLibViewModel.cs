@@ -155,7 +155,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.Failure, true);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return null;
@@ -179,7 +179,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_017_SendOtpError, ExceptionType.Failure, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.CL_SendOTPError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(internalException);
             }
@@ -228,7 +228,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_017_SendOtpError, ExceptionType.Failure, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.CL_SendOTPError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(internalException);
             }
@@ -256,7 +256,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.Failure, true);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(exception);
             }
@@ -273,7 +273,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_017_SendOtpError, ExceptionType.Failure, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.CL_SendOTPError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(internalException);
             }
@@ -297,7 +297,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UI, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.Failure, true);
+                InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, Core.Exceptions.InternalExceptionType.UIException, ErrorCode.Registration_UI_InProgress_011_LoadDataError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 Model.Model.ClientException(exception);
             }

@@ -233,7 +233,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         // A missing integration cannot be retried from here, so it is reported as
                         // a client-side business error and not as a login failure.
                         var exception = ExceptionHelper.CustomException(Resources.Auth_Framework_Loading_Issue);
-                        var exc = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ClientSide, true, false, false, false, false);
+                        var exc = ExceptionHandler.Exception(exception, exception.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ERROR, true, false, false, false, false);
                         Log.Error(exc, MethodBase.GetCurrentMethod());
                         this.Model.Model.ClientException(exc);
                     }
@@ -250,7 +250,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             {
                 // Exceptions end the flow here because Login, the only caller shown, is async void
                 // and could not surface them.
-                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnknown, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.ThirdPartyUnknown, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -334,7 +334,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exc;
             }
@@ -453,7 +453,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyWebReporter, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.ThirdPartyWebReporter, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -585,7 +585,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.System, true, false, false, false, false);
+                var exc = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.AuthFrameworkLoadingIssue, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exc, MethodBase.GetCurrentMethod());
                 this.Model.Model.ClientException(exc);
             }
@@ -742,7 +742,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                 {
                                     ShowWindowHelper.ShowLoadingClose(specificViewToShowForAlertMessage);
                                 }
-                                var exc = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyUnauthorisedAccess, ExceptionType.System, true, false, false, false, false);
+                                var exc = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.ThirdPartyUnauthorisedAccess, ExceptionType.ERROR, true, false, false, false, false);
                                 Log.Error(exc, MethodBase.GetCurrentMethod());
                             }
 
@@ -857,7 +857,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Business, ErrorCode.ThirdPartyAuthToken, ExceptionType.System, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.ThirdPartyAuthToken, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 operationResult.Result = result;

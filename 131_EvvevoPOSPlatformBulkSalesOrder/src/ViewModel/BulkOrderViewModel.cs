@@ -1,8 +1,6 @@
 namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
 {
     using Evvevo.POS.Core.Common;
-    using Evvevo.POS.Core.CoreEntities;
-    using Evvevo.POS.Core.Domain.Constants;
     using Evvevo.POS.Core.Domain.Models;
     using Evvevo.POS.Core.Exceptions;
     using Evvevo.POS.Core.Helpers;
@@ -40,7 +38,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             this.customerRepositry = new CustomerRepositry();
             this.SmartSearches = this.GetSearchTypes();
             this.DefaultValues();
-            this.CurrentSearchModule = SearchModule.Customers;
+            this.CurrentSearchModule = SearchModule.Customer;
             // TagItems is first created by DefaultValues, so it must be non-null by this point;
             // the first search type ("Customer") is shown as the initial tag.
             this.TagItems.Clear();
@@ -62,14 +60,14 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
           Name = "Customer",
           Id = 2L,
           IsVerticalBase = false,
-          BindView = BindView.CommaSepperated
+          BindView = BindView.None
         },
         new SmartSearch()
         {
           Name = "SalesPerson",
           Id = 12L,
           IsVerticalBase = false,
-          BindView = BindView.CommaSepperated
+          BindView = BindView.None
         }
       };
             return searchViewModels;
@@ -404,7 +402,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             if (result == null)
             {
                 this.CurrentsmartSearch = null;
-                this.CurrentSearchModule = SearchModule.Customers;
+                this.CurrentSearchModule = SearchModule.Customer;
             }
         }
 
@@ -415,7 +413,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             switch (EnumHelper.ParseEnum<SearchOption>(smartSearch.Name))
             {
                 case SearchOption.Customer:
-                    CurrentSearchModule = SearchModule.Customers;
+                    CurrentSearchModule = SearchModule.Customer;
                     break;
 
                 case SearchOption.SalesPerson:
@@ -449,7 +447,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                     SetSearchModule(this.CurrentsmartSearch);
                     break;
 
-                case SearchModule.Customers:
+                case SearchModule.Customer:
                     this.TagItems.Clear();
                     var customer = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as Customer;
 
@@ -537,7 +535,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                         isSalesmanSearch = true;
                         break;
 
-                    case SearchModule.Customers:
+                    case SearchModule.Customer:
                         customerId = this.CurrentsmartSearch.Id;
                         isCustomerSearch = true;
                         break;
@@ -548,7 +546,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             try
             {
                 // Arguments are passed by position, so their order must match GetSalesOrderAccess.
-                var jobOrderResult = await SalesOrderCommonRepoAccess.GetSalesOrderAccess(string.Empty, customerId, isCustomerSearch, Model.GetSyncEngine(), true, token, 999, true,
+                var jobOrderResult = await SalesOrderCommonRepoAccess.GetSalesOrderAccess(string.Empty, customerId, isCustomerSearch, Model.GetSyncEngine() as SyncEngine, true, token, 999, true,
                     FromDate, ToDate, salesmanId, isSalesmanSearch);
                 if (!jobOrderResult.HasError)
                 {
@@ -571,7 +569,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             catch (Exception ex)
             {
                 InternalException exception = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty,
-                  InternalExceptionType.View, ErrorCode.BulkOrderException, ExceptionType.Business, true, false, false, false, false);
+                  InternalExceptionType.UIException, ErrorCode.BulkOrderException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 result.InternalException = exception;
                 return result;
@@ -591,7 +589,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             this.FromDate = DateTime.Now;
             this.ToDate = DateTime.Now;
             this.CustomerOrders = null;
-            this.CurrentSearchModule = SearchModule.Customers;
+            this.CurrentSearchModule = SearchModule.Customer;
             // A new tag collection is assigned instead of cleared, so the view rebinds through the
             // property change.
             this.TagItems = new ObservableCollection<string>();
@@ -604,7 +602,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
         {
             // This blocks on the async search through .Result, so it waits for the repository call
             // to finish.
-            IEnumerable result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, this.Model.GetSyncEngine(), CancellationToken.None, false).Result.Result;
+            IEnumerable result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, this.Model.GetSyncEngine() as SyncEngine, CancellationToken.None, false).Result.Result;
             // An empty or null result switches the view to "EmptyTemplate1" and returns null.
             if (result != null && result.GetEnumerator().MoveNext())
             {
@@ -649,7 +647,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                     }
                     switch (CurrentSearchModule)
                     {
-                        case SearchModule.Customers:
+                        case SearchModule.Customer:
 
                             return CustomerSearch(this.searchText);
 
@@ -663,7 +661,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                 // A failed search is logged and yields null, so the search box shows nothing
                 // instead of throwing.
                 InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty,
-                    InternalExceptionType.View, ErrorCode.DeleteCartException, ExceptionType.Business, true, false, false, false, false);
+                    InternalExceptionType.UIException, ErrorCode.DeleteCartException, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 return null;
             }

@@ -40,7 +40,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                 // Any search failure is logged as critical and yields no suggestions, so an
                 // exception never reaches the caller.
                 var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.LogicalException, ErrorCode.SearchFail, ExceptionType.Critical, true);
+                    InternalExceptionType.BusinessLogic, ErrorCode.SearchFail, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return null;
             }

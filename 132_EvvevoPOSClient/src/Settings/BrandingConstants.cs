@@ -84,9 +84,9 @@ namespace Evvevo.POS.Client.Settings
         public const string ProductInputType = "Default";
         public const string SaleCartType = "Default";
         public const bool Registration = false;
-        public const View DefaultView = View.Default;
+        public const View DefaultView = View.Standard;
         public const string PrintProfile = "0";
-        public const TargetPrinter DefaultTargetPrinter = TargetPrinter.Normal;
+        public const TargetPrinter DefaultTargetPrinter = TargetPrinter.Local;
         public const string DefaultExport = "Print";
         public const Theme DefaultTheme = Theme.Dark;
         public const bool WeighingScale = false;
@@ -100,7 +100,7 @@ namespace Evvevo.POS.Client.Settings
         public const bool RestrictTransactionPage = false;
         public const double APIRequestTimeOut = 2;
         public const string CountryCode = "IN";
-        public const SnapViewFontType DefaultSnapViewFontType = SnapViewFontType.Standard;
+        public const SnapViewFontType DefaultSnapViewFontType = SnapViewFontType.Regular;
         public const bool FocusSearchAfterOperations = true;
         public const bool FocusSearchAvailableForAllOperations = false;
         public const bool TouchRetainSearchText = false;

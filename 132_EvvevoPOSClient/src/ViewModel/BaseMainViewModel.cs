@@ -112,7 +112,7 @@ namespace Evvevo.POS.Client.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SystemException, ErrorCode.SC_InitilizationError, ExceptionType.Critical);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Application, ErrorCode.CL_InitializeMainViewError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -215,7 +215,7 @@ namespace Evvevo.POS.Client.ViewModel
             
             switch (currentView)
             {
-                case Evvevo.POS.Core.Settings.View.Sales:
+                case Evvevo.POS.Core.Settings.View.Standard:
 
                     // During a full or login sync a skeleton placeholder is shown. It is also
                     // stored in the content field without raising the Content change notification.
@@ -228,14 +228,14 @@ namespace Evvevo.POS.Client.ViewModel
                     {
                         return new ReceiptsView(MainViewModel.SalesViewModel.ReceiptsViewModel);
                     }
-                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.Collection && MainViewModel.SalesViewModel.CollectionEntryViewModel != null)
+                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.CollectionEntry && MainViewModel.SalesViewModel.CollectionEntryViewModel != null)
                     {
                         // Collection properties are refreshed before the view is built. The kiosk
                         // branch below does not do this.
                         MainViewModel.SalesViewModel.CollectionEntryViewModel.SetCollectionEntryProperties();
                         return new CollectionEntryView(MainViewModel.SalesViewModel.CollectionEntryViewModel);
                     }
-                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.Return)
+                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.SalesReturn)
                     {
                         return new SalesCartReturnView(this.MainViewModel.SalesViewModel);
                     }
@@ -263,7 +263,7 @@ namespace Evvevo.POS.Client.ViewModel
                         return MainViewModel.SalesViewModel.SalesViewObject;
                     }
 
-                case Evvevo.POS.Core.Settings.View.KioskCatalogView:
+                case Evvevo.POS.Core.Settings.View.Touch:
                     if (ConfigFileResolver.ConfigInfo.FullSync || AppSettings.WebReporter.IsLoginSync)
                     {
                         content = new SaleTouchSkeletonView();
@@ -273,11 +273,11 @@ namespace Evvevo.POS.Client.ViewModel
                     {
                         return new ReceiptsView(MainViewModel.SalesViewModel.ReceiptsViewModel);
                     }
-                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.Collection && MainViewModel.SalesViewModel.CollectionEntryViewModel != null)
+                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.CollectionEntry && MainViewModel.SalesViewModel.CollectionEntryViewModel != null)
                     {
                         return new CollectionEntryView(MainViewModel.SalesViewModel.CollectionEntryViewModel);
                     }
-                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.Return)
+                    else if (MainViewModel.SalesViewModel.CartSegment != null && MainViewModel.SalesViewModel.CartSegment.CartType == CartType.SalesReturn)
                     {
                         return new SalesCartReturnView(this.MainViewModel.SalesViewModel);
                     }
@@ -395,7 +395,7 @@ namespace Evvevo.POS.Client.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Error(ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SystemException, ErrorCode.SC_LoadsyncMetaData, ExceptionType.Critical), MethodBase.GetCurrentMethod());
+                Log.Error(ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Application, ErrorCode.CL_LoadSyncMetaError, ExceptionType.ERROR), MethodBase.GetCurrentMethod());
                 return syncMetaDatas;
             }
         }

@@ -566,7 +566,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                     ShowPANNo = visibility;
                     // Without GST validations PAN follows the tax type, and GSTIN is shown only
                     // for GST-registered and composite-scheme types.
-                    ShowGSTIN = value.Name == CustomerRegType.GSTRegistered || value.Name == CustomerRegType.CompositeScheme ? visibility : false;
+                    ShowGSTIN = value.Name == CustomerRegType.Regular || value.Name == CustomerRegType.Composite ? visibility : false;
                 }
                 else
                 {
@@ -576,7 +576,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 // Clears the GST number when it fails the check, when the type is unregistered, or
                 // for UnRegisteredComp even with a valid number. A PAN that fails its check is
                 // also cleared.
-                if (!(Model.IsValidGstNumber(gstNumber) && value.Name != CustomerRegType.UnRegister) || value.Name == CustomerRegType.UnRegisteredComp)
+                if (!(Model.IsValidGstNumber(gstNumber) && value.Name != CustomerRegType.UnRegistered) || value.Name == CustomerRegType.UnRegisteredComp)
                 {
                     GstNumber = string.Empty;
                     this.OnPropertyChanged(nameof(SelectedRegType));
@@ -1563,16 +1563,16 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
         {
             switch (name)
             {
-                case CustomerRegType.GSTRegistered:
-                case CustomerRegType.CompositeScheme:
+                case CustomerRegType.Regular:
+                case CustomerRegType.Composite:
                 case CustomerRegType.ExemptedRegister:
-                case CustomerRegType.SEZProcess:
+                case CustomerRegType.SpecialEconomicZone:
                 case CustomerRegType.SEZDeveloper:
                 case CustomerRegType.TourisTempVisitor:
                     ShowGSTIN = CheckAndEnableGSTValidatedItems();
                     ShowPANNo = false;
                     break;
-                case CustomerRegType.UnRegister:
+                case CustomerRegType.UnRegistered:
                 case CustomerRegType.UnRegisteredComp:
                     ShowGSTIN = false;
                     ShowPANNo = CheckAndEnableGSTValidatedItems();
@@ -1629,7 +1629,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             }
 
             //Gst Number
-            if (string.IsNullOrEmpty(gstNumber) && !IsVATTaxType && (custRegType == CustomerRegType.GSTRegistered || custRegType == CustomerRegType.CompositeScheme))
+            if (string.IsNullOrEmpty(gstNumber) && !IsVATTaxType && (custRegType == CustomerRegType.Regular || custRegType == CustomerRegType.Composite))
             {
                 GstMandatoryMsg = Resources.Mandatory;
                 IsValidMessage = Visibility.Collapsed;
@@ -1734,7 +1734,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.ERROR, true);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.NoError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return doctors;
@@ -1754,7 +1754,7 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.EvveVo_POS, ErrorCode.NoError, ExceptionType.ERROR, true);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.NoError, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
             return customers;

@@ -16,7 +16,7 @@ namespace Evvevo.POS.Core.Exceptions
         /// <param name="showMoreInformation">To Show More Information Link to Support.</param>
         /// <param name="showTryAgainMessage">To Show Try Again Message</param>
         public static InternalException Exception(
-            Exception exception,
+            this Exception exception,
             string message = "",
             string description = "",
             string helpLink = "",

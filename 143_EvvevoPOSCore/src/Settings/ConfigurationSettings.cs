@@ -88,8 +88,7 @@ namespace Evvevo.POS.Core.Settings
         Medium,
 
         [LocalizedDescription("SnapViewFontType_Large", typeof(Resources), "Large")]
-        Large,
-        Standard
+        Large
     }
 
     /// <summary>
@@ -106,15 +105,6 @@ namespace Evvevo.POS.Core.Settings
 
         [Description("Both")]
         Both,
-        Client,
-        ClientAndServer,
-        Default,
-        Gateway,
-        GraphicPrinter,
-        MobilePrinter,
-        None,
-        Normal,
-        Workplace
     }
 
     /// <summary>
@@ -187,32 +177,7 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("View_Touch", typeof(Resources), "Touch")]
         [XmlEnum(Name = "Touch")]
-        Touch = 1,
-        Billing = 2,
-        Cart = 3,
-        CategoryView = 4,
-        Classic = 5,
-        ClientView = 6,
-        Default = 7,
-        Desktop = 8,
-        Edit = 9,
-        Fast = 10,
-        GoBlack = 11,
-        KioskCatalogView = 12,
-        KOT = 13,
-        Modern = 14,
-        ModernTrade = 15,
-        PC = 16,
-        POS = 17,
-        SALES = 18,
-        Sales = 19,
-        SalesView = 20,
-        SpecialApp = 21,
-        Supermarket = 22,
-        TouchSales = 23,
-        TouchScreen = 24,
-        Traditional = 25,
-        CounterWorks = 26
+        Touch = 1
     }
 
     /// <summary>
@@ -226,8 +191,7 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("Theme_Dark", typeof(Resources), "Dark")]
         [XmlEnum(Name = "Dark")]
-        Dark,
-        ModernWhite
+        Dark
     }
 
     /// <summary>
@@ -256,9 +220,7 @@ namespace Evvevo.POS.Core.Settings
         TermsOfService,
         PrivacyPolicy,
         Logs,
-        Privacy,
         RegisterErrorDetails,
-        Terms,
         UnderMaintenance
     }
 

@@ -181,7 +181,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
 
                 // Delivery details are copied only for home-delivery and order carts. HoldId is
                 // set to the hold's Id so the attributes link back to it.
-                if ((cart.CartType == CartType.HomeDelivery || cart.CartType == CartType.Order) && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
+                if ((cart.CartType == CartType.HomeDelivery || cart.CartType == CartType.SalesOrder) && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
                 {
                     hold.HomeDeliveryAttributes = new HomeDeliveryAttribute()
                     {
@@ -257,7 +257,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
             {
                 // Any failure while building the hold is logged and returned in InternalException,
                 // with Result left unset; nothing is thrown to the caller.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SalesEngine, ErrorCode.EngineProductSearchError, ExceptionType.SalesEngine, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.EngineProductSearchError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -347,7 +347,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SalesEngine, ErrorCode.EngineSQLSelectError, ExceptionType.SalesEngine, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.EngineSQLSelectError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 // Logs the failure, then rethrows the inner exception of the wrapped error. The
                 // caller's catch then turns it into a failed result.
@@ -381,7 +381,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.SalesEngine, ErrorCode.EngineSQLSelectError, ExceptionType.SalesEngine, true);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.EngineSQLSelectError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
             }
             return offerAmount;

@@ -894,7 +894,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         AddAddressButtonVisiblity = System.Windows.Visibility.Collapsed;
                         // Choosing Save leaves the dialog open so the user can deal with the other
                         // changed addresses.
-                        if (AlertHelper.EditedAddressExists() == DialogResult.Save)
+                        if (AlertHelper.EditedAddressExists() == DialogResult.Yes)
                         {
                             return;
                         }
@@ -937,8 +937,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 InternalException appEx = ExceptionHandler.Exception(ex, string.Empty, description: "",
                                           helpLink: "", helpLinkCaption: "",
-                                          exceptionHandlerType: InternalExceptionType.EXCEPTION, ErrorCode.ucBILL_PRNT_FAIL,
-                                          exceptionType: ExceptionType.AllowToUser);
+                                          exceptionHandlerType: InternalExceptionType.Common, ErrorCode.ucBILL_PRNT_FAIL,
+                                          exceptionType: ExceptionType.WARNING);
                 Log.Error(appEx, System.Reflection.MethodBase.GetCurrentMethod());
                 Content.ClientException(appEx, string.Empty);
             }

@@ -70,7 +70,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     temp.OfferCode = holdProduct.OfferCode;
                     // Only free lines are tagged as promotion offers. Every other line starts with
                     // no offer type, whatever its offer code.
-                    temp.OfferAppliedType = holdProduct.IsFree ? OfferType.Promotion : OfferType.None;
+                    temp.OfferAppliedType = holdProduct.IsFree ? OfferType.Free : OfferType.None;
                     // A negative held quantity marks the line as a return, and the same signed
                     // quantity is copied into SaleReturnQty.
                     temp.IsReturn = holdProduct.Quantity < 0;
@@ -158,7 +158,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // The mode is derived from the restored amount: any amount above zero means
                     // Value, otherwise Percentage. For example, an amount of 5 gives Value, and an
                     // amount of 0 with 10 percent gives Percentage.
-                    temp.SchemeOfferDiscountMode = (temp.SchemeOfferItemDiscountAmount > 0) ? DiscountMode.Value.ToString() : DiscountMode.Percentage.ToString();
+                    temp.SchemeOfferDiscountMode = (temp.SchemeOfferItemDiscountAmount > 0) ? DiscountMode.Amount.ToString() : DiscountMode.Percentage.ToString();
                     temp.ItemSchemeBillDiscountAmount = holdProduct.SchemeBillDiscountAmount;
                     temp.ItemSchemeBillDiscountPercentage = holdProduct.SchemeBillDiscountPercentage;
                     temp.ItemSpecialBillDiscountAmount = holdProduct.OfferBillDiscountAmount;
@@ -167,7 +167,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     temp.IsManualSpecialOfferApplied = holdProduct.IsManualSpecialOfferApplied;
                     temp.IsManualPriceEditApplied = holdProduct.IsManualRateEditOfferApplied;
                     temp.OfferAppliedPrice = holdProduct.OfferAppliedPrice;
-                    temp.SpecialOfferDiscountMode = (temp.SpecialOfferItemDiscountAmount > 0) ? DiscountMode.Value.ToString() : DiscountMode.Percentage.ToString();
+                    temp.SpecialOfferDiscountMode = (temp.SpecialOfferItemDiscountAmount > 0) ? DiscountMode.Amount.ToString() : DiscountMode.Percentage.ToString();
                     var matrixRepository = new MatrixRepositryAccess();
                     var matrixResult = await matrixRepository.GetMatrixDeatilByIdAsync(holdProduct.MatrixDetailId, SyncEngine, token);
                     if (matrixResult != null && !matrixResult.HasError && matrixResult.Result != null)

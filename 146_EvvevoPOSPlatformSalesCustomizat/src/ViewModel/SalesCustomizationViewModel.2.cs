@@ -575,7 +575,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 showRemarks = value;
 
                 // The tag border is refreshed from here only in the CounterWorks view.
-                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.CounterWorks)
+                if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Standard)
                 {
                     SalesCustomizationToClientBridge.SetTagBorderVisibility();
                 }
@@ -767,7 +767,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // on and a last payment mode exists. It is the inverse of clearability, so a
                 // non-empty cart hides it.
                 if (SalesCustomizationToClientBridge != null && !SalesCustomizationToClientBridge.IsSessionAvialble &&
-                    !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && ((CartSegment?.CartType == CartType.Billing)
+                    !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && ((CartSegment?.CartType == CartType.Invoice)
                     || (CartSegment?.CartType == CartType.OrderToBill)) && SalesCustomizationToClientBridge.ToCheckLastSaleValue
                     && !string.IsNullOrEmpty(SalesCustomizationToClientBridge.LastbillPaymentMode))
                 {
@@ -779,7 +779,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // (isClearCartEnable && (...)). The CounterWorks view always shows Clear.
                 // Otherwise Clear is hidden only when the cart is not clearable or is both an
                 // order edit and a bill edit; either edit flag alone still shows it.
-                ShowClearOption = ConfigFileResolver.ConfigInfo.View == Core.Settings.View.CounterWorks || isClearCartEnable &&
+                ShowClearOption = ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Standard || isClearCartEnable &&
                     (!(CartSegment?.IsOrderEdit ?? false) || !(CartSegment?.IsBillEdit ?? false)) ? Visibility.Visible : Visibility.Collapsed;
                 return isClearCartEnable;
             }
@@ -961,7 +961,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // is not an order or order-to-bill cart. In the Touch view Hold follows whether
                 // products exist; other views always show it once the conditions hold.
                 if (AppSettings.WebReporter.CurrentVertical.IsAvailableHoldBill && !(CartSegment?.IsBillEdit ?? false) && !(CartSegment?.IsOrderEdit ?? false)
-                    && IsSalesPage && CartSegment?.CartType != CartType.Order && CartSegment?.CartType != CartType.OrderToBill)
+                    && IsSalesPage && CartSegment?.CartType != CartType.SalesOrder && CartSegment?.CartType != CartType.OrderToBill)
                 {
                     IsShowRecallButton = true;
 
@@ -992,7 +992,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                 // For billing and order-to-bill carts, the last-sale border shows only while the
                 // cart has no products.
-                if (CartSegment != null && (CartSegment.CartType == CartType.Billing || CartSegment.CartType == CartType.OrderToBill))
+                if (CartSegment != null && (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.OrderToBill))
                 {
                     // This reads the stored product flag, which this setter has already updated.
                     SalesCustomizationToClientBridge.LastSaleBorderVisibility = IsProductAvailable ? Visibility.Collapsed : Visibility.Visible;

@@ -15,7 +15,6 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DomainHelper.DataEngine;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SalesCustomization.Helpers;
@@ -60,11 +59,11 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             get
             {
-                TotalBillDiscountAmountVisibility = CartSegment?.BillDiscountMode == DiscountMode.Rate ? Visibility.Collapsed : Visibility.Visible;
+                TotalBillDiscountAmountVisibility = CartSegment?.BillDiscountMode == DiscountMode.Amount ? Visibility.Collapsed : Visibility.Visible;
                 // Rate mode shows the discount as a currency amount, and any other mode shows it
                 // as a percentage. For example, a BillDiscount of 10 shows as "10%" unless the
                 // mode is Rate.
-                uiBillDiscount = CartSegment?.BillDiscountMode == DiscountMode.Rate ? $"{SalesCustomizationToClientBridge.BillDiscount.RoundedStringWithCurrency()}" : $"{SalesCustomizationToClientBridge.BillDiscount.RoundedDouble()}%";
+                uiBillDiscount = CartSegment?.BillDiscountMode == DiscountMode.Amount ? $"{SalesCustomizationToClientBridge.BillDiscount.RoundedStringWithCurrency()}" : $"{SalesCustomizationToClientBridge.BillDiscount.RoundedDouble()}%";
                 return uiBillDiscount;
             }
             set
@@ -258,7 +257,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 SalesCustomizationToClientBridge.PostClientException(passwordResult.InternalException, Resources.Clear_Cart);
             }
-            else if (passwordResult.Result == PasswordAuthenticationResult.Authorized || passwordResult.Result == PasswordAuthenticationResult.Skipped || passwordResult.Result == PasswordAuthenticationResult.EmptyPassword)
+            else if (passwordResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
             {
                 await SalesCustomizationToClientBridge.LoadSalesOrder(isEdit);
             }
@@ -269,7 +268,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // Rebuilds the bill list so that each non-variant item's tax, additional tax, modifier
             // and additional modifier entries are added to the list ahead of the item itself.
             // Variant items are removed from the list first.
-            if (AlertHelper.ClearConflict(ConflictCount.ToString()) == DialogResult.OK)
+            if (AlertHelper.ClearConflict(ConflictCount.ToString()) == DialogResult.Yes)
             {
                 List<Product> products = new List<Product>();
                 products = BillGridModelItems.BillItem.ToList();
@@ -307,9 +306,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-P01") { AppSettings.WebReporter.SalePostErrorCode = null; };
                 }
                 BillGridModelItems.BillItem = new List<Product>(products);
-                // Assigning the rebuilt list and then calling UpdateProductItem with IsGST set
-                // recalculates the grid. The clear-conflict option is then hidden.
-                BillGridModelItems.UpdateProductItem(IsGST: true, IsSolutionSales: true);
+                // Assigning the rebuilt list and then calling UpdateProductItem as a sales
+                // customization process recalculates the grid. The clear-conflict option is then hidden.
+                BillGridModelItems.UpdateProductItem(salesCustomProcss: true);
                 ShowClearConflictOption = Visibility.Collapsed;
             }
         }
@@ -326,7 +325,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // The virtual keyboard is turned off while the date dialog is open and turned back on
             // afterwards, whatever the dialog result.
             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (ShowWindowHelper.ShowDialog(CartSegment.CartType == CartType.Return ? Resources.Return_Date : Resources.Bill_Date, billDateView, 450, 250, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false) == DialogResult.OK)
+            if (ShowWindowHelper.ShowDialog(CartSegment.CartType == CartType.SalesReturn ? Resources.Return_Date : Resources.Bill_Date, billDateView, 450, 250, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false) == DialogResult.OK)
             {
                 // Only the date part of the picked date is kept.
                 SetBillDate(viewModel.SelectedDate.Date, true);
@@ -372,13 +371,13 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 this.GstStateMaster = result.Result;
                 ShowDeliveryScreen(false, false);
             }
-            else if (CartSegment.CartType == CartType.Retail || CartSegment.CartType == CartType.Order)
+            else if (CartSegment.CartType == CartType.Retail || CartSegment.CartType == CartType.SalesOrder)
             {
                 if (CartSegment.Customer == null)
                 {
                     var dialogResult = CartSegment.CartType == CartType.Retail
                         ? AlertHelper.CustomerMandatoryWarning(true) : AlertHelper.CustomerMandatoryWarningForOrder(true);
-                    if (dialogResult == DialogResult.OK)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         SalesCustomizationToClientBridge.SetCustomerSmartSearch();
                     }
@@ -415,13 +414,13 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-P01") { AppSettings.WebReporter.SalePostErrorCode = null; };
             if (SalesCustomizationToClientBridge.IsProductAvailable)
             {
-                var dialogResult = DialogResult.OK;
+                var dialogResult = DialogResult.Yes;
                 if (!triggerIncSyncAfterClear && !clearCartWithAlert)
                 {
                     dialogResult = AlertHelper.CartClearWarning();
                 }
 
-                if (dialogResult == DialogResult.OK)
+                if (dialogResult == DialogResult.Yes)
                 {
                     // PORequest carts are cleared straight away, with no password check and no
                     // stock release.
@@ -438,7 +437,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                             Resources.Clear_Cart);
                     }
 
-                    else if (result.Result == PasswordAuthenticationResult.Authorized || result.Result == PasswordAuthenticationResult.Skipped || result.Result == PasswordAuthenticationResult.EmptyPassword)
+                    else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                     {
                         // Reserved quantities are returned to stock before the hold audit is
                         // posted and serial numbers are committed.
@@ -451,7 +450,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         // cleared directly.
                         if (BillGridModelItems.ModelBillItem.Any(i => i.IsInventoryTracking && !i.AllowNegativeStock) && AppSettings.WebReporter.IsLiveStockEnabled)
                         {
-                            this.ExecuteAsync<OperationResult<bool>>(token => StockServiceAccess.LiveStockRegisterAsync(BillGridModelItems.ModelBillItem.FirstOrDefault(), BillGridModelItems.BillItem, CartSegment, this.SyncEngine, ReserveStockType.ReserveClear, token), onError: ShowWindowHelper.ShowError, onCompleted: ClearResult);
+                            this.ExecuteAsync<OperationResult<bool>>(token => StockServiceAccess.LiveStockRegisterAsync(BillGridModelItems.ModelBillItem.FirstOrDefault(), BillGridModelItems.BillItem, CartSegment, this.SyncEngine, ReserveStockType.CLEAR, token), onError: ShowWindowHelper.ShowError, onCompleted: ClearResult);
                         }
                         else
                         {
@@ -477,7 +476,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         Resources.Clear_Cart);
                 }
 
-                else if (result.Result == PasswordAuthenticationResult.Authorized || result.Result == PasswordAuthenticationResult.Skipped || result.Result == PasswordAuthenticationResult.EmptyPassword)
+                else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                 {
                     this.ClearResult(new OperationResult<bool> { Result = true });
                 }
@@ -584,7 +583,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             ShowDeliveryAddress = Visibility.Collapsed;
             // Resets the delivery type to the entry with Id 1 for Order carts and to the entry
             // with Id 2 for all other carts. The result is null if that entry is missing.
-            this.DeliveryTypeViewModel.SelectedDeliveryType = CartSegment.CartType == CartType.Order ? this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 1) : this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 2);
+            this.DeliveryTypeViewModel.SelectedDeliveryType = CartSegment.CartType == CartType.SalesOrder ? this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 1) : this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 2);
             // Only a Home cart goes back to Retail. Other cart types keep their type.
             CartSegment.CartType = CartSegment.CartType == CartType.Home ? CartType.Retail : CartSegment.CartType;
             CartSegment.HomeDeliveryAttribute = null;

@@ -64,8 +64,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     }
                     // NoPasswordInUsersTable counts as a pass, so a user with no stored password
                     // can still hold a bill.
-                    if (result.Result == PasswordAuthenticationResult.Success ||
-                        result.Result == PasswordAuthenticationResult.NoPasswordInUsersTable)
+                    if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess ||
+                        result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                     {
                         // The customer is saved only if it has not been stored for a hold yet, or
                         // if it was edited. Setting IsSavedInHold before SaveCustomer means the
@@ -149,7 +149,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             BillRemarksViewModel.OkCaption = Resources.Done;
             BillRemarksView billRemarksView = new BillRemarksView(BillRemarksViewModel);
             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Bill_Remarks, billRemarksView) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Bill_Remarks, billRemarksView) == POS.WPF.Shared.Helpers.DialogResult.OK)
             {
                 // The remark goes to both the bridge and the local property. An empty remark also
                 // hides the remark indicator.
@@ -216,7 +216,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             DONumber doNumberView = new DONumber(DONumberViewModel);
             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.DoValidation, doNumberView) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.DoValidation, doNumberView) == POS.WPF.Shared.Helpers.DialogResult.OK)
             {
                 // The entered number is stored on the cart segment before ValidateDO runs, because
                 // ValidateDO reads it from CartSegment.DONumber.
@@ -389,7 +389,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         confirmDOViewModel.SelectedCustomer = customer;
                         confirmDOViewModel.OkCaption = Resources.Add_To_Cart;
                         View.ConfirmDO customerUpsaleView = new View.ConfirmDO(confirmDOViewModel);
-                        if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.ConfirmDO, customerUpsaleView, 900, 400, 850, 400, hasVirtualKeypad: false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+                        if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.ConfirmDO, customerUpsaleView, 900, 400, 850, 400, hasVirtualKeypad: false) == POS.WPF.Shared.Helpers.DialogResult.OK)
                         {
                             List<Product> productsList = new List<Product>();
                             productsList = confirmDOViewModel.DOProducts.Where(i => i.ProductProperty.IsChecked).ToList();
@@ -546,7 +546,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             ManualBillViewModel = new ManualBillViewModel(this);
             ManualBillNumber manualBillNumber = new ManualBillNumber(ManualBillViewModel);
             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
-            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Sales_Bill_Reference, manualBillNumber, hasVirtualKeypad: ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible ? true : false) == POS.WPF.Shared.Helpers.DialogResult.Yes)
+            if (POS.WPF.Shared.Helpers.ShowWindowHelper.ShowDialog(Resources.Sales_Bill_Reference, manualBillNumber, hasVirtualKeypad: ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible ? true : false) == POS.WPF.Shared.Helpers.DialogResult.OK)
             {
                 // Dates are compared as dd/MM/yy text, so only the day matters, not the time.
                 CurrentDate = DateTime.Now.ToString("dd/MM/yy", CultureInfo.InvariantCulture);

@@ -268,7 +268,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     {
                         PrescriptionViewModel.PrescriptionNo = string.Empty;
                         var dialogResult = AlertHelper.PrescriptionNotFound();
-                        if (dialogResult == DialogResult.OK)
+                        if (dialogResult == DialogResult.Yes)
                         {
                             PrescriptionNotes();
                         }
@@ -288,7 +288,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         if ((prescription.Result != null && prescription.HasError == false) == false || prescription.Result.Count() == 0)
                         {
                             var dialogResult = AlertHelper.PrescriptionNotFound();
-                            if (dialogResult == DialogResult.OK)
+                            if (dialogResult == DialogResult.Yes)
                             {
                                 PrescriptionNotes();
                             }

@@ -204,7 +204,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // The result is applied only when the dialog is confirmed and either this is not
                 // the delivery screen or third-party login access is on. Otherwise the method
                 // returns early and the summary below is not refreshed.
-                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Delivery_Options, deliveryTypeScreen, 550, 490, 550, 490, System.Windows.SizeToContent.WidthAndHeight, System.Windows.ResizeMode.NoResize, true, true, false, true, false, false, false, this.ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible, true) == DialogResult.Yes
+                if (ShowWindowHelper.ShowDialog(Core.Properties.Resources.Delivery_Options, deliveryTypeScreen, 550, 490, 550, 490, System.Windows.SizeToContent.WidthAndHeight, System.Windows.ResizeMode.NoResize, true, true, false, true, false, false, false, this.ShowVirtualKeypadForDeliveryBillVisibility == Visibility.Visible, true) == DialogResult.OK
                     && (!isDeliveyScreen || AppSettings.WebReporter.AppType.ThirdPartyLoginAccess))
                 {
                     // Repeated after the dialog because the user may have switched to type 1 there

@@ -145,7 +145,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             // The configuration tag depends on cart type. Order carts read ORDER_ABDISC and all
             // others read ABDISC. The password check below always uses ABDISC.
-            var billDiscConfig = CartSegment.CartType == CartType.Order ? "ORDER_ABDISC" : "ABDISC";
+            var billDiscConfig = CartSegment.CartType == CartType.SalesOrder ? "ORDER_ABDISC" : "ABDISC";
 
             var passwordResult = await this.SalesCustomizationToClientBridge.PerformPasswordAuthentication("ABDISC", CancellationToken.None);
 
@@ -157,7 +157,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             // Any other authentication result, such as a cancel or a denial, skips the dialog and
             // only restores focus at the end.
-            if (passwordResult.Result == PasswordAuthenticationResult.Success || passwordResult.Result == PasswordAuthenticationResult.Over_Ridden)
+            if (passwordResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
             {
                 // A bill discount and a price level are mutually exclusive under this setting.
                 // Accepting the prompt drops the price level; declining cancels the discount.
@@ -238,7 +238,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     this.SalesViewFocus(true);
                 }
 
-                if (ShowWindowHelper.ShowDialog(AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? Resources.BillGridCustomizationsExtension_Discount : AppSettings.WebReporter.CurrentBaseProduct.BillDiscountContent, view, 450d, 250d, 450d, 250d, System.Windows.SizeToContent.WidthAndHeight, System.Windows.ResizeMode.NoResize, true, true, false, true, false, false, false, true, true) == DialogResult.Yes)
+                if (ShowWindowHelper.ShowDialog(AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? Resources.BillGridCustomizationsExtension_Discount : AppSettings.WebReporter.CurrentBaseProduct.BillDiscountContent, view, 450d, 250d, 450d, 250d, System.Windows.SizeToContent.WidthAndHeight, System.Windows.ResizeMode.NoResize, true, true, false, true, false, false, false, true, true) == DialogResult.OK)
                 {
                     // The previous value and mode are captured before they are overwritten, so the
                     // comparison below can see whether the discount changed.
@@ -312,7 +312,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     return;
                 }
 
-                if (passwordResult.Result == PasswordAuthenticationResult.Success || passwordResult.Result == PasswordAuthenticationResult.Over_Ridden)
+                if (passwordResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                 {
                     // This is the reverse of the rule in BillDiscountCalculation. An existing bill
                     // discount or any item discount blocks a price level unless the user agrees to
@@ -396,7 +396,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                 if (ShowWindowHelper.ShowDialog(AppSettings.WebReporter.AppType.PriceLevelHeaderText, priceLevelView, 550d, 490d, 550d, 490d,
                                     System.Windows.SizeToContent.WidthAndHeight, System.Windows.ResizeMode.NoResize,
-                                    true, true, false, true, false, false, false, priceLevelViewModel.HasVirtualKeypad == Visibility.Visible, false) == DialogResult.Yes)
+                                    true, true, false, true, false, false, false, priceLevelViewModel.HasVirtualKeypad == Visibility.Visible, false) == DialogResult.OK)
                 {
                     // After picking, the user chooses Yes to reset the existing prices, No to keep
                     // them where that setting allows, or anything else to abandon the change.
@@ -563,12 +563,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             // Third-party login order carts return true before the sales-order restriction is
             // checked, so that restriction never applies to them.
-            if (cartSegment.CartType == CartType.Order && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
+            if (cartSegment.CartType == CartType.SalesOrder && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                 return true;
 
             if (AppSettings.WebReporter.CurrentBaseProduct != null
                 && AppSettings.WebReporter.CurrentBaseProduct.RestrictPriceLevelInSO
-                && cartSegment.CartType == CartType.Order)
+                && cartSegment.CartType == CartType.SalesOrder)
                 return false;
 
             return true;
@@ -579,7 +579,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             if (AppSettings.WebReporter.ConfigurationFactory == null)
                 return false;
 
-            var billDiscConfig = cartSegment.CartType == CartType.Order ? "ORDER_ABDISC" : "ABDISC";
+            var billDiscConfig = cartSegment.CartType == CartType.SalesOrder ? "ORDER_ABDISC" : "ABDISC";
 
             Int32.TryParse(AppSettings.WebReporter.ConfigurationFactory.UserConfiguration?.FirstOrDefault(i => i.TagId?.Trim() == billDiscConfig)?.ConfigValue, out int userConfig);
 
@@ -642,7 +642,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             // Editing an order bypasses the stock transfer, so no partial stock request is issued
             // when order stock is only partly allocated.
-            if (this.CartSegment.IsOrderEdit && this.CartSegment.CartType == CartType.Order)
+            if (this.CartSegment.IsOrderEdit && this.CartSegment.CartType == CartType.SalesOrder)
             {//on Edit(order) case billedit or back should not issue partial stock request to products when order stock is partialy allocated.
                 BillEditBackSuccess(new OperationResult<bool>() { Result = true });
             }

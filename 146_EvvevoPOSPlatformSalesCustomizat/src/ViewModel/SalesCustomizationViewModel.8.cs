@@ -43,8 +43,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 AlertHelper.BillEditLoadFailure();
                 var inrx = ExceptionHandler.Exception(er, er.Message, "", "", "",
-                InternalExceptionType.POS, Evvevo.POS.Core.Exceptions.ErrorCode.AlertForBillEditLoadFailure,
-                ExceptionType.Technical);
+                InternalExceptionType.Application, Evvevo.POS.Core.Exceptions.ErrorCode.AlertForBillEditLoadFailure,
+                ExceptionType.ERROR);
                 Evvevo.POS.Core.Exceptions.Log.Error(inrx, MethodBase.GetCurrentMethod());
             }
         }
@@ -86,9 +86,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     continue;
                 }
 
-                if (item.ItemPLDiscMode == ItemDiscMode.PriceList)
+                if (item.ItemPLDiscMode == ItemDiscMode.PriceListDiscount)
                 {
-                    item.ItemPLDiscMode = ItemDiscMode.Manual;
+                    item.ItemPLDiscMode = ItemDiscMode.ManualDiscount;
                 }
 
                 item.PriceLevelId = 0;
@@ -117,8 +117,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     List<PriceLevelDetail> priceLevelDetails = priceLevel.Result.PriceLevelDetail;
                     // The -1 fallback marks "no detail row for this product code and unit"; a real
                     // discount of -1 would be indistinguishable and skipped.
-                    double priceLevelDisc = priceLevelDetails?.FirstOrDefault(i => i.ProductCode == product.Code && i.ProductUnit == product.ProductUnit.Id)?.Discount ?? -1;
-                    List<PriceSlabs> priceSlabs = priceLevel.Result.PriceSlabs?.Where(i => i.ProductCode == product.Code && i.ProductUnit == product.ProductUnit.Id).ToList();
+                    double priceLevelDisc = priceLevelDetails?.FirstOrDefault(i => i.Id == product.Id && i.ConversionId == (product.SelectedConversion?.ConversionId ?? 0))?.Discount ?? -1;
+                    List<PriceSlabs> priceSlabs = priceLevel.Result.PriceSlabs?.Where(i => i.ItemId == product.Id).ToList();
                     // When slabs exist for the product they take precedence, and the flat
                     // price-level discount is ignored even if no slab covers the current quantity.
                     if (priceSlabs != null && priceSlabs.Count > 0)
@@ -129,13 +129,13 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         PriceSlabs priceSlab = priceSlabs.FirstOrDefault(i => i.StartValue <= quantity && i.EndValue >= quantity);
                         if (priceSlab != null && priceSlab.Discount != -1)
                         {
-                            product.ItemPLDiscMode = ItemDiscMode.PriceList;
+                            product.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
                             product.PriceListDiscount = priceSlab.Discount;
                         }
                     }
                     else if (priceLevelDisc != -1)
                     {
-                        product.ItemPLDiscMode = ItemDiscMode.PriceList;
+                        product.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
                         product.PriceListDiscount = priceLevelDisc;
                     }
                 }

@@ -122,7 +122,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     else if (model.SelectedHoldItem.TotalBillDiscountAmount > 0)
                     {
                         this.CartSegment.BillDiscountAmount = model.SelectedHoldItem.TotalBillDiscountAmount;
-                        this.CartSegment.BillDiscountMode = DiscountMode.Value;
+                        this.CartSegment.BillDiscountMode = DiscountMode.Amount;
                         this.SalesCustomizationToClientBridge.BillDiscount = this.CartSegment.BillDiscountAmount;
                         this.SalesCustomizationToClientBridge.TotalModelBillDiscountAmount = model.SelectedHoldItem.TotalBillDiscountAmount;
                     }
@@ -135,8 +135,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     this.SalesCustomizationToClientBridge.TotalModelSchemeOfferResult = model.SelectedHoldItem.Products?.Sum(i => i.SchemeBillDiscountAmount) ?? 0;
                     // Scheme and special bill discounts are restored as fixed amounts, so both
                     // modes are set to Value whatever mode they were entered in.
-                    this.CartSegment.SchemeBillDiscountMode = DiscountMode.Value;
-                    this.CartSegment.SpecialBillDiscountMode = DiscountMode.Value;
+                    this.CartSegment.SchemeBillDiscountMode = DiscountMode.Amount;
+                    this.CartSegment.SpecialBillDiscountMode = DiscountMode.Amount;
                     this.SalesCustomizationToClientBridge.TotalModelSchemeBillDiscountPercent = model.SelectedHoldItem.SchemeBillDiscountAmount;
                     this.SalesCustomizationToClientBridge.BillDiscountMode = this.CartSegment.BillDiscountMode;
 
@@ -323,7 +323,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     #region Serialised Stock
                     // Serial/SKU detail is kept only for Higher or NoChange discrepancies.
                     // Clearing it also skips the stock add-back below for that line.
-                    if (!(product.SODiscrepancyDetail == SODiscrepancyDetails.Higher || product.SODiscrepancyDetail == SODiscrepancyDetails.NoChange))
+                    if (!(product.SODiscrepancyDetail == SODiscrepancyDetails.Higher || product.SODiscrepancyDetail == SODiscrepancyDetails.None))
                     {
                         product.SkuDetail = null;
                     }
@@ -388,7 +388,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 reCallResult.Result = false;
                 // Every failure is reported with the same RecallInvoice code as a warning,
                 // whatever step raised it.
-                InternalException internalHandlingException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.RecallInvoice, ErrorCode.RecallInvoice, ExceptionType.WARNING, true);
+                InternalException internalHandlingException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.RecallInvoice, ExceptionType.WARNING, true);
                 reCallResult.InternalException = internalHandlingException;
                 Log.Error(internalHandlingException, MethodBase.GetCurrentMethod());
             }

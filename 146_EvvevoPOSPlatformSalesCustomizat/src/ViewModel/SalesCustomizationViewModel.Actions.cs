@@ -31,7 +31,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             try
             {
-                if (IsRecallEnable && CartSegment.CartType == CartType.Default)
+                if (IsRecallEnable && CartSegment.CartType == CartType.Invoice)
                 {
                     var passwordValidationResult = await SalesCustomizationToClientBridge.PerformPasswordAuthentication("RECALLBILL", System.Threading.CancellationToken.None);
 
@@ -46,8 +46,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // NoPasswordFound is treated like Success, so terminals with no password set
                     // for this function recall without a prompt. Any other result ends the method
                     // silently.
-                    if (passwordValidationResult.Result == PasswordAuthenticationResult.Success
-                            || passwordValidationResult.Result == PasswordAuthenticationResult.NoPasswordFound)
+                    if (passwordValidationResult.Result == PasswordAuthenticationResult.AuthenticationSuccess
+                            || passwordValidationResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                     {
                         var result = await HoldRepositryAccess.GeAllHoldsAsync(SyncEngine);
 
@@ -104,7 +104,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                                 // customer-order cart and at least one charge type enabled.
                                 OtherChargesVisibility = !AppSettings.WebReporter.CurrentBaseProduct.ValidateOtherChargesVisibility
                                                             ? Visibility.Visible
-                                                            : ((CartSegment?.CartType == CartType.Default
+                                                            : ((CartSegment?.CartType == CartType.Invoice
                                                                 || CartSegment?.CartType == CartType.SalesOrder
                                                                 || CartSegment?.CartType == CartType.CustomerOrder)
                                                             && (AppSettings.WebReporter.ConfigurationFactory.PackingCharge
@@ -153,7 +153,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                                     return showResult;
                                 }, null, ShowWindowHelper.ShowError, null, RecallAsyncSuccess);
                             }
-                            else if (result1 == DialogResult.Restaurant)
+                            // The dialog closes itself once its last held cart is removed.
+                            else if (model.HoldModels?.Count() == 0)
                             {
                                 SalesCustomizationToClientBridge.ToSetTouchViewProductSelection();
                             }
@@ -174,7 +175,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.T_ValueCheckingException, ErrorCode.General_Error, ExceptionType.LogAndContinue, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.General_Error, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }

@@ -58,7 +58,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF.ViewModel
             int.TryParse(Evvevo.POS.Core.Settings.AppSettings.WebReporter.ConfigurationFactory.UserConfiguration?.FirstOrDefault(i => i.TagId?.Trim() == "AIDISC")?.ConfigValue, out int value);
             ItemDiscountVisibility = BoolHelper.ToVisibility(value == 1);
             // Images appear only with the large cart density, even when the image setting is on.
-            ShowProductImageInCart = BoolHelper.ToVisibility(AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Large);
+            ShowProductImageInCart = BoolHelper.ToVisibility(AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default);
             // These flags can only show their columns, which start collapsed; the constructor
             // never hides them.
             if (AppSettings.WebReporter.GetConfigBoolValues("SMETER"))

@@ -66,7 +66,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     Exception ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration1, ExceptionType.API, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration1, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -89,7 +89,7 @@ namespace Evvevo.POS.BusinessAccess
             {
                 // The final argument is true only in these catch blocks, where a real thrown
                 // exception is wrapped. It is false for API failures reported in the result.
-                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration1, ExceptionType.API, true);
+                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration1, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
                 return operationResult;
@@ -125,7 +125,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     Exception ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration2, ExceptionType.API, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration2, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -141,7 +141,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception e)
             {
-                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration2, ExceptionType.API, true);
+                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration2, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
                 return operationResult;
@@ -193,7 +193,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception e)
             {
-                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration2, ExceptionType.API, true);
+                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration2, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 result.InternalException = exception;
                 return result;

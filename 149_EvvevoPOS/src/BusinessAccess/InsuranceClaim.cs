@@ -89,7 +89,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception e)
             {
-                InternalException exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration3, ExceptionType.API, true);
+                InternalException exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration3, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
 
                 result.InternalException = exception;
@@ -130,7 +130,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     Exception ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration1, ExceptionType.API, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration1, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -147,7 +147,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception e)
             {
-                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MICROSERVICE, ErrorCode.IndentGeneration1, ExceptionType.API, true);
+                var exception = ExceptionHandler.Exception(e, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration1, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exception;
                 return operationResult;

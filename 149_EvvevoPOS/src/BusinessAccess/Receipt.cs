@@ -94,8 +94,8 @@ namespace Evvevo.POS.BusinessAccess
                 // Errors are logged and returned, never thrown, so every caller must check
                 // InternalException.
                 var internalException = ExceptionHandler.Exception(ex, string.Empty,
-                   "", "", "", InternalExceptionType.RestApi,
-                    Core.Exceptions.ErrorCode.ErrorWhilePostInvoice, ExceptionType.Medium);
+                   "", "", "", InternalExceptionType.ServerAccessProcess,
+                    Core.Exceptions.ErrorCode.ErrorWhilePostInvoice, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -132,8 +132,8 @@ namespace Evvevo.POS.BusinessAccess
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
                     operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message,
-                        "", "", "", InternalExceptionType.RestApi, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
-                        ExceptionType.Medium, false);
+                        "", "", "", InternalExceptionType.ServerAccessProcess, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
+                        ExceptionType.WARNING, false);
                 }
                 else if (result.IsSuccess == true)
                 {
@@ -160,7 +160,7 @@ namespace Evvevo.POS.BusinessAccess
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, string.Empty,
-                   "", "", "", InternalExceptionType.RestApi, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest, ExceptionType.Medium);
+                   "", "", "", InternalExceptionType.ServerAccessProcess, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -202,7 +202,7 @@ namespace Evvevo.POS.BusinessAccess
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, string.Empty,
-                   "", "", "", InternalExceptionType.RestApi, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest, ExceptionType.Medium);
+                   "", "", "", InternalExceptionType.ServerAccessProcess, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest, ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -243,8 +243,8 @@ namespace Evvevo.POS.BusinessAccess
                     // that error instead.
                     var exception = CustomException(result?.InternalException?.InnerException);
                     operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message,
-                        "", "", "", InternalExceptionType.RestApi, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
-                        ExceptionType.Medium, false);
+                        "", "", "", InternalExceptionType.ServerAccessProcess, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
+                        ExceptionType.WARNING, false);
                 }
                 else if (result.IsSuccess == true)
                 {
@@ -260,8 +260,8 @@ namespace Evvevo.POS.BusinessAccess
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, string.Empty,
-                    "", "", "", InternalExceptionType.RestApi, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
-                    ExceptionType.Medium);
+                    "", "", "", InternalExceptionType.ServerAccessProcess, Core.Exceptions.ErrorCode.ErrorWhilePostItemMasterRequest,
+                    ExceptionType.WARNING);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -83,7 +83,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
 
                 else if (result.IsSuccess)
@@ -109,7 +109,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -146,7 +146,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
 
                 else if (result.IsSuccess)
@@ -162,7 +162,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -197,7 +197,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
 
                 else if (result.IsSuccess)
@@ -211,7 +211,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -242,7 +242,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -263,7 +263,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -352,7 +352,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception excep)
             {
-                InternalException internalException = ExceptionHandler.Exception(excep, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnDataPOST, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(excep, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnDataPOST, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -400,7 +400,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.GetSaleReturn, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.GetSaleReturn, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -429,7 +429,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
 
                 else if (result.IsSuccess)
@@ -443,7 +443,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -476,7 +476,7 @@ namespace Evvevo.POS.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exc = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, false);
                 }
 
                 else if (result.IsSuccess)
@@ -490,7 +490,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -531,7 +531,7 @@ namespace Evvevo.POS.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.SaleReturn, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.SaleReturnModuleFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -171,7 +171,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                             await AppSettings.WebReporter.CurrentIntegrationBase.CheckAndLogoutAsync();
                             var _ex = ExceptionHelper.CustomException(Resources.Login_Credential_Message);
                             apiResult.InternalException =
-                            ExceptionHandler.Exception(_ex, _ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.Unauthorized, ExceptionType.ERROR, false, false, false, false, false);
+                            ExceptionHandler.Exception(_ex, _ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.Unauthorized, ExceptionType.ERROR, false, false, false, false, false);
                         }
                         else
                         {
@@ -181,7 +181,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                 if (obj["error"] != null && obj["error"] is JValue)
                                 {
                                     var ex = ExceptionHelper.CustomException(((JValue)obj["error"]).ToString(CultureInfo.InvariantCulture));
-                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                 }
                                 else if (obj["error"] != null && obj["error"] is JObject)
                                 {
@@ -195,7 +195,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                         }
                                         if (parseDesc && message["desc"] != null) { mes = mes + " - " + message["desc"]; }
                                         var ex = ExceptionHelper.CustomException(mes);
-                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                         if (message["desc"] != null)
                                         {
                                             apiResult.Description = message["desc"].ToString();
@@ -205,7 +205,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                 else
                                 {
                                     var ex = ExceptionHelper.CustomException(res);
-                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                 }
                             }
                             else
@@ -213,7 +213,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                 var ex = ExceptionHelper.CustomException("Error occurred while fetching data. Please refer logs for more information");
                                 if (WriteResponseInLog) { Log.Info("Actual response :::: " + res,null,""); }
                                 Log.Error(ex, null);
-                                apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                             }
                         }
                     }
@@ -295,7 +295,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                             await AppSettings.WebReporter.CurrentIntegrationBase.CheckAndLogoutAsync();
                             var _ex = ExceptionHelper.CustomException(Resources.POSAccess_RestrictionMsg);
                             apiResult.InternalException =
-                            ExceptionHandler.Exception(_ex, _ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.Unauthorized, ExceptionType.ERROR, false, false, false, false, false);
+                            ExceptionHandler.Exception(_ex, _ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.Unauthorized, ExceptionType.ERROR, false, false, false, false, false);
                         }
                         else
                         {
@@ -303,7 +303,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                             {
                                 Log.Info("ResponseUserTimeLine.ErrorMessage : " + responseUserTimeLine.ErrorMessage, MethodBase.GetCurrentMethod(),"");
                                 var ex = ExceptionHelper.CustomException(responseUserTimeLine.ErrorMessage);
-                                apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                             }
                             else
                             {
@@ -319,7 +319,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                             apiResult.ErrorCode = message["code"].ToString();
                                         }
                                         var ex = ExceptionHelper.CustomException(message["message"].ToString());
-                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                         if (message["desc"] != null)
                                         {
                                             apiResult.Description = message["desc"].ToString();
@@ -328,7 +328,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                     else
                                     {
                                         var ex = ExceptionHelper.CustomException(res);
-                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                        apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                     }
                                 }
                                 else
@@ -336,7 +336,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                                     var ex = ExceptionHelper.CustomException("Error occurred while fetching data. Please refer logs for more information");
                                     Log.Info("Actual response :::: " + res ,null, "");
                                     Log.Error(ex, null);
-                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Error, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
+                                    apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                                 }
                             }
                         }

@@ -51,7 +51,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, "Error occurred while assigning authentication token", "", "", "", InternalExceptionType.Critical, ErrorCode.AuthenticationFailed, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, "Error occurred while assigning authentication token", "", "", "", InternalExceptionType.Common, ErrorCode.AuthenticationFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -72,7 +72,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, "Error occurred while fetching authentication token", "", "", "", InternalExceptionType.Critical, ErrorCode.AuthenticationFailed, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, "Error occurred while fetching authentication token", "", "", "", InternalExceptionType.Common, ErrorCode.AuthenticationFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }

@@ -36,7 +36,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 // On failure the caller gets an empty list instead of an exception, so an empty
                 // result does not prove the table is empty.
                 var exceptionToReturn = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                    InternalExceptionType.UnknownException, ErrorCode.TableDropFail);
+                    InternalExceptionType.Common, ErrorCode.TableDropFail);
                 Log.Error(exceptionToReturn, MethodBase.GetCurrentMethod());
 
                 return currentAccountAPIResources;
@@ -66,7 +66,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 // Failures are logged and swallowed, so callers cannot tell whether the tables
                 // were dropped.
                 var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                    InternalExceptionType.UnknownException, ErrorCode.TableDropFail);
+                    InternalExceptionType.Common, ErrorCode.TableDropFail);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
@@ -143,7 +143,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnknownException,
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Common,
                     ErrorCode.LastLoginDetailsInDbDeleteFails);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

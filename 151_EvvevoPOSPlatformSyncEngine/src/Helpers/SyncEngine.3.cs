@@ -250,7 +250,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             catch (Exception ex)
             {
                 Evvevo.POS.Core.Exceptions.InternalException internalException =
-                        ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataBase, ErrorCode.DataBaseError, ExceptionType.ERROR, true, false, false, false, false);
+                        ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DataBaseError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return false;
             }

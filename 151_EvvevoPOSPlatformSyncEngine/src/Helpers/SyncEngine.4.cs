@@ -668,7 +668,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                 {
                     // A download or decode failure is logged, and null is returned so the other
                     // products still get their images.
-                    InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.WebRequestException);
+                    InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess);
                     Log.Error(internalException, MethodBase.GetCurrentMethod());
                     return null;
                 }

@@ -232,7 +232,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             {
                 // Every failure here, including serialisation errors, is logged as a network
                 // timeout or cancellation and reported as false, never thrown.
-                var ex = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.SyncException, ErrorCode.NetworkTimeoutOrCancelled, ExceptionType.SystemError);
+                var ex = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.NetworkTimeoutOrCancelled, ExceptionType.ERROR);
                 Log.Error(ex, MethodBase.GetCurrentMethod());
             }
             return false;
@@ -327,7 +327,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             {
                 // This error code names payment-mode data, though the failing file is
                 // ShortcutEntry.json.
-                var ex = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ConfigException, ErrorCode.ErrorInDefaultPaymentModeDataLoad, ExceptionType.SystemError);
+                var ex = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Application, ErrorCode.ErrorInDefaultPaymentModeDataLoad, ExceptionType.ERROR);
 
                 Log.Error(ex, MethodBase.GetCurrentMethod());
             }
@@ -364,7 +364,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception exception)
             {
-                var ex = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ConfigException, ErrorCode.ConfigDataJsonFileReadingError, ExceptionType.SystemError);
+                var ex = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Application, ErrorCode.ConfigDataJsonFileReadingError, ExceptionType.ERROR);
 
                 Log.Error(ex, MethodBase.GetCurrentMethod());
             }

@@ -158,8 +158,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.SyncFailed,
-                              ErrorCode.SyncFailed, ExceptionType.Runtime, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ServerAccessProcess,
+                              ErrorCode.SyncFailed, ExceptionType.ERROR, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 operationResult.Result = false;
@@ -326,7 +326,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException, ErrorCode.DataBaseError, ExceptionType.Runtime, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DataBaseError, ExceptionType.ERROR, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 // The inner exception is rethrown so callers see the original failure, not the
                 // wrapper.
@@ -491,7 +491,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException, ErrorCode.DataBaseError, ExceptionType.Runtime, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DataBaseError, ExceptionType.ERROR, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 throw internalException.InnerException;
             }
@@ -569,8 +569,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.LocalDataBaseException,
-                              ErrorCode.DataBaseError, ExceptionType.Runtime, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data,
+                              ErrorCode.DataBaseError, ExceptionType.ERROR, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return apiResources;
             }

@@ -58,7 +58,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Library, ErrorCode.NoError, ExceptionType.Advice, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.NoError, ExceptionType.INFO, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException(internalException, string.Empty);
             }
@@ -88,7 +88,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Library, ErrorCode.NoError, ExceptionType.Advice, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.NoError, ExceptionType.INFO, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException(internalException, string.Empty);
             }
@@ -123,7 +123,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Library, ErrorCode.NoError, ExceptionType.Advice, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.NoError, ExceptionType.INFO, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException(internalException, string.Empty);
             }
@@ -150,7 +150,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
                     await SyncEngineLibraryInstance.SyncEngineToClientBridge.PostSyncProcess();
                     // Reported with the UnableToConnectSERVERViaLAN error code, which
                     // IncrementalSyncSuccess checks to pick the server-unreachable alert.
-                    InternalException exceptionWarning = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectSERVERViaLAN), Resources.UnableToConnectSERVERViaLAN, "", "", "", InternalExceptionType.Connection, ErrorCode.UnableToConnectSERVERViaLAN, ExceptionType.Advice, false);
+                    InternalException exceptionWarning = ExceptionHandler.Exception(ExceptionHelper.CustomException(Resources.UnableToConnectSERVERViaLAN), Resources.UnableToConnectSERVERViaLAN, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.UnableToConnectSERVERViaLAN, ExceptionType.INFO, false);
                     operationResult.InternalException = exceptionWarning;
                     operationResult.Result = false;
                     return operationResult;
@@ -167,7 +167,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Library, ErrorCode.NoError, ExceptionType.Advice, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.NoError, ExceptionType.INFO, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.Result = false;
                 operationResult.InternalException = internalException;
@@ -241,7 +241,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Library, ErrorCode.NoError, ExceptionType.Advice, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.NoError, ExceptionType.INFO, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException(internalException, string.Empty);
             }

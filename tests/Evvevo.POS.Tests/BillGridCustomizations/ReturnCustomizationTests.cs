@@ -1,24 +1,48 @@
 using Evvevo.POS.BillGridCustomizations.Return.Model;
+using Evvevo.POS.BillGridCustomizations.Return.WPF;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Tests.Payments;
 using Xunit;
 
 namespace Evvevo.POS.Tests.BillGridCustomizations
 {
-    [Collection("AppSettings")]
+    [Collection("ConfigFileResolver")]
     public class ReturnCustomizationTests
     {
         [Fact]
-        public void MarkAsReturn_IsOfferedOnlyWhenReturnsInSalesAreAllowedAndNotOnAnOrder()
+        public void MarkAsReturn_FlipsTheLineAndItsQuantitySign()
         {
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowReturnInSales = true };
+            using var settings = new TillSettings();
+            var extension = new ReturnCustomizationWPF();
+            var customization = CustomizationFactory.Build<ReturnCustomization>(extension, new Product());
+            var line = new Product { Quantity = 2 };
 
-            Assert.True(CustomizationFactory.Create<ReturnCustomization>(CartType.Invoice).OnShowBasedOnProduct(null).Result);
-            Assert.False(CustomizationFactory.Create<ReturnCustomization>(CartType.SaleOrder).OnShowBasedOnProduct(null).Result);
-            Assert.False(CustomizationFactory.Create<ReturnCustomization>(CartType.EstimateSale).OnShowBasedOnProduct(null).Result);
+            customization.OnCustomization(line);
+            var marked = (line.IsReturn, line.Quantity);
+            customization.OnCustomization(line);
 
-            AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales = false;
-            Assert.False(CustomizationFactory.Create<ReturnCustomization>(CartType.Invoice).OnShowBasedOnProduct(null).Result);
+            Assert.Null(CustomizationFactory.Editor(extension, customization));
+            Assert.Equal((true, -2d), marked);
+            Assert.False(line.IsReturn);
+            Assert.Equal(2, line.Quantity);
+        }
+
+        [Fact]
+        public void MarkAsReturn_IsOfferedOnlyWhenReturnsInSalesAreAllowedAndNotOnAnEstimate()
+        {
+            using var settings = new TillSettings();
+            settings.Factory.AllowReturnInSales = true;
+            var extension = new ReturnCustomizationWPF();
+            var onReturnCart = CustomizationFactory.Build<ReturnCustomization>(extension, null, CartType.SalesReturn);
+
+            var allowed = onReturnCart.OnShowBasedOnProduct(null).Result;
+            var onEstimate = CustomizationFactory.Build<ReturnCustomization>(extension, null, CartType.EstimateSale).OnShowBasedOnProduct(null).Result;
+            settings.Factory.AllowReturnInSales = false;
+
+            Assert.True(allowed);
+            Assert.False(onEstimate);
+            Assert.False(onReturnCart.OnShowBasedOnProduct(null).Result);
         }
     }
 }

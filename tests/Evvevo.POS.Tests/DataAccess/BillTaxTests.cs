@@ -96,7 +96,7 @@ namespace Evvevo.POS.Tests.DataAccess
             var taxed = new TaxCalculatorAccess().CalculateTaxForCartAsync(new[] { line }, new CartSegment(Guid.NewGuid()), till.SyncEngine, CancellationToken.None);
 
             Assert.False(taxed.Result);
-            Assert.Equal(ErrorCode.TaxCalulationFailure, taxed.InternalException.ExceptionErrorCode);
+            Assert.Equal(ErrorCode.CA_TaxCalculationError, taxed.InternalException.ExceptionErrorCode);
             Assert.Equal(0, line.Tax);
         }
 

@@ -38,12 +38,12 @@ namespace Evvevo.POS.Tests.DataAccess
 
             var saved = (await repositry.GetLastSaleInCart(cart, till.SyncEngine, CancellationToken.None)).Result;
             var reloaded = await new SaleProductsToProductsConvertor { Sale = saved }.GetProductsAsync(
-                new ObservableCollection<SaleProduct>(saved.Products), saved, till.SyncEngine, new CartSegment(Guid.NewGuid()) { CartType = CartType.Return });
+                new ObservableCollection<SaleProduct>(saved.Products), saved, till.SyncEngine, new CartSegment(Guid.NewGuid()) { CartType = CartType.SalesReturn });
             var tea = reloaded.Single(i => i.Id == 101);
             // Put on the bill grid as the grid does it: one of the two returned, no unit conversion.
             tea.Quantity = 1;
             tea.ConversionFactor = 1;
-            var returnCart = await till.TaxCartAsync(CartType.Return, tea);
+            var returnCart = await till.TaxCartAsync(CartType.SalesReturn, tea);
             var built = await new SaleReturnBuilderAccess().GetSaleReturnBuilderAsync(returnCart, new[] { tea }, till.PaidInCash(returnCart.TotalAmount), till.Registration, null, saved, CancellationToken.None);
 
             Assert.False(built.HasError, built.InternalException?.InnerException?.ToString());
@@ -70,7 +70,7 @@ namespace Evvevo.POS.Tests.DataAccess
             till.AddTaxFormulas();
             till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
             var tea = await till.CartLineAsync("8901234567890", 1);
-            var returnCart = await till.TaxCartAsync(CartType.Return, tea);
+            var returnCart = await till.TaxCartAsync(CartType.SalesReturn, tea);
             var offlineCart = await till.TaxCartAsync(CartType.Offline, tea);
             var builder = new SaleReturnBuilderAccess();
 

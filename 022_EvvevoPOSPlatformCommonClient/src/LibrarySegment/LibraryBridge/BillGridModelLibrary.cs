@@ -188,6 +188,14 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
 
         }
 
+        /// <summary>
+        /// A variant parent goes back on the bill as its sub lines, not as the parent line itself.
+        /// </summary>
+        public void VariantChildItems(Product product)
+        {
+            BillItem.AddRange(Model.BillGridViewModel.AddSubItem(new List<Product> { product }, true));
+        }
+
         public OperationResult<bool> Remove()
         {
             return Model.BillGridViewModel.Remove();

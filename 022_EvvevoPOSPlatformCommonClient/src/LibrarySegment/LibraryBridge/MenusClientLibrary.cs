@@ -18,7 +18,6 @@ using Evvevo.POS.Core.Exceptions;
 using System.Threading;
 using System.Collections;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Platform.Sales.SalesInvoiceLib;
 using System.Windows.Documents;
 using Evvevo.POS.Core.Extension;
 
@@ -262,7 +261,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 // The value is applied only for a sale cart outside third-party login, and only
                 // when no last-sale check is required or a last bill payment mode is recorded;
                 // otherwise the assignment is ignored.
-                if (Model?.Model?.Model?.SalesViewModel != null && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && Model.Model.Model.SalesViewModel.CartSegment?.CartType == CartType.Sale
+                if (Model?.Model?.Model?.SalesViewModel != null && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && Model.Model.Model.SalesViewModel.CartSegment?.CartType == CartType.Invoice
                     && (!Model.Model.Model.SalesViewModel.ToCheckLastSaleValue || !string.IsNullOrEmpty(Model.Model.Model.SalesViewModel.LastbillPaymentMode)))
                 {
                     Model.Model.Model.SalesViewModel.LastSaleVisibility = value;
@@ -595,7 +594,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         /// <summary>
         /// Get FlowDocument for TouchTile View Invoice
         /// </summary>
-        public async Task<OperationResult<List<FlowDocument>>> GetFlowDocument(object sale, CancellationToken token, string invoiceTypeName = "Retail Invoice", CartType cartType = CartType.Sale, bool isDueBill = false, bool isColectionPreview = false)
+        public async Task<OperationResult<List<FlowDocument>>> GetFlowDocument(object sale, CancellationToken token, string invoiceTypeName = "Retail Invoice", CartType cartType = CartType.Invoice, bool isDueBill = false, bool isColectionPreview = false)
         {
             return await Model.Model.Model.SalesViewModel.GetFlowDocument(sale, token, invoiceTypeName, cartType, isDueBill, isColectionPreview);
         }
@@ -704,7 +703,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         public void RefreshSales()
         {
             // Reloads using the current cart type, defaulting to Sale when none is known.
-            Model.Model.Model.SalesViewModel.Sales(Model?.Model?.Model?.SalesViewModel?.CartSegment?.CartType ?? CartType.Sale);
+            Model.Model.Model.SalesViewModel.Sales(Model?.Model?.Model?.SalesViewModel?.CartSegment?.CartType ?? CartType.Invoice);
         }
 
         /// <summary>

@@ -4,25 +4,15 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Permission;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
-using Evvevo.POS.DataAccess.DataProvider;
 using Evvevo.POS.DataAccess.Helpers;
-using Evvevo.POS.DomainHelper.Helpers;
-using Evvevo.POS.Platform.CommonClient.Common;
-using Evvevo.POS.Platform.CommonClient.Menu;
-using Evvevo.POS.Platform.CommonClient.Payment;
-using Evvevo.POS.Platform.CommonClient.Sales;
-using Evvevo.POS.Platform.CommonClient.SalesReturn;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.Payment.Helpers;
-using Evvevo.POS.Platform.Registration.ViewModels;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.View;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections;
@@ -32,10 +22,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Evvevo.POS.Platform.CommonClient.ViewModel.SalesInvoice;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using Evvevo.POS.CoreHelper.DataBase.Domain.Common;
-using Evvevo.POS.Platform.Billgrid.ViewModel;
 
 namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
 {
@@ -345,7 +332,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             {
                 cartType = CartSegment.CartType;
             }
-            return await ValidationHelper.ValidateYearEndProcessCheck(cartType == CartType.Sales, true);
+            return await ValidationHelper.ValidateYearEndProcessCheck(cartType == CartType.Invoice, true);
         }
 
         public void RestartApplication()
@@ -444,7 +431,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         {
             Model.SearchViewModel.ProductAccess.UpdateProductStockAfterTransactionAsync(
                Model.Sale, this.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, Model.CartSegment.CartType, false,
-               Model.CartSegment.BillDate);
+               Model.CartSegment.BillDate, CancellationToken.None);
         }
 
         /// <summary>
@@ -461,7 +448,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             Task.Run(async () =>
                  Model.SearchViewModel.ProductAccess.UpdateProductStockAfterTransactionAsync(
                          localSale as Sale, this.GetSyncEngine() as SyncEngine.Helpers.SyncEngine,
-                         Model.CartSegment.CartType, false, Model.CartSegment.BillDate));
+                         Model.CartSegment.CartType, false, Model.CartSegment.BillDate, CancellationToken.None));
             Log.Info("Before SaveSalesAsync Model changes", MethodBase.GetCurrentMethod());
 
             // Deleting the cart runs alongside the stock update above with no ordering between the
@@ -482,7 +469,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 // and the transaction page is restricted, the completion screen is never assigned
                 // and the sale is finished later through saveSalesModel.Sales() instead.
                 var print = PrinterConfigValidation(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport),
-                            CartType.Sales, saveSalesModel);
+                            CartType.Invoice, saveSalesModel);
 
                 if (print && ConfigFileResolver.ConfigInfo.RestrictTransactionPage)
                 {
@@ -508,7 +495,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 // at least one export type and a default export name are all present.
                 if (Extensions.IsLocalPrint(ConfigFileResolver.ConfigInfo.TargetPrinter) && (saveSalesModel?.ExportOptionViewModel?.AvailableTypes != null) && saveSalesModel.ExportOptionViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
                 {
-                    saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Sales);
+                    saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice);
                     // A second export through the mail extension runs only when a DO number is set
                     // and the cart is not an exchange; the loading window is closed only if that
                     // export returns, so a throw leaves it open.
@@ -516,7 +503,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                     {
                         var loadingWindow = ShowWindowHelper.ShowLoadingWindow("BFL Invoice");
 
-                        saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == Resources.ExportExtension_Mail), false, CartType.Sales, null, true);
+                        saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == Resources.ExportExtension_Mail), false, CartType.Invoice, null, true);
                         ShowWindowHelper.ShowLoadingClose(loadingWindow);
                     }
                     // Queued on the dispatcher so the UI work runs after the current call returns;
@@ -590,7 +577,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             else
             {
                 var print = PrinterConfigValidation(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport),
-                            CartType.Sales, saveSalesModel);
+                            CartType.Invoice, saveSalesModel);
 
                 if (print && ConfigFileResolver.ConfigInfo.RestrictTransactionPage)
                 {
@@ -609,7 +596,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 Log.Info("Before Export", MethodBase.GetCurrentMethod());
                 if (Extensions.IsLocalPrint(ConfigFileResolver.ConfigInfo.TargetPrinter) && (saveSalesModel?.ExportOptionViewModel?.AvailableTypes != null) && saveSalesModel.ExportOptionViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
                 {
-                    saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Sales);
+                    saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice);
                     Application.Current.Dispatcher.InvokeAsync(() =>
                     {
                         Log.Info("Delegate invoked", MethodBase.GetCurrentMethod());
@@ -656,7 +643,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             foreach (var item in sales)
             {
                 await Model.SearchViewModel.ProductAccess.UpdateProductStockAfterTransactionAsync(item,
-           this.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, Model.CartSegment.CartType, false, Model.CartSegment.BillDate);
+           this.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, Model.CartSegment.CartType, false, Model.CartSegment.BillDate, CancellationToken.None);
                 Log.Info("Before SaveSalesAsync Model changes", MethodBase.GetCurrentMethod());
                 await Model.DeleteCartId(CancellationToken.None, item.ClientUID);
             }
@@ -721,7 +708,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         public IEnumerable ConfirmBeforeBillingOffers()
         {
             var confirmationOfferList = new List<Offer>();
-            if (AppSettings.WebReporter.ConfigurationFactory.ConfirmOffersOnlyBeforePayment && Model.BillGridViewModel.ConfirmationOfferList != null && Model.CartSegment.CartType != CartType.Return && ActiveOffers != null)
+            if (AppSettings.WebReporter.ConfigurationFactory.ConfirmOffersOnlyBeforePayment && Model.BillGridViewModel.ConfirmationOfferList != null && Model.CartSegment.CartType != CartType.SalesReturn && ActiveOffers != null)
             {
                 foreach (var offer in ActiveOffers as List<Offer>)
                 {
@@ -776,7 +763,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         private bool PrinterConfigValidation(ExtensionViewModel item, CartType cartType, SaveSalesViewModel model)
         {
             bool print = true;
-            if (cartType != CartType.Sales && cartType != CartType.Exchange)
+            if (cartType != CartType.Invoice && cartType != CartType.Exchange)
             {
                 print = false;
             }

@@ -73,7 +73,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
 
         public async Task<bool> ValidateYearEndProcessCheck()
         {
-            return await ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == Core.Domain.Models.CartType.Sale, false);
+            return await ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == Core.Domain.Models.CartType.Invoice, false);
         }
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             // is made.
             if (Core.Settings.AppSettings.WebReporter.ConfigurationFactory?.Settlement == true &&
                 Core.Settings.AppSettings.WebReporter.ConfigurationFactory?.SameDaySettlement == true &&
-                Model.CartSegment.CartType == Core.Domain.Models.CartType.Sale)
+                Model.CartSegment.CartType == Core.Domain.Models.CartType.Invoice)
             {
                 // Assumes an active session exists once both settings are on; the cast result is
                 // used without a null check.
-                Session sessionDetails = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Session;
+                Evvevo.POS.CoreHelper.DataBase.Models.Session sessionDetails = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session;
                 return await ValidationHelper.SameDaySettlement(sessionDetails.SettlementDate, sessionDetails.SettlementStatus);
             }
             return false;

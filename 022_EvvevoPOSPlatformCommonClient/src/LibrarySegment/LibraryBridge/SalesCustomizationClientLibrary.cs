@@ -1,20 +1,15 @@
-using Evvevo.POS.CoreHelper.ClientHelper;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Platform.CommonClient.Helpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
-using Evvevo.POS.Core.Services.Context;
-using Evvevo.POS.Core.Services.Managers;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Resources.StringResources;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.Core.Domain.Constants;
 using Evvevo.POS.Core.Helpers;
 using System.Collections.Generic;
 using System.Linq;
@@ -155,7 +150,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         {
             // The first argument is true only for a Sale cart; any other cart type is checked as a
             // non-sale.
-            return await ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == Core.Domain.Models.CartType.Sale, false);
+            return await ValidationHelper.ValidateYearEndProcessCheck(Model.CartSegment.CartType == Core.Domain.Models.CartType.Invoice, false);
         }
 
         public void SetDeliveryAddress(IDeliveryAddress deliveryAddress)
@@ -198,7 +193,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 {
                     // Assumes an active session exists whenever same-day settlement is on; the
                     // cast result is used without a null check.
-                    Session sessionDetails = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Session;
+                    Evvevo.POS.CoreHelper.DataBase.Models.Session sessionDetails = Model.Model.SettingsBasicViewModel.MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.SessionLibrary.ActiveSession as Evvevo.POS.CoreHelper.DataBase.Models.Session;
                     // Blocks on .Result inside an async method; a true result means settlement
                     // blocks the load, so it returns.
                     if (ValidationHelper.SameDaySettlement(sessionDetails.SettlementDate, sessionDetails.SettlementStatus).Result) return;
@@ -283,7 +278,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 Model.Model.AssignNewContent(new View.SalesOrderView(Model.SalesOrderViewModel));
                 await LoadSalesOrderView();
             }
-            else if(Model.CartSegment.CartType == Core.Domain.Models.CartType.Sale)
+            else if(Model.CartSegment.CartType == Core.Domain.Models.CartType.Invoice)
             {
                 Model.Model.AssignNewContent(new View.SalesInvoiceView(Model.SalesInvoiceViewModel));
                 await LoadSalesView();

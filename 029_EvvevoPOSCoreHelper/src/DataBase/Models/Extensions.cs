@@ -1878,8 +1878,8 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         /// </summary>
         public static bool IsLocalPrint(this TargetPrinter targetPrinter)
         {
-            return (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.Client)))
-                || (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.ClientAndServer)));
+            return (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.Local)))
+                || (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.Both)));
         }
 
         /// <summary>
@@ -1888,7 +1888,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public static bool IsServerPrint(this TargetPrinter targetPrinter)
         {
             return (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.Server)))
-                || (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.ClientAndServer)));
+                || (Convert.ToInt32(targetPrinter) == (Convert.ToInt32(TargetPrinter.Both)));
         }
     }
 }

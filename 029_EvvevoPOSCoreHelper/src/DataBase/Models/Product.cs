@@ -1060,6 +1060,28 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public List<ModifierOption> ModifierOptions { get; set; } = new List<ModifierOption>();
 
         [Ignore, JsonIgnore]
+        public bool IsVariantProduct { get; set; }
+
+        [Ignore, JsonIgnore]
+        public bool IsVariantParent { get; set; }
+
+        /// <summary>
+        /// Bill lines of the item's tax, additional tax, modifier and additional modifier entries;
+        /// clearing conflicts puts them on the bill ahead of the item.
+        /// </summary>
+        [Ignore, JsonIgnore]
+        public List<Product> TaxIds { get; set; }
+
+        [Ignore, JsonIgnore]
+        public List<Product> AdditionalTaxIds { get; set; }
+
+        [Ignore, JsonIgnore]
+        public List<Product> ModifierIds { get; set; }
+
+        [Ignore, JsonIgnore]
+        public List<Product> AdditionalModifierIds { get; set; }
+
+        [Ignore, JsonIgnore]
         public string ShowcasePrice { get; set; }
 
         [Ignore, JsonIgnore]
@@ -1076,6 +1098,13 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
 
         [Ignore, JsonIgnore]
         public bool IsUiPropertiesAssigned { get; set; }
+
+        /// <summary>
+        /// A line that stands alone; its quantity is not counted against the batch stock taken by
+        /// other lines of the same item.
+        /// </summary>
+        [Ignore, JsonIgnore]
+        public bool IsUnique { get; set; }
 
         [Ignore, JsonIgnore]
         public string DoNumber { get; set; }

@@ -10,6 +10,5 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         SODiscrepancyDuetoBatchItem = 2,
         SODiscrepancyInsufficientStock = 3,
         Higher = 4,
-        NoChange = 5,
     }
 }

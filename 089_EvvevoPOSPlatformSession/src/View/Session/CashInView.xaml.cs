@@ -149,14 +149,14 @@ namespace Evvevo.POS.Platform.Session.View.Session
             catch (Exception exception)
             {
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(
-                    exception: exception,
-                    message: exception.Message,
-                    innerStacktrace: string.Empty,
-                    stackTrace: string.Empty,
-                    source: string.Empty,
-                    exceptionType: Core.Exceptions.InternalExceptionType.UIPlatform,
-                    errorCode: Core.Exceptions.ErrorCode.CashoutActivityDataGridItemSelectionFailed,
-                    eventType: Core.Exceptions.ExceptionType.Code
+                    exception,
+                    exception.Message,
+                    string.Empty,
+                    string.Empty,
+                    string.Empty,
+                    Core.Exceptions.InternalExceptionType.UIException,
+                    Core.Exceptions.ErrorCode.CashoutActivityDataGridItemSelectionFailed,
+                    Core.Exceptions.ExceptionType.ERROR
                 );
 
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
@@ -185,14 +185,14 @@ namespace Evvevo.POS.Platform.Session.View.Session
             catch (Exception exception)
             {
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(
-                    exception: exception,
-                    message: exception.Message,
-                    innerStacktrace: string.Empty,
-                    stackTrace: string.Empty,
-                    source: string.Empty,
-                    exceptionType: Core.Exceptions.InternalExceptionType.UIPlatform,
-                    errorCode: Core.Exceptions.ErrorCode.CashoutActivityDataGridItemSelectionFailed,
-                    eventType: Core.Exceptions.ExceptionType.Code
+                    exception,
+                    exception.Message,
+                    string.Empty,
+                    string.Empty,
+                    string.Empty,
+                    Core.Exceptions.InternalExceptionType.UIException,
+                    Core.Exceptions.ErrorCode.CashoutActivityDataGridItemSelectionFailed,
+                    Core.Exceptions.ExceptionType.ERROR
                 );
 
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());

@@ -1,4 +1,3 @@
-using Evvevo.POS.Platform.Session.Model;
 using Evvevo.POS.Platform.Session.ViewModel;
 using Evvevo.POS.Platform.Session.Helpers;
 using System.Printing;

@@ -7,7 +7,6 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         Clear,
         Delete,
-        Hold,
-        ProductLineItemEditorDelete
+        Hold
     }
 }

@@ -8,9 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         Manual,
         Master,
-        Both,
-        Dropdown,
-        Dropdown_Others,
-        Manual_Dropdown
+        Both
     }
 }

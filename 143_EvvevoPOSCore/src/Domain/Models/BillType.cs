@@ -8,11 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         Taxable,
         Excempted,
-        Both,
-        CombinationBillNonTaxable,
-        Interstate,
-        Intrastate,
-        NonTaxable,
-        Normal
+        Both
     }
 }

@@ -8,21 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         Tab,
         SaleCart,
-        AutoComplete,
         Both,
-        CommaSepperated,
-        CommonOnly,
-        Customer,
-        CustomerSearch,
-        ExtendedView,
-        Item,
-        ItemAddition,
-        LeftSideGridView,
-        MvvmGridView,
-        Product,
-        Text,
-        VerticalTab,
-        View,
-        With_DescriptionAliasNameAndChipCode
     }
 }

@@ -13,16 +13,12 @@ namespace Evvevo.POS.Core.Domain.Models
         Shape,
         PageTitle,
         ADDITIONAL = 7,
-        Box = 8,
         Decimal = 9,
         DecimalPlaces = 10,
-        Field = 11,
         Integer = 12,
         LINKED = 13,
         PageNumber = 14,
         PLU = 15,
-        PrintPageTitle = 16,
-        SNO = 17,
         Text = 18
     }
 }

@@ -12,8 +12,6 @@ namespace Evvevo.POS.Core.Domain.Models
         [Description("INDIAN FORMAT")]
         INDIANFORMAT,
         [Description("INTL FORMAT")]
-        INTLFORMAT,
-        Indian,
-        International,
+        INTLFORMAT
     }
 }

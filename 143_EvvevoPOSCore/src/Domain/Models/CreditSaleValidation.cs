@@ -10,12 +10,6 @@ namespace Evvevo.POS.Core.Domain.Models
         Exceed = 2,
         NotAllowed = 3,
         LiveFetchFail = 4,
-        AllowAfterWarning = 5,
-        CustomerFetchingException = 6,
-        Error = 7,
-        RestrictAmountExceedCreditLimit = 8,
-        RestrictCreditSaleOption = 9,
-        WarnAmountExceedCreditLimit = 10,
-        WithinLimit = 11
+        AllowAfterWarning = 5
     }
 }

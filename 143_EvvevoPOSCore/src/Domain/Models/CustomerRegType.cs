@@ -30,13 +30,8 @@ namespace Evvevo.POS.Core.Domain.Models
         BANGLADESH,
         BHUTAN,
         Charges,
-        CompositeScheme,
-        Composition,
-        COMPOSITION,
         ExemptedRegister,
-        EXPORT,
         GSTIN,
-        GSTRegistered,
         Interstate,
         JK,
         NEPAL,
@@ -44,15 +39,9 @@ namespace Evvevo.POS.Core.Domain.Models
         PAN,
         PARTIALLY_REGISTERED,
         Register,
-        Registered,
-        REGISTERED,
         RegisteredButTemporary,
-        SEZProcess,
         TourisTempVisitor,
-        UnRegister,
         UnRegisteredComp,
-        UnRegisterHospital,
-        UnRegular,
-        UNREGUSTERED
+        UnRegisterHospital
     }
 }

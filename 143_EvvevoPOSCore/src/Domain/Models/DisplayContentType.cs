@@ -9,8 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         CustomerDisply = 1,
         ProductDisplay = 2,
         CartSummaryDisplay = 3,
-        Thankyou = 4,
-        CheckoutDisplay = 5,
-        Submitted = 6
+        Thankyou = 4
     }
 }

@@ -23,7 +23,6 @@ namespace Evvevo.POS.Core.Domain.Models
         HeaderFooterBorder = 15,
         ReportHeaderBorder = 16,
         Above_Column = 17,
-        Details = 18,
         Left = 19,
         None = 20,
         PageFooterOnReport = 21,

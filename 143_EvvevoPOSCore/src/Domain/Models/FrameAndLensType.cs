@@ -9,11 +9,8 @@ namespace Evvevo.POS.Core.Domain.Models
         RightLens,
         LeftLens,
         Lens,
-        Kit,
-        Left,
         None,
         Original,
-        Right,
         RightLeft
     }
 }

@@ -7,10 +7,6 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         Any = 0,
         AnyWithOffer = 1,
-        FreeOnly = 2,
-        CannotSelectFree = 3,
-        Free = 4,
-        FreeUnderOffer = 5,
-        None = 6
+        FreeOnly = 2
     }
 }

@@ -9,10 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         Fail = 1,
         NoVouchers = 2,
         Block = 3,
-        NoSoldVouchers = 4,
-        GiftVoucherAllVoucherLimitReached = 5,
-        GiftVoucherFail = 6,
-        GiftVoucherNoVoucherInStock = 7,
-        None = 8
+        NoSoldVouchers = 4
     }
 }

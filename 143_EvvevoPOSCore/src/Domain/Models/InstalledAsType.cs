@@ -9,10 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         CLIENT = 1,
         WEBSITE = 2,
         NORMAL = 3,
-        ExternalServers = 4,
-        InternalServers = 5,
         MultiSignage = 6,
-        SaaSServer = 7,
-        SingleCounter = 8,
     }
 }

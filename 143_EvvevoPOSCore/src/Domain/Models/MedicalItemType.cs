@@ -18,8 +18,6 @@ namespace Evvevo.POS.Core.Domain.Models
         [Description("SCH-H1")]
         ScheduledH1 = 4,
         [Description("NOTI")]
-        Notifiable = 5,
-        Prescription = 6,
-        SchOPrescription = 7
+        Notifiable = 5
     }
 }

@@ -7,14 +7,6 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         Issue = 0,
         Next = 1,
-        Bill = 2,
-        ActualPriceWithBillDisc = 3,
-        FlatOffer = 4,
-        None = 5,
-        PriceBreakUp = 6,
-        QuadvaOffer = 7,
-        Quantity = 8,
-        SalesOrder = 9,
-        VoucherOffer = 10
+        Bill = 2
     }
 }

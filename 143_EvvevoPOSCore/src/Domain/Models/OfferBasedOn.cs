@@ -8,7 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         QUANTITY = 0,
         AMOUNT = 1,
         COUNT = 2,
-        VOLUME = 3,
-        NoOfItems = 4,
+        VOLUME = 3
     }
 }

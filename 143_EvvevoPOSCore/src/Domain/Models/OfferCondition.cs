@@ -9,8 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
     {
         EqualTo = 0,
         GreaterThanOrEqualTo = 1,
-        Range = 2,
-        GreaterThanEqualTo = 3,
-        InBetween = 4
+        Range = 2
     }
 }

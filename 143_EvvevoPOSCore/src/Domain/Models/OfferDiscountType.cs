@@ -8,7 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         Manual = 0,
         Special = 1,
         Scheme = 2,
-        Flat = 3,
-        ItemLevel = 4
+        Flat = 3
     }
 }

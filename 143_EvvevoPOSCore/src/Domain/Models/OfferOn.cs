@@ -9,7 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         GROUP = 1,
         THISORTHAT = 2,
         ITEM = 3,
-        BILL = 4,
-        Product = 5,
+        BILL = 4
     }
 }

@@ -14,9 +14,6 @@ namespace Evvevo.POS.Core.Domain.Models
         Warehouse = 2,
 
         [Description("branch")]
-        Outlet = 3,
-        Direct = 4,
-        External = 5,
-        Internal = 6
+        Outlet = 3
     }
 }

@@ -15,21 +15,6 @@ namespace Evvevo.POS.Core.Domain.Models
 
         Error = 4,
 
-        ManualExit = 5,
-        AuthenticationFailed = 6,
-        Authorized = 7,
-        Cancelled = 8,
-        ConfigurationNotFound = 9,
-        EmptyPassword = 10,
-        InvalidCredentials = 11,
-        NoPasswordFound = 12,
-        NoPasswordInUsersTable = 13,
-        NotRequired = 14,
-        Over_Ridden = 15,
-        Overridden = 16,
-        PasswordHasValue = 17,
-        PasswordSkipped = 18,
-        Skipped = 19,
-        Success = 20
+        ManualExit = 5
     }
 }

@@ -8,9 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         BatchMaster = 0,
         PriceMaster = 1,
         PickWhichEverRateIsLow = 2,
-        PickWhichEverRateIsHigh = 3,
-        Fixed = 4,
-        MaxEditablePrice = 5,
-        MinEditablePrice = 6
+        PickWhichEverRateIsHigh = 3
     }
 }

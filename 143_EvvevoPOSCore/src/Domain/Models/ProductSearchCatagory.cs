@@ -9,14 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         Id,
         Code,
         BatchNo,
-        EanCode,
-        AsObservableCollection,
-        Barcode,
-        Current,
-        Item,
-        ProductId,
-        ProductWithCode,
-        SerialNumber,
-        Spotlight
+        EanCode
     }
 }

@@ -8,10 +8,8 @@ namespace Evvevo.POS.Core.Domain.Models
         Regular = 0,
         Composite = 1,
         UnRegistered = 2,
-        Composition = 3,
         Exempted = 4,
         GST = 5,
-        Registered = 6,
         Sez = 7
     }
 }

@@ -9,10 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         SaleOrder = 1,
         SaleReturn = 2,
         Receipts = 3,
-        FromMailbox = 4,
-        Receipt = 5,
-        Sales = 6,
-        SalesOrder = 7,
-        SalesReturn = 8
+        FromMailbox = 4
     }
 }

@@ -8,13 +8,6 @@ namespace Evvevo.POS.Core.Domain.Models
         None,
         UPDATE,
         DELETE,
-        CLEAR,
-        CreditReserve,
-        DebitReserve,
-        Regular,
-        ReserveClear,
-        Reset,
-        Sales,
-        SalesOrder,
+        CLEAR
     }
 }

@@ -6,8 +6,6 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum SchemeOfferType
     {
         HQ = 0,
-        Flat = 1,
-        None = 2,
-        Scheme = 3
+        Flat = 1
     }
 }

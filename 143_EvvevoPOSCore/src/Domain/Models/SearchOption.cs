@@ -15,13 +15,7 @@ namespace Evvevo.POS.Core.Domain.Models
         Category = 7,
         None = 8,
         Doctor = 9,
-        Code = 10,
-        CustomerID = 11,
         CustomerMobile = 12,
-        Docter = 13,
-        Item = 14,
-        ProductSearch = 15,
-        SalesMan = 16,
-        Verticals = 17,
+        Verticals = 17
     }
 }

@@ -6,7 +6,6 @@ namespace Evvevo.POS.Core.Domain.Models
     public enum SpecialOfferType
     {
         Manual,
-        System,
-        Limited
+        System
     }
 }

@@ -11,8 +11,6 @@ namespace Evvevo.POS.Core.Domain.Models
         [LocalizedDescription("Order_Number", typeof(Resources), "Order Number")]
         OrderNumber,
         [LocalizedDescription("Invoice_Number", typeof(Resources), "Invoice Number")]
-        InvoiceNumber,
-        Order,
-        OrderNo
+        InvoiceNumber
     }
 }

@@ -9,12 +9,6 @@ namespace Evvevo.POS.Core.Domain.Models
         InvalidQuantity,
         InvalidRate,
         Invalidbarcode,
-        Success,
-        InvalidAmount,
-        InvalidAmountValue,
-        InvalidPrice,
-        InvalidWeight,
-        InvalidWeightValue,
-        Sucess
+        Success
     }
 }

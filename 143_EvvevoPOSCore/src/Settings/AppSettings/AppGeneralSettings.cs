@@ -40,8 +40,7 @@ namespace Evvevo.POS.Core.Settings
         CustomerFacingDisplay = 0,
 
         [LocalizedDescription("Menu_ForceFullSync", typeof(Resources), "Force Full Sync")]
-        ForceFullSync = 1,
-        Sync = 2
+        ForceFullSync = 1
     }
 
     /// <summary>
@@ -123,48 +122,19 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("Menu_Configuration", typeof(Resources), "Configuration")]
         Configuration = 20,
-        AccountInvoice = 21,
-        AccountSalesInvoice = 22,
         Actions = 23,
         Alerts = 24,
-        Allow_Sales_Option = 25,
-        BillCopy = 26,
-        BulkOrderConversion = 27,
-        BulkSalesorder = 28,
-        CreateCollectionEntry = 29,
-        CreateOrder = 30,
-        CreateOrderMenu = 31,
         CustomerCare = 32,
         ExportOrShareData = 33,
-        GenerateInvoice = 34,
-        GoToHomepage = 35,
-        Invoices = 36,
-        InvoicesMenu = 37,
-        NewSale = 38,
         NewSaleReturn = 39,
-        Order = 40,
-        OtherSettings = 41,
         PhysicalInventory = 42,
-        Reports = 43,
-        Reprints = 44,
-        Retailer = 45,
         RetailSummary = 46,
-        Sale = 47,
-        SalesMenu = 48,
-        SalesOrderMenu = 49,
-        SaleToOrder = 50,
-        Sessions = 51,
-        SessionTracking = 52,
-        Settings = 53,
-        SettingsPage = 54,
-        SignOut = 55,
         Summary = 56,
         Terminal = 57,
         UpdateEntries = 58,
         Utilities = 59,
-        View_CloseSession = 60,
-        View_UserProfile = 61,
-        ViewSelection = 62
+        ViewSelection = 62,
+        BasicSettings = 63
     }
 
     /// <summary>
@@ -181,13 +151,7 @@ namespace Evvevo.POS.Core.Settings
         Compact = 1,
 
         [LocalizedDescription("CartDensitySizeType_SuperCompact", typeof(Resources), "Compact")]
-        SuperCompact = 2,
-        Four = 3,
-        Full = 4,
-        Large = 5,
-        Minimal = 6,
-        Small = 7,
-        Virtual = 8
+        SuperCompact = 2
     }
 
     /// <summary>
@@ -203,8 +167,7 @@ namespace Evvevo.POS.Core.Settings
         Medium = 1,
 
         [LocalizedDescription("TileSizeType_Large", typeof(Resources), "Large")]
-        Large = 2,
-        Big = 3
+        Large = 2
     }
 
     /// <summary>
@@ -238,16 +201,9 @@ namespace Evvevo.POS.Core.Settings
 
         [LocalizedDescription("Menu_AppLogs", typeof(Resources), "App Logs")]
         AppLogs,
-        AboutWindow,
         ActivePOS,
-        Help,
-        LiveChat,
-        Logs,
         Marketplace,
-        ShortCuts,
-        ShowID,
-        ViewAllShortcuts,
-        ViewShortcuts
+        ShowID
     }
     }
 }

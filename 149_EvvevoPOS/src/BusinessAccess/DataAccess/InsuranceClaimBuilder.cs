@@ -51,7 +51,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                         InternalExceptionType.TransactionTaxCalculation, ErrorCode.UnexpectedError, ExceptionType.StackTrace, true);
+                         InternalExceptionType.BusinessLogic, ErrorCode.UnexpectedError, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

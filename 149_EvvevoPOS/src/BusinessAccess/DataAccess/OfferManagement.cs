@@ -150,12 +150,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     && j.NotifyAmount != 0 && j.OfferStartValue > totalAmount)).Select(k => new NotificationOffers
                     {
                         Offer = k,
-                        NotificationOfferType = NotificationOfferType.Bill
+                        NotificationOfferType = NotificationOfferType.NotifyWhenAmountReach
                     }).ToList();
 
                 // Unless all offers may stack, lines that already carry an offer or a flat scheme
                 // do not count towards conditions.
-                var productsInternal = !AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer ? products.Where(i => !i.IsOfferApplied && i.SchemeOfferType != SchemeOfferType.Scheme) : products;
+                var productsInternal = !AppSettings.WebReporter.ConfigurationFactory.ApplyAllOffer ? products.Where(i => !i.IsOfferApplied && i.SchemeOfferType != SchemeOfferType.Flat) : products;
 
 
                 //Check Condition offers
@@ -270,7 +270,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             Qty = p.Quantity,
                             Slno = s.SlNo,
                             Offer = offer,
-                            OfferOn = OfferOn.Product,
+                            OfferOn = OfferOn.ITEM,
                             TotalVolume = p.TotalVolume
                         }).Distinct().ToList();
 
@@ -426,7 +426,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     Offer offer = offerSatisfyList.Offer;
                     List<OfferProductIssueGroup> offerProductIssueGroup = new List<OfferProductIssueGroup>();
                     List<OfferIssue> issues = offer.Issues
-                        .Where(i => i.OfferType != OfferType.DiscountOnBill.ToString() && i.OfferType != OfferType.DiscountOnBillAmount.ToString()).ToList();
+                        .Where(i => i.OfferType != OfferType.BillDiscountPercentage.ToString() && i.OfferType != OfferType.BillDiscountAmount.ToString()).ToList();
                     foreach (var issue in issues)
                     {
                         List<SubIssue> subIssues = offer.SubIssues?.Where(i => i.SlNo == issue.SlNo)?.ToList();
@@ -459,7 +459,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         }
 
                         //Next level offer products
-                        if (issue.ExtraCondition == 3 && issue.IssueOn == OfferOn.Product.ToString())
+                        if (issue.ExtraCondition == 3 && issue.IssueOn == OfferOn.ITEM.ToString())
                         {
                             IEnumerable<SubIssue> nextSubIssues;
                             if (multipleOfferResult == null || !multipleOfferResult.Any() || !multipleOfferResult.Any(i => i.DontApply))
@@ -534,7 +534,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // notifications, so the cashier can see an offer met its condition but had nothing
                 // to apply to.
                 List<OfferSatisfyList> filteredOffers = applyConditionOfferSatisfyLists.Where(i => !issueOfferSatisfyLists.Select(s => s.Offer).ToList().Contains(i.Offer)).ToList();
-                notificationOffers = filteredOffers.Select(i => i.Offer).Distinct().Select(j => new NotificationOffers { Offer = j, NotificationOfferType = NotificationOfferType.None }).ToList();
+                notificationOffers = filteredOffers.Select(i => i.Offer).Distinct().Select(j => new NotificationOffers { Offer = j, NotificationOfferType = NotificationOfferType.NearByOffer }).ToList();
 
                 List<OfferProductIssueGroup> fitlerMultiple;
                 // After the user has picked among clashing offers, only the chosen offer is kept
@@ -660,8 +660,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             List<MultipleOffers> allMultipleOffers = new List<MultipleOffers>();
             // Only offers with a bill-discount issue take part, excluding those already chosen as
             // bill offers.
-            List<Offer> multipleBillOffers = conditionOfferSatisfyLists.Where(i => i.Offer.Issues.Any(j => j.OfferType == OfferType.DiscountOnBill.ToString()
-                 || j.OfferType == OfferType.DiscountOnBillAmount.ToString())).Select(k => k.Offer).ToList();
+            List<Offer> multipleBillOffers = conditionOfferSatisfyLists.Where(i => i.Offer.Issues.Any(j => j.OfferType == OfferType.BillDiscountPercentage.ToString()
+                 || j.OfferType == OfferType.BillDiscountAmount.ToString())).Select(k => k.Offer).ToList();
             multipleBillOffers = multipleBillOffers.Where(i => !multipleOfferResult.Any(j => j.Offer != null && j.Offer.OfferId == i.OfferId && j.MultipleOffertype == MultipleOffertype.Bill)).ToList();
 
             if (multipleBillOffers.Count > 1)
@@ -699,9 +699,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 foreach (OfferSatisfyList satisfyList in applyConditionOfferSatisfyLists)
                 {
                     Offer offer = satisfyList.Offer;
-                    foreach (OfferIssue issue in offer.Issues.Where(i => i.OfferType == OfferType.DiscountOnBill.ToString() || i.OfferType == OfferType.DiscountOnBillAmount.ToString()))
+                    foreach (OfferIssue issue in offer.Issues.Where(i => i.OfferType == OfferType.BillDiscountPercentage.ToString() || i.OfferType == OfferType.BillDiscountAmount.ToString()))
                     {
-                        if (issue.OfferType == OfferType.DiscountOnBill.ToString())
+                        if (issue.OfferType == OfferType.BillDiscountPercentage.ToString())
                         {
                           
                             if (offer.IsOfferGlobal)
@@ -762,7 +762,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             // value".
             if(AppSettings.WebReporter.CurrentBaseProduct.IsApplicableSpecialRateOffer && (offer.FamilyId == "10" || offer.FamilyId == "28" || offer.FamilyId == "6" || offer.FamilyId == "5" || offer.FamilyId == "7" || offer.FamilyId == "73"))
             {
-                offerCondition = OfferCondition.GreaterThanEqualTo;
+                offerCondition = OfferCondition.GreaterThanOrEqualTo;
             }
             else
             {
@@ -786,8 +786,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         // allowed. For example, 6 units against a start value of 3 (span 2) counts
                         // as met, while 7 does not.
                         if (currentValue == offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.EqualTo ||
-                            currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanEqualTo ||
-                           (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.InBetween) ||
+                            currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanOrEqualTo ||
+                           (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.Range) ||
                             currentValue == (offerBasedCondition.OfferStartValue * allowSpanCount) && offerCondition == OfferCondition.EqualTo)
                         {
                             offerCriteriaMeets = true;
@@ -804,8 +804,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         double currentValue = productGroups.Sum(i => i.Amount);
                         allowSpanCount = allowSpan ? Math.Floor(currentValue / offerBasedCondition.OfferStartValue) : 1;
                         if (currentValue == offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.EqualTo ||
-                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanEqualTo) ||
-                            (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.InBetween) ||
+                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanOrEqualTo) ||
+                            (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.Range) ||
                             currentValue == (offerBasedCondition.OfferStartValue * allowSpanCount) && offerCondition == OfferCondition.EqualTo)
                         {
                             offerCriteriaMeets = true;
@@ -817,7 +817,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
                 #region No Of Items
 
-                case OfferBasedOn.NoOfItems:
+                case OfferBasedOn.COUNT:
                     {
                         // The count is of distinct product ids, so two lines of the same item
                         // count once.
@@ -825,8 +825,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         allowSpanCount = allowSpan ? Math.Floor(currentValue / offerBasedCondition.OfferStartValue) : 1;
 
                         if (currentValue == offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.EqualTo ||
-                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanEqualTo) ||
-                              (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.InBetween) ||
+                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanOrEqualTo) ||
+                              (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.Range) ||
                               currentValue == (offerBasedCondition.OfferStartValue * allowSpanCount) && offerCondition == OfferCondition.EqualTo)
                         {
                             offerCriteriaMeets = true;
@@ -844,8 +844,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         allowSpanCount = allowSpan ? Math.Floor(currentValue / offerBasedCondition.OfferStartValue) : 1;
 
                         if (currentValue == offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.EqualTo ||
-                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanEqualTo) ||
-                              (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.InBetween) ||
+                             (currentValue >= offerBasedCondition.OfferStartValue && offerCondition == OfferCondition.GreaterThanOrEqualTo) ||
+                              (currentValue >= offerBasedCondition.OfferStartValue && currentValue <= offerBasedCondition.OfferEndValue && offerCondition == OfferCondition.Range) ||
                               currentValue == (offerBasedCondition.OfferStartValue * allowSpanCount) && offerCondition == OfferCondition.EqualTo)
                         {
                             offerCriteriaMeets = true;
@@ -876,10 +876,10 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             if ((totalBillAmount >= offerBasedCondition.OfferStartValue &&
                 offerCondition == OfferCondition.EqualTo) ||
                 (totalBillAmount >= offerBasedCondition.OfferStartValue &&
-                offerCondition == OfferCondition.GreaterThanEqualTo) ||
+                offerCondition == OfferCondition.GreaterThanOrEqualTo) ||
                  (totalBillAmount >= offerBasedCondition.OfferStartValue &&
                  totalBillAmount <= offerBasedCondition.OfferEndValue &&
-                offerCondition == OfferCondition.InBetween))
+                offerCondition == OfferCondition.Range))
             {
                 return true;
             }
@@ -896,7 +896,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         private IEnumerable<Product> ApplyItemOffers(IEnumerable<Product> products, IEnumerable<OfferProductIssueGroup> productIssueGroups, Offer offer)
         {
             //Find all item offer details
-            List<OfferIssue> itemOfferIssues = offer.Issues.Where(i => i.OfferType != OfferType.DiscountOnBill.ToString() && i.OfferType != OfferType.DiscountOnBillAmount.ToString())?.ToList();
+            List<OfferIssue> itemOfferIssues = offer.Issues.Where(i => i.OfferType != OfferType.BillDiscountPercentage.ToString() && i.OfferType != OfferType.BillDiscountAmount.ToString())?.ToList();
 
             foreach (var issue in itemOfferIssues)
             {
@@ -933,7 +933,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // whole qualifying quantity times the span.
                 double calculatedQuantity;
 
-                if (itemType == OfferType.DiscountOnQuantity)
+                if (itemType == OfferType.Free)
                 {
                     calculatedQuantity = issue.OfferValue * allowSpanCount;
                 }
@@ -968,7 +968,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     // ExtraCondition is 1 on a quantity issue, the copy is added as an extra free
                     // line and the original keeps its full count.
                     if ((productCount > allowedQuantity && allowedQuantity != 0)
-                        || (issue.ExtraCondition == 1 && itemType == OfferType.DiscountOnQuantity && productCount <= allowedQuantity
+                        || (issue.ExtraCondition == 1 && itemType == OfferType.Free && productCount <= allowedQuantity
                         && allowedQuantity != 0))
                     {
                         Product offerItem = issueProduct.ToModel();
@@ -980,12 +980,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         offerItem.ItemDiscountAmount = 0;
                         offerItem.ItemDiscountPercentage = 0;
                         offerItem = ApplyOffer(offerItem, issue.OfferValue, itemType, offer, allowSpanCount);
-                        offerItem.IsAutoGeneratedItemFromOffer = issue.ExtraCondition == 1 && itemType == OfferType.DiscountOnQuantity;
+                        offerItem.IsAutoGeneratedItemFromOffer = issue.ExtraCondition == 1 && itemType == OfferType.Free;
                         offerItem.ValidateStockForAutoLoadItem = offerItem.IsAutoGeneratedItemFromOffer;
                         offerItem.ParentKey = issueProduct.Key;
 
                         //Update Parent product count in cart
-                        double offerProductRemQty = issue.ExtraCondition == 1 && itemType == OfferType.DiscountOnQuantity ? productCount : productCount - allowedQuantity;
+                        double offerProductRemQty = issue.ExtraCondition == 1 && itemType == OfferType.Free ? productCount : productCount - allowedQuantity;
                         issueProduct.Quantity = offerProductRemQty;
 
 
@@ -1039,19 +1039,19 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
             switch (offerType)
             {
-                case OfferType.DiscountOnPercentage:
+                case OfferType.DiscountPercentage:
                     product = ApplyOfferDiscountPercentage(offerProduct, offerValue, offer, offerDiscountType);
                     break;
 
-                case OfferType.DiscountOnAmount:
+                case OfferType.DiscountAmount:
                     product = ApplyOfferDiscountAmount(offerProduct, offerValue, offer, offerDiscountType, allowSpanCount);
                     break;
 
-                case OfferType.DiscountOnQuantity:
+                case OfferType.Free:
                     product = ApplyOfferFree(offerProduct, offer, offerDiscountType);
                     break;
 
-                case OfferType.SpecialPrice:
+                case OfferType.SpecialRate:
                     product = ApplyOfferSpecialRate(offerProduct, offerValue, offer.IsOfferBasedOnMRP, offer.OfferName, offerDiscountType);
                     break;
 
@@ -1108,7 +1108,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // When per-piece discounting is on, the amount is multiplied by quantity.
                 // Otherwise it is a line total.
                 product.SchemeOfferItemDiscountAmount = AppSettings.WebReporter.CurrentVertical.IsUniuePieseDiscountAmountOffer ? discountAmount * product.Quantity : discountAmount;
-                product.SchemeOfferType = SchemeOfferType.None;
+                product.SchemeOfferType = SchemeOfferType.HQ;
                 product.SchemeOfferDiscountMode = DiscountMode.Amount.ToString();
                 product.SaleCartSchemeOfferName = offer.OfferName;
             }
@@ -1116,12 +1116,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 product.SpecialOfferItemDiscountAmount = AppSettings.WebReporter.CurrentVertical.IsUniuePieseDiscountAmountOffer ? discountAmount * product.Quantity : discountAmount;
                 ItemDiscountReset(product);
-                product.SpecialOfferType = SpecialOfferType.Limited;
+                product.SpecialOfferType = SpecialOfferType.System;
                 product.SpecialOfferDiscountMode = DiscountMode.Amount.ToString();
                 product.SaleCartSpecialOfferName = offer.OfferName;
             }
             product.IsOfferApplied = true;
-            product.OfferAppliedType = OfferType.DiscountOnAmount;
+            product.OfferAppliedType = OfferType.DiscountAmount;
             return product;
         }
 
@@ -1147,12 +1147,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             else
             {
-                product.SchemeOfferType = SchemeOfferType.Scheme;
+                product.SchemeOfferType = SchemeOfferType.Flat;
                 product.SchemeOfferItemDiscountAmount = discountAmount;
                 product.SchemeOfferDiscountMode = DiscountMode.Amount.ToString();
             }
             product.IsOfferApplied = true;
-            product.OfferAppliedType = OfferType.DiscountOnAmount;
+            product.OfferAppliedType = OfferType.DiscountAmount;
             return product;
         }
 
@@ -1196,12 +1196,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     product.SchemeOfferItemDiscountAmount = discountAmount * product.TotalVolume;
                     if (isFlatOffer)
                     {
-                        product.SchemeOfferType = SchemeOfferType.Scheme;
+                        product.SchemeOfferType = SchemeOfferType.Flat;
                         product.SaleCartSchemeOfferName = offerName;
                     }
                     else
                     {
-                        product.SchemeOfferType = SchemeOfferType.None;
+                        product.SchemeOfferType = SchemeOfferType.HQ;
                         product.SaleCartSchemeOfferName = offerName;
                     }
                     product.SchemeOfferDiscountMode = DiscountMode.Amount.ToString();
@@ -1211,7 +1211,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 product.SpecialOfferItemDiscountAmount = discountAmount * product.TotalVolume;
                 ItemDiscountReset(product);
-                product.SpecialOfferType = SpecialOfferType.Limited;
+                product.SpecialOfferType = SpecialOfferType.System;
                 product.SpecialOfferDiscountMode = DiscountMode.Amount.ToString();
                 product.SaleCartSpecialOfferName = offerName;
             }
@@ -1252,7 +1252,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 product.SaleCartSchemeOfferName = name;
                 product.SchemeOfferItemDiscountPercentage = discountPercentage;
-                product.SchemeOfferType = SchemeOfferType.Scheme;
+                product.SchemeOfferType = SchemeOfferType.Flat;
                 product.SchemeOfferDiscountMode = DiscountMode.Percentage.ToString();
             }
             product.IsOfferApplied = true;
@@ -1282,7 +1282,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             if (offerDiscountType == OfferDiscountType.Scheme)
             {
                 product.SchemeOfferItemDiscountPercentage = discountPercentage;
-                product.SchemeOfferType = SchemeOfferType.None;
+                product.SchemeOfferType = SchemeOfferType.HQ;
                 product.SchemeOfferDiscountMode = DiscountMode.Percentage.ToString();
                 product.SaleCartSchemeOfferName = offer.OfferName;
             }
@@ -1290,12 +1290,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 product.SpecialOfferItemDiscountPercentage = discountPercentage;
                 ItemDiscountReset(product);
-                product.SpecialOfferType = SpecialOfferType.Limited;
+                product.SpecialOfferType = SpecialOfferType.System;
                 product.SpecialOfferDiscountMode = DiscountMode.Percentage.ToString();
                 product.SaleCartSpecialOfferName = offer.OfferName;
             }
             product.IsOfferApplied = true;
-            product.OfferAppliedType = OfferType.DiscountOnPercentage;
+            product.OfferAppliedType = OfferType.DiscountPercentage;
             return product;
         }
 
@@ -1336,9 +1336,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             product.IsPriceEditApplied = true;
             product.IsManualPriceEditApplied = false;
             product.IsOfferApplied = true;
-            product.OfferAppliedType = OfferType.SpecialPrice;
-            product.SchemeOfferType = isFlatOffer ? SchemeOfferType.Scheme : SchemeOfferType.None;
-            product.SpecialOfferType = SpecialOfferType.Limited;
+            product.OfferAppliedType = OfferType.SpecialRate;
+            product.SchemeOfferType = isFlatOffer ? SchemeOfferType.Flat : SchemeOfferType.HQ;
+            product.SpecialOfferType = SpecialOfferType.System;
             return product;
         }
 
@@ -1375,7 +1375,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             product.IsOfferApplied = true;
             product.PriceLevelId = 0;
             product.PriceLevelName = string.Empty;
-            product.OfferAppliedType = OfferType.DiscountOnQuantity;
+            product.OfferAppliedType = OfferType.Free;
             return product;
         }
 

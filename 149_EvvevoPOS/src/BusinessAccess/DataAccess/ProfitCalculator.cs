@@ -189,8 +189,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, Resources.ProfitCalculationException, "", "", "", InternalExceptionType.TransactionProfitCalculation,
-                                                                                  ErrorCode.ProfitCalculation, ExceptionType.StackTrace, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, Resources.ProfitCalculationException, "", "", "", InternalExceptionType.BusinessLogic,
+                                                                                  ErrorCode.CA_ProfitCalculationError, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -300,8 +300,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, Resources.ProfitCalculationException, "", "", "", InternalExceptionType.TransactionProfitCalculation,
-                                                                                  ErrorCode.ProfitCalculation, ExceptionType.StackTrace, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, Resources.ProfitCalculationException, "", "", "", InternalExceptionType.BusinessLogic,
+                                                                                  ErrorCode.CA_ProfitCalculationError, ExceptionType.ERROR, true);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

@@ -198,7 +198,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 // Bonus payments are dated by their cheque date; every other category uses the
                 // cart's bill date.
-                var txnDate = pay.PaymentCatagory == PaymentCatagory.Bonus
+                var txnDate = pay.PaymentCatagory == PaymentCatagory.CHEQUE
                     ? pay.ChequeDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00"
                     : cart.BillDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00";
 

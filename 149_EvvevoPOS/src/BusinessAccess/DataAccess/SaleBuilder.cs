@@ -58,10 +58,10 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     RegisterName = registrationData.Register.Name,
                     RegisterId = registrationData.Register.Id,
                     DeviceId = AppSettings.WebReporter.DeviceId,
-                    InvoicePrefix = (cart.CartType == CartType.Return || cart.CartType == CartType.B2BReturn) ? "SR" : AppSettings.WebReporter.ConfigurationFactory.AppendCounterCodeAsBillPrefix == 2 && AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence ? AppSettings.WebReporter.RegisterName + "/" + paymentEvent.InvoicePrefix : paymentEvent.InvoicePrefix,
+                    InvoicePrefix = (cart.CartType == CartType.SalesReturn || cart.CartType == CartType.SalesReturn) ? "SR" : AppSettings.WebReporter.ConfigurationFactory.AppendCounterCodeAsBillPrefix == 2 && AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence ? AppSettings.WebReporter.RegisterName + "/" + paymentEvent.InvoicePrefix : paymentEvent.InvoicePrefix,
                     InvoiceSequenceDigit = registrationData.Register.InvoiceSequenceDigits,
                     OrderSequenceDigit = registrationData.Register.OrderSequenceDigits,
-                    SalesActAsOrderPrefix = (cart.CartType == CartType.Return || cart.CartType == CartType.B2BReturn) ? "SR" : AppSettings.WebReporter.ConfigurationFactory.AppendCounterCodeAsBillPrefix == 2 && AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence ? AppSettings.WebReporter.RegisterName + "/" + paymentEvent.OrderPrefix : paymentEvent.OrderPrefix,
+                    SalesActAsOrderPrefix = (cart.CartType == CartType.SalesReturn || cart.CartType == CartType.SalesReturn) ? "SR" : AppSettings.WebReporter.ConfigurationFactory.AppendCounterCodeAsBillPrefix == 2 && AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence ? AppSettings.WebReporter.RegisterName + "/" + paymentEvent.OrderPrefix : paymentEvent.OrderPrefix,
                     LocationId = registrationData.Register.LocationId,
                     CompanyId = registrationData.Register.CompanyId,
                     DivisionId = registrationData.Register.DivisionId,
@@ -682,7 +682,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             var headerBillTypeName = "Retail Invoice";
             // Composition locations always print "Bill of supply". SEZ locations do so only when
             // every product is GST-exempt or the customer is exempt.
-            if ((AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Sez && products != null && products.All(i => i.IsGstExempted)) || (AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Sez && products != null && customer != null && customer.IsGstExempted) || AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Composition)
+            if ((AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Sez && products != null && products.All(i => i.IsGstExempted)) || (AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Sez && products != null && customer != null && customer.IsGstExempted) || AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Composite)
             {
                 headerBillTypeName = "Bill of supply";
             }
@@ -996,9 +996,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             {
                 // The amount of every set-offer item's offer price is added on top of the item
                 // offer total. With none, the total passes through unchanged.
-                if (products.Any(i => i.OfferAppliedType == OfferType.SetOffer))
+                if (products.Any(i => i.OfferAppliedType == OfferType.Free))
                 {
-                    foreach (var offeredItem in products.Where(i => i.OfferAppliedType == OfferType.SetOffer))
+                    foreach (var offeredItem in products.Where(i => i.OfferAppliedType == OfferType.Free))
                     {
                         offerDiscountAmount = offerDiscountAmount + offeredItem.OfferAppliedPrice;
                     }
@@ -1274,7 +1274,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     transactionId = string.Empty;
                     reference = paymentWrapper.TransactionId;
                 }
-                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.DCC))
+                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.CUSTOM_TENDER))
                 {
                     transactionId = paymentWrapper.CardNumber;
                 }
@@ -1351,7 +1351,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             foreach (var paymentWrapper in paymentEvent.PaymentSplit.Keys)
             {
                 // Only loyalty tenders produce rows, and each produces one.
-                if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.LoyaltyPayment))
+                if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.Loyalty))
                 {
                     loyalty = BuildSaleLoyaltyDetails(paymentWrapper, cart, isSplit);
                     saleLoyaltyDetails.Add(loyalty);
@@ -1559,7 +1559,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     SkuId = product.SkuDetail?.Id ?? product.Id,
                     SkuNo = skuNumber,
                     OriginalPrice = product.PreparationStatus == "Child" ? product.SkuDetail?.Price ?? product.Price : product.Price,
-                    Price = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.SetOffer) ? product.OfferAppliedPrice : actualPrice,
+                    Price = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.Free) ? product.OfferAppliedPrice : actualPrice,
                     Mrp = product.Mrp,
                     Rack = product.Rack,
                     Shelf = product.Shelf,
@@ -1589,11 +1589,11 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     ConversionFreeQuantity = freeQuantity,
                     RepCode = product.RepCode <= 0 ? 0 : product.RepCode,
                     RepCommision = GetRepCommission(cart.SalesMan, product),
-                    IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.SetOffer),
+                    IsFree = product.IsFree || (product.IsOfferApplied && product.OfferAppliedType == OfferType.Free),
                     OfferBillDiscountAmount = product.ItemSpecialBillDiscountAmount,
                     OfferBillDiscountPercent = product.ItemSpecialBillDiscountPercentage,
                     OfferItemDiscountAmount = product.SpecialOfferItemDiscountAmount,
-                    OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.SetOffer ? 100 : product.SpecialOfferItemDiscountPercentage,
+                    OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free ? 100 : product.SpecialOfferItemDiscountPercentage,
                     SpecialItemOfferType = product.SpecialOfferType.ToString(),
                     Eancode = product.SelectedEanCodeDetail?.BarCode ?? string.Empty,
                     SchemeOfferItemDiscountAmount = AppSettings.WebReporter.CurrentVertical.IsVolumetric && AppSettings.WebReporter.CurrentBaseProduct.SchemeDiscountValidation ? product.ItemDiscountAmount : product.SchemeOfferItemDiscountAmount,

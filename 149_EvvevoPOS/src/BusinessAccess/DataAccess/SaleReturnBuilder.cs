@@ -159,7 +159,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // price, and any other adds its item discount amount.
                 foreach (Product product in products.Where(i => i.IsOfferApplied).ToList())
                 {
-                    offerAmount = offerAmount + (product.OfferAppliedType == OfferType.OFFERPRICE ? product.OfferAppliedPrice : product.ItemDiscountAmount);
+                    offerAmount = offerAmount + (product.OfferAppliedType == OfferType.Free ? product.OfferAppliedPrice : product.ItemDiscountAmount);
                 }
             }
             catch (Exception ex)
@@ -552,7 +552,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 {
                     ClientUID = cart.CartId.ToString(),
                     BillRefRowNo = product.RowNo,
-                    RowId = cart.CartType == CartType.Sale && product.SkuDetail != null ? (int)product.SkuDetail.Id : product.RowId,
+                    RowId = cart.CartType == CartType.Invoice && product.SkuDetail != null ? (int)product.SkuDetail.Id : product.RowId,
                     RowNo = count,
                     Id = product.Id,
                     Name = product.Name,
@@ -563,7 +563,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     LocationId = product.SkuDetail?.LocationId ?? registrationData.Register.LocationId,
                     SkuNo = product.SkuNo,
                     OriginalPrice = product.Price,
-                    Price = product.IsFree || product.OfferAppliedType == OfferType.OFFERPRICE ? product.Price : priceInMl,
+                    Price = product.IsFree || product.OfferAppliedType == OfferType.Free ? product.Price : priceInMl,
                     Mrp = product.Mrp,
                     Quantity = quantity,
                     FreeQuantity = freeQuantity,
@@ -584,7 +584,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     OfferBillDiscountAmount = product.ItemSpecialBillDiscountAmount,
                     OfferBillDiscountPercent = product.ItemSpecialBillDiscountPercentage,
                     OfferItemDiscountAmount = product.SpecialOfferItemDiscountAmount,
-                    OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.OFFERPRICE ? 100 : product.SpecialOfferItemDiscountPercentage,
+                    OfferItemDiscountPercent = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free ? 100 : product.SpecialOfferItemDiscountPercentage,
                     SpecialItemOfferType = product.SpecialOfferType.ToString(),
                     FlatOfferDiscountAmount = product.FlatOfferItemDiscountAmount,
                     FlatOfferDiscountPercent = product.FlatOfferItemDiscountPercentage,
@@ -602,7 +602,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     ConversionFreeQuantity = totalBilledReturningFreeQuantity,                
                     RepCode = product.RepCode,
                     RepCommision = product.RepCommision,
-                    IsFree = product.IsFree || product.OfferAppliedType == OfferType.OFFERPRICE,
+                    IsFree = product.IsFree || product.OfferAppliedType == OfferType.Free,
                     ExtraCessAmount = product.ItemExtraCessAmount,
                     VolumePerUnit = product.Volume,
                     WarrantyMonth = product.WarrantyMonth,
@@ -721,9 +721,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
             try
             {
-                if (products.Any(i => i.OfferAppliedType == OfferType.OFFERPRICE))
+                if (products.Any(i => i.OfferAppliedType == OfferType.Free))
                 {
-                    foreach (Product product in products.Where(i => i.OfferAppliedType == OfferType.OFFERPRICE))
+                    foreach (Product product in products.Where(i => i.OfferAppliedType == OfferType.Free))
                     {
                         offerAmount = offerAmount + product.OfferAppliedPrice;
                     }

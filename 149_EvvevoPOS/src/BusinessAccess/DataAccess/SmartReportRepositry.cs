@@ -54,7 +54,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Network, ErrorCode.NoSQLiteInternetAccess, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.NoSQLiteInternetAccess, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -74,7 +74,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.WebReporter, ErrorCode.SmartReportTokenFailed, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
+                var internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess, ErrorCode.SmartReportTokenFailed, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
                 operationResult.InternalException = internalException;
             }
 

@@ -60,8 +60,8 @@ public class TaxCalculator
                 operationResult.InternalException = ExceptionHandler.Exception(
                     ExceptionHelper.CustomException("Tax list is not available"),
                     "Tax list is not available", "", "", "",
-                    InternalExceptionType.Critical, ErrorCode.TaxCalulationFailure,
-                    ExceptionType.Technical);
+                    InternalExceptionType.Common, ErrorCode.CA_TaxCalculationError,
+                    ExceptionType.ERROR);
                 return operationResult;
             }
 
@@ -83,7 +83,7 @@ public class TaxCalculator
                     // A GST location that is registered Regular or Exempted charges no GST on
                     // ordinary sales, so every line is given the first zero-percent, non-exempt
                     // GST tax. Returns, base-app sales and VAT setups keep the line's own tax.
-                    if (cartSegment.CartType != CartType.Return &&
+                    if (cartSegment.CartType != CartType.SalesReturn &&
                         cartSegment.CartType != CartType.BaseAppSales &&
                         AppSettings.WebReporter.ConfigurationFactory.IsVATTaxType == false &&
                         (AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Exempted ||
@@ -160,7 +160,7 @@ public class TaxCalculator
                     Tax taxResult = new Tax();
                     // This must pick the same tax as the first pass, so both passes agree on the
                     // line's tax.
-                    if (cartSegment.CartType != CartType.Return &&
+                    if (cartSegment.CartType != CartType.SalesReturn &&
                             cartSegment.CartType != CartType.BaseAppSales &&
                             AppSettings.WebReporter.ConfigurationFactory.IsVATTaxType == false &&
                         (AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Exempted ||
@@ -203,8 +203,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, Resources.TaxCalculatingException, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, Resources.TaxCalculatingException, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             operationResult.InternalException = internalException;
             return operationResult;
@@ -309,8 +309,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -399,8 +399,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -440,8 +440,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -455,7 +455,7 @@ public class TaxCalculator
     {
         Tax taxResult = new Tax();
         var isGstCharged = false;
-        if (cartType != CartType.Return &&
+        if (cartType != CartType.SalesReturn &&
             cartType != CartType.BaseAppSales &&
             AppSettings.WebReporter.ConfigurationFactory.IsVATTaxType == false &&
             (AppSettings.WebReporter.ConfigurationFactory.Location.GstRegType == RegType.Exempted ||
@@ -527,8 +527,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -563,8 +563,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -586,8 +586,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -657,8 +657,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -686,8 +686,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -711,8 +711,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -779,8 +779,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -814,7 +814,7 @@ public class TaxCalculator
                 // A list discount applies only when the line is in list-percentage mode and the
                 // list gives a real value, where -1 means none; it replaces any manual amount.
                 if (priceLevelCalcDetails.Result.Discount != -1 &&
-                    product.ItemPLDiscMode == ItemDiscMode.PlPercentage)
+                    product.ItemPLDiscMode == ItemDiscMode.PriceListDiscount)
                 {
                     product.ItemDiscountPercentage = priceLevelCalcDetails.Result.Discount;
                     product.ItemDiscountAmount = 0;
@@ -826,7 +826,7 @@ public class TaxCalculator
                     // With no list discount, a manual amount is cleared if it is larger than the
                     // line value or the line is not in list-amount mode.
                     if (product.ItemDiscountAmount > product.EditedPrice * product.Quantity ||
-                        product.ItemPLDiscMode != ItemDiscMode.PlAmount)
+                        product.ItemPLDiscMode != ItemDiscMode.ManualDiscount)
                     {
                         product.ItemDiscountAmount = 0;
                         product.ItemDiscountPercentage = 0;
@@ -934,8 +934,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1094,8 +1094,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
         }
     }
@@ -1151,7 +1151,7 @@ public class TaxCalculator
                                               .Result == null ||
                                           (priceLevel.Result != null && !priceLevel.Result.PriceLevelDetail.Any(i =>
                                               i.ConversionId > 0)));
-        if (cart.CartType == CartType.Return || cart.IsPrintScreen || salesOrderPriceLevelCheck)
+        if (cart.CartType == CartType.SalesReturn || cart.IsPrintScreen || salesOrderPriceLevelCheck)
         {
             operationResult.Result.Price = sku.EditedPrice;
             return operationResult;
@@ -1246,9 +1246,9 @@ public class TaxCalculator
                 }
 
                 // A formula-based level turns list-percentage mode back into item-amount mode.
-                if (sku.ItemPLDiscMode == ItemDiscMode.PlPercentage)
+                if (sku.ItemPLDiscMode == ItemDiscMode.PriceListDiscount)
                 {
-                    sku.ItemPLDiscMode = ItemDiscMode.ItemAmount;
+                    sku.ItemPLDiscMode = ItemDiscMode.Default;
                 }
             }
 
@@ -1287,9 +1287,9 @@ public class TaxCalculator
 
         // The first time a list discount applies, the line switches to list-percentage mode and
         // remembers the discount.
-        if (sku.ItemPLDiscMode == ItemDiscMode.ItemAmount && priceLevelDtl.Discount != -1)
+        if (sku.ItemPLDiscMode == ItemDiscMode.Default && priceLevelDtl.Discount != -1)
         {
-            sku.ItemPLDiscMode = ItemDiscMode.PlPercentage;
+            sku.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
             sku.PriceListDiscount = priceLevelDtl.Discount;
         }
         bool isPriceZero = false;
@@ -1312,9 +1312,9 @@ public class TaxCalculator
                     if (AppSettings.WebReporter.AppType.ConsiderPriceSlabsForPriceLevels)
                     {
                         priceLevelCalculated.Discount = priceSlab.Discount;
-                        if (sku.ItemPLDiscMode == ItemDiscMode.ItemAmount && priceSlab.Discount != -1)
+                        if (sku.ItemPLDiscMode == ItemDiscMode.Default && priceSlab.Discount != -1)
                         {
-                            sku.ItemPLDiscMode = ItemDiscMode.PlPercentage;
+                            sku.ItemPLDiscMode = ItemDiscMode.PriceListDiscount;
                             sku.PriceListDiscount = priceSlab.Discount;
                         }
                     }
@@ -1422,8 +1422,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1484,8 +1484,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1523,7 +1523,7 @@ public class TaxCalculator
             // matches what was originally charged.
             if (cart.SaleReturn != null)
             {
-                if (cart.CartType == CartType.Return && cart.SaleReturn is SaleReturn sr &&
+                if (cart.CartType == CartType.SalesReturn && cart.SaleReturn is SaleReturn sr &&
                     !string.IsNullOrEmpty(sr.ConfigDetails))
                 {
                     configDetail = sr.ConfigDetails;
@@ -1557,8 +1557,8 @@ public class TaxCalculator
             taxResultMap.Add("customerStateCode", GetCustomerStateCode(cart));
             // These keys must match the names the JS script reads and the TaxFormulaOutput fields
             // read in UpdateDiscount.
-            taxResultMap.Add("itemDiscountPercentage", ItemDiscount("PERCENTAGE", product,OfferDiscountType.ItemLevel));
-            taxResultMap.Add("itemDiscountAmount", ItemDiscount("AMOUNT", product,OfferDiscountType.ItemLevel));
+            taxResultMap.Add("itemDiscountPercentage", ItemDiscount("PERCENTAGE", product,OfferDiscountType.Manual));
+            taxResultMap.Add("itemDiscountAmount", ItemDiscount("AMOUNT", product,OfferDiscountType.Manual));
             taxResultMap.Add("item_extra_cess", product.ExtraCessPerQty);
             taxResultMap.Add("item_extra_cess_alias",
                 tax.TaxGroups?.Where(i => i.Type != null && i.Type.Equals("item_extra_cess", StringComparison.OrdinalIgnoreCase)).FirstOrDefault()
@@ -1605,9 +1605,9 @@ public class TaxCalculator
             }
 
             taxResultMap.Add("billDiscountPercentage",
-                BillDiscount("PERCENTAGE", product, OfferDiscountType.ItemLevel));
+                BillDiscount("PERCENTAGE", product, OfferDiscountType.Manual));
             taxResultMap.Add("billDiscountAmount",
-                BillDiscount("AMOUNT", product, OfferDiscountType.ItemLevel));
+                BillDiscount("AMOUNT", product, OfferDiscountType.Manual));
             //tax slab info
 
             if (product.TaxSlabId > 0)
@@ -1673,8 +1673,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1708,7 +1708,7 @@ public class TaxCalculator
 
             if (cart.SaleReturn != null)
             {
-                if (cart.CartType == CartType.Return && cart.SaleReturn is SaleReturn sr &&
+                if (cart.CartType == CartType.SalesReturn && cart.SaleReturn is SaleReturn sr &&
                     !string.IsNullOrEmpty(sr.ConfigDetails))
                 {
                     configDetails = sr.ConfigDetails;
@@ -1856,8 +1856,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1879,8 +1879,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1961,8 +1961,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -1975,7 +1975,7 @@ public class TaxCalculator
         {
             // When offers follow discount config and the offer stream option is off, any special
             // bill discount cancels the ordinary item discount.
-            if (discountType == OfferDiscountType.ItemLevel &&
+            if (discountType == OfferDiscountType.Manual &&
                 AppSettings.WebReporter.CurrentBaseProduct.ConsiderDiscountConfigForOffers &&
                 !AppSettings.WebReporter.ConfigurationFactory.OfferStreamDiscountOption &&
                 (sku.ItemSpecialBillDiscountAmount != 0 || sku.ItemSpecialBillDiscountPercentage != 0))
@@ -1985,7 +1985,7 @@ public class TaxCalculator
 
             switch (discountType)
             {
-                case OfferDiscountType.ItemLevel:
+                case OfferDiscountType.Manual:
                     if (mode == "PERCENTAGE" && sku.DiscountMode == DiscountMode.Percentage.ToString())
                     {
                         return sku.ItemDiscountPercentage;
@@ -2055,8 +2055,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -2069,7 +2069,7 @@ public class TaxCalculator
         {
             // This guard checks the special item-offer fields, while ItemDiscount checks the
             // special bill fields.
-            if (discountType == OfferDiscountType.ItemLevel &&
+            if (discountType == OfferDiscountType.Manual &&
                 AppSettings.WebReporter.CurrentBaseProduct.ConsiderDiscountConfigForOffers &&
                 !AppSettings.WebReporter.ConfigurationFactory.OfferStreamDiscountOption &&
                 (sku.SpecialOfferItemDiscountAmount != 0 || sku.SpecialOfferItemDiscountPercentage != 0))
@@ -2081,7 +2081,7 @@ public class TaxCalculator
             {
                 switch (discountType)
                 {
-                    case OfferDiscountType.ItemLevel:
+                    case OfferDiscountType.Manual:
                         if (mode == "PERCENTAGE")
                         {
                             return sku.ItemBillDiscountPercentage;
@@ -2128,8 +2128,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }
@@ -2245,8 +2245,8 @@ public class TaxCalculator
         catch (Exception ex)
         {
             InternalException internalException = ExceptionHandler.Exception(
-                ex, string.Empty, "", "", "", InternalExceptionType.Critical,
-                ErrorCode.TaxCalulationFailure, ExceptionType.Technical);
+                ex, string.Empty, "", "", "", InternalExceptionType.Common,
+                ErrorCode.CA_TaxCalculationError, ExceptionType.ERROR);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             throw internalException.InnerException;
         }

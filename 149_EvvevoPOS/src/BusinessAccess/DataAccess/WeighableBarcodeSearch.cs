@@ -70,7 +70,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.TransactionError, ErrorCode.WeighableBarcodeProductNotFound, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.WeighableBarcodeProductNotFound, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -86,8 +86,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         public virtual async Task<WeighableResult> AssignWeighableProduct(Product product, CancellationToken token)
         {
             var weighableBarcodeResult = product.WeighableBarcodeResult;
-            if (weighableBarcodeResult.WeighableErrorResult == WeighableResult.InvalidWeight
-                || weighableBarcodeResult.WeighableErrorResult == WeighableResult.InvalidAmount)
+            if (weighableBarcodeResult.WeighableErrorResult == WeighableResult.InvalidQuantity
+                || weighableBarcodeResult.WeighableErrorResult == WeighableResult.InvalidRate)
             {
                 return weighableBarcodeResult.WeighableErrorResult;
             }
@@ -111,7 +111,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 }
                 else if (product.SkuDetails.All(i => !(i.Price == weighableBarcodeResult.Rate)))
                 {
-                    return WeighableResult.InvalidPrice;
+                    return WeighableResult.RateMissMatch;
                 }
             }
             else if (weighableBarcodeResult.Amount > 0 && product?.SkuDetails.Count > 0)
@@ -197,12 +197,12 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                                     break;
                                 case "AMOUNT":
                                     weighableBarcodeResult.Amount = filter.Substring(IntHelper.ConvertInt(value.Start) - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
-                                    weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Amount == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidAmount : WeighableResult.Success;
+                                    weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Amount == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidRate : WeighableResult.Success;
                                     break;
                                 case "WEIGHT":
                                     weighableBarcodeResult.Weight = filter.Substring(IntHelper.ConvertInt(value.Start) - 1, length).ConvertDouble() / Math.Pow(10, value.PrecisionValue.ConvertDouble());
                                     weighableBarcodeResult.Weight = weighableBarcodeResult.Weight.RoundedDouble(productResult.Result.DecimalDigitsValue);
-                                    weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Weight == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidWeight : WeighableResult.Success;
+                                    weighableBarcodeResult.WeighableErrorResult = weighableBarcodeResult.Weight == 0 && weighableBarcodeResult.WeighableErrorResult != WeighableResult.Success ? WeighableResult.InvalidQuantity : WeighableResult.Success;
                                     if (weighableBarcodeResult.Weight != 0 && productResult.Result.ProductType.Equals("SERIALIZED", StringComparison.OrdinalIgnoreCase))
                                     {
                                         weighableBarcodeResult.Weight = 1;

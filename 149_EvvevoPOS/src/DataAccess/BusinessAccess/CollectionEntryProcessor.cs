@@ -133,7 +133,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // Network failures are mapped to an internet-check exception, and the message
                     // from the API result replaces the one set by the handler.
                     Exception ex = CustomException(json?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(ex, ex?.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Exception, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.Exception);
+                    result.InternalException = ExceptionHandler.Exception(ex, ex?.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.ERROR);
                     result.InternalException.Message = json?.InternalException?.Message;
                 }
                 #endregion
@@ -141,7 +141,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Exception, ErrorCode.WEB_CFG_PaymentCollection_Post_Val, ExceptionType.Exception, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.WEB_CFG_PaymentCollection_Post_Val, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -180,7 +180,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Exception, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.Exception, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
 
@@ -219,7 +219,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex?.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Exception, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.Exception);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex?.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.ERROR);
                 }
                 else if (result.IsSuccess)
                 {
@@ -242,7 +242,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Exception, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.Exception, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.WEB_CFG_PaymentCollection_Read_Val, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -60,7 +60,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DEVICE, ErrorCode.EX113, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.EX113, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -99,7 +99,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     if (hasEmptyData)
                     {
                         Exception ex = ExceptionHelper.CustomException("No record available");
-                        InternalException _exceptionResult = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
+                        InternalException _exceptionResult = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
                         // If the lookup was by id, a missing record is an error. If it was by
                         // mobile, the caller gets its own customer object back with no error, so
                         // it can carry on as a new customer.
@@ -141,14 +141,14 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // fetch failed.
                     AppSettings.WebReporter.SalePostErrorCode = response?.ErrorCode;
                     Log.Error(response?.InternalException, MethodBase.GetCurrentMethod());
-                    InternalException exception = ExceptionHandler.Exception(response?.InternalException?.InnerException, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
+                    InternalException exception = ExceptionHandler.Exception(response?.InternalException?.InnerException, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
                     customerResult.InternalException = exception;
                 }
                 return customerResult;
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -214,7 +214,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX7, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -262,7 +262,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -304,7 +304,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -343,13 +343,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         Exception ex = ExceptionHelper.CustomException("Customer not available with the specified reference number");
                         // "Not found" is a warning with its fourth flag false, unlike the true
                         // passed for real failures, so it is kept apart from network errors.
-                        customerResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, false, false, false, false, false);
+                        customerResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, false, false, false, false, false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
                 return customerResult;
@@ -394,7 +394,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
             }
@@ -433,13 +433,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // The full host URL is logged.
                         Log.Debug("Customer not available with the mobile number :::: " + host, MethodBase.GetCurrentMethod());
                         Exception ex = ExceptionHelper.CustomException("Customer not available with the specified mobile number");
-                        customerResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, false, false, false, false, false);
+                        customerResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, false, false, false, false, false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.NETWORK, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException exception = ExceptionHandler.Exception(ex, Resources.CustomerFetchingException, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.EX27, ExceptionType.WARNING, true, false, false, false, false);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 customerResult.InternalException = exception;
             }
@@ -581,7 +581,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 {
                     // A failure while posting is reported as an OPERATION error, not NETWORK, with
                     // an empty message.
-                    InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.OPERATION, ErrorCode.EX100, ExceptionType.WARNING, true, false, false, false, false);
+                    InternalException exception = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.EX100, ExceptionType.WARNING, true, false, false, false, false);
                     Log.Error(exception, MethodBase.GetCurrentMethod());
                     customerResult.InternalException = exception;
                 }

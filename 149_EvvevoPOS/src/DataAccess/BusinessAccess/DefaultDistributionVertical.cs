@@ -156,7 +156,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public OperationResult<CartType> GetCartType(CancellationToken token)
         {
-            return new OperationResult<CartType>() { Result = CartType.Sale };
+            return new OperationResult<CartType>() { Result = CartType.Invoice };
         }
 
         /// <summary>

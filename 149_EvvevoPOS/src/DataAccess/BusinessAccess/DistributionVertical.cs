@@ -36,7 +36,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         public OperationResult<CartType> GetCartType(CancellationToken token)
         {
-            return new OperationResult<CartType>() { Result = CartType.Sale };
+            return new OperationResult<CartType>() { Result = CartType.Invoice };
         }
 
         public async Task<OperationResult<SmartSearch>> GetDefalultTagValue(CancellationToken token)

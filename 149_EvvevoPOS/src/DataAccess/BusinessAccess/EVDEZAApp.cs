@@ -44,9 +44,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             // enabled. The menu order is fixed by the order of the Add calls.
             if (null != AppSettings.WebReporter.ConfigurationFactory && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled)
             {
-                menus.Add(MenuList.SessionTracking);
+                menus.Add(MenuList.Session);
             }
-            menus.Add(MenuList.OtherSettings);
+            menus.Add(MenuList.Configuration);
             return menus;
         }
         /// <summary>
@@ -57,7 +57,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // Marketplace and the About window are hidden from the help menu, while every other
             // configured entry is kept in its original order.
-            return MenuSettings.HelpMenuValues.Where(i => (i != HelpMenuList.Marketplace && i != HelpMenuList.AboutWindow)).ToList();
+            return MenuSettings.HelpMenuValues.Where(i => (i != HelpMenuList.Marketplace && i != HelpMenuList.About)).ToList();
         }
         public IEnumerable<AboutMenu> GetAboutMenuValues()
         {

@@ -41,7 +41,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 i != MenuList.RetailSummary &&
                 i != MenuList.Actions &&
                 i != MenuList.Utilities &&
-                i != MenuList.Reports)
+                i != MenuList.DashBoard)
                 .ToList();
         }
 
@@ -252,7 +252,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // Any exception, including cancellation through the token, is logged and returned
                 // in the result, never rethrown.
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Technical, Evvevo.POS.Core.Exceptions.ErrorCode.RegistryError, Evvevo.POS.Core.Exceptions.ExceptionType.Manual);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, Evvevo.POS.Core.Exceptions.ErrorCode.RegistryError, Evvevo.POS.Core.Exceptions.ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
 
                 operationResult.InternalException = internalException;

@@ -35,7 +35,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception exception)
             {
                 // Failures are reported under business-access code E10.
-                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessAccess, ErrorCode.E10, ExceptionType.Technical);
+                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E10, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;

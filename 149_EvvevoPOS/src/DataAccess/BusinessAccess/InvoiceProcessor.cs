@@ -32,7 +32,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 if (!connResult)
                 {
                     var customEx = ExceptionHelper.CustomException("Unable to connect the server");
-                    resultResponse.InternalException = ExceptionHandler.Exception(customEx, Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.InvoiceNumberScreenException, ErrorCode.Invoice, ExceptionType.Immediate, false);
+                    resultResponse.InternalException = ExceptionHandler.Exception(customEx, Resources.UnableToConnectServerWarning, "", "", "", InternalExceptionType.UIException, ErrorCode.Invoice, ExceptionType.ERROR, false);
                     return resultResponse;
                 }
 
@@ -69,7 +69,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // when there is none. The method then returns the error result through the
                     // final return below.
                     var customEx = ExceptionHelper.InvoiceNumerException(apiResult.InternalException.InnerException?.Message ?? string.Empty);
-                    resultResponse.InternalException = ExceptionHandler.Exception(customEx, customEx.Message, "", "", "", InternalExceptionType.ServiceException, ErrorCode.Invoice, ExceptionType.Immediate, false);
+                    resultResponse.InternalException = ExceptionHandler.Exception(customEx, customEx.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.Invoice, ExceptionType.ERROR, false);
                 }
                 else if (apiResult.IsSuccess)
                 {
@@ -84,7 +84,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                var internalEx = ExceptionHandler.Exception(ex, Resources.Invoice_Number_Error, "", "", "", InternalExceptionType.APIException, ErrorCode.Invoice, ExceptionType.Immediate, false);
+                var internalEx = ExceptionHandler.Exception(ex, Resources.Invoice_Number_Error, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.Invoice, ExceptionType.ERROR, false);
                 Log.Error(internalEx, MethodBase.GetCurrentMethod());
                 resultResponse.InternalException = internalEx;
                 return resultResponse;

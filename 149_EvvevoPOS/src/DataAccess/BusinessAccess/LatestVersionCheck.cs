@@ -114,7 +114,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Connectivity);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnableToAccessServer);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -154,7 +154,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Connectivity);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnableToAccessServer);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -221,7 +221,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Connectivity);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnableToAccessServer);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

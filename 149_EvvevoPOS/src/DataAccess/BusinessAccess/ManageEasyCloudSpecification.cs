@@ -62,7 +62,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public List<PaymentCatagory> GetBillCancelPaymentCatagoryTypes()
         {
-            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.Card, PaymentCatagory.Coupons, PaymentCatagory.OtherCharges };
+            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.CREDIT_CARD, PaymentCatagory.COUPON, PaymentCatagory.OtherCharges };
         }
 
         public bool IsSkuGroupingSyncValidations { get; set; } = false;

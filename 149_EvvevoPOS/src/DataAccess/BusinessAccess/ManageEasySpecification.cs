@@ -74,7 +74,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         public List<PaymentCatagory> GetBillCancelPaymentCatagoryTypes()
         {
-            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.Card, PaymentCatagory.Coupons, PaymentCatagory.OtherCharges };
+            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.CREDIT_CARD, PaymentCatagory.COUPON, PaymentCatagory.OtherCharges };
         }
 
         public string BillDiscountContent { get; set; } = Resources.Cash_Discount;

@@ -181,7 +181,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             // EMR is the only smart-search tag offered, and GetDefalultTagValue returns the same
             // tag so the default and the list stay in step.
             var smartSearches = new List<SmartSearch>
-                        { new SmartSearch{Name="EMR", BindView=BindView.View,IsVerticalBase=true} };
+                        { new SmartSearch{Name="EMR", BindView=BindView.Tab,IsVerticalBase=true} };
             operationResult.Result = smartSearches;
             return operationResult;
         }
@@ -216,7 +216,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // then throws and the catch block reports it as an exception.
                 var checkProduct = products as List<Product>;
                 // Validating Whether Any Prescription Item Selected
-                if (checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
+                if (checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Scheduled || i.ItemType == (int)MedicalItemType.ScheduledH1))
                 {
                     // Validating Whether Any Customer Selected
                     if (cartSegment.Customer == null)
@@ -228,9 +228,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                            string.Empty,
                            string.Empty,
                            string.Empty,
-                           InternalExceptionType.EDataAccess,
+                           InternalExceptionType.DataAccessProcess,
                            ErrorCode.POSERE001_0000121,
-                           Core.Exceptions.ExceptionType.FunctionalException,
+                           Core.Exceptions.ExceptionType.ERROR,
                            false,
                            //IsHideDialog:
                            false,
@@ -260,9 +260,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                 string.Empty,
                                 string.Empty,
                                 string.Empty,
-                                InternalExceptionType.EDataAccess,
+                                InternalExceptionType.DataAccessProcess,
                                 ErrorCode.POSERE001_0000121,
-                                Core.Exceptions.ExceptionType.FunctionalException,
+                                Core.Exceptions.ExceptionType.ERROR,
                                 false,
                                 //IsHideDialog:
                                 false,
@@ -289,9 +289,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                        string.Empty,
                        string.Empty,
                        string.Empty,
-                       InternalExceptionType.EDataAccess,
+                       InternalExceptionType.DataAccessProcess,
                        ErrorCode.POSERE001_0000121,
-                       Core.Exceptions.ExceptionType.FunctionalException,
+                       Core.Exceptions.ExceptionType.ERROR,
                        true,
                        //IsHideDialog:
                        false,
@@ -397,8 +397,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// <returns></returns>
         public OperationResult<CartType> GetCartType(CancellationToken token)
         {
-            // The optical cart always uses CartType.AutoRelease.
-            return new OperationResult<CartType>() { Result = CartType.AutoRelease };
+            // The optical cart always uses CartType.Invoice.
+            return new OperationResult<CartType>() { Result = CartType.Invoice };
         }
 
         public OperationResult<object> CreateVerticalProductRepository(CancellationToken token)
@@ -570,9 +570,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                string.Empty,
                                string.Empty,
                                string.Empty,
-                               InternalExceptionType.EDataAccess,
+                               InternalExceptionType.DataAccessProcess,
                                ErrorCode.POSERE001_0000121,
-                               Core.Exceptions.ExceptionType.FunctionalException,
+                               Core.Exceptions.ExceptionType.ERROR,
                                false,
                                //IsHideDialog:
                                false,
@@ -589,7 +589,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // Unexpected failures use error code 0000120, which keeps them apart from the
                 // 0000121 "not found" result.
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.EDataAccess, ErrorCode.POSERE001_0000120, Core.Exceptions.ExceptionType.FunctionalException, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.POSERE001_0000120, Core.Exceptions.ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -599,7 +599,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public async Task<OperationResult<SmartSearch>> GetDefalultTagValue(CancellationToken token)
         {
             var result = new OperationResult<SmartSearch>();
-            var smartSearch = new SmartSearch { Name = "EMR", BindView = BindView.View, IsVerticalBase = true };
+            var smartSearch = new SmartSearch { Name = "EMR", BindView = BindView.Tab, IsVerticalBase = true };
             result.Result = smartSearch;
             return result;
         }

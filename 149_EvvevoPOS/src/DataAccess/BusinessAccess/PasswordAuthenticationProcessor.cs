@@ -50,7 +50,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 if (apiResult.HasError && !apiResult.IsSuccess)
                 {
                     Exception exception = ExceptionHelper.CustomException(apiResult.InternalException.InnerException?.Message ?? string.Empty);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.WarningException, ErrorCode.PasswordAuthentication, ExceptionType.Standard);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Common, ErrorCode.PasswordAuthentication, ExceptionType.ERROR);
                 }
                 else if (apiResult.IsSuccess)
                 {
@@ -74,13 +74,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             }
                         }
                         Exception exception = ExceptionHelper.CustomException(message ?? string.Empty);
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.WarningException, ErrorCode.PasswordAuthentication, ExceptionType.Standard, false);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Common, ErrorCode.PasswordAuthentication, ExceptionType.ERROR, false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessApiException, ErrorCode.PasswordAuthentication, ExceptionType.Standard);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.PasswordAuthentication, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

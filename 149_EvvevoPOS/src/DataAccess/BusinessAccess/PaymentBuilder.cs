@@ -91,7 +91,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             string referenceDate = string.Empty;
             string note = paymentWrapper.Note;
 
-            if (paymentWrapper.PaymentCatagory == PaymentCatagory.Card)
+            if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
             {
                 txnId = paymentWrapper.CardNumber;
                 referenceId = paymentWrapper.CardName;
@@ -107,12 +107,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 referenceId = paymentWrapper.WalletReferenceNumber;
             }
-            else if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (billType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.Ewallet))
+            else if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (billType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.IntegratedPayment))
             {
                 txnId = string.Empty;
                 referenceId = paymentWrapper.TransactionId;
             }
-            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.Credit)
+            else if (paymentWrapper.PaymentCatagory == PaymentCatagory.CUSTOM_TENDER)
             {
                 txnId = paymentWrapper.CardNumber;
             }

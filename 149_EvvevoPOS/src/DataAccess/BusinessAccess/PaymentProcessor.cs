@@ -134,9 +134,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                    string.Empty,
                                                                    string.Empty,
                                                                    string.Empty,
-                                                                   InternalExceptionType.Connectivity,
+                                                                   InternalExceptionType.UnableToAccessServer,
                                                                    ErrorCode.SER_CONNECT_FAILED,
-                                                                   ExceptionType.Exception);
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -235,9 +235,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                          string.Empty,
                                                                          string.Empty,
                                                                          string.Empty,
-                                                                         InternalExceptionType.Connectivity,
+                                                                         InternalExceptionType.UnableToAccessServer,
                                                                          ErrorCode.SER_CONNECT_FAILED,
-                                                                         ExceptionType.Exception);
+                                                                         ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -288,9 +288,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                          string.Empty,
                                                                          string.Empty,
                                                                          string.Empty,
-                                                                         InternalExceptionType.Database,
+                                                                         InternalExceptionType.Data,
                                                                          ErrorCode.INP_GET_TERMINALS_FAILED,
-                                                                         ExceptionType.Exception);
+                                                                         ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -323,9 +323,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                          string.Empty,
                                                                          string.Empty,
                                                                          string.Empty,
-                                                                         InternalExceptionType.Database,
+                                                                         InternalExceptionType.Data,
                                                                          ErrorCode.INP_GET_TERMINALS_FAILED,
-                                                                         ExceptionType.Exception);
+                                                                         ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -363,9 +363,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                          string.Empty,
                                                                          string.Empty,
                                                                          string.Empty,
-                                                                         InternalExceptionType.Database,
+                                                                         InternalExceptionType.Data,
                                                                          ErrorCode.INP_GET_ADDON_SAAS_CONFIG_FAILED,
-                                                                         ExceptionType.Exception);
+                                                                         ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -413,9 +413,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                                             string.Empty,
                                                                             string.Empty,
                                                                             string.Empty,
-                                                                            InternalExceptionType.Database,
+                                                                            InternalExceptionType.Data,
                                                                             ErrorCode.INP_GET_ADDON_SAAS_CONFIG_FAILED,
-                                                                            ExceptionType.Exception);
+                                                                            ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -492,9 +492,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                                                               string.Empty,
                                                               string.Empty,
                                                               string.Empty,
-                                                              InternalExceptionType.Connectivity,
+                                                              InternalExceptionType.UnableToAccessServer,
                                                               ErrorCode.SystemError,
-                                                              ExceptionType.Exception);
+                                                              ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

@@ -69,7 +69,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.Others, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.Others, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -97,7 +97,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.Others, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.Others, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
             }
         }
@@ -142,7 +142,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.Others, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.Others, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -183,7 +183,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.Others, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.Others, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -210,7 +210,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty,  "", "", "", InternalExceptionType.WeighingScale, ErrorCode.Others, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty,  "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.Others, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -242,14 +242,14 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 }
                 else
                 {
-                    var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while fetching input from weighing scale."), string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.WS_RESPONSE, ExceptionType.UserArgumptException, true, false, false, false, false);
+                    var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while fetching input from weighing scale."), string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.WS_RESPONSE, ExceptionType.ERROR, true, false, false, false, false);
                     Log.Error(exception, MethodBase.GetCurrentMethod());
                     tResult.InternalException = exception;
                 }
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty,"", "", "", InternalExceptionType.WeighingScale, ErrorCode.WS_RESPONSE, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty,"", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.WS_RESPONSE, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -283,7 +283,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 }
                 else
                 {
-                    var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while opening cash drawer"), string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.PoleDisplayError, ExceptionType.UserArgumptException, true, false, false, false, false);
+                    var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while opening cash drawer"), string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CL_POLEDisplayPostError, ExceptionType.ERROR, true, false, false, false, false);
                     Log.Error(exception, MethodBase.GetCurrentMethod());
                     tResult.InternalException = exception;
                 }
@@ -291,7 +291,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.PoleDisplayError, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CL_POLEDisplayPostError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -333,7 +333,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                     else
                     {
-                        var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while opening cash drawer"), string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.CASH_DRAWER_ERROR, ExceptionType.UserArgumptException, true, false, false, false, false);
+                        var exception = ExceptionHandler.Exception(ExceptionHelper.CustomException("Error occurred while opening cash drawer"), string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CL_CashDrawerProcess, ExceptionType.ERROR, true, false, false, false, false);
                         Log.Error(exception, MethodBase.GetCurrentMethod());
                         tResult.InternalException = exception;
                     }
@@ -341,7 +341,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.WeighingScale, ErrorCode.CASH_DRAWER_ERROR, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.CL_CashDrawerProcess, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }

@@ -46,7 +46,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Platform, ErrorCode.MissingDB, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Application, ErrorCode.MissingDB, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -85,7 +85,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Platform, ErrorCode.MissingDB, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Application, ErrorCode.MissingDB, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }
@@ -122,7 +122,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Platform, ErrorCode.MissingDB, ExceptionType.UserArgumptException, true, false, false, false, false);
+                var pexception = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Application, ErrorCode.MissingDB, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(pexception, MethodBase.GetCurrentMethod());
                 tResult.InternalException = pexception;
             }

@@ -106,12 +106,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 else
                 {
                     Exception exception = ExceptionHelper.CustomException("Websocket is not open");
-                    PeripheralsResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Peripherals, ErrorCode.PeripheralServerNotRunning, ExceptionType.Peripherals);
+                    PeripheralsResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralServerNotRunning, ExceptionType.ERROR);
                 }
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Peripherals, ErrorCode.PeripheralServerNotRunning, ExceptionType.Peripherals);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralServerNotRunning, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 PeripheralsResult.InternalException = internalException;
@@ -163,17 +163,17 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     else if (status == "FAIL")
                     {
                         string message = response["message"].ToString();
-                        PeripheralsResult.InternalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(message), message, "", "", "", InternalExceptionType.Peripherals, ErrorCode.PeripheralServerNotRunning, ExceptionType.Peripherals);
+                        PeripheralsResult.InternalException = ExceptionHandler.Exception(ExceptionHelper.CustomException(message), message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralServerNotRunning, ExceptionType.ERROR);
                     }
                 }
                 else
                 {
-                    PeripheralsResult.InternalException = ExceptionHandler.Exception(ExceptionHelper.CustomException("Response is empty."), string.Empty, "", "", "", InternalExceptionType.Peripherals, ErrorCode.PeripheralsResponseEmpty, ExceptionType.Peripherals);
+                    PeripheralsResult.InternalException = ExceptionHandler.Exception(ExceptionHelper.CustomException("Response is empty."), string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralsResponseEmpty, ExceptionType.ERROR);
                 }
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.Peripherals, ErrorCode.PeripheralServerNotRunning, ExceptionType.Peripherals);
+                InternalException internalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralServerNotRunning, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
                 PeripheralsResult.InternalException = internalException;

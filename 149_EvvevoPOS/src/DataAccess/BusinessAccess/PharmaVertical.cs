@@ -42,7 +42,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 new SmartSearch
                 {
                     Name = "Doctor",
-                    BindView = BindView.AutoComplete,
+                    BindView = BindView.Tab,
                     IsVerticalBase = true,
                     ResourceName = Resources.Data_Access_Doctor,
                     UIResourceName = Resources.DOCTOR_UI,
@@ -51,7 +51,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 new SmartSearch
                 {
                     Name = "Generic",
-                    BindView = BindView.Text,
+                    BindView = BindView.SaleCart,
                     IsVerticalBase = true,
                     IsSubCategory = true
                 }
@@ -100,9 +100,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Data_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -136,9 +136,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.DataAccess,
+                    InternalExceptionType.DataAccessProcess,
                     ErrorCode.DataAccess_Table_Access_Issue,
-                    ExceptionType.UserFriendly);
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -154,7 +154,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // The customer and doctor rules apply only when the cart holds at least one
                 // prescription item. A cart with none of these, or a value that is not a
                 // List<Product>, needs neither.
-                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
+                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Scheduled || i.ItemType == (int)MedicalItemType.ScheduledH1))
                 {
                     // Customer is asked for before doctor, so the prompt order is always customer
                     // first, then doctor, then nothing.
@@ -187,9 +187,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Data_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -204,7 +204,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // These are the same conditions as OnDefaultSmartSearch, so the prompt shown to
                 // the user and the push-blocking rule stay in step.
-                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Prescription || i.ItemType == (int)MedicalItemType.SchOPrescription))
+                if (products is List<Product> checkProduct && checkProduct.Any(i => i.ItemType == (int)MedicalItemType.Scheduled || i.ItemType == (int)MedicalItemType.ScheduledH1))
                 {
                     // A missing customer or doctor leaves Result false and sets a non-logged user
                     // message instead of throwing.
@@ -212,8 +212,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     {
                         var ex = ExceptionHelper.CustomException(Resources.Data_Access_Customer_Mandatory_Message);
                         result.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                            InternalExceptionType.Presentation, ErrorCode.DataAccess_Pharmacy_Vertical_Error,
-                            ExceptionType.UserFriendly, false);
+                            InternalExceptionType.UIException, ErrorCode.DataAccess_Pharmacy_Vertical_Error,
+                            ExceptionType.ERROR, false);
                     }
                     else
                     {
@@ -226,8 +226,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         {
                             var ex = ExceptionHelper.CustomException(Resources.Data_Access_Doctor_Mandatory_Message);
                             result.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                                InternalExceptionType.Presentation, ErrorCode.DataAccess_Pharmacy_Vertical_Error,
-                                ExceptionType.UserFriendly, false);
+                                InternalExceptionType.UIException, ErrorCode.DataAccess_Pharmacy_Vertical_Error,
+                                ExceptionType.ERROR, false);
                         }
                     }
                 }
@@ -242,9 +242,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
+                    InternalExceptionType.UIException,
                     ErrorCode.DataAccess_Pharmacy_Vertical_Error,
-                    ExceptionType.UserFriendly);
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -288,9 +288,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Value_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -334,9 +334,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 result.Result = verticlHolds;
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.DataAccess,
+                    InternalExceptionType.DataAccessProcess,
                     ErrorCode.DataAccess_Document_Retail_Insert,
-                    ExceptionType.UserFriendly);
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -384,9 +384,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Value_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -434,9 +434,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Value_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -456,7 +456,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     result.Result = new SmartSearch
                     {
                         Name = genericName.Name,
-                        BindView = BindView.Text,
+                        BindView = BindView.SaleCart,
                         IsVerticalBase = true
                     };
                 }
@@ -467,9 +467,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
-                    ErrorCode.DataAccess_Doctor_Search_Data_Error,
-                    ExceptionType.UserFriendly);
+                    InternalExceptionType.UIException,
+                    ErrorCode.DB_DoctorRepoError,
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -508,8 +508,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         var ex = ExceptionHelper.CustomException("Sorry! Selected batch was Expired " + noOfDays +
                                                                  " days before!.Please verify it.");
                         result.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "",
-                            InternalExceptionType.Presentation, ErrorCode.DataAccess_Expirable_Batch,
-                            ExceptionType.Mandatory, false);
+                            InternalExceptionType.UIException, ErrorCode.DataAccess_Expirable_Batch,
+                            ExceptionType.ERROR, false);
                     }
                 }
                 else
@@ -522,9 +522,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 var internalException = ExceptionHandler.Exception(ex,
                     string.Empty, "", "", "",
-                    InternalExceptionType.Presentation,
+                    InternalExceptionType.UIException,
                     ErrorCode.DataAccess_Expirable_Batch,
-                    ExceptionType.UserFriendly);
+                    ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -591,7 +591,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public OperationResult<Core.Domain.Models.CartType> GetCartType(CancellationToken token)
         {
             var result = new OperationResult<Core.Domain.Models.CartType>();
-            result.Result = Core.Domain.Models.CartType.UIBased;
+            result.Result = Core.Domain.Models.CartType.Invoice;
             return result;
         }
 
@@ -631,7 +631,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             // Barcode search never resolves a doctor here. It always returns this user-facing
             // error, with the tag name added only to the inner exception text.
             result.InternalException = ExceptionHandler.Exception(new Exception("The searched Doctor is not found. Please select from the lov or create new Doctor " + searchTagName), "The searched Doctor is not found. Please select from the lov or create new Doctor",
-                        "", "", "", InternalExceptionType.BarCodeSearch, ErrorCode.Vertical_Exception, ExceptionType.UserFriendly, false);
+                        "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.Vertical_Exception, ExceptionType.ERROR, false);
             return result;
         }
 

@@ -88,7 +88,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Wrapped as a business-access error so callers can tell it apart from data-layer
                 // failures.
                 var exceptionHandler = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                InternalExceptionType.DAL, ErrorCode.BusinessAccessException, ExceptionType.BusinessAccess);
+                InternalExceptionType.DataAccessProcess, ErrorCode.BusinessAccessException, ExceptionType.ERROR);
                 Log.Error(exceptionHandler, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = exceptionHandler;
             }

@@ -149,7 +149,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
                 // Every failure is tagged as a Location exception type, whatever its real source.
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,"","","", InternalExceptionType.Location);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,"","","", InternalExceptionType.BusinessLogic);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 printModel.InternalException = internalException;
                 return printModel;
@@ -281,7 +281,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,"","","", InternalExceptionType.Location);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty,"","","", InternalExceptionType.BusinessLogic);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 printModel.InternalException = internalException;
                 return printModel;

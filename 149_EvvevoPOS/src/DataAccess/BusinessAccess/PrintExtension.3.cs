@@ -84,7 +84,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Print, ErrorCode.GE_CUSTOM_EXCEPTION);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.GE_CUSTOM_EXCEPTION);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 printModel.InternalException = internalException;
                 return printModel;
@@ -128,7 +128,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.Print, ErrorCode.GE_CUSTOM_EXCEPTION);
+                var internalException = ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.GE_CUSTOM_EXCEPTION);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 printModel.InternalException = internalException;
                 return printModel;

@@ -291,7 +291,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // wrapper's InnerException is rethrown, so the caller never gets a partly filled
                 // model returned to it.
                 var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                InternalExceptionType.FormatError, ErrorCode.ERR_101370, ExceptionType.UserException);
+                InternalExceptionType.BusinessLogic, ErrorCode.ERR_101370, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 throw internalException.InnerException;
             }

@@ -196,7 +196,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Any failure, including the date and time parsing below, is logged and returned
                 // inside the result instead of being thrown. Result stays unset in that case.
                 var internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "",
-                    InternalExceptionType.P1201_UnhandledException, ErrorCode.ERR008, ExceptionType.Software, true,
+                    InternalExceptionType.Common, ErrorCode.ERR008, ExceptionType.ERROR, true,
                     false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 printModel.InternalException = internalException;

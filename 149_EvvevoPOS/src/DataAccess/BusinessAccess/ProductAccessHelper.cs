@@ -127,7 +127,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Any failure is turned into an error on the result instead of being thrown, so
                 // callers must check the result.
                 InternalException internalExp = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                    InternalExceptionType.NetworkError, ErrorCode.RequestFailed, ExceptionType.API,
+                    InternalExceptionType.UnableToAccessServer, ErrorCode.RequestFailed, ExceptionType.ERROR,
                     true, false, false, false, false);
                 Log.Error(internalExp, MethodBase.GetCurrentMethod());
                 result.InternalException = internalExp;
@@ -168,7 +168,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Errors are logged and swallowed, so the calling product refresh goes on even if
                 // the matrix update fails.
                 InternalException internalExp = ExceptionHandler.Exception(ex, string.Empty, "", "", "",
-                    InternalExceptionType.NetworkError, ErrorCode.RequestFailed, ExceptionType.API,
+                    InternalExceptionType.UnableToAccessServer, ErrorCode.RequestFailed, ExceptionType.ERROR,
                     true, false, false, false, false);
                 Log.Error(internalExp, MethodBase.GetCurrentMethod());
             }
@@ -224,7 +224,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataParsingException, ErrorCode.InvalidRequest, ExceptionType.SQLite, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.InvalidRequest, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 // The inner exception is rethrown so the caller's catch logs it again and puts it
                 // on the result.

@@ -71,9 +71,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                        "",
                        "",
                        "",
-                       InternalExceptionType.Class,
+                       InternalExceptionType.Common,
                        ErrorCode.ValidateInputFunctionFailed,
-                       ExceptionType.Mandatory);
+                       ExceptionType.ERROR);
 
 
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
@@ -101,7 +101,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // Price and MRP are added only in Cart view. In other views the detail line can
                 // start with the alias or the tax name.
-                if (ConfigFileResolver.ConfigInfo.View == View.Cart)
+                if (ConfigFileResolver.ConfigInfo.View == View.Touch)
                 {
                     if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
                     {
@@ -218,12 +218,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 product.SaleCartDetails = builder.ToString();
                 // Visible only when the text is non-empty and the density is Small. The "!(empty
                 // || not Small)" form is the same as "non-empty && Small".
-                product.SaleCartDetailsVisiblity = !(string.IsNullOrEmpty(builder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartDetailsVisiblity = !(string.IsNullOrEmpty(builder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default) ? Visibility.Visible : Visibility.Collapsed;
                 product.SaleCartDetails2 = offersBuilder.ToString();
-                product.SaleCartDetails2Visiblity = !(string.IsNullOrEmpty(offersBuilder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartDetails2Visiblity = !(string.IsNullOrEmpty(offersBuilder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default) ? Visibility.Visible : Visibility.Collapsed;
                 product.SaleCartMinimalInformationDetails = cartsmallContentBuilder.ToString();
                 // The short summary uses the Minimal density, unlike the two lines above it.
-                product.SaleCartMinimalInformationDetailsVisibility = !(string.IsNullOrEmpty(cartsmallContentBuilder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Minimal) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartMinimalInformationDetailsVisibility = !(string.IsNullOrEmpty(cartsmallContentBuilder.ToString()) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Compact) ? Visibility.Visible : Visibility.Collapsed;
 
                 if (!string.IsNullOrEmpty(product.ItemRemarks))
                 {
@@ -248,7 +248,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 // Visibility depends on ItemRemarks alone, so a disease name with no remark still
                 // leaves the row collapsed. It is shown only in Small or Minimal density.
-                product.SaleCartItemRemarksVisiblity = !(string.IsNullOrEmpty(product.ItemRemarks) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Minimal)) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartItemRemarksVisiblity = !(string.IsNullOrEmpty(product.ItemRemarks) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Compact)) ? Visibility.Visible : Visibility.Collapsed;
 
                 if (product.IsOpenItem && !string.IsNullOrEmpty(product.OpenItemRemarks))
                 {
@@ -331,7 +331,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     builder.Append("Batch: " + product.SkuDetail.SkuNo);
                 }
 
-                if (!string.IsNullOrEmpty(builder.ToString()) && (ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Minimal || ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Small))
+                if (!string.IsNullOrEmpty(builder.ToString()) && (ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Compact || ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default))
                 {
                     // Sales order carts always hide this row, even when it has text.
                     product.SaleCartProductTypeVisiblity = (cartSegment != null && cartSegment.CartType == CartType.SalesOrder) ? Visibility.Collapsed : Visibility.Visible;
@@ -385,7 +385,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // Needs the BARVIS setting, at least one of the two codes, and Small density. Both
             // visibility fields always move together.
-            if (((AppSettings.WebReporter.GetConfigBoolValues("BARVIS") && !string.IsNullOrEmpty(product.SkuDetail?.BarCode)) || (AppSettings.WebReporter.GetConfigBoolValues("BARVIS") && product.SelectedEanCodeDetail?.BarCode != null)) && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Small)
+            if (((AppSettings.WebReporter.GetConfigBoolValues("BARVIS") && !string.IsNullOrEmpty(product.SkuDetail?.BarCode)) || (AppSettings.WebReporter.GetConfigBoolValues("BARVIS") && product.SelectedEanCodeDetail?.BarCode != null)) && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default)
             {
                 product.SaleCartProductBarEanCodeVisiblity = Visibility.Visible;
                 product.SaleCartProductBarCodeVisiblity = Visibility.Visible;
@@ -408,7 +408,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 product.SaleCartProductPriceLevelConflictVisiblity = Visibility.Visible;
                 product.SaleCartProductPriceLevelVisiblity = Visibility.Collapsed;
             }
-            else if (priceLevelId > 0 && ((ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Minimal) || ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Small))
+            else if (priceLevelId > 0 && ((ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Compact) || ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default))
             {
                 product.SaleCartProductPriceLevelVisiblity = Visibility.Visible;
                 product.SaleCartProductPriceLevelConflictVisiblity = Visibility.Collapsed;
@@ -489,10 +489,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 // The scheme offer name shows only in Small density. The special offer, flat offer
                 // and return tags show in Small or Minimal.
-                product.SaleCartSchemeOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartSchemeOfferName) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small) ? Visibility.Visible : Visibility.Collapsed;
-                product.SaleCartSpecialOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartSpecialOfferName) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Minimal)) ? Visibility.Visible : Visibility.Collapsed;
-                product.SaleCartFlatOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartFlatOfferName) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Minimal)) ? Visibility.Visible : Visibility.Collapsed;
-                product.SaleCartReturnTagVisibility = !(string.IsNullOrEmpty(product.SaleCartReturnTag) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Small && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Minimal)) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartSchemeOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartSchemeOfferName) || ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartSpecialOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartSpecialOfferName) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Compact)) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartFlatOfferNameVisibility = !(string.IsNullOrEmpty(product.SaleCartFlatOfferName) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Compact)) ? Visibility.Visible : Visibility.Collapsed;
+                product.SaleCartReturnTagVisibility = !(string.IsNullOrEmpty(product.SaleCartReturnTag) || (ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Default && ConfigFileResolver.ConfigInfo.CartDensitySizeType != AppSettings.CartDensitySizeType.Compact)) ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -725,7 +725,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         private void VisibilityMedicalItemConversion(Product product)
         {
             // Only the two prescription item types show the medical item marker.
-            if (product.ItemType == (int)MedicalItemType.Prescription || product.ItemType == (int)MedicalItemType.SchOPrescription)
+            if (product.ItemType == (int)MedicalItemType.Scheduled || product.ItemType == (int)MedicalItemType.ScheduledH1)
             {
                 product.ProductProperty.MedicalItemVisibility = Visibility.Visible;
             }

@@ -59,7 +59,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // Only the profile constructors can throw here; the failure is logged and returned
                 // in InternalException with Result left unset.
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.CLOUD, ErrorCode.UndefinedReference, ExceptionType.System);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Server, ErrorCode.UndefinedReference, ExceptionType.ERROR);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -62,7 +62,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     Exception ex = ExceptionHelper.CustomException(result.Description);
                     // Service-side failures are raised as warnings, while exceptions thrown here
                     // are raised as critical errors in the catch block.
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Warning, ErrorCode.Reprint_from_APIResult, ExceptionType.ControlledException);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.CL_RePrintProcessError, ExceptionType.ERROR);
                     operationResult.Result = false;
                     return operationResult;
                 }
@@ -73,7 +73,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
                 operationResult.Result = false;
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Exception, ErrorCode.Reprint_from_APIResult, ExceptionType.ControlledException);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Common, ErrorCode.CL_RePrintProcessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

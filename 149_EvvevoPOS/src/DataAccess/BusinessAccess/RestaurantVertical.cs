@@ -153,8 +153,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         ///<inheritdoc/>
         public OperationResult<CartType> GetCartType(CancellationToken token)
         {
-            // CartType.None marks that this vertical uses no special cart type.
-            return new OperationResult<CartType> { Result = CartType.None };
+            // CartType.Invoice marks that this vertical uses no special cart type.
+            return new OperationResult<CartType> { Result = CartType.Invoice };
         }
 
         ///<inheritdoc/>

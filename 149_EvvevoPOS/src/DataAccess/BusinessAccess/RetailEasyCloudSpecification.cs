@@ -22,7 +22,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public List<PaymentCatagory> GetBillCancelPaymentCatagoryTypes()
         {
-            return new List<PaymentCatagory>() { PaymentCatagory.GIFTVOUCHERTENDER, PaymentCatagory.CREDITTENDER, PaymentCatagory.EPAYMENTTENDER, PaymentCatagory.CASHTENDER };
+            return new List<PaymentCatagory>() { PaymentCatagory.VOUCHER, PaymentCatagory.CREDIT_SALE, PaymentCatagory.EFT, PaymentCatagory.CASH };
         }
 
         public string GetDisplayVersion()

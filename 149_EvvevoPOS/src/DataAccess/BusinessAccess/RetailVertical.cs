@@ -399,7 +399,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// <returns>Returns PosSettings.</returns>
         public OperationResult<CartType> GetCartType(CancellationToken token)
         {
-            return new OperationResult<CartType> { Result = CartType.BindCartNotOnTap };
+            return new OperationResult<CartType> { Result = CartType.Invoice };
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Exception, ErrorCode.Config_Generic, ExceptionType.ControlledException);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Common, ErrorCode.Config_Generic, ExceptionType.ERROR);
                 Core.Exceptions.Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -108,7 +108,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Exception, ErrorCode.Config_Generic, ExceptionType.ControlledException);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Common, ErrorCode.Config_Generic, ExceptionType.ERROR);
                 Core.Exceptions.Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

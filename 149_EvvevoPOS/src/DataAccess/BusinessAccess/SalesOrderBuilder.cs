@@ -165,9 +165,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     "",
                     "",
                     "",
-                    InternalExceptionType.General,
+                    InternalExceptionType.Common,
                     ErrorCode.PosGenericCode,
-                    ExceptionType.ApplicationSpecific,
+                    ExceptionType.ERROR,
                     true,
                     false,
                     false,
@@ -591,7 +591,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 {
                     // A free-item offer counts the offer price; other offer types count the item
                     // discount amount.
-                    offerAmount += item.OfferAppliedType == OfferType.FreeHardOffer ? item.OfferAppliedPrice : item.ItemDiscountAmount;
+                    offerAmount += item.OfferAppliedType == OfferType.Free ? item.OfferAppliedPrice : item.ItemDiscountAmount;
                 }
             }
             catch (Exception ex)
@@ -843,9 +843,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 Catagory10 = sku.OpticalDetail.ProductCatCombination?.Cat10 ?? 0,
 
-                OfferItemDiscountAmount = sku.IsOfferApplied && (sku.OfferAppliedType == OfferType.NetPriceOffer || sku.OfferAppliedType == OfferType.FlatPriceOffer) ? sku.ItemDiscountAmount : 0,
+                OfferItemDiscountAmount = sku.IsOfferApplied && (sku.OfferAppliedType == OfferType.DiscountAmount || sku.OfferAppliedType == OfferType.DiscountPercentage) ? sku.ItemDiscountAmount : 0,
 
-                OfferItemDiscountPercent = sku.IsOfferApplied && sku.OfferAppliedType == OfferType.FreeHardOffer ? 100 : sku.IsOfferApplied && (sku.OfferAppliedType == OfferType.NetPriceOffer || sku.OfferAppliedType == OfferType.FlatPriceOffer) ? sku.ItemDiscountPercentage : 0,
+                OfferItemDiscountPercent = sku.IsOfferApplied && sku.OfferAppliedType == OfferType.Free ? 100 : sku.IsOfferApplied && (sku.OfferAppliedType == OfferType.DiscountAmount || sku.OfferAppliedType == OfferType.DiscountPercentage) ? sku.ItemDiscountPercentage : 0,
 
                 OfferBillDiscountAmount = cart.IsOfferApplied ? sku.ItemBillDiscountAmount : 0,
 

@@ -728,12 +728,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     referenceId = p.ChequeBankName;
                     referenceDate = chequeDate;
                 }
-                else if (p.PaymentCatagory == PaymentCatagory.NON_CASH_WALLET)
+                else if (p.PaymentCatagory == PaymentCatagory.WALLET)
                 {
                     // Here reference number replaced with wallet transaction id
                     referenceId = p.WalletReferenceNumber;
                 }
-                else if (p.PaymentCatagory == PaymentCatagory.BNPL)
+                else if (p.PaymentCatagory == PaymentCatagory.CUSTOM_TENDER)
                 {
                     // Here transaction number replaced with Card Number
                     transactionId = p.CardNumber;

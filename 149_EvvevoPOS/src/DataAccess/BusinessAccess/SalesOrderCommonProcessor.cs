@@ -196,7 +196,7 @@ public class SalesOrderCommonProcessor
         {
             // Any failure, including serialization and JSON parsing, is logged and returned as an
             // error instead of being thrown.
-            var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.WebSocket, ErrorCode.SystemThreadCrashed);
+            var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SystemThreadCrashed);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             result.InternalException = internalException;
         }
@@ -253,7 +253,7 @@ public class SalesOrderCommonProcessor
         }
         catch (Exception ex)
         {
-            var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.WebSocket, ErrorCode.SystemThreadCrashed);
+            var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SystemThreadCrashed);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             result.InternalException = internalException;
             return result;

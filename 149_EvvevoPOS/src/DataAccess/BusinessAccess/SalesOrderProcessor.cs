@@ -119,7 +119,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // When editing is refused, the service's status text becomes the error
                         // message under code E55, and Result is set to false explicitly.
                         var exc = Core.Helpers.ExceptionHelper.CustomException(jToken["status"].ToString());
-                        result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.General, ErrorCode.E55, ExceptionType.Technical, false);
+                        result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exc, exc.Message, "", "", "", InternalExceptionType.Common, ErrorCode.E55, ExceptionType.ERROR, false);
                         result.Result = false;
                     }
                 }

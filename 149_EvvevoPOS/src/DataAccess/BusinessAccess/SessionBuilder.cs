@@ -41,7 +41,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessAccess, ErrorCode.E13, ExceptionType.Technical);
+                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E13, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
@@ -75,7 +75,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessAccess, ErrorCode.E13, ExceptionType.Technical);
+                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E13, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
@@ -123,7 +123,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             }
             catch (Exception exception)
             {
-                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessAccess, ErrorCode.E13, ExceptionType.Technical);
+                InternalException internalException = Core.Exceptions.ExceptionHandler.Exception(exception, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E13, ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;

@@ -952,9 +952,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     string.Empty,
                     string.Empty,
                     string.Empty,
-                    InternalExceptionType.POS,
+                    InternalExceptionType.Application,
                     ErrorCode.Generic,
-                    ExceptionType.PosOperationException,
+                    ExceptionType.ERROR,
                     true);
                 // Inside an async method, GetCurrentMethod returns the state machine's MoveNext
                 // method, not GetAllShortcuts, so that is the method this log entry names.

@@ -29,7 +29,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Clearing needs no product. GetReserveModels with a null product yields one
                 // record holding only the cart id, register name and order id, which the server
                 // treats as the whole cart.
-                List<ReserveStock> reserveStocks = GetReserveModels(null, cart, syncEngine, ReserveStockType.Reset, 0, token);
+                List<ReserveStock> reserveStocks = GetReserveModels(null, cart, syncEngine, ReserveStockType.CLEAR, 0, token);
                 CollectionWrapper<List<ReserveStock>> collectionWrapper = new CollectionWrapper<List<ReserveStock>>(reserveStocks);
                 string jsonResult = JsonConvert.SerializeObject(collectionWrapper);
                 string finalHost =
@@ -67,7 +67,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // Any exception is logged and returned in the result rather than thrown, so
                 // callers must check InternalException.
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty,
-                    "", "", "", InternalExceptionType.DbFailure, ErrorCode.StockConfirmationFailed, ExceptionType.Information, true);
+                    "", "", "", InternalExceptionType.Data, ErrorCode.StockConfirmationFailed, ExceptionType.INFO, true);
                 Log.Error(internalException, System.Reflection.MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -153,7 +153,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // or replaces the row's reservation.
                         switch (reserveStockType)
                         {
-                            case ReserveStockType.Reset:
+                            case ReserveStockType.CLEAR:
                                 finalHost = finalHost + "?type=clear";
                                 break;
                             case ReserveStockType.DELETE:
@@ -190,7 +190,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                                     result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                         exception.Message, "", "",
-                                        "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                                        "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                                 }
                                 else
                                 {
@@ -199,7 +199,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                                     result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                         exception.Message, "", "",
-                                        "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                                        "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                                 }
                             }
                             else
@@ -209,7 +209,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                                 result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                     exception.Message, "", "",
-                                    "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                                    "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                             }
                         }
 
@@ -226,7 +226,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                             result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                 exception.Message, "", "",
-                                "", InternalExceptionType.InternetFailure, ErrorCode.StockConfirmationFailed, ExceptionType.Information);
+                                "", InternalExceptionType.UnableToAccessServer, ErrorCode.StockConfirmationFailed, ExceptionType.INFO);
                         }
                         result.Result = false;
                         return result;
@@ -238,7 +238,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                             result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                 exception.Message, "", "",
-                                "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed, ExceptionType.Information);
+                                "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed, ExceptionType.INFO);
                         }
                         result.Result = false;
                         return result;
@@ -250,7 +250,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty,
-                    "", "", "", InternalExceptionType.DbFailure, ErrorCode.StockConfirmationFailed, ExceptionType.Information, true);
+                    "", "", "", InternalExceptionType.Data, ErrorCode.StockConfirmationFailed, ExceptionType.INFO, true);
                 Log.Error(internalException, System.Reflection.MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -297,7 +297,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                                 result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                     exception.Message, "", "",
-                                    "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed, ExceptionType.Information);
+                                    "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed, ExceptionType.INFO);
                             }
 
                             result.Result = false;
@@ -311,7 +311,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                                 result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                     exception.Message, "", "",
-                                    "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed, ExceptionType.Information);
+                                    "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed, ExceptionType.INFO);
                             }
                             result.Result = false;
                             stockCompleted = true;
@@ -342,7 +342,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 Dictionary<string, string> headers = authTokenResult.Result;
                 switch (reserveStockType)
                 {
-                    case ReserveStockType.Reset:
+                    case ReserveStockType.CLEAR:
                         finalHost = finalHost + "?type=clear";
                         break;
                     case ReserveStockType.DELETE:
@@ -370,7 +370,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                             result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                 exception.Message, "", "",
-                                "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                                "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                         }
                         else
                         {
@@ -379,7 +379,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                             result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                                 exception.Message, "", "",
-                                "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                                "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                         }
                     }
                     else
@@ -389,7 +389,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                         result.InternalException = Core.Exceptions.ExceptionHandler.Exception(exception,
                             exception.Message, "", "",
-                            "", InternalExceptionType.SyncFailed, ErrorCode.StockConfirmationFailed);
+                            "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                     }
                 }
                 result.Result = true;
@@ -398,7 +398,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             catch (Exception ex)
             {
                 var internalException = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty, "", "",
-                    "", InternalExceptionType.DbFailure, ErrorCode.StockConfirmationFailed, ExceptionType.Information, true);
+                    "", InternalExceptionType.Data, ErrorCode.StockConfirmationFailed, ExceptionType.INFO, true);
                 Log.Error(internalException, System.Reflection.MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -489,7 +489,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         reserveStock.SelectedBatchDetails = GetSelectedBatchDetails(productSKU, sortedLayoutFields);
                         reserveStock.MatrixDetails = GetMatrixDetails(productSKU);
                         break;
-                    case ReserveStockType.Reset:
+                    case ReserveStockType.CLEAR:
                         break;
                 }
             }

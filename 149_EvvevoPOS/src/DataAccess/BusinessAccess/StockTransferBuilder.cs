@@ -81,7 +81,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // On failure, Result keeps its default value and only InternalException is set, so
                 // callers must check InternalException rather than rely on Result.
-                InternalException commonException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.MustShutDownOtherSoftWare, ErrorCode.OtherError, ExceptionType.Information);
+                InternalException commonException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.OtherError, ExceptionType.INFO);
                 Log.Error(commonException, System.Reflection.MethodBase.GetCurrentMethod());
                 result.InternalException = commonException;
                 return result;
@@ -230,7 +230,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     SgstAmount = productTaxes?.FirstOrDefault(i => i.Type == "SGST" && i.ProductId == product.Id)?.Amount ?? 0,
                     SgstPercentage = productTaxes?.FirstOrDefault(i => i.Type == "CGST" && i.ProductId == product.Id)?.Value ?? 0,
                     ExtraCessAmount = 0,
-                    IsFree = product.IsOfferApplied && product.OfferAppliedType == OfferType.FreeOffer,
+                    IsFree = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free,
                     GstCode = product.TaxId,
                     IsInclusive = product.IsInclusiveTax,
                     ItemCode = product.Id,
@@ -245,7 +245,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     SkuId = product?.SkuDetail?.Id ?? 0,
                     ExpiryDate = product?.SkuDetail == null ? null : DateHelper.FormatDate(product.SkuDetail.ExpiresAt.ToLocalTime(), "yyyy-MM-dd HH:mm:ss"),
                     PricePickedFrom = product.PricePickedFrom,
-                    Price = product.IsOfferApplied && product.OfferAppliedType == OfferType.FreeOffer ? product.OfferAppliedPrice : itemRate,
+                    Price = product.IsOfferApplied && product.OfferAppliedType == OfferType.Free ? product.OfferAppliedPrice : itemRate,
                     Mrp = product.Mrp,
                     Amount = itemAmount,
                     ItemUnit = product.SkuDetail?.IU ?? 0,

@@ -115,7 +115,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // On failure Result stays null and InternalException is set, so callers must check
                 // the exception before using Result.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnhandledException, ErrorCode.VerticalImplementationInitializeFailed, ExceptionType.OPSystemError,  true);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Common, ErrorCode.VerticalImplementationInitializeFailed, ExceptionType.ERROR,  true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -54,8 +54,8 @@ namespace Evvevo.POS.SaleCart.Lubricant.WPF.ViewModel
             ShowTotalVolume = AppSettings.WebReporter.CurrentVertical.IsVolumetric ? Visibility.Visible : Visibility.Collapsed;
             // Free quantity shows only for Pcs and KOT carts, and only when both free-quantity
             // settings are on.
-            FreeQuantityVisibility = (AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity && (Model.CurrentCartType == CartType.Pcs || Model.CurrentCartType == CartType.KOT)).ToVisibility();
-            ShowProductImageInCart = (AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Virtual).ToVisibility();
+            FreeQuantityVisibility = (AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity && (Model.CurrentCartType == CartType.Pcs || Model.CurrentCartType == CartType.KitchenOrderTicket)).ToVisibility();
+            ShowProductImageInCart = (AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart && ConfigFileResolver.ConfigInfo.CartDensitySizeType == AppSettings.CartDensitySizeType.Default).ToVisibility();
         }
 
         public ICommand ItemEditMoreClickCommand

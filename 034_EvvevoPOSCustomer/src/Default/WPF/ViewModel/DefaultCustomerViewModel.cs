@@ -926,7 +926,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                 {
                     var gstVisibility = this.CheckAndEnableGSTValidatedItems();
                     this.ShowPANNo = gstVisibility;
-                    this.ShowGSTIN = (value.Name == CustomerRegType.REGISTERED || value.Name == CustomerRegType.COMPOSITION) ? gstVisibility : false;
+                    this.ShowGSTIN = (value.Name == CustomerRegType.Regular || value.Name == CustomerRegType.Composite) ? gstVisibility : false;
                 }
                 else
                 {
@@ -2343,9 +2343,9 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             // Visibility returned from CheckAndEnableGSTValidatedItems is false in VAT mode.
             switch (name)
             {
-                case CustomerRegType.REGISTERED:
-                case CustomerRegType.COMPOSITION:
-                case CustomerRegType.EXPORT:
+                case CustomerRegType.Regular:
+                case CustomerRegType.Composite:
+                case CustomerRegType.Overseas:
                 case CustomerRegType.BANGLADESH:
                 case CustomerRegType.NEPAL:
                 case CustomerRegType.BHUTAN:
@@ -2358,7 +2358,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                     this.ShowGSTIN = false;
                     this.ShowPANNo = this.CheckAndEnableGSTValidatedItems();
                     break;
-                case CustomerRegType.UNREGUSTERED:
+                case CustomerRegType.UnRegistered:
                     this.ShowGSTIN = false;
                     this.ShowPANNo = false;
                     break;
@@ -2433,7 +2433,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             }
 
 
-            if (string.IsNullOrEmpty(gstNumber) && !this.IsVATTaxType && (gstRegType == CustomerRegType.REGISTERED || gstRegType == CustomerRegType.COMPOSITION))
+            if (string.IsNullOrEmpty(gstNumber) && !this.IsVATTaxType && (gstRegType == CustomerRegType.Regular || gstRegType == CustomerRegType.Composite))
             {
                 this.GstMandatoryMsg = Resources.Mandatory;
                 this.IsValidMessage = Visibility.Collapsed;
@@ -2554,7 +2554,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.GetDoctorList, ErrorCode.DataBase, ExceptionType.Handled, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.DataBase, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 
@@ -2580,7 +2580,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.GetDoctorList, ErrorCode.DataBase, ExceptionType.Handled, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.DataBase, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
 

@@ -183,7 +183,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                         temp.RepCode = saleProduct.RepCode;
                         temp.RepCommision = saleProduct.RepCommision;
                         temp.IsFree = saleProduct.IsFree;
-                        temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Manual : OfferType.None;
+                        temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Free : OfferType.None;
                         temp.Volume = saleProduct.VolumePerUnit;
                         temp.TotalWithDiscount = saleProduct.TotalWithDiscount;
                         // A negative saved quantity marks the line as a return.

@@ -215,12 +215,11 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
             }
             set
             {
-                // Changing currency resets the typed amount to "0" through the field, which skips
-                // the setter's validation and recalculation.
+                // Changing currency resets the typed amount to "0" through the property, so the
+                // payment is checked and recalculated again.
                 if(this.selectedCurrencyGroupMaster != null && value != null && this.selectedCurrencyGroupMaster.Id != value.Id)
                 {
-                    this.uiEnterAmount = "0";
-                    this.OnPropertyChanged("UIEnterAmount");
+                    this.UIEnterAmount = "0";
                 }
                 this.selectedCurrencyGroupMaster = value;
                 // With dynamic rates, the currency's rate list is replaced by one entry holding

@@ -6,9 +6,6 @@ namespace Evvevo.POS.Core.Domain.Models.SaleReturn
     public enum SalesReturnType
     {
         BillWise,
-        ItemWise,
-        Item,
-        ItemWiseReturn,
-        Transaction
+        ItemWise
     }
 }

@@ -11,19 +11,19 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
     public enum InvoiceType
     {
         [LocalizedDescription("AllInvoice", typeof(Resources), "All Invoices")]
-        All,
+        AllInvoice,
 
         [LocalizedDescription("Unsynced", typeof(Resources), "Unsynced")]
-        unsync,
+        UnsynedInvoice,
 
         [LocalizedDescription("Unpaid", typeof(Resources), "Unpaid")]
         unpaid,
         [LocalizedDescription("PartiallyPaid", typeof(Resources), "Partially Paid")]
-        partiallypaid,
+        partially_paid,
         [LocalizedDescription("Paid", typeof(Resources), "Paid")]
         paid,
 
         [LocalizedDescription("Void", typeof(Resources), "Void")]
-        voided
+        Void
     }
 }

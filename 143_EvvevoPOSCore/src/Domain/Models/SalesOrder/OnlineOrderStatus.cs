@@ -18,7 +18,6 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         Cancelled,
         [LocalizedDescription("SOCompleted", typeof(Resources), "Completed")]
         Completed,
-        ALL,
         Confirmed,
         New,
         Pending

@@ -15,7 +15,6 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         Cancelled,
         [LocalizedDescription("SOCompleted", typeof(Resources), "Completed")]
         Completed,
-        ALL,
         NewOrder
     }
 }

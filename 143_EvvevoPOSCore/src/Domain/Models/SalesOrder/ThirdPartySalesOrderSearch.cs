@@ -11,8 +11,6 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         [LocalizedDescription("Order_Number", typeof(Resources), "Order Number")]
         OrderNumber,
         [LocalizedDescription("CustomerAddOnExtension_Customer_Name1",typeof(Resources), "Customer")]
-        Customer,
-        CustomerOrMobileSearch,
-        ThreeDSearch
+        Customer
      }
 }

@@ -11,9 +11,6 @@ namespace Evvevo.POS.Core.Domain.Models.SalesOrder
         [LocalizedDescription("Invoice_Number", typeof(Resources), "Invoice Number")]
         OrderNumber,
         [LocalizedDescription("CustomerAddOnExtension_Customer_Name1",typeof(Resources), "Customer")]
-        Customer,
-        ByCustomerName,
-        ByInvoiceNo,
-        SalesInvoiceNo
+        Customer
      }
 }

@@ -291,7 +291,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
 
         private string GetReferenceId(PaymentWrapper paymentWrapper, PaymentMadeEvent paymentEvent)
         {
-            if (paymentWrapper.PaymentCatagory == PaymentCatagory.Card)
+            if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
             {
                 return paymentWrapper.CardName;
             }
@@ -303,7 +303,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.WalletReferenceNumber;
             }
-            else if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
+            else if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.IntegratedPayment))
             {
                 return paymentWrapper.TransactionId;
             }
@@ -316,7 +316,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
         private string GetTransactionId(PaymentWrapper paymentWrapper, PaymentMadeEvent paymentEvent)
         {
             // DebitCard fills only TxnId. In GetReferenceId it falls through to the later checks.
-            if (paymentWrapper.PaymentCatagory == PaymentCatagory.Card || paymentWrapper.PaymentCatagory == PaymentCatagory.DebitCard)
+            if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD || paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
             {
                 return paymentWrapper.CardNumber;
             }
@@ -324,7 +324,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
             {
                 return paymentWrapper.ChequeNumber;
             }
-            else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.UPI))
+            else if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (paymentEvent.BillType == "Integrated Payment" || paymentWrapper.PaymentCatagory == PaymentCatagory.IntegratedPayment))
             {
                 return paymentWrapper.TransactionId;
             }

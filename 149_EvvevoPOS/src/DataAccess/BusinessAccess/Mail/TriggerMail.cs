@@ -62,14 +62,14 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.Mail
                 }
                 else
                 {
-                    result.InternalException = ExceptionHandler.Exception(new Exception("Unable to trigger mail"), "Unable to trigger mail", string.Empty, "", string.Empty, InternalExceptionType.MailException, ErrorCode.WebApiTimeout, ExceptionType.OPApplicationError, true);
+                    result.InternalException = ExceptionHandler.Exception(new Exception("Unable to trigger mail"), "Unable to trigger mail", string.Empty, "", string.Empty, InternalExceptionType.ExtensionProcess, ErrorCode.WebApiTimeout, ExceptionType.ERROR, true);
                 }
             }
             catch (Exception ex)
             {
                 // All failures are logged and returned in the result, never rethrown, so callers
                 // must check InternalException.
-                InternalException internalException = ExceptionHandler.Exception(ex, "Error occurred while trigger mail", string.Empty, "", string.Empty, InternalExceptionType.MailException, ErrorCode.WebApiTimeout, ExceptionType.OPApplicationError, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, "Error occurred while trigger mail", string.Empty, "", string.Empty, InternalExceptionType.ExtensionProcess, ErrorCode.WebApiTimeout, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -120,7 +120,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.Mail
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "Error occurred while trigger mail", string.Empty, "", string.Empty, InternalExceptionType.MailException, ErrorCode.WebApiTimeout, ExceptionType.OPApplicationError, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, "Error occurred while trigger mail", string.Empty, "", string.Empty, InternalExceptionType.ExtensionProcess, ErrorCode.WebApiTimeout, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -51,7 +51,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // Any failure, including one inside the transaction, is logged and returned in the
                 // result instead of thrown, so Result stays false.
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException73);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException73);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -72,7 +72,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException73);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException73);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -96,7 +96,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException74);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException74);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -135,7 +135,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.TransactionException, ErrorCode.DBAccessException75);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.DBAccessException75);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -246,7 +246,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.TransactionException, ErrorCode.DBAccessException75);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.DBAccessException75);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -31,7 +31,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException92);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException92);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

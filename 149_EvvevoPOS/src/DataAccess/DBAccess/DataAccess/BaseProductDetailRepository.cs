@@ -45,7 +45,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException108);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException108);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -66,7 +66,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.DatabaseException, ErrorCode.DBAccessException108);
+                InternalException internalException = ExceptionHandler.Exception(ex, "", "", "", "", InternalExceptionType.Data, ErrorCode.DBAccessException108);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

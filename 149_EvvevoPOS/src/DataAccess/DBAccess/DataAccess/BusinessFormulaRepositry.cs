@@ -29,7 +29,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetBusinessFormulaAsync, ExceptionType.Catch);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_BusinessFormulaError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

@@ -39,7 +39,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // Errors are logged and returned through InternalException instead of thrown;
                 // callers must check it, because Result keeps its default.
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.CategoryException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_CategoryRepoAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -66,7 +66,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -110,7 +110,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -150,7 +150,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -229,7 +229,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -257,7 +257,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -315,7 +315,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -414,7 +414,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.ProductException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_ProductAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -508,7 +508,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.MatrixDetailException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_MatrixRepoAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -526,7 +526,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception e)
             {
-                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.MatrixDetailException, ExceptionType.ErrorInfo, true);
+                InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_MatrixRepoAccessError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -39,7 +39,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -58,7 +58,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -87,7 +87,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -106,7 +106,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -129,7 +129,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -149,7 +149,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -188,7 +188,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -209,7 +209,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -243,7 +243,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -292,7 +292,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConfigurationRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConfigurationRepoAccessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

@@ -40,7 +40,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConversionRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConversionMappingProcessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -63,7 +63,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConversionRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConversionMappingProcessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -84,7 +84,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConversionRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConversionMappingProcessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -105,7 +105,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.ConversionRepositry, ExceptionType.ERROR);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_ConversionMappingProcessError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }

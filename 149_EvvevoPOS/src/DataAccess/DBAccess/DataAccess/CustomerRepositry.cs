@@ -742,7 +742,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // The save error code lets callers tell a failed quick add apart from other
                 // failures.
-                var internalException = ExceptionHandler.Exception(ex, exceptionErrorCode: ErrorCode.CUSTOMER_SAVE_ERROR);
+                var internalException = ExceptionHandler.Exception(ex, exceptionErrorCode: ErrorCode.CL_SaveCustomerError);
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

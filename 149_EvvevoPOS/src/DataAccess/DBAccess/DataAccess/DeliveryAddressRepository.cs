@@ -49,10 +49,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(GetDeliveryAddressesForCustomerId),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressGetException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -81,10 +81,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(GetDeliveryAddressesById),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressGetException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -110,10 +110,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(GetDeliveryAddresses),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressGetException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -201,10 +201,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(SaveDeliveryAddressLocalAsync),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressSaveException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -249,10 +249,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(DeliveryAddressUpdate),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressUpdateException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -308,10 +308,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryAddressRepository),
                                                                    nameof(DeliveryAddressUpdateId),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryAddressSaveException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

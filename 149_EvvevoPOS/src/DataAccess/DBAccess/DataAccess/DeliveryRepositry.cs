@@ -34,10 +34,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryRepositry),
                                                                    nameof(GetDeliveryList),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryLocalException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -67,10 +67,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryRepositry),
                                                                    nameof(GetDeliveryModeById),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryLocalException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

@@ -37,10 +37,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                                                    string.Empty,
                                                                    nameof(DeliveryTypeRepositry),
                                                                    nameof(GetAllDeliveryTypeAsync),
-                                                                   nameof(InternalExceptionType.ClientSideError),
-                                                                   InternalExceptionType.ClientSideError,
-                                                                   ErrorCode.DeliveryTypeGetException,
-                                                                   ExceptionType.Exception);
+                                                                   nameof(InternalExceptionType.ClientLogic),
+                                                                   InternalExceptionType.ClientLogic,
+                                                                   ErrorCode.DB_DeliveryRepoError,
+                                                                   ExceptionType.ERROR);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

@@ -90,8 +90,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_ExportRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -146,8 +146,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_ExportRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -180,8 +180,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_ExportRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -222,8 +222,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.ExportRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_ExportRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

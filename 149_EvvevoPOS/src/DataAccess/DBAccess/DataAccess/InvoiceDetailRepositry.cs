@@ -50,8 +50,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // rather than rethrown, so callers must check InternalException.
                 InternalException internalException = ExceptionHandler.Exception(ex,
                 string.Empty, "", "", "",
-                InternalExceptionType.DatabaseException, ErrorCode.SQLDataAccessFailed,
-                ExceptionType.StopperException, true);
+                InternalExceptionType.Data, ErrorCode.SQLDataAccessFailed,
+                ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -77,8 +77,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(ex,
                 string.Empty, "", "", "",
-                InternalExceptionType.DatabaseException, ErrorCode.SQLDataAccessFailed,
-                ExceptionType.StopperException, true);
+                InternalExceptionType.Data, ErrorCode.SQLDataAccessFailed,
+                ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -107,8 +107,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(ex,
                 string.Empty, "", "", "",
-                InternalExceptionType.DatabaseException, ErrorCode.SQLDataAccessFailed,
-                ExceptionType.StopperException, true);
+                InternalExceptionType.Data, ErrorCode.SQLDataAccessFailed,
+                ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -143,8 +143,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 InternalException internalException = ExceptionHandler.Exception(ex,
                 string.Empty, "", "", "",
-                InternalExceptionType.DatabaseException, ErrorCode.SQLDataAccessFailed,
-                ExceptionType.StopperException, true);
+                InternalExceptionType.Data, ErrorCode.SQLDataAccessFailed,
+                ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

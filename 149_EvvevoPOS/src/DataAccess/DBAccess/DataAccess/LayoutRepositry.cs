@@ -43,8 +43,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.LayoutRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_LayoutRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -75,8 +75,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(
-                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccess,
-                    ErrorCode.LayoutRepositry, ExceptionType.ERROR, true, false, false, false, false);
+                    ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess,
+                    ErrorCode.DB_LayoutRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

@@ -284,7 +284,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
         private static InternalException LogException(Exception e)
         {
-            InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.DbException, ErrorCode.MatrixDetailException, ExceptionType.ErrorInfo, true);
+            InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_MatrixRepoAccessError, ExceptionType.ERROR, true);
             Log.Error(internalException, MethodBase.GetCurrentMethod());
             return internalException;
         }

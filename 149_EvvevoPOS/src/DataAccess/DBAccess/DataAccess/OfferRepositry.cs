@@ -27,7 +27,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccess, ErrorCode.OfferRepository, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.DB_OfferRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -45,7 +45,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccess, ErrorCode.OfferRepository, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.DB_OfferRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -66,7 +66,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccess, ErrorCode.OfferRepository, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.DB_OfferRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -85,7 +85,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccess, ErrorCode.OfferRepository, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.DB_OfferRepoError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

@@ -47,11 +47,11 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 // For the ProductId category only the parsed code is kept; the exact-id query
                 // happens in the shared search below. A non-numeric name leaves code at 0.
-                if (catagory == ProductSearchCatagory.ProductId)
+                if (catagory == ProductSearchCatagory.Id)
                 {
                     var converResult = long.TryParse(name, out code);
                 }
-                else if (DoubleHelper.IsNumeric(name) && (catagory != ProductSearchCatagory.ProductId))
+                else if (DoubleHelper.IsNumeric(name) && (catagory != ProductSearchCatagory.Id))
                 {
                     // IsNumeric can accept input that does not fit a long, such as "1.5". In that
                     // case TryParse fails, code stays 0, and the id query looks for product 0.
@@ -88,7 +88,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 products.AddRange(
                    name == " " ?
                        syncEngine.SQLiteConnection.Table<Product>()?.Where(p => (p.PreparationStatus != "Lens" && p.PreparationStatus != "Own Lens")).Take(50)
-                       : catagory == ProductSearchCatagory.ProductId ?
+                       : catagory == ProductSearchCatagory.Id ?
                             syncEngine.SQLiteConnection.Table<Product>()?.Where(
                                              p => (p.Id == code)
                                              && (p.PreparationStatus != "Lens"
@@ -665,7 +665,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         // Matrix items keep their total in TotalStock. Example: 3 pieces plus 1
                         // free, times Meters 2.5, gives a change of 10.
-                        double newStock = ((cartType == CartType.Return) | isReAdd) ? product.TotalStock + (saleProduct.QuantityWithFree * saleProduct.Meters) : product.TotalStock - (saleProduct.QuantityWithFree * saleProduct.Meters);
+                        double newStock = ((cartType == CartType.SalesReturn) | isReAdd) ? product.TotalStock + (saleProduct.QuantityWithFree * saleProduct.Meters) : product.TotalStock - (saleProduct.QuantityWithFree * saleProduct.Meters);
                         product.TotalStock = newStock;
                     }
                     else if (product.PreparationStatus != "Child")
@@ -673,7 +673,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         // A Return or re-add with a unit conversion adds back the converted
                         // quantity. A sale always subtracts the base QuantityWithFree. Child items
                         // are skipped here; their stock sits on the parent's batches.
-                        double newStock = ((cartType == CartType.Return) | isReAdd) ? product.Stock + (saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * saleProduct.Meters) : (saleProduct.QuantityWithFree * saleProduct.Meters)) : product.Stock - (saleProduct.QuantityWithFree * saleProduct.Meters);
+                        double newStock = ((cartType == CartType.SalesReturn) | isReAdd) ? product.Stock + (saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * saleProduct.Meters) : (saleProduct.QuantityWithFree * saleProduct.Meters)) : product.Stock - (saleProduct.QuantityWithFree * saleProduct.Meters);
                         product.Stock = newStock;
                     }
 
@@ -723,7 +723,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         {
                             actualQty *= product.ChildConversionFactor;
                         }
-                        double skuQty = ((cartType == CartType.Return) | isReAdd) ? skuDetail.StockQuantity + (actualQty * saleProduct.Meters) : skuDetail.StockQuantity - (actualQty * saleProduct.Meters);
+                        double skuQty = ((cartType == CartType.SalesReturn) | isReAdd) ? skuDetail.StockQuantity + (actualQty * saleProduct.Meters) : skuDetail.StockQuantity - (actualQty * saleProduct.Meters);
                         skuDetail.StockQuantity = skuQty;
 
                         lock (syncEngine.SQLiteConnection)
@@ -806,7 +806,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             // Returns and re-adds, and lines whose batch is in no group, go back
                             // to the single batch on the line, found by the same RowId, SkuId,
                             // SkuNo order as above.
-                            if (selectedGrouping == null || (((cartType == CartType.Return)) | isReAdd))
+                            if (selectedGrouping == null || (((cartType == CartType.SalesReturn)) | isReAdd))
                             {
                                 OperationResult<SkuDetail> skuDetailResult;
                                 if (saleProduct.RowId != 0)
@@ -837,7 +837,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 {
                                     actualQty *= product.ChildConversionFactor;
                                 }
-                                double skuQty = ((cartType == CartType.Return) | isReAdd) ? skuDetail.StockQuantity + (actualQty * saleProduct.Meters) : skuDetail.StockQuantity - (actualQty * saleProduct.Meters);
+                                double skuQty = ((cartType == CartType.SalesReturn) | isReAdd) ? skuDetail.StockQuantity + (actualQty * saleProduct.Meters) : skuDetail.StockQuantity - (actualQty * saleProduct.Meters);
                                 skuDetail.StockQuantity = skuQty;
 
                                 lock (syncEngine.SQLiteConnection)
@@ -944,8 +944,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     SerialNumberDetail serialNumberDetail = syncEngine.SQLiteConnection.Table<SerialNumberDetail>().FirstOrDefault(i => i.AId == item.AId && i.LocationId == item.LocationId);
                     if (serialNumberDetail != null)
                     {
-                        serialNumberDetail.Used = !(((cartType == CartType.Return) | isReAdd));
-                        serialNumberDetail.IsAvailable = ((cartType == CartType.Return) | isReAdd);
+                        serialNumberDetail.Used = !(((cartType == CartType.SalesReturn) | isReAdd));
+                        serialNumberDetail.IsAvailable = ((cartType == CartType.SalesReturn) | isReAdd);
 
                         lock (syncEngine.SQLiteConnection)
                         {
@@ -990,7 +990,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 }
                 double qty = 0;
 
-                if (cartType == CartType.Sale || cartType == CartType.SuspendSale)
+                if (cartType == CartType.Invoice || cartType == CartType.SuspendSale)
                 {
                     if (!AppSettings.WebReporter.AppType.IsReserverStock)
                     {
@@ -1255,7 +1255,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (serialNumberDetail != null)
                     {
                         serialNumberDetail.Used = false;
-                        serialNumberDetail.IsAvailable = ((cartType == CartType.Return || cartType == CartType.Void) | isReAdd);
+                        serialNumberDetail.IsAvailable = ((cartType == CartType.SalesReturn || cartType == CartType.Void) | isReAdd);
 
                         lock (syncEngine.SQLiteConnection)
                         {

@@ -39,7 +39,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -94,7 +94,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -113,7 +113,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -132,7 +132,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.PriceLevelError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }

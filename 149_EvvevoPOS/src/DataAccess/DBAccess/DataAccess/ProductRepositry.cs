@@ -126,7 +126,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 // For a barcode search, a non-numeric text leaves code at 0. The later id = 0
                 // query is then expected to return nothing.
-                if (catagory == ProductSearchCatagory.Barcode)
+                if (catagory == ProductSearchCatagory.Id)
                 {
                     bool converResult = long.TryParse(name, out code);
                 }
@@ -134,7 +134,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // A purely numeric text that is not a barcode is tried first as an item code or
                 // alias. The name search below runs only if this finds nothing.
                 if (DoubleHelper.IsNumeric(name)
-                    && catagory != ProductSearchCatagory.Barcode)
+                    && catagory != ProductSearchCatagory.Id)
                 {
                     // TryParse can still fail for numeric text that is not a whole number or does
                     // not fit in a long. In that case code stays 0.
@@ -184,7 +184,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         query += zeroStockCondition;
                     }
-                    else if (catagory == ProductSearchCatagory.Barcode)
+                    else if (catagory == ProductSearchCatagory.Id)
                     {
                         query += $" AND id = {code} {zeroStockCondition}";
                     }
@@ -1070,7 +1070,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         // Unlike the other branches, a re-add is not counted here, so a re-added
                         // matrix line reduces stock.
-                        var newStock = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn ?
+                        var newStock = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn ?
                             product.TotalStock + (saleProduct.QuantityWithFree * saleProduct.Meters) :
                             product.TotalStock - (saleProduct.QuantityWithFree * saleProduct.Meters);
 
@@ -1086,7 +1086,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                         // Returns and re-adds that have a unit conversion use the converted
                         // quantity. Free units are not included here.
-                        double actualQty = (cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantity : saleProduct.Quantity;
+                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantity : saleProduct.Quantity;
 
                         if (product.PreparationStatus == "Child")
                         {
@@ -1097,7 +1097,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         }
 
 
-                        var qty = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd ?
+                        var qty = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd ?
                             parentItem.Stock + (actualQty * (saleProduct.Meters)) :
                             parentItem.Stock - (actualQty * (saleProduct.Meters));
 
@@ -1118,8 +1118,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         // A return with a unit conversion multiplies the converted quantity by
                         // ConversionFactor. Re-adds and sales use a factor of 1.
-                        double conversion = !isReAdd && (cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn) ? saleProduct.ConversionFactor : 1;
-                        var newStock = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd ?
+                        double conversion = !isReAdd && (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn) ? saleProduct.ConversionFactor : 1;
+                        var newStock = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd ?
                             product.Stock + ((saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * conversion) : saleProduct.QuantityWithFree) * saleProduct.Meters) :
                             product.Stock - (saleProduct.QuantityWithFree * saleProduct.Meters);
 
@@ -1168,12 +1168,12 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         }
                         var skuDetail = skuDetailResult.Result.ToModel();
 
-                        double actualQty = (cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
+                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
                         if (product.PreparationStatus == "Child")
                         {
                             actualQty = DoubleHelper.RoundedDouble(actualQty * (saleProduct.ChildItemConversion / saleProduct.ParentItemConversion));
                         }
-                        var skuQty = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd ?
+                        var skuQty = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd ?
                             skuDetail.StockQuantity + (actualQty * (saleProduct.Meters)) :
                             skuDetail.StockQuantity - (actualQty * (saleProduct.Meters));
 
@@ -1247,7 +1247,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             // found, when it is a sale return, a sale-order return, or a re-add.
                             // Otherwise the sale is spread across the batches in the selected
                             // group.
-                            if (!(selectedGrouping != null && cartType != CartType.SaleReturn) || cartType == CartType.SaleOrderReturn || isReAdd)
+                            if (!(selectedGrouping != null && cartType != CartType.SalesReturn) || cartType == CartType.SalesOrderReturn || isReAdd)
                             {
 
                                 OperationResult<SkuDetail?> skuDetailResult;
@@ -1271,12 +1271,12 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 }
                                 var skuDetail = skuDetailResult.Result.ToModel();
 
-                                double actualQty = (cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
+                                double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
                                 if (product.PreparationStatus == "Child")
                                 {
                                     actualQty = DoubleHelper.RoundedDouble(actualQty * (saleProduct.ChildItemConversion / saleProduct.ParentItemConversion));
                                 }
-                                var skuQty = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd ?
+                                var skuQty = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd ?
                                     skuDetail.StockQuantity + (actualQty * (saleProduct.Meters)) :
                                     skuDetail.StockQuantity - (actualQty * (saleProduct.Meters));
 
@@ -1292,10 +1292,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             }
                             else
                             {
-                                double conversion = !isReAdd && (cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn) ? saleProduct.ConversionFactor : 1;
+                                double conversion = !isReAdd && (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn) ? saleProduct.ConversionFactor : 1;
                                 // Total to take from the group. For example, 2 units of 1.5 m
                                 // gives 3. Child items are then scaled to parent units.
-                                double stockToReduce = (((cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * conversion) : saleProduct.QuantityWithFree) * saleProduct.Meters);
+                                double stockToReduce = (((cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * conversion) : saleProduct.QuantityWithFree) * saleProduct.Meters);
 
 
                                 if (product.PreparationStatus == "Child")
@@ -1388,7 +1388,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (serialNumberDetail != null)
                     {
                         serialNumberDetail.Used = false;
-                        serialNumberDetail.IsAvailable = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd;
+                        serialNumberDetail.IsAvailable = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd;
 
                         lock (syncEngine.SQLiteConnection)
                         {
@@ -1429,7 +1429,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     return operationResult;
                 }
                 var qty = 0d;
-                if (cartType == CartType.Normal || cartType == CartType.EstimateNormal)
+                if (cartType == CartType.Invoice || cartType == CartType.EstimateNormal)
                 {
                     if (!AppSettings.WebReporter.AppType.IsReserverStock)
                     {
@@ -1675,7 +1675,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (serialNumberDetail != null)
                     {
                         serialNumberDetail.Used = false;
-                        serialNumberDetail.IsAvailable = cartType == CartType.SaleReturn || cartType == CartType.SaleOrderReturn || isReAdd;
+                        serialNumberDetail.IsAvailable = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd;
 
                         lock (syncEngine.SQLiteConnection)
                         {
@@ -1714,7 +1714,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     item.Stock = item.TotalStock;
                 }
             }
-            if (Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == View.POS)
+            if (Evvevo.POS.Core.Settings.ConfigFileResolver.ConfigInfo.View == View.Touch)
             {
                 foreach (var product in products)
                 {

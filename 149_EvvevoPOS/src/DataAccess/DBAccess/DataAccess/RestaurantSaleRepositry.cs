@@ -250,7 +250,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception exp)
             {
-                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.API, ErrorCode.CustomerUpsaleFetchFailed);
+                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.CustomerUpsaleFetchFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -670,7 +670,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // before being wrapped. A specific HResult is turned into the
                     // internet-checking exception.
                     var exception = CustomException(apiResult?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
+                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                     return result;
                 }
                 if (apiResult.IsSuccess)
@@ -819,7 +819,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -866,7 +866,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception exp)
             {
-                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed);
+                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SalesFetchFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -926,7 +926,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -948,7 +948,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception exp)
             {
-                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed);
+                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SaleCancelFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -986,7 +986,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!apiResult.IsSuccess || apiResult.HasError)
                 {
                     var exception = CustomException(apiResult?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
+                    result.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SalesFetchFailed, ExceptionType.ERROR, false);
                 }
                 else if (apiResult.IsSuccess)
                 {
@@ -1069,7 +1069,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception exp)
             {
-                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.API, ErrorCode.SalesFetchFailed);
+                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SalesFetchFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -1144,7 +1144,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     var exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SaleCancelFailed, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -1163,7 +1163,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception exp)
             {
-                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.API, ErrorCode.SaleCancelFailed);
+                InternalException internalException = ExceptionHandler.Exception(exp, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.SaleCancelFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

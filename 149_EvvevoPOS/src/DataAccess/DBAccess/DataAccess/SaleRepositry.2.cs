@@ -74,7 +74,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // Database errors are logged and returned in InternalException instead of being
                 // thrown, so callers must check it alongside a null Result.
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.POS_0098, ExceptionType.DBException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.POS_0098, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 result.InternalException = customerException;
                 return result;
@@ -104,7 +104,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.POS_0098, ExceptionType.DBException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.POS_0098, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 result.InternalException = customerException;
                 return result;
@@ -133,7 +133,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.POS_0098, ExceptionType.DBException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.POS_0098, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 result.InternalException = customerException;
                 return result;
@@ -165,7 +165,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Database, ErrorCode.POS_0098, ExceptionType.DBException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.POS_0098, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = customerException;
                 return operationResult;
@@ -244,7 +244,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // the outcome of this fetch; a successful fetch clears it below.
                     Evvevo.POS.Core.Settings.AppSettings.WebReporter.SalePostErrorCode = result.ErrorCode;
                     var customerException = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(customerException, customerException.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.API, ErrorCode.POS_0045, ExceptionType.WebException);
+                    operationResult.InternalException = ExceptionHandler.Exception(customerException, customerException.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess, ErrorCode.POS_0045, ExceptionType.ERROR);
                 }
                 else if (result.IsSuccess)
                 {
@@ -331,7 +331,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.API, ErrorCode.POS_0045, ExceptionType.WebException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess, ErrorCode.POS_0045, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = customerException;
 
@@ -416,7 +416,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (result.IsSuccess == false || result.HasError)
                 {
                     var customerException = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(customerException, customerException.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.API, ErrorCode.POS_0061, ExceptionType.WebException);
+                    operationResult.InternalException = ExceptionHandler.Exception(customerException, customerException.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess, ErrorCode.POS_0061, ExceptionType.ERROR);
                 }
                 else if (result.IsSuccess)
                 {
@@ -449,7 +449,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.API, ErrorCode.POS_0061, ExceptionType.WebException);
+                var customerException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.ServerAccessProcess, ErrorCode.POS_0061, ExceptionType.ERROR);
                 Log.Error(customerException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = customerException;
 

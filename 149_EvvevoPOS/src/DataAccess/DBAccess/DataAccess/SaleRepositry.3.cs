@@ -72,8 +72,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     Exception ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.FailedConfirmSale,
-                        ExceptionType.Network, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.FailedConfirmSale,
+                        ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
                 {
@@ -101,8 +101,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.FailedConfirmSale,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.FailedConfirmSale,
+                    ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -170,16 +170,16 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!result.IsSuccess || result.HasError)
                 {
                     Exception ex = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.FailedConfirmSale,
-                        ExceptionType.Network, false);
+                    operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.FailedConfirmSale,
+                        ExceptionType.ERROR, false);
                 }
 
                 return operationResult;
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.FailedConfirmSale,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.FailedConfirmSale,
+                    ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -244,8 +244,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.Dummy,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.Dummy,
+                    ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -287,8 +287,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (!apiResult.IsSuccess || apiResult.HasError)
                 {
                     Exception ex = CustomException(apiResult?.InternalException?.InnerException);
-                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataBaseAccess,
-                        ErrorCode.Dummy, ExceptionType.Network, false);
+                    result.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess,
+                        ErrorCode.Dummy, ExceptionType.ERROR, false);
                 }
                 else if (apiResult.IsSuccess)
                 {
@@ -305,8 +305,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Network, ErrorCode.FailedGetAllCompanyProducts,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.FailedGetAllCompanyProducts,
+                    ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -376,8 +376,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataBaseAccess, ErrorCode.DBRepositryGetSalesExceptionByCustomerId,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.DBRepositryGetSalesExceptionByCustomerId,
+                    ExceptionType.ERROR, true);
 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 
@@ -468,8 +468,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     else
                     {
                         Exception ex = CustomException(apiResult?.InternalException?.InnerException);
-                        result.InternalException = ExceptionHandler.Exception(ex, ex?.Message, "", "", "", InternalExceptionType.DataBaseAccess,
-                        ErrorCode.Dummy, ExceptionType.Network, false);
+                        result.InternalException = ExceptionHandler.Exception(ex, ex?.Message, "", "", "", InternalExceptionType.DataAccessProcess,
+                        ErrorCode.Dummy, ExceptionType.ERROR, false);
                     }
 
                     return result;
@@ -521,8 +521,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Network, ErrorCode.FailedGetAllCompanyProducts,
-                    ExceptionType.Network, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.UnableToAccessServer, ErrorCode.FailedGetAllCompanyProducts,
+                    ExceptionType.ERROR, true);
                 
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
 

@@ -40,7 +40,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             catch (Exception e)
             {
                 InternalException internalException = ExceptionHandler.Exception(e, string.Empty, "", "", "",
-                    InternalExceptionType.Delivery, ErrorCode.SaleFailed);
+                    InternalExceptionType.BusinessLogic, ErrorCode.SaleFailed);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

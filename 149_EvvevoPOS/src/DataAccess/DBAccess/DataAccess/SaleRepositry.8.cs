@@ -186,7 +186,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                var internalEx = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SQLite, ErrorCode.POS_098, ExceptionType.ERROR, true);
+                var internalEx = Core.Exceptions.ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.POS_098, ExceptionType.ERROR, true);
                 Log.Error(internalEx, GetCurrentMethod());
                 bulkSalesSendResult.InternalException = internalEx;
             }

@@ -45,7 +45,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SalesManError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SalesManError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -70,7 +70,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SalesManError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SalesManError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

@@ -43,7 +43,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -73,7 +73,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -93,7 +93,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.ItemSerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.ItemSerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -114,7 +114,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -132,7 +132,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // A return needs a unit already sold (isAvailable 0); any other cart needs one in
                 // stock (1).
-                var available = cartType == CartType.Return ? 0 : 1;
+                var available = cartType == CartType.SalesReturn ? 0 : 1;
                 // The text goes to LIKE unchanged, so it matches exactly unless the caller adds %
                 // or _ wildcards; null becomes an empty pattern.
                 var serialPattern = serialAid ?? string.Empty;
@@ -145,7 +145,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Database, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
+                var internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.SerialNumberError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

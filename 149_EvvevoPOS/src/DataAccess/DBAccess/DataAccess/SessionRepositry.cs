@@ -109,12 +109,12 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (json.ErrorCode == "4417")
                     {
                         Exception exception = ExceptionHelper.CustomException(json.Description);
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                     }
                     else if (json.ErrorCode == null)
                     {
                         Exception exception = ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning);
-                        InternalException exc = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                        InternalException exc = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         operationResult.InternalException = exc;
                     }
                     else if (json.ErrorCode != null)
@@ -135,7 +135,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -358,12 +358,12 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (json.ErrorCode == "4417")
                     {
                         Exception exception = ExceptionHelper.CustomException(json.Description);
-                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                        operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                     }
                     else if (json.ErrorCode == null)
                     {
                         Exception exception = ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning);
-                        InternalException exc = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                        InternalException exc = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         operationResult.InternalException = exc;
                     }
                     else
@@ -374,7 +374,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -482,13 +482,13 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             else if (json.ErrorCode == "4417")
                             {
                                 Exception exception = ExceptionHelper.CustomException(json.Description);
-                                operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                                operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                             }
                         }
                         else
                         {
                             Exception exception = ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning);
-                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         }
                     }
                 }else if(AppSettings.WebReporter.SalePostErrorCode != null){
@@ -499,7 +499,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -672,12 +672,12 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         if (json.ErrorCode == "4417")
                         {
                             Exception exception = ExceptionHelper.CustomException(json.Description);
-                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         }
                         else
                         {
                             Exception exception = ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning);
-                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BuisnessException, ErrorCode.MAJOR_UPDATE, ExceptionType.DataException);
+                            operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         }
                     }
                 }
@@ -686,7 +686,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -717,7 +717,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -740,7 +740,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -760,7 +760,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -785,7 +785,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -809,7 +809,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -830,7 +830,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -850,7 +850,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -869,7 +869,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -898,7 +898,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.CREATE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, String.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -971,7 +971,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.WRITE_STOCK_TRANSFER_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.WRITE_STOCK_TRANSFER_FAILED, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -993,7 +993,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.DataException, ErrorCode.WRITE_STOCK_TRANSFER_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.Data, ErrorCode.WRITE_STOCK_TRANSFER_FAILED, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
             }
@@ -1166,7 +1166,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.APIException, ErrorCode.GET_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -1204,7 +1204,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // If the failure has no inner exception, CustomException returns null, and
                     // reading Message throws. The catch block then reports SAVE_SESSION_FAILED.
                     Exception exception = CustomException(result?.InternalException?.InnerException);
-                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.APIException, ErrorCode.SAVE_SESSION_FAILED, ExceptionType.DataException);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR);
                 }
                 else if (result.IsSuccess)
                 {
@@ -1222,7 +1222,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.APIException, ErrorCode.SAVE_SESSION_FAILED, ExceptionType.DataException, true);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.ServerAccessProcess, ErrorCode.DB_SessionRepoError, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

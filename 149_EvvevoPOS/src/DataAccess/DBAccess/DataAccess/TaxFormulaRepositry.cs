@@ -29,7 +29,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetTaxFormulaAsync, ExceptionType.Catch);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_TaxFormulaError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

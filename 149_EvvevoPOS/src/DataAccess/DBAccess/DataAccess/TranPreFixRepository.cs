@@ -41,7 +41,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetTranPreFix, ExceptionType.Catch);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_TranscationPrefix, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

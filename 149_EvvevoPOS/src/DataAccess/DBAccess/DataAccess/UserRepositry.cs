@@ -25,7 +25,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (System.Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetConfigurationAsync, ExceptionType.Catch);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.GetConfigurationAsync, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;

@@ -25,7 +25,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DatabaseException, ErrorCode.GetVariantAsync, ExceptionType.Catch);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Data, ErrorCode.DB_VariantRepoError, ExceptionType.ERROR);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

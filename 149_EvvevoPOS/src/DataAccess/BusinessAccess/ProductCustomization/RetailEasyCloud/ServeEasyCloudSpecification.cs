@@ -411,7 +411,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.ProductCustomization.RetailEasyCl
         public List<PaymentCatagory> GetBillCancelPaymentCatagoryTypes()
         {
             // Only these four payment categories are offered when a bill is cancelled.
-            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.CHEQUE, PaymentCatagory.COUPON, PaymentCatagory.Credit };
+            return new List<PaymentCatagory> { PaymentCatagory.CASH, PaymentCatagory.CHEQUE, PaymentCatagory.COUPON, PaymentCatagory.CREDIT_CARD };
         }
 
         /// <summary>

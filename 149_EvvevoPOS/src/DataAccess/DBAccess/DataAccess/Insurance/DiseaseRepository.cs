@@ -48,7 +48,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Insurance
             catch (Exception exception)
             {
                 // Failures are logged and returned inside the result rather than thrown.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.ProfileOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.ProfileOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;
@@ -78,7 +78,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Insurance
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.ProfileOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.ProfileOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 result.InternalException = internalException;
                 return result;

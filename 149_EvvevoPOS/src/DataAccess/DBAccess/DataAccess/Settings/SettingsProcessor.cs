@@ -97,7 +97,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -143,7 +143,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             {
                 // A failed write is reported with the read-failure error code, and the result
                 // stays false because Result is only set after the commit.
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -168,7 +168,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -207,7 +207,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -237,7 +237,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -280,7 +280,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -321,7 +321,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.DbOperationWriteFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.DbOperationWriteFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
                 return operationResult;
@@ -349,7 +349,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.DataAccessProcess, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }
@@ -372,7 +372,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess.Settings
             }
             catch (Exception exception)
             {
-                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.SettingsException, ErrorCode.DbOperationReadFailed, ExceptionType.NONCBN, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.Application, ErrorCode.DbOperationReadFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalException;
             }

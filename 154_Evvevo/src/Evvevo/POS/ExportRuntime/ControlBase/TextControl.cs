@@ -30,12 +30,12 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
                     format = Helpers.Utils.GetFormatedValue(fieldDetail.NumberFormat);
                 }
 
-                if (isComma && fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.Indian), StringComparison.OrdinalIgnoreCase))
+                if (isComma && fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.INDIANFORMAT), StringComparison.OrdinalIgnoreCase))
                 {
                     // en-IN groups in lakhs. For example, 1234567.5 becomes "12,34,567.50".
                     content = string.Format(CultureInfo.GetCultureInfo("en-IN"), format, DoubleHelper.ConvertDouble(content));
                 }
-                else if (isComma && fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.International), StringComparison.OrdinalIgnoreCase))
+                else if (isComma && fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.INTLFORMAT), StringComparison.OrdinalIgnoreCase))
                 {
                     // International grouping uses the current thread culture.
                     content = string.Format(format, DoubleHelper.ConvertDouble(content));
@@ -86,11 +86,11 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
         {
             if (DoubleHelper.IsNumeric(content) && !string.IsNullOrEmpty(fieldDetail.CommaFormat) && !fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.NONE), StringComparison.OrdinalIgnoreCase))
             {
-                if (fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.Indian), StringComparison.OrdinalIgnoreCase))
+                if (fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.INDIANFORMAT), StringComparison.OrdinalIgnoreCase))
                 {
                     content = string.Format(CultureInfo.GetCultureInfo("en-IN"), "{0:N}", DoubleHelper.ConvertDouble(content));
                 }
-                else if (fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.International), StringComparison.OrdinalIgnoreCase))
+                else if (fieldDetail.CommaFormat.Equals(EnumHelper.GetDescription(CommaFormatType.INTLFORMAT), StringComparison.OrdinalIgnoreCase))
                 {
                     content = string.Format("{0:N}", DoubleHelper.ConvertDouble(content));
                 }

@@ -399,7 +399,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
         }
         private void AssignDetailsPane(ref int productCount, ref double detailHeight, double pageHeight, bool callFromDetailPane, System.Drawing.Graphics graphics = null)
         {
-            var fieldDetails = PrintFieldDetails.FindAll(i => i.FieldPosition == FieldPositionType.Details.ToString())?.OrderBy(i => i.YPosition)?.ToList();
+            var fieldDetails = PrintFieldDetails.FindAll(i => i.FieldPosition == FieldPositionType.Detail.ToString())?.OrderBy(i => i.YPosition)?.ToList();
             // When the layout has a fiscal block and the model carries fiscal data, this block
             // replaces all item rows, and only the page footer follows.
             if (fieldDetails.Any(i => i.ColName == "PrintModel.FISCAL_PRINT_BLOCK") && (((PrintModel)ExportWrapper.PrintModel).DirectPrintString) != null)
@@ -626,10 +626,10 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
             {
                 var colType = EnumHelper.ParseEnum<ColumnType>(detail.ColType);
                 double fieldDetailHeight = 0;
-                if (colType == ColumnType.LINKED || colType == ColumnType.SNO)
+                if (colType == ColumnType.LINKED || colType == ColumnType.Autono)
                 {
                     var fieldValue = string.Empty;
-                    if (colType != ColumnType.SNO && detail.ColName == "PrintModel.Products.Meters")
+                    if (colType != ColumnType.Autono && detail.ColName == "PrintModel.Products.Meters")
                     {
                         fieldValue = product.AllowUnit == "Y" ? Core.Helpers.DoubleHelper.RoundedString(product.Meters) : string.Empty;
                         fieldDetailHeight = Convert.ToDouble(detail.TextWordWrap ? ShouldAddDetailHeight(detail.ControlWidth, MeasureString(fieldValue, detail.FontSize, detail.FontName)) : 0);
@@ -637,7 +637,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                     }
                     else
                     {
-                        fieldValue = (colType != ColumnType.SNO ? PropValueFinder.GetPropValueFinder(detail, printModel, product)?.ToString() : product.RowNo.ToString(CultureInfo.InvariantCulture)) ?? string.Empty;
+                        fieldValue = (colType != ColumnType.Autono ? PropValueFinder.GetPropValueFinder(detail, printModel, product)?.ToString() : product.RowNo.ToString(CultureInfo.InvariantCulture)) ?? string.Empty;
                         fieldDetailHeight = Convert.ToDouble(detail.TextWordWrap ? ShouldAddDetailHeight(detail.ControlWidth, MeasureString(fieldValue, detail.FontSize, detail.FontName)) : 0);
                         detailHeight = fieldDetailHeight > detailHeight ? fieldDetailHeight : detailHeight;
                     }

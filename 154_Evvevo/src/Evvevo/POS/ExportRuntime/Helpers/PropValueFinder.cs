@@ -109,7 +109,7 @@ namespace Evvevo.POS.ExportRuntime.Helpers
             }
             catch (Exception ex)
             {
-                var exception = ExceptionHandler.Exception(ex, string.Empty, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.IO, ErrorCode.ExportObjToExcel, ExceptionType.ERROR, true);
+                var exception = ExceptionHandler.Exception(ex, string.Empty, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.Data, ErrorCode.ExportObjToExcel, ExceptionType.ERROR, true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
             }
 

@@ -29,7 +29,7 @@ public static class Utils
             if (hideProperty != null)
             {
                 var colType = EnumHelper.ParseEnum<ColumnType>(hideProperty.ColType);
-                if (colType == ColumnType.Field)
+                if (colType == ColumnType.Value)
                 {
                     var colValue = PropValueFinder.GetPropValueFinder(hideProperty, printModel)?.ToString() ?? string.Empty;
                     if (string.IsNullOrEmpty(colValue) || colValue.Equals("0", StringComparison.Ordinal) ||
@@ -231,7 +231,7 @@ public static class Utils
         }
         catch (Exception exTemp)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.NumberFormatter, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             return isFillCall ? Brushes.Transparent : Brushes.Black;
         }
@@ -256,7 +256,7 @@ public static class Utils
         }
         catch (Exception exTemp)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.NumberFormatter, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             return isFillCall ? System.Drawing.Brushes.Transparent : System.Drawing.Brushes.Black;
         }
@@ -304,7 +304,7 @@ public static class Utils
         }
         catch (Exception exTemp)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.NumberFormatter, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             valueToInsert = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
@@ -342,7 +342,7 @@ public static class Utils
         }
         catch (Exception exTemp)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.NumberFormatter, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             valueToInsert = "{0:N}";
         }
@@ -378,7 +378,7 @@ public static class Utils
         }
         catch (Exception exTemp)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.NumberFormatter, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             val = 0;
         }

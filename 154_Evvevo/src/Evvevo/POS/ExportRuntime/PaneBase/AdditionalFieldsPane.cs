@@ -26,7 +26,7 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
                 // Only Box fields are drawn here; a zero height or zero width turns the box into a
                 // line.
                 if (EnumHelper.ParseEnum<Core.Domain.Models.ColumnType>(fieldDetail.ColType)
-                    == Core.Domain.Models.ColumnType.Box)
+                    == Core.Domain.Models.ColumnType.Shape)
                 {
                     switch (EnumHelper.ParseEnum<Core.Domain.Models.FieldPositionType>(fieldDetail.FieldPosition))
                     {

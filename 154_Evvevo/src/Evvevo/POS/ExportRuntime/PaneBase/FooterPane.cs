@@ -201,7 +201,7 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
                         }
                         break;
 
-                    case ColumnType.PrintPageTitle:
+                    case ColumnType.PageTitle:
                         string pageTitle = footer.ColName;
                         // Copy 0 prints the column name itself. Other copies look up the title for
                         // that copy number, and Cloud entries win when there are any, with an
@@ -216,7 +216,7 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
                         if (graphics == null)
                         {
                             var footerLabel = TextControl.GetLabel(footer, adjustedHeight, footer.FontSize, pageTitle, pixel, true);
-                            footerLabel.Name = ColumnType.PrintPageTitle.ToString();
+                            footerLabel.Name = ColumnType.PageTitle.ToString();
                             footerCanvas.Children.Add(footerLabel);
                         }
                         else

@@ -102,7 +102,7 @@ public class HeaderPane
                         }
                     }
                     break;
-                case ColumnType.Field:
+                case ColumnType.Value:
                     string colValue = string.Empty;
                     // The height adjustment runs before the hide check, so a field that is later
                     // hidden can still pull the fields after it upward. Preprint forms keep fixed

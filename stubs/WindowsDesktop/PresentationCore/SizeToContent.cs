@@ -1,0 +1,8 @@
+// Stand-in for System.Windows.SizeToContent of WPF's PresentationCore, for test runs on Linux: only the
+// type, for the signatures of the message and dialog helpers that the tested code calls.
+namespace System.Windows
+{
+    public enum SizeToContent
+    {
+    }
+}

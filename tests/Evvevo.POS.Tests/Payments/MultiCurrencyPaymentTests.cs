@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Extension;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Payments.MultiCurrency.Model;
+using Evvevo.POS.Payments.Cash.WPF;
+using Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Payments
+{
+    /// <summary>
+    /// Multi-currency tender: the amount is typed in the chosen foreign currency and converted at
+    /// its exchange rate; with dynamic rates the cashier types the rate.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class MultiCurrencyPaymentTests
+    {
+        private static (MultiCurrencyPayment Payment, MultiCurrencyPaymentConfigurationViewModel ViewModel) Open()
+        {
+            var currencies = new List<CurrencyMaster>
+            {
+                new CurrencyMaster { Id = 2, Symbol = "€", ExchangeRateMasters = new List<ExchangeRateMaster> { new ExchangeRateMaster { CurrencyId = 2, ExchangeRate = 3.5 } } },
+                new CurrencyMaster { Id = 3, Symbol = "£", ExchangeRateMasters = new List<ExchangeRateMaster> { new ExchangeRateMaster { CurrencyId = 3, ExchangeRate = 4 } } }
+            };
+            var extension = new MultiCurrencyPaymentWPF();
+            var payment = (MultiCurrencyPayment)extension.BuildNew(new PaymentWrapper { Amount = 100, CurrencyMasters = currencies });
+            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
+            return (payment, Assert.IsType<MultiCurrencyPaymentConfigurationViewModel>(viewModel));
+        }
+
+        [Fact]
+        public void ForeignAmount_IsConvertedAtTheCurrencysExchangeRate()
+        {
+            using var settings = new TillSettings();
+            var (payment, viewModel) = Open();
+            var onOpen = payment.AreParametersOk();
+
+            viewModel.UIEnterAmount = "10";
+
+            Assert.False(onOpen);
+            Assert.Equal("28.5715", viewModel.UICurrencyValueBasedTotal);
+            Assert.True(payment.AreParametersOk());
+            Assert.Equal((35d, 10d, -65d, 3.5), (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.CurrencyAmount, payment.PaymentWrapper.Balance, payment.PaymentWrapper.ExchangeRate));
+            Assert.Equal(2, ((CurrencyMaster)payment.PaymentWrapper.SelectedCurrencyMaster).Id);
+        }
+
+        [Fact]
+        public void DynamicRate_IsTypedByTheCashierAndAZeroRateIsRefused()
+        {
+            using var settings = new TillSettings();
+            settings.BaseProduct.ConsiderDynamicExchangeRate = true;
+            var (payment, viewModel) = Open();
+
+            viewModel.UiExchangeRate = "3.2";
+            viewModel.UIEnterAmount = "10";
+            var atTypedRate = (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.ExchangeRate, payment.AreParametersOk());
+            viewModel.UiExchangeRate = "0";
+
+            Assert.Equal((32d, 3.2, true), atTypedRate);
+            Assert.False(payment.AreParametersOk());
+            Assert.Equal(3.2, viewModel.ExchangeRate);
+        }
+    }
+}

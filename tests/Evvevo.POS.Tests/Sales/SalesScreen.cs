@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Extension;
+using Evvevo.POS.Core.LibraryHelper;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.Platform.Sales;
+using Evvevo.POS.Platform.Sales.ViewModel;
+using Evvevo.POS.Platform.SalesRetail.Helper;
+using Evvevo.POS.Tests.DataAccess;
+using Evvevo.POS.Tests.Sessions;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
+
+namespace Evvevo.POS.Tests.Sales
+{
+    /// <summary>
+    /// The sales screen's view models joined as the client joins them (SalesLibraryInstance,
+    /// SalesLibraryAccess with the retail mediator), on a till, with the bill-grid plug-ins that
+    /// config.extension names found by ExtensionResolver. The client's bridges (022) do not build
+    /// yet: ISalesToClientBridge is a BridgeRecorder holding the cart, and IBillGridModelItems hands
+    /// each call to the grid view model's member of the same name, as 022's BillGridModelLibrary
+    /// does. The cart views are WPF controls, so the grid and totals are made while no vertical and
+    /// no settings are set (they then build no views), and what those parts of the constructors
+    /// set is set after.
+    /// </summary>
+    internal sealed class SalesScreen : IDisposable
+    {
+        private readonly string extensions = Path.Combine(Path.GetTempPath(), "evvevo-sales-" + Guid.NewGuid().ToString("N"));
+
+        public SalesScreen(Till till, CartType cartType, params string[] billGridPlugins)
+        {
+            Directory.CreateDirectory(extensions);
+            File.WriteAllLines(Path.Combine(extensions, "config.extension"), billGridPlugins.Select(i => "IBillGridCustomizationWPFExtension;" + i));
+            CoreConfiguration.Instance = new RuntimeConfiguration<IPaymentWPFExtension, IProductSearchWPFExtension, IBillGridCustomizationWPFExtension, IExportWPFExtension,
+                IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(extensions, extensions, extensions, extensions, extensions, extensions, extensions, extensions);
+            Cart = new CartSegment(Guid.NewGuid()) { CartType = cartType };
+            Client = BridgeRecorder.Create<ISalesToClientBridge>(("get_CartSegment", Cart), ("GetSyncEngine", till.SyncEngine),
+                ("ValidateAuthTokenStatus", true), ("ValidateYearEndProcessCheck", Task.FromResult(true)));
+            var instance = new SalesLibraryInstance { SalesToClientBridge = Client };
+            var vertical = AppSettings.WebReporter.CurrentVertical;
+            var settings = AppSettings.WebReporter.ConfigurationFactory;
+            AppSettings.WebReporter.CurrentVertical = null;
+            AppSettings.WebReporter.ConfigurationFactory = null;
+            instance.SalesLibraryAccess.AssignSalesElements(cartType, Mediater);
+            AppSettings.WebReporter.CurrentVertical = vertical;
+            AppSettings.WebReporter.ConfigurationFactory = settings;
+            Sales = MainSalesLibViewModel.Instance.SalesViewModel;
+            var items = DispatchProxy.Create<IBillGridModelItems, GridItems>();
+            ((GridItems)(object)items).Grid = Sales.BillGridViewModel;
+            instance.BillGridModelItems = items;
+            instance.SalesLibraryAccess.CreateSubSalesElements();
+            // What the skipped parts of the constructors set from the settings.
+            Sales.BillGridViewModel.BillItem = new List<Product>();
+            Sales.BillGridViewModel.MultipleOfferList = new List<MultipleOffersResult>();
+            typeof(BillGridLibViewModel).GetField("taxRoundOffDigits", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Sales.BillGridViewModel, 2);
+            Sales.TotalViewModel.DecimalPlaces = settings.RoundOffValue;
+        }
+
+        public CartSegment Cart { get; }
+
+        public ISalesToClientBridge Client { get; }
+
+        public RetailSalesMediater Mediater { get; } = new RetailSalesMediater();
+
+        public SalesLibViewModel Sales { get; }
+
+        public BillGridLibViewModel Grid => Sales.BillGridViewModel;
+
+        public void Dispose()
+        {
+            CoreConfiguration.Instance = null;
+            Directory.Delete(extensions, true);
+        }
+
+        /// <summary>
+        /// Stand-in for 022's BillGridModelLibrary: each member goes to the grid's member of the
+        /// same name and parameter types.
+        /// </summary>
+        public class GridItems : DispatchProxy
+        {
+            public BillGridLibViewModel Grid { get; set; }
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                var method = typeof(BillGridLibViewModel).GetMethod(targetMethod.Name, targetMethod.GetParameters().Select(i => i.ParameterType).ToArray());
+                try
+                {
+                    return method.Invoke(Grid, args);
+                }
+                catch (TargetInvocationException exception)
+                {
+                    throw exception.InnerException;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudApi;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.LibraryHelper;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Evvevo.POS.Platform.Session.ViewModel;
+using Evvevo.POS.Tests.DataAccess;
+using Xunit;
+using SessionModel = Evvevo.POS.CoreHelper.DataBase.Models.Session;
+using Cash = Evvevo.POS.CoreHelper.DataBase.Models.SessionCashTransactions;
+
+namespace Evvevo.POS.Tests.Sessions
+{
+    /// <summary>
+    /// Cash in and out of the open session through 089 CashOutViewModel, as the session screen
+    /// and the menu's cash in/out use it. SessionViewModel's constructor builds WPF views, so the
+    /// session screen is made without it and given what CashOutViewModel reads: the session
+    /// repositry, the open session and the bridge (BridgeRecorder: the client side is 022's).
+    /// Opening and closing the session beneath the screens is DataAccess/SessionTests.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class CashOutTests
+    {
+        [Fact]
+        public async Task CashOutOfTheOpenSessionIsKeptAndPosted()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            AppSettings.WebReporter.ConfigurationFactory.AllowUserCashOut = 1;
+            var cashOut = new CashOutViewModel(await SessionScreenAsync(till));
+
+            cashOut.CashOutSwitchCommand("cashOut");
+            cashOut.UIAmount = "120.50";
+            cashOut.Remarks = "Milk";
+            var saved = await cashOut.SaveCashTransactionAsync(CancellationToken.None);
+
+            Assert.True(saved.Result, saved.InternalException?.Message);
+            var kept = Assert.Single(till.Connection.Table<Cash>().ToList());
+            Assert.Equal(("cashOut", 120.5, "Milk", "active"), (kept.Type, kept.Amount, kept.Remarks, kept.Status));
+            Assert.Equal(cashOut.Content.ActiveSession.Id, kept.SessionId);
+            Assert.Equal(kept.ClientUID, Assert.Single(cloud.Store.Get("sessionCashTransactions"))["clientUID"].ToString());
+            Assert.Equal(0, AppSettings.WebReporter.OfflineCashTransactionsCount);
+        }
+
+        [Fact]
+        public async Task CashInWhileOfflineStaysUnpostedForTheClose()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.AppType.ShowCashInSession = true;
+            AppSettings.WebReporter.ConfigurationFactory.AllowUserCashIn = 1;
+            var cashIn = new CashOutViewModel(await SessionScreenAsync(till));
+
+            cashIn.CashOutSwitchCommand("cashIn");
+            cashIn.UIAmount = "50";
+            var saved = await cashIn.SaveCashTransactionAsync(CancellationToken.None);
+
+            Assert.True(saved.Result);
+            var kept = Assert.Single(till.Connection.Table<Cash>().ToList());
+            Assert.Equal(("cashIn", 50d, "InActive"), (kept.Type, kept.Amount, kept.Status));
+            Assert.Equal(1, AppSettings.WebReporter.OfflineCashTransactionsCount);
+        }
+
+        [Fact]
+        public void CashInIsOfferedOnlyWhereItIsShownAndAllowed()
+        {
+            AppSettings.WebReporter.AppType = new EVVEVOApp { ShowCashInSession = true };
+            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowUserCashIn = 0, AllowUserCashOut = 1 };
+            var cash = new CashOutViewModel(null);
+
+            cash.CashOutSwitchCommand("cashIn");
+            var cashInRefused = cash.CashType;
+            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowUserCashIn = 1, AllowUserCashOut = 0 };
+            cash.CashOutSwitchCommand("cashOut");
+            var onlyCashIn = cash.CashType;
+            AppSettings.WebReporter.AppType.ShowCashInSession = false;
+            cash.CashOutSwitchCommand("cashIn");
+
+            Assert.Equal("cashOut", cashInRefused);
+            Assert.Equal("cashIn", onlyCashIn);
+            Assert.Equal("cashOut", cash.CashType);
+        }
+
+        [Fact]
+        public void AmountTakesOnlyAPlainNonNegativeNumber()
+        {
+            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { RoundOffValue = 2 };
+            var cash = new CashOutViewModel(null) { UIAmount = "12.5" };
+
+            cash.UIAmount = "-5";
+            cash.UIAmount = "1.2.3";
+            cash.UIAmount = "3.456";
+
+            Assert.Equal(("12.5", 12.5), (cash.UIAmount, cash.Amount));
+        }
+
+        /// <summary>
+        /// The session screen with a session opened as CashHandViewModel opens it (builder, then
+        /// repositry) against the till's database.
+        /// </summary>
+        private static async Task<SessionViewModel> SessionScreenAsync(Till till)
+        {
+            var builder = new SessionBuilderAccess();
+            var repositry = new SessionRepositryAccess();
+            var opening = (await builder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            var session = (await builder.CreateSessionAsync(opening, CancellationToken.None)).Result;
+            session.Id = 7;
+            session.Status = "Open";
+            await repositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
+
+            var screen = (SessionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SessionViewModel));
+            var client = BridgeRecorder.Create<IMenusToClientBridge>(("GetSyncEngine", till.SyncEngine));
+            screen.Model = BridgeRecorder.Create<IMenusToChilderenBridge>(("get_MenusToClientBridge", client));
+            screen.SessionRepositry = repositry;
+            screen.ActiveSession = till.Connection.Get<SessionModel>(7L);
+            return screen;
+        }
+    }
+}
