@@ -101,7 +101,7 @@ namespace Evvevo.POS.Tests.DataAccess
             connection.RunInTransaction(() => connection.CreateTables(CreateFlags.None, ClientTables));
             connection.Execute("PRAGMA foreign_keys = ON");
 
-            ConfigFileResolver.ConfigInfo = new ConfigFileClass { View = View.Touch, APIRequestTimeOut = 0.5 };
+            ConfigFileResolver.ConfigInfo = new ConfigFileClass { View = View.Standard, APIRequestTimeOut = 0.5 };
             AppSettings.WebReporter.WebReporterAPILink = cloudUrl + "/api/retail/v1/";
             AppSettings.WebReporter.AppType = new EVVEVOApp();
             AppSettings.WebReporter.CurrentBaseProduct = new RetailEasySpecification();

@@ -46,12 +46,12 @@ namespace Evvevo.POS.Tests.Menus
 
             menu.MenuAction.Execute("transactions");
             menu.HelpMenuAction.Execute("Feedback");
-            menu.GeneralMenuAction.Execute("Sync");
+            menu.GeneralMenuAction.Execute("ForceFullSync");
 
             var calls = BridgeRecorder.Of(client);
             Assert.Equal(AppSettings.MenuList.Transactions, Assert.Single(calls.CallsOf("TriggerClientMenus"))[0]);
             Assert.Equal(AppSettings.HelpMenuList.Feedback, Assert.Single(calls.CallsOf("TriggerClientHelpMenus"))[0]);
-            Assert.Equal(AppSettings.GeneralMenuList.Sync, Assert.Single(calls.CallsOf("TriggerClientGeneralMenus"))[0]);
+            Assert.Equal(AppSettings.GeneralMenuList.ForceFullSync, Assert.Single(calls.CallsOf("TriggerClientGeneralMenus"))[0]);
             Assert.Equal(3, calls.CallsOf("TriggerClearTagItem").Count());
         }
 
