@@ -20,6 +20,16 @@ namespace ThinkSharp.FeatureTouring
         void Close();
     }
 
+    /// <summary>
+    /// Captions of the tour's buttons.
+    /// </summary>
+    public static class TextLocalization
+    {
+        public static string Next { get; set; } = "Next";
+
+        public static string Close { get; set; } = "Close";
+    }
+
     internal class TourRun : ITourRun
     {
         private readonly Tour tour;

@@ -204,6 +204,13 @@ namespace Evvevo.POS.WPF.Shared.ViewModel
         {
         }
 
+        /// <summary>
+        /// Releases what a view model holds when its window closes; nothing by default.
+        /// </summary>
+        public virtual void Cleanup()
+        {
+        }
+
         private object BeginBusy(bool blurRequired, bool waitIndicatorRequired, string message, bool isCancellable, ViewModelBase model, bool disableParentWindow, object owner)
         {
             if (blurRequired)

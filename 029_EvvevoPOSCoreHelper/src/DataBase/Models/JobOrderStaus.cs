@@ -61,5 +61,10 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         /// </summary>
         [Description("Product got received for against the order")]       
         JobOrderRecived = 50,
+        Called = 51,
+        Delivered = 52,
+        CustomerNotified = 53,
+        Ready = 54,
+        CustomerPickup = 55,
     }
 }

@@ -426,6 +426,9 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public string SkuNo { get; set; }
 
         [Ignore]
+        public long PurchaseId { get; set; }
+
+        [Ignore]
         public string SupplierName { get; set; }
 
         [Ignore]

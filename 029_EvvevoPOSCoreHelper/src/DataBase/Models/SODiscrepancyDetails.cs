@@ -10,5 +10,6 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         SODiscrepancyDuetoBatchItem = 2,
         SODiscrepancyInsufficientStock = 3,
         Higher = 4,
+        MissedProduct = 5,
     }
 }

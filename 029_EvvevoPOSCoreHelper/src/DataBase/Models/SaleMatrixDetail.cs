@@ -25,6 +25,9 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         [Column("category2"), JsonProperty("category2")]
         public int Category2 { get; set; }
 
+        [Column("itemCode"), JsonProperty("itemCode")]
+        public string ItemCode { get; set; }
+
         [Column("category3"), JsonProperty("category3")]
         public int Category3 { get; set; }
 

@@ -7,6 +7,11 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
     {
         Pending = 1,
         Completed = 2,
-        PartiallyCompleted = 3
+        PartiallyCompleted = 3,
+        New = 4,
+        ORDERED = 5,
+        OUTLETRECEIVED = 6,
+        ReadyForDelivery = 7,
+        Sales = 8
     }
 }

@@ -65,6 +65,22 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         [JsonProperty("skuNo")]
         public string SkuNo { get; set; }
 
+        [Column("isDefault")]
+        [JsonProperty("isDefault")]
+        public bool IsDefault { get; set; }
+
+        [Column("isSupplierLevelDefault")]
+        [JsonProperty("isSupplierLevelDefault")]
+        public bool IsSupplierLevelDefault { get; set; }
+
+        [Column("isPricePolicyDefault")]
+        [JsonProperty("isPricePolicyDefault")]
+        public bool IsPricePolicyDefault { get; set; }
+
+        [Column("purchaseId")]
+        [JsonProperty("purchaseId")]
+        public long PurchaseId { get; set; }
+
         /// <summary>
         /// Indexed because scanning a barcode looks up the batch by this column.
         /// </summary>
