@@ -493,7 +493,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7003")
                     {
                         DialogResult dialog = AlertHelper.PermissionDeniedAlert();
-                        if (dialog == DialogResult.OK)
+                        if (dialog == DialogResult.Yes)
                         {
                             await InitializeIntegratedPayment();
                         }
@@ -635,7 +635,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7003")
                         {
                             DialogResult dialog = AlertHelper.PermissionDeniedAlert();
-                            if (dialog == DialogResult.OK)
+                            if (dialog == DialogResult.Yes)
                             {
                                 await InitializeIntegratedPayment();
                             }
@@ -1359,7 +1359,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             DialogResult dialogResult = AlertHelper.CompleteTransactionAlert();
 
-            if (dialogResult == DialogResult.OK)
+            if (dialogResult == DialogResult.Yes)
             {
                 OperationResult<IntegratedPaymentResult> transactionStatusResult = new OperationResult<IntegratedPaymentResult>();
                 ShowLoadingIndicator();
@@ -1437,7 +1437,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 DialogResult dialogResult = AlertHelper.CancelTransactionAlert(cancellationMsg);
 
-                if (dialogResult == DialogResult.OK)
+                if (dialogResult == DialogResult.Yes)
                 {
                     if (Content.TransactionId == null)
                     {

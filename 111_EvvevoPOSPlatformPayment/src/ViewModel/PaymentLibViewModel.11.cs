@@ -172,7 +172,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (payment.IsCustomerNeed && CartSegment.Customer == null)
                 {
                     EnablePaymentRunning();
-                    if (AlertHelper.CustomerSelectionMandateTender() == DialogResult.OK)
+                    if (AlertHelper.CustomerSelectionMandateTender() == DialogResult.Yes)
                         PaymentToClientBridge.CustomerClick();
                     return;
                 }
@@ -360,7 +360,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 ShowTenderButton = Visibility.Collapsed;
                 var zeroBillResult = CartSegment.CartType == CartType.Receipt ? AlertHelper.CompleteReceiptZeroBillingAlert() : AlertHelper.CompleteSaleZeroBillingAlert();
-                if (zeroBillResult == DialogResult.OK)
+                if (zeroBillResult == DialogResult.Yes)
                 {
                     ToBePaid = 0;
                     await NonViewModelPayment(payment, paymentMadeEvent, wrapper);
@@ -402,7 +402,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         {
                             result = AlertHelper.CustomerSelectionMandateTender();
                         }
-                        if (result == DialogResult.OK)
+                        if (result == DialogResult.Yes)
                         {
 
                             PaymentToClientBridge.PaymentPageCancel(false, false);
@@ -462,10 +462,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     var resp = await new PaymentRepositry().GetCurrencyMasters(SyncEngine);
                     var getCurrenncyMasters = resp.Result;
-                    var getCustomPayment = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.PaymentCatagory == PaymentCatagory.CUSTOM_TENDER && i.CustomTenderType == CustomTenderType.CurrencyExchange && !i.Hide);
+                    var getCustomPayment = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.Type == "Multi_Currency");
 
-                    // Currency exchange needs currency masters, a visible currency-exchange custom
-                    // tender, and at least one rate still valid after filtering.
+                    // Currency exchange needs currency masters, the multi-currency tender built by
+                    // PaymentHelper.GetPaymentTypes, and at least one rate still valid after filtering.
                     if (!resp.HasError && !ListHelper.IsNullOrEmpty(resp.Result) && getCustomPayment != null)
                     {
                         var onlineCurrency = GetUpdatedCurrencyMaster(getCurrenncyMasters, getCustomPayment);
@@ -559,7 +559,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // When multi-currency splits are restricted, a currency tender cannot join a split
                 // that already has one. A non-currency tender cannot be added to a split that
                 // already contains a currency-exchange-rate entry.
-                if (AppSettings.WebReporter.CurrentBaseProduct.RestrictMultiCurrencyInSplit && ((payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.GetCurrencyDetails)) || (!payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.Multi_Currency))))
+                if (AppSettings.WebReporter.CurrentBaseProduct.RestrictMultiCurrencyInSplit && ((payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.Multi_Currency)) || (!payment.GetCurrencyDetails && this.SplitPayments != null && this.SplitPayments.Any() && this.SplitPayments.Any(i => i.PaymentCatagory == PaymentCatagory.Multi_Currency))))
                 {
                     AlertHelper.MultiCurrencySplitTenderRestriction();
                     PreviousPaymentAction = AssignPreviousTenderScreen;

@@ -543,7 +543,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     DialogResult result = AlertHelper.CustomerFillingMandateBasedOnAmount(50000, AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit);
                     // The edit screen opens only if the cashier agrees and quick add and edit of
                     // customers is not restricted. Billing is blocked either way.
-                    if (result == DialogResult.Yes && !AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit)
+                    if (result == DialogResult.OK && !AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit)
                     {
                         this.PaymentToClientBridge.CustomerEditTrigger();
                     }
@@ -651,6 +651,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 var result = await new OfferCalculationAccess().PerformOfferCalculation(CartSegment.CartType is CartType.SalesOrderReturn or CartType.Issue ? null : activeOffers, sortItems, null, this.SyncEngine, true, (PaymentToClientBridge.TotalAmount - (CartSegment.MiscCharges + CartSegment.PackingCharge + CartSegment.FreightCharges + CartSegment.DeliveryCharge)), CartSegment, BillGridModelItems.MultipleOfferList, BillGridModelItems.NextProductListResult, BillGridModelItems.IsConfirmationAccepted, CancellationToken.None);
                 await BillGridModelItems.UpdateOfferCalculationTask(result);
             }
+        }
+
+        /// <summary>
+        /// Runs the offer calculation over the whole bill, as at payment time, without applying
+        /// it: the result carries the offers to notify and any error.
+        /// </summary>
+        private Task<OperationResult<OfferResult>> ValidateOfferCalculation()
+        {
+            IEnumerable<Product> sortItems = (BillGridModelItems.BillItem ?? new List<Product>()).OrderByDescending(s => s.Key);
+            return new OfferCalculationAccess().PerformOfferCalculation(ConfirmBeforeBillingOffers(), sortItems, null, this.SyncEngine, true, (PaymentToClientBridge.TotalAmount - (CartSegment.MiscCharges + CartSegment.PackingCharge + CartSegment.FreightCharges + CartSegment.DeliveryCharge)), CartSegment, BillGridModelItems.MultipleOfferList, BillGridModelItems.NextProductListResult, BillGridModelItems.IsConfirmationAccepted, CancellationToken.None);
         }
 
         public async void Payment(ExtensionViewModel extension)

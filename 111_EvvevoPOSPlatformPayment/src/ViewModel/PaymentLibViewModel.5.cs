@@ -150,19 +150,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // notifying, that check runs on a background task and payment stops here.
             if (BillGridModelItems != null)
             {
-                var result = BillGridModelItems.ValidateOfferBilledQuantity();
+                var result = await ValidateOfferCalculation();
 
                 if (result.HasError || result?.Result?.NotificationOffers?.Any() == true)
                 {
                     Task.Run(async () =>
                     {
-                        OperationValidationResult<OfferResult> extenionResult;
+                        OperationResult<OfferResult> extenionResult;
                         // On the first pass, the offer calculation runs and PaymentAction is set
                         // to pay again through the advance path. On later passes, the earlier
                         // validation result is reused.
                         if (BillGridModelItems.PaymentAction == null)
                         {
-                            extenionResult = await BillGridModelItems.ValidateOfferCalculation();
+                            extenionResult = await ValidateOfferCalculation();
                             BillGridModelItems.PaymentAction = new Action(PaySoAdvanceAmount);
                         }
                         else
@@ -320,7 +320,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         AdvanceCashHandViewModel = new AdvanceCashHandViewModel(this);
                         var view = new AdvanceCashHand(AdvanceCashHandViewModel);
-                        if (ShowWindowHelper.ShowDialog(Resources.Advance, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, isDialog: true) == DialogResult.Yes)
+                        if (ShowWindowHelper.ShowDialog(Resources.Advance, view, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, isDialog: true) == DialogResult.OK)
                         {
                             CartSegment.AdvanceAmount = AdvanceCashHandViewModel.HandCash;
                             // An advance of zero keeps IsAdvance unchanged, which routes to

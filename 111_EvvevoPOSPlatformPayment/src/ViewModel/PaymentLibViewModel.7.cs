@@ -398,7 +398,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             var isPrintRequired = true;
             if (ConfigFileResolver.ConfigInfo.TargetPrinter.IsServerPrint() && AppSettings.WebReporter.ConfigurationFactory.ConfirmBeforePrint)
             {
-                if (AlertHelper.ConfirmBeforePrintMessage(CartSegment.CartType) != DialogResult.OK)
+                if (AlertHelper.ConfirmBeforePrintMessage(CartSegment.CartType) != DialogResult.Yes)
                 {
                     isPrintRequired = false;
                 }

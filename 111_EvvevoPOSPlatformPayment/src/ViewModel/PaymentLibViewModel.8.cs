@@ -337,37 +337,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 else if (cartType == CartType.SalesReturn || cartType == CartType.SalesReturn)
                 {
-                    // Started without waiting, so InvoiceNo below and TriggerExport can run before
-                    // the invoice date and store fields are filled in.
-                    Task.Run(async () =>
-                    {
-                        var invResult = await this.OnAssignInvoiceAsync(CancellationToken.None);
-                        //// For SalesReturn, During InvoiceAssignment bill item assignment will be cleared.So Grid will be cleared. Variable will be used in CallSaveSales export. Do not apply for sales and sales order.
-                        if (invResult != null && invResult.Result != null && this.BillGridModelItems.SaleReturn.SaleReturnId == 0 && invResult.Result.IsTempUpdate == 1)
-                        {
-                            var invoiceResult = await this.InvoiceDetailRepositryAccess.ReadTempSaleReturnInvoiceDetailAsync(this.SyncEngine, invResult.Result.InvoiceNumber, CancellationToken.None);
-                            if (invoiceResult != null && invoiceResult.Result != null)
-                            {
-                                var invcDetail = invoiceResult.Result;
-                                this.BillGridModelItems.SaleReturn.InvoiceDate = invcDetail.InvoiceDate;
-                                this.BillGridModelItems.SaleReturn.StoreGId = invcDetail.StoreGId;
-                                this.BillGridModelItems.SaleReturn.TillGId = invcDetail.TillGId;
-                                this.BillGridModelItems.SaleReturn.StoreId = invcDetail.StoreId;
-                                this.BillGridModelItems.SaleReturn.TillId = invcDetail.TillId;
-                                this.BillGridModelItems.SaleReturn.TenantId = invcDetail.TenantId;
-                            }
-                        }
-                        else if (invResult != null && invResult.Result != null)
-                        {
-                            this.BillGridModelItems.SaleReturn.InvoiceDate = invResult.Result.InvoiceDate;
-                            this.BillGridModelItems.SaleReturn.StoreGId = invResult.Result.StoreGId;
-                            this.BillGridModelItems.SaleReturn.TillGId = invResult.Result.TillGId;
-                            this.BillGridModelItems.SaleReturn.StoreId = invResult.Result.StoreId;
-                            this.BillGridModelItems.SaleReturn.TillId = invResult.Result.TillId;
-                            this.BillGridModelItems.SaleReturn.TenantId = invResult.Result.TenantId;
-                        }
-                    });
-
+                    // The return was numbered when SalesReturnTask posted it.
                     this.BillGridModelItems.SaleReturn.InvoiceNo = this.transactionSequenceNumber;
                     // Return, receipt and collection carts all export with CartType.Invoice.
                     this.PaymentToClientBridge.TriggerExport(clientResultObject, CartType.Invoice);
@@ -594,9 +564,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             AdvanceCashHandViewModel.HandCash = this.CartSegment.AdvanceAmount == 0 ? minAmount : this.CartSegment.AdvanceAmount;
             AdvanceCashHandViewModel.UIHandCash = AdvanceCashHandViewModel.HandCash.RoundedString();
             AdvanceCashHand advanceCashHand = new AdvanceCashHand(AdvanceCashHandViewModel);
-            // The entered advance is kept only when the dialog returns Yes. Any other close
+            // The entered advance is kept only when the dialog returns OK. Any other close
             // cancels the order payment.
-            if (ShowWindowHelper.ShowDialog(Resources.Advance, advanceCashHand, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.Yes)
+            if (ShowWindowHelper.ShowDialog(Resources.Advance, advanceCashHand, 550, 490, 460, 410, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true) == DialogResult.OK)
             {
                 this.CartSegment.AdvanceAmount = AdvanceCashHandViewModel.HandCash;
                 PaymentToClientBridge.AdvanceAmount = this.CartSegment.AdvanceAmount;

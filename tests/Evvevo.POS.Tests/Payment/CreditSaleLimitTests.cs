@@ -45,7 +45,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             var check = (Task<CreditSaleValidation>)typeof(PaymentLibViewModel).GetMethod("IsValidCustomerCreditSaleOperations", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(vm, new object[] { creditSale });
 
             // 900 outstanding + 163 for this sale is 63 past the limit of 1000.
-            Assert.Equal(CreditSaleValidation.RestrictAmountExceedCreditLimit, await check);
+            Assert.Equal(CreditSaleValidation.Exceed, await check);
             var exceed = new CreditSaleExceedViewModel(vm);
             Assert.Equal(DoubleHelper.RoundedStringWithCurrency(63), exceed.ExceededAmount);
             Assert.Equal(DoubleHelper.RoundedStringWithCurrency(1063), exceed.TotalOutstandingReceivables);
