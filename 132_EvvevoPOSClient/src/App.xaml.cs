@@ -9,13 +9,9 @@ using Evvevo.POS.Core.Extension;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Evvevo.POS.Platform.CommonClient;
 using Evvevo.POS.Platform.CommonClient.Helpers;
-using Evvevo.POS.DataAccess.SyncEngine;
 using log4net;
 using System.IO;
-using Evvevo.POS.DataAccess.Base;
-using Evvevo.POS.Helper;
 using Evvevo.POS.Client.ViewModel;
-using Evvevo.POS.Client.Model;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Domain.Interfaces;
 using System.Reflection;
@@ -23,8 +19,6 @@ using Evvevo.POS.Core.Helpers;
 using System.Globalization;
 using System.Diagnostics;
 using Newtonsoft.Json.Linq;
-using Evvevo.POS.WPF.Shared.ConfigurationExtension;
-using Evvevo.POS.Core.Plugin;
 using Evvevo.POS.WPF.Shared;
 
 namespace Evvevo.POS.Client
@@ -50,7 +44,7 @@ namespace Evvevo.POS.Client
                 // This must run before LoadConfigFile, which reads this value to detect Windows 7
                 // and to build the user agent. If system information is unavailable the value
                 // stays null, and the Windows 7 checks then count as false.
-                Settings.AppSettings.WebReporter.OperatingSystem = ProcessorHelper.GetSystemInformation()?.Result?.OperatingSystem;
+                Core.Settings.AppSettings.WebReporter.OperatingSystem = ProcessorHelper.GetSystemInformation()?.Result?.OperatingSystem;
 
                 // This sets ConfigCreater.AppDataPath and ConfigFileResolver.ConfigInfo. Every
                 // later step in the constructor reads one or both of them.
@@ -104,6 +98,13 @@ namespace Evvevo.POS.Client
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+
+            // The configured theme, view and scroll bar dictionaries are merged under the pack
+            // URIs that the settings screens look for when they swap them at run time.
+            foreach (string dictionary in new[] { "Themes/Brushes/" + ConfigFileResolver.ConfigInfo.Theme, "Themes/View/" + ConfigFileResolver.ConfigInfo.View, "Styles/Controls/" + (ConfigFileResolver.ConfigInfo.AlwaysOnScrollBar ? "ScrollBarAlwaysOn" : "ScrollBarAutomatic") })
+            {
+                Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("pack://application:,,,/Evvevo.POS.WPF.Shared;component/" + dictionary + ".xaml", UriKind.Absolute) });
+            }
 
             var splashScreenVM = new SplashScreenViewModel();
             var splashScreen = new View.SplashScreenView(splashScreenVM);
@@ -188,7 +189,7 @@ namespace Evvevo.POS.Client
                     // this assignment is allowed.
                     System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator = ".";
                     break;
-                case Language.Bangladesh:
+                case Language.Bengali:
                     System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("bn");
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("bn");
                     break;
@@ -222,7 +223,7 @@ namespace Evvevo.POS.Client
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("es");
                     System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator = ".";
                     break;
-                case Language.Azerbaijan:
+                case Language.Azerbaijani:
                     System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("az");
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("az");
                     System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator = ".";
@@ -281,7 +282,7 @@ namespace Evvevo.POS.Client
             // The environment must be known before the defaults below, since several URLs depend
             // on whether it is "cp_qa".
             ConfigFileResolver.Environment = LoadEnvironment();
-            var isWindows7 = StringHelper.Contains(Settings.AppSettings.WebReporter.OperatingSystem, "Windows 7", StringComparison.OrdinalIgnoreCase);
+            var isWindows7 = StringHelper.Contains(Core.Settings.AppSettings.WebReporter.OperatingSystem, "Windows 7", StringComparison.OrdinalIgnoreCase);
 
             if (!System.IO.File.Exists(configFileInfo))
             {
@@ -388,7 +389,7 @@ namespace Evvevo.POS.Client
             // This is built after the configuration is final, so it uses the branded AppName only
             // if branding ran earlier. Here branding runs later, so the AppName comes from the
             // file as loaded.
-            Settings.AppSettings.WebReporter.UserAgent = GetUserAgent();
+            Core.Settings.AppSettings.WebReporter.UserAgent = GetUserAgent();
         }
 
         /// <summary>
@@ -431,7 +432,7 @@ namespace Evvevo.POS.Client
                                     "{0}/{1}/{2}/{3}", ConfigFileResolver.ConfigInfo.AppName,
                                     Assembly.GetExecutingAssembly().GetName().Version.ToString(),
                                     "Windows",
-                                    Settings.AppSettings.WebReporter.OperatingSystem);
+                                    Core.Settings.AppSettings.WebReporter.OperatingSystem);
             }
             catch (Exception ex)
             {
@@ -444,9 +445,9 @@ namespace Evvevo.POS.Client
         /// This is the full default configuration for a first run. QA and live URLs are chosen by
         /// environment, and service hosts are chosen by Windows 7.
         /// </summary>
-        private Settings.ConfigFileClass GetFreshConfiguration(bool isWindows7 = false)
+        private Core.Settings.ConfigFileClass GetFreshConfiguration(bool isWindows7 = false)
         {
-            return new Settings.ConfigFileClass
+            return new Core.Settings.ConfigFileClass
             {
                 AlertUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://sites1.vendor-qa.example:7171" : "https://alert.vendor.example",
                 SamUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://pos.vendor-qa.example" : isWindows7 ? "https://pos.vendor.example" : "https://app.pos-vendor.example",
@@ -524,14 +525,14 @@ namespace Evvevo.POS.Client
 
         private Evvevo.POS.Core.Settings.AppType GetAppType()
         {
-            return Settings.AppType.EVDEZA;
+            return Core.Settings.AppType.EVDEZA;
         }
 
         /// <summary>
         /// Selects the business implementation for the configured app type. Unknown values get the
         /// EVVEVO implementation.
         /// </summary>
-        private void AppTypeAssigning(Settings.AppType appType)
+        private void AppTypeAssigning(Core.Settings.AppType appType)
         {
             IAppType appTypeActual;
 
@@ -548,7 +549,7 @@ namespace Evvevo.POS.Client
                     break;
             }
 
-            Settings.AppSettings.WebReporter.AppType = appTypeActual;
+            Core.Settings.AppSettings.WebReporter.AppType = appTypeActual;
         }
         
         /// <summary>

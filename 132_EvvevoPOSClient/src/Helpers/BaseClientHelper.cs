@@ -1,4 +1,3 @@
-using Evvevo.POS.Client.Common;
 using Evvevo.POS.Client.Settings;
 using System.Linq;
 

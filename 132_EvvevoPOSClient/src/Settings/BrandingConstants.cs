@@ -84,7 +84,7 @@ namespace Evvevo.POS.Client.Settings
         public const string ProductInputType = "Default";
         public const string SaleCartType = "Default";
         public const bool Registration = false;
-        public const View DefaultView = View.Standard;
+        public const Core.Settings.View DefaultView = Core.Settings.View.Standard;
         public const string PrintProfile = "0";
         public const TargetPrinter DefaultTargetPrinter = TargetPrinter.Local;
         public const string DefaultExport = "Print";

@@ -1,0 +1,8 @@
+// Stand-in for System.Windows.Data.IValueConverter of WPF's PresentationFramework, for test runs on Linux:
+// only the type, so that plug-in assemblies holding converters load when ExtensionResolver reads their types.
+namespace System.Windows.Data
+{
+    public interface IValueConverter
+    {
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Interfaces;
+using Evvevo.POS.Core.Extension;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.Platform.CommonClient.SyncHelpers;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Client
+{
+    /// <summary>
+    /// What the client (132) does before its first window, through the classes App and
+    /// BaseMainViewModel use, in the client's own build output: the configuration written, the
+    /// RuntimeConfiguration of the WPF extension interfaces over the Extensions folder beside the
+    /// program, and SyncHelper creating the database for the sync meta shipped beside the program.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class ClientStartTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "evvevo-client-" + Guid.NewGuid().ToString("N"));
+
+        private readonly IAppType appType = AppSettings.WebReporter.AppType;
+
+        public ClientStartTests()
+        {
+            ConfigCreater.AppDataPath = root;
+            Directory.CreateDirectory(Path.Combine(root, "Settings"));
+        }
+
+        /// <summary>
+        /// The test project references the client without its assembly, so the client is built
+        /// first; its output is 132_EvvevoPOSClient/bin/&lt;configuration&gt;/&lt;framework&gt;,
+        /// in the layout of this project's own output (tests/Evvevo.POS.Tests/bin/...).
+        /// </summary>
+        private static string ClientOutput
+        {
+            get
+            {
+                var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "132_EvvevoPOSClient", "bin", output.Parent.Name, output.Name);
+            }
+        }
+
+        public void Dispose()
+        {
+            CoreConfiguration.Instance = null;
+            AppSettings.WebReporter.AppType = appType;
+            ConfigFileResolver.ConfigInfo = null;
+            ConfigCreater.AppDataPath = null;
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public async Task StartFindsEveryShippedPlugInAndCreatesTheDatabase()
+        {
+            // App.LoadConfigFile on a first run; an empty extension folder then means the one
+            // beside the program.
+            ConfigFileResolver.ConfigInfo = new ConfigFileClass { ProductName = "RalnedexPOS", Organization = "Evdeza", AppType = AppType.EVDEZA, FullSync = true, ExtensionFolderPath = string.Empty };
+            ConfigFileResolver.WriteConfigurationFile();
+            ConfigFileResolver.ConfigInfo = null;
+            Assert.Equal(AppType.EVDEZA, ConfigFileResolver.ConfigInfo.AppType);
+            ConfigFileResolver.ConfigInfo.ExtensionFolderPath = Path.Combine(ClientOutput, "Extensions");
+            CoreConfiguration.Instance = new RuntimeConfiguration<IPaymentWPFExtension, IProductSearchWPFExtension, IBillGridCustomizationWPFExtension, IExportWPFExtension, IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(null, null, null, null, null, null, null, null);
+            // App.AppTypeAssigning, before the plug-ins are first asked for (some read it when made).
+            AppSettings.WebReporter.AppType = new EVDEZAApp();
+
+            var resolvers = new Dictionary<string, IExtensionResolver<IExtension>>
+            {
+                ["Payments"] = CoreConfiguration.Instance.PaymentFactory,
+                ["BillGridCustomizations"] = CoreConfiguration.Instance.BillGridCustomizationFactory,
+                ["Exports"] = CoreConfiguration.Instance.ExportFactory,
+                ["ProductInputs"] = CoreConfiguration.Instance.ProductInputFactory,
+                ["SaleCarts"] = CoreConfiguration.Instance.SaleCartFactory,
+                ["Customers"] = CoreConfiguration.Instance.CustomerFactory,
+                ["Integrations"] = CoreConfiguration.Instance.IntegrationFactory
+            };
+            string[] configFiles = Directory.GetFiles(ConfigFileResolver.ConfigInfo.ExtensionFolderPath, "config.extension", SearchOption.AllDirectories);
+            Assert.Equal(resolvers.Keys.OrderBy(k => k), configFiles.Select(f => Path.GetFileName(Path.GetDirectoryName(f))).OrderBy(k => k));
+            foreach (string configFile in configFiles)
+            {
+                List<string> found = resolvers[Path.GetFileName(Path.GetDirectoryName(configFile))].GetExtensions().Select(e => e.GetType().Assembly.GetName().Name).ToList();
+                foreach (string assembly in File.ReadAllLines(configFile).Select(l => l.Split(';')[1]))
+                {
+                    Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(configFile), assembly + ".dll")), assembly);
+                    Assert.Contains(assembly, found);
+                }
+            }
+
+            // BaseMainViewModel: the sync meta beside the program and the database. The sync
+            // engine's library instance (its link to the sync screen) takes no part in making the
+            // database.
+            string syncMeta = File.ReadAllText(Path.Combine(ClientOutput, "SyncHelpers", "Assets", "syncmeta.json"));
+            var syncHelper = new SyncHelper(syncMeta, null);
+            await syncHelper.DBInstanceAsync();
+
+            var connection = syncHelper.SyncEngine.SQLiteConnection;
+            List<string> tables = connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'");
+            var meta = (SyncMeta)new EVDEZAApp().FilterSyncMeta(JsonConvert.DeserializeObject<SyncMeta>(syncMeta));
+            connection.Close();
+            Assert.True(File.Exists(Path.Combine(root, "Database", "POSDatabase.db")));
+            Assert.Contains("Sale", tables);
+            Assert.All(meta.TablesSync, t => Assert.Contains(t.TableName, tables));
+            Assert.Equal("?registerId=%@", meta.TablesSync.Single(t => t.ClassName == "Customer").FullSyncQuery);
+        }
+    }
+}
