@@ -126,8 +126,6 @@ namespace Evvevo.POS.Payments.EFT.Model
         public override async Task<OperationResult<PaymentWrapper>> OnPerformPaymentCustomization(CancellationToken cancellationToken)
         {
             // Esp Init
-            TcpClient tcpClient = new TcpClient("localhost", 23001);
-
             string init = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Esp:Interface Version=\"1\" xmlns:Esp=\"http://www.mosaicsoftware.com/Postilion/eSocket.POS/\"><Esp:Admin Action=\"INIT\" TerminalId=\"TERM0001\"><Esp:Register EventId=\"UNSOLICITED_CARD_READ\" Type=\"EVENT\"/><Esp:Register EventId=\"CARD_INSERTED\" Type=\"EVENT\"/><Esp:Register EventId=\"REMOVE_CARD\" Type=\"EVENT\"/><Esp:Register EventId=\"PROMPT_SWIPE_CARD\" Type=\"EVENT\"/><Esp:Register EventId=\"PROMPT_INSERT_CARD\" Type=\"EVENT\"/><Esp:Register EventId=\"PROMPT_PIN\" Type=\"EVENT\"/><Esp:Register EventId=\"PROMPT_TRANSACTION_PROCESSING\" Type=\"EVENT\"/><Esp:Register EventId=\"PIN_ENTRY\" Type=\"EVENT\"/><Esp:Register EventId=\"PROMPT_PAN\" Type=\"EVENT\"/><Esp:Register EventId=\"DATA_REQUIRED\" Type=\"CALLBACK\"/></Esp:Admin></Esp:Interface>";
             string initResponse = SendMessage(init, 3, 0, "", false);
 
@@ -144,7 +142,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                 var transactionID = string.Format("9{0:HHssmm}", DateTime.Now);
                 transactionID = transactionID.Substring(0, 6);
                 // The amount is sent in minor units, e.g. 12.34 becomes 1234.
-                double transactionAmount = base.PaymentWrapper.Amount * 100;
+                double transactionAmount = Math.Round(base.PaymentWrapper.Amount * 100);
 
                 string paymentMessage = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Esp:Interface Version=\"1\" xmlns:Esp=\"http://www.mosaicsoftware.com/Postilion/eSocket.POS/\"><Esp:Transaction TerminalId=\"TERM0001\" TransactionAmount=\"{0}\" TransactionId=\"{1}\" RetrievalRefNr=\"SP5192071450\" Type=\"PURCHASE\"/></Esp:Interface>", transactionAmount, transactionID);
                 response = EFT.SendMessage(paymentMessage, 3, cashback, "TERM0001",false);

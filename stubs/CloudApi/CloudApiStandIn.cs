@@ -145,7 +145,7 @@ namespace CloudApi
         }
 
         /// <summary>
-        /// One page of a resource: q=field==value,field==value narrows it, limit and page pick the page.
+        /// One page of a resource: q=field==value,field>>number narrows it, limit and page pick the page.
         /// </summary>
         private static JsonObject List(IQueryCollection query, string resource, ResourceStore store)
         {
@@ -153,9 +153,14 @@ namespace CloudApi
             foreach (var clause in query["q"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 var parts = clause.Split("==", 2);
+                var above = clause.Split(">>", 2);
                 if (parts.Length == 2)
                 {
                     items = items.Where(i => i.TryGetPropertyValue(parts[0].Trim(), out var value) && string.Equals(value?.ToString(), parts[1].Trim(), StringComparison.OrdinalIgnoreCase));
+                }
+                else if (above.Length == 2 && double.TryParse(above[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double bound))
+                {
+                    items = items.Where(i => i.TryGetPropertyValue(above[0].Trim(), out var value) && double.TryParse(value?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double number) && number > bound);
                 }
             }
             var all = items.ToList();

@@ -2,9 +2,17 @@
 namespace System.Windows.Documents
 {
     /// <summary>
-    /// Only named in signatures (the client bridge's print preview); never built in a test.
+    /// Named in signatures (the client bridge's print preview), and built by the print layout (154):
+    /// its page size and its blocks, with no pagination.
     /// </summary>
-    public class FlowDocument
+    public class FlowDocument : FrameworkContentElement
     {
+        public Thickness PagePadding { get; set; }
+
+        public double PageWidth { get; set; } = double.NaN;
+
+        public double PageHeight { get; set; } = double.NaN;
+
+        public BlockCollection Blocks { get; } = new BlockCollection();
     }
 }

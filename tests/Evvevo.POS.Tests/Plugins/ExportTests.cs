@@ -13,9 +13,9 @@ using Xunit;
 namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
-    /// Writing the PDF, XPS or print output lays the bill out in WPF FlowDocuments (154
-    /// ExportRuntime) and asks for a file through a WPF dialog, which cannot run on Linux; these
-    /// tests stop at the checks made before that.
+    /// Writing the PDF or XPS file needs WPF's XPS writer, pagination and rendering (and a file
+    /// dialog), and printing needs a print queue, none of which run on Linux; these tests stop at the
+    /// checks made before that. The layout of the bill (154 ExportRuntime): SavedBillExportTests.
     /// </summary>
     public class ExportTests
     {

@@ -106,7 +106,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     SubmittedCost = product.Price.ToString(),
                     Proffee = "0",
                     TotalVAT = (AppSettings.WebReporter.ConfigurationFactory.TaxType == "VAT" ? product.Tax : 0).ToString(),
-                    GrossAmountDue = (product.Price + product.Proffee).ToString(),
+                    GrossAmountDue = (product.Price + DoubleHelper.ConvertDouble(product.Proffee)).ToString(),
                     BureauSwitchID = AppSettings.WebReporter.AppVersion
                 };
                 PItemDetails.Add(itemDetail);

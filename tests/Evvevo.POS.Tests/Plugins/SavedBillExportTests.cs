@@ -1,0 +1,241 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+using CloudApi;
+using Evvevo.POS.BusinessEngine.DataAccess;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Export.ExportHelper;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.DataBase.Models.Export;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.DataAccess.BusinessAccess.Mail;
+using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Evvevo.POS.ExportRuntime.ExportBase;
+using Evvevo.POS.Tests.DataAccess;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Plugins
+{
+    /// <summary>
+    /// Exports of a bill saved on the till (SaleBuilder, SaleRepositry), with its print model built as
+    /// the export screen builds it (022 ExportOptionViewModel: PrintExtension.ConstructModel and an
+    /// ExportWrapper around the profile). The print layout runs through 154's panes on the test
+    /// stand-in of WPF's element types, which keep the elements and their text but lay out nothing.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class SavedBillExportTests
+    {
+        [Fact]
+        public async Task PrintOfASavedBill_LaysItsLinesAndTotalsOutThroughTheExportRuntimePanes()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var countrySpecific = AppSettings.WebReporter.CountrySpecific;
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            try
+            {
+                Sale bill = await SavedBillAsync(till);
+                PrintModel printModel = await PrintModelAsync(bill, till);
+
+                // As 093 PrintExport lays the bill out before sending it to the printer.
+                IExportConfiguration layout = new ExportWrapperBase();
+                var result = (ExportResult)layout.GetFlowDocument(PrintWrapper(printModel), true);
+
+                var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
+                var text = pages.SelectMany(Texts).ToList();
+                Assert.Single(pages);
+                Assert.True(result.ShouldPrint);
+                Assert.Equal(1, result.NumberOfCopies);
+                Assert.Equal(new[] { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" }, text);
+            }
+            finally
+            {
+                AppSettings.WebReporter.CountrySpecific = countrySpecific;
+            }
+        }
+
+        [Fact]
+        public async Task PrintLaysOutEachCopyUnderItsCloudTitle_WhileTheFileExportsGetOneLayoutAndACopyCount()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var countrySpecific = AppSettings.WebReporter.CountrySpecific;
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            try
+            {
+                ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
+                var profile = (PrintProfileDetail)wrapper.PrintProfileDetail;
+                profile.NumberOfCopies = 2;
+                profile.PrintPageTitle = new List<PrintPageTitle>
+                {
+                    new PrintPageTitle { PageNo = 1, PageTitle = "Customer copy", type = "Local" },
+                    new PrintPageTitle { PageNo = 1, PageTitle = "ORIGINAL", type = "Cloud" },
+                    new PrintPageTitle { PageNo = 2, PageTitle = "DUPLICATE", type = "Cloud" }
+                };
+                ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
+
+                // Print (093) lays out every copy with its title; PDF and XPS (083, 113) lay out once.
+                var printed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
+                var filed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, false);
+
+                var copies = ((IEnumerable)printed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()).ToList();
+                Assert.Equal(1, printed.NumberOfCopies);
+                Assert.Equal(new[] { "ORIGINAL", "DUPLICATE" }, copies.Select(i => i[1]));
+                Assert.All(copies, i => Assert.Equal("163.00", i.Last()));
+                var file = Assert.Single(((IEnumerable)filed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()));
+                Assert.Equal(2, filed.NumberOfCopies);
+                Assert.Equal("COPY", file[1]);
+            }
+            finally
+            {
+                AppSettings.WebReporter.CountrySpecific = countrySpecific;
+            }
+        }
+
+        /// <summary>
+        /// The mail export (107) attaches the PDF that 083 writes through WPF's XPS writer, which cannot
+        /// run here; the mail itself is composed and sent as the export screen and 083 do it, with an
+        /// existing PDF of the bill as the attachment.
+        /// </summary>
+        [Fact]
+        public async Task MailOfASavedBill_IsPostedToTheCloudForTheCustomerWithTheBillAttached()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var registerName = AppSettings.WebReporter.RegisterName;
+            AppSettings.WebReporter.RegisterName = "Counter 1";
+            string pdf = Path.Combine(Path.GetTempPath(), "INV7-" + Guid.NewGuid().ToString("N") + ".pdf");
+            try
+            {
+                PrintModel printModel = await PrintModelAsync(await SavedBillAsync(till), till);
+                File.WriteAllText(pdf, "%PDF-1.4 TAX INVOICE INV7 Tea 250g Sugar 1kg Total 163.00 %%EOF");
+
+                // As ExportOptionViewModel.MailInvoiceData composes it from the print model ...
+                TriggerMail triggerMail = new TriggerMailAccess();
+                string billDate = DateTime.ParseExact(printModel.BillDate, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + " 00:00:00";
+                MailInvoiceData mail = (await triggerMail.GetMailInvoiceData("customer@shop.test", "", "", long.Parse(printModel.InvoiceNoWithoutPrefix), billDate, null, null, "", "pdf", "pdf", null, false)).Result;
+                // ... and as PdfExport attaches the file it wrote and sends the mail.
+                mail.AttachmentContent = HttpUtility.UrlEncode(Convert.ToBase64String(File.ReadAllBytes(pdf)), Encoding.UTF8);
+                await triggerMail.SaleInvoiceMail(mail, CancellationToken.None);
+
+                var posted = Assert.Single(cloud.Store.Get("triggerMails"));
+                Assert.Equal("customer@shop.test", posted["toMailIds"].ToString());
+                Assert.Equal(7, (long)posted["invoiceNo"]);
+                Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00", posted["saleDate"].ToString());
+                Assert.Equal("Counter 1", posted["register"].ToString());
+                Assert.Equal("pdf", posted["attachmentExtension"].ToString());
+                Assert.Equal(File.ReadAllBytes(pdf), Convert.FromBase64String(HttpUtility.UrlDecode(posted["attachmentContent"].ToString(), Encoding.UTF8)));
+            }
+            finally
+            {
+                AppSettings.WebReporter.RegisterName = registerName;
+                File.Delete(pdf);
+            }
+        }
+
+        /// <summary>
+        /// Two lines paid in cash, saved as invoice 7: the sale the payment screen hands to the export.
+        /// </summary>
+        internal static async Task<Sale> SavedBillAsync(Till till)
+        {
+            // The bill carries the shop's name and GST number (SaleBillInfo).
+            AppSettings.WebReporter.ConfigurationFactory.Location.Name = "Main Street";
+            AppSettings.WebReporter.ConfigurationFactory.Location.GstNo = "29ABCDE1234F1Z5";
+            till.AddTaxFormulas();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            till.AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
+            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
+            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var repositry = new SaleRepositryAccess();
+            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            sale.InvoiceNo = 7;
+            var saved = await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+            Assert.True(saved.Result, saved.InternalException?.InnerException?.ToString());
+            return sale;
+        }
+
+        /// <summary>
+        /// The print model of an invoice, as ExportOptionViewModel.GetPrintModel builds it.
+        /// </summary>
+        internal static async Task<PrintModel> PrintModelAsync(Sale sale, Till till)
+        {
+            var productAccess = new ProductRepositryAccess();
+            var unicodeProducts = await productAccess.GetUnicodeProductListAsync(sale.Products, till.SyncEngine, CancellationToken.None);
+            var unicodeCustomer = await new CustomerRepositryAccess().GetUnicodeCustomerIdORMobileBySearchAsync(sale.CustomerId, till.SyncEngine, CancellationToken.None);
+            var printModel = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(sale, unicodeProducts.Result, unicodeCustomer.Result, false, till.SyncEngine, "Rupees", "Paise");
+            Assert.True(printModel.InternalException == null, printModel.InternalException?.InnerException?.ToString());
+            return printModel.Result;
+        }
+
+        /// <summary>
+        /// An 80 mm roll profile: title and invoice number on top, a row per line (row number, name,
+        /// quantity, amount) and the total at the foot; wrapped as ExportOptionViewModel.PerformExportOperation does.
+        /// </summary>
+        internal static ExportWrapper PrintWrapper(PrintModel printModel)
+        {
+            var profile = new PrintProfileDetail { ProfileType = "Sales", FormName = "Roll80Mm", PaperWidth = 80, PaperHeight = 200, HeaderHeight = 20, FooterHeight = 20, DetailHeightTop = 20, DetailHeight = 150, NumberOfCopies = 1 };
+            var fields = new List<PrintFieldDetail>
+            {
+                Field(1, "TAX INVOICE", ColumnType.Label, FieldPositionType.ReportHeader, 0),
+                Field(2, "PrintModel.InvoiceNo", ColumnType.Value, FieldPositionType.ReportHeader, 8),
+                Field(3, "PrintModel.Products.RowNo", ColumnType.Integer, FieldPositionType.Detail, 0),
+                Field(4, "PrintModel.Products.Name", ColumnType.Decimal, FieldPositionType.Detail, 0),
+                Field(5, "PrintModel.Products.Quantity", ColumnType.Decimal, FieldPositionType.Detail, 0),
+                Field(6, "PrintModel.Products.Amount", ColumnType.Decimal, FieldPositionType.Detail, 0, "#0.00"),
+                Field(7, "Total", ColumnType.Text, FieldPositionType.ReportFooter, 0),
+                Field(8, "PrintModel.TotalAmount", ColumnType.Decimal, FieldPositionType.ReportFooter, 0, "#0.00")
+            };
+            return new ExportWrapper
+            {
+                Name = "POS",
+                HasPixel = true,
+                PrintProfileDetail = profile,
+                PrintFieldDetails = fields,
+                PrintModel = printModel.ToModel(),
+                PrintWrapperData = new List<ProfileWrapperData> { new ProfileWrapperData { PrintProfileDetail = profile, PrintFieldDetails = fields } }
+            };
+        }
+
+        private static PrintFieldDetail Field(long id, string colName, ColumnType colType, FieldPositionType position, double y, string numberFormat = null)
+        {
+            return new PrintFieldDetail { Id = id, ColName = colName, ColType = colType.ToString(), FieldPosition = position.ToString(), YPosition = y, ControlWidth = 20, FontSize = 9, NumberFormat = numberFormat };
+        }
+
+        /// <summary>
+        /// The text of a laid-out document, element by element in the order the panes added them.
+        /// </summary>
+        private static IEnumerable<string> Texts(object element)
+        {
+            if (element == null)
+            {
+                yield break;
+            }
+            Type type = element.GetType();
+            if (type.GetProperty("Text")?.GetValue(element) is string text)
+            {
+                yield return text;
+            }
+            foreach (string name in new[] { "Blocks", "Child", "Children" })
+            {
+                object inner = type.GetProperty(name)?.GetValue(element);
+                foreach (object child in inner as IEnumerable ?? new[] { inner })
+                {
+                    foreach (string childText in Texts(child))
+                    {
+                        yield return childText;
+                    }
+                }
+            }
+        }
+    }
+}
