@@ -80,7 +80,7 @@ namespace Evvevo.POS.Platform.Sales
             // total.
             NotifyOffersViewModel notifyOffersViewModel = new NotifyOffersViewModel(MainSalesLibViewModel.SalesViewModel, offerResults.Where(i => i.NotificationOfferType == NotificationOfferType.NotifyWhenAmountReach).Select(j => j.Offer), MainSalesLibViewModel.SalesViewModel.TotalViewModel.TotalAmount);
             View.NotifyOffers notifyOffers = new View.NotifyOffers(notifyOffersViewModel);
-            if (ShowWindowHelper.ShowDialog(Resources.Offer_notifications, notifyOffers, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize) == DialogResult.No) return false;
+            if (ShowWindowHelper.ShowDialog(Resources.Offer_notifications, notifyOffers, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize) == DialogResult.Cancel) return false;
             else return true;
 
         }

@@ -378,9 +378,9 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             // afterwards from the in-built keyboard setting only.
             this.HasVirtualKeypad = Visibility.Collapsed;
 
-            if (ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.CashDrawer_Sequence, view, 550, 490, 550, 490) == DialogResult.Yes)
+            if (ShowWindowHelper.ShowDialog(Evvevo.POS.Core.Properties.Resources.CashDrawer_Sequence, view, 550, 490, 550, 490) == DialogResult.OK)
             {
-                // The sequence changes only when the dialog returns Yes. Setting it enables the
+                // The sequence changes only when the dialog returns OK. Setting it enables the
                 // update button but does not save it.
                 this.CashDrawerSequence = this.CashDrawerSequenceViewModel.SelectedSequence.Sequence;
             }

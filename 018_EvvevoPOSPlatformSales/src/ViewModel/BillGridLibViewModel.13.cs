@@ -290,13 +290,13 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     OperationResult<bool> operationResult2 = await CustomStockValidation(product, false);
                     if (!operationResult2.Result)
                     {
-                        // Starts as Cancel, so a failed validation with no exception removes the
+                        // Starts as No, so a failed validation with no exception removes the
                         // item without asking.
-                        DialogResult dialogResult3 = DialogResult.Cancel;
+                        DialogResult dialogResult3 = DialogResult.No;
                         if (operationResult2.HasError && operationResult2.InternalException != null)
                         {
                             // The Yes button is captioned with the OK text and the No button with
-                            // Remove. Any answer other than Cancel leads to the quantity edit.
+                            // Remove. Any answer other than No leads to the quantity edit.
                             dialogResult3 = ShowWindowHelper.ShowMessage(Resources.Information, operationResult2.InternalException.InnerException.Message, MessageBoxImage.Hand, MessageBoxButton.YesNo, Resources.WPF_Shared_OkCancel_OkCaption, Resources.Remove, "", false, true, false, false, false);
                         }
                         OfferResult offerResult = result.Result;
@@ -304,7 +304,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // The cart line is matched by product Id. It may be the same object as
                         // product, or another entry for the same item.
                         Product product2 = result.Result.ProductList.FirstOrDefault((Product i) => i.Id == product.Id);
-                        if (dialogResult3 == DialogResult.Cancel)
+                        if (dialogResult3 == DialogResult.No)
                         {
                             list.Remove(product);
                             list.Remove(product2);

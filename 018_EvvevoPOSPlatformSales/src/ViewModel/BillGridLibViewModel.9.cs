@@ -146,7 +146,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     {
                         ProductInputEditViewModel productInputView = new ProductInputEditViewModel(content);
                         if (ShowWindowHelper.ShowDialog(title: productInputViewModel.Name, productInputView, width: 300, minWidth: 250, maxWidth: 550, maxHeight: 490,
-                            sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.Yes)
+                            sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.OK)
                         {
                             if (!model.AreParametersOk())
                             {

@@ -362,10 +362,10 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             //BRANCH_INACTIVATED - HEADQUARTER
             if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3008" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2008")
             {
-                // Ok reloads the register details and repeats the prompt on failure. Yes logs out.
+                // Yes reloads the register details and repeats the prompt on failure. No logs out.
                 // Any other answer only returns false.
                 DialogResult resultBranchInactivated = AlertHelper.BranchInactivatedAlert();
-                if (resultBranchInactivated == DialogResult.OK)
+                if (resultBranchInactivated == DialogResult.Yes)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -380,7 +380,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultBranchInactivated == DialogResult.Yes)
+                else if (resultBranchInactivated == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -394,7 +394,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3013" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2010")
             {
                 DialogResult resultWarehouseInactivated = AlertHelper.WarehouseInactivatedAlert();
-                if (resultWarehouseInactivated == DialogResult.OK)
+                if (resultWarehouseInactivated == DialogResult.Yes)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -408,7 +408,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultWarehouseInactivated == DialogResult.Yes)
+                else if (resultWarehouseInactivated == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -493,7 +493,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3010" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2009")
             {
                 DialogResult resultPrimaryStockLocationChanged = AlertHelper.PrimaryStockLocationChangedAlert();
-                if (resultPrimaryStockLocationChanged == DialogResult.OK && ClientHelper.RegisterViewModel.ExitValidations())
+                if (resultPrimaryStockLocationChanged == DialogResult.Yes && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // HEADQUARTER - Remove Warehouse
                     AppSettings.WebReporter.WarehouseId = null;
@@ -512,7 +512,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultPrimaryStockLocationChanged == DialogResult.Yes && ClientHelper.RegisterViewModel.ExitValidations())
+                else if (resultPrimaryStockLocationChanged == DialogResult.No && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -556,7 +556,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4003" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4001" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4006" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3001")
             {
                 DialogResult resultregisterclosed = AlertHelper.RegisterClosedAlert();
-                if (resultregisterclosed == DialogResult.OK)
+                if (resultregisterclosed == DialogResult.Yes)
                 {
                     // Without a connection the code is kept and a network alert is shown. The next
                     // validation then raises the same prompt again.
@@ -583,7 +583,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         AlertHelper.NetworkError();
                     }
                 }
-                else if (resultregisterclosed == DialogResult.Yes)
+                else if (resultregisterclosed == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -597,7 +597,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-5001")
             {
                 DialogResult resultsessionClosed = AlertHelper.SessionClosedAlert();
-                if (resultsessionClosed == DialogResult.OK)
+                if (resultsessionClosed == DialogResult.Yes)
                 {
                     // The session is recreated only after the register details reload succeeds.
                     // Sync, refresh and session creation then run on the UI thread in the
@@ -636,7 +636,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultsessionClosed == DialogResult.Yes)
+                else if (resultsessionClosed == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -650,14 +650,14 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4007" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2005")
             {
                 DialogResult resultregisterInactivated = AlertHelper.RegisterInactivatedAlert();
-                if (resultregisterInactivated == DialogResult.OK)
+                if (resultregisterInactivated == DialogResult.Yes)
                 {
                     // Local registers are removed before the restart, so the restarted app does
                     // not reuse the unlinked register.
                     await DeleteRegisterTable(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
                     RestartApplication();
                 }
-                else if (resultregisterInactivated == DialogResult.Yes)
+                else if (resultregisterInactivated == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -671,12 +671,12 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3003" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-4002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2002" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2001")
             {
                 DialogResult resultregisterInactivated = AlertHelper.RegisterUnavailableWarningForThirdParty();
-                if (resultregisterInactivated == DialogResult.OK)
+                if (resultregisterInactivated == DialogResult.Yes)
                 {
                     await DeleteRegisterTable(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
                     RestartApplication();
                 }
-                else if (resultregisterInactivated == DialogResult.Yes)
+                else if (resultregisterInactivated == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -690,7 +690,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-2004")
             {
                 DialogResult resultregisterclosing = AlertHelper.CloseActiveRegisterWarningForThirdParty();
-                if (resultregisterclosing == DialogResult.OK)
+                if (resultregisterclosing == DialogResult.Yes)
                 {
                     // The reload is fire-and-forget, so this method returns false without waiting
                     // for it.
@@ -699,7 +699,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                        return await ClientHelper.RegisterViewModel.RegisterLibraryAccess.GetRegisterDetailsLiveAsync(false, true);
                    });
                 }
-                else if (resultregisterclosing == DialogResult.Yes)
+                else if (resultregisterclosing == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -713,14 +713,14 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-4004")
             {
                 DialogResult resultsessionsclosing = AlertHelper.CloseActiveSessionWarningForThirdParty();
-                if (resultsessionsclosing == DialogResult.OK)
+                if (resultsessionsclosing == DialogResult.Yes)
                 {
                     Task.Run(async () =>
                     {
                         return await ClientHelper.RegisterViewModel.RegisterLibraryAccess.GetRegisterDetailsLiveAsync(false, true);
                     });
                 }
-                else if (resultsessionsclosing == DialogResult.Yes)
+                else if (resultsessionsclosing == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -750,7 +750,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3014" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-2011")
             {
                 DialogResult resultBranchUnavailable = AlertHelper.BranchUnavailableAlert();
-                if (resultBranchUnavailable == DialogResult.OK)
+                if (resultBranchUnavailable == DialogResult.Yes)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -764,7 +764,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultBranchUnavailable == DialogResult.Yes)
+                else if (resultBranchUnavailable == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -835,7 +835,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-6001" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3005")
             {
                 DialogResult resultuserInactivated = AlertHelper.UserInactivatedAlert();
-                if (resultuserInactivated == DialogResult.OK)
+                if (resultuserInactivated == DialogResult.Yes)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -849,7 +849,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultuserInactivated == DialogResult.Yes)
+                else if (resultuserInactivated == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -877,7 +877,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7001")
             {
                 DialogResult resultpermissionRestricion = AlertHelper.AppPermissionRestrictionAlert();
-                if (resultpermissionRestricion == DialogResult.OK)
+                if (resultpermissionRestricion == DialogResult.Yes)
                 {
                     Window loadingWindow = ShowWindowHelper.ShowLoadingWindow("Operation inprogress", ClientHelper.RegisterViewModel.Model);
 
@@ -891,7 +891,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         goto start;
                     }
                 }
-                else if (resultpermissionRestricion == DialogResult.Yes && ClientHelper.RegisterViewModel.ExitValidations())
+                else if (resultpermissionRestricion == DialogResult.No && ClientHelper.RegisterViewModel.ExitValidations())
                 {
                     // Unlike the other branches, logout here starts on a thread-pool thread rather
                     // than on the dispatcher, and only when ExitValidations passes.
@@ -904,7 +904,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-7002")
             {
                 DialogResult resultlicenserestricted = AlertHelper.RegisterMappingRestrictionAlert();
-                if (resultlicenserestricted == DialogResult.OK)
+                if (resultlicenserestricted == DialogResult.Yes)
                 {
                     if (AppSettings.WebReporter.IsInternetAvailable())
                     {
@@ -928,7 +928,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                         AlertHelper.NetworkError();
                     }
                 }
-                else if (resultlicenserestricted == DialogResult.Yes)
+                else if (resultlicenserestricted == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -942,12 +942,12 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
             else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-1")
             {
                 DialogResult resultlicenseRemoved = AlertHelper.RegisterMappingRemovedForThirdParty();
-                if (resultlicenseRemoved == DialogResult.OK)
+                if (resultlicenseRemoved == DialogResult.Yes)
                 {
                     await DeleteRegisterTable(ClientHelper.SyncHelper.SyncEngine, CancellationToken.None);
                     RestartApplication();
                 }
-                else if (resultlicenseRemoved == DialogResult.Yes)
+                else if (resultlicenseRemoved == DialogResult.No)
                 {
                     Application.Current.Dispatcher.Invoke(async () =>
                     {
@@ -984,9 +984,9 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
 
                     DialogResult resultPriceListInActive = isPayment ? AlertHelper.PriceListInActiveRemoveAllWarning(isinactivePriceList) : AlertHelper.PriceListInActiveWarning();
 
-                    // Ok removes the inactive price levels on the UI thread and clears the code.
+                    // Yes removes the inactive price levels on the UI thread and clears the code.
                     // Any other answer keeps the code, so the warning comes back next time.
-                    if (resultPriceListInActive == DialogResult.OK)
+                    if (resultPriceListInActive == DialogResult.Yes)
                     {
                         Application.Current.Dispatcher.Invoke(async () =>
                         {

@@ -2109,7 +2109,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     CollectionEntryList = collectionList;
                     // On confirm, the search result shrinks to the single row picked in the
                     // dialog, and only that bill continues to the duplicate and customer checks.
-                    if (ShowWindowHelper.ShowDialog(Resources.Select_Invoice, collectionEntryLoadView, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) != DialogResult.Yes)
+                    if (ShowWindowHelper.ShowDialog(Resources.Select_Invoice, collectionEntryLoadView, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) != DialogResult.OK)
                     {
                         // IsDueBillAvailable was set from the search result above. On cancel it is
                         // put back to whether the existing list has bills, so an empty list does

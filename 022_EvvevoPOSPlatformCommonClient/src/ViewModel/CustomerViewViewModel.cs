@@ -777,8 +777,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                              AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit;
                     var resultMessage = AlertHelper.CustomerNotfoundMessage(validateSalesAllow);
                     // The add-customer flow starts only when adding is allowed and the user
-                    // confirms with Ok.
-                    if (!validateSalesAllow && resultMessage == DialogResult.OK)
+                    // confirms with Yes.
+                    if (!validateSalesAllow && resultMessage == DialogResult.Yes)
                     {
                         Model.SearchViewModel.CurrentSearchModule = SearchModule.Customer;
 
@@ -942,7 +942,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                              AppSettings.WebReporter.CurrentBaseProduct.RestrictQuickAddCustomerAndEdit) ||
                                              string.IsNullOrEmpty(searchValue);
                     var resultMessage = AlertHelper.CustomerNotfoundMessage(validateSalesAllow, !string.IsNullOrEmpty(searchValue));
-                    if (!validateSalesAllow && resultMessage == DialogResult.OK)
+                    if (!validateSalesAllow && resultMessage == DialogResult.Yes)
                     {
                         Model.SearchViewModel.CurrentSearchModule = SearchModule.Customer;
 
@@ -1171,7 +1171,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else
                         {
-                            if (AlertHelper.CreditsaleOutstandingMessage(customer.Outstanding, customer.CreditLimit, customer.Name) != DialogResult.OK)
+                            if (AlertHelper.CreditsaleOutstandingMessage(customer.Outstanding, customer.CreditLimit, customer.Name) != DialogResult.Yes)
                             {
                                 return;
                             }
@@ -1189,7 +1189,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else
                         {
-                            if (AlertHelper.CreditDaysMessage(Math.Abs(customer.CreditDaysLeft), customer.CreditDays, customer.Name) != DialogResult.OK)
+                            if (AlertHelper.CreditDaysMessage(Math.Abs(customer.CreditDaysLeft), customer.CreditDays, customer.Name) != DialogResult.Yes)
                             {
                                 return;
                             }

@@ -445,9 +445,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         else
                         {
                             DialogResult resultAlert = AlertHelper.InfoMessageToClearCartAndProceed(considerBlurEffect);
-                            if (resultAlert == DialogResult.OK)
+                            if (resultAlert == DialogResult.No)
                             {
-                                // After the user confirms, the cart is reset and the settings
+                                // After Clear and proceed (No), the cart is reset and the settings
                                 // flyout is handled, and the caller may proceed. This is the only
                                 // branch here that clears the cart and returns true.
                                 SalesViewModel.SalesCustmizationViewModel.NewSaleTask(false);
@@ -555,9 +555,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             else if (SalesViewModel.SalesCustmizationViewModel.HoldItemCount > 0)
             {
                 var result = AlertHelper.InfoMessageToClearHeldProceed(considerBlurEffect);
-                if (result == DialogResult.OK)
+                if (result == DialogResult.No)
                 {
-                    // Confirming with only held bills recalls a bill rather than clearing it.
+                    // View invoices (No) recalls a bill rather than clearing it.
                     await SalesViewModel.SalesCustmizationViewModel.PerformRecallBill();
                 }
             }

@@ -286,12 +286,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (SalePostErrorCode == "ZAK-7001" || SaleOrderPostErrorCode == "ZAK-7001")
             {
                 // Keeps re-showing the restriction alert until the live register check clears the
-                // ZAK-7001 state or the user cancels or dismisses. Each OK refetches register
+                // ZAK-7001 state or the user logs out or dismisses. Each Yes refetches register
                 // details and then rechecks both post error codes.
                 while (true)
                 {
                     DialogResult result = AlertHelper.AppPermissionRestrictionAlert();
-                    if (result == DialogResult.OK)
+                    if (result == DialogResult.Yes)
                     {
                         Window checkAppPermissionWindow = ShowWindowHelper.ShowLoadingWindow(
                             "Operation inprogress", ClientHelper.RegisterViewModel.Model);
@@ -310,9 +310,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             return true;
                         }
                     }
-                    else if (result == DialogResult.Cancel)
+                    else if (result == DialogResult.No)
                     {
-                        // Cancel logs out only when the register's exit validations pass. The
+                        // No logs out only when the register's exit validations pass. The
                         // method still returns false either way, so the caller stops.
                         if (ClientHelper.RegisterViewModel.ExitValidations())
                         {
@@ -908,7 +908,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (Model.Model.ExitValidations(isClearScreens))
             {
                 // An open or required session blocks a plain full sync. Third-party logins may
-                // still force one by choosing Cancel. Other logins can only close the session and
+                // still force one by choosing No. Other logins can only close the session and
                 // must start the sync again.
                 if (!Model.Model.SessionLibrary.IsCreateSession && AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled &&
                     CurrentVertical.HasSessionRequired)
@@ -916,14 +916,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
                         DialogResult result1 = AlertHelper.ActiveSessionWarningForFullSync();
-                        if (result1 == DialogResult.OK)
+                        if (result1 == DialogResult.Yes)
                         {
-                            // OK only closes the session. No sync happens in this pass.
+                            // Yes only closes the session. No sync happens in this pass.
                             MenuLibViewModel.CloseSession();
                         }
-                        else if (result1 == DialogResult.Cancel)
+                        else if (result1 == DialogResult.No)
                         {
-                            // Cancel forces the full sync despite the session: the flag is
+                            // No forces the full sync despite the session: the flag is
                             // persisted first, then the app restarts.
                             ClearScreens();
                             ConfigFileResolver.ConfigInfo.FullSync = true;
@@ -934,7 +934,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     else
                     {
                         DialogResult result2 = AlertHelper.FullSyncRestriction_SessionOpen();
-                        if (result2 == DialogResult.OK)
+                        if (result2 == DialogResult.Yes)
                         {
                             MenuLibViewModel.CloseSession();
                         }
@@ -982,10 +982,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
                     else
                     {
-                        // With a session still required, OK closes the session instead of logging
+                        // With a session still required, Yes closes the session instead of logging
                         // out. The user must pick Logout again afterwards.
                         DialogResult result = AlertHelper.ActiveSessionWarning();
-                        if (result == DialogResult.OK)
+                        if (result == DialogResult.Yes)
                         {
                             // Cleared before closing the session so a stale post error code does
                             // not steer the next logout attempt.
@@ -1006,10 +1006,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public async Task SyncOfflineBills()
         {
-            // The user must agree before offline transactions are pushed. Any answer but OK does
+            // The user must agree before offline transactions are pushed. Any answer but Yes does
             // nothing.
             DialogResult result = AlertHelper.SessionWarningPendingOfflineBills();
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Yes)
             {
                 // Checked up front so a missing network gives a plain alert instead of a failed
                 // background task.

@@ -190,10 +190,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 else
                 {
                     var isRestrictView = false;
-                    // isRestrictView is always false here, so the warning is always offered and OK
+                    // isRestrictView is always false here, so the warning is always offered and Yes
                     // always leads on to the settings.
                     var dialogResult = (AlertHelper.PrintPreviewConfigEnableWarning(!isRestrictView));
-                    if (!isRestrictView && dialogResult == DialogResult.OK)
+                    if (!isRestrictView && dialogResult == DialogResult.Yes)
                     {
                         // Opens printing settings from the current screen, then selects category 3
                         // of the configuration view.

@@ -855,7 +855,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         return;
                     }
                     if (ShowWindowHelper.ShowDialog("Submit reason", view, height: 200, maxHeight: 490, minWidth: 550, maxWidth: 550,
-                        sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.Yes)
+                        sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.OK)
                     {
                         // A picked reason with an id of -1 falls back to the manually typed
                         // reason. If the dialog is not confirmed, the reason stays empty and the

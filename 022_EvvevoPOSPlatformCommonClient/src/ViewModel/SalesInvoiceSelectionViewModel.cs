@@ -480,7 +480,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // the settings screen.
                     bool isRestrictView = false;
                     DialogResult dialogResult = AlertHelper.PrintPreviewConfigEnableWarning(!isRestrictView);
-                    if (!isRestrictView && dialogResult == DialogResult.OK)
+                    if (!isRestrictView && dialogResult == DialogResult.Yes)
                     {
                         Model.Model.Model.SettingsBasicViewModel.MenuViewModel.ConfigurationViewFromVariousView(Model.Model.Model.Content);
                         // Category 3 is the settings page that is opened to set up print profiles.
@@ -817,7 +817,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.MarkAsFulfilledInvoice() != DialogResult.OK) return;
+            if (AlertHelper.MarkAsFulfilledInvoice() != DialogResult.Yes) return;
             Model.ToastMsgContent = Resources.MarkAsFulfilledInvoiceToast;            
             UpdateStatus("markasshipped");
         }
@@ -841,7 +841,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.ConfirmInvoice() != DialogResult.OK) return;
+            if (AlertHelper.ConfirmInvoice() != DialogResult.Yes) return;
             Model.ToastMsgContent = Resources.ConfirmInvoiceSuccessMsg;            
             UpdateStatus("sent");
         }
@@ -869,7 +869,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 HideTextBlockAfterDelayAsync(3000);
                 return;
             }
-            if (AlertHelper.UndoFulfillmetInvoice() != DialogResult.OK) return;
+            if (AlertHelper.UndoFulfillmetInvoice() != DialogResult.Yes) return;
             Model.ToastMsgContent = Resources.UndoFulfillmentInvoiceToast;            
             UpdateStatus("unship");
         }

@@ -810,7 +810,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3000-1002")
                     {
-                        if (AlertHelper.InvoiceNotFound() == DialogResult.Yes)
+                        if (AlertHelper.InvoiceNotFound() == DialogResult.OK)
                         {
                             RefreshSalesScreen();
                         }
@@ -818,7 +818,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
                     if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3000-9255")
                     {
-                        if (AlertHelper.WarehouseRestriction() == DialogResult.Yes)
+                        if (AlertHelper.WarehouseRestriction() == DialogResult.OK)
                         {
                             RefreshSalesScreen();
                         }

@@ -410,10 +410,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private void Cancel()
         {
-            // Nothing happens unless the user confirms going back with Ok. On Ok, a new return
+            // Nothing happens unless the user confirms going back with Yes. On Yes, a new return
             // view is built and any toast is hidden.
             DialogResult result = AlertHelper.ValidationBackToSalesReturn();
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Yes)
             {
                 Model.Model.AssignNewContent(new SalesReturnView(this));
                 ShowToastMsg = Visibility.Collapsed;

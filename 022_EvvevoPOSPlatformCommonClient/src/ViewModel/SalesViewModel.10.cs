@@ -55,7 +55,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (IsSessionAvialble)
                 {
                     DialogResult dialogResult = AlertHelper.OpenSessionMessage();
-                    if (dialogResult == DialogResult.OK)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         InvokeSessionCreation();
                     }

@@ -132,7 +132,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 isCreateNewPopupInvoked = true;
 
                 Window splashScreen = null;
-                if (DialogResult.Yes == ShowWindowHelper.ShowDialogWithoutTitle(Core.Properties.Resources.Create_New, salesSelectionView, 450, 400, 450, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, false, true, false, false, false, true, false, 0, false))
+                if (DialogResult.OK == ShowWindowHelper.ShowDialogWithoutTitle(Core.Properties.Resources.Create_New, salesSelectionView, 450, 400, 450, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, false, true, false, false, false, true, false, 0, false))
                 {
                     // Each choice first asks ExitValidations whether the current screen may be
                     // left. A refusal resets the flag and keeps the current sale.

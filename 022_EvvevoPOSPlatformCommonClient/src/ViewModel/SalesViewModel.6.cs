@@ -95,7 +95,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (IsSessionAvialble)
             {
                 var dialog = AlertHelper.OpenSessionMessage();
-                if (dialog == DialogResult.OK)
+                if (dialog == DialogResult.Yes)
                 {
                     InvokeSessionCreation();
                 }
@@ -138,7 +138,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (IsSessionAvialble)
             {
                 var dialog = AlertHelper.OpenSessionMessage();
-                if (dialog == DialogResult.OK)
+                if (dialog == DialogResult.Yes)
                 {
                     InvokeSessionCreation();
                 }

@@ -69,9 +69,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             var passwordAuthenticationView = new Platform.CommonClient.View.PasswordAuthenticationView(passwordAuthenticationViewModel);
                             passwordAuthenticationViewModel.PasswordAuthenticationView = passwordAuthenticationView;
 
-                            // Any dialog result other than Yes is reported as Cancelled, and no
+                            // Any dialog result other than OK is reported as Cancelled, and no
                             // credentials are checked.
-                            if (ShowWindowHelper.ShowDialog(Resources.AuthenticationRequired, passwordAuthenticationView, 450, 400, 450, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true, false) == WPF.Shared.Helpers.DialogResult.Yes)
+                            if (ShowWindowHelper.ShowDialog(Resources.AuthenticationRequired, passwordAuthenticationView, 450, 400, 450, 400, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true, false) == WPF.Shared.Helpers.DialogResult.OK)
                             {
                                 username = passwordAuthenticationViewModel.UserName;
                                 password = passwordAuthenticationView.Password.Password;

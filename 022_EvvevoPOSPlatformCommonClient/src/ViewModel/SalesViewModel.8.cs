@@ -223,7 +223,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // The virtual keyboard is turned off before the modal feedback dialog opens.
             DisableVirtualKeyBoard();
             DialogResult dialogResult = ShowWindowHelper.ShowDialog(Resources.Feedback, view, 550, 490);
-            if (dialogResult == DialogResult.Yes)
+            if (dialogResult == DialogResult.OK)
             {
                 // Confirming without a feedback type shows a validation alert and sends nothing.
                 if (FeedBackViewModel.SelectedFeedbackType == null)

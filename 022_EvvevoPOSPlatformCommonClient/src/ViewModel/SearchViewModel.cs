@@ -1847,7 +1847,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             EanCodeProductsView eanCodeProductView = new EanCodeProductsView(editable);
             DialogResult result = ShowWindowHelper.ShowDialog(Resources.Select_Item, eanCodeProductView, 500, 250, 550,
                   490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false);
-            if (result == DialogResult.Yes)
+            if (result == DialogResult.OK)
             {
                 if (editable.SelectedEanCodeItem.Status.ConvertUpper() == "ACTIVE")
                 {
@@ -2185,7 +2185,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             CustomerResultObject = null;
             // The virtual keyboard is off while the dialog is open and is turned back on when it
             // closes with either outcome.
-            if (ShowWindowHelper.ShowDialog(isEdit ? Resources.Edit_Customer : Resources.Add_Customer, editViewModel, 900, 250, 900, 250, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true) == DialogResult.Yes)
+            if (ShowWindowHelper.ShowDialog(isEdit ? Resources.Edit_Customer : Resources.Add_Customer, editViewModel, 900, 250, 900, 250, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true) == DialogResult.OK)
             {
                 Model.EnableVirtualKeyBoard();
                 var temp = customerBase.OnAddCustomer()?.Result as AddCustomer;
@@ -2266,7 +2266,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A vertical item counts as added only when the dialog is confirmed and the extension
             // accepts the parameters. Unlike the customer dialog, nothing is retried.
-            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, verticalViewModel, 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.Yes)
+            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, verticalViewModel, 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.OK)
             {
                 if (customerBase.AreParametersOk())
                 {

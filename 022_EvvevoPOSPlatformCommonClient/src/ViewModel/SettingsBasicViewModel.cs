@@ -391,12 +391,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // sessions, and IsSessionAvialble is false.
                 if (AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled && AppSettings.WebReporter.CurrentVertical.HasSessionRequired && !Model.SalesViewModel.IsSessionAvialble)
                 {
-                    // In mandatory mode, Save only opens the close-session screen and does not
+                    // In mandatory mode, Yes only opens the close-session screen and does not
                     // exit; the user has to exit again after that.
                     if (AppSettings.WebReporter.ConfigurationFactory.MandateSessionCloseWhileExit)
                     {
                         var dialogResult = AlertHelper.ExitAppSessionCloseMandate();
-                        if (dialogResult == DialogResult.Save)
+                        if (dialogResult == DialogResult.Yes)
                         {
                             MenuViewModel.MenusLibraryInstance.MenusLibraryAccess.MenuDirectTriggerFromOtherViews(AppSettings.MenuList.Session);
                         }
@@ -408,13 +408,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     else
                     {
                         var dialogResult = AlertHelper.ExitAppSessionCloseMessage();
-                        // No closes the session here; Save backs up and exits; any other result
+                        // No closes the session here; Yes backs up and exits; any other result
                         // cancels and returns focus to sales search.
                         if (dialogResult == DialogResult.No)
                         {
                             MenuViewModel.MenuLibViewModel.CloseSession();
                         }
-                        else if (dialogResult == DialogResult.Save)
+                        else if (dialogResult == DialogResult.Yes)
                         {
                             IsBusy = false;
                             // The backup runs on a worker thread, and PerformExit runs after it
@@ -432,7 +432,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 else
                 {
-                    if (AlertHelper.ExitConfirmation() == DialogResult.Save)
+                    if (AlertHelper.ExitConfirmation() == DialogResult.Yes)
                     {
                         IsBusy = false;
                         ExecuteAsync(async (token) => await Task.Run(() => MasterTableOperations.PerformBackUpOperation(Model.SyncHelper.SyncEngine, token)),

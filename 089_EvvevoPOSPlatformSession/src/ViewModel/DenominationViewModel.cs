@@ -855,7 +855,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       // closed and the screen is not read-only. A declined prompt keeps the dialog open.
       if (totalValues > 0 && OnSuccessClose==false && !IsViewMode)
       {
-        if (AlertHelper.DenominationIsNotEmpty() == DialogResult.OK)
+        if (AlertHelper.DenominationIsNotEmpty() == DialogResult.Yes)
         {
           Cancel(window);
         }

@@ -1174,12 +1174,12 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 Model.MenusToClientBridge.Content =  new SessionUnauthorizedAccess(this);
                 DialogResult result = DialogResult.OK;
                 // Keeps showing the permission alert until the register details fetch succeeds or
-                // the error code changes. Every Ok that fails again loops back, and only Cancel or
+                // the error code changes. Every Yes that fails again loops back, and only No or
                 // another result leaves the loop.
                 while (true)
                 {
                     result = AlertHelper.AppPermissionRestrictionAlert();
-                    if (result == DialogResult.OK)
+                    if (result == DialogResult.Yes)
                     {
                         // The async fetch runs on the thread pool and is waited on with .Result.
                         // This blocks the calling thread until the register details arrive, which
@@ -1200,9 +1200,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                         break;
                     }
                 }
-                // Cancel signs the user out. Any other dialog result returns false without
+                // No signs the user out. Any other dialog result returns false without
                 // navigating, so the caller aborts its action.
-                if (result == DialogResult.Cancel)
+                if (result == DialogResult.No)
                 {
                     Model.MenusToClientBridge.TriggerClientMenus(AppSettings.MenuList.Logout);
                     return false;

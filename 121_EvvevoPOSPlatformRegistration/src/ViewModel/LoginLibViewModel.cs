@@ -605,7 +605,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             else if (exceptionCode == "ZAK-6002")
             {
                 result = AlertHelper.UserDeletedAlert();
-                if (result == DialogResult.Yes)
+                if (result == DialogResult.OK)
                 {
                     this.LocationViewModel.LogoutfromAlertSumbitCommand(string.Empty, false, exceptionCode, true);
                     return;

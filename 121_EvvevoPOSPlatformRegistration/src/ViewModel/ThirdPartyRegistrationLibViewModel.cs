@@ -162,7 +162,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             try
             {
-                // The loop runs once unless the user chooses OK on the unable-to-login alert;
+                // The loop runs once unless the user chooses Yes on the unable-to-login alert;
                 // every other path reaches the break below, so a retry re-creates the location
                 // view model and re-reads the configuration.
                 while (true)
@@ -202,7 +202,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                             else
                             {
                                 DialogResult dialogResult = AlertHelper.UnableToLoginMessage();
-                                if (dialogResult == DialogResult.OK)
+                                if (dialogResult == DialogResult.Yes)
                                 {
                                     continue;
                                 }
@@ -386,24 +386,24 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             {
                 while (true)
                 {
-                    DialogResult dialogResult = DialogResult.OK;
+                    DialogResult dialogResult = DialogResult.Yes;
                     // The confirmation is shown only when the register was active before this
                     // lookup; otherwise reactivation starts without asking.
                     if (this.Model.Model.RegistrationData != null && this.RegisterStatus.Equals("active", StringComparison.OrdinalIgnoreCase))
                     {
                         dialogResult = AlertHelper.ThirdPartyLicenseValidationFailure();
                     }
-                    if (dialogResult == DialogResult.OK)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         this.IsBusy = false;
-                        // Choosing OK starts reactivation once and leaves the loop. Only a
+                        // Choosing Yes starts reactivation once and leaves the loop. Only a
                         // cancelled logout confirmation loops back to ask again.
                         this.ExecuteAsync(async token => await Task.Run(() => this.ReActiveRegister(token)), null, ShowWindowHelper.ShowError, null, this.ReactiveSuccess, true, true, Resources.WPF_Shared_Task_InProgress);
                     }
-                    else if (dialogResult == DialogResult.Cancel)
+                    else if (dialogResult == DialogResult.No)
                     {
                         DialogResult logoutDialogResult = AlertHelper.LogoutConfirmation();
-                        if (logoutDialogResult == DialogResult.OK)
+                        if (logoutDialogResult == DialogResult.Yes)
                         {
                             this.Model.Model.LoginViewModel.LocationViewModel.LogoutConfirmation(true);
                             break;
@@ -669,7 +669,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 // The web reporter link is the portal link followed directly by the stored
                 // extension JSON, with no separator.
                 AppSettings.WebReporter.WebReporterLink = string.Format(CultureInfo.InvariantCulture, "{0}{1}", portalLink, theJson);
-                // Repeats only when the user chooses OK on the permission-restriction alert, which
+                // Repeats only when the user chooses Yes on the permission-restriction alert, which
                 // fetches the login info again. Stored login details are read once, before the
                 // loop.
                 while (true)
@@ -687,11 +687,11 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         if (!string.IsNullOrEmpty(loginInfoResult.InternalException.Message))
                         {
                             DialogResult dialogResult = AlertHelper.AppPermissionRestrictionAlert();
-                            if (dialogResult == DialogResult.OK)
+                            if (dialogResult == DialogResult.Yes)
                             {
                                 continue;
                             }
-                            else if (dialogResult == DialogResult.Cancel)
+                            else if (dialogResult == DialogResult.No)
                             {
                                 this.Model.Model.LoginViewModel.LocationViewModel.LogoutConfirmation(true);
                             }
@@ -768,7 +768,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             else
             {
                 DialogResult dialogResult = AlertHelper.UnableToLoginMessage();
-                if (dialogResult == DialogResult.OK)
+                if (dialogResult == DialogResult.Yes)
                 {
                     this.RestartApplication();
                 }
@@ -882,15 +882,15 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 else if(AppSettings.WebReporter.SalePostErrorCode == "ZAK-7001")
                 {
                     DialogResult dialogResult = AlertHelper.NativePOSAcessRestrictionAlert();
-                    if (dialogResult == DialogResult.OK)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         // Retrying restarts the whole token flow, which can show this handler
                         // again.
                         await GetAuthToken();
-                    }else if (dialogResult == DialogResult.Cancel)
+                    }else if (dialogResult == DialogResult.No)
                     {
                         DialogResult logoutDialogResult = AlertHelper.LogoutConfirmation();
-                        if (logoutDialogResult == DialogResult.OK)
+                        if (logoutDialogResult == DialogResult.Yes)
                         {
                             this.Model.Model.LoginViewModel.LocationViewModel.LogoutConfirmation(true);
                         }
@@ -898,7 +898,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 }else if(AppSettings.WebReporter.SalePostErrorCode == "ZAK-7002")
                 {
                     DialogResult dialogResult = AlertHelper.RegisterMappingRestrictionAlert();
-                    if (dialogResult == DialogResult.OK)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         // Here the user is sent back to register selection, and the return skips
                         // the product-list setup.

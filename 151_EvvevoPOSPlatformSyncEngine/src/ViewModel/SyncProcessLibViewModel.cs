@@ -219,7 +219,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
                     // DialogResult holds the last value set, so a result from an earlier sync can
                     // open the loading window here too.
                     Window window = null;
-                    if (DialogResult == DialogResult.OK)
+                    if (DialogResult == DialogResult.Yes)
                     {
                         window = ShowWindowHelper.ShowLoadingWindow(Resources.SyncInfo, this);
                     }
