@@ -1316,7 +1316,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 }
 
                                 if (!allowNegativeStock)
-                                    skuDetailsList = skuDetailsList.Where(i => i.StockQuantity > 0)?.ToList();
+                                    skuDetailList = skuDetailList.Where(i => i.StockQuantity > 0)?.ToList();
 
                                 // Uses up batches in the order GroupingHelper returns, until the
                                 // quantity is covered.
