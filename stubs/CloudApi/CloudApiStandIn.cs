@@ -133,11 +133,6 @@ namespace CloudApi
                 var ids = store.Put(resource, records);
                 await Answer(context, StatusCodes.Status200OK, Success(ids));
             }
-            else if (HttpMethods.IsDelete(method) && id != null)
-            {
-                var deleted = store.Delete(resource, id);
-                await Answer(context, deleted ? StatusCodes.Status200OK : StatusCodes.Status404NotFound, deleted ? Success(new List<string> { id }) : Error("NOT_FOUND", "No record available"));
-            }
             else
             {
                 await Answer(context, StatusCodes.Status405MethodNotAllowed, Error("METHOD_NOT_ALLOWED", method + " is not served here."));

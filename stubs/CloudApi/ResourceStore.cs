@@ -77,17 +77,6 @@ namespace CloudApi
             return ids;
         }
 
-        /// <summary>
-        /// Removes the record with the given id; false when there was none.
-        /// </summary>
-        public bool Delete(string resource, string id)
-        {
-            lock (sync)
-            {
-                return resources.TryGetValue(resource, out var items) && items.RemoveAll(i => IdOf(i) == id) > 0;
-            }
-        }
-
         private static string IdOf(JsonObject record)
         {
             return record.TryGetPropertyValue("id", out var id) && id != null ? id.ToString() : null;

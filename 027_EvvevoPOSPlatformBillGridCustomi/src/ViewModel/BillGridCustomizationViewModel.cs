@@ -1644,7 +1644,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 // is the other lines of the category, with this line's Key left out, plus this
                 // line's new value. A limit of 0 means no limit. Going over it restores LiveClone.
                 if (Result != null && AppSettings.WebReporter.ConfigurationFactory.RestrictItemAdditionBasedOnCategoryLimit()
-                    && (SalesToClientBridge.CartSegment.CartType == CartType.Invoice || SalesToClientBridge.CartSegment.CartType == CartType.Invoice || SalesToClientBridge.CartSegment.CartType == CartType.SalesOrder))
+                    && (SalesToClientBridge.CartSegment.CartType == CartType.Invoice || SalesToClientBridge.CartSegment.CartType == CartType.SalesOrder))
                 {
                     var catId = this.Result.CategoryId;
 

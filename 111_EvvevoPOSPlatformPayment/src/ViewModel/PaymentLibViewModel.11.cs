@@ -124,7 +124,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Returns and pending sales returns stop silently here when the tender does not
             // support sales returns. The later check shows an alert, but only plain returns can
             // reach it.
-            if ((CartSegment.CartType == CartType.SalesReturn || CartSegment.CartType == CartType.SalesReturn) && !payment.IsWorkForSalesReturn)
+            if (CartSegment.CartType == CartType.SalesReturn && !payment.IsWorkForSalesReturn)
             {
                 EnablePaymentRunning();
                 return;

@@ -494,7 +494,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 customerData.LoyaltyAmount = cartSegmentCustomer.LoyaltyAmount;
                                 CartSegment.Customer = customerData;
                             }
-                            else if (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn)
+                            else if (CartSegment.CartType != CartType.SalesReturn)
                             {
                                 finalResult = CreditSaleValidation.LiveFetchFail;
                             }
@@ -510,7 +510,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         {
                             finalResult = CreditSaleValidation.Success;
                         }
-                        else if (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn)
+                        else if (CartSegment.CartType != CartType.SalesReturn)
                         {
                             OperationResult<CreditInfo> creditResult = await customerBuildHelperAccess.GetLiveCustomerCreditInfosAsync(customer, SyncEngine, CancellationToken.None);
                             if (creditResult != null && !creditResult.HasError && creditResult.Result != null)
@@ -561,7 +561,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         finalResult = CreditSaleValidation.Fail;
                     }
                     else if (
-                        !AppSettings.WebReporter.ConfigurationFactory.DontConsiderCreditLimit && (CartSegment.CartType != CartType.SalesReturn && CartSegment.CartType != CartType.SalesReturn))
+                        !AppSettings.WebReporter.ConfigurationFactory.DontConsiderCreditLimit && CartSegment.CartType != CartType.SalesReturn)
                     {
                         finalResult = CreditSaleValidation.Fail;
                     }

@@ -350,7 +350,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // Cash change is refused on order sale, order modify and estimation carts. A
                 // positive wrapper balance means the tender exceeded the amount due.
                 if (payment.Catagory == PaymentCatagory.CASH
-                    && (CartSegment.CartType == CartType.SalesOrder || CartSegment.CartType == CartType.SalesOrder)
+                    && CartSegment.CartType == CartType.SalesOrder
                     && payment.PaymentWrapper.Balance > 0)
                 {
                     AlertHelper.ExcesstenderNotAllowed();

@@ -335,7 +335,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     this.BillGridModelItems.SalesOrderCommon.OrderNo = isOrderNoParsed ? orderNo : 0;
                     this.PaymentToClientBridge.TriggerExport(clientResultObject, cartType);
                 }
-                else if (cartType == CartType.SalesReturn || cartType == CartType.SalesReturn)
+                else if (cartType == CartType.SalesReturn)
                 {
                     // The return was numbered when SalesReturnTask posted it.
                     this.BillGridModelItems.SaleReturn.InvoiceNo = this.transactionSequenceNumber;
@@ -615,7 +615,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
 
             // Returns are refused on this path, before the shared validations run.
-            if (this.CartSegment.CartType == CartType.SalesReturn || this.CartSegment.CartType == CartType.SalesReturn)
+            if (this.CartSegment.CartType == CartType.SalesReturn)
             {
                 AlertHelper.SaleReturnEnableError();
                 return false;

@@ -968,7 +968,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
 
                 // Server installs go straight to personalisation and never post counter details
                 // from here.
-                if (installedAs == InstalledAsType.SERVER || installedAs == InstalledAsType.SERVER)
+                if (installedAs == InstalledAsType.SERVER)
                 {
                     return await this.Model.Model.RegisterViewModel.ToPerfomPersonalize();
                 }

@@ -257,7 +257,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 SalesCustomizationToClientBridge.PostClientException(passwordResult.InternalException, Resources.Clear_Cart);
             }
-            else if (passwordResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
+            else if (passwordResult.Result == PasswordAuthenticationResult.AuthenticationSuccess || passwordResult.Result == PasswordAuthenticationResult.ConfigurationDisabled)
             {
                 await SalesCustomizationToClientBridge.LoadSalesOrder(isEdit);
             }
@@ -437,7 +437,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                             Resources.Clear_Cart);
                     }
 
-                    else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
+                    else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                     {
                         // Reserved quantities are returned to stock before the hold audit is
                         // posted and serial numbers are committed.
@@ -476,7 +476,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                         Resources.Clear_Cart);
                 }
 
-                else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
+                else if (result.Result == PasswordAuthenticationResult.AuthenticationSuccess || result.Result == PasswordAuthenticationResult.ConfigurationDisabled)
                 {
                     this.ClearResult(new OperationResult<bool> { Result = true });
                 }

@@ -60,7 +60,7 @@ namespace Evvevo.POS.BusinessAccess
                 }
                 var headers = authTokenResult.Result;
 
-                var client = new APIClient(host, AuthenticationType.BasicAuthentication, HttpMethod.Post, headers: headers, content: output);
+                var client = new APIClient(host, AuthenticationType.Basic, HttpMethod.Post, headers: headers, content: output);
                 // The 2 is passed to the client with every request in this class.
                 var json = await client.GetAPIResultAsync(token, 2);
                 if (json.IsSuccess == true
@@ -125,7 +125,7 @@ namespace Evvevo.POS.BusinessAccess
                 }
                 var headers = authTokenResult.Result;
 
-                var client = new APIClient(host, AuthenticationType.BasicAuthentication, HttpMethod.Get, headers: headers, content: null);
+                var client = new APIClient(host, AuthenticationType.Basic, HttpMethod.Get, headers: headers, content: null);
                 APIResult result = await client.GetAPIResultAsync(token, 2);
                 if (result.IsSuccess == false
                         || result.HasError == true)
@@ -233,7 +233,7 @@ namespace Evvevo.POS.BusinessAccess
                 }
                 var headers = authTokenResult.Result;
 
-                var client = new APIClient(host, AuthenticationType.BasicAuthentication, HttpMethod.Get, headers: headers, content: null);
+                var client = new APIClient(host, AuthenticationType.Basic, HttpMethod.Get, headers: headers, content: null);
                 APIResult result = await client.GetAPIResultAsync(token, 2);
                 if (result.IsSuccess == false
                         || result.HasError == true)

@@ -196,7 +196,7 @@ namespace Evvevo.POS.WPF.Shared.ViewModel
         /// </summary>
         public void Dispose()
         {
-            cancellationTokenSource?.Cancel();
+            Cancel();
             OnDispose();
         }
 

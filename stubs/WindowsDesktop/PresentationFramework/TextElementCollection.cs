@@ -9,8 +9,6 @@ namespace System.Windows.Documents
     {
         private readonly List<TextElementType> elements = new List<TextElementType>();
 
-        public int Count => elements.Count;
-
         public void Add(TextElementType item)
         {
             elements.Add(item);

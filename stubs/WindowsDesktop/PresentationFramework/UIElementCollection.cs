@@ -9,8 +9,6 @@ namespace System.Windows.Controls
     {
         private readonly List<UIElement> elements = new List<UIElement>();
 
-        public int Count => elements.Count;
-
         public int Add(UIElement element)
         {
             elements.Add(element);

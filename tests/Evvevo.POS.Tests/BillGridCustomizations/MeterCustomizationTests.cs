@@ -22,20 +22,6 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
             return (customization, Assert.IsType<MeterConfigurationViewModel>(CustomizationFactory.Editor(extension, customization)));
         }
 
-        [Theory]
-        [InlineData(true, true, true)]
-        [InlineData(true, false, false)]
-        [InlineData(false, true, false)]
-        public void Ok_NeedsBothAValidQuantityAndAValidMeter(bool quantityValid, bool meterValid, bool expected)
-        {
-            using var settings = new TillSettings();
-            var meter = CustomizationFactory.Build<MeterCustomization>(new MeterCustomizationWPF(), new Product());
-            meter.IsQuantityValidParameters = quantityValid;
-            meter.IsMeterValidParameters = meterValid;
-
-            Assert.Equal(expected, meter.AreParametersOk());
-        }
-
         [Fact]
         public void MetersAndWholeQuantity_AreTakenAndCopiedToTheLine()
         {

@@ -6,8 +6,8 @@ using Evvevo.POS.BillGridCustomizations.PriceLevel.WPF;
 using Evvevo.POS.BillGridCustomizations.PriceLevel.WPF.ViewModel;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
+using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.Payments;
-using SQLite;
 using SQLiteNetExtensions.Extensions;
 using Xunit;
 
@@ -21,13 +21,11 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
     [Collection("ConfigFileResolver")]
     public sealed class PriceLevelCustomizationTests : IDisposable
     {
-        private readonly SyncEngine syncEngine = new SyncEngine(null) { SQLiteConnection = new SQLiteConnection(":memory:") };
+        private readonly SyncEngine syncEngine = Till.Database(typeof(PriceLevel), typeof(PriceLevelDetail), typeof(PriceSlabs));
 
         public PriceLevelCustomizationTests()
         {
-            var connection = syncEngine.SQLiteConnection;
-            connection.CreateTables(CreateFlags.None, typeof(PriceLevel), typeof(PriceLevelDetail), typeof(PriceSlabs));
-            connection.InsertOrReplaceAllWithChildren(new[]
+            syncEngine.SQLiteConnection.InsertOrReplaceAllWithChildren(new[]
             {
                 new PriceLevel { Id = 3, Name = "Wholesale", Status = "A", ItemListType = "All" },
                 new PriceLevel { Id = 7, Name = "Festive", Status = "A", ItemListType = "Specific", PriceLevelDetail = new List<PriceLevelDetail> { new PriceLevelDetail { Id = 100, PriceLevelId = 7 } } },

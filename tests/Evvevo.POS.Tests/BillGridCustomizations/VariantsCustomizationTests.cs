@@ -6,8 +6,8 @@ using Evvevo.POS.BillGridCustomizations.Variants.WPF;
 using Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
+using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.Payments;
-using SQLite;
 using Xunit;
 
 namespace Evvevo.POS.Tests.BillGridCustomizations
@@ -21,11 +21,10 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
     [Collection("ConfigFileResolver")]
     public sealed class VariantsCustomizationTests : IDisposable
     {
-        private readonly SyncEngine syncEngine = new SyncEngine(null) { SQLiteConnection = new SQLiteConnection(":memory:") };
+        private readonly SyncEngine syncEngine = Till.Database(typeof(OrderType));
 
         public VariantsCustomizationTests()
         {
-            syncEngine.SQLiteConnection.CreateTable<OrderType>();
             syncEngine.SQLiteConnection.Insert(new OrderType { AutoId = 5, Id = 1, Name = "Dine in" });
         }
 

@@ -51,10 +51,7 @@ namespace Evvevo.POS.Tests.BulkSalesOrder
             var screen = new BulkOrderViewModel(client.Object);
 
             screen.LoadOrders();
-            for (int i = 0; i < 100 && screen.CustomerOrders == null; i++)
-            {
-                await Task.Delay(100);
-            }
+            await Poll.Until(() => screen.CustomerOrders != null);
             AppSettings.WebReporter.LocationId = null;
             // The fully supplied order 104 is not offered.
             Assert.Equal(3, screen.TotalOrders);

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using CloudApi;
-using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Payment.Helpers;
 using Evvevo.POS.Tests.DataAccess;
@@ -24,8 +23,7 @@ namespace Evvevo.POS.Tests.BulkSalesOrder
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
             PaymentCounter.Open(till);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var (lines, cart) = await till.TwoLineBillAsync();
             cart.IsBulkOrder = true;
             cart.IsSynchronousMode = true;
             var payment = PaymentCounter.Screen(till, cart, lines, new TaskCompletionSource<Sale>());

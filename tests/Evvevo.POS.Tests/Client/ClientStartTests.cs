@@ -10,6 +10,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.CommonClient.SyncHelpers;
+using Evvevo.POS.Tests.Core;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Newtonsoft.Json;
 using Xunit;
@@ -25,15 +26,9 @@ namespace Evvevo.POS.Tests.Client
     [Collection("ConfigFileResolver")]
     public class ClientStartTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "evvevo-client-" + Guid.NewGuid().ToString("N"));
+        private readonly ConfigFolder folder = new ConfigFolder();
 
         private readonly IAppType appType = AppSettings.WebReporter.AppType;
-
-        public ClientStartTests()
-        {
-            ConfigCreater.AppDataPath = root;
-            Directory.CreateDirectory(Path.Combine(root, "Settings"));
-        }
 
         /// <summary>
         /// The test project references the client without its assembly, so the client is built
@@ -53,9 +48,7 @@ namespace Evvevo.POS.Tests.Client
         {
             CoreConfiguration.Instance = null;
             AppSettings.WebReporter.AppType = appType;
-            ConfigFileResolver.ConfigInfo = null;
-            ConfigCreater.AppDataPath = null;
-            Directory.Delete(root, true);
+            folder.Dispose();
         }
 
         [Fact]
@@ -105,7 +98,7 @@ namespace Evvevo.POS.Tests.Client
             List<string> tables = connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'");
             var meta = (SyncMeta)new EVDEZAApp().FilterSyncMeta(JsonConvert.DeserializeObject<SyncMeta>(syncMeta));
             connection.Close();
-            Assert.True(File.Exists(Path.Combine(root, "Database", "POSDatabase.db")));
+            Assert.True(File.Exists(Path.Combine(folder.Root, "Database", "POSDatabase.db")));
             Assert.Contains("Sale", tables);
             Assert.All(meta.TablesSync, t => Assert.Contains(t.TableName, tables));
             Assert.Equal("?registerId=%@", meta.TablesSync.Single(t => t.ClassName == "Customer").FullSyncQuery);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceHost;
@@ -17,8 +16,9 @@ namespace Evvevo.POS.Tests.Configurations
     /// <summary>
     /// The settings of 017's printer, pole display, weighing scale, cash drawer and payment terminal
     /// screens, saved and read back through what those view models call (their constructors need
-    /// the WPF screens): the configuration file, the till's settings tables and the device host
-    /// (its stand-in, on a free port instead of 54749).
+    /// the WPF screens): the till's settings tables and the device host (its stand-in, on a free
+    /// port instead of 54749). The printer, terminal and device switches they keep in the
+    /// configuration file: Core/ConfigFileResolverTests.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class DeviceSettingsTests
@@ -65,32 +65,15 @@ namespace Evvevo.POS.Tests.Configurations
         }
 
         [Fact]
-        public async Task PrinterProfilesAndPaymentTerminalAreReadBack()
+        public async Task PrintProfilesChosenForSalesAndReturnsAreReadBack()
         {
             using var till = await Till.OpenAsync();
-            var root = Path.Combine(Path.GetTempPath(), "evvevo-config-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(root, "Settings", "Copy"));
-            ConfigCreater.AppDataPath = root;
-            try
-            {
-                ConfigFileResolver.ConfigInfo = new ConfigFileClass { Printer = "Counter printer", PaymentTerminal = "T-01", WeighingScale = true, AvailablePoleDisplyOption = true, IsCashDrawerAvailable = true };
-                ConfigFileResolver.WriteConfigurationFile();
-                ConfigFileResolver.ConfigInfo = null;
-                var settings = new SettingsProcessorAccess();
-                await settings.WritePrintProfileSettingsAsync(new PrintProfileSettings { Id = 1, SalesPrintProfileCode = "3", SalesReturnPrintProfileCode = "5" }, till.SyncEngine, CancellationToken.None);
-                var profiles = (await settings.ReadPrintProfileSettingsAsync(new List<PrintProfileDetail>(), till.SyncEngine, CancellationToken.None)).Result;
+            var settings = new SettingsProcessorAccess();
 
-                var read = ConfigFileResolver.ConfigInfo;
-                Assert.Equal(("Counter printer", "T-01"), (read.Printer, read.PaymentTerminal));
-                Assert.True(read.WeighingScale && read.AvailablePoleDisplyOption && read.IsCashDrawerAvailable);
-                Assert.Equal(("3", "5", "0"), (profiles.SalesPrintProfileCode, profiles.SalesReturnPrintProfileCode, profiles.ReceiptsPrintProfileCode));
-            }
-            finally
-            {
-                ConfigFileResolver.ConfigInfo = null;
-                ConfigCreater.AppDataPath = null;
-                Directory.Delete(root, true);
-            }
+            await settings.WritePrintProfileSettingsAsync(new PrintProfileSettings { Id = 1, SalesPrintProfileCode = "3", SalesReturnPrintProfileCode = "5" }, till.SyncEngine, CancellationToken.None);
+            var profiles = (await settings.ReadPrintProfileSettingsAsync(new List<PrintProfileDetail>(), till.SyncEngine, CancellationToken.None)).Result;
+
+            Assert.Equal(("3", "5", "0"), (profiles.SalesPrintProfileCode, profiles.SalesReturnPrintProfileCode, profiles.ReceiptsPrintProfileCode));
         }
     }
 }

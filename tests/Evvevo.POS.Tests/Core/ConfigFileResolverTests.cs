@@ -12,22 +12,11 @@ namespace Evvevo.POS.Tests.Core
     [Collection("ConfigFileResolver")]
     public class ConfigFileResolverTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "evvevo-config-" + Guid.NewGuid().ToString("N"));
-        private readonly string settingsFolder;
-
-        public ConfigFileResolverTests()
-        {
-            ConfigCreater.AppDataPath = root;
-            ConfigFileResolver.ConfigInfo = null;
-            settingsFolder = Path.Combine(root, "Settings");
-            Directory.CreateDirectory(Path.Combine(settingsFolder, "Copy"));
-        }
+        private readonly ConfigFolder folder = new ConfigFolder();
 
         public void Dispose()
         {
-            ConfigFileResolver.ConfigInfo = null;
-            ConfigCreater.AppDataPath = null;
-            Directory.Delete(root, true);
+            folder.Dispose();
         }
 
         [Fact]
@@ -43,21 +32,25 @@ namespace Evvevo.POS.Tests.Core
                 FullSync = true,
                 WeighingScale = true,
                 ItemTileSizeType = AppSettings.ItemTileSizeType.Large,
-                APIRequestTimeOut = 7
+                APIRequestTimeOut = 7,
+                Printer = "Counter printer",
+                PaymentTerminal = "T-01",
+                AvailablePoleDisplyOption = true,
+                IsCashDrawerAvailable = true
             };
 
             ConfigFileResolver.WriteConfigurationFile();
             ConfigFileResolver.ConfigInfo = null;
             ConfigFileClass read = ConfigFileResolver.ConfigInfo;
 
-            Assert.True(File.Exists(Path.Combine(settingsFolder, "POSConfiguration.xml")));
+            Assert.True(File.Exists(Path.Combine(folder.Settings, "POSConfiguration.xml")));
             Assert.Equal("Test POS", read.ProductName);
             Assert.Equal("Test Org", read.Organization);
             Assert.Equal(Language.French, read.Language);
             Assert.Equal(Theme.Dark, read.Theme);
             Assert.Equal(View.Touch, read.View);
-            Assert.True(read.FullSync);
-            Assert.True(read.WeighingScale);
+            Assert.True(read.FullSync && read.WeighingScale && read.AvailablePoleDisplyOption && read.IsCashDrawerAvailable);
+            Assert.Equal(("Counter printer", "T-01"), (read.Printer, read.PaymentTerminal));
             Assert.Equal(AppSettings.ItemTileSizeType.Large, read.ItemTileSizeType);
             Assert.Equal(7, read.APIRequestTimeOut);
         }
@@ -67,8 +60,8 @@ namespace Evvevo.POS.Tests.Core
         {
             ConfigFileResolver.ConfigInfo = new ConfigFileClass { ProductName = "Backup POS", View = View.Touch };
             ConfigFileResolver.WriteConfigurationFile();
-            string original = Path.Combine(settingsFolder, "POSConfiguration.xml");
-            File.Copy(original, Path.Combine(settingsFolder, "Copy", "POSConfiguration.xml"));
+            string original = Path.Combine(folder.Settings, "POSConfiguration.xml");
+            File.Copy(original, Path.Combine(folder.Settings, "Copy", "POSConfiguration.xml"));
             File.WriteAllText(original, "<ConfigurationSettings><HasFullSync>maybe</HasFullSync></ConfigurationSettings>");
 
             ConfigFileResolver.ConfigInfo = null;
@@ -82,7 +75,7 @@ namespace Evvevo.POS.Tests.Core
         [Fact]
         public void UnknownViewTextFallsBackToStandard()
         {
-            File.WriteAllText(Path.Combine(settingsFolder, "POSConfiguration.xml"),
+            File.WriteAllText(Path.Combine(folder.Settings, "POSConfiguration.xml"),
                 "<ConfigurationSettings><ProductName>P</ProductName><View>NoSuchView</View></ConfigurationSettings>");
 
             ConfigFileClass read = ConfigFileResolver.ConfigInfo;

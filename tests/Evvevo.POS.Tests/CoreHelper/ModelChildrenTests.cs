@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using SQLite;
+using Evvevo.POS.Tests.DataAccess;
 using SQLiteNetExtensions.Extensions;
 using Xunit;
 
@@ -16,39 +14,25 @@ namespace Evvevo.POS.Tests.CoreHelper
         [Fact]
         public void SessionIsSavedAndReadBackWithItsDenominations()
         {
-            string path = Path.Combine(Path.GetTempPath(), "evvevo-children-" + Guid.NewGuid().ToString("N") + ".db");
-            try
+            using var connection = Till.Database(typeof(Session), typeof(SessionDenomination), typeof(PaymentSummary), typeof(Denomination)).SQLiteConnection;
+            var session = new Session
             {
-                using (var connection = new SQLiteConnection(path))
+                Id = 42,
+                UserName = "cashier",
+                SessionDenominations = new List<SessionDenomination>
                 {
-                    connection.CreateTable<Session>();
-                    connection.CreateTable<SessionDenomination>();
-                    connection.CreateTable<PaymentSummary>();
-                    connection.CreateTable<Denomination>();
-                    var session = new Session
-                    {
-                        Id = 42,
-                        UserName = "cashier",
-                        SessionDenominations = new List<SessionDenomination>
-                        {
-                            new SessionDenomination { DenominationName = "Ten", DenominationValue = 10, Count = 3, TotalValue = 30 },
-                            new SessionDenomination { DenominationName = "Five", DenominationValue = 5, Count = 1, TotalValue = 5 }
-                        }
-                    };
-
-                    connection.InsertOrReplaceWithChildren(session, recursive: true);
-                    Session read = connection.GetWithChildren<Session>(42L);
-
-                    Assert.Equal("cashier", read.UserName);
-                    Assert.Equal(2, read.SessionDenominations.Count);
-                    Assert.All(read.SessionDenominations, d => Assert.Equal(42, d.SessionId));
-                    Assert.Equal(35, read.SessionDenominations[0].TotalValue + read.SessionDenominations[1].TotalValue);
+                    new SessionDenomination { DenominationName = "Ten", DenominationValue = 10, Count = 3, TotalValue = 30 },
+                    new SessionDenomination { DenominationName = "Five", DenominationValue = 5, Count = 1, TotalValue = 5 }
                 }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            };
+
+            connection.InsertOrReplaceWithChildren(session, recursive: true);
+            Session read = connection.GetWithChildren<Session>(42L);
+
+            Assert.Equal("cashier", read.UserName);
+            Assert.Equal(2, read.SessionDenominations.Count);
+            Assert.All(read.SessionDenominations, d => Assert.Equal(42, d.SessionId));
+            Assert.Equal(35, read.SessionDenominations[0].TotalValue + read.SessionDenominations[1].TotalValue);
         }
     }
 }

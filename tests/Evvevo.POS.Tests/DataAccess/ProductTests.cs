@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -32,7 +31,7 @@ namespace Evvevo.POS.Tests.DataAccess
             var byText = (await repositry.GetProuctsBySearchAsync("tea", ProductSearchCatagory.Name, till.SyncEngine, CancellationToken.None)).Result;
             var lines = new[] { await till.CartLineAsync("8901234567890", 3), await till.CartLineAsync("8901234567891", 2) };
             var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var sale = await till.BuildSaleAsync(cart, lines);
             var updated = await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
 
             Assert.Equal(103, byBarcode.Id);
@@ -52,7 +51,7 @@ namespace Evvevo.POS.Tests.DataAccess
             till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
             var lines = new[] { await till.CartLineAsync("2000000000011", 1), await till.CartLineAsync("8901234567890", 3) };
             var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var sale = await till.BuildSaleAsync(cart, lines);
 
             var updated = await new ProductRepositryAccess().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
 

@@ -25,12 +25,8 @@ namespace Evvevo.POS.Tests.DataAccess
         public async Task ReturnIsBuiltAgainstTheSavedSale()
         {
             using var till = await Till.OpenAsync();
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            till.AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
             sale.InvoiceNo = 7;
             sale.SaleId = "5001";
             var repositry = new SaleRepositryAccess();

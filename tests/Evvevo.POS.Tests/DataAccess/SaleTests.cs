@@ -2,8 +2,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
-using Evvevo.POS.BusinessEngine.DataAccess;
-using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Xunit;
@@ -12,7 +11,8 @@ namespace Evvevo.POS.Tests.DataAccess
 {
     /// <summary>
     /// A bill built by SaleBuilder, saved by SaleRepositry (posted to the cloud API stand-in and
-    /// kept in the local Sale tables), read back with its lines and payments, then cancelled.
+    /// kept in the local Sale tables), read back with its lines and payments, then cancelled; kept
+    /// unsent while the server cannot be reached and synced later.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class SaleTests
@@ -22,14 +22,10 @@ namespace Evvevo.POS.Tests.DataAccess
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            till.AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var (lines, cart) = await till.TwoLineBillAsync();
             var repositry = new SaleRepositryAccess();
 
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var sale = await till.BuildSaleAsync(cart, lines);
             sale.InvoiceNo = 7;
             var saved = await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
             var posted = cloud.Store.Get("sales");
@@ -53,22 +49,26 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
-        public async Task SaleIsKeptOnTheTillForLaterSyncWhenTheServerCannotBeReached()
+        public async Task SaleIsKeptOnTheTillWhenTheServerCannotBeReachedAndSyncedLater()
         {
             using var till = await Till.OpenAsync();
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
             var repositry = new SaleRepositryAccess();
 
             var saved = await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+            var unsent = (await repositry.GetSalesInActive(till.SyncEngine, CancellationToken.None)).Result.ToList();
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            AppSettings.WebReporter.WebReporterAPILink = cloud.Url + "/api/retail/v1/";
+            var synced = await repositry.SyncUnsyncedSales(till.SyncEngine, CancellationToken.None, false);
 
             Assert.False(saved.Result);
-            Assert.Equal(1, (await repositry.GetSalesInActiveCount(till.SyncEngine, CancellationToken.None)).Result);
-            Assert.Equal(sale.ClientUID, Assert.Single((await repositry.GetSalesInActive(till.SyncEngine, CancellationToken.None)).Result).ClientUID);
-            Assert.Single(till.Connection.Table<SaleProduct>().Where(i => i.ClientUID == sale.ClientUID));
+            Assert.Equal(sale.ClientUID, Assert.Single(unsent).ClientUID);
+            Assert.Equal(2, till.Connection.Table<SaleProduct>().Count(i => i.ClientUID == sale.ClientUID));
+            Assert.True(synced.Result, synced.InternalException?.Message);
+            Assert.Equal(sale.ClientUID, Assert.Single(cloud.Store.Get("sales"))["clientUID"].ToString());
+            Assert.Equal("Active", till.Connection.Find<Sale>(sale.ClientUID).Status);
+            Assert.Equal(0, (await repositry.GetSalesInActiveCount(till.SyncEngine, CancellationToken.None)).Result);
         }
 
         [Fact]
@@ -76,11 +76,8 @@ namespace Evvevo.POS.Tests.DataAccess
         {
             var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
             sale.InvoiceNo = 8;
             var repositry = new SaleRepositryAccess();
             await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.BusinessEngine.DataAccess;
@@ -12,9 +11,9 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using AuditDetail = Evvevo.POS.CoreHelper.DataBase.Models.AuditDetail;
 using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
-using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
+using Evvevo.POS.Tests.Payments;
 using SQLite;
 using SQLiteNetExtensions.Extensions;
 
@@ -24,8 +23,8 @@ namespace Evvevo.POS.Tests.DataAccess
     /// A retail till for the data-layer tests: a POS database file opened as the client opens it
     /// (SyncEngine.CreateDBInstanceAsync, key included), holding the tables that
     /// MasterTableOperations.CreateTables and TableOperations.CreateTables (022) create, and the
-    /// settings the till runs with. AppSettings and ConfigFileResolver are static, so the tests
-    /// using a till run in the "ConfigFileResolver" collection.
+    /// settings the till runs with (TillSettings). AppSettings and ConfigFileResolver are static,
+    /// so the tests using a till run in the "ConfigFileResolver" collection.
     /// </summary>
     internal sealed class Till : IDisposable
     {
@@ -82,6 +81,7 @@ namespace Evvevo.POS.Tests.DataAccess
         };
 
         private readonly string path = Path.Combine(Path.GetTempPath(), "evvevo-till-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly TillSettings settings = new TillSettings();
 
         private Till()
         {
@@ -101,27 +101,18 @@ namespace Evvevo.POS.Tests.DataAccess
             connection.RunInTransaction(() => connection.CreateTables(CreateFlags.None, ClientTables));
             connection.Execute("PRAGMA foreign_keys = ON");
 
-            ConfigFileResolver.ConfigInfo = new ConfigFileClass { View = View.Standard, APIRequestTimeOut = 0.5 };
+            till.settings.Config("POSCONFIG", "{\"ItemDiscountWithouttax\":0,\"CalculateTaxWithDiscount\":0,\"BillDiscountWithtax\":0}");
+            till.settings.Factory.Location = new Location { StateCode = 29, GstRegType = RegType.GST };
+            till.settings.Factory.Organization = new Organization { StateCode = 29, TaxType = "GST" };
+            till.settings.Factory.ExecuteJSTaxFormula = true;
+            ConfigFileResolver.ConfigInfo.View = View.Standard;
+            ConfigFileResolver.ConfigInfo.APIRequestTimeOut = 0.5;
             AppSettings.WebReporter.WebReporterAPILink = cloudUrl + "/api/retail/v1/";
-            AppSettings.WebReporter.AppType = new EVVEVOApp();
-            AppSettings.WebReporter.CurrentBaseProduct = new RetailEasySpecification();
-            AppSettings.WebReporter.CurrentVertical = new RetailVertical();
             AppSettings.WebReporter.UserName = "cashier";
             AppSettings.WebReporter.DeviceId = "till-1";
             AppSettings.WebReporter.SalePostErrorCode = null;
             AppSettings.WebReporter.AthuenticationKey = "auth-key";
             AppSettings.WebReporter.CustomerId = "customer-1";
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory
-            {
-                Configuration = new List<IConfiguration>
-                {
-                    new Configuration { Id = 1, TagId = "POSCONFIG", ConfigValue = "{\"ItemDiscountWithouttax\":0,\"CalculateTaxWithDiscount\":0,\"BillDiscountWithtax\":0}" }
-                },
-                Location = new Location { StateCode = 29, GstRegType = RegType.GST },
-                Organization = new Organization { StateCode = 29, TaxType = "GST" },
-                RoundOffValue = 2,
-                ExecuteJSTaxFormula = true
-            };
 
             // Tax 1: GST 18% as CGST 9% + SGST 9%.
             connection.InsertOrReplaceWithChildren(new Tax { Id = 1, Name = "GST 18", Type = "GST", Value = 18, Percentage = 18, TaxType = "GST", TaxGroups = new List<TaxGroup>
@@ -150,6 +141,16 @@ namespace Evvevo.POS.Tests.DataAccess
         };
 
         /// <summary>
+        /// A database in memory holding only the given tables, for the tests that need no till.
+        /// </summary>
+        public static SyncEngine Database(params Type[] tables)
+        {
+            var engine = new SyncEngine(null) { SQLiteConnection = new SQLiteConnection(":memory:") };
+            engine.SQLiteConnection.CreateTables(CreateFlags.None, tables);
+            return engine;
+        }
+
+        /// <summary>
         /// The synced formulas that tax lines and total the bill (see BillTaxTests).
         /// </summary>
         public void AddTaxFormulas()
@@ -176,6 +177,30 @@ namespace Evvevo.POS.Tests.DataAccess
             cart.TotalProduct = lines.Length;
             cart.TotalQuantity = lines.Sum(i => i.Quantity);
             return cart;
+        }
+
+        /// <summary>
+        /// Two tea at 59 and one sugar at 45 (163.00), taxed in a cart; the first bill adds the
+        /// products and the tax formulas.
+        /// </summary>
+        public async Task<(Product[] Lines, CartSegment Cart)> TwoLineBillAsync()
+        {
+            if (Connection.Find<Product>(101L) == null)
+            {
+                AddTaxFormulas();
+                AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+                AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
+            }
+            var lines = new[] { await CartLineAsync("8901234567890", 2), await CartLineAsync("8901234567891", 1) };
+            return (lines, await TaxCartAsync(CartType.Invoice, lines));
+        }
+
+        /// <summary>
+        /// The sale SaleBuilder makes of a cart paid in full in cash.
+        /// </summary>
+        public async Task<Sale> BuildSaleAsync(CartSegment cart, Product[] lines)
+        {
+            return (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, PaidInCash(cart.TotalAmount), Registration, null, null, null, CancellationToken.None)).Result;
         }
 
         /// <summary>
@@ -225,7 +250,7 @@ namespace Evvevo.POS.Tests.DataAccess
             Connection.Dispose();
             File.Delete(path);
             // The settings the other tests don't set themselves go back to their start.
-            AppSettings.WebReporter.CurrentVertical = null;
+            settings.Dispose();
             AppSettings.WebReporter.TaxList = null;
             AppSettings.WebReporter.AthuenticationKey = null;
             AppSettings.WebReporter.CustomerId = null;

@@ -1,13 +1,12 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
-using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.Menus;
 using Evvevo.POS.Platform.Menus.ViewModel;
-using Evvevo.POS.Tests.Sessions;
+using Evvevo.POS.Tests.Payments;
+using Moq;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Menus
@@ -15,28 +14,32 @@ namespace Evvevo.POS.Tests.Menus
     /// <summary>
     /// The side menu and About of 099, joined as 022 joins them (MenusLibraryInstance, its
     /// MenusLibraryAccess and MenusToChilderenBridge). The client side of the bridge,
-    /// IMenusToClientBridge, is 022's MenusClientLibrary, which does not build yet: a
-    /// BridgeRecorder stands in for it and records what the menus dispatch.
+    /// IMenusToClientBridge (022's MenusClientLibrary, which drives the client's windows), is a
+    /// mock that records what the menus dispatch.
     /// </summary>
     [Collection("ConfigFileResolver")]
-    public class MenuTests
+    public sealed class MenuTests : IDisposable
     {
-        private readonly IMenusToClientBridge client;
+        private readonly TillSettings settings = new TillSettings();
+        private readonly Mock<IMenusToClientBridge> client = new Mock<IMenusToClientBridge> { DefaultValue = DefaultValue.Mock };
         private readonly MenusLibraryInstance library;
 
         public MenuTests()
         {
-            ConfigFileResolver.ConfigInfo = new ConfigFileClass { Printer = "None" };
-            AppSettings.WebReporter.AppType = new EVVEVOApp();
-            AppSettings.WebReporter.CurrentBaseProduct = new RetailEasySpecification();
-            AppSettings.WebReporter.CurrentVertical = new RetailVertical();
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowReceiptOption = true, AllowCollectionEntry = false, AllowSession = true, Location = new Evvevo.POS.CoreHelper.DataBase.Models.Location() };
+            ConfigFileResolver.ConfigInfo.Printer = "None";
+            settings.Factory.AllowReceiptOption = true;
+            settings.Factory.AllowSession = true;
+            settings.Factory.Location = new Evvevo.POS.CoreHelper.DataBase.Models.Location();
             AppSettings.WebReporter.RegisterName = "Counter 1";
-            client = BridgeRecorder.Create<IMenusToClientBridge>(
-                ("CheckPOSAccess", Task.FromResult(true)),
-                ("GetBrandingConstants", (Func<object[], object>)(args => "https://brand.example/" + args[0])),
-                ("get_RegisterLibraryAccess", BridgeRecorder.Create<IRegisterLibraryAccess>(("get_BaseProductDetails", null))));
-            library = new MenusLibraryInstance { MenusToClientBridge = client };
+            client.Setup(i => i.CheckPOSAccess()).ReturnsAsync(true);
+            client.Setup(i => i.GetBrandingConstants(It.IsAny<string>())).Returns<string>(value => "https://brand.example/" + value);
+            client.Setup(i => i.RegisterLibraryAccess.BaseProductDetails).Returns((IBaseProductDetails)null);
+            library = new MenusLibraryInstance { MenusToClientBridge = client.Object };
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
         }
 
         [Fact]
@@ -48,22 +51,22 @@ namespace Evvevo.POS.Tests.Menus
             menu.HelpMenuAction.Execute("Feedback");
             menu.GeneralMenuAction.Execute("ForceFullSync");
 
-            var calls = BridgeRecorder.Of(client);
-            Assert.Equal(AppSettings.MenuList.Transactions, Assert.Single(calls.CallsOf("TriggerClientMenus"))[0]);
-            Assert.Equal(AppSettings.HelpMenuList.Feedback, Assert.Single(calls.CallsOf("TriggerClientHelpMenus"))[0]);
-            Assert.Equal(AppSettings.GeneralMenuList.ForceFullSync, Assert.Single(calls.CallsOf("TriggerClientGeneralMenus"))[0]);
-            Assert.Equal(3, calls.CallsOf("TriggerClearTagItem").Count());
+            client.Verify(i => i.TriggerClientMenus(It.IsAny<AppSettings.MenuList>()), Times.Once);
+            client.Verify(i => i.TriggerClientMenus(AppSettings.MenuList.Transactions));
+            client.Verify(i => i.TriggerClientHelpMenus(AppSettings.HelpMenuList.Feedback), Times.Once);
+            client.Verify(i => i.TriggerClientGeneralMenus(AppSettings.GeneralMenuList.ForceFullSync), Times.Once);
+            client.Verify(i => i.TriggerClearTagItem(), Times.Exactly(3));
         }
 
         [Fact]
         public void MenuIsNotOpenedWithoutPOSAccess()
         {
-            BridgeRecorder.Of(client).Returns["CheckPOSAccess"] = Task.FromResult(false);
+            client.Setup(i => i.CheckPOSAccess()).ReturnsAsync(false);
 
             NewMenu().MenuAction.Execute("Transactions");
 
-            Assert.Empty(BridgeRecorder.Of(client).CallsOf("TriggerClientMenus"));
-            Assert.Empty(BridgeRecorder.Of(client).CallsOf("TriggerClearTagItem"));
+            client.Verify(i => i.TriggerClientMenus(It.IsAny<AppSettings.MenuList>()), Times.Never);
+            client.Verify(i => i.TriggerClearTagItem(), Times.Never);
         }
 
         [Fact]

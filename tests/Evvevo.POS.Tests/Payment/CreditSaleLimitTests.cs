@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using CloudApi;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -35,8 +34,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             {
                 await backOffice.PostAsync(AppSettings.WebReporter.WebReporterAPILink + "creditInfos", new StringContent(@"{""creditInfos"": [{ ""customerCode"": 7, ""outstanding"": 900 }]}"));
             }
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var (lines, cart) = await till.TwoLineBillAsync();
             cart.IsBulkOrder = true;
             cart.Customer = new Evvevo.POS.CoreHelper.DataBase.Models.Customer { Id = 7, Name = "Ravi Traders", IsCreditAllowed = true, CreditLimit = 1000 };
             var vm = PaymentCounter.Screen(till, cart, lines, new TaskCompletionSource<Sale>()).PaymentLibViewModel;

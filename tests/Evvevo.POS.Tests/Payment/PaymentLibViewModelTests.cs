@@ -15,7 +15,6 @@ using Evvevo.POS.Payments.Cash.WPF;
 using Evvevo.POS.Payments.Cash.WPF.ViewModel;
 using Evvevo.POS.Platform.Payment;
 using Evvevo.POS.Platform.Payment.Helpers;
-using Evvevo.POS.Platform.Payment.ViewModel;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Moq;
@@ -53,21 +52,8 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             Assert.Equal(7, split.Balance, 2);
             Assert.Equal(new[] { ("CREDIT CARD", 100d, 0d), ("CASH", 63d, 7d) }, split.Payments.Select(i => (i.Type, i.Amount, i.BalanceGiven)));
             Assert.Equal(new long[] { 1, 2 }, new[] { cash.InvoiceNo, split.InvoiceNo });
-            Assert.Equal(split.ClientUID, (await WaitForAsync(() => till.Connection.Find<Sale>(split.ClientUID))).ClientUID);
-        }
-
-        internal static async Task<T> WaitForAsync<T>(Func<T> read) where T : class
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                var value = read();
-                if (value != null)
-                {
-                    return value;
-                }
-                await Task.Delay(100);
-            }
-            return null;
+            await Poll.Until(() => till.Connection.Find<Sale>(split.ClientUID) != null);
+            Assert.NotNull(till.Connection.Find<Sale>(split.ClientUID));
         }
     }
 
@@ -79,9 +65,6 @@ namespace Evvevo.POS.Tests.PaymentLibrary
     {
         public static void Open(Till till)
         {
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            till.AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
             // Tender types as synced: active, offered to this product (539, the product code the
             // app checks when the config names none).
             till.Connection.InsertOrReplaceWithChildren(new Evvevo.POS.CoreHelper.DataBase.Models.Payment { Id = 1, Name = "Cash", Type = "CASH", Status = "Active", AllowExcess = true, SupportedAddons = new List<SupportedAddons> { new SupportedAddons { ProductCode = 539 } } }, true);
@@ -110,8 +93,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         /// </summary>
         public static async Task<(List<(double, string)>, Sale)> PayAsync(Till till, params (string Tender, string Amount)[] tenders)
         {
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var (lines, cart) = await till.TwoLineBillAsync();
             cart.IsSynchronousMode = true;
             var saved = new TaskCompletionSource<Sale>();
             var vm = Screen(till, cart, lines, saved).PaymentLibViewModel;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.Card.Model;
 using Evvevo.POS.Payments.Card.WPF;
 using Evvevo.POS.Payments.Card.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -25,13 +23,12 @@ namespace Evvevo.POS.Tests.Payments
 
         private static (CardPayment Payment, CardPaymentConfigurationViewModel ViewModel) Open(PaymentWrapper wrapper, bool expressTender = false, bool paymentPage = false)
         {
-            var extension = new CardPaymentWPF();
-            var payment = (CardPayment)extension.BuildNew(wrapper);
-            payment.IsExpressTender = expressTender;
-            payment.IsPaymentPage = paymentPage;
-            payment.PayableAmount = wrapper.Amount;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<CardPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<CardPayment, CardPaymentConfigurationViewModel>(new CardPaymentWPF(), wrapper, payment =>
+            {
+                payment.IsExpressTender = expressTender;
+                payment.IsPaymentPage = paymentPage;
+                payment.PayableAmount = wrapper.Amount;
+            });
         }
 
         [Fact]

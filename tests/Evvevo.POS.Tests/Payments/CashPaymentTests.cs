@@ -1,12 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.Cash.Model;
 using Evvevo.POS.Payments.Cash.WPF;
 using Evvevo.POS.Payments.Cash.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -21,12 +19,11 @@ namespace Evvevo.POS.Tests.Payments
     {
         private static (CashPayment Payment, CashPaymentConfigurationViewModel ViewModel) Open(double amount, double alreadyPaid, bool expressTender = false, CartType cartType = CartType.Invoice)
         {
-            var extension = new CashPaymentWPF();
-            var payment = (CashPayment)extension.BuildNew(new PaymentWrapper { Amount = amount, AlreadyPaid = alreadyPaid });
-            payment.IsExpressTender = expressTender;
-            payment.CartType = cartType;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<CashPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<CashPayment, CashPaymentConfigurationViewModel>(new CashPaymentWPF(), new PaymentWrapper { Amount = amount, AlreadyPaid = alreadyPaid }, payment =>
+            {
+                payment.IsExpressTender = expressTender;
+                payment.CartType = cartType;
+            });
         }
 
         [Fact]

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.Cheque.Model;
 using Evvevo.POS.Payments.Cheque.WPF;
 using Evvevo.POS.Payments.Cheque.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -26,11 +24,7 @@ namespace Evvevo.POS.Tests.Payments
 
         private static (ChequePayment Payment, ChequePaymentConfigurationViewModel ViewModel) Open(CartType cartType)
         {
-            var extension = new ChequePaymentWPF();
-            var payment = (ChequePayment)extension.BuildNew(new PaymentWrapper { Amount = 100, AlreadyPaid = 40, BankDetails = Banks });
-            payment.CartType = cartType;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<ChequePaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<ChequePayment, ChequePaymentConfigurationViewModel>(new ChequePaymentWPF(), new PaymentWrapper { Amount = 100, AlreadyPaid = 40, BankDetails = Banks }, payment => payment.CartType = cartType);
         }
 
         [Fact]

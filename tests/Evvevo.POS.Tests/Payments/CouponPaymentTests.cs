@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.Coupon.Model;
 using Evvevo.POS.Payments.Coupon.WPF;
 using Evvevo.POS.Payments.Coupon.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 using PaymentMaster = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 
@@ -34,10 +32,7 @@ namespace Evvevo.POS.Tests.Payments
                     new CouponMaster { Id = 2, Description = "Meal", Denominations = new List<CouponDenomination> { new CouponDenomination { Value = 50, CouponId = 2 } } }
                 }
             };
-            var extension = new CouponPaymentWPF();
-            var payment = (CouponPayment)extension.BuildNew(wrapper);
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<CouponPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<CouponPayment, CouponPaymentConfigurationViewModel>(new CouponPaymentWPF(), wrapper);
         }
 
         [Fact]

@@ -1,12 +1,10 @@
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Payments.CreditSale.Model;
 using Evvevo.POS.Payments.CreditSale.WPF;
 using Evvevo.POS.Payments.CreditSale.WPF.ViewModel;
 using Evvevo.POS.Payments.DueBill.Model;
 using Evvevo.POS.Payments.DueBill.WPF;
 using Evvevo.POS.Payments.DueBill.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -23,10 +21,7 @@ namespace Evvevo.POS.Tests.Payments
         public void CreditSale_TakesTheAmountOwedForACustomerWithACreditLimitCheck()
         {
             using var settings = new TillSettings();
-            var extension = new CreditSalePaymentWPF();
-            var payment = (CreditSalePayment)extension.BuildNew(new PaymentWrapper { Amount = 100, AlreadyPaid = 40 });
-            payment.IsPaymentPage = true;
-            var viewModel = Assert.IsType<CreditSalePaymentConfigurationViewModel>(((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment));
+            var (payment, viewModel) = TillSettings.Tender<CreditSalePayment, CreditSalePaymentConfigurationViewModel>(new CreditSalePaymentWPF(), new PaymentWrapper { Amount = 100, AlreadyPaid = 40 }, p => p.IsPaymentPage = true);
 
             viewModel.UIEnterAmount = "75";
             var over = payment.AreParametersOk();
@@ -45,11 +40,8 @@ namespace Evvevo.POS.Tests.Payments
         public void CreditSaleUnderExpressTender_IsPrefilledWithTheWholeAmount()
         {
             using var settings = new TillSettings();
-            var extension = new CreditSalePaymentWPF();
-            var payment = (CreditSalePayment)extension.BuildNew(new PaymentWrapper { Amount = 100 });
-            payment.IsExpressTender = true;
 
-            var viewModel = (CreditSalePaymentConfigurationViewModel)((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
+            var (payment, viewModel) = TillSettings.Tender<CreditSalePayment, CreditSalePaymentConfigurationViewModel>(new CreditSalePaymentWPF(), new PaymentWrapper { Amount = 100 }, p => p.IsExpressTender = true);
 
             Assert.Equal("100", viewModel.UIEnterAmount);
             Assert.True(payment.AreParametersOk());
@@ -60,9 +52,7 @@ namespace Evvevo.POS.Tests.Payments
         public void DueBill_IsPrefilledWithWhatIsStillOwedAndRefusesMore()
         {
             using var settings = new TillSettings();
-            var extension = new DueBillPaymentWPF();
-            var payment = (DueBillPayment)extension.BuildNew(new PaymentWrapper { Amount = 100, AlreadyPaid = 40 });
-            var viewModel = Assert.IsType<DueBillPaymentConfigurationViewModel>(((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment));
+            var (payment, viewModel) = TillSettings.Tender<DueBillPayment, DueBillPaymentConfigurationViewModel>(new DueBillPaymentWPF(), new PaymentWrapper { Amount = 100, AlreadyPaid = 40 });
             var prefilled = (viewModel.UIEnterAmount, payment.PaymentWrapper.PaidAmount, payment.AreParametersOk());
 
             viewModel.Note = "Pay on Friday";

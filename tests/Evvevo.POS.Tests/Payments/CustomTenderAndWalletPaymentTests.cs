@@ -1,12 +1,10 @@
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Payments.CustomTender.Model;
 using Evvevo.POS.Payments.CustomTender.WPF;
 using Evvevo.POS.Payments.CustomTender.WPF.ViewModel;
 using Evvevo.POS.Payments.Wallet.Model;
 using Evvevo.POS.Payments.Wallet.WPF;
 using Evvevo.POS.Payments.Wallet.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -22,10 +20,7 @@ namespace Evvevo.POS.Tests.Payments
         public void CustomTender_TakesReferenceNumberAndAmountAndRefusesMoreThanOwed()
         {
             using var settings = new TillSettings();
-            var extension = new CustomTenderPaymentWPF();
-            var payment = (CustomTenderPayment)extension.BuildNew(new PaymentWrapper { Amount = 100, AlreadyPaid = 40 });
-            payment.IsPaymentPage = true;
-            var viewModel = Assert.IsType<CustomTenderPaymentConfigurationViewModel>(((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment));
+            var (payment, viewModel) = TillSettings.Tender<CustomTenderPayment, CustomTenderPaymentConfigurationViewModel>(new CustomTenderPaymentWPF(), new PaymentWrapper { Amount = 100, AlreadyPaid = 40 }, p => p.IsPaymentPage = true);
 
             viewModel.Number = "REF.1";
             var withPoint = payment.AreParametersOk();
@@ -46,9 +41,7 @@ namespace Evvevo.POS.Tests.Payments
         public void Wallet_TakesReferenceAndAmountAndIgnoresAnAmountOverWhatIsOwed()
         {
             using var settings = new TillSettings();
-            var extension = new WalletPaymentWPF();
-            var payment = (WalletPayment)extension.BuildNew(new PaymentWrapper { Amount = 50, AlreadyPaid = 20 });
-            var viewModel = Assert.IsType<WalletPaymentConfigurationViewModel>(((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment));
+            var (payment, viewModel) = TillSettings.Tender<WalletPayment, WalletPaymentConfigurationViewModel>(new WalletPaymentWPF(), new PaymentWrapper { Amount = 50, AlreadyPaid = 20 });
             var onOpen = payment.AreParametersOk();
 
             viewModel.ReferenceNumber = "UPI-778";
@@ -66,12 +59,12 @@ namespace Evvevo.POS.Tests.Payments
         {
             using var settings = new TillSettings();
             settings.Factory.ShouldPreLoadTenderAmount = true;
-            var extension = new WalletPaymentWPF();
-            var payment = (WalletPayment)extension.BuildNew(new PaymentWrapper { Amount = 50 });
-            payment.IsExpressTender = true;
-            payment.PayableAmount = 50;
 
-            var viewModel = (WalletPaymentConfigurationViewModel)((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
+            var (payment, viewModel) = TillSettings.Tender<WalletPayment, WalletPaymentConfigurationViewModel>(new WalletPaymentWPF(), new PaymentWrapper { Amount = 50 }, p =>
+            {
+                p.IsExpressTender = true;
+                p.PayableAmount = 50;
+            });
 
             Assert.Equal("50.00", viewModel.UIEnterAmount);
             Assert.True(payment.AreParametersOk());

@@ -6,10 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Payments.EFT.WPF;
 using Evvevo.POS.Payments.EFT.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using PaymentServers;
 using Xunit;
 using EftPayment = Evvevo.POS.Payments.EFT.Model.EFT;
@@ -46,11 +44,7 @@ namespace Evvevo.POS.Tests.Payments
 
         private static (EftPayment Payment, EFTConfigurationViewModel ViewModel) Open(PaymentWrapper wrapper)
         {
-            var extension = new EFTWPF();
-            var payment = (EftPayment)extension.BuildNew(wrapper);
-            payment.PayableAmount = wrapper.Amount;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<EFTConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<EftPayment, EFTConfigurationViewModel>(new EFTWPF(), wrapper, payment => payment.PayableAmount = wrapper.Amount);
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using CloudApi;
 using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -15,7 +14,6 @@ using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.Payments.InsuranceClaim.Model;
 using Evvevo.POS.Payments.InsuranceClaim.WPF;
 using Evvevo.POS.Payments.InsuranceClaim.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using PaymentServers;
 using Xunit;
 
@@ -72,13 +70,11 @@ namespace Evvevo.POS.Tests.Payments
             var answer = await new InsuranceClaimAccess().POSTInsuranceClaimAsync(request, null, CancellationToken.None);
             Assert.False(answer.HasError, answer.InternalException?.Message + answer.InternalException?.InnerException);
 
-            var extension = new InsuranceClaimPaymentWPF();
-            var payment = (InsuranceClaimPayment)extension.BuildNew(new PaymentWrapper
+            var (payment, viewModel) = TillSettings.Tender<InsuranceClaimPayment, InsuranceClaimPaymentConfigurationViewModel>(new InsuranceClaimPaymentWPF(), new PaymentWrapper
             {
                 Amount = 104, Customer = customer, Doctor = doctor, Product = lines, PrescriptionNumber = "RX-3", InsuranceResponse = answer.Result
             });
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (request, payment, Assert.IsType<InsuranceClaimPaymentConfigurationViewModel>(viewModel));
+            return (request, payment, viewModel);
         }
 
         [Fact]

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Payments.Loyalty.Model;
 using Evvevo.POS.Payments.Loyalty.WPF;
 using Evvevo.POS.Payments.Loyalty.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 using CustomerModel = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
 
@@ -31,10 +29,7 @@ namespace Evvevo.POS.Tests.Payments
             };
             var customer = new CustomerModel { LoyaltyPoints = new List<LoyaltyPoint> { new LoyaltyPoint { LoyaltyCode = 1, LoyaltyPoints = customerPoints } } };
             var wrapper = new PaymentWrapper { Amount = 50, Customer = withCustomer ? customer : null, LoyaltyPrograms = new List<LoyaltyProgram> { programme } };
-            var extension = new LoyaltyPaymentWPF();
-            var payment = (LoyaltyPayment)extension.BuildNew(wrapper);
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<LoyaltyPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<LoyaltyPayment, LoyaltyPaymentConfigurationViewModel>(new LoyaltyPaymentWPF(), wrapper);
         }
 
         [Fact]

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.MultiCurrency.Model;
 using Evvevo.POS.Payments.Cash.WPF;
 using Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -24,10 +22,7 @@ namespace Evvevo.POS.Tests.Payments
                 new CurrencyMaster { Id = 2, Symbol = "€", ExchangeRateMasters = new List<ExchangeRateMaster> { new ExchangeRateMaster { CurrencyId = 2, ExchangeRate = 3.5 } } },
                 new CurrencyMaster { Id = 3, Symbol = "£", ExchangeRateMasters = new List<ExchangeRateMaster> { new ExchangeRateMaster { CurrencyId = 3, ExchangeRate = 4 } } }
             };
-            var extension = new MultiCurrencyPaymentWPF();
-            var payment = (MultiCurrencyPayment)extension.BuildNew(new PaymentWrapper { Amount = 100, CurrencyMasters = currencies });
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<MultiCurrencyPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<MultiCurrencyPayment, MultiCurrencyPaymentConfigurationViewModel>(new MultiCurrencyPaymentWPF(), new PaymentWrapper { Amount = 100, CurrencyMasters = currencies });
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -7,14 +6,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Payments.RRN.Model;
 using Evvevo.POS.Payments.RRN.WPF;
 using Evvevo.POS.Payments.RRN.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -65,11 +61,7 @@ namespace Evvevo.POS.Tests.Payments
 
         private static (RRNPayment Payment, RRNPaymentCompleteConfigurationViewModel ViewModel) Open(PaymentWrapper wrapper)
         {
-            var extension = new RRNPaymentWPF();
-            var payment = (RRNPayment)extension.BuildNew(wrapper);
-            payment.CartType = CartType.SalesOrder;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<RRNPaymentCompleteConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<RRNPayment, RRNPaymentCompleteConfigurationViewModel>(new RRNPaymentWPF(), wrapper, payment => payment.CartType = CartType.SalesOrder);
         }
 
         private static Task Look(RRNPaymentCompleteConfigurationViewModel viewModel, string number, Customer customer = null)

@@ -1,12 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Payments.ThirdPartyFinance.Model;
 using Evvevo.POS.Payments.ThirdPartyFinance.WPF;
 using Evvevo.POS.Payments.ThirdPartyFinance.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -21,12 +19,11 @@ namespace Evvevo.POS.Tests.Payments
     {
         private static (ThirdPartyFinancePayment Payment, ThirdPartyFinancePaymentConfigurationViewModel ViewModel) Open(PaymentWrapper wrapper, bool expressTender = false)
         {
-            var extension = new ThirdPartyFinancePaymentWPF();
-            var payment = (ThirdPartyFinancePayment)extension.BuildNew(wrapper);
-            payment.IsExpressTender = expressTender;
-            payment.PayableAmount = wrapper.Amount;
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<ThirdPartyFinancePaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<ThirdPartyFinancePayment, ThirdPartyFinancePaymentConfigurationViewModel>(new ThirdPartyFinancePaymentWPF(), wrapper, payment =>
+            {
+                payment.IsExpressTender = expressTender;
+                payment.PayableAmount = wrapper.Amount;
+            });
         }
 
         [Fact]

@@ -4,7 +4,10 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
+using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
+using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
 {
@@ -53,6 +56,17 @@ namespace Evvevo.POS.Tests.Payments
         {
             Factory.UserConfiguration.Add(new UserConfiguration { TagId = tagId, ConfigValue = value });
             return this;
+        }
+
+        /// <summary>
+        /// Builds a tender the way the payment screen does (the extension's BuildNew on the wrapper),
+        /// sets on it what the screen sets, and asks the WPF extension for its editor.
+        /// </summary>
+        public static (TPayment Payment, TViewModel ViewModel) Tender<TPayment, TViewModel>(IPaymentWPFExtension extension, PaymentWrapper wrapper, Action<TPayment> set = null) where TPayment : PaymentBase
+        {
+            var payment = (TPayment)extension.BuildNew(wrapper);
+            set?.Invoke(payment);
+            return (payment, Assert.IsType<TViewModel>(extension.GetEditViewModel<PaymentBase>(payment)));
         }
 
         /// <summary>

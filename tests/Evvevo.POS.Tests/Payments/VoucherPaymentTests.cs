@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Extension;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Payments.Voucher.Model;
 using Evvevo.POS.Payments.Voucher.WPF;
 using Evvevo.POS.Payments.Voucher.WPF.ViewModel;
-using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
@@ -36,10 +34,7 @@ namespace Evvevo.POS.Tests.Payments
                     }
                 }
             };
-            var extension = new VoucherPaymentWPF();
-            var payment = (VoucherPayment)extension.BuildNew(new PaymentWrapper { Amount = amount, GiftVouchers = vouchers });
-            var viewModel = ((IPaymentWPFExtension)extension).GetEditViewModel<PaymentBase>(payment);
-            return (payment, Assert.IsType<VoucherPaymentConfigurationViewModel>(viewModel));
+            return TillSettings.Tender<VoucherPayment, VoucherPaymentConfigurationViewModel>(new VoucherPaymentWPF(), new PaymentWrapper { Amount = amount, GiftVouchers = vouchers });
         }
 
         private static void Redeem(VoucherPaymentConfigurationViewModel viewModel, string serialNumber)

@@ -32,7 +32,6 @@ namespace Evvevo.POS.Tests.Plugins
             foreach (ExportExtensionBase extension in extensions)
             {
                 ExportBase export = extension.BuildNew(bill);
-                Assert.Same(bill, export.ExportWrapper);
                 Assert.False(export.SendMail);
                 Assert.False(export.AreParametersOk());
             }

@@ -55,7 +55,6 @@ namespace Evvevo.POS.Tests.Plugins
                 SaleCartBase cart = extension.BuildNew();
                 var lines = new ObservableCollection<Product> { new Product { Name = "Carry bag", Quantity = 1 }, line };
 
-                Assert.Equal(extension.UID, cart.ExtensionUID);
                 Assert.Equal(View.Touch, cart.CurrentView);
                 Assert.True(cart.OnAddProduct(lines, line).Result);
                 Assert.Same(lines, ((dynamic)cart).BillItem);

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using CloudApi;
-using Evvevo.POS.BusinessEngine.DataAccess;
+using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Export.ExportHelper;
 using Evvevo.POS.Core.Settings;
@@ -33,35 +33,36 @@ namespace Evvevo.POS.Tests.Plugins
     /// stand-in of WPF's element types, which keep the elements and their text but lay out nothing.
     /// </summary>
     [Collection("ConfigFileResolver")]
-    public class SavedBillExportTests
+    public sealed class SavedBillExportTests : IDisposable
     {
+        private readonly ICountrySpecific countrySpecific = AppSettings.WebReporter.CountrySpecific;
+        private readonly string registerName = AppSettings.WebReporter.RegisterName;
+
+        public void Dispose()
+        {
+            AppSettings.WebReporter.CountrySpecific = countrySpecific;
+            AppSettings.WebReporter.RegisterName = registerName;
+        }
+
         [Fact]
         public async Task PrintOfASavedBill_LaysItsLinesAndTotalsOutThroughTheExportRuntimePanes()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            var countrySpecific = AppSettings.WebReporter.CountrySpecific;
             AppSettings.WebReporter.CountrySpecific = new CommonCountries();
-            try
-            {
-                Sale bill = await SavedBillAsync(till);
-                PrintModel printModel = await PrintModelAsync(bill, till);
+            Sale bill = await SavedBillAsync(till);
+            PrintModel printModel = await PrintModelAsync(bill, till);
 
-                // As 093 PrintExport lays the bill out before sending it to the printer.
-                IExportConfiguration layout = new ExportWrapperBase();
-                var result = (ExportResult)layout.GetFlowDocument(PrintWrapper(printModel), true);
+            // As 093 PrintExport lays the bill out before sending it to the printer.
+            IExportConfiguration layout = new ExportWrapperBase();
+            var result = (ExportResult)layout.GetFlowDocument(PrintWrapper(printModel), true);
 
-                var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
-                var text = pages.SelectMany(Texts).ToList();
-                Assert.Single(pages);
-                Assert.True(result.ShouldPrint);
-                Assert.Equal(1, result.NumberOfCopies);
-                Assert.Equal(new[] { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" }, text);
-            }
-            finally
-            {
-                AppSettings.WebReporter.CountrySpecific = countrySpecific;
-            }
+            var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
+            var text = pages.SelectMany(Texts).ToList();
+            Assert.Single(pages);
+            Assert.True(result.ShouldPrint);
+            Assert.Equal(1, result.NumberOfCopies);
+            Assert.Equal(new[] { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" }, text);
         }
 
         [Fact]
@@ -69,37 +70,29 @@ namespace Evvevo.POS.Tests.Plugins
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            var countrySpecific = AppSettings.WebReporter.CountrySpecific;
             AppSettings.WebReporter.CountrySpecific = new CommonCountries();
-            try
+            ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
+            var profile = (PrintProfileDetail)wrapper.PrintProfileDetail;
+            profile.NumberOfCopies = 2;
+            profile.PrintPageTitle = new List<PrintPageTitle>
             {
-                ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
-                var profile = (PrintProfileDetail)wrapper.PrintProfileDetail;
-                profile.NumberOfCopies = 2;
-                profile.PrintPageTitle = new List<PrintPageTitle>
-                {
-                    new PrintPageTitle { PageNo = 1, PageTitle = "Customer copy", type = "Local" },
-                    new PrintPageTitle { PageNo = 1, PageTitle = "ORIGINAL", type = "Cloud" },
-                    new PrintPageTitle { PageNo = 2, PageTitle = "DUPLICATE", type = "Cloud" }
-                };
-                ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
+                new PrintPageTitle { PageNo = 1, PageTitle = "Customer copy", type = "Local" },
+                new PrintPageTitle { PageNo = 1, PageTitle = "ORIGINAL", type = "Cloud" },
+                new PrintPageTitle { PageNo = 2, PageTitle = "DUPLICATE", type = "Cloud" }
+            };
+            ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
 
-                // Print (093) lays out every copy with its title; PDF and XPS (083, 113) lay out once.
-                var printed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
-                var filed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, false);
+            // Print (093) lays out every copy with its title; PDF and XPS (083, 113) lay out once.
+            var printed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
+            var filed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, false);
 
-                var copies = ((IEnumerable)printed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()).ToList();
-                Assert.Equal(1, printed.NumberOfCopies);
-                Assert.Equal(new[] { "ORIGINAL", "DUPLICATE" }, copies.Select(i => i[1]));
-                Assert.All(copies, i => Assert.Equal("163.00", i.Last()));
-                var file = Assert.Single(((IEnumerable)filed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()));
-                Assert.Equal(2, filed.NumberOfCopies);
-                Assert.Equal("COPY", file[1]);
-            }
-            finally
-            {
-                AppSettings.WebReporter.CountrySpecific = countrySpecific;
-            }
+            var copies = ((IEnumerable)printed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()).ToList();
+            Assert.Equal(1, printed.NumberOfCopies);
+            Assert.Equal(new[] { "ORIGINAL", "DUPLICATE" }, copies.Select(i => i[1]));
+            Assert.All(copies, i => Assert.Equal("163.00", i.Last()));
+            var file = Assert.Single(((IEnumerable)filed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()));
+            Assert.Equal(2, filed.NumberOfCopies);
+            Assert.Equal("COPY", file[1]);
         }
 
         /// <summary>
@@ -112,7 +105,6 @@ namespace Evvevo.POS.Tests.Plugins
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            var registerName = AppSettings.WebReporter.RegisterName;
             AppSettings.WebReporter.RegisterName = "Counter 1";
             string pdf = Path.Combine(Path.GetTempPath(), "INV7-" + Guid.NewGuid().ToString("N") + ".pdf");
             try
@@ -138,7 +130,6 @@ namespace Evvevo.POS.Tests.Plugins
             }
             finally
             {
-                AppSettings.WebReporter.RegisterName = registerName;
                 File.Delete(pdf);
             }
         }
@@ -151,15 +142,10 @@ namespace Evvevo.POS.Tests.Plugins
             // The bill carries the shop's name and GST number (SaleBillInfo).
             AppSettings.WebReporter.ConfigurationFactory.Location.Name = "Main Street";
             AppSettings.WebReporter.ConfigurationFactory.Location.GstNo = "29ABCDE1234F1Z5";
-            till.AddTaxFormulas();
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
-            till.AddProduct(102, "Sugar 1kg", "8901234567891", 45, 20);
-            var lines = new[] { await till.CartLineAsync("8901234567890", 2), await till.CartLineAsync("8901234567891", 1) };
-            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
-            var repositry = new SaleRepositryAccess();
-            var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, null, null, null, CancellationToken.None)).Result;
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
             sale.InvoiceNo = 7;
-            var saved = await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+            var saved = await new SaleRepositryAccess().SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
             Assert.True(saved.Result, saved.InternalException?.InnerException?.ToString());
             return sale;
         }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,7 +10,7 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.Registration.BusinessAccess;
 using Evvevo.POS.Platform.Registration.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using SQLite;
+using Evvevo.POS.Tests.DataAccess;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Registration
@@ -26,9 +24,8 @@ namespace Evvevo.POS.Tests.Registration
     [Collection("ConfigFileResolver")]
     public class LoginAndRegisterSelectionTests : IAsyncLifetime
     {
-        private readonly string path = Path.Combine(Path.GetTempPath(), "evvevo-registration-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly SyncEngine engine = Till.Database(typeof(RegistrationData), typeof(Register), typeof(StoreUrl), typeof(DemoUrl), typeof(Location), typeof(LoginDetails));
         private CloudApiStandIn cloud;
-        private SyncEngine engine;
 
         public async Task InitializeAsync()
         {
@@ -40,9 +37,6 @@ namespace Evvevo.POS.Tests.Registration
             AppSettings.WebReporter.DeviceId = "device-1";
             AppSettings.WebReporter.AthuenticationKey = null;
             AppSettings.WebReporter.SalePostErrorCode = null;
-            engine = new SyncEngine(null) { MetaFilePath = path };
-            await engine.CreateDBInstanceAsync(null);
-            engine.SQLiteConnection.CreateTables(CreateFlags.None, typeof(RegistrationData), typeof(Register), typeof(StoreUrl), typeof(DemoUrl), typeof(Location), typeof(LoginDetails));
         }
 
         public async Task DisposeAsync()
@@ -50,7 +44,6 @@ namespace Evvevo.POS.Tests.Registration
             engine.SQLiteConnection.Close();
             await cloud.DisposeAsync();
             ConfigFileResolver.ConfigInfo = null;
-            File.Delete(path);
         }
 
         [Fact]

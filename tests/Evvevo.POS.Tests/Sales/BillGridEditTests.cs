@@ -8,7 +8,7 @@ using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Tests.DataAccess;
-using Evvevo.POS.Tests.Sessions;
+using Moq;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Sales
@@ -50,9 +50,8 @@ namespace Evvevo.POS.Tests.Sales
 
             Edit(screen, "Add");
 
-            var refusal = Assert.Single(BridgeRecorder.Of(screen.Client).CallsOf("PostClientException"));
-            Assert.Equal(ErrorCode.StockUnavailable, ((InternalException)refusal[0]).ExceptionErrorCode);
-            Assert.Equal(Resources.Insufficient_Stock, refusal[1]);
+            screen.Client.Verify(i => i.PostClientException(It.IsAny<InternalException>(), It.IsAny<string>()), Times.Once);
+            screen.Client.Verify(i => i.PostClientException(It.Is<InternalException>(e => e.ExceptionErrorCode == ErrorCode.StockUnavailable), Resources.Insufficient_Stock));
             Assert.Equal(1, Assert.Single(screen.Grid.BillItem).Quantity);
             Assert.Equal(9.06, Assert.Single(screen.Grid.ModelBillItem).Tax, 2);
             Assert.Equal(59, screen.Sales.TotalViewModel.TotalAmount, 2);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
@@ -16,18 +15,18 @@ using Evvevo.POS.Platform.Sales;
 using Evvevo.POS.Platform.Sales.ViewModel;
 using Evvevo.POS.Platform.SalesRetail.Helper;
 using Evvevo.POS.Tests.DataAccess;
-using Evvevo.POS.Tests.Sessions;
 using Evvevo.POS.WPF.Shared.ExtensionHelper;
+using Moq;
 
 namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
     /// The sales screen's view models joined as the client joins them (SalesLibraryInstance,
     /// SalesLibraryAccess with the retail mediator), on a till, with the bill-grid plug-ins that
-    /// config.extension names found by ExtensionResolver. The client's bridges (022) do not build
-    /// yet: ISalesToClientBridge is a BridgeRecorder holding the cart, and IBillGridModelItems hands
-    /// each call to the grid view model's member of the same name, as 022's BillGridModelLibrary
-    /// does. The cart views are WPF controls, so the grid and totals are made while no vertical and
+    /// config.extension names found by ExtensionResolver. The client's bridges (022's
+    /// SalesClientLibrary and BillGridModelLibrary) work on the client's own sales screen, so
+    /// ISalesToClientBridge is a mock holding the cart, and IBillGridModelItems hands each call to
+    /// the grid view model's member of the same name, as BillGridModelLibrary does. The cart views are WPF controls, so the grid and totals are made while no vertical and
     /// no settings are set (they then build no views), and what those parts of the constructors
     /// set is set after.
     /// </summary>
@@ -42,9 +41,11 @@ namespace Evvevo.POS.Tests.Sales
             CoreConfiguration.Instance = new RuntimeConfiguration<IPaymentWPFExtension, IProductSearchWPFExtension, IBillGridCustomizationWPFExtension, IExportWPFExtension,
                 IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(extensions, extensions, extensions, extensions, extensions, extensions, extensions, extensions);
             Cart = new CartSegment(Guid.NewGuid()) { CartType = cartType };
-            Client = BridgeRecorder.Create<ISalesToClientBridge>(("get_CartSegment", Cart), ("GetSyncEngine", till.SyncEngine),
-                ("ValidateAuthTokenStatus", true), ("ValidateYearEndProcessCheck", Task.FromResult(true)));
-            var instance = new SalesLibraryInstance { SalesToClientBridge = Client };
+            Client.Setup(i => i.CartSegment).Returns(Cart);
+            Client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
+            Client.Setup(i => i.ValidateAuthTokenStatus()).Returns(true);
+            Client.Setup(i => i.ValidateYearEndProcessCheck()).ReturnsAsync(true);
+            var instance = new SalesLibraryInstance { SalesToClientBridge = Client.Object };
             var vertical = AppSettings.WebReporter.CurrentVertical;
             var settings = AppSettings.WebReporter.ConfigurationFactory;
             AppSettings.WebReporter.CurrentVertical = null;
@@ -66,7 +67,7 @@ namespace Evvevo.POS.Tests.Sales
 
         public CartSegment Cart { get; }
 
-        public ISalesToClientBridge Client { get; }
+        public Mock<ISalesToClientBridge> Client { get; } = new Mock<ISalesToClientBridge> { DefaultValue = DefaultValue.Mock };
 
         public RetailSalesMediater Mediater { get; } = new RetailSalesMediater();
 

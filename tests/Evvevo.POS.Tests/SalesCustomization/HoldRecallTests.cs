@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.SalesCustomization.BusinessAccess;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
-using SQLite;
+using Evvevo.POS.Tests.DataAccess;
+using Evvevo.POS.Tests.Payments;
 using Xunit;
 
 namespace Evvevo.POS.Tests.SalesCustomization
@@ -24,27 +23,15 @@ namespace Evvevo.POS.Tests.SalesCustomization
     [Collection("ConfigFileResolver")]
     public class HoldRecallTests : IDisposable
     {
-        private readonly string path = Path.Combine(Path.GetTempPath(), "evvevo-hold-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly SyncEngine engine;
-
-        public HoldRecallTests()
-        {
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory();
-            engine = new SyncEngine(null) { SQLiteConnection = new SQLiteConnection(path) };
-            // The hold tables as 022 MasterTableOperations creates them.
-            engine.SQLiteConnection.CreateTable<Hold>();
-            engine.SQLiteConnection.CreateTable<HoldProduct>();
-            engine.SQLiteConnection.CreateTable<HoldOffers>();
-            engine.SQLiteConnection.CreateTable<HoldModifier>();
-            engine.SQLiteConnection.CreateTable<VerticlHoldObjetcts>();
-            engine.SQLiteConnection.CreateTable<DeliveryAddress>();
-            engine.SQLiteConnection.CreateTable<HomeDeliveryAttribute>();
-        }
+        private readonly TillSettings settings = new TillSettings();
+        // The hold tables as 022 MasterTableOperations creates them.
+        private readonly SyncEngine engine = Till.Database(typeof(Hold), typeof(HoldProduct), typeof(HoldOffers), typeof(HoldModifier),
+            typeof(VerticlHoldObjetcts), typeof(DeliveryAddress), typeof(HomeDeliveryAttribute));
 
         public void Dispose()
         {
             engine.SQLiteConnection.Close();
-            File.Delete(path);
+            settings.Dispose();
         }
 
         [Fact]

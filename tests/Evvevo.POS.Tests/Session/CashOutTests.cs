@@ -1,16 +1,15 @@
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
-using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Session.ViewModel;
 using Evvevo.POS.Tests.DataAccess;
+using Evvevo.POS.Tests.Payments;
+using Moq;
 using Xunit;
 using SessionModel = Evvevo.POS.CoreHelper.DataBase.Models.Session;
 using Cash = Evvevo.POS.CoreHelper.DataBase.Models.SessionCashTransactions;
@@ -21,7 +20,7 @@ namespace Evvevo.POS.Tests.Sessions
     /// Cash in and out of the open session through 089 CashOutViewModel, as the session screen
     /// and the menu's cash in/out use it. SessionViewModel's constructor builds WPF views, so the
     /// session screen is made without it and given what CashOutViewModel reads: the session
-    /// repositry, the open session and the bridge (BridgeRecorder: the client side is 022's).
+    /// repositry, the open session and the bridge (a mock: the client side is 022's).
     /// Opening and closing the session beneath the screens is DataAccess/SessionTests.
     /// </summary>
     [Collection("ConfigFileResolver")]
@@ -69,16 +68,18 @@ namespace Evvevo.POS.Tests.Sessions
         [Fact]
         public void CashInIsOfferedOnlyWhereItIsShownAndAllowed()
         {
-            AppSettings.WebReporter.AppType = new EVVEVOApp { ShowCashInSession = true };
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowUserCashIn = 0, AllowUserCashOut = 1 };
+            using var settings = new TillSettings();
+            settings.AppType.ShowCashInSession = true;
+            settings.Factory.AllowUserCashOut = 1;
             var cash = new CashOutViewModel(null);
 
             cash.CashOutSwitchCommand("cashIn");
             var cashInRefused = cash.CashType;
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { AllowUserCashIn = 1, AllowUserCashOut = 0 };
+            settings.Factory.AllowUserCashIn = 1;
+            settings.Factory.AllowUserCashOut = 0;
             cash.CashOutSwitchCommand("cashOut");
             var onlyCashIn = cash.CashType;
-            AppSettings.WebReporter.AppType.ShowCashInSession = false;
+            settings.AppType.ShowCashInSession = false;
             cash.CashOutSwitchCommand("cashIn");
 
             Assert.Equal("cashOut", cashInRefused);
@@ -89,7 +90,7 @@ namespace Evvevo.POS.Tests.Sessions
         [Fact]
         public void AmountTakesOnlyAPlainNonNegativeNumber()
         {
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory { RoundOffValue = 2 };
+            using var settings = new TillSettings();
             var cash = new CashOutViewModel(null) { UIAmount = "12.5" };
 
             cash.UIAmount = "-5";
@@ -114,8 +115,7 @@ namespace Evvevo.POS.Tests.Sessions
             await repositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
 
             var screen = (SessionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SessionViewModel));
-            var client = BridgeRecorder.Create<IMenusToClientBridge>(("GetSyncEngine", till.SyncEngine));
-            screen.Model = BridgeRecorder.Create<IMenusToChilderenBridge>(("get_MenusToClientBridge", client));
+            screen.Model = Mock.Of<IMenusToChilderenBridge>(i => i.MenusToClientBridge == Mock.Of<IMenusToClientBridge>(c => c.GetSyncEngine() == till.SyncEngine));
             screen.SessionRepositry = repositry;
             screen.ActiveSession = till.Connection.Get<SessionModel>(7L);
             return screen;

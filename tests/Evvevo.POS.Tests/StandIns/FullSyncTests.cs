@@ -21,6 +21,8 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
 using Evvevo.POS.Platform.SyncEngine;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
+using Evvevo.POS.Tests.Core;
+using Evvevo.POS.Tests.Payments;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
 using Xunit;
@@ -40,27 +42,25 @@ namespace Evvevo.POS.Tests.StandIns
             { ""orderId"": 2, ""tableName"": ""Category"", ""className"": ""Category"", ""apiEndpoint"": ""categories"", ""primaryKey"": ""id"" },
             { ""orderId"": 3, ""tableName"": ""Product"", ""className"": ""Product"", ""apiEndpoint"": ""products"", ""primaryKey"": ""id"" } ] }";
 
-        private readonly string root = Path.Combine(Path.GetTempPath(), "evvevo-sync-" + Guid.NewGuid().ToString("N"));
+        private readonly ConfigFolder folder = new ConfigFolder();
+        private TillSettings settings;
         private CloudApiStandIn cloud;
 
         public async Task InitializeAsync()
         {
             cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
-            Directory.CreateDirectory(Path.Combine(root, "Settings", "Copy"));
-            ConfigCreater.AppDataPath = root;
+            settings = new TillSettings();
             ConfigFileResolver.ConfigInfo = new ConfigFileClass { APIRequestTimeOut = 1, ProductCode = "GB", FullSync = true };
             AppSettings.WebReporter.WebReporterLink = cloud.Url + "/WebReporter";
             ConnectionHelper.AppendApiUrl();
-            AppSettings.WebReporter.AppType = new EVVEVOApp();
             AppSettings.WebReporter.CurrentBaseProduct = new RetailEasyCloudSpecification();
-            AppSettings.WebReporter.ConfigurationFactory = new ConfigurationFactory();
         }
 
         public async Task DisposeAsync()
         {
             await cloud.DisposeAsync();
-            ConfigFileResolver.ConfigInfo = null;
-            ConfigCreater.AppDataPath = null;
+            settings.Dispose();
+            folder.Dispose();
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace Evvevo.POS.Tests.StandIns
                 await Post(backOffice, "categories", @"{""categories"": [{ ""id"": 10, ""name"": ""Tea"" }, { ""id"": 11, ""name"": ""Coffee"" }]}");
                 await Post(backOffice, "products", @"{""products"": [{ ""id"": 100, ""CategoryId"": 10, ""name"": ""Green tea"" }]}");
             }
-            var engine = new SyncEngine(null) { MetaFilePath = Path.Combine(root, "Database", "POSDatabase.db") };
+            var engine = new SyncEngine(null) { MetaFilePath = Path.Combine(folder.Root, "Database", "POSDatabase.db") };
             Directory.CreateDirectory(Path.GetDirectoryName(engine.MetaFilePath));
             engine.SyncEngineLibraryInstance = new SyncEngineLibraryInstance(new DataRepo(engine), SyncMeta) { SyncEngineToClientBridge = new ClientBridge(engine) };
             await engine.CreateDBInstanceAsync(new MasterTables());

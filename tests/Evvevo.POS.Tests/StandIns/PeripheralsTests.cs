@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceHost;
@@ -27,7 +26,7 @@ namespace Evvevo.POS.Tests.StandIns
             for (int attempt = 0; attempt < 3 && !(PeripheralsAccessHelper.PeripheralsWebSocketProcessor?.IsReady ?? false); attempt++)
             {
                 PeripheralsAccessHelper.PeripheralsWebSocketProcessor = new PeripheralsWebSocketProcessor("127.0.0.1", new Uri(host.Url).Port.ToString());
-                await Eventually(() => PeripheralsAccessHelper.PeripheralsWebSocketProcessor.IsReady);
+                await Poll.Until(() => PeripheralsAccessHelper.PeripheralsWebSocketProcessor.IsReady, 3);
             }
         }
 
@@ -56,7 +55,7 @@ namespace Evvevo.POS.Tests.StandIns
             var shown = await PeripheralsHelper.SendPoleDisplayMessage("Total 12.50", CancellationToken.None);
 
             Assert.False(shown.HasError, shown.InternalException?.Message);
-            await Eventually(() => host.PoleDisplayLines.Count == 1);
+            await Poll.Until(() => host.PoleDisplayLines.Count == 1);
             Assert.Equal("Total 12.50", host.PoleDisplayLines[0]);
         }
 
@@ -68,17 +67,8 @@ namespace Evvevo.POS.Tests.StandIns
             var opened = await PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
 
             Assert.False(opened.HasError, opened.InternalException?.Message);
-            await Eventually(() => host.CashDrawerOpenings.Count == 1);
+            await Poll.Until(() => host.CashDrawerOpenings.Count == 1);
             Assert.Equal(new CashDrawerOpening("Counter printer", "27,112,0,25,250"), host.CashDrawerOpenings[0]);
-        }
-
-        private static async Task Eventually(Func<bool> condition)
-        {
-            var waiting = Stopwatch.StartNew();
-            while (!condition() && waiting.Elapsed < TimeSpan.FromSeconds(3))
-            {
-                await Task.Delay(20);
-            }
         }
     }
 }

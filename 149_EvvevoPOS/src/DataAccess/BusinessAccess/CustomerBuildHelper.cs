@@ -242,7 +242,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     return customerResult;
                 }
                 Dictionary<string, string> headers = authTokenResult.Result;
-                APIClient client = new APIClient(host, AuthenticationType.NoAuth, HttpMethod.Get, headers);
+                APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
                 APIResult response = await client.GetAPIResultAsync(token, 2d, false, false, true);
                 // An error with IsSuccess still true falls through to the parse branch.
                 if (response.HasError && !response.IsSuccess)
@@ -287,7 +287,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     return customerResult;
                 }
                 Dictionary<string, string> headers = authTokenResult.Result;
-                APIClient client = new APIClient(host, AuthenticationType.NoAuth, HttpMethod.Get, headers);
+                APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
                 APIResult response = await client.GetAPIResultAsync(token, 2d, false, false, true);
                 if (response.HasError && !response.IsSuccess)
                 {
@@ -321,7 +321,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // This call authenticates with the stored X-Auth-Token key, not the header service
                 // used by the credit and loyalty calls.
                 Dictionary<string, string> headers = new Dictionary<string, string>() { { "X-Auth-Token", AppSettings.WebReporter.AthuenticationKey } };
-                APIClient client = new APIClient(host, AuthenticationType.NoAuth, HttpMethod.Get, headers);
+                APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
                 // The caller's token is ignored here, so this request cannot be cancelled.
                 APIResult response = await client.GetAPIResultAsync(CancellationToken.None, 2d, false, false, true);
                 if (response.HasError && !response.IsSuccess)
@@ -368,7 +368,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 if (AppSettings.WebReporter.CurrentBaseProduct.IsCompanyDataContextRequired)
                     host += $"&companyId={AppSettings.WebReporter.CompanyId}";
                 Dictionary<string, string> headers = new Dictionary<string, string>() { { "X-Auth-Token", AppSettings.WebReporter.AthuenticationKey } };
-                APIClient client = new APIClient(host, AuthenticationType.NoAuth, HttpMethod.Get, headers);
+                APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
                 APIResult response = await client.GetAPIResultAsync(CancellationToken.None, 2d, false, false, true);
                 if (response.HasError && !response.IsSuccess)
                 {
@@ -410,7 +410,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // encoding.
                 string host = string.Format(CultureInfo.InvariantCulture, "{0}{1}?{2}", AppSettings.WebReporter.WebReporterAPILink, "customers", attributes);
                 Dictionary<string, string> headers = new Dictionary<string, string>() { { "X-Auth-Token", AppSettings.WebReporter.AthuenticationKey } };
-                APIClient client = new APIClient(host, AuthenticationType.NoAuth, HttpMethod.Get, headers);
+                APIClient client = new APIClient(host, AuthenticationType.None, HttpMethod.Get, headers);
                 APIResult response = await client.GetAPIResultAsync(CancellationToken.None, 2d, false, false, true);
                 if (response.HasError && !response.IsSuccess)
                 {
@@ -559,7 +559,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     // PUT is used only when this is an edit of a customer that already exists on
                     // the server, and POST is used otherwise. An edit of an unknown customer
                     // creates it.
-                    APIClient client = new APIClient(host, AuthenticationType.NoAuth, isedit && customerExists ? HttpMethod.Put : HttpMethod.Post, headers, output);
+                    APIClient client = new APIClient(host, AuthenticationType.None, isedit && customerExists ? HttpMethod.Put : HttpMethod.Post, headers, output);
                     APIResult json = await client.GetAPIResultAsync(token, 2d, false, false, true);
                     if (json.IsSuccess)
                     {

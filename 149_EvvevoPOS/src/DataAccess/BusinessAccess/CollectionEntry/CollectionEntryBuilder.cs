@@ -315,8 +315,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
 
         private string GetTransactionId(PaymentWrapper paymentWrapper, PaymentMadeEvent paymentEvent)
         {
-            // DebitCard fills only TxnId. In GetReferenceId it falls through to the later checks.
-            if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD || paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
+            if (paymentWrapper.PaymentCatagory == PaymentCatagory.CREDIT_CARD)
             {
                 return paymentWrapper.CardNumber;
             }

@@ -71,10 +71,5 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             return operationResult;
         }
-
-        public virtual async Task<OperationResult<bool>> DeleteCurrentCartIdById(string id, SyncEngine syncEngine, CancellationToken token)
-        {
-            return await DeleteCurrentCartID(id, syncEngine, token);
-        }
     }
 }
