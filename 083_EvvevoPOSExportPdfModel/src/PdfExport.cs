@@ -34,6 +34,12 @@ namespace Evvevo.POS.Export.Pdf.Model
         public static readonly Guid PdfExtensionUID = Properties.Settings.Default.ExtensionUID;
         #endregion
 
+        static PdfExport()
+        {
+            // PDFsharp 6 reads fonts from the Windows font folder only when told to.
+            PdfSharp.Fonts.GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+        }
+
         #region FilePath
         public string FilePath { get; set; } = string.Empty;
         #endregion
@@ -165,6 +171,8 @@ namespace Evvevo.POS.Export.Pdf.Model
         {
             try
             {
+                // A mailed bill is named after the mail text, which holds a "/": not a file name.
+                exportFileName = string.Join("_", exportFileName.Split(Path.GetInvalidFileNameChars()));
                 SaveFileDialog dlg = new SaveFileDialog();
                 
                 dlg.InitialDirectory = Core.Settings.ConfigFileResolver.ConfigInfo.ExportFolderPath;

@@ -3,15 +3,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using System.Xml.Linq;
 using CloudApi;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Export.ExportHelper;
+using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.DataBase.Models.Export;
@@ -96,41 +99,69 @@ namespace Evvevo.POS.Tests.Plugins
         }
 
         /// <summary>
-        /// The mail export (107) attaches the PDF that 083 writes through WPF's XPS writer, which cannot
-        /// run here; the mail itself is composed and sent as the export screen and 083 do it, with an
-        /// existing PDF of the bill as the attachment.
+        /// 113 XpsExport and 083 PdfExport on Windows' own WPF (WindowsExport), as the export screen
+        /// runs them, the file named after the invoice and saved where the dialog offers it: the
+        /// export folder. PDF text is read with PdfPig.
         /// </summary>
         [Fact]
-        public async Task MailOfASavedBill_IsPostedToTheCloudForTheCustomerWithTheBillAttached()
+        public async Task XpsAndPdfOfASavedBill_AreWrittenToTheExportFolderWithTheBillOnTheirPages()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            AppSettings.WebReporter.RegisterName = "Counter 1";
-            string pdf = Path.Combine(Path.GetTempPath(), "INV7-" + Guid.NewGuid().ToString("N") + ".pdf");
-            try
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
+            using var windows = new WindowsExport();
+
+            string log = windows.Run("Xps", wrapper, "INV7") + windows.Run("Pdf", wrapper, "INV7");
+
+            Assert.True(File.Exists(Path.Combine(windows.Folder, "INV7.pdf")), log);
+            using (var xps = ZipFile.OpenRead(Path.Combine(windows.Folder, "INV7.xps")))
             {
-                PrintModel printModel = await PrintModelAsync(await SavedBillAsync(till), till);
-                File.WriteAllText(pdf, "%PDF-1.4 TAX INVOICE INV7 Tea 250g Sugar 1kg Total 163.00 %%EOF");
-
-                // As ExportOptionViewModel.MailInvoiceData composes it from the print model ...
-                TriggerMail triggerMail = new TriggerMailAccess();
-                string billDate = DateTime.ParseExact(printModel.BillDate, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + " 00:00:00";
-                MailInvoiceData mail = (await triggerMail.GetMailInvoiceData("customer@shop.test", "", "", long.Parse(printModel.InvoiceNoWithoutPrefix), billDate, null, null, "", "pdf", "pdf", null, false)).Result;
-                // ... and as PdfExport attaches the file it wrote and sends the mail.
-                mail.AttachmentContent = HttpUtility.UrlEncode(Convert.ToBase64String(File.ReadAllBytes(pdf)), Encoding.UTF8);
-                await triggerMail.SaleInvoiceMail(mail, CancellationToken.None);
-
-                var posted = Assert.Single(cloud.Store.Get("triggerMails"));
-                Assert.Equal("customer@shop.test", posted["toMailIds"].ToString());
-                Assert.Equal(7, (long)posted["invoiceNo"]);
-                Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00", posted["saleDate"].ToString());
-                Assert.Equal("Counter 1", posted["register"].ToString());
-                Assert.Equal("pdf", posted["attachmentExtension"].ToString());
-                Assert.Equal(File.ReadAllBytes(pdf), Convert.FromBase64String(HttpUtility.UrlDecode(posted["attachmentContent"].ToString(), Encoding.UTF8)));
+                var page = XDocument.Load(Assert.Single(xps.Entries, i => i.FullName.EndsWith(".fpage")).Open());
+                Assert.Equal(Bill, page.Descendants().Select(i => (string)i.Attribute("UnicodeString")).Where(i => i != null));
             }
-            finally
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(windows.Folder, "INV7.pdf")))
             {
-                File.Delete(pdf);
+                var words = Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text).ToList();
+                // The bill, then the page footer PdfExport adds when it joins the pages.
+                Assert.Equal(Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }), words);
+            }
+        }
+
+        private static readonly string[] Bill = { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" };
+
+        /// <summary>
+        /// The mail export (107) on Windows' own WPF: the mail data composed as the export screen
+        /// composes it (ExportOptionViewModel.MailInvoiceData), then MailExport has 083 write the
+        /// bill's PDF and posts the mail with that PDF attached.
+        /// </summary>
+        [Fact]
+        public async Task MailOfASavedBill_IsPostedToTheCloudForTheCustomerWithTheBillsPdfAttached()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            AppSettings.WebReporter.RegisterName = "Counter 1";
+            PrintModel printModel = await PrintModelAsync(await SavedBillAsync(till), till);
+            ExportWrapper wrapper = PrintWrapper(printModel);
+            TriggerMail triggerMail = new TriggerMailAccess();
+            string billDate = DateTime.ParseExact(printModel.BillDate, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + " 00:00:00";
+            wrapper.MailInvoiceData = (await triggerMail.GetMailInvoiceData("customer@shop.test", "", "", long.Parse(printModel.InvoiceNoWithoutPrefix), billDate, null, null, "", "pdf", "pdf", null, false)).Result;
+            using var windows = new WindowsExport();
+
+            string log = windows.Run("Mail", wrapper, Resources.Mail_Content, AppSettings.WebReporter.WebReporterAPILink);
+
+            Assert.True(cloud.Store.Get("triggerMails").Any(), log);
+            var posted = Assert.Single(cloud.Store.Get("triggerMails"));
+            Assert.Equal("customer@shop.test", posted["toMailIds"].ToString());
+            Assert.Equal(7, (long)posted["invoiceNo"]);
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00", posted["saleDate"].ToString());
+            Assert.Equal("Counter 1", posted["register"].ToString());
+            Assert.Equal("pdf", posted["attachmentExtension"].ToString());
+            byte[] attachment = Convert.FromBase64String(HttpUtility.UrlDecode(posted["attachmentContent"].ToString(), Encoding.UTF8));
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(attachment))
+            {
+                Assert.Equal(Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }), Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text));
             }
         }
 
@@ -169,17 +200,17 @@ namespace Evvevo.POS.Tests.Plugins
         /// </summary>
         internal static ExportWrapper PrintWrapper(PrintModel printModel)
         {
-            var profile = new PrintProfileDetail { ProfileType = "Sales", FormName = "Roll80Mm", PaperWidth = 80, PaperHeight = 200, HeaderHeight = 20, FooterHeight = 20, DetailHeightTop = 20, DetailHeight = 150, NumberOfCopies = 1 };
+            var profile = new PrintProfileDetail { ProfileType = "Sales", FormName = "Roll80Mm", PaperWidth = 80, PaperHeight = 200, HeaderHeight = 20, FooterHeight = 20, DetailHeightTop = 20, DetailHeight = 150, FooterHeightTop = 170, NumberOfCopies = 1 };
             var fields = new List<PrintFieldDetail>
             {
                 Field(1, "TAX INVOICE", ColumnType.Label, FieldPositionType.ReportHeader, 0),
                 Field(2, "PrintModel.InvoiceNo", ColumnType.Value, FieldPositionType.ReportHeader, 8),
                 Field(3, "PrintModel.Products.RowNo", ColumnType.Integer, FieldPositionType.Detail, 0),
-                Field(4, "PrintModel.Products.Name", ColumnType.Decimal, FieldPositionType.Detail, 0),
-                Field(5, "PrintModel.Products.Quantity", ColumnType.Decimal, FieldPositionType.Detail, 0),
-                Field(6, "PrintModel.Products.Amount", ColumnType.Decimal, FieldPositionType.Detail, 0, "#0.00"),
+                Field(4, "PrintModel.Products.Name", ColumnType.Decimal, FieldPositionType.Detail, 0, x: 6),
+                Field(5, "PrintModel.Products.Quantity", ColumnType.Decimal, FieldPositionType.Detail, 0, x: 40),
+                Field(6, "PrintModel.Products.Amount", ColumnType.Decimal, FieldPositionType.Detail, 0, "#0.00", 56),
                 Field(7, "Total", ColumnType.Text, FieldPositionType.ReportFooter, 0),
-                Field(8, "PrintModel.TotalAmount", ColumnType.Decimal, FieldPositionType.ReportFooter, 0, "#0.00")
+                Field(8, "PrintModel.TotalAmount", ColumnType.Decimal, FieldPositionType.ReportFooter, 0, "#0.00", 56)
             };
             return new ExportWrapper
             {
@@ -192,9 +223,9 @@ namespace Evvevo.POS.Tests.Plugins
             };
         }
 
-        private static PrintFieldDetail Field(long id, string colName, ColumnType colType, FieldPositionType position, double y, string numberFormat = null)
+        private static PrintFieldDetail Field(long id, string colName, ColumnType colType, FieldPositionType position, double y, string numberFormat = null, double x = 0)
         {
-            return new PrintFieldDetail { Id = id, ColName = colName, ColType = colType.ToString(), FieldPosition = position.ToString(), YPosition = y, ControlWidth = 20, FontSize = 9, NumberFormat = numberFormat };
+            return new PrintFieldDetail { Id = id, ColName = colName, ColType = colType.ToString(), FieldPosition = position.ToString(), XPosition = x, YPosition = y, ControlWidth = 20, FontSize = 9, NumberFormat = numberFormat };
         }
 
         /// <summary>
