@@ -31,6 +31,21 @@ namespace Evvevo.POS.Tests.StandIns
         {
             await using var accounts = await AccountsServerStandIn.StartAsync("http://127.0.0.1:0", new Account("501", "cashier@shop.test", "Cashier"));
             ZOAuthKit.Init("pos-client", "POS.sales.ALL", ZBuildType.Live_SSO, false, false, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+
+            var (grant, tokens, user) = await SignInAsync(accounts, "pos-client");
+
+            Assert.Equal(3, tokens.Count);
+            Assert.All(tokens, t => Assert.Equal(ZErrorCodes.ok, t.Status));
+            Assert.Equal(accounts.Url, grant["accounts-server"]);
+            Assert.Equal("501", user.Zuid);
+            Assert.Equal("cashier@shop.test", user.Email);
+        }
+
+        /// <summary>
+        /// The sign-in of the initialised kit, up to its tokens (access, refresh, client secret) and user.
+        /// </summary>
+        internal static async Task<(Dictionary<string, string> Grant, List<ZToken> Tokens, UserData User)> SignInAsync(AccountsServerStandIn accounts, string clientId)
+        {
             var kit = ZOAuthKit.GetInstance();
 
             // The key pair the kit decrypts the client secret with, made as PresentLoginScreenInBrowser does.
@@ -42,7 +57,7 @@ namespace Evvevo.POS.Tests.StandIns
 
             // The browser: the sign-in page redirects to the app's listener with the grant.
             using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var signIn = await browser.GetAsync(accounts.Url + "/oauth/v2/mobile/auth?state=Test&response_type=code&access_type=offline&client_id=pos-client&redirect_uri="
+            var signIn = await browser.GetAsync(accounts.Url + "/oauth/v2/mobile/auth?state=Test&response_type=code&access_type=offline&client_id=" + clientId + "&redirect_uri="
                 + Uri.EscapeDataString("http://localhost:20000/") + "&ss_id=" + Uri.EscapeDataString(publicKey));
             Assert.Equal(HttpStatusCode.Redirect, signIn.StatusCode);
             NameValueCollection redirect = HttpUtility.ParseQueryString(signIn.Headers.Location.Query);
@@ -51,14 +66,8 @@ namespace Evvevo.POS.Tests.StandIns
             var fetch = (Task)typeof(ZOAuthKit).GetMethod("FetchOAuthTokenAsync", Hidden).Invoke(kit, new object[] { grant });
             await fetch;
             var tokens = ((IEnumerable<ZToken>)fetch.GetType().GetProperty("Result").GetValue(fetch)).ToList();
-            var profile = (Task<UserData>)typeof(ZOAuthKit).GetMethod("FetchProfileInfoAsync", Hidden).Invoke(kit, new object[] { tokens[0].Token, grant["location"], grant["accounts-server"] });
-            var user = await profile;
-
-            Assert.Equal(3, tokens.Count);
-            Assert.All(tokens, t => Assert.Equal(ZErrorCodes.ok, t.Status));
-            Assert.Equal(accounts.Url, grant["accounts-server"]);
-            Assert.Equal("501", user.Zuid);
-            Assert.Equal("cashier@shop.test", user.Email);
+            var user = await (Task<UserData>)typeof(ZOAuthKit).GetMethod("FetchProfileInfoAsync", Hidden).Invoke(kit, new object[] { tokens[0].Token, grant["location"], grant["accounts-server"] });
+            return (grant, tokens, user);
         }
     }
 }
