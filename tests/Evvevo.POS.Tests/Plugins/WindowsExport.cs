@@ -9,9 +9,9 @@ namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
     /// Runs an export on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsExport (a win-x64 program)
-    /// under Wine, on a virtual X display (xvfb-run), in a Wine prefix of this test run whose
-    /// fonts are Debian's Liberation and DejaVu fonts, standing in under the Windows names the
-    /// layouts use. Wine, Xvfb and the fonts are installed by .ci/run.
+    /// under Wine, on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
+    /// Liberation and DejaVu fonts, standing in under the Windows names the layouts use. Wine,
+    /// Xvfb and the fonts are installed by .ci/run.
     /// </summary>
     internal sealed class WindowsExport : IDisposable
     {
@@ -46,9 +46,13 @@ namespace Evvevo.POS.Tests.Plugins
 
         private static string CreatePrefix()
         {
-            string prefix = Path.Combine(Path.GetTempPath(), "evvevo-wine-" + Guid.NewGuid().ToString("N"));
+            // One prefix for every run: Wine copies its libraries into it (some 700 MB).
+            string prefix = Path.Combine(Path.GetTempPath(), "evvevo-wine");
             string fonts = Path.Combine(prefix, "drive_c", "windows", "Fonts");
-            Wine(prefix, "wineboot", "-i");
+            if (!Directory.Exists(fonts))
+            {
+                Wine(prefix, "wineboot", "-i");
+            }
             var registry = new System.Text.StringBuilder("REGEDIT4\r\n\r\n[HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts]\r\n");
             foreach (string font in new[] { "liberation", "dejavu" }.SelectMany(i => Directory.GetFiles("/usr/share/fonts/truetype/" + i, "*.ttf")))
             {
