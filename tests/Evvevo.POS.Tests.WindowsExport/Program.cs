@@ -16,9 +16,10 @@ namespace Evvevo.POS.Tests.WindowsExport
 {
     /// <summary>
     /// Arguments: the export (Pdf, Xps or Mail), the export folder, the export wrapper as JSON
-    /// (types named), the file name the export screen passes and, for mail, the cloud API link. The export runs as 022
-    /// ExportOptionViewModel.PerformExportOperation runs it, on an STA thread; the save dialog is
-    /// answered with Save, as the cashier would.
+    /// (types named), the file name the export screen passes and, for mail, the cloud API link.
+    /// The export runs as 022 ExportOptionViewModel.PerformExportOperation runs it, on an STA
+    /// thread, with the settings the client has set by then; the save dialog is answered with
+    /// Save, as the cashier would.
     /// </summary>
     internal static class Program
     {
@@ -31,7 +32,7 @@ namespace Evvevo.POS.Tests.WindowsExport
         private static extern bool IsWindowVisible(IntPtr window);
 
         [DllImport("user32.dll")]
-        private static extern IntPtr PostMessage(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
+        private static extern bool PostMessage(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
 
         [DllImport("kernel32.dll")]
         private static extern uint GetCurrentThreadId();
@@ -83,8 +84,15 @@ namespace Evvevo.POS.Tests.WindowsExport
                 while (true)
                 {
                     Thread.Sleep(200);
-                    // WM_COMMAND IDOK: the dialog's Save button.
-                    EnumThreadWindows(uiThread, (window, parameter) => !IsWindowVisible(window) || PostMessage(window, 0x0111, (IntPtr)1, IntPtr.Zero) != IntPtr.Zero || true, IntPtr.Zero);
+                    EnumThreadWindows(uiThread, (window, parameter) =>
+                    {
+                        if (IsWindowVisible(window))
+                        {
+                            // WM_COMMAND IDOK: the dialog's Save button.
+                            PostMessage(window, 0x0111, (IntPtr)1, IntPtr.Zero);
+                        }
+                        return true;
+                    }, IntPtr.Zero);
                 }
             }) { IsBackground = true };
             watcher.Start();
