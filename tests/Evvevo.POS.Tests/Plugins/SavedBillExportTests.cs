@@ -65,7 +65,7 @@ namespace Evvevo.POS.Tests.Plugins
             Assert.Single(pages);
             Assert.True(result.ShouldPrint);
             Assert.Equal(1, result.NumberOfCopies);
-            Assert.Equal(new[] { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" }, text);
+            Assert.Equal(Bill, text);
         }
 
         [Fact]
@@ -122,13 +122,16 @@ namespace Evvevo.POS.Tests.Plugins
             }
             using (var pdf = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(windows.Folder, "INV7.pdf")))
             {
-                var words = Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text).ToList();
-                // The bill, then the page footer PdfExport adds when it joins the pages.
-                Assert.Equal(Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }), words);
+                Assert.Equal(PdfBill, Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text));
             }
         }
 
         private static readonly string[] Bill = { "TAX INVOICE", "INV7", "1", "Tea 250g", "2", "118.00", "2", "Sugar 1kg", "1", "45.00", "Total", "163.00" };
+
+        /// <summary>
+        /// The words of the bill's PDF: the bill, then the page footer PdfExport adds when it joins the pages.
+        /// </summary>
+        private static readonly string[] PdfBill = Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }).ToArray();
 
         /// <summary>
         /// The mail export (107) on Windows' own WPF: the mail data composed as the export screen
@@ -161,7 +164,7 @@ namespace Evvevo.POS.Tests.Plugins
             byte[] attachment = Convert.FromBase64String(HttpUtility.UrlDecode(posted["attachmentContent"].ToString(), Encoding.UTF8));
             using (var pdf = UglyToad.PdfPig.PdfDocument.Open(attachment))
             {
-                Assert.Equal(Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }), Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text));
+                Assert.Equal(PdfBill, Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text));
             }
         }
 
