@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
@@ -41,6 +43,38 @@ namespace Evvevo.POS.Tests.Client
             {
                 var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
                 return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "132_EvvevoPOSClient", "bin", output.Parent.Name, output.Name);
+            }
+        }
+
+        /// <summary>
+        /// The assemblies of the shared frameworks the client runs on (.NET's own, this process's, and
+        /// WPF's, from the reference pack the build took).
+        /// </summary>
+        private static readonly HashSet<string> FrameworkAssemblies = new HashSet<string>(
+            Directory.GetFiles(Path.GetDirectoryName(typeof(object).Assembly.Location), "*.dll")
+                .Concat(Directory.GetDirectories(Path.Combine(Environment.GetEnvironmentVariable("NUGET_PACKAGES") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget", "packages"), "microsoft.windowsdesktop.app.ref"))
+                    .SelectMany(pack => Directory.GetFiles(Path.Combine(pack, "ref", "net10.0"), "*.dll")))
+                .Select(Path.GetFileNameWithoutExtension));
+
+        /// <summary>
+        /// What the test process has loaded says nothing of the client's output: every assembly that a
+        /// shipped plug-in references, directly or through another beside it, is a framework assembly
+        /// or stands beside the program or beside the plug-in.
+        /// </summary>
+        private static void AssertReferencesShipped(string pluginFolder, string assembly, HashSet<string> checkedNames)
+        {
+            using var reader = new PEReader(File.OpenRead(Path.Combine(pluginFolder, assembly + ".dll")));
+            MetadataReader metadata = reader.GetMetadataReader();
+            foreach (string name in metadata.AssemblyReferences.Select(h => metadata.GetString(metadata.GetAssemblyReference(h).Name)).Where(checkedNames.Add))
+            {
+                if (File.Exists(Path.Combine(pluginFolder, name + ".dll")))
+                {
+                    AssertReferencesShipped(pluginFolder, name, checkedNames);
+                }
+                else
+                {
+                    Assert.True(FrameworkAssemblies.Contains(name) || File.Exists(Path.Combine(ClientOutput, name + ".dll")), assembly + " needs " + name + ", which the client's output lacks");
+                }
             }
         }
 
@@ -84,6 +118,7 @@ namespace Evvevo.POS.Tests.Client
                 {
                     Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(configFile), assembly + ".dll")), assembly);
                     Assert.Contains(assembly, found);
+                    AssertReferencesShipped(Path.GetDirectoryName(configFile), assembly, new HashSet<string>());
                 }
             }
 
