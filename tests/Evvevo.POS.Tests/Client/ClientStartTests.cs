@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
 using System.Threading.Tasks;
@@ -59,21 +60,20 @@ namespace Evvevo.POS.Tests.Client
         /// <summary>
         /// What the test process has loaded says nothing of the client's output: every assembly that a
         /// shipped plug-in references, directly or through another beside it, is a framework assembly
-        /// or stands beside the program or beside the plug-in.
+        /// or stands beside the program or beside the plug-in, in the version referenced or a later one.
         /// </summary>
         private static void AssertReferencesShipped(string pluginFolder, string assembly, HashSet<string> checkedNames)
         {
             using var reader = new PEReader(File.OpenRead(Path.Combine(pluginFolder, assembly + ".dll")));
             MetadataReader metadata = reader.GetMetadataReader();
-            foreach (string name in metadata.AssemblyReferences.Select(h => metadata.GetString(metadata.GetAssemblyReference(h).Name)).Where(checkedNames.Add))
+            foreach (AssemblyReference reference in metadata.AssemblyReferences.Select(metadata.GetAssemblyReference).Where(r => checkedNames.Add(metadata.GetString(r.Name))))
             {
-                if (File.Exists(Path.Combine(pluginFolder, name + ".dll")))
+                string name = metadata.GetString(reference.Name);
+                string shipped = new[] { ClientOutput, pluginFolder }.Select(folder => Path.Combine(folder, name + ".dll")).FirstOrDefault(File.Exists);
+                Assert.True(shipped == null ? FrameworkAssemblies.Contains(name) : AssemblyName.GetAssemblyName(shipped).Version >= reference.Version, assembly + " needs " + name + " " + reference.Version + ", which the client's output lacks");
+                if (shipped != null && Path.GetDirectoryName(shipped) == pluginFolder)
                 {
                     AssertReferencesShipped(pluginFolder, name, checkedNames);
-                }
-                else
-                {
-                    Assert.True(FrameworkAssemblies.Contains(name) || File.Exists(Path.Combine(ClientOutput, name + ".dll")), assembly + " needs " + name + ", which the client's output lacks");
                 }
             }
         }
