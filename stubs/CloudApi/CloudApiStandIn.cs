@@ -1,9 +1,14 @@
 // Stand-in for the cloud API (web reporter) that the sync engine, sales upload, login and
 // registration call through APIClient: AppSettings.WebReporter.WebReporterLink,
 // WebReporterAPILink (<link>/api/retail/v1/), RestaurantWebReporterAPILink and the SamUrl setting.
-// GET <any prefix>/<resource>[/<id>] serves what was posted to that resource; POST/PUT keep the
-// records; licence calls always refuse: login answers that the plan has expired, every SamUrl
-// licence script (*.php) answers not purchased, addonLicenseDetails answers every add-on expired.
+// GET <any prefix>/<resource>[/<id>] serves what was posted to that resource; POST keeps the
+// records, PUT updates the fields it carries; licence calls always refuse: login answers that the
+// plan has expired, every SamUrl licence script (*.php) answers not purchased, addonLicenseDetails
+// answers every add-on expired. Feedback (SamUrl's whatsnow_service.php) is no licence script:
+// it is kept and answered as accepted. Of the server's own work it does the cash session's part:
+// a session posted is open until a PUT with its end time closes it, and a session is served with
+// its cash in and out and expected cash (opening cash + cash sales + cash in - cash out, from the
+// sales and session cash transactions posted), and once closed with the counted cash against it.
 // Start: dotnet run --project stubs/CloudApi -- --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
@@ -22,6 +27,8 @@ namespace CloudApi
     public sealed class CloudApiStandIn : IAsyncDisposable
     {
         private static readonly JsonNodeOptions NodeOptions = new JsonNodeOptions { PropertyNameCaseInsensitive = true };
+        private const string FeedbackScript = "whatsnow_service.php";
+        private const string Sessions = "sessions";
         private readonly WebApplication app;
 
         private CloudApiStandIn(WebApplication app, ResourceStore store)
@@ -104,6 +111,11 @@ namespace CloudApi
                 await Answer(context, StatusCodes.Status403Forbidden, expired);
                 return;
             }
+            if (resource.Equals(FeedbackScript, StringComparison.OrdinalIgnoreCase) && HttpMethods.IsPost(context.Request.Method))
+            {
+                await Answer(context, StatusCodes.Status200OK, Success(store.Put(resource, Records(await ReadBody(context), resource))));
+                return;
+            }
             if (resource.EndsWith(".php", StringComparison.OrdinalIgnoreCase))
             {
                 var refused = Error("LICENSE_NOT_PURCHASED", "No licence has been purchased for this customer.");
@@ -130,7 +142,22 @@ namespace CloudApi
                 {
                     records[0]["id"] = long.TryParse(id, out long numericId) ? JsonValue.Create(numericId) : JsonValue.Create(id);
                 }
-                var ids = store.Put(resource, records);
+                if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
+                {
+                    // Opened by its post, closed by the PUT that gives its end time.
+                    foreach (var record in records)
+                    {
+                        if (HttpMethods.IsPost(method))
+                        {
+                            record["status"] = "Open";
+                        }
+                        else if (record["endTime"] != null)
+                        {
+                            record["status"] = "Closed";
+                        }
+                    }
+                }
+                var ids = HttpMethods.IsPut(method) ? store.Update(resource, records) : store.Put(resource, records);
                 await Answer(context, StatusCodes.Status200OK, Success(ids));
             }
             else
@@ -163,6 +190,10 @@ namespace CloudApi
             int page = int.TryParse(query["page"], out int p) && p > 0 ? p : 1;
             int totalPages = Math.Max(1, (all.Count + limit - 1) / limit);
             var pageItems = all.Skip((page - 1) * limit).Take(limit).ToList();
+            if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
+            {
+                pageItems.ForEach(i => CashTotals(i, store));
+            }
             var result = new JsonObject
             {
                 [resource] = new JsonArray(pageItems.Select(i => (JsonNode)i).ToArray()),
@@ -191,8 +222,47 @@ namespace CloudApi
             {
                 return null;
             }
+            if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
+            {
+                CashTotals(record, store);
+            }
             var singular = resource.EndsWith("s", StringComparison.Ordinal) ? resource.Substring(0, resource.Length - 1) : resource + "Item";
             return new JsonObject { [resource] = new JsonArray(record.DeepClone()), [singular] = record };
+        }
+
+        /// <summary>
+        /// The session's cash as the server reports it: cash in and out from the session cash
+        /// transactions posted for it, and expected cash = opening cash + the cash paid on its
+        /// sales (cancelled ones left out) + cash in - cash out; a closed session also gets the
+        /// counted cash (closeCashInHand) as actualCash and shortage = actual - expected (negative
+        /// when short).
+        /// </summary>
+        private static void CashTotals(JsonObject session, ResourceStore store)
+        {
+            var id = session["id"]?.ToString();
+            var moves = store.Get("sessionCashTransactions").Where(t => t["sessionId"]?.ToString() == id).ToList();
+            double cashIn = moves.Where(t => string.Equals(t["type"]?.ToString(), "cashIn", StringComparison.OrdinalIgnoreCase)).Sum(t => Number(t["amount"]));
+            double cashOut = moves.Where(t => string.Equals(t["type"]?.ToString(), "cashOut", StringComparison.OrdinalIgnoreCase)).Sum(t => Number(t["amount"]));
+            double cashSales = store.Get("sales")
+                .Where(s => s["sessionId"]?.ToString() == id && !(s["status"]?.ToString() ?? string.Empty).StartsWith("Cancel", StringComparison.OrdinalIgnoreCase))
+                .SelectMany(s => (s["payments"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+                .Where(p => string.Equals(p["type"]?.ToString(), "CASH", StringComparison.OrdinalIgnoreCase))
+                .Sum(p => Number(p["amount"]));
+            double expected = Number(session["openingCash"]) + cashSales + cashIn - cashOut;
+            session["cashIn"] = cashIn;
+            session["cashOut"] = cashOut;
+            session["expectedCash"] = expected;
+            if (session["status"]?.ToString() == "Closed")
+            {
+                double actual = Number(session["closeCashInHand"]);
+                session["actualCash"] = actual;
+                session["shortage"] = Math.Round(actual - expected, 2);
+            }
+        }
+
+        private static double Number(JsonNode value)
+        {
+            return double.TryParse(value?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double number) ? number : 0;
         }
 
         /// <summary>

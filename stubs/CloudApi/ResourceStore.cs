@@ -77,6 +77,37 @@ namespace CloudApi
             return ids;
         }
 
+        /// <summary>
+        /// Updates the kept records with the fields given (a PUT): the other fields stay as they
+        /// were; a record not kept yet is kept as given. Returns the ids in the order given.
+        /// </summary>
+        public List<string> Update(string resource, IEnumerable<JsonObject> records)
+        {
+            lock (sync)
+            {
+                var merged = new List<JsonObject>();
+                foreach (var record in records)
+                {
+                    var id = IdOf(record);
+                    var kept = id == null || !resources.TryGetValue(resource, out var items) ? null : items.FirstOrDefault(i => IdOf(i) == id);
+                    if (kept != null)
+                    {
+                        var update = (JsonObject)kept.DeepClone();
+                        foreach (var field in record.ToList())
+                        {
+                            update[field.Key] = field.Value?.DeepClone();
+                        }
+                        merged.Add(update);
+                    }
+                    else
+                    {
+                        merged.Add(record);
+                    }
+                }
+                return Put(resource, merged);
+            }
+        }
+
         private static string IdOf(JsonObject record)
         {
             return record.TryGetPropertyValue("id", out var id) && id != null ? id.ToString() : null;

@@ -198,6 +198,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                 syncEngine.SQLiteConnection.CreateTable<ModifierGroup>();
                 syncEngine.SQLiteConnection.CreateTable<Modifier>();
                 syncEngine.SQLiteConnection.CreateTable<ModifierOption>();
+                syncEngine.SQLiteConnection.CreateTable<SyncMetaDetail>();
               
             });
 

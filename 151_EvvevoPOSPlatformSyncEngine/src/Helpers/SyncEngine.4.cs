@@ -304,6 +304,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                                         Id = item.Id,
                                         IPadSyncOrder = item.IPadSyncOrder,
                                         ResourceName = item.ResourceName,
+                                        TableName = item.ResourceName,
                                         SyncTS = item.SyncTS
                                     };
                                     // Insert-or-replace keyed on Id, so a resource sent twice
@@ -341,6 +342,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                                             Id = item.Id,
                                             IPadSyncOrder = item.IPadSyncOrder,
                                             ResourceName = item.ResourceName,
+                                            TableName = item.ResourceName,
                                             SyncTS = item.SyncTS
                                         };
                                         SQLiteConnection.InsertOrReplaceWithChildren(accountApiResource);
@@ -380,6 +382,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         Id = table.Id,
                         IPadSyncOrder = table.IPadSyncOrder,
                         ResourceName = table.ResourceName,
+                        TableName = table.ResourceName,
                         SyncTS = table.SyncTS
                     };
                     lock (SQLiteConnection)
@@ -399,6 +402,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         Id = accountsApiResource.Id,
                         IPadSyncOrder = accountsApiResource.IPadSyncOrder,
                         ResourceName = accountsApiResource.ResourceName,
+                        TableName = accountsApiResource.ResourceName,
                         SyncTS = accountsApiResource.SyncTS
                     };
                     lock (SQLiteConnection)

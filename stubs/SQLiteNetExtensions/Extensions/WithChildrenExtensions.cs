@@ -14,8 +14,10 @@ namespace SQLiteNetExtensions.Extensions
 {
     /// <summary>
     /// Reads and writes elements together with the properties marked [OneToMany] or [OneToOne].
-    /// Without recursive, only the element's own relationships are loaded, or their foreign keys
-    /// set; with recursive, relationships whose CascadeOperations allow it are followed further.
+    /// Without recursive, only the element's own relationships are loaded, or written (the insert
+    /// methods write the related elements whose relationship cascades inserts, as rows of their
+    /// own; the others get their foreign keys set); with recursive, relationships whose
+    /// CascadeOperations allow it are followed further.
     /// </summary>
     public static class WithChildrenExtensions
     {
@@ -215,8 +217,9 @@ namespace SQLiteNetExtensions.Extensions
         }
 
         /// <summary>
-        /// Writes one element (insert-or-replace, or update) and its relationships. A new row with
-        /// an auto-increment key still at its default is inserted so SQLite assigns the key.
+        /// Writes one element (insert-or-replace, or update) and its relationships. An insert writes
+        /// the related elements whose relationship cascades inserts: with recursive together with
+        /// their own relationships, without it as their rows alone.
         /// </summary>
         private static void WriteWithChildren(SQLiteConnection conn, object element, bool recursive, bool insert, HashSet<object> visited)
         {
@@ -235,26 +238,14 @@ namespace SQLiteNetExtensions.Extensions
                 {
                     continue;
                 }
-                if (recursive && relationship.Attribute.CascadeOperations.HasFlag(cascade))
+                if ((recursive || insert) && relationship.Attribute.CascadeOperations.HasFlag(cascade))
                 {
-                    WriteWithChildren(conn, child, true, insert, visited);
+                    WriteRelated(conn, child, recursive, insert, visited);
                 }
                 SetValue(relationship.OwnForeignKey, element, GetPrimaryKey(conn, child));
             }
 
-            TableMapping mapping = conn.GetMapping(element.GetType());
-            if (!insert)
-            {
-                conn.Update(element);
-            }
-            else if (mapping.PK != null && mapping.PK.IsAutoInc && Convert.ToInt64(mapping.PK.GetValue(element) ?? 0L) == 0L)
-            {
-                conn.Insert(element);
-            }
-            else
-            {
-                conn.InsertOrReplace(element);
-            }
+            WriteRow(conn, element, insert);
 
             object pk = GetPrimaryKey(conn, element);
             if (pk == null)
@@ -274,15 +265,52 @@ namespace SQLiteNetExtensions.Extensions
                     SetValue(relationship.ChildForeignKey, child, pk);
                 }
 
-                bool cascaded = recursive && relationship.Attribute.CascadeOperations.HasFlag(cascade);
+                bool cascaded = (recursive || insert) && relationship.Attribute.CascadeOperations.HasFlag(cascade);
                 if (cascaded)
                 {
                     foreach (object child in children)
                     {
-                        WriteWithChildren(conn, child, true, insert, visited);
+                        WriteRelated(conn, child, recursive, insert, visited);
                     }
                 }
                 UpdateChildForeignKeys(conn, relationship, pk, children, !cascaded);
+            }
+        }
+
+        /// <summary>
+        /// A related element: with recursive, written with its own relationships; without, its
+        /// row alone.
+        /// </summary>
+        private static void WriteRelated(SQLiteConnection conn, object element, bool recursive, bool insert, HashSet<object> visited)
+        {
+            if (recursive)
+            {
+                WriteWithChildren(conn, element, true, insert, visited);
+            }
+            else if (visited.Add(element))
+            {
+                WriteRow(conn, element, insert);
+            }
+        }
+
+        /// <summary>
+        /// The element's own row. A new row with an auto-increment key still at its default is
+        /// inserted so SQLite assigns the key.
+        /// </summary>
+        private static void WriteRow(SQLiteConnection conn, object element, bool insert)
+        {
+            TableMapping mapping = conn.GetMapping(element.GetType());
+            if (!insert)
+            {
+                conn.Update(element);
+            }
+            else if (mapping.PK != null && mapping.PK.IsAutoInc && Convert.ToInt64(mapping.PK.GetValue(element) ?? 0L) == 0L)
+            {
+                conn.Insert(element);
+            }
+            else
+            {
+                conn.InsertOrReplace(element);
             }
         }
 

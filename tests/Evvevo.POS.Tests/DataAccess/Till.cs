@@ -69,7 +69,7 @@ namespace Evvevo.POS.Tests.DataAccess
             typeof(ApplicationProperties), typeof(UserUIConfiguration), typeof(DiseaseMaster), typeof(Insurance),
             typeof(Prescription), typeof(PrescriptionDtl), typeof(SalePrescriptionDtl), typeof(SaleInsurance),
             typeof(EasyBarcode), typeof(AddonSaasConfig), typeof(OrderType), typeof(Variant), typeof(ModifierGroup),
-            typeof(Modifier), typeof(ModifierOption)
+            typeof(Modifier), typeof(ModifierOption), typeof(SyncMetaDetail)
         };
 
         private static readonly Type[] ClientTables =

@@ -60,6 +60,33 @@ namespace Evvevo.POS.Tests.Registration
         }
 
         [Fact]
+        public async Task RegistrationKeepsItsStoreAndRegisterSoTheNextLoginReachesTheStore()
+        {
+            var repositry = new RegistrationDataRepositry();
+            await repositry.CommitRegistrationData(engine, new RegistrationData
+            {
+                Id = 1, InstallationType = "live", CustomerId = "customer-1", WebReporterExtension = "/WebReporter",
+                StoreUrl = new StoreUrl { InternetUrl = cloud.Url, ShopName = "Main street" },
+                Register = new Register { Id = 12, Name = "Till 2", Status = "Active" }
+            }, CancellationToken.None);
+            AppSettings.WebReporter.WebReporterLink = null;
+            AppSettings.WebReporter.UserName = "cashier";
+            AppSettings.WebReporter.Password = "secret";
+
+            var registration = (await repositry.ReadRegistrationData(engine, CancellationToken.None)).Result;
+            // The next start's login (MainRegisterLibViewModel.InitializeWebReporter): the store's
+            // address from the registration, and the API links derived from it.
+            AppSettings.WebReporter.WebReporterLink = registration.StoreUrl.InternetUrl + registration.WebReporterExtension;
+            ConnectionHelper.AppendApiUrl();
+            var login = await new LoginActivator().GetAuthToken(registration.InstallationType, CancellationToken.None);
+
+            Assert.Equal(("Main street", cloud.Url), (registration.StoreUrl.ShopName, registration.StoreUrl.InternetUrl));
+            Assert.Equal("Till 2", registration.Register.Name);
+            Assert.Null(login.Result);
+            Assert.Contains("plan of this account has expired", login.InternalException.InnerException.Message);
+        }
+
+        [Fact]
         public async Task CustomerDetailsAreRefusedByLicenseAutomation()
         {
             var details = await new RegistrationActivator().GetCustomerDetailsByCustomerIdAsync("customer-1", CancellationToken.None);

@@ -1,7 +1,9 @@
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
+using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
@@ -18,9 +20,10 @@ namespace Evvevo.POS.Tests.Sessions
 {
     /// <summary>
     /// Cash in and out of the open session through 089 CashOutViewModel, as the session screen
-    /// and the menu's cash in/out use it. SessionViewModel's constructor builds WPF views, so the
-    /// session screen is made without it and given what CashOutViewModel reads: the session
-    /// repositry, the open session and the bridge (a mock: the client side is 022's).
+    /// and the menu's cash in/out use it, and a session opened, moved and closed (CashHandViewModel)
+    /// against the cloud API stand-in. SessionViewModel's constructor builds WPF views, so the
+    /// session screen is made without it and given what the screens read: the session repositry
+    /// and builder, the open session and the bridge (a mock: the client side is 022's).
     /// Opening and closing the session beneath the screens is DataAccess/SessionTests.
     /// </summary>
     [Collection("ConfigFileResolver")]
@@ -66,6 +69,52 @@ namespace Evvevo.POS.Tests.Sessions
         }
 
         [Fact]
+        public async Task ClosedSessionShowsItsExpectedCashAndTheShortage()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var factory = AppSettings.WebReporter.ConfigurationFactory;
+            (factory.HasSessionTrackingEnabled, factory.AllowSession, factory.AllowUserCashIn, factory.AllowUserCashOut) = (true, true, 1, 1);
+            AppSettings.WebReporter.AppType.ShowCashInSession = true;
+            AppSettings.WebReporter.InstallationType = till.Registration.InstallationType;
+            try
+            {
+                var screen = SessionScreen(till);
+
+                // Opened with 600.00 as CashHandViewModel opens it (builder, then repositry), and
+                // the screen's history reloaded.
+                var opening = (await screen.SessionBuilder.CreateSessionAsync(till.Registration, 600, CancellationToken.None)).Result;
+                var session = (await screen.SessionBuilder.CreateSessionAsync(opening, CancellationToken.None)).Result;
+                await screen.SessionRepositry.CreateSessionAsync(till.Registration.InstallationType, session, till.SyncEngine, CancellationToken.None);
+                screen.GetAllSessionHistory();
+                var opened = screen.ActiveSession;
+                bool canCreateAfterOpening = screen.IsCreateSession;
+
+                // Cash in 250.00, cash out 85.50, and a bill of 163.00 paid in cash.
+                await CashMoveAsync(screen, "cashIn", "250");
+                await CashMoveAsync(screen, "cashOut", "85.50");
+                var (lines, cart) = await till.TwoLineBillAsync();
+                var sale = (await new SaleBuilderAccess().GetSaleBuilderAsync(cart, lines, till.PaidInCash(cart.TotalAmount), till.Registration, opened, null, null, CancellationToken.None)).Result;
+                await new SaleRepositryAccess().SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+
+                // Closed with 917.50 counted.
+                var close = new CashHandViewModel(screen) { UIHandCash = "917.50" };
+                await close.PostSessionAction();
+                var closed = screen.SessionItems.Single(i => i.Id == opened.Id);
+
+                Assert.Equal("Open", opened.Status);
+                Assert.False(canCreateAfterOpening);
+                Assert.Equal(("Closed", 600d, 917.5), (closed.Status, closed.OpeningCash, closed.CloseCashInHand));
+                Assert.Equal(927.5, closed.ExpectedCash, 2);
+                Assert.Equal(-10, closed.Shortage, 2);
+            }
+            finally
+            {
+                AppSettings.WebReporter.InstallationType = null;
+            }
+        }
+
+        [Fact]
         public void CashInIsOfferedOnlyWhereItIsShownAndAllowed()
         {
             using var settings = new TillSettings();
@@ -106,19 +155,37 @@ namespace Evvevo.POS.Tests.Sessions
         /// </summary>
         private static async Task<SessionViewModel> SessionScreenAsync(Till till)
         {
-            var builder = new SessionBuilderAccess();
-            var repositry = new SessionRepositryAccess();
-            var opening = (await builder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
-            var session = (await builder.CreateSessionAsync(opening, CancellationToken.None)).Result;
+            var screen = SessionScreen(till);
+            var opening = (await screen.SessionBuilder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            var session = (await screen.SessionBuilder.CreateSessionAsync(opening, CancellationToken.None)).Result;
             session.Id = 7;
             session.Status = "Open";
-            await repositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
-
-            var screen = (SessionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SessionViewModel));
-            screen.Model = Mock.Of<IMenusToChilderenBridge>(i => i.MenusToClientBridge == Mock.Of<IMenusToClientBridge>(c => c.GetSyncEngine() == till.SyncEngine));
-            screen.SessionRepositry = repositry;
+            await screen.SessionRepositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
             screen.ActiveSession = till.Connection.Get<SessionModel>(7L);
             return screen;
+        }
+
+        /// <summary>
+        /// The session screen over the till's database, with the till's registration.
+        /// </summary>
+        private static SessionViewModel SessionScreen(Till till)
+        {
+            var screen = (SessionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SessionViewModel));
+            screen.Model = Mock.Of<IMenusToChilderenBridge>(i => i.MenusToClientBridge == Mock.Of<IMenusToClientBridge>(c => c.GetSyncEngine() == till.SyncEngine));
+            screen.SessionRepositry = new SessionRepositryAccess();
+            screen.SessionBuilder = new SessionBuilderAccess();
+            return screen;
+        }
+
+        /// <summary>
+        /// A cash in or out of the open session from the cash in/out screen.
+        /// </summary>
+        private static async Task CashMoveAsync(SessionViewModel screen, string type, string amount)
+        {
+            var cash = new CashOutViewModel(screen);
+            cash.CashOutSwitchCommand(type);
+            cash.UIAmount = amount;
+            Assert.True((await cash.SaveCashTransactionAsync(CancellationToken.None)).Result);
         }
     }
 }

@@ -18,6 +18,14 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         [JsonProperty("resourceName")]
         public string ResourceName { get; set; }
 
+        /// <summary>
+        /// The synced table (its sync meta class name) the resource stands for; the sync clears a
+        /// changed table's stamp by this column.
+        /// </summary>
+        [Column("tableName")]
+        [JsonProperty("tableName")]
+        public string TableName { get; set; }
+
         [Column("iPadSyncOrder")]
         [JsonProperty("iPadSyncOrder")]
         public int IPadSyncOrder { get; set; }

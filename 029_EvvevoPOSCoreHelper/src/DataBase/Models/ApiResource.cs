@@ -16,6 +16,14 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public string ResourceName { get; set; }
 
         /// <summary>
+        /// The synced table (its sync meta class name) the resource stands for; the sync clears a
+        /// changed table's stamp by this column.
+        /// </summary>
+        [Column("tableName")]
+        [JsonProperty("tableName")]
+        public string TableName { get; set; }
+
+        /// <summary>
         /// Carries the order in which resources are synced; this class does not sort by it.
         /// </summary>
         [Column("iPadSyncOrder")]

@@ -690,6 +690,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
                 Id = apiResource.Id,
                 IPadSyncOrder = apiResource.IPadSyncOrder,
                 ResourceName = apiResource.ResourceName,
+                TableName = apiResource.TableName,
                 SyncTS = apiResource.SyncTS
             } : null;
         }
@@ -703,6 +704,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
                 Id = apiResource.Id,
                 IPadSyncOrder = apiResource.IPadSyncOrder,
                 ResourceName = apiResource.ResourceName,
+                TableName = apiResource.TableName,
                 SyncTS = apiResource.SyncTS
             } : null;
         }

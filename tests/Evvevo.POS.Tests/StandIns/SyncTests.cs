@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudApi;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.LibraryHelper;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.Platform.CommonClient.SyncHelpers;
+using Evvevo.POS.Platform.CommonClient.ViewModel;
+using Evvevo.POS.Platform.SyncEngine;
+using Evvevo.POS.Tests.Core;
+using Evvevo.POS.Tests.Payments;
+using Xunit;
+
+namespace Evvevo.POS.Tests.StandIns
+{
+    /// <summary>
+    /// Full and incremental syncs of 151 SyncEngine from master data kept by the cloud API
+    /// stand-in, joined as the client joins it (BaseMainViewModel): the sync screen's library
+    /// instance over 022's SyncEngineDataRepo, 022's SyncHelper made from it and given to
+    /// MainViewModel, and SyncHelper.DBInstanceAsync making the database with 022's master table
+    /// bridge and tables. The screen's side of the bridge (SyncProcessViewModel, which needs the
+    /// sales screen) is played by a small stand-in below.
+    /// </summary>
+    [Collection("ConfigFileResolver")]
+    public class SyncTests : IAsyncLifetime
+    {
+        private const string SyncMeta = @"{ ""databaseName"": ""POSDatabase"", ""tablesSync"": [
+            { ""orderId"": 1, ""tableName"": ""Organization"", ""className"": ""Organization"", ""apiEndpoint"": ""organizations"", ""primaryKey"": ""id"" },
+            { ""orderId"": 2, ""tableName"": ""Category"", ""className"": ""Category"", ""apiEndpoint"": ""categories"", ""primaryKey"": ""id"" },
+            { ""orderId"": 3, ""tableName"": ""Product"", ""className"": ""Product"", ""apiEndpoint"": ""products"", ""primaryKey"": ""id"" },
+            { ""orderId"": 4, ""tableName"": ""Customer"", ""className"": ""Customer"", ""apiEndpoint"": ""customers"", ""primaryKey"": ""id"" } ] }";
+
+        private readonly ConfigFolder folder = new ConfigFolder();
+        private TillSettings settings;
+        private CloudApiStandIn cloud;
+        private HttpClient backOffice;
+        private SyncHelper syncHelper;
+
+        public async Task InitializeAsync()
+        {
+            cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            settings = new TillSettings();
+            ConfigFileResolver.ConfigInfo = new ConfigFileClass { APIRequestTimeOut = 1, ProductCode = "GB", FullSync = true };
+            AppSettings.WebReporter.WebReporterLink = cloud.Url + "/WebReporter";
+            ConnectionHelper.AppendApiUrl();
+            AppSettings.WebReporter.CurrentBaseProduct = new RetailEasyCloudSpecification();
+            backOffice = new HttpClient { BaseAddress = new Uri(AppSettings.WebReporter.WebReporterAPILink) };
+
+            var library = new SyncEngineLibraryInstance(new SyncEngineDataRepo(), SyncMeta);
+            syncHelper = new SyncHelper(SyncMeta, library);
+            library.SyncEngineToClientBridge = new SyncScreen(syncHelper.SyncEngine);
+            MainViewModel.Instance.SyncHelper = syncHelper;
+            await syncHelper.DBInstanceAsync();
+        }
+
+        public async Task DisposeAsync()
+        {
+            syncHelper.SyncEngine.SQLiteConnection.Close();
+            MainViewModel.Instance.SyncHelper = null;
+            backOffice.Dispose();
+            await cloud.DisposeAsync();
+            settings.Dispose();
+            folder.Dispose();
+        }
+
+        [Fact]
+        public async Task FullSyncFillsANewDatabaseWithTheMasterData()
+        {
+            await PostMasterData();
+
+            var synced = await syncHelper.SyncEngine.SyncEngineAync(SyncMeta, true, CancellationToken.None);
+
+            var connection = syncHelper.SyncEngine.SQLiteConnection;
+            Assert.True(synced.Result, synced.InternalException?.Message);
+            Assert.False(ConfigFileResolver.ConfigInfo.FullSync);
+            Assert.Equal(1, connection.Table<Organization>().Count());
+            Assert.Equal(new long[] { 10, 11 }, connection.Table<Category>().ToList().Select(c => c.Id).OrderBy(i => i));
+            Assert.Equal("Green tea", connection.Table<Product>().Single().Name);
+            Assert.Equal("Asha", connection.Table<global::Evvevo.POS.CoreHelper.DataBase.Models.Customer>().Single().Name);
+        }
+
+        [Fact]
+        public async Task IncrementalSyncBringsInATableChangedOnTheCloud()
+        {
+            await PostMasterData();
+            var engine = syncHelper.SyncEngine;
+            Assert.True((await engine.SyncEngineAync(SyncMeta, true, CancellationToken.None)).Result);
+            await Post("customers", @"{""customers"": [{ ""id"": 2, ""name"": ""Ravi"" }]}");
+            await Post("apiResources", @"{""apiResources"": [{ ""id"": 4, ""resourceName"": ""Customer"", ""iPadSyncOrder"": 4, ""syncTS"": 200 }]}");
+
+            var synced = await engine.SyncEngineAync(SyncMeta, false, CancellationToken.None);
+
+            Assert.True(synced.Result, synced.InternalException?.InnerException?.Message ?? synced.InternalException?.Message);
+            Assert.Equal(new[] { "Asha", "Ravi" }, engine.SQLiteConnection.Table<global::Evvevo.POS.CoreHelper.DataBase.Models.Customer>().ToList().OrderBy(c => c.Id).Select(c => c.Name));
+            Assert.Equal(200, engine.SQLiteConnection.Find<ApiResource>(4).SyncTS);
+        }
+
+        /// <summary>
+        /// The back office's master data, and the change stamps of its resources.
+        /// </summary>
+        private async Task PostMasterData()
+        {
+            await Post("organizations", @"{""organizations"": [{ ""id"": 1, ""verticalId"": 1 }]}");
+            await Post("categories", @"{""categories"": [{ ""id"": 10, ""name"": ""Tea"" }, { ""id"": 11, ""name"": ""Coffee"" }]}");
+            await Post("products", @"{""products"": [{ ""id"": 100, ""CategoryId"": 10, ""name"": ""Green tea"" }]}");
+            await Post("customers", @"{""customers"": [{ ""id"": 1, ""name"": ""Asha"" }]}");
+            await Post("apiResources", @"{""apiResources"": [
+                { ""id"": 1, ""resourceName"": ""Organization"", ""iPadSyncOrder"": 1, ""syncTS"": 100 },
+                { ""id"": 2, ""resourceName"": ""Category"", ""iPadSyncOrder"": 2, ""syncTS"": 100 },
+                { ""id"": 3, ""resourceName"": ""Product"", ""iPadSyncOrder"": 3, ""syncTS"": 100 },
+                { ""id"": 4, ""resourceName"": ""Customer"", ""iPadSyncOrder"": 4, ""syncTS"": 100 } ]}");
+        }
+
+        private async Task Post(string resource, string json)
+        {
+            (await backOffice.PostAsync(resource, new StringContent(json, Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// The sync screen's part of a sync (022's SyncProcessViewModel): nothing to show, nothing
+        /// to start.
+        /// </summary>
+        private sealed class SyncScreen : ISyncEngineToClientBridge
+        {
+            private readonly Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine engine;
+
+            public SyncScreen(Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine engine)
+            {
+                this.engine = engine;
+            }
+
+            public CartSegment CartSegment => null;
+
+            public object GetSyncEngine() => engine;
+
+            public void PostClientException(InternalException internalException, string title) => throw internalException.InnerException;
+
+            public void InvokeMainWindowClose() { }
+
+            public void FullSyncSuccessResponse() { }
+
+            public Task IncrementalSyncSuccessResponse() => Task.CompletedTask;
+
+            public void SetConfigurationFactory() { }
+
+            public void InvokePeripherals() { }
+
+            public void StartMessageService() { }
+
+            public Task AssigneVerticalArguments(bool isFullSyncCall = false) => Task.CompletedTask;
+
+            public Task<bool> PreCheckValidation() => Task.FromResult(true);
+
+            public Task ValidateYearEndProcessCheck() => Task.CompletedTask;
+
+            public bool SyncExitValidation(bool ignoreBillViewCase = false, bool ignoreHoldCase = false, bool isSync = false) => true;
+
+            public Task PerformApiMigrationProcess(CancellationToken token, bool isFullSyncCall = false) => Task.CompletedTask;
+
+            public Task<bool> CheckConnection() => Task.FromResult(true);
+
+            public void SetView() { }
+
+            public void StartNotificationFetch() { }
+
+            public Task PostSyncProcess() => Task.CompletedTask;
+
+            public Task PerformShortcutAsync() => Task.CompletedTask;
+
+            public Task SetOfflineBillsCount() => Task.CompletedTask;
+        }
+    }
+}
