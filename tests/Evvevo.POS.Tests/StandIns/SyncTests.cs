@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
-using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Helpers;
@@ -19,6 +18,7 @@ using Evvevo.POS.Platform.SyncEngine;
 using Evvevo.POS.Tests.Core;
 using Evvevo.POS.Tests.Payments;
 using Xunit;
+using CustomerModel = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
 
 namespace Evvevo.POS.Tests.StandIns
 {
@@ -85,7 +85,7 @@ namespace Evvevo.POS.Tests.StandIns
             Assert.Equal(1, connection.Table<Organization>().Count());
             Assert.Equal(new long[] { 10, 11 }, connection.Table<Category>().ToList().Select(c => c.Id).OrderBy(i => i));
             Assert.Equal("Green tea", connection.Table<Product>().Single().Name);
-            Assert.Equal("Asha", connection.Table<global::Evvevo.POS.CoreHelper.DataBase.Models.Customer>().Single().Name);
+            Assert.Equal("Asha", connection.Table<CustomerModel>().Single().Name);
         }
 
         [Fact]
@@ -100,7 +100,7 @@ namespace Evvevo.POS.Tests.StandIns
             var synced = await engine.SyncEngineAync(SyncMeta, false, CancellationToken.None);
 
             Assert.True(synced.Result, synced.InternalException?.InnerException?.Message ?? synced.InternalException?.Message);
-            Assert.Equal(new[] { "Asha", "Ravi" }, engine.SQLiteConnection.Table<global::Evvevo.POS.CoreHelper.DataBase.Models.Customer>().ToList().OrderBy(c => c.Id).Select(c => c.Name));
+            Assert.Equal(new[] { "Asha", "Ravi" }, engine.SQLiteConnection.Table<CustomerModel>().ToList().OrderBy(c => c.Id).Select(c => c.Name));
             Assert.Equal(200, engine.SQLiteConnection.Find<ApiResource>(4).SyncTS);
         }
 
