@@ -1,38 +1,24 @@
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain;
-using Evvevo.POS.Core.Domain.Interface;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Domain.Services;
-using Evvevo.POS.Core.Handlers;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DomainHelper;
-using Evvevo.POS.Platform.Payment.Controls;
 using Evvevo.POS.Platform.Payment.Helpers;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.WPF.Shared.Helpers;
-using Evvevo.POS.WPF.Shared.Interface;
-using Evvevo.POS.WPF.Shared.Messenger;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Evvevo.POS.Core.Enums;
-using Evvevo.POS.WPF.Shared.Services;
 using Evvevo.POS.Core.Properties;
-using Evvevo.POS.Core.Infrastructure;
 using Evvevo.POS.WPF.Shared;
-using Evvevo.POS.WPF.Shared.Common;
 using Evvevo.POS.DataAccess;
 using Evvevo.POS.CoreHelper.DataBase;
-using Evvevo.POS.Core.Services;
-using Evvevo.POS.Core.Services.Interface;
-using Evvevo.POS.Platform.Payment.Controls.DialogWindow;
-using Evvevo.POS.Platform.Payment.ViewModel.PaymentModels;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
 {
@@ -45,7 +31,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// </summary>
         public async void TenderPaymentCommand()
         {
-            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SOAndSpecificBatch|| i.SODiscrepancyDetail == SODiscrepancyDetails.SpecificBatch))
+            if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyDuetoBatchItem))
             {
                 if (AlertHelper.SODiscrepencyBatch() == DialogResult.Yes)
                 {
@@ -54,7 +40,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // enumerates it would throw.
                     productList = BillGridModelItems.BillItem.ToList();
 
-                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail != SODiscrepancyDetails.NoDiscrepancy))
+                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail != SODiscrepancyDetails.None))
                     {
                         var data = productList.Remove(i);
                     }
@@ -71,14 +57,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             EnablePaymentRunning();
             return;
             }
-            else if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.ItemStatusDiscrepancy && i.SODiscrepancy == "Inactive Item"))
+            else if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock && i.SODiscrepancy == "Inactive Item"))
             {
              
                 if (AlertHelper.InactiveItemInCart() == DialogResult.Yes)
                 {
                     var productList = new List<Product>();
                     productList = BillGridModelItems.BillItem.ToList();
-                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail == SODiscrepancyDetails.ItemStatusDiscrepancy && i.SODiscrepancy == "Inactive Item"))
+                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock && i.SODiscrepancy == "Inactive Item"))
                     {
 
                         var data = productList.Remove(i);
@@ -92,14 +78,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 EnablePaymentRunning();
                 return;
             }
-            else if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.StockDiscrepancy) == true && BillGridModelItems.BillItem.FirstOrDefault().AllowNegativeStock == false)
+            else if (BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock) == true && BillGridModelItems.BillItem.FirstOrDefault().AllowNegativeStock == false)
             {
 
                 if (AlertHelper.SODiscrepencyInsufficientStock() == DialogResult.Yes)
                 {
                     var productList = new List<Product>();
                     productList = BillGridModelItems.BillItem.ToList();
-                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail == SODiscrepancyDetails.StockDiscrepancy))
+                    foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock))
                     {
                         var data = productList.Remove(i);
                     }
@@ -122,7 +108,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
             SalesMan salesMan = CartSegment.SalesMan as SalesMan;
             SalesPersonContent = salesMan?.Name;
-            if ((!IsPaymentButtonVisible) || (IsSalesOrderButtonVisible == Visibility.Visible))
+            if ((IsPaymentButtonVisible != Visibility.Visible) || (IsSalesOrderButtonVisible == Visibility.Visible))
             {
                 PaymentToClientBridge.ClearSearchText();
 
@@ -187,7 +173,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
 
                 // A null bill list becomes empty. The descending-Key ordering is deferred and is
-                // enumerated only when the offer handler uses it.
+                // never enumerated: ValidateOfferCalculation orders the bill lines itself.
                 var item = BillGridModelItems.BillItem ?? new List<Product>();
                 var ordered = from s in item orderby s.Key descending select s;
                 // Earlier offer confirmations are cleared so offers are confirmed again for this
@@ -229,13 +215,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     IsBusy = false;
 
                     // Offer lookup runs as a task. Errors go to an error window, and the response
-                    // continues in SplitExtensionPayment.
-                    ExecuteAsync(async tempToken => await OfferHandler.GetOfferForPaymentLibrary(this, AppSettings.WebReporter.ConfigurationFactory.SalesOrdernumberRandomSeriesEnabled, ordered,
-                    activeOffers,
-                    AppSettings.WebReporter.CurrentBaseProduct.IsAllowSalesOrderForSameCustomerAndSameDate,
-                    AppSettings.WebReporter.DataBaseFactory.IsAllowSplitIncompletePartialPayment,
-                        AppSettings.WebReporter.SelectedOrganization.OrgStructure.SalesReturnThreshold,
-                    CartSegment.TotalSchemeBillDiscountAmount, CartSegment.TotalSpecialBillDiscountAmount, AppSettings.WebReporter.CurrentBaseProduct.IsEnabledPLU), null, ex => ShowWindowHelper.ShowError(ex), null, response => SplitExtensionPayment(response), true, true, Resources.WPF_Shared_Task_InProgress, true
+                    // continues in SplitExtensionPayment. ValidateOfferCalculation works out the
+                    // offers over the same lines (by descending key) with the same active offers.
+                    ExecuteAsync(async tempToken => await ValidateOfferCalculation(), null, ex => ShowWindowHelper.ShowError(ex), null, response => SplitExtensionPayment(response), true, true, Resources.WPF_Shared_Task_InProgress, true
                     );
                 }
                 else

@@ -4,18 +4,10 @@ using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.QueryBuilderHelper;
-using Evvevo.POS.Core.QueryConstructs;
-using Evvevo.POS.Core.Session;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.CoreHelper.DataBase.Models.SyncChanges;
-using Evvevo.POS.CoreHelper.DataBase.Models.VerticalModels;
-using Evvevo.POS.CoreHelper.DataBase.Validation;
+using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.DBAccess.DataAccess;
-using Evvevo.POS.DataAccess.Query;
-using Evvevo.POS.DataAccess.Query.QueryHelpers;
-using Evvevo.POS.DataAccess.Session;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Payment.DataAccess;
@@ -26,11 +18,8 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Evvevo.POS.Core.Domain.InterfaceModels;
+using System.Windows;
 using Evvevo.POS.DataAccess.DBAccess;
-using Evvevo.POS.DataAccess.ERPHelper;
-using Evvevo.POS.ERP.Sync.Helper.Task.ERPEntitySync;
-using Evvevo.POS.Core.QueryHelpers;
 
 namespace Evvevo.POS.Platform.Payment.ViewModel
 {
@@ -39,7 +28,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// <summary>
         /// Completes checkout for the current cart. Which branch runs is picked by CartType;
         /// SALES_ORDER is split further by IsCommonSalesOrderProcess. Every early exit re-enables
-        /// payment through EnablePaymentRunning, so a failed build lets the user retry.
+        /// payment through EnablePaymentRunning, so a failed build lets the user retry. Its awaits
+        /// stay on the payment screen's thread: the completions it starts (Success, PostInvoice)
+        /// open the client's screens through the bridge.
         /// </summary>
         public async Task PostPaymentMadeEvent(PaymentMadeEvent paymentMadeEvent, CancellationToken token)
         {
@@ -57,7 +48,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // updated split-up. An empty or null item list skips the recalculation.
             if (!ListHelper.IsNullOrEmpty(BillGridModelItems.ModelBillItem))
             {
-                var taxCalculateResults = await new TaxCalculator().PerformUpdateTaxSplitUp(BillGridModelItems.ModelBillItem, CartSegment, token).ConfigureAwait(false);
+                var taxCalculateResults = await new TaxCalculator().PerformUpdateTaxSplitUp(BillGridModelItems.ModelBillItem, CartSegment, token);
                 if (taxCalculateResults.HasError)
                 {
                     ClientException(taxCalculateResults.InternalException, string.Empty);
@@ -67,7 +58,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
 
             // A non-Customer or null customer leaves stateCode at 0, and the lookup runs with 0.
-            var stateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode(stateCode, SyncEngine, token).ConfigureAwait(false);
+            var stateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode(stateCode, SyncEngine, token);
 
             // Return and exchange build two documents: the return from the returned lines, and a
             // sale built from the same cart. The return is built first, so a failure there stops
@@ -76,9 +67,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 SaleReturnBuilderAccess saleReturnBuilderAccess = new SaleReturnBuilderAccess();
                 var saleReturnResult = await saleReturnBuilderAccess.GetSaleReturnBuilderAsync(CartSegment, BillGridModelItems.ModelBillItem, paymentMadeEvent,
-                                                                                              PaymentToClientBridge.RegistrationData,
+                                                                                              (RegistrationData)PaymentToClientBridge.RegistrationData,
                                                                                               PaymentToClientBridge.SessionLibrary.ActiveSession as Session,
-                                                                                              PaymentToClientBridge.SaleReturn as Sale, token).ConfigureAwait(false);
+                                                                                              PaymentToClientBridge.SaleReturn as Sale, token);
                 if (saleReturnResult.HasError)
                 {
                     ClientException(saleReturnResult.InternalException, string.Empty);
@@ -88,9 +79,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 var saleRturn = saleReturnResult.Result;
 
                 var result = await saleBuilderAccess.GetSaleBuilderAsync(CartSegment, BillGridModelItems.ModelBillItem, paymentMadeEvent,
-                                                                            PaymentToClientBridge.RegistrationData,
+                                                                            (RegistrationData)PaymentToClientBridge.RegistrationData,
                                                                             PaymentToClientBridge.SessionLibrary.ActiveSession as Session, InsuranceClaimResponse,
-                                                                            stateMaster.Result, token).ConfigureAwait(false);
+                                                                            stateMaster.Result, token);
 
                 if (result.HasError)
                 {
@@ -109,11 +100,12 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (AppSettings.WebReporter.ConfigurationFactory.ShouldCallServiceSale)
                 {
                     // When the service-sale setting is on, PerformSaleReturn runs as the
-                    // completion of the API post. Otherwise it is called directly with a true
-                    // result.
+                    // completion of the API post (SavePaymentOrdersAsync posts the return and the
+                    // sale stored on the grid model above). Otherwise it is called directly with a
+                    // true result.
                     ExecuteAsync(async (cancellation) =>
                     {
-                        return await SendInvoiceToAPi(sale, saleRturn, stateMaster, cancellation);
+                        return await SavePaymentOrdersAsync(cancellation);
                     }, null, new Action<Exception>(ShowWindowHelper.ShowError), null, PerformSaleReturn, true, true, "Posting service sales", true);
                 }
                 else
@@ -125,12 +117,12 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 // The invoice number is fetched before building, because the builder takes it as
                 // an input.
-                var invoiceNo = await GetSalesOrderInvoiceNumber(token).ConfigureAwait(false);
+                var invoiceNo = await GetSalesOrderInvoiceNumber(token);
 
                 var salesOrderBuilder = await new SalesOrderCommonBuilderAccess().GetSaleOrderBuilderAsync(
                     CartSegment, BillGridModelItems.ModelBillItem, paymentMadeEvent,
-                    PaymentToClientBridge.RegistrationData,
-                    PaymentToClientBridge.SessionLibrary.ActiveSession as Session, stateMaster.Result, invoiceNo, token).ConfigureAwait(false);
+                    (RegistrationData)PaymentToClientBridge.RegistrationData,
+                    PaymentToClientBridge.SessionLibrary.ActiveSession as Session, stateMaster.Result, invoiceNo, token);
                 if (salesOrderBuilder.HasError)
                 {
                     ClientException(salesOrderBuilder.InternalException, string.Empty);
@@ -148,20 +140,20 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     DeliveryAddress shippingDetails = new DeliveryAddress();
                     DeliveryAddress newShippingDetails = new DeliveryAddress();
                     shippingDetails = AssignDeliveryAddress(newShippingDetails);
-                    await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(shippingDetails, SyncEngine, token, true).ConfigureAwait(false);
+                    await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(shippingDetails, SyncEngine, token, true);
                 }
                 if (CartSegment.DeliveryAddress != null && CartSegment.DeliveryAddress is DeliveryAddress deliveryAddress)
                 {
                     // Only an address flagged as added and not yet saved (Id 0) is inserted. This
                     // keeps a second pass from inserting it twice.
                     if (deliveryAddress.IsAdded && deliveryAddress.Id == 0)
-                        await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(deliveryAddress, SyncEngine, token, false).ConfigureAwait(false);
+                        await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(deliveryAddress, SyncEngine, token, false);
                     if (deliveryAddress.IsEdited)
                     {
                         // For an edit, the stored copy is read first and its old values are
                         // attached, so the update carries both the previous and the new address.
                         // If the stored copy is not found, the update is skipped.
-                        var localshippingDetails = await deliveryAddressRepositoryAccess.GetDeliveryAddressesById(deliveryAddress.Id, token).ConfigureAwait(false);
+                        var localshippingDetails = await deliveryAddressRepositoryAccess.GetDeliveryAddressesById(deliveryAddress.Id, token);
 
                         if (localshippingDetails != null && localshippingDetails.Result != null)
                         {
@@ -170,7 +162,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                             deliveryAddress.OldShippingDetails = oldShippingDetails.OldShippingDetails;
                             CartSegment.DeliveryAddress = deliveryAddress as IDeliveryAddress;
-                            await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token).ConfigureAwait(false);
+                            await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token);
                         }
                     }
                 }
@@ -178,21 +170,18 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 LocalSalesOrderCommon = salesOrderBuilder.Result;
                 // Customers already saved while on hold are not saved again.
                 if (CartSegment.Customer is Customer customer && !customer.IsSavedInHold)
-                    await PaymentToClientBridge.SaveCustomer(token).ConfigureAwait(false);
+                    await PaymentToClientBridge.SaveCustomer(token);
                 if (CartSegment.VerticalObjects != null)
-                    await ProcessVerticalObjects(CartSegment.VerticalObjects).ConfigureAwait(false);
+                    await ProcessVerticalObjects(CartSegment.VerticalObjects);
 
                 // IsBusy is cleared before ExecuteAsync, which shows its own progress for the
                 // post.
                 IsBusy = false;
                 ExecuteAsync(async (cancellation) =>
                 {
-                    // PostSalesOrderTask runs through stateMaster.Perform, which passes it the
-                    // state master resolved earlier.
-                    return await stateMaster.Perform((gstStateMaster) =>
-                    {
-                        return PostSalesOrderTask(paymentMadeEvent, gstStateMaster, cancellation);
-                    });
+                    // The order built above (with the state master resolved earlier) is posted,
+                    // and the invoice number taken before building is committed.
+                    return await PerformSalesOrderCommonTask(invoiceNo, cancellation);
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
             else if (CartSegment.CartType == CartType.SalesOrderReturn)
@@ -205,26 +194,41 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             else if (CartSegment.CartType == CartType.Estimate)
             {
+                // No part holds an estimate document of its own: an estimate is built and posted
+                // as the vertical sales order below is (the two shared one posting call,
+                // PostVerticalSavedSalesAsync), so it is kept as an order and never billed as a sale.
                 IsBusy = false;
                 ExecuteAsync(async (cancellation) =>
                 {
-                    return await PostVerticalSavedSalesAsync(paymentMadeEvent, stateMaster, cancellation).ConfigureAwait(false);
+                    return await PerformSalesOrderTask(paymentMadeEvent, cancellation).ConfigureAwait(false);
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
             else if (CartSegment.CartType == CartType.SalesOrder && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
             {
                 // This sales-order path saves the customer and vertical objects but builds no
-                // document here. PostVerticalSavedSalesAsync does the posting.
+                // document here. PerformSalesOrderTask builds the order and does the posting.
                 if (CartSegment.Customer is Customer customer && !customer.IsSavedInHold)
-                    await PaymentToClientBridge.SaveCustomer(token).ConfigureAwait(false);
+                    await PaymentToClientBridge.SaveCustomer(token);
                 if (CartSegment.VerticalObjects != null)
-                    await ProcessVerticalObjects(CartSegment.VerticalObjects).ConfigureAwait(false);
+                    await ProcessVerticalObjects(CartSegment.VerticalObjects);
 
                 IsBusy = false;
                 ExecuteAsync(async (cancellation) =>
                 {
-                    return await PostVerticalSavedSalesAsync(paymentMadeEvent, stateMaster, cancellation).ConfigureAwait(false);
+                    return await PerformSalesOrderTask(paymentMadeEvent, cancellation).ConfigureAwait(false);
                 }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, true, ParentModel, false);
+            }
+            else if (CartSegment.CartType == CartType.Receipt || CartSegment.CartType == CartType.CollectionEntry)
+            {
+                // Receipts and due-bill collections post their own documents; Success takes
+                // their number from the post.
+                IsBusy = false;
+                ExecuteAsync(async (cancellation) =>
+                {
+                    return CartSegment.CartType == CartType.Receipt
+                        ? await PerformReceiptsTask(paymentMadeEvent, cancellation)
+                        : await PerformCollectionEntryTask(paymentMadeEvent, cancellation);
+                }, null, ShowWindowHelper.ShowError, null, Success, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, true);
             }
             else
             {
@@ -237,7 +241,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     DeliveryAddress shippingDetails = new DeliveryAddress();
                     DeliveryAddress newShippingDetails = new DeliveryAddress();
                     shippingDetails = AssignDeliveryAddress(newShippingDetails);
-                    await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(shippingDetails, SyncEngine, token, true).ConfigureAwait(false);
+                    await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(shippingDetails, SyncEngine, token, true);
                 }
 
                 // Delivery-address changes apply only to farmer purchases in this branch.
@@ -249,11 +253,11 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         // The customer Id is copied onto the address before it is inserted. If the
                         // customer is null, the cast yields null and this line throws.
                         deliveryAddress.CustomerId = customer.Id;
-                        await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(deliveryAddress, SyncEngine, token, false).ConfigureAwait(false);
+                        await deliveryAddressRepositoryAccess.SaveDeliveryAddressLocalAsync(deliveryAddress, SyncEngine, token, false);
                     }
                     if (deliveryAddress.IsEdited)
                     {
-                        var localshippingDetails = await deliveryAddressRepositoryAccess.GetDeliveryAddressesById(deliveryAddress.Id, token).ConfigureAwait(false);
+                        var localshippingDetails = await deliveryAddressRepositoryAccess.GetDeliveryAddressesById(deliveryAddress.Id, token);
 
                         if (localshippingDetails != null && localshippingDetails.Result != null)
                         {
@@ -261,7 +265,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             oldShippingDetails.SaveOldAddress();
                             deliveryAddress.OldShippingDetails = oldShippingDetails.OldShippingDetails;
                             CartSegment.DeliveryAddress = deliveryAddress as IDeliveryAddress;
-                            await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token).ConfigureAwait(false);
+                            await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token);
                         }
                     }
                 }
@@ -272,7 +276,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (CartSegment.Customer is Customer && (CartSegment.Customer as Customer).Id > 0 && (CartSegment.Customer as Customer).IsLoyaltyApplicable)
                 {
                     var loyaltyValues = (CartSegment.Customer as Customer).LoyaltyPoints;
-                    var loyaltyProgram = await new LoyaltyProgramRepositry().GetLoyaltyProgram(SyncEngine, token).ConfigureAwait(false);
+                    var loyaltyProgram = await new LoyaltyProgramRepositry().GetLoyaltyProgram(SyncEngine, token);
                     // This call is not awaited, so the loyalty values may not be settled before
                     // posting continues.
                     new TaxCalculator().CalculateLoyaltyValues(CartSegment,
@@ -282,13 +286,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 else if (CartSegment.Customer is Customer customer && !customer.IsSavedInHold)
                 {
-                    await PaymentToClientBridge.SaveCustomer(token).ConfigureAwait(false);
+                    await PaymentToClientBridge.SaveCustomer(token);
                 }
                 // Record-payment mode posts only payment rows against an existing bill
                 // (recordPaymentBillid); no sale is built.
                 if (CartSegment.IsRecordPayment)
                 {
-                    CancellableTask task = null;
+                    Window task = null;
                     task = ShowWindowHelper.ShowLoadingWindow(Evvevo.POS.Core.Properties.Resources.Payment, null, false);
                     var salePaymentRepositry = new SaleRepositry();
 
@@ -312,7 +316,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // This call uses CancellationToken.None, so it cannot be cancelled by the
                     // caller's token once started. The loading window is closed after it returns,
                     // whatever the outcome.
-                    var recordPayment = await salePaymentRepositry.RecordPayment(salePayment, SyncEngine, CancellationToken.None).ConfigureAwait(false);
+                    var recordPayment = await salePaymentRepositry.RecordPayment(salePayment, SyncEngine, CancellationToken.None);
                     ShowWindowHelper.ShowLoadingClose(task, false);
 
                     var opearationResult = recordPayment.Result;
@@ -336,17 +340,36 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // PostInvoice runs as the completion.
                     ExecuteAsync(async (b) =>
                     {
-                        return await PostSalesBackground(b).ConfigureAwait(false);
+                        return await PerformSplitOperation(paymentMadeEvent, stateMaster, b).ConfigureAwait(false);
                     }, null, ShowWindowHelper.ShowError, null, PostInvoice, false, true, Evvevo.POS.Core.Properties.Resources.WPF_Shared_Task_InProgress, false, ParentModel, false);
                 }
                 else
                 {
                     // In synchronous mode the split and the invoice post run inline, one after the
                     // other, before this method returns.
-                    var result = await PerformSplitOperation(paymentMadeEvent, stateMaster, CancellationToken.None).ConfigureAwait(false);
-                    await PostInvoiceTask(result).ConfigureAwait(false);
+                    var result = await PerformSplitOperation(paymentMadeEvent, stateMaster, CancellationToken.None);
+                    await PostInvoiceTask(result);
                 }
             }
+        }
+
+        /// <summary>
+        /// The sales-order return is built from the returned lines as a sales return is, and
+        /// posted as SalesReturnTask posts one. The return builder takes no state master.
+        /// </summary>
+        private async Task<OperationResult<bool>> PostVerticalSavedSalesReturnAsync(PaymentMadeEvent paymentMadeEvent, OperationResult<GstStateMaster> stateMaster, CancellationToken token)
+        {
+            var saleReturnResult = await new SaleReturnBuilderAccess().GetSaleReturnBuilderAsync(CartSegment, BillGridModelItems.ModelBillItem, paymentMadeEvent,
+                                                                                              (RegistrationData)PaymentToClientBridge.RegistrationData,
+                                                                                              PaymentToClientBridge.SessionLibrary.ActiveSession as Session,
+                                                                                              PaymentToClientBridge.SaleReturn as Sale, token);
+            if (saleReturnResult.HasError)
+            {
+                return new OperationResult<bool>() { InternalException = saleReturnResult.InternalException };
+            }
+
+            BillGridModelItems.SaleReturn = saleReturnResult.Result;
+            return await SalesReturnTask(new OperationResult<bool>() { Result = true }, token);
         }
     }
 }

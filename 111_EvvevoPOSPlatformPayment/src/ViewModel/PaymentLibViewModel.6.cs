@@ -402,14 +402,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
         private async Task RedirectSaleBuilder(PaymentMadeEvent paymentMadeEvent, CancellationToken token)
         {
-            // The GST state master is the one of the cart customer's state; state code 0 without a
-            // customer.
-            var stateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode((CartSegment.Customer as Customer)?.StateCode ?? 0, SyncEngine, CancellationToken.None);
-            var saleResult = await PerformSplitOperation(paymentMadeEvent, stateMaster, CancellationToken.None);
-
-            // The result is posted even when building failed. PostInvoiceTask routes an error to
-            // ClientException instead of saving.
-            await PostInvoiceTask(saleResult);
+            // PostPaymentMadeEvent builds and posts the document of the cart's type: a return, an
+            // order, a receipt or collection, or the sale (PerformSplitOperation, PostInvoiceTask).
+            await PostPaymentMadeEvent(paymentMadeEvent, token);
         }
 
         public async Task<OperationResult<List<Sale>>> PerformSplitOperation(PaymentMadeEvent paymentMadeEvent,
