@@ -2,13 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Evvevo.POS.Core.Domain.Models;
 using Newtonsoft.Json;
 
 namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
-    /// Runs an export on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsExport (a win-x64 program)
+    /// Runs an export on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsExport (a Windows program for this machine's architecture)
     /// under Wine, on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
     /// Liberation and DejaVu fonts, standing in under the Windows names the layouts use. Wine,
     /// Xvfb and the fonts are installed by .ci/run.
@@ -33,7 +34,7 @@ namespace Evvevo.POS.Tests.Plugins
             string json = Path.Combine(Folder, "wrapper.json");
             File.WriteAllText(json, JsonConvert.SerializeObject(wrapper, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsExport", "bin", output.Parent.Name, output.Name, "win-x64", "Evvevo.POS.Tests.WindowsExport.exe");
+            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsExport", "bin", output.Parent.Name, output.Name, RuntimeInformation.OSArchitecture == Architecture.Arm64 ? "win-arm64" : "win-x64", "Evvevo.POS.Tests.WindowsExport.exe");
             return Wine(Prefix.Value, new[] { "xvfb-run", "-a", "wine", program, export, WindowsPath(Folder), WindowsPath(json), fileName }.Concat(cloudApiLink).ToArray());
         }
 
