@@ -152,13 +152,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 }
 
 
-                // Blocks items with no batches, and stock-tracked goods that do not allow negative
-                // stock. Open items, DC carts, child and assembly items and services are exempt.
+                // Blocks items with no batches, and stock-tracked goods out of stock that do not
+                // allow negative stock. Open items, DC carts, child and assembly items and services
+                // are exempt.
                 if (!Value.IsOpenItem && Model.CartSegment.CartType != CartType.DC && (
                     Value?.SkuDetails?.Count() == 0 ||
                     Value.PreparationStatus != "Child" &&
                     Value.PreparationStatus?.ConvertUpper() != "ASSEMBLY" &&
-                    Value.IsInventoryTracking && !Value.AllowNegativeStock &&
+                    Value.IsInventoryTracking && Value.Stock <= 0 && !Value.AllowNegativeStock &&
                     Value.ProductType != "Service"))
                 {
                     AlertHelper.InventoryNotAvaiable();

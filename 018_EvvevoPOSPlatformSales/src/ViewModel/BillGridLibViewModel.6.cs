@@ -361,6 +361,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
             // Rows are shown in RowNo order, whatever order ModelBillItem holds.
             this.BindModelBillItem.AddRange(this.ModelBillItem?.OrderBy(i => i.RowNo));
+            // The sale cart holds the lines as the grid shows them.
+            this.SaleCart?.OnAddProduct(this.BindModelBillItem, this.SelectedBillItem);
 
             // The grid scrolls to the last row unless focus should stay on the last edited item.
             if (!this.Model.BillGridCustomizationViewModel.IsSetScrollOnLastEditedItem)

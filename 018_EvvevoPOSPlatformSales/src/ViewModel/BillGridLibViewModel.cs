@@ -11,6 +11,7 @@ using Evvevo.POS.BusinessEngine.DataAccess;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
+using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
@@ -309,6 +310,12 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
         }
 
+        /// <summary>
+        /// The sale cart of the cart name SetSalesCartProperties works out, built by the
+        /// sale-cart plug-in of that name; null when no plug-in has it.
+        /// </summary>
+        public SaleCartBase SaleCart { get; private set; }
+
         public ObservableCollection<Product> BindModelBillItem
         {
             get { return bindModelBillItem; }
@@ -506,6 +513,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             Log.Info("inside SetSalesCartProperties");
             // A null or empty cart name falls back to the cart type in the config file.
             string ctype = string.IsNullOrEmpty(salesCartName) ? ConfigFileResolver.ConfigInfo.SaleCartType : salesCartName;
+            SaleCart = CoreConfiguration.Instance.BuildNewSaleCart(CoreConfiguration.Instance.SaleCartFactory.GetExtensions().FirstOrDefault(i => i.Name == ctype)?.UID ?? Guid.Empty);
             // Negative quantities are allowed only when the selected row is a return.
             AllowNegative = SelectedBillItem?.IsReturn ?? false;
             ShowMoreButtonVisibility = this.Model.CartSegment?.CartType != CartType.Recall ? Visibility.Visible : Visibility.Collapsed;

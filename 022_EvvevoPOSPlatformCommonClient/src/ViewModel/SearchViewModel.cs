@@ -1447,10 +1447,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         ClearTagItem();
                         break;
                     }
+                case SearchModule.ProductSearch:
                 case SearchModule.SpotlightSearchWithCode:
                     Model.BillGridViewModel.IsBindItemRunning = true;
-                    // Spotlight code scans bind with the code flag set and pass on the EAN
-                    // optimisation flag.
+                    // Spotlight code scans, and the single product a scan found, bind with the
+                    // code flag set and pass on the EAN optimisation flag.
                     await Model.BillGridViewModel.BindSalesItem(result, true, false, 0, IsPerformingEancodeOptimization);
                     CurrentSearchModule = SearchModule.ProductType;
                     ClearTagItem();

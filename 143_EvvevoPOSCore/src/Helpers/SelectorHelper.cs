@@ -26,6 +26,11 @@ namespace Evvevo.POS.Core.Helpers
             // single field no comma is added.
             Expression exp = propertyExpressions.Aggregate(
                 (x, y) => Expression.Call(concatMethod, x, Expression.Constant(","), y));
+            // A single field is made text the same way.
+            if (exp.Type != typeof(string))
+            {
+                exp = Expression.Call(typeof(string).GetMethod("Concat", new[] { typeof(object) }), exp);
+            }
 
             var selector = Expression.Lambda<System.Func<T, string>>(exp, parameterExpression);
 

@@ -18,7 +18,7 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
     {
         private static Product Line(bool discountApplicable = true)
         {
-            return new Product { Total = 250, Quantity = 1, DiscountApplicable = discountApplicable, MaxItemDiscountPercentage = 10, DiscountMode = "Percentage" };
+            return new Product { Total = 250, Quantity = 1, DiscountApplicable = discountApplicable, MaxItemDiscountPercentage = 10 };
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Evvevo.POS.Tests.Client
         /// first; its output is 132_EvvevoPOSClient/bin/&lt;configuration&gt;/&lt;framework&gt;,
         /// in the layout of this project's own output (tests/Evvevo.POS.Tests/bin/...).
         /// </summary>
-        private static string ClientOutput
+        internal static string ClientOutput
         {
             get
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -15,6 +16,8 @@ using Evvevo.POS.SaleCart.Pharmacy;
 using Evvevo.POS.SaleCart.Pharmacy.Model;
 using Evvevo.POS.SaleCart.Restaurant;
 using Evvevo.POS.SaleCart.Restaurant.Model;
+using Evvevo.POS.Tests.Client;
+using Evvevo.POS.WPF.Shared.ExtensionHelper;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Plugins
@@ -22,20 +25,16 @@ namespace Evvevo.POS.Tests.Plugins
     /// <summary>
     /// The carts read the configured view when they are made, so these share the
     /// ConfigFileResolver collection. The WPF view models that show the lines need WPF controls
-    /// at run time; the carts beneath them are tested here.
+    /// at run time; the carts beneath them are tested here, and the shipped ones as the client's
+    /// own build output holds them. Sales/SellingTests has the cart the sales screen builds.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class SaleCartTests : IDisposable
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "evvevo-salecarts-" + Guid.NewGuid().ToString("N"));
-
         public void Dispose()
         {
+            CoreConfiguration.Instance = null;
             ConfigFileResolver.ConfigInfo = null;
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
         }
 
         [Fact]
@@ -68,27 +67,28 @@ namespace Evvevo.POS.Tests.Plugins
         }
 
         [Fact]
-        public void EachVerticalCartExtensionIsFoundByTheUidOfItsCart()
+        public void EachShippedCartIsBuiltByTheUidOfItsCart_AndDmsDefaultByNone()
         {
-            var expected = new[]
+            // As the client's start makes the configuration, over the Extensions folder it ships.
+            ConfigFileResolver.ConfigInfo = new ConfigFileClass { View = View.Touch, ExtensionFolderPath = Path.Combine(ClientStartTests.ClientOutput, "Extensions") };
+            CoreConfiguration.Instance = new RuntimeConfiguration<IPaymentWPFExtension, IProductSearchWPFExtension, IBillGridCustomizationWPFExtension, IExportWPFExtension,
+                IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(null, null, null, null, null, null, null, null);
+            var shipped = new[]
             {
-                (DefaultSaleCart.DefaultExtensionUID, "Default"), (DMSDefaultSaleCart.DMSDefaultExtensionUID, "DMSDefault"),
-                (LubricantSaleCart.LubricantExtensionUID, "Lubricant"), (OpticalSaleCart.DefaultExtensionUID, "Optical"),
-                (PharmacySaleCart.PharmacyExtensionUID, "Pharmacy"), (RestaurantSaleCart.RestaurantExtensionUID, "Restaurant")
+                (DefaultSaleCart.DefaultExtensionUID, "Default"), (LubricantSaleCart.LubricantExtensionUID, "Lubricant"),
+                (OpticalSaleCart.DefaultExtensionUID, "Optical"), (PharmacySaleCart.PharmacyExtensionUID, "Pharmacy"), (RestaurantSaleCart.RestaurantExtensionUID, "Restaurant")
             };
-            Directory.CreateDirectory(folder);
-            File.WriteAllLines(Path.Combine(folder, "config.extension"),
-                expected.Select(e => "ISaleCartExtension;Evvevo.POS.SaleCart." + e.Item2).Concat(new[] { "IPaymentExtension;Evvevo.POS.SaleCart.Default" }));
 
-            var resolver = new ExtensionResolver<ISaleCartExtension>(folder);
-
-            Assert.Equal(expected.Length, resolver.GetExtensions().Count());
-            foreach (var (uid, name) in expected)
+            foreach (var (uid, name) in shipped)
             {
-                ISaleCartExtension extension = resolver.GetExtension(uid);
-                Assert.Equal(name, extension.Name);
-                Assert.Equal("SaleCarts", extension.CategoryName);
+                SaleCartBase cart = CoreConfiguration.Instance.BuildNewSaleCart(uid);
+                Assert.Equal((name, uid), (cart.Name, cart.ExtensionUID));
+                Assert.Equal("SaleCarts", CoreConfiguration.Instance.SaleCartFactory.GetExtension(uid).CategoryName);
             }
+            Assert.Equal(shipped.Select(i => i.Item2).OrderBy(i => i), CoreConfiguration.Instance.SaleCartFactory.GetExtensions().Select(i => i.Name).OrderBy(i => i));
+            // The cart of the distribution (Default) vertical has no WPF part: the client, which
+            // finds sale carts as ISaleCartWPFExtension, has none to build.
+            Assert.Null(CoreConfiguration.Instance.BuildNewSaleCart(DMSDefaultSaleCart.DMSDefaultExtensionUID));
         }
     }
 }

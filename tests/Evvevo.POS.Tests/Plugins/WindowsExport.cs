@@ -15,7 +15,10 @@ namespace Evvevo.POS.Tests.Plugins
     /// </summary>
     internal sealed class WindowsExport : IDisposable
     {
-        private static readonly Lazy<string> Prefix = new Lazy<string>(CreatePrefix);
+        /// <summary>
+        /// The Wine prefix the Windows programs of the tests run in.
+        /// </summary>
+        internal static readonly Lazy<string> Prefix = new Lazy<string>(CreatePrefix);
 
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "evvevo-export-" + Guid.NewGuid().ToString("N"));
 
@@ -42,7 +45,7 @@ namespace Evvevo.POS.Tests.Plugins
             Directory.Delete(Folder, true);
         }
 
-        private static string WindowsPath(string path) => "Z:" + path.Replace('/', '\\');
+        internal static string WindowsPath(string path) => "Z:" + path.Replace('/', '\\');
 
         private static string CreatePrefix()
         {
@@ -69,7 +72,7 @@ namespace Evvevo.POS.Tests.Plugins
             return prefix;
         }
 
-        private static string Wine(string prefix, params string[] commandLine)
+        internal static string Wine(string prefix, params string[] commandLine)
         {
             var start = new ProcessStartInfo(commandLine[0]) { RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (string argument in commandLine.Skip(1))

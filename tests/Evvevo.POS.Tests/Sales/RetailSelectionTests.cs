@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Tests.Client;
 using Evvevo.POS.Tests.DataAccess;
 using SQLiteNetExtensions.Extensions;
 using Xunit;
@@ -23,7 +25,7 @@ namespace Evvevo.POS.Tests.Sales
         public async Task MatrixItemScannedByItsCodeTakesTheBatchesOfItsSizeAndColour()
         {
             using var till = await Till.OpenAsync();
-            using var screen = new SalesScreen(till, CartType.Invoice);
+            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
             till.AddProduct(301, "Polo shirt", "8900000003010", 499, 0, "Matrix");
             till.Connection.InsertAll(new[] { new Category { Id = 1, Name = "Size" }, new Category { Id = 2, Name = "Colour" } });
             till.Connection.InsertOrReplaceWithChildren(new MatrixCategory { ItemId = 301, MatrixCategoryIds = new List<MatrixCategoryId>
@@ -56,7 +58,7 @@ namespace Evvevo.POS.Tests.Sales
         public async Task ChosenSerialsAreMarkedSoldAndOnlyTheOthersStayOnOffer()
         {
             using var till = await Till.OpenAsync();
-            using var screen = new SalesScreen(till, CartType.Invoice);
+            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
             var phone = await SerializedLineAsync(till);
             phone.SerialNumber = phone.SerialNumberDetailsInternal[0];
             phone.SerialNumberDetailsInternal[0].IsChecked = true;
@@ -73,7 +75,7 @@ namespace Evvevo.POS.Tests.Sales
         public async Task SalesOrderLineWhoseBatchHasNoUnsoldSerialAtItsPriceIsMarkedAMismatch()
         {
             using var till = await Till.OpenAsync();
-            using var screen = new SalesScreen(till, CartType.Invoice);
+            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
             var phone = await SerializedLineAsync(till);
             phone.SkuDetail.Price = 12999;
 
@@ -90,7 +92,7 @@ namespace Evvevo.POS.Tests.Sales
             AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
             AppSettings.WebReporter.ConfigurationFactory.StockFlow = 1;
             till.AddProduct(101, "Tea 250g", "8901234567890", 59.4, 8);
-            using var screen = new SalesScreen(till, CartType.Invoice);
+            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
             var tea = await till.CartLineAsync("8901234567890", 4);
             tea.SkuDetails = new List<SkuDetail>
             {

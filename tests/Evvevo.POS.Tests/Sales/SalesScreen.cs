@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
@@ -22,24 +23,26 @@ namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
     /// The sales screen's view models joined as the client joins them (SalesLibraryInstance,
-    /// SalesLibraryAccess with the retail mediator), on a till, with the bill-grid plug-ins that
-    /// config.extension names found by ExtensionResolver. The client's bridges (022's
-    /// SalesClientLibrary and BillGridModelLibrary) work on the client's own sales screen, so
-    /// ISalesToClientBridge is a mock holding the cart, and IBillGridModelItems hands each call to
-    /// the grid view model's member of the same name, as BillGridModelLibrary does. The cart views are WPF controls, so the grid and totals are made while no vertical and
-    /// no settings are set (they then build no views), and what those parts of the constructors
-    /// set is set after.
+    /// SalesLibraryAccess with the retail mediator), on a till, with the plug-ins that
+    /// RuntimeConfiguration finds under the extension folder given (the Extensions folder the
+    /// client ships beside its program), as the client's start makes it. The client's bridges (022's SalesClientLibrary and BillGridModelLibrary)
+    /// work on the client's own sales screen, so ISalesToClientBridge is a mock holding the cart,
+    /// and IBillGridModelItems hands each call to the grid view model's member of the same name,
+    /// as BillGridModelLibrary does. The cart views are WPF controls: without WPF (the Linux test
+    /// run) the grid and totals are made while no vertical and no settings are set (they then
+    /// build no views, and no sale cart), and what those parts of the constructors set is set
+    /// after; with WPF (withViews, under Wine) they are made as in the client.
     /// </summary>
     internal sealed class SalesScreen : IDisposable
     {
-        private readonly string extensions = Path.Combine(Path.GetTempPath(), "evvevo-sales-" + Guid.NewGuid().ToString("N"));
+        private readonly Till till;
 
-        public SalesScreen(Till till, CartType cartType, params string[] billGridPlugins)
+        public SalesScreen(Till till, CartType cartType, string extensionFolder, bool withViews = false)
         {
-            Directory.CreateDirectory(extensions);
-            File.WriteAllLines(Path.Combine(extensions, "config.extension"), billGridPlugins.Select(i => "IBillGridCustomizationWPFExtension;" + i));
+            this.till = till;
+            ConfigFileResolver.ConfigInfo.ExtensionFolderPath = extensionFolder;
             CoreConfiguration.Instance = new RuntimeConfiguration<IPaymentWPFExtension, IProductSearchWPFExtension, IBillGridCustomizationWPFExtension, IExportWPFExtension,
-                IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(extensions, extensions, extensions, extensions, extensions, extensions, extensions, extensions);
+                IProductInputWPFExtension, ISaleCartWPFExtension, ICustomerWPFExtension, IIntegrationWPFExtension>(null, null, null, null, null, null, null, null);
             Cart = new CartSegment(Guid.NewGuid()) { CartType = cartType };
             Client.Setup(i => i.CartSegment).Returns(Cart);
             Client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
@@ -48,8 +51,11 @@ namespace Evvevo.POS.Tests.Sales
             var instance = new SalesLibraryInstance { SalesToClientBridge = Client.Object };
             var vertical = AppSettings.WebReporter.CurrentVertical;
             var settings = AppSettings.WebReporter.ConfigurationFactory;
-            AppSettings.WebReporter.CurrentVertical = null;
-            AppSettings.WebReporter.ConfigurationFactory = null;
+            if (!withViews)
+            {
+                AppSettings.WebReporter.CurrentVertical = null;
+                AppSettings.WebReporter.ConfigurationFactory = null;
+            }
             instance.SalesLibraryAccess.AssignSalesElements(cartType, Mediater);
             AppSettings.WebReporter.CurrentVertical = vertical;
             AppSettings.WebReporter.ConfigurationFactory = settings;
@@ -58,11 +64,14 @@ namespace Evvevo.POS.Tests.Sales
             ((GridItems)(object)items).Grid = Sales.BillGridViewModel;
             instance.BillGridModelItems = items;
             instance.SalesLibraryAccess.CreateSubSalesElements();
-            // What the skipped parts of the constructors set from the settings.
-            Sales.BillGridViewModel.BillItem = new List<Product>();
-            Sales.BillGridViewModel.MultipleOfferList = new List<MultipleOffersResult>();
-            typeof(BillGridLibViewModel).GetField("taxRoundOffDigits", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Sales.BillGridViewModel, 2);
-            Sales.TotalViewModel.DecimalPlaces = settings.RoundOffValue;
+            if (!withViews)
+            {
+                // What the skipped parts of the constructors set from the settings.
+                Sales.BillGridViewModel.BillItem = new List<Product>();
+                Sales.BillGridViewModel.MultipleOfferList = new List<MultipleOffersResult>();
+                typeof(BillGridLibViewModel).GetField("taxRoundOffDigits", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Sales.BillGridViewModel, 2);
+                Sales.TotalViewModel.DecimalPlaces = settings.RoundOffValue;
+            }
         }
 
         public CartSegment Cart { get; }
@@ -75,10 +84,25 @@ namespace Evvevo.POS.Tests.Sales
 
         public BillGridLibViewModel Grid => Sales.BillGridViewModel;
 
+        /// <summary>
+        /// A barcode scanned: looked up as the scanner's search does (022
+        /// SearchViewModel.GetSearchResult: the active products of that EAN code), and what it
+        /// found bound as the search binds a scan; done when the bill grid has done with it.
+        /// </summary>
+        public async Task ScanAsync(string barcode)
+        {
+            List<Product> found = (await Sales.ProductAccess.GetProuctListByEanCodeAsync(barcode, till.SyncEngine, CancellationToken.None, false)).Result;
+            Grid.IsBindItemRunning = true;
+            await Grid.BindSalesItem(found?.SingleOrDefault(), true, false, 0, false);
+            for (int wait = 0; Grid.IsBindItemRunning && wait < 200; wait++)
+            {
+                await Task.Delay(50);
+            }
+        }
+
         public void Dispose()
         {
             CoreConfiguration.Instance = null;
-            Directory.Delete(extensions, true);
         }
 
         /// <summary>

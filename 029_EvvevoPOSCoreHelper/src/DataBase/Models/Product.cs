@@ -480,8 +480,12 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         [Ignore, JsonIgnore]
         public string MatrixEanCode { get; set; }
 
+        /// <summary>
+        /// A line's item discount is read as a percentage until the cashier or an offer chooses
+        /// an amount.
+        /// </summary>
         [Ignore, JsonIgnore]
-        public string DiscountMode { get; set; }
+        public string DiscountMode { get; set; } = Core.Domain.Models.DiscountMode.Percentage.ToString();
 
         [Ignore, JsonIgnore]
         public string SpecialOfferDiscountMode { get; set; }
@@ -620,7 +624,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public List<Product> SubProducts { get; set; }
 
         [Ignore, JsonIgnore]
-        public OpticalDetail OpticalDetail { get; set; }
+        public OpticalDetail OpticalDetail { get; set; } = new OpticalDetail();
 
         [Ignore, JsonIgnore]
         public string QuantityInUnit { get; set; }
