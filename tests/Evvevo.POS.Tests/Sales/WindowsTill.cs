@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Evvevo.POS.Tests.Client;
 using Evvevo.POS.Tests.Plugins;
 using Newtonsoft.Json;
@@ -10,7 +11,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
-    /// A till on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsSales (a win-x64 program) run
+    /// A till on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsSales (a Windows program for this machine's architecture) run
     /// under Wine as WindowsExport runs the export program, with the Extensions folder of the
     /// client's own build output. The program builds the sales screen as the client does, on a till
     /// stocked by Shop, does the cashier's actions (see its Program) and reports what the screen
@@ -22,7 +23,7 @@ namespace Evvevo.POS.Tests.Sales
         {
             string reportFile = Path.Combine(Path.GetTempPath(), "evvevo-till-" + Guid.NewGuid().ToString("N") + ".json");
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsSales", "bin", output.Parent.Name, output.Name, "win-x64", "Evvevo.POS.Tests.WindowsSales.exe");
+            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsSales", "bin", output.Parent.Name, output.Name, RuntimeInformation.OSArchitecture == Architecture.Arm64 ? "win-arm64" : "win-x64", "Evvevo.POS.Tests.WindowsSales.exe");
             try
             {
                 WindowsExport.Wine(WindowsExport.Prefix.Value, new[] { "xvfb-run", "-a", "wine", program, WindowsExport.WindowsPath(Path.Combine(ClientStartTests.ClientOutput, "Extensions")), WindowsExport.WindowsPath(reportFile) }
