@@ -127,9 +127,12 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         Log.Debug("Peripherals not running.. Starting application from path ::: " + path, MethodBase.GetCurrentMethod(), "");
                         var p = new ProcessStartInfo();
                         // Starts the program by its file name with the working directory set to
-                        // its folder, so it finds its own files relative to that folder.
+                        // its folder, so it finds its own files relative to that folder. The shell
+                        // looks the file name up in that folder (.NET Framework's default; .NET's
+                        // own start looks beside the client instead).
                         p.FileName = Path.GetFileName(path);
                         p.WorkingDirectory = Path.GetDirectoryName(path);
+                        p.UseShellExecute = true;
                         Process.Start(p);
                     }
                     else
