@@ -141,8 +141,9 @@ namespace Evvevo.POS.Payments.EFT.Model
                 // characters, e.g. 14:05:37 gives "9143705", then "914370".
                 var transactionID = string.Format("9{0:HHssmm}", DateTime.Now);
                 transactionID = transactionID.Substring(0, 6);
-                // The amount is sent in minor units, e.g. 12.34 becomes 1234.
-                double transactionAmount = Math.Round(base.PaymentWrapper.Amount * 100);
+                // What is still owed (the page's PaidAmount, not the whole bill in Amount) is
+                // sent in minor units, e.g. 12.34 becomes 1234.
+                double transactionAmount = Math.Round(base.PaymentWrapper.PaidAmount * 100);
 
                 string paymentMessage = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Esp:Interface Version=\"1\" xmlns:Esp=\"http://www.mosaicsoftware.com/Postilion/eSocket.POS/\"><Esp:Transaction TerminalId=\"TERM0001\" TransactionAmount=\"{0}\" TransactionId=\"{1}\" RetrievalRefNr=\"SP5192071450\" Type=\"PURCHASE\"/></Esp:Interface>", transactionAmount, transactionID);
                 response = EFT.SendMessage(paymentMessage, 3, cashback, "TERM0001",false);

@@ -211,7 +211,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 PaymentToClientBridge.SearchViewFocus();
                 return false;
             }
-            if (CartSegment.CartType == CartType.HomeDelivery && CartSegment.Customer==null)
+            if (CartSegment.CartType == CartType.DeliveryBill && CartSegment.Customer==null)
             {
                 var dialogResult = AlertHelper.CustomerMandatoryWarning(false);
                 if (dialogResult == DialogResult.Yes)
@@ -222,7 +222,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             // When area-code validation is on, a delivery customer with area code 0 or with both
             // address lines empty needs a separate delivery address.
-            if (AppSettings.WebReporter.AppType.IsValidateAreaCodeForDeliveryBill && CartSegment.CartType == CartType.HomeDelivery && CartSegment.Customer!=null && ((CartSegment.Customer as Customer).AreaCode == 0 || (string.IsNullOrEmpty((CartSegment.Customer as Customer).Address1) && string.IsNullOrEmpty((CartSegment.Customer as Customer).Address2))))
+            if (AppSettings.WebReporter.AppType.IsValidateAreaCodeForDeliveryBill && CartSegment.CartType == CartType.DeliveryBill && CartSegment.Customer!=null && ((CartSegment.Customer as Customer).AreaCode == 0 || (string.IsNullOrEmpty((CartSegment.Customer as Customer).Address1) && string.IsNullOrEmpty((CartSegment.Customer as Customer).Address2))))
             {
                 if (CartSegment.DeliveryAddress == null)
                 {
@@ -230,7 +230,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return false;
                 }
             }
-            else if (!AppSettings.WebReporter.AppType.IsValidateAreaCodeForDeliveryBill && ((CartSegment.CartType == CartType.HomeDelivery || CartSegment.CartType == CartType.SalesOrder) && CartSegment.Customer!=null && (string.IsNullOrEmpty((CartSegment.Customer as Customer).Address1)
+            else if (!AppSettings.WebReporter.AppType.IsValidateAreaCodeForDeliveryBill && ((CartSegment.CartType == CartType.DeliveryBill || CartSegment.CartType == CartType.SalesOrder) && CartSegment.Customer!=null && (string.IsNullOrEmpty((CartSegment.Customer as Customer).Address1)
                 && string.IsNullOrEmpty((CartSegment.Customer as Customer).Address2) && (CartSegment.HomeDeliveryAttribute != null && (CartSegment.HomeDeliveryAttribute as HomeDeliveryAttribute).DeliveryId == 1))))
             {
                 if (CartSegment.DeliveryAddress == null || string.IsNullOrEmpty((CartSegment.DeliveryAddress as DeliveryAddress).Address))
@@ -258,7 +258,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             // For an invoice or delivery cart with a delivery-order number, the user has to
             // confirm the print selection before payment goes on.
-            if (!string.IsNullOrEmpty(CartSegment.DONumber) && (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.HomeDelivery))
+            if (!string.IsNullOrEmpty(CartSegment.DONumber) && (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.DeliveryBill))
             {
                 if(!await PaymentToClientBridge.PrintSelectionWarning())
                     return false;

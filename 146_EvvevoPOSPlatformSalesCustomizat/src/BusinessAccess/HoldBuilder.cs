@@ -179,9 +179,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
             
                 };
 
-                // Delivery details are copied only for home-delivery and order carts. HoldId is
+                // Delivery details are copied only for delivery-bill and order carts. HoldId is
                 // set to the hold's Id so the attributes link back to it.
-                if ((cart.CartType == CartType.HomeDelivery || cart.CartType == CartType.SalesOrder) && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
+                if ((cart.CartType == CartType.DeliveryBill || cart.CartType == CartType.SalesOrder) && cart.HomeDeliveryAttribute is HomeDeliveryAttribute homeDeliveryAttribute)
                 {
                     hold.HomeDeliveryAttributes = new HomeDeliveryAttribute()
                     {

@@ -360,9 +360,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 return;
             }
 
-            // Home carts open the delivery screen with the customer section shown. Retail and
-            // Order carts must already have a customer.
-            if (CartSegment.CartType == CartType.Home)
+            // Delivery bills (carts the delivery screen has already made one) open the delivery
+            // screen with the customer section shown. Sale and Order carts must already have a
+            // customer.
+            if (CartSegment.CartType == CartType.DeliveryBill)
             {
                 CustomerRepositry customerRepositry = new CustomerRepositry();
                 // The GST state list is loaded before the delivery screen opens so that the screen
@@ -371,11 +372,11 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 this.GstStateMaster = result.Result;
                 ShowDeliveryScreen(false, false);
             }
-            else if (CartSegment.CartType == CartType.Retail || CartSegment.CartType == CartType.SalesOrder)
+            else if (CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.SalesOrder)
             {
                 if (CartSegment.Customer == null)
                 {
-                    var dialogResult = CartSegment.CartType == CartType.Retail
+                    var dialogResult = CartSegment.CartType == CartType.Invoice
                         ? AlertHelper.CustomerMandatoryWarning(true) : AlertHelper.CustomerMandatoryWarningForOrder(true);
                     if (dialogResult == DialogResult.Yes)
                     {
@@ -584,8 +585,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // Resets the delivery type to the entry with Id 1 for Order carts and to the entry
             // with Id 2 for all other carts. The result is null if that entry is missing.
             this.DeliveryTypeViewModel.SelectedDeliveryType = CartSegment.CartType == CartType.SalesOrder ? this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 1) : this.DeliveryTypeViewModel.DeliveryTypes?.FirstOrDefault(i => i.Id == 2);
-            // Only a Home cart goes back to Retail. Other cart types keep their type.
-            CartSegment.CartType = CartSegment.CartType == CartType.Home ? CartType.Retail : CartSegment.CartType;
+            // Only a delivery bill goes back to a sale. Other cart types keep their type.
+            CartSegment.CartType = CartSegment.CartType == CartType.DeliveryBill ? CartType.Invoice : CartSegment.CartType;
             CartSegment.HomeDeliveryAttribute = null;
             this.SalesCustomizationToClientBridge.SetDeliveryAddress(null);
             ShowDeliveryType = Visibility.Collapsed;

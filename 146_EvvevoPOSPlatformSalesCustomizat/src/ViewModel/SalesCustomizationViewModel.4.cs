@@ -47,10 +47,11 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             try
             {
-                // Holding runs only when the cart has products and its type is Both or OutPatient.
-                // For any other cart type the call does nothing and shows no message.
-                if (SalesCustomizationToClientBridge.IsProductAvailable && (CartSegment.CartType == Core.Domain.Models.CartType.Both ||
-                    CartSegment.CartType == Core.Domain.Models.CartType.OutPatient))
+                // Holding runs only when the cart has products and is a sale (Invoice) or a
+                // delivery bill, the carts whose details HoldBuilder and the recall carry. For any
+                // other cart type the call does nothing and shows no message.
+                if (SalesCustomizationToClientBridge.IsProductAvailable && (CartSegment.CartType == Core.Domain.Models.CartType.Invoice ||
+                    CartSegment.CartType == Core.Domain.Models.CartType.DeliveryBill))
                 {
                     OperationResult<Core.Domain.Models.PasswordAuthenticationResult> result =
                     await SalesCustomizationToClientBridge.PerformPasswordAuthentication("HOLDBILL", CancellationToken.None);

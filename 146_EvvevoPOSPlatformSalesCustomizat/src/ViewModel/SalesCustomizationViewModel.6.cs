@@ -224,10 +224,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // Type 2 is treated as not a delivery bill; every other type, including a null
                     // type, counts as one.
                     this.IsDeliveryBill = (this.DeliveryTypeViewModel.SelectedDeliveryType?.Id == 2) ? false : true;
-                    // Web orders keep their cart type; all others become delivery orders.
+                    // Web orders keep their cart type; all others become delivery bills.
                     if (CartSegment.CartType != CartType.WebOrder)
                     {
-                        CartSegment.CartType = CartType.DeliveryOrder;
+                        CartSegment.CartType = CartType.DeliveryBill;
                     }
 
                     if (this.DeliveryTypeViewModel.SelectedDeliveryType?.Id == 1)

@@ -548,7 +548,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             // Delivery and customer orders never allow price levels, whatever the configuration
             // says.
-            if (cartSegment.CartType == CartType.DeliveryOrder
+            if (cartSegment.CartType == CartType.DeliveryBill
                 || cartSegment.CartType == CartType.CustomerOrder)
                 return false;
 

@@ -222,9 +222,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                     #region Home Delivery
 
-                    // Delivery details are restored only for HomeDelivery and Cash carts; other
+                    // Delivery details are restored only for delivery bills and Cash carts; other
                     // cart types drop them.
-                    if (model.SelectedHoldItem.HomeDeliveryAttributes != null && (this.CartSegment.CartType == CartType.HomeDelivery || this.CartSegment.CartType == CartType.Cash))
+                    if (model.SelectedHoldItem.HomeDeliveryAttributes != null && (this.CartSegment.CartType == CartType.DeliveryBill || this.CartSegment.CartType == CartType.Cash))
                     {
                         Log.Info("ReCallAsync assigning HomeDeliveryAttributes ---", MethodBase.GetCurrentMethod());
                         this.CartSegment.HomeDeliveryAttribute = model.SelectedHoldItem.HomeDeliveryAttributes;

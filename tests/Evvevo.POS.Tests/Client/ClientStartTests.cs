@@ -35,7 +35,7 @@ namespace Evvevo.POS.Tests.Client
         /// first; its output is 132_EvvevoPOSClient/bin/&lt;configuration&gt;/&lt;framework&gt;,
         /// in the layout of this project's own output (tests/Evvevo.POS.Tests/bin/...).
         /// </summary>
-        private static string ClientOutput
+        internal static string ClientOutput
         {
             get
             {
@@ -43,6 +43,11 @@ namespace Evvevo.POS.Tests.Client
                 return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "132_EvvevoPOSClient", "bin", output.Parent.Name, output.Name);
             }
         }
+
+        /// <summary>
+        /// The folder of one kind of plug-in in the client's build output.
+        /// </summary>
+        internal static string Extensions(string kind) => Path.Combine(ClientOutput, "Extensions", kind);
 
         public void Dispose()
         {

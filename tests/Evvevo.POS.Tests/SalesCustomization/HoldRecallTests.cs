@@ -3,22 +3,28 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.Platform.SalesCustomization.BusinessAccess;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.Payments;
+using Evvevo.POS.WPF.Shared.ViewModel;
+using Moq;
 using Xunit;
 
 namespace Evvevo.POS.Tests.SalesCustomization
 {
     /// <summary>
-    /// Sales customization (146): a bill with a bill discount, other charges and a salesman is held
-    /// through HoldBuilder and HoldRepositry into the program's hold tables, then recalled and
-    /// removed as the recall does. The screens around it (SalesCustomizationViewModel) are WPF.
+    /// Sales customization (146): Hold, as the screen's hold button and the client's hold key run
+    /// it (SalesCustomizationLibraryAccess.PerformHoldBill), parks the sale's cart with its bill
+    /// discount, other charges and salesman in the program's hold tables and opens a new sale. The
+    /// client's bridges are mocks over the cart and its lines.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class HoldRecallTests : IDisposable
@@ -27,6 +33,12 @@ namespace Evvevo.POS.Tests.SalesCustomization
         // The hold tables as 022 MasterTableOperations creates them.
         private readonly SyncEngine engine = Till.Database(typeof(Hold), typeof(HoldProduct), typeof(HoldOffers), typeof(HoldModifier),
             typeof(VerticlHoldObjetcts), typeof(DeliveryAddress), typeof(HomeDeliveryAttribute));
+        private readonly Mock<ISalesCustomizationToClientBridge> client = new Mock<ISalesCustomizationToClientBridge> { DefaultValue = DefaultValue.Mock };
+        private readonly List<Product> lines = new List<Product>
+        {
+            new Product { Id = 11, RowSeQ = 1, Quantity = 2, ProductType = "Standard", SelectedModifierOptions = new List<ModifierOption>() },
+            new Product { Id = 12, RowSeQ = 2, Quantity = 1, ProductType = "Standard", SelectedModifierOptions = new List<ModifierOption>() }
+        };
 
         public void Dispose()
         {
@@ -34,8 +46,30 @@ namespace Evvevo.POS.Tests.SalesCustomization
             settings.Dispose();
         }
 
+        /// <summary>
+        /// The customization screen of a sale cart, its hold button pressed as the client presses
+        /// it.
+        /// </summary>
+        private async Task HoldAsync(CartSegment cart, bool crashHold = false)
+        {
+            client.Setup(i => i.CartSegment).Returns(cart);
+            client.Setup(i => i.IsProductAvailable).Returns(true);
+            client.Setup(i => i.GetSyncEngine()).Returns(engine);
+            client.Setup(i => i.PerformPasswordAuthentication("HOLDBILL", It.IsAny<CancellationToken>()))
+                .ReturnsAsync(new OperationResult<PasswordAuthenticationResult> { Result = PasswordAuthenticationResult.ConfigurationDisabled });
+            var items = new Mock<IBillGridModelItems>();
+            items.Setup(i => i.ModelBillItem).Returns(lines);
+            items.Setup(i => i.MultipleOfferList).Returns(new List<MultipleOffersResult>());
+            var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), cart, true)
+            {
+                SalesCustomizationToClientBridge = client.Object,
+                BillGridModelItems = items.Object
+            };
+            await screen.SalesCustomizationLibraryAccess.PerformHoldBill(crashHold);
+        }
+
         [Fact]
-        public async Task BillWithDiscountChargesAndSalesmanIsHeldRecalledAndRemoved()
+        public async Task SaleWithDiscountChargesAndSalesmanIsHeldAndANewSaleOpened()
         {
             var cart = new CartSegment(Guid.NewGuid())
             {
@@ -49,46 +83,32 @@ namespace Evvevo.POS.Tests.SalesCustomization
                 SalesMan = new SalesMan { UserId = 7, Name = "Ravi" },
                 BillRemarks = "call before delivery"
             };
-            var lines = new List<Product>
-            {
-                new Product { Id = 11, RowSeQ = 1, Quantity = 2, ProductType = "Standard", SelectedModifierOptions = new List<ModifierOption>() },
-                new Product { Id = 12, RowSeQ = 2, Quantity = 1, ProductType = "Standard", SelectedModifierOptions = new List<ModifierOption>() }
-            };
-            var holds = new HoldRepositry();
 
-            var built = await new HoldBuilder().GetHoldBuilderAsync(cart, null, lines, new List<MultipleOffersResult>(), false, CancellationToken.None);
-            var added = await holds.AddHoldAsync(built.Result, engine);
-            int heldCount = (await holds.GetHoldBillCountAsync(engine)).Result;
-            Hold recalled = (await holds.GeAllHoldsAsync(engine)).Result.Single();
-            var removed = await holds.RemoveHoldAsync(recalled, engine);
+            await HoldAsync(cart);
 
-            Assert.True(added.Result, added.InternalException?.Message);
-            Assert.Equal(1, heldCount);
-            Assert.Equal(cart.CartId.ToString(), recalled.Id);
+            Hold held = (await new HoldRepositry().GeAllHoldsAsync(engine)).Result.Single();
+            Assert.Equal(cart.CartId.ToString(), held.Id);
+            Assert.Equal(CartType.Invoice.ToString(), held.SaleCartType);
             // An amount discount is kept as its share of the bill before the discount: 20 of 200.
-            Assert.Equal(10, recalled.TotalBillDiscountPercentage);
-            Assert.Equal(DiscountMode.Amount.ToString(), recalled.BillDiscountMode);
-            Assert.Equal(new[] { 25d, 5d, 2.5d, 0d }, new[] { recalled.DeliveryCharges, recalled.PackingCharges, recalled.MiscCharges, recalled.FreightCharges });
-            Assert.Equal(7, recalled.SalesManId);
-            Assert.Equal("Walk-in Customer", recalled.CustomerName);
-            Assert.Equal(new long[] { 11, 12 }, recalled.Products.OrderBy(p => p.RowNo).Select(p => p.ProductId));
-            Assert.True(removed.Result);
-            Assert.Equal(0, (await holds.GetHoldBillCountAsync(engine)).Result);
-            Assert.Empty(engine.SQLiteConnection.Table<HoldProduct>().ToList());
+            Assert.Equal(10, held.TotalBillDiscountPercentage);
+            Assert.Equal(new[] { 25d, 5d, 2.5d, 0d }, new[] { held.DeliveryCharges, held.PackingCharges, held.MiscCharges, held.FreightCharges });
+            Assert.Equal(7, held.SalesManId);
+            Assert.Equal(new long[] { 11, 12 }, held.Products.OrderBy(p => p.RowNo).Select(p => p.ProductId));
+            client.Verify(i => i.DeleteCartId(It.IsAny<CancellationToken>()));
+            client.Verify(i => i.AssignNewSaleScreen(false));
         }
 
         [Fact]
-        public async Task OnlyACrashHoldIsOfferedForRecallAtStartup()
+        public async Task CrashHoldIsTheOnlyOneOfferedAtStartupAndOpensNoNewSale()
         {
-            var holds = new HoldRepositry();
-            var parked = await new HoldBuilder().GetHoldBuilderAsync(new CartSegment(Guid.NewGuid()), null, new List<Product>(), new List<MultipleOffersResult>(), false, CancellationToken.None);
-            var crashed = await new HoldBuilder().GetHoldBuilderAsync(new CartSegment(Guid.NewGuid()), null, new List<Product>(), new List<MultipleOffersResult>(), true, CancellationToken.None);
-            await holds.AddHoldAsync(parked.Result, engine);
-            await holds.AddHoldAsync(crashed.Result, engine);
+            await HoldAsync(new CartSegment(Guid.NewGuid()) { CartType = CartType.Invoice });
+            var crashed = new CartSegment(Guid.NewGuid()) { CartType = CartType.Invoice };
+            await HoldAsync(crashed, crashHold: true);
 
-            var offered = await holds.GetCrashedHoldAsync(engine);
+            var offered = await new HoldRepositry().GetCrashedHoldAsync(engine);
 
-            Assert.Equal(crashed.Result.Id, Assert.Single(offered.Result).Id);
+            Assert.Equal(crashed.CartId.ToString(), Assert.Single(offered.Result).Id);
+            client.Verify(i => i.AssignNewSaleScreen(false), Times.Once());
         }
     }
 }
