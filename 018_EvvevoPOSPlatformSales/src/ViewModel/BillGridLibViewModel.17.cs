@@ -113,11 +113,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 sellingValue = product.SelectedVariant == null ? product.Price : product.SelectedVariant.Selling;
                 product.EditedPrice = product.ConversionFactor * sellingValue;
             }
-            // Discounts are not refreshed while recalling, so the recalled values are kept.
-            if (!isRecallProcess)
-            {
-                DiscountAppliedRefresh(product);
-            }
+            // A recall refreshes the discounts too: the bill discount it restored onto the sales
+            // bridge is applied to the lines as a plain refresh applies it.
+            DiscountAppliedRefresh(product);
             Product updatedProduct = product.ToModel();
             return updatedProduct;
         }

@@ -83,7 +83,7 @@ namespace Evvevo.POS.Tests.Sales
 
         /// <summary>
         /// Stand-in for 022's BillGridModelLibrary: each member goes to the grid's member of the
-        /// same name and parameter types.
+        /// same name and parameter types (and defaults for the grid's further optional ones).
         /// </summary>
         public class GridItems : DispatchProxy
         {
@@ -91,7 +91,13 @@ namespace Evvevo.POS.Tests.Sales
 
             protected override object Invoke(MethodInfo targetMethod, object[] args)
             {
-                var method = typeof(BillGridLibViewModel).GetMethod(targetMethod.Name, targetMethod.GetParameters().Select(i => i.ParameterType).ToArray());
+                var types = targetMethod.GetParameters().Select(i => i.ParameterType).ToArray();
+                // Where the grid's member has more parameters (optional ones after those of the
+                // interface), as BillGridModelLibrary calls it: the rest take their defaults.
+                var method = typeof(BillGridLibViewModel).GetMethod(targetMethod.Name, types)
+                    ?? typeof(BillGridLibViewModel).GetMethods().Single(i => i.Name == targetMethod.Name && i.GetParameters().Length > types.Length
+                        && i.GetParameters().Take(types.Length).Select(p => p.ParameterType).SequenceEqual(types) && i.GetParameters().Skip(types.Length).All(p => p.IsOptional));
+                args = (args ?? new object[0]).Concat(method.GetParameters().Skip(types.Length).Select(p => p.DefaultValue)).ToArray();
                 try
                 {
                     return method.Invoke(Grid, args);
