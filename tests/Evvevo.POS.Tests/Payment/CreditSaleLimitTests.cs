@@ -1,24 +1,25 @@
+using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Threading.Tasks;
 using CloudApi;
-using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Helpers;
+using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
-using Evvevo.POS.CoreHelper.DataBase.Models;
-using Evvevo.POS.Payments.CreditSale;
-using Evvevo.POS.Platform.Payment.ViewModel;
-using Evvevo.POS.Tests.DataAccess;
+using Evvevo.POS.Tests.Client;
+using Evvevo.POS.Tests.Plugins;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Evvevo.POS.Tests.PaymentLibrary
 {
     /// <summary>
-    /// The credit check of 111 that runs before a credit sale is taken (PaymentLibViewModel.
-    /// IsValidCustomerCreditSaleOperations): the customer's outstanding comes from the cloud API, and
-    /// a sale past the credit limit is refused when the store restricts credit sales there. On
-    /// Linux the refusal dialog can't open, so the check is run directly and the figures of its
-    /// CreditSaleExceed view model are read. A bulk order's cart is used: it takes no loading window.
+    /// The credit check of 111 that the payment page runs when Credit Sale is tendered
+    /// (PaymentLibViewModel.TenderClickEventResult): the customer's outstanding comes from the
+    /// cloud API, and a sale past the credit limit is refused, with the credit limit dialog, when
+    /// the store restricts credit sales there. The check opens a loading window and the dialog, so
+    /// the page runs on Windows' own WPF, in tests/Evvevo.POS.Tests.WindowsScreens under Wine,
+    /// against the cloud stand-in run here; that program notes the windows shown and closes the
+    /// dialog as the cashier does.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class CreditSaleLimitTests
@@ -27,26 +28,30 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         public async Task CreditSalePastTheCustomersLimitIsRefused()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
-            using var till = await Till.OpenAsync(cloud.Url);
-            PaymentCounter.Open(till);
-            AppSettings.WebReporter.ConfigurationFactory.RestrictCreditSaleAfterLimitReached = true;
             using (var backOffice = new HttpClient())
             {
-                await backOffice.PostAsync(AppSettings.WebReporter.WebReporterAPILink + "creditInfos", new StringContent(@"{""creditInfos"": [{ ""customerCode"": 7, ""outstanding"": 900 }]}"));
+                await backOffice.PostAsync(cloud.Url + "/api/retail/v1/creditInfos", new StringContent(@"{""creditInfos"": [{ ""customerCode"": 7, ""outstanding"": 900 }]}"));
             }
-            var (lines, cart) = await till.TwoLineBillAsync();
-            cart.IsBulkOrder = true;
-            cart.Customer = new Evvevo.POS.CoreHelper.DataBase.Models.Customer { Id = 7, Name = "Ravi Traders", IsCreditAllowed = true, CreditLimit = 1000 };
-            var vm = PaymentCounter.Screen(till, cart, lines, new TaskCompletionSource<Sale>()).PaymentLibViewModel;
-            var creditSale = new CreditSaleExtension().BuildNew(new PaymentWrapper { Amount = cart.TotalAmount, Customer = cart.Customer });
 
-            var check = (Task<CreditSaleValidation>)typeof(PaymentLibViewModel).GetMethod("IsValidCustomerCreditSaleOperations", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(vm, new object[] { creditSale });
+            string output = WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsScreens", "CreditSale", cloud.Url, WindowsExport.WindowsPath(ClientStartTests.Extensions("Payments")));
 
-            // 900 outstanding + 163 for this sale is 63 past the limit of 1000.
-            Assert.Equal(CreditSaleValidation.Exceed, await check);
-            var exceed = new CreditSaleExceedViewModel(vm);
-            Assert.Equal(DoubleHelper.RoundedStringWithCurrency(63), exceed.ExceededAmount);
-            Assert.Equal(DoubleHelper.RoundedStringWithCurrency(1063), exceed.TotalOutstandingReceivables);
+            var report = JObject.Parse(output.Split('\n').Single(i => i.StartsWith("REPORT ")).Substring("REPORT ".Length));
+            // The program's figures, in its settings' currency (TillSettings).
+            ConfigFileResolver.ConfigInfo = new ConfigFileClass { Currency = "$" };
+            try
+            {
+                // 900 owed + 163 for this sale is 63 past the limit of 1000.
+                var dialog = Assert.Single(report["windows"].Where(i => (string)i["content"] == "CreditSaleExceedErrorView"));
+                Assert.Equal(Resources.Credit_Limit_Error_Header, (string)dialog["title"]);
+                Assert.Equal(DoubleHelper.RoundedStringWithCurrency(63), (string)dialog["ExceededAmount"]);
+                Assert.Equal(DoubleHelper.RoundedStringWithCurrency(1063), (string)dialog["TotalOutstandingReceivables"]);
+            }
+            finally
+            {
+                ConfigFileResolver.ConfigInfo = null;
+            }
+            Assert.Empty(report["tendered"]);
+            Assert.Equal(JTokenType.Null, report["saved"].Type);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
     /// Runs an export on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsExport (a win-x64 program)
-    /// under Wine, on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
+    /// under Wine (and so the other test programs built for Windows), on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
     /// Liberation and DejaVu fonts, standing in under the Windows names the layouts use. Wine,
     /// Xvfb and the fonts are installed by .ci/run.
     /// </summary>
@@ -32,9 +32,19 @@ namespace Evvevo.POS.Tests.Plugins
         {
             string json = Path.Combine(Folder, "wrapper.json");
             File.WriteAllText(json, JsonConvert.SerializeObject(wrapper, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
+            return RunProgram("Evvevo.POS.Tests.WindowsExport", new[] { export, WindowsPath(Folder), WindowsPath(json), fileName }.Concat(cloudApiLink).ToArray());
+        }
+
+        /// <summary>
+        /// Runs one of the test programs built for Windows (tests/&lt;name&gt;, built before the
+        /// tests) under Wine on a virtual X display; gives its output, and throws with it when the
+        /// program fails.
+        /// </summary>
+        public static string RunProgram(string name, params string[] arguments)
+        {
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsExport", "bin", output.Parent.Name, output.Name, "win-x64", "Evvevo.POS.Tests.WindowsExport.exe");
-            return Wine(Prefix.Value, new[] { "xvfb-run", "-a", "wine", program, export, WindowsPath(Folder), WindowsPath(json), fileName }.Concat(cloudApiLink).ToArray());
+            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, name, "bin", output.Parent.Name, output.Name, "win-x64", name + ".exe");
+            return Wine(Prefix.Value, new[] { "xvfb-run", "-a", "wine", program }.Concat(arguments).ToArray());
         }
 
         public void Dispose()
@@ -42,7 +52,7 @@ namespace Evvevo.POS.Tests.Plugins
             Directory.Delete(Folder, true);
         }
 
-        private static string WindowsPath(string path) => "Z:" + path.Replace('/', '\\');
+        public static string WindowsPath(string path) => "Z:" + path.Replace('/', '\\');
 
         private static string CreatePrefix()
         {

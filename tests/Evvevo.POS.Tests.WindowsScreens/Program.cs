@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Evvevo.POS.Core.Settings;
+using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.Tests.DataAccess;
+using Evvevo.POS.Tests.PaymentLibrary;
+using Evvevo.POS.WPF.Shared.Helpers;
+using Newtonsoft.Json;
+using SQLiteNetExtensions.Extensions;
+using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
+
+namespace Evvevo.POS.Tests.WindowsScreens
+{
+    /// <summary>
+    /// Arguments: the job (CreditSale), the cloud API's address and the client's
+    /// Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
+    /// window it opens is noted (title, content and the figures its view model shows), and each
+    /// dialog is closed as the cashier closes it. Prints what the job did as JSON.
+    /// </summary>
+    internal static class Program
+    {
+        private static readonly List<Dictionary<string, string>> Windows = new List<Dictionary<string, string>>();
+
+        [STAThread]
+        private static int Main(string[] args)
+        {
+            int exitCode = 1;
+            var application = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            application.Startup += async (sender, e) =>
+            {
+                // Caught here: an unhandled exception would start Wine's debugger and wait.
+                try
+                {
+                    log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(ConfigFileResolver).Assembly));
+                    WatchWindows();
+                    var report = await CreditSaleAsync(args[1], args[2]);
+                    report["windows"] = Windows;
+                    Console.WriteLine("REPORT " + JsonConvert.SerializeObject(report));
+                    exitCode = 0;
+                }
+                catch (Exception exception)
+                {
+                    Console.Error.WriteLine(exception);
+                }
+                finally
+                {
+                    application.Shutdown();
+                }
+            };
+            application.Run();
+            return exitCode;
+        }
+
+        /// <summary>
+        /// A credit sale of a bill of 163 to a customer with a limit of 1000 who owes 900, on the
+        /// payment page with the tenders the client ships, then Pay pressed if the page enables it.
+        /// </summary>
+        private static async Task<Dictionary<string, object>> CreditSaleAsync(string cloudUrl, string payments)
+        {
+            using var till = await Till.OpenAsync(cloudUrl);
+            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 1, Name = "Cash", Type = "CASH", Status = "Active", AllowExcess = true, SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
+            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 4, Name = "Credit Sale", Type = "CREDIT SALE", Status = "Active", SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
+            till.Connection.Insert(new PaymentGroup { Id = 1, Name = "CASH", Status = "ACTIVE", InvoicePrefix = "CA" });
+            till.Connection.Insert(new PaymentGroup { Id = 4, Name = "CREDIT SALE", Status = "ACTIVE", InvoicePrefix = "CR" });
+            AppSettings.WebReporter.ConfigurationFactory.RestrictCreditSaleAfterLimitReached = true;
+            using var tenders = await PaymentCounter.ShippedTendersAsync(till, payments);
+            var (lines, cart) = await till.TwoLineBillAsync();
+            cart.IsSynchronousMode = true;
+            cart.Customer = new Customer { Id = 7, Name = "Ravi Traders", IsCreditAllowed = true, CreditLimit = 1000 };
+            var saved = new TaskCompletionSource<Sale>();
+            var page = PaymentCounter.Screen(till, cart, lines, saved).PaymentLibViewModel;
+            page.IsPaymentPage = true;
+
+            PaymentCounter.Tender(page, ("Credit Sale", null));
+            await Idle(TimeSpan.FromSeconds(15), () => Windows.Any(i => i["content"] != nameof(LoadingWindow)) || page.SplitPayments?.Any() == true);
+            // Pay is enabled once the tenders cover the bill.
+            if (page.IsPaySubmit)
+            {
+                page.PaymentCompleteCommand.Execute(false);
+                await Task.WhenAny(saved.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+            }
+
+            return new Dictionary<string, object>
+            {
+                ["tendered"] = page.SplitPayments?.Select(i => new { i.Payment.Type, i.PaidAmount }).ToList(),
+                ["saved"] = saved.Task.IsCompletedSuccessfully ? saved.Task.Result.Payments.Select(i => new { i.Type, i.Amount }).ToList() : null
+            };
+        }
+
+        private static async Task Idle(TimeSpan most, Func<bool> done)
+        {
+            var until = DateTime.Now + most;
+            while (!done() && DateTime.Now < until)
+            {
+                await Task.Delay(100);
+            }
+            // What the job does after the last window.
+            await Task.Delay(1000);
+        }
+
+        /// <summary>
+        /// Notes every window shown and closes the dialogs, as the cashier does; loading windows
+        /// are closed by the program itself.
+        /// </summary>
+        private static void WatchWindows()
+        {
+            var seen = new HashSet<Window>();
+            var timer = new DispatcherTimer(DispatcherPriority.Background) { Interval = TimeSpan.FromMilliseconds(200) };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Window window in Application.Current.Windows.Cast<Window>().Where(i => i.IsVisible && seen.Add(i)).ToList())
+                {
+                    object content = window is LoadingWindow ? window : (window.Tag ?? window.Content);
+                    var noted = new Dictionary<string, string> { ["title"] = window.Title, ["content"] = content?.GetType().Name };
+                    object viewModel = (content as FrameworkElement)?.DataContext ?? window.DataContext;
+                    foreach (var property in viewModel?.GetType().GetProperties().Where(i => i.PropertyType == typeof(string) && i.GetIndexParameters().Length == 0) ?? Enumerable.Empty<System.Reflection.PropertyInfo>())
+                    {
+                        noted[property.Name] = property.GetValue(viewModel) as string;
+                    }
+                    Windows.Add(noted);
+                    if (!(window is LoadingWindow))
+                    {
+                        window.Close();
+                    }
+                }
+            };
+            timer.Start();
+        }
+    }
+}
