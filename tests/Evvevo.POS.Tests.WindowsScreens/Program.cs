@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -16,8 +17,8 @@ using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 namespace Evvevo.POS.Tests.WindowsScreens
 {
     /// <summary>
-    /// Arguments: the job (CreditSale), the cloud API's address and the client's
-    /// Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
+    /// Arguments: the job (CreditSale, with the cloud API's address; IntegratedPayment, with the
+    /// payment servers' address) and the client's Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
     /// window it opens is noted (title, content and the figures its view model shows), and each
     /// dialog is closed as the cashier closes it. Prints what the job did as JSON.
     /// </summary>
@@ -37,7 +38,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
                 {
                     log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(ConfigFileResolver).Assembly));
                     WatchWindows();
-                    var report = await CreditSaleAsync(args[1], args[2]);
+                    var report = args[0] == "IntegratedPayment" ? await IntegratedPaymentAsync(args[1], args[2]) : await CreditSaleAsync(args[1], args[2]);
                     report["windows"] = Windows;
                     Console.WriteLine("REPORT " + JsonConvert.SerializeObject(report));
                     exitCode = 0;
@@ -91,6 +92,53 @@ namespace Evvevo.POS.Tests.WindowsScreens
             };
         }
 
+        /// <summary>
+        /// 100 in cash on a bill of 163, then the integrated payment terminal of add-on 933 (T1 at
+        /// the payment servers) tendered for the rest; the customer pays at the terminal once it
+        /// shows the transaction, and Pay is pressed if the page enables it.
+        /// </summary>
+        private static async Task<Dictionary<string, object>> IntegratedPaymentAsync(string paymentServers, string payments)
+        {
+            using var till = await Till.OpenAsync();
+            ConfigFileResolver.ConfigInfo.IntegratedPaymentsUrl = paymentServers + "/";
+            ConfigFileResolver.ConfigInfo.PaymentTerminal = "T1";
+            AppSettings.WebReporter.RegisterName = "Counter 1";
+            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 1, Name = "Cash", Type = "CASH", Status = "Active", AllowExcess = true, SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
+            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 7, Name = "Pine Labs Terminal", Type = "WALLET", Status = "Active", AddonPk = 933, SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
+            till.Connection.Insert(new PaymentGroup { Id = 1, Name = "CASH", Status = "ACTIVE", InvoicePrefix = "CA" });
+            till.Connection.Insert(new PaymentGroup { Id = 6, Name = "WALLET", Status = "ACTIVE", InvoicePrefix = "WA" });
+            till.Connection.Insert(new AddonSaasConfig { Id = 933, PaymentProvider = "pinelabs", PaymentType = "integrated_gateway_terminal", ApiKey = "api-key", ServiceUserId = 9 });
+            // The terminal this till is set up with.
+            till.Connection.Insert(new Terminals { Id = "1", TerminalId = "T1", PaymentProvider = "pinelabs", Name = "T1", Status = "active" });
+            using var tenders = await PaymentCounter.ShippedTendersAsync(till, payments);
+            var (lines, cart) = await till.TwoLineBillAsync();
+            cart.IsSynchronousMode = true;
+            var saved = new TaskCompletionSource<Sale>();
+            var page = PaymentCounter.Screen(till, cart, lines, saved).PaymentLibViewModel;
+            page.IsPaymentPage = true;
+
+            PaymentCounter.Tender(page, ("Cash", "100"), ("Pine Labs Terminal", null));
+            await Idle(TimeSpan.FromSeconds(30), () => page.TransactionId != null);
+            string transactionId = page.TransactionId;
+            using (var customer = new HttpClient())
+            {
+                await customer.PostAsync(paymentServers + "/standin/transactions/" + transactionId + "/Success", null);
+            }
+            await Idle(TimeSpan.FromSeconds(60), () => page.SplitPayments?.Count() == 2);
+            if (page.IsPaySubmit)
+            {
+                page.PaymentCompleteCommand.Execute(false);
+                await Task.WhenAny(saved.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+            }
+
+            return new Dictionary<string, object>
+            {
+                ["transaction"] = transactionId,
+                ["tendered"] = page.SplitPayments?.Select(i => new { i.Payment.Type, i.PaidAmount }).ToList(),
+                ["saved"] = saved.Task.IsCompletedSuccessfully ? saved.Task.Result.Payments.Select(i => new { i.Type, i.Amount }).ToList() : null
+            };
+        }
+
         private static async Task Idle(TimeSpan most, Func<bool> done)
         {
             var until = DateTime.Now + most;
@@ -114,7 +162,8 @@ namespace Evvevo.POS.Tests.WindowsScreens
             {
                 foreach (Window window in Application.Current.Windows.Cast<Window>().Where(i => i.IsVisible && seen.Add(i)).ToList())
                 {
-                    object content = window is LoadingWindow ? window : (window.Tag ?? window.Content);
+                    // A loading window either shows a message (noted as the window) or a view.
+                    object content = window is LoadingWindow && !(window.Content is System.Windows.Controls.UserControl) ? window : (window.Tag ?? window.Content);
                     var noted = new Dictionary<string, string> { ["title"] = window.Title, ["content"] = content?.GetType().Name };
                     object viewModel = (content as FrameworkElement)?.DataContext ?? window.DataContext;
                     foreach (var property in viewModel?.GetType().GetProperties().Where(i => i.PropertyType == typeof(string) && i.GetIndexParameters().Length == 0) ?? Enumerable.Empty<System.Reflection.PropertyInfo>())

@@ -8,16 +8,16 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Payments.IntegratedPayment.Model;
-using Evvevo.POS.Payments.IntegratedPayment.WPF.ViewModel;
 using Evvevo.POS.Platform.Payment.Helpers;
 using Evvevo.POS.Platform.Payment.ViewModel;
+using Evvevo.POS.Tests.Client;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.PaymentLibrary;
+using Evvevo.POS.Tests.Plugins;
 using Evvevo.POS.WPF.Shared.ViewModel;
+using Newtonsoft.Json.Linq;
 using PaymentServers;
-using SQLiteNetExtensions.Extensions;
 using Xunit;
-using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 
 namespace Evvevo.POS.Tests.Payments
 {
@@ -81,42 +81,24 @@ namespace Evvevo.POS.Tests.Payments
 
         /// <summary>
         /// With the tenders the client ships, the page offers the terminal of add-on 933 as an
-        /// integrated payment. After 100 in cash on a bill of 163 the cashier chooses it: its entry
-        /// holds the 63 still owed, Initiate Payment starts that transaction on the payment
-        /// server for the configured terminal, the customer pays, and the sale is saved with both
-        /// tenders. Initiate Payment (TenderCommand) opens the terminal dialog's windows, which
-        /// can't open here, so what it runs behind them is run in its order: the dialog starts the
-        /// transaction, waits for its status and hands the result to the page.
+        /// integrated payment. After 100 in cash on a bill of 163 the cashier chooses it and
+        /// presses Initiate Payment (TenderCommand): the terminal dialog starts the transaction of
+        /// the 63 still owed on the payment server for the configured terminal, the customer pays,
+        /// and Pay saves the sale with both tenders. The dialog's windows are WPF, so the page runs
+        /// on Windows' own WPF, in tests/Evvevo.POS.Tests.WindowsScreens under Wine, against the
+        /// payment servers' stand-in run here; the program pays at the terminal as the customer.
         /// </summary>
         [Fact]
         public async Task TerminalOfferedByThePage_TakesWhatIsStillOwedAndCompletesTheSale()
         {
-            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 1, Name = "Cash", Type = "CASH", Status = "Active", AllowExcess = true, SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
-            till.Connection.InsertOrReplaceWithChildren(new Payment { Id = 7, Name = "Pine Labs Terminal", Type = "WALLET", Status = "Active", AddonPk = 933, SupportedAddons = PaymentCounter.OfferedToThisProduct() }, true);
-            till.Connection.Insert(new PaymentGroup { Id = 1, Name = "CASH", Status = "ACTIVE", InvoicePrefix = "CA" });
-            till.Connection.Insert(new PaymentGroup { Id = 6, Name = "WALLET", Status = "ACTIVE", InvoicePrefix = "WA" });
-            till.Connection.Insert(new AddonSaasConfig { Id = 933, PaymentProvider = "pinelabs", PaymentType = "integrated_gateway_terminal", ApiKey = "api-key", ServiceUserId = 9 });
-            using var tenders = await PaymentCounter.ShippedTendersAsync(till, Client.ClientStartTests.Extensions("Payments"));
-            var (lines, cart) = await till.TwoLineBillAsync();
-            cart.IsSynchronousMode = true;
-            var saved = new TaskCompletionSource<Sale>();
-            var page = PaymentCounter.Screen(till, cart, lines, saved).PaymentLibViewModel;
-            page.IsPaymentPage = true;
+            string output = WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsScreens", "IntegratedPayment", server.Url, WindowsExport.WindowsPath(ClientStartTests.Extensions("Payments")));
 
-            PaymentCounter.Tender(page, ("Cash", "100"));
-            page.SelectedTenderPayment = PaymentHelper.PaymentAvailableTypes.Single(i => i.CustomTypeName == "Pine Labs Terminal");
-            var entry = Assert.IsType<IntegratedPaymentConfigurationViewModel>(page.PaymentEdit.Content);
-            var dialog = page.IntegratedPaymentQRViewModel;
-            var transactionId = await StartAsync(dialog);
-            server.Complete(transactionId, "Success");
-            page.TenderClickEventResult(await dialog.ProcessIntegratedPayment());
-            await Poll.Until(() => page.SplitPayments?.Count() == 2);
-            page.PaymentCompleteCommand.Execute(false);
-            var sale = await saved.Task.WaitAsync(TimeSpan.FromSeconds(30));
-
-            Assert.Equal("63.00", entry.UIEnterAmount);
-            Assert.Equal(PaymentCatagory.IntegratedPayment, page.PaymentBase.Catagory);
-            Assert.Equal(new[] { ("CASH", 100d), ("WALLET", 63d) }, sale.Payments.Select(i => (i.Type, i.Amount)));
+            var report = JObject.Parse(output.Split('\n').Single(i => i.StartsWith("REPORT ")).Substring("REPORT ".Length));
+            var terminal = Assert.Single(report["windows"].Where(i => (string)i["content"] == "IntegratedPaymentQRView"));
+            Assert.Equal("Pine Labs Terminal", (string)terminal["IntegratedPaymentHeaderMessage"]);
+            Assert.Equal("$63.00", (string)terminal["CurrentSaleAmount"]);
+            Assert.False(server.Complete((string)report["transaction"], "Success"));
+            Assert.Equal(new[] { ("CASH", 100d), ("WALLET", 63d) }, report["saved"].Select(i => ((string)i["Type"], (double)i["Amount"])));
         }
 
         [Fact]
