@@ -2,14 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Threading;
+using Evvevo.POS.Core.Common;
+using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.PaymentLibrary;
+using Evvevo.POS.Tests.Sales;
 using Evvevo.POS.WPF.Shared.Helpers;
+using Evvevo.POS.WPF.Shared.ViewModel;
+using Moq;
 using Newtonsoft.Json;
 using SQLiteNetExtensions.Extensions;
 using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
@@ -17,14 +28,20 @@ using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 namespace Evvevo.POS.Tests.WindowsScreens
 {
     /// <summary>
-    /// Arguments: the job (CreditSale, with the cloud API's address; IntegratedPayment, with the
-    /// payment servers' address) and the client's Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
-    /// window it opens is noted (title, content and the figures its view model shows), and each
-    /// dialog is closed as the cashier closes it. Prints what the job did as JSON.
+    /// Arguments: the job, CreditSale (with the cloud API's address), IntegratedPayment (with the
+    /// payment servers' address) or Recall, and for the payment jobs the client's
+    /// Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
+    /// window it opens is noted (title, content and the texts its view model shows), and each
+    /// dialog is answered or closed as the cashier does. Prints what the job did as JSON.
     /// </summary>
     internal static class Program
     {
         private static readonly List<Dictionary<string, string>> Windows = new List<Dictionary<string, string>>();
+
+        /// <summary>
+        /// How the cashier answers a dialog, by the name of its content; other dialogs are closed.
+        /// </summary>
+        private static readonly Dictionary<string, Action<Window, FrameworkElement>> Answers = new Dictionary<string, Action<Window, FrameworkElement>>();
 
         [STAThread]
         private static int Main(string[] args)
@@ -37,8 +54,13 @@ namespace Evvevo.POS.Tests.WindowsScreens
                 try
                 {
                     log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(ConfigFileResolver).Assembly));
+                    // The client's main window, which the screens size their dialogs by.
+                    application.MainWindow = new Window { Title = "Evvevo POS", Width = 1024, Height = 768 };
+                    application.MainWindow.Show();
                     WatchWindows();
-                    var report = args[0] == "IntegratedPayment" ? await IntegratedPaymentAsync(args[1], args[2]) : await CreditSaleAsync(args[1], args[2]);
+                    var report = args[0] == "IntegratedPayment" ? await IntegratedPaymentAsync(args[1], args[2])
+                        : args[0] == "Recall" ? await RecallAsync()
+                        : await CreditSaleAsync(args[1], args[2]);
                     report["windows"] = Windows;
                     Console.WriteLine("REPORT " + JsonConvert.SerializeObject(report));
                     exitCode = 0;
@@ -139,6 +161,71 @@ namespace Evvevo.POS.Tests.WindowsScreens
             };
         }
 
+        /// <summary>
+        /// A sale of two at 100 with a 10% bill discount, held with the hold button, and recalled
+        /// into the new sale with the recall button, choosing the held bill in its dialog.
+        /// </summary>
+        private static async Task<Dictionary<string, object>> RecallAsync()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
+            till.AddProduct(101, "Rice 5kg", "8900000000001", 100, 10);
+            using var sales = new SalesScreen(till, CartType.Invoice);
+            // The sales screen and the customization screen share the client's cart and bill
+            // discount, as 022's bridges do.
+            var cart = new[] { sales.Cart };
+            sales.Client.Setup(i => i.CartSegment).Returns(() => cart[0]);
+            sales.Client.SetupProperty(i => i.BillDiscount);
+            sales.Client.SetupProperty(i => i.BillDiscountMode);
+            var client = new Mock<ISalesCustomizationToClientBridge> { DefaultValue = DefaultValue.Mock };
+            client.Setup(i => i.CartSegment).Returns(() => cart[0]);
+            client.SetupSet(i => i.CartSegment = It.IsAny<CartSegment>()).Callback<CartSegment>(c => cart[0] = c);
+            client.SetupSet(i => i.BillDiscount = It.IsAny<double>()).Callback<double>(v => sales.Client.Object.BillDiscount = v);
+            client.SetupSet(i => i.BillDiscountMode = It.IsAny<DiscountMode>()).Callback<DiscountMode>(v => sales.Client.Object.BillDiscountMode = v);
+            client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
+            client.Setup(i => i.ShowCustomerView).Returns(Visibility.Collapsed);
+            client.Setup(i => i.PerformPasswordAuthentication(It.IsAny<string>(), It.IsAny<CancellationToken>()))
+                .ReturnsAsync(new OperationResult<PasswordAuthenticationResult> { Result = PasswordAuthenticationResult.ConfigurationDisabled });
+            var items = DispatchProxy.Create<IBillGridModelItems, SalesScreen.GridItems>();
+            ((SalesScreen.GridItems)(object)items).Grid = sales.Grid;
+            var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), sales.Cart, true)
+            {
+                SalesCustomizationToClientBridge = client.Object,
+                CommonClientBridge = new Mock<ICommonClientBridge>().Object,
+                BillGridModelItems = items
+            };
+            screen.AssignSalesCustomizationElements();
+            sales.Grid.BillItem = new List<Product> { await till.CartLineAsync("8900000000001", 2) };
+            // What the bill discount dialog's OK sets: 10 percent on the bill.
+            sales.Client.Object.BillDiscount = 10;
+            sales.Client.Object.BillDiscountMode = DiscountMode.Percentage;
+            sales.Cart.BillDiscountMode = DiscountMode.Percentage;
+            sales.Cart.BillDiscountPercentage = 10;
+            sales.Grid.UpdateProductItem();
+            double billed = sales.Sales.TotalViewModel.TotalAmount;
+            client.Setup(i => i.IsProductAvailable).Returns(true);
+            await screen.SalesCustomizationLibraryAccess.PerformHoldBill();
+
+            // The new sale the hold opened, with the count of held bills the client shows.
+            client.Setup(i => i.IsProductAvailable).Returns(false);
+            sales.Client.Object.BillDiscount = 0;
+            sales.Grid.BillItem = new List<Product>();
+            sales.Grid.UpdateProductItem();
+            screen.SalesCustomizationViewModel.SetHoldItemCount();
+            await Idle(TimeSpan.FromSeconds(5), () => screen.SalesCustomizationViewModel.HoldItemCount == 1);
+            // The held bill is the one the dialog opens with; the cashier takes it.
+            Answers["HoldView"] = (window, view) => ((ICommand)view.DataContext.GetType().GetProperty("HoldClickCommand").GetValue(view.DataContext)).Execute(window);
+            await screen.SalesCustomizationViewModel.PerformRecallBill();
+            await Idle(TimeSpan.FromSeconds(20), () => sales.Grid.ModelBillItem?.Count == 1);
+
+            return new Dictionary<string, object>
+            {
+                ["billed"] = billed,
+                ["recalled"] = sales.Sales.TotalViewModel.TotalAmount,
+                ["billDiscount"] = sales.Sales.TotalViewModel.TotalBillDiscountAmount
+            };
+        }
+
         private static async Task Idle(TimeSpan most, Func<bool> done)
         {
             var until = DateTime.Now + most;
@@ -151,8 +238,8 @@ namespace Evvevo.POS.Tests.WindowsScreens
         }
 
         /// <summary>
-        /// Notes every window shown and closes the dialogs, as the cashier does; loading windows
-        /// are closed by the program itself.
+        /// Notes every window shown and answers or closes the dialogs, as the cashier does; loading
+        /// windows are closed by the program itself.
         /// </summary>
         private static void WatchWindows()
         {
@@ -160,7 +247,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
             var timer = new DispatcherTimer(DispatcherPriority.Background) { Interval = TimeSpan.FromMilliseconds(200) };
             timer.Tick += (sender, e) =>
             {
-                foreach (Window window in Application.Current.Windows.Cast<Window>().Where(i => i.IsVisible && seen.Add(i)).ToList())
+                foreach (Window window in Application.Current.Windows.Cast<Window>().Where(i => i.IsVisible && i != Application.Current.MainWindow && seen.Add(i)).ToList())
                 {
                     // A loading window either shows a message (noted as the window) or a view.
                     object content = window is LoadingWindow && !(window.Content is System.Windows.Controls.UserControl) ? window : (window.Tag ?? window.Content);
@@ -171,7 +258,11 @@ namespace Evvevo.POS.Tests.WindowsScreens
                         noted[property.Name] = property.GetValue(viewModel) as string;
                     }
                     Windows.Add(noted);
-                    if (!(window is LoadingWindow))
+                    if (content is FrameworkElement view && Answers.TryGetValue(noted["content"], out var answer))
+                    {
+                        answer(window, view);
+                    }
+                    else if (!(window is LoadingWindow))
                     {
                         window.Close();
                     }

@@ -1,25 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.LibraryHelper;
-using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Platform.SalesCustomization.DataAccess;
-using Evvevo.POS.Platform.SalesCustomization.ViewModel;
 using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.Payments;
-using Evvevo.POS.Tests.Sales;
+using Evvevo.POS.Tests.Plugins;
 using Evvevo.POS.WPF.Shared.ViewModel;
 using Moq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Evvevo.POS.Tests.SalesCustomization
@@ -104,67 +102,23 @@ namespace Evvevo.POS.Tests.SalesCustomization
         }
 
         /// <summary>
-        /// A sale of two at 100 with a 10% bill discount and a delivery charge of 25, held through
-        /// the hold button, and recalled into the new sale that the hold opened: the recalled bill
-        /// is taxed and totalled by the sales screen's grid (018) with its discount, as before the
-        /// hold. The recall button shows the held bills in a dialog, which can't open here; the
-        /// test runs what the dialog's OK runs, the recall of the chosen bill (ReCallAsync) and its
-        /// refresh (RecallAsyncSuccess).
+        /// A sale of two at 100 with a 10% bill discount (180), held with the hold button and
+        /// recalled into the new sale with the recall button, the held bill taken in its dialog:
+        /// the sales screen's grid (018) taxes and totals the recalled bill with its discount, as
+        /// before the hold. The recall dialog is WPF, so the screens run on Windows' own WPF, in
+        /// tests/Evvevo.POS.Tests.WindowsScreens under Wine, with the client's bridges as mocks
+        /// that share its cart and bill discount.
         /// </summary>
         [Fact]
-        public async Task RecalledBillComesBackWithItsBillDiscount()
+        public void RecalledBillComesBackWithItsBillDiscount()
         {
-            using var till = await Till.OpenAsync();
-            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
-            till.AddProduct(101, "Rice 5kg", "8900000000001", 100, 10);
-            using var sales = new SalesScreen(till, CartType.Invoice);
-            // The sales screen and the customization screen share the client's cart and bill
-            // discount, as 022's bridges do.
-            var cart = new[] { sales.Cart };
-            sales.Client.Setup(i => i.CartSegment).Returns(() => cart[0]);
-            sales.Client.SetupProperty(i => i.BillDiscount);
-            sales.Client.SetupProperty(i => i.BillDiscountMode);
-            client.Setup(i => i.CartSegment).Returns(() => cart[0]);
-            client.SetupSet(i => i.CartSegment = It.IsAny<CartSegment>()).Callback<CartSegment>(c => cart[0] = c);
-            client.SetupSet(i => i.BillDiscount = It.IsAny<double>()).Callback<double>(v => sales.Client.Object.BillDiscount = v);
-            client.SetupSet(i => i.BillDiscountMode = It.IsAny<DiscountMode>()).Callback<DiscountMode>(v => sales.Client.Object.BillDiscountMode = v);
-            client.Setup(i => i.IsProductAvailable).Returns(true);
-            client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
-            client.Setup(i => i.PerformPasswordAuthentication("HOLDBILL", It.IsAny<CancellationToken>()))
-                .ReturnsAsync(new OperationResult<PasswordAuthenticationResult> { Result = PasswordAuthenticationResult.ConfigurationDisabled });
-            var items = DispatchProxy.Create<IBillGridModelItems, SalesScreen.GridItems>();
-            ((SalesScreen.GridItems)(object)items).Grid = sales.Grid;
-            var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), sales.Cart, true)
-            {
-                SalesCustomizationToClientBridge = client.Object,
-                CommonClientBridge = new Mock<ICommonClientBridge>().Object,
-                BillGridModelItems = items
-            };
-            screen.AssignSalesCustomizationElements();
-            sales.Grid.BillItem = new List<Product> { await till.CartLineAsync("8900000000001", 2) };
-            // What the bill discount dialog's OK sets: 10 percent on the bill.
-            sales.Client.Object.BillDiscount = 10;
-            sales.Client.Object.BillDiscountMode = DiscountMode.Percentage;
-            sales.Cart.BillDiscountMode = DiscountMode.Percentage;
-            sales.Cart.BillDiscountPercentage = 10;
-            sales.Grid.UpdateProductItem();
-            double billed = sales.Sales.TotalViewModel.TotalAmount;
+            string output = WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsScreens", "Recall");
 
-            await screen.SalesCustomizationLibraryAccess.PerformHoldBill();
-            // The new sale the hold opened.
-            sales.Client.Object.BillDiscount = 0;
-            sales.Grid.BillItem = new List<Product>();
-            sales.Grid.UpdateProductItem();
-            var holds = new HoldViewModel(screen.SalesCustomizationViewModel)
-            {
-                SelectedHoldItem = (await new HoldRepositry().GeAllHoldsAsync(till.SyncEngine)).Result.Single()
-            };
-            screen.SalesCustomizationViewModel.RecallAsyncSuccess(await screen.SalesCustomizationViewModel.ReCallAsync(holds));
-            await Poll.Until(() => sales.Grid.ModelBillItem?.Count == 1);
-
-            Assert.Equal(180, billed, 2);
-            Assert.Equal(20, sales.Sales.TotalViewModel.TotalBillDiscountAmount, 2);
-            Assert.Equal(billed, sales.Sales.TotalViewModel.TotalAmount, 2);
+            var report = JObject.Parse(output.Split('\n').Single(i => i.StartsWith("REPORT ")).Substring("REPORT ".Length));
+            Assert.Equal("HoldView", (string)Assert.Single(report["windows"])["content"]);
+            Assert.Equal(180, (double)report["billed"], 2);
+            Assert.Equal(20, (double)report["billDiscount"], 2);
+            Assert.Equal(180, (double)report["recalled"], 2);
         }
 
         [Fact]
