@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvevo.POS.Core.Domain.Models;
@@ -9,16 +10,19 @@ using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Payments.IntegratedPayment.Model;
 using Evvevo.POS.Platform.Payment.Helpers;
 using Evvevo.POS.Platform.Payment.ViewModel;
+using Evvevo.POS.Tests.Client;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.PaymentLibrary;
+using Evvevo.POS.Tests.Plugins;
 using Evvevo.POS.WPF.Shared.ViewModel;
+using Newtonsoft.Json.Linq;
 using PaymentServers;
 using Xunit;
 
 namespace Evvevo.POS.Tests.Payments
 {
     /// <summary>
-    /// Integrated payment tender (078 has only its model): the payment screen's terminal dialog
+    /// Integrated payment tender (078): the payment screen's terminal dialog
     /// (111 IntegratedPaymentQRViewModel, whose windows are WPF) starts the transaction on the
     /// integrated payments server (the stand-in, IntegratedPaymentsUrl) for the configured
     /// terminal and reads its status; the tender then completes.
@@ -75,20 +79,26 @@ namespace Evvevo.POS.Tests.Payments
             return dialog.Content.TransactionId;
         }
 
+        /// <summary>
+        /// With the tenders the client ships, the page offers the terminal of add-on 933 as an
+        /// integrated payment. After 100 in cash on a bill of 163 the cashier chooses it and
+        /// presses Initiate Payment (TenderCommand): the terminal dialog starts the transaction of
+        /// the 63 still owed on the payment server for the configured terminal, the customer pays,
+        /// and Pay saves the sale with both tenders. The dialog's windows are WPF, so the page runs
+        /// on Windows' own WPF, in tests/Evvevo.POS.Tests.WindowsScreens under Wine, against the
+        /// payment servers' stand-in run here; the program pays at the terminal as the customer.
+        /// </summary>
         [Fact]
-        public async Task TerminalPaymentPaidByTheCustomer_CompletesTheTender()
+        public async Task TerminalOfferedByThePage_TakesWhatIsStillOwedAndCompletesTheSale()
         {
-            var (payment, dialog) = Open(250);
+            string output = WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsScreens", "IntegratedPayment", server.Url, WindowsExport.WindowsPath(ClientStartTests.Extensions("Payments")));
 
-            var transactionId = await StartAsync(dialog);
-            Assert.True(server.Complete(transactionId, "Success"));
-            var paid = await dialog.ProcessIntegratedPayment();
-            var result = await payment.OnPerformPaymentCustomization(CancellationToken.None);
-
-            Assert.True(paid.Result);
-            Assert.True(payment.AreParametersOk());
-            Assert.True(result.Result.IsSuccess);
-            Assert.Equal(PaymentCatagory.IntegratedPayment, payment.Catagory);
+            var report = JObject.Parse(output.Split('\n').Single(i => i.StartsWith("REPORT ")).Substring("REPORT ".Length));
+            var terminal = Assert.Single(report["windows"].Where(i => (string)i["content"] == "IntegratedPaymentQRView"));
+            Assert.Equal("Pine Labs Terminal", (string)terminal["IntegratedPaymentHeaderMessage"]);
+            Assert.Equal("$63.00", (string)terminal["CurrentSaleAmount"]);
+            Assert.False(server.Complete((string)report["transaction"], "Success"));
+            Assert.Equal(new[] { ("CASH", 100d), ("WALLET", 63d) }, report["saved"].Select(i => ((string)i["Type"], (double)i["Amount"])));
         }
 
         [Fact]

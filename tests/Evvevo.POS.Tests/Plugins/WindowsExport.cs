@@ -10,7 +10,7 @@ namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
     /// Runs an export on Windows' own WPF: tests/Evvevo.POS.Tests.WindowsExport (a Windows program for this machine's architecture)
-    /// under Wine, on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
+    /// under Wine (and so the other test programs built for Windows), on a virtual X display (xvfb-run), in a Wine prefix whose fonts are Debian's
     /// Liberation and DejaVu fonts, standing in under the Windows names the layouts use. Wine,
     /// Xvfb and the fonts are installed by .ci/run.
     /// </summary>
@@ -36,9 +36,19 @@ namespace Evvevo.POS.Tests.Plugins
         {
             string json = Path.Combine(Folder, "wrapper.json");
             File.WriteAllText(json, JsonConvert.SerializeObject(wrapper, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
+            return RunProgram("Evvevo.POS.Tests.WindowsExport", new[] { export, WindowsPath(Folder), WindowsPath(json), fileName }.Concat(cloudApiLink).ToArray());
+        }
+
+        /// <summary>
+        /// Runs one of the test programs built for Windows (tests/&lt;name&gt;, built before the
+        /// tests) under Wine on a virtual X display; gives its output, and throws with it when the
+        /// program fails.
+        /// </summary>
+        public static string RunProgram(string name, params string[] arguments)
+        {
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsExport", "bin", output.Parent.Name, output.Name, RuntimeInformation.OSArchitecture == Architecture.Arm64 ? "win-arm64" : "win-x64", "Evvevo.POS.Tests.WindowsExport.exe");
-            return Wine(Prefix.Value, new[] { "xvfb-run", "-a", "wine", program, export, WindowsPath(Folder), WindowsPath(json), fileName }.Concat(cloudApiLink).ToArray());
+            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, name, "bin", output.Parent.Name, output.Name, RuntimeInformation.OSArchitecture == Architecture.Arm64 ? "win-arm64" : "win-x64", name + ".exe");
+            return Wine(Prefix.Value, new[] { "xvfb-run", "-a", "wine", program }.Concat(arguments).ToArray());
         }
 
         public void Dispose()
