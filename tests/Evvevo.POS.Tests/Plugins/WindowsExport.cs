@@ -19,7 +19,7 @@ namespace Evvevo.POS.Tests.Plugins
         /// <summary>
         /// The Wine prefix the Windows programs of the tests run in.
         /// </summary>
-        internal static readonly Lazy<string> Prefix = new Lazy<string>(CreatePrefix);
+        private static readonly Lazy<string> Prefix = new Lazy<string>(CreatePrefix);
 
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "evvevo-export-" + Guid.NewGuid().ToString("N"));
 
@@ -83,7 +83,7 @@ namespace Evvevo.POS.Tests.Plugins
             return prefix;
         }
 
-        internal static string Wine(string prefix, params string[] commandLine)
+        private static string Wine(string prefix, params string[] commandLine)
         {
             var start = new ProcessStartInfo(commandLine[0]) { RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (string argument in commandLine.Skip(1))

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Evvevo.POS.Tests.Client;
 using Evvevo.POS.Tests.Plugins;
 using Newtonsoft.Json;
@@ -22,12 +21,9 @@ namespace Evvevo.POS.Tests.Sales
         public static Report Sell(params string[] actions)
         {
             string reportFile = Path.Combine(Path.GetTempPath(), "evvevo-till-" + Guid.NewGuid().ToString("N") + ".json");
-            var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string program = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Tests.WindowsSales", "bin", output.Parent.Name, output.Name, RuntimeInformation.OSArchitecture == Architecture.Arm64 ? "win-arm64" : "win-x64", "Evvevo.POS.Tests.WindowsSales.exe");
             try
             {
-                WindowsExport.Wine(WindowsExport.Prefix.Value, new[] { "xvfb-run", "-a", "wine", program, WindowsExport.WindowsPath(Path.Combine(ClientStartTests.ClientOutput, "Extensions")), WindowsExport.WindowsPath(reportFile) }
-                    .Concat(actions).ToArray());
+                WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsSales", new[] { WindowsExport.WindowsPath(Path.Combine(ClientStartTests.ClientOutput, "Extensions")), WindowsExport.WindowsPath(reportFile) }.Concat(actions).ToArray());
                 return JsonConvert.DeserializeObject<Report>(File.ReadAllText(reportFile));
             }
             finally
