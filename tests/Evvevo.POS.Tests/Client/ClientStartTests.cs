@@ -48,7 +48,11 @@ namespace Evvevo.POS.Tests.Client
         }
 
         /// <summary>
-<<<<<<< HEAD
+        /// The folder of one kind of plug-in in the client's build output.
+        /// </summary>
+        internal static string Extensions(string kind) => Path.Combine(ClientOutput, "Extensions", kind);
+
+        /// <summary>
         /// The assemblies of the shared frameworks the client runs on (.NET's own, this process's, and
         /// WPF's, from the reference pack the build took).
         /// </summary>
@@ -78,11 +82,6 @@ namespace Evvevo.POS.Tests.Client
                 }
             }
         }
-=======
-        /// The folder of one kind of plug-in in the client's build output.
-        /// </summary>
-        internal static string Extensions(string kind) => Path.Combine(ClientOutput, "Extensions", kind);
->>>>>>> i16
 
         public void Dispose()
         {
