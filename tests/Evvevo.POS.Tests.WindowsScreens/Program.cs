@@ -170,7 +170,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
             using var till = await Till.OpenAsync();
             AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
             till.AddProduct(101, "Rice 5kg", "8900000000001", 100, 10);
-            using var sales = new SalesScreen(till, CartType.Invoice);
+            using var sales = new SalesScreen(till, CartType.Invoice, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evvevo-no-plug-ins"));
             // The sales screen and the customization screen share the client's cart and bill
             // discount, as 022's bridges do.
             var cart = new[] { sales.Cart };
