@@ -14,6 +14,8 @@ using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.CoreHelper.HelperModels;
+using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.DataAccess.Helpers;
 using Evvevo.POS.Platform.SalesCustomization;
 using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.PaymentLibrary;
@@ -29,7 +31,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
 {
     /// <summary>
     /// Arguments: the job, CreditSale (with the cloud API's address), IntegratedPayment (with the
-    /// payment servers' address) or Recall, and for the payment jobs the client's
+    /// payment servers' address), Recall or Devices, and for the payment jobs the client's
     /// Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
     /// window it opens is noted (title, content and the texts its view model shows), and each
     /// dialog is answered or closed as the cashier does. Prints what the job did as JSON.
@@ -60,6 +62,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
                     WatchWindows();
                     var report = args[0] == "IntegratedPayment" ? await IntegratedPaymentAsync(args[1], args[2])
                         : args[0] == "Recall" ? await RecallAsync()
+                        : args[0] == "Devices" ? await DevicesAsync()
                         : await CreditSaleAsync(args[1], args[2]);
                     report["windows"] = Windows;
                     Console.WriteLine("REPORT " + JsonConvert.SerializeObject(report));
@@ -76,6 +79,37 @@ namespace Evvevo.POS.Tests.WindowsScreens
             };
             application.Run();
             return exitCode;
+        }
+
+        /// <summary>
+        /// The pole display enabled, and the devices invoked as the client's bridge invokes them after
+        /// a sync: the device host beside the program is started; once it answers (the stand-in takes
+        /// longer to come up than the first connection waits), the program's connection is made as
+        /// InvokePeripherals makes it and the welcome text is sent to the pole display. The device
+        /// host is stopped before the report.
+        /// </summary>
+        private static async Task<Dictionary<string, object>> DevicesAsync()
+        {
+            using var till = await Till.OpenAsync();
+            ConfigFileResolver.ConfigInfo.AvailablePoleDisplyOption = true;
+            using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
+            Func<Task<string>> poleDisplay = () => http.GetStringAsync("http://localhost:54749/standin/pole-display").ContinueWith(t => t.IsCompletedSuccessfully ? t.Result : null);
+            string shown = null;
+            try
+            {
+                PeripheralsHelper.InvokePeripherals("RalnedexPOS_peripherals", @"\peripherals\");
+                await Idle(TimeSpan.FromSeconds(60), () => (shown = poleDisplay().Result) != null);
+                await PeripheralsHelper.CreateWebSocket(CancellationToken.None);
+                await Idle(TimeSpan.FromSeconds(15), () => PeripheralsAccessHelper.PeripheralsWebSocketProcessor.IsReady);
+                PoleDisplayHelper.WelcomePoleDisplay();
+                await Idle(TimeSpan.FromSeconds(15), () => (shown = poleDisplay().Result)?.Contains("Welcome!") == true);
+            }
+            finally
+            {
+                PeripheralsHelper.StopPeripheralsService("RalnedexPOS_peripherals", true);
+            }
+
+            return new Dictionary<string, object> { ["poleDisplay"] = shown };
         }
 
         /// <summary>
