@@ -661,7 +661,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async Task<OperationResult<CartSegment>> ToAssignCartValues(CartSegment cartSegment, Sale saleReturn)
         {
             OperationResult<CartSegment> operationResult = new OperationResult<CartSegment>();
-            cartSegment.CartType = CartType.Invoice;
+            cartSegment.CartType = CartType.SalesReturn;
             cartSegment.PriceLevelId = saleReturn.PriceLevelId;
             cartSegment.SaleReturn = saleReturn;
 
