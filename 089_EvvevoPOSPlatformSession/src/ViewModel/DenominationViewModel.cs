@@ -716,9 +716,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             return;
           }
           // Closing is allowed only when the cart is not in print or saved-sales mode, holds
-          // products or a validated customer, and has no open transaction view. When online orders
+          // no products and no validated customer, and has no open transaction view. When online orders
           // are enabled, it instead requires a POS cart with no transaction view open.
-          if (!Model.Model.MenusToClientBridge.CartSegment.IsPrintScreen && !Model.Model.MenusToClientBridge.CartSegment.IsSaveSalesScreen && (Model.Model.MenusToClientBridge.IsProductAvailable || Model.Model.MenusToClientBridge.CustomerValidation(false)) && !Model.Model.MenusToClientBridge.CheckTransactionViewAvilable() && !AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders || (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && this.Model.Model.MenusToClientBridge.CartType == CartType.Pos && !this.Model.Model.MenusToClientBridge.CheckTransactionViewAvilable()))
+          if (!Model.Model.MenusToClientBridge.CartSegment.IsPrintScreen && !Model.Model.MenusToClientBridge.CartSegment.IsSaveSalesScreen && !(Model.Model.MenusToClientBridge.IsProductAvailable || Model.Model.MenusToClientBridge.CustomerValidation(false)) && !Model.Model.MenusToClientBridge.CheckTransactionViewAvilable() && !AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders || (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders && this.Model.Model.MenusToClientBridge.CartType == CartType.Pos && !this.Model.Model.MenusToClientBridge.CheckTransactionViewAvilable()))
           {
             // Held bills must be recalled and cleared first. Any held count blocks the close.
             if (Model.Model.MenusToClientBridge.HoldItemCount == 0)
