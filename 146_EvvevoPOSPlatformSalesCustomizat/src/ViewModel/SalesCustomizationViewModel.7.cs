@@ -548,8 +548,8 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
             // Delivery and customer orders never allow price levels, whatever the configuration
             // says.
-            if (cartSegment.CartType == CartType.DeliveryBill
-                || cartSegment.CartType == CartType.CustomerOrder)
+            if (cartSegment?.CartType == CartType.DeliveryBill
+                || cartSegment?.CartType == CartType.CustomerOrder)
                 return false;
 
             var enableUserConfig = AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
@@ -579,7 +579,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             if (AppSettings.WebReporter.ConfigurationFactory == null)
                 return false;
 
-            var billDiscConfig = cartSegment.CartType == CartType.SalesOrder ? "ORDER_ABDISC" : "ABDISC";
+            var billDiscConfig = cartSegment?.CartType == CartType.SalesOrder ? "ORDER_ABDISC" : "ABDISC";
 
             Int32.TryParse(AppSettings.WebReporter.ConfigurationFactory.UserConfiguration?.FirstOrDefault(i => i.TagId?.Trim() == billDiscConfig)?.ConfigValue, out int userConfig);
 

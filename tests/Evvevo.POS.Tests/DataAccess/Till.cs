@@ -83,19 +83,25 @@ namespace Evvevo.POS.Tests.DataAccess
         private readonly string path = Path.Combine(Path.GetTempPath(), "evvevo-till-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly TillSettings settings = new TillSettings();
 
-        private Till()
+        private Till(SyncEngine engine)
         {
-            SyncEngine = new SyncEngine(null) { MetaFilePath = path };
+            SyncEngine = engine ?? new SyncEngine(null) { MetaFilePath = path };
         }
 
         public SyncEngine SyncEngine { get; }
 
         public SQLiteConnection Connection => SyncEngine.SQLiteConnection;
 
-        public static async Task<Till> OpenAsync(string cloudUrl = "http://127.0.0.1:9")
+        /// <summary>
+        /// A till on a new database, or on the database of the engine given (the client's own).
+        /// </summary>
+        public static async Task<Till> OpenAsync(string cloudUrl = "http://127.0.0.1:9", SyncEngine engine = null)
         {
-            var till = new Till();
-            await till.SyncEngine.CreateDBInstanceAsync(null);
+            var till = new Till(engine);
+            if (engine == null)
+            {
+                await till.SyncEngine.CreateDBInstanceAsync(null);
+            }
             var connection = till.Connection;
             connection.RunInTransaction(() => connection.CreateTables(CreateFlags.None, MasterTables));
             connection.RunInTransaction(() => connection.CreateTables(CreateFlags.None, ClientTables));
