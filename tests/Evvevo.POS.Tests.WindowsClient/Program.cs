@@ -136,7 +136,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Till.Connection.InsertOrReplace(new Location { Id = 11, StateCode = 29, GstRegType = RegType.GST, TaxType = "GST" });
 
                 await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
-                await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView && !AppSettings.WebReporter.IsLoginSync);
+                await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
                 Screen = Client.Content as SalesView;
                 Report["screen"] = Client.Content?.GetType().Name;
 
@@ -236,7 +236,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         public static void Press(IInputElement element, Key key)
         {
             element.Focus();
-            var source = PresentationSource.FromVisual((System.Windows.Media.Visual)element);
+            var source = PresentationSource.FromVisual((System.Windows.Media.Visual)element) ?? PresentationSource.FromVisual(Application.Current.MainWindow);
             foreach (RoutedEvent routedEvent in new[] { Keyboard.PreviewKeyDownEvent, Keyboard.KeyDownEvent, Keyboard.PreviewKeyUpEvent, Keyboard.KeyUpEvent })
             {
                 element.RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, source, Environment.TickCount, key) { RoutedEvent = routedEvent });
