@@ -372,10 +372,10 @@ namespace Evvevo.POS.BusinessAccess
                 {
                     queryFields = "orderDate,registerName,totalAmount,orderNo,status,onlineStatus,locationId,customers";
                 }
-                // Desktop builds a complete query with ordering, a field list unless isFullData is
-                // set, and the limit. Other app types pass locationIdQueryParam as is, and limit
-                // is not used.
-                if (ConfigFileResolver.ConfigInfo.AppType == AppType.Desktop)
+                // Outside third-party login the filters open with "&", so the complete query with
+                // ordering, a field list unless isFullData is set, and the limit comes first.
+                // Third-party login filters open with "?q=" and are passed as is, and limit is not used.
+                if (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     host = String.Format(CultureInfo.InvariantCulture, "{0}{1}?{2}{3}{4}", AppSettings.WebReporter.WebReporterAPILink, "orders",
                         (isFullData) ? "order=orderNo%20desc" : "order=orderNo%20desc&fields=id," + queryFields, locationIdQueryParam, "&limit=" + limit);
                 else

@@ -25,12 +25,14 @@ namespace Evvevo.POS.Tests.BulkSalesOrder
     [Collection("ConfigFileResolver")]
     public class BulkOrderConversionTests
     {
-        [Fact]
-        public async Task TickedOrdersAreHandedOverInOrderNumberOrder()
+        [Theory]
+        [InlineData(AppType.Desktop)]
+        [InlineData(AppType.EVVEVO)]
+        public async Task TickedOrdersAreHandedOverInOrderNumberOrder(AppType appType)
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
-            ConfigFileResolver.ConfigInfo.AppType = AppType.Desktop;
+            ConfigFileResolver.ConfigInfo.AppType = appType;
             AppSettings.WebReporter.LocationId = "11";
             using (var backOffice = new HttpClient())
             {
