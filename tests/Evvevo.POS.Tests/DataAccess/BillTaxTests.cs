@@ -38,7 +38,7 @@ namespace Evvevo.POS.Tests.DataAccess
             return { billAmount: bill };
         }";
 
-        private const string RoundOffScript = @"function roundOff(i) {
+        internal const string RoundOffScript = @"function roundOff(i) {
             var amount = parseFloat(i.amount), step = i.roundOffValue / 100;
             var rounded = Math.round(amount / step) * step;
             return { roundedAmount: rounded.toFixed(2), roundOffAmount: (rounded - amount).toFixed(2) };
