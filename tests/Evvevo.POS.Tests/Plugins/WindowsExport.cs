@@ -92,6 +92,9 @@ namespace Evvevo.POS.Tests.Plugins
             }
             start.Environment["WINEPREFIX"] = prefix;
             start.Environment["WINEDEBUG"] = "-all";
+            // Under Wine the runtime's W^X mapping fails in the finalizer of the dynamic methods that
+            // the tax formulas compile (Internal CLR error 0x80131506), as the README's start says.
+            start.Environment["DOTNET_EnableWriteXorExecute"] = "0";
             using var process = Process.Start(start);
             var error = process.StandardError.ReadToEndAsync();
             var output = process.StandardOutput.ReadToEndAsync();
