@@ -13,6 +13,7 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
 using Evvevo.POS.Platform.Payment.Helpers;
+using Evvevo.POS.Tests.DataAccess;
 using SQLiteNetExtensions.Extensions;
 using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 
@@ -26,15 +27,6 @@ namespace Evvevo.POS.Tests.WindowsClient
     /// </summary>
     internal static partial class Program
     {
-        /// <summary>
-        /// The bill rounded to the nearest, lower or upper step of roundOffValue hundredths.
-        /// </summary>
-        private const string RoundOffScript = @"function roundOff(i) {
-            var amount = parseFloat(i.amount), step = i.roundOffValue / 100;
-            var rounded = i.roundOffType == 'None' ? amount : (i.roundOffType == 'Lower' ? Math.floor(amount / step) : i.roundOffType == 'Upper' ? Math.ceil(amount / step) : Math.round(amount / step)) * step;
-            return { roundedAmount: rounded.toFixed(2), roundOffAmount: (rounded - amount).toFixed(2) };
-        }";
-
         private static SalesViewModel Sales => Client.MainViewModel.SalesViewModel;
 
         /// <summary>
@@ -46,7 +38,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             // The formulas that tax the lines, total and round off the bill, as the sync brings them.
             Till.AddTaxFormulas();
-            Till.Connection.Insert(new BusinessFormula { Id = 2, Name = "roundOff", Script = RoundOffScript });
+            Till.Connection.Insert(new BusinessFormula { Id = 2, Name = "roundOff", Script = BillTaxTests.RoundOffScript });
             foreach (var (id, name, code, price, tax) in new[] { (301L, "Basmati Rice", "8902000000010", 425d, 2L), (302L, "Olive Oil", "8902000000027", 389.5d, 1L), (303L, "Rock Salt", "8902000000034", 22d, 2L), (304L, "Cashew 250g", "8902000000041", 498.5d, 2L) })
             {
                 Till.AddProduct(id, name, code, price, 50);
@@ -103,10 +95,9 @@ namespace Evvevo.POS.Tests.WindowsClient
         private static async Task pay(string argument)
         {
             var page = Sales.PaymentViewModel.PaymentLibraryInstance.PaymentLibViewModel;
-            Trace("pay: cart total " + Sales.CartSegment.UITotalAmount + ", page's cart is the sale's " + ReferenceEquals(Sales.PaymentViewModel.PaymentLibraryInstance.PaymentToClientBridge.CartSegment, Sales.CartSegment) + ", bridge total " + Sales.PaymentViewModel.PaymentLibraryInstance.PaymentToClientBridge.TotalAmount + ", sales lib's cart is the sale's " + ReferenceEquals(Sales.TotalViewModel.Model.CartSegment, Sales.CartSegment) + " " + Sales.TotalViewModel.Model.CartSegment?.UITotalAmount);
+            Trace("pay");
             page.PayCommand.Execute(null);
             await Idle(TimeSpan.FromSeconds(15), () => page.IsPaymentPage && page.AvailableTypes?.Any() == true);
-            Trace("page: express " + page.IsExpressTender + ", margin split " + page.BillMarginButtonControlSplit + ", binding " + page.PaymentToClientBridge.IsBindItemRunning + ", edit " + page.PaymentEdit);
             page.PaymentClickCommand.Execute(page.AvailableTypes.First(i => i.CustomTypeName == "Cash"));
             await Idle(TimeSpan.FromSeconds(15), () => page.PaymentEdit?.Content != null);
             Report["tender"] = page.SelectedTenderPayment?.CustomTypeName;
@@ -114,6 +105,8 @@ namespace Evvevo.POS.Tests.WindowsClient
             object cash = page.PaymentEdit.Content;
             cash.GetType().GetProperty("UIEnterAmount").SetValue(cash, page.ToBePaid.ToString("0.00", CultureInfo.InvariantCulture));
             page.TenderCommand.Execute(null);
+            await Idle(TimeSpan.FromSeconds(15), () => page.SplitPayments?.Any() == true && page.IsPaySubmit);
+            Report["tendered"] = page.SplitPayments?.Select(i => new { i.Payment.Type, i.PaidAmount }).ToList();
             page.PaymentCompleteCommand.Execute(false);
             await Idle(TimeSpan.FromSeconds(30), () => (Client.Content as FrameworkElement)?.DataContext is SaveSalesViewModel);
             Report["saved"] = (Client.Content as FrameworkElement)?.DataContext?.GetType().Name;
@@ -121,18 +114,23 @@ namespace Evvevo.POS.Tests.WindowsClient
             {
                 saved.OkCommand.Execute(null);
             }
+            // The sale posted, and a moment at the new bill before the cashier goes on (a close
+            // at once after a sale hangs the client: see the report of issue 22).
+            await Idle(TimeSpan.FromSeconds(30), () => !Till.Connection.Table<Sale>().ToList().Any(i => i.Status == "InActive" || i.Status == "Pending"));
+            await Task.Delay(TimeSpan.FromSeconds(10));
+            Trace("paid");
         }
 
         /// <summary>
-        /// Sales Return from the menu, and the bill of the number given picked from the list.
+        /// Sales Return from the menu, and the bill of the total given picked from its list.
         /// </summary>
-        private static async Task returnScreen(string billNo)
+        private static async Task returnScreen(string total)
         {
             Client.MainViewModel.SettingsBasicViewModel.MenuViewModel.MenuLibViewModel.MenuAction.Execute(AppSettings.MenuList.NewSaleReturn.ToString());
             await Idle(TimeSpan.FromSeconds(15), () => Client.Content is SalesReturnView view && view.IsLoaded && Find<Button>(view)?.IsLoaded == true && Bills(view).Any());
             var screen = (SalesReturnView)Client.Content;
-            Report["bills"] = Bills(screen).Select(i => i.Content?.ToString()).ToList();
-            Click(Bills(screen).First(i => i.Content?.ToString() == billNo));
+            Report["bills"] = Bills(screen).Select(i => ((Sale)i.DataContext).TotalAmount).ToList();
+            Click(Bills(screen).First(i => ((Sale)i.DataContext).TotalAmount == double.Parse(total, CultureInfo.InvariantCulture)));
             await Idle(TimeSpan.FromSeconds(15), () => Find<SalesReturnSelection>(screen) is SalesReturnSelection selection && selection.IsLoaded);
         }
 
@@ -155,8 +153,12 @@ namespace Evvevo.POS.Tests.WindowsClient
             Find<TextBox>(row).Text = parts[1];
             grid.CommitEdit(DataGridEditingUnit.Row, true);
             var tick = Find<CheckBox>(row);
+            // A click: the box toggled, then its command run (ButtonBase.OnClick).
             ((IToggleProvider)new CheckBoxAutomationPeer(tick).GetPattern(PatternInterface.Toggle)).Toggle();
+            tick.Command.Execute(tick.CommandParameter);
             await Idle(TimeSpan.FromSeconds(1), () => false);
+            var screen = (SalesReturnSelectionViewModel)selection.DataContext;
+            Trace("return line " + line.Name + " x" + line.Quantity + " ticked " + line.CheckStatus + " (box " + tick.IsChecked + "), proceed " + screen.IsButtonEnabled + ", toast " + screen.Model.ToastMessage + ", unit " + line.AllowUnit + ", refund " + line.AllowRefund);
         }
 
         /// <summary>

@@ -12,10 +12,9 @@ using Evvevo.POS.Platform.Session.ViewModel;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The cash session of the till (issue 22): opened from the sales screen with the opening cash
-    /// counted, cash in and out from the menu, and closed from the menu's Close Session with the
-    /// cash counted in the denomination dialog; the session screen's figures of the closed session
-    /// are reported.
+    /// The cash session of the till (issue 22), open at the cloud when the till signs in: cash in
+    /// and out from the menu, and closed from the menu's Close Session with the cash counted in the
+    /// denomination dialog; the session screen's figures of the closed session are reported.
     /// </summary>
     internal static partial class Program
     {
@@ -34,22 +33,15 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
-        /// The sales screen's Open Session, the opening cash typed in its dialog and Open Session
-        /// pressed.
-        /// </summary>
-        private static async Task openSession(string cash)
-        {
-            Answer<CashHand>(view => Enter(view, "CashInHandTextBox", cash));
-            Sales.CreateSessionCommand.Execute(null);
-            await Idle(TimeSpan.FromSeconds(20), () => !Sessions.IsCreateSession);
-            Trace("openSession " + cash);
-        }
-
-        /// <summary>
         /// Cash in or out from the menu (cashIn:AMOUNT, cashOut:AMOUNT): the amount typed in its
         /// dialog and OK pressed.
         /// </summary>
-        private static Task cashIn(string amount) => CashMove("cashIn", amount);
+        private static Task cashIn(string amount)
+        {
+            // Cash in is offered where the app type shows it (EVDEZA's does, EVVEVO's not).
+            AppSettings.WebReporter.AppType.ShowCashInSession = true;
+            return CashMove("cashIn", amount);
+        }
 
         private static Task cashOut(string amount) => CashMove("cashOut", amount);
 
@@ -131,7 +123,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         private static void Trace(string step)
         {
             Console.WriteLine(DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + " " + step + " | content " + Client.Content?.GetType().Name + ", cart " + Sales?.CartSegment?.CartType
-                + ", lines " + string.Join(", ", Sales?.BillGridViewModel?.ModelBillItem?.Select(i => i.Name + " x" + i.Quantity) ?? Enumerable.Empty<string>()) + ", session " + (Sessions?.ActiveSession?.Id.ToString(CultureInfo.InvariantCulture) ?? "none") + ", cash in allowed " + AppSettings.WebReporter.ConfigurationFactory?.AllowUserCashIn + " " + AppSettings.WebReporter.AppType?.GetType().Name + " " + AppSettings.WebReporter.AppType?.ShowCashInSession + ", total " + Sales?.TotalViewModel?.TotalAmount);
+                + ", lines " + string.Join(", ", Sales?.BillGridViewModel?.ModelBillItem?.Select(i => i.Name + " x" + i.Quantity) ?? Enumerable.Empty<string>()) + ", session " + (Sessions?.ActiveSession?.Id.ToString(CultureInfo.InvariantCulture) ?? "none") + ", total " + Sales?.TotalViewModel?.TotalAmount);
         }
 
         /// <summary>
@@ -147,7 +139,16 @@ namespace Evvevo.POS.Tests.WindowsClient
                     if (Find<TView>(window) is TView view && view.IsLoaded)
                     {
                         timer.Stop();
-                        answer(view);
+                        Trace("dialog " + typeof(TView).Name);
+                        try
+                        {
+                            answer(view);
+                        }
+                        catch (Exception exception)
+                        {
+                            Errors.Add(exception.ToString());
+                            window.Close();
+                        }
                         return;
                     }
                 }
