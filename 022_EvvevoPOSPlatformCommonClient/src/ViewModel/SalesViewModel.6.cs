@@ -125,7 +125,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 return;
             }
 
-            InvokeSpotLightSearch(Core.Properties.Resources.Associate_Doctor, Core.Properties.Resources.Associate_Docter_Watermark_Content, SearchOption.Doctor.ToString(), SearchModule.ItemSearch, null, false, false, 0);
+            InvokeSpotLightSearch(Core.Properties.Resources.Associate_Doctor, Core.Properties.Resources.Associate_Docter_Watermark_Content, SearchOption.Doctor.ToString(), SearchModule.VerticalBase, null, false, false, 0);
             SearchViewModel.Focus();
             // Setting a space and then clearing SearchText means the value really changes, so
             // change notification and any search refresh fire even when the text was already

@@ -497,6 +497,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     AlertHelper.ScannedItemNotFound();
                 }
             }
+            else if (CurrentSearchModule == SearchModule.VerticalBase || CurrentSearchModule == SearchModule.AddVerticalItem)
+            {
+                // In a vertical search (the doctor) the add button adds the vertical's item.
+                CurrentSearchModule = SearchModule.AddVerticalItem;
+                ExecuteSearch(null);
+            }
             else
             {
                 CurrentSearchModule = SearchModule.AddCustomer;
@@ -697,9 +703,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         case SearchModule.EditCustomer:
                             return CustomerSerach(SpotlightSearchText, true);
                         case SearchModule.VerticalBase:
-                            // SpotlightTagItems.First() throws when the list is empty. The catch
-                            // below logs the exception and the method returns null.
-                            return VerticalSearch(SpotlightSearchText, SpotlightTagItems?.First());
+                        case SearchModule.AddVerticalItem:
+                            // The vertical searches by the tag's name (e.g. "Doctor"); the
+                            // spotlight's tag item is only its caption.
+                            return VerticalSearch(SpotlightSearchText, CurrentsmartSearch?.Name);
                         case SearchModule.Category:
                             // This passes the backing field searchText, which holds the same value
                             // as SearchText.
@@ -2070,6 +2077,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (model != null && model.GetEnumerator().MoveNext())
             {
                 EmptyListCustomTextContent = string.Empty;
+                CurrentSearchModule = SearchModule.VerticalBase;
                 return model;
             }
             else
@@ -2267,7 +2275,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A vertical item counts as added only when the dialog is confirmed and the extension
             // accepts the parameters. Unlike the customer dialog, nothing is retried.
-            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, verticalViewModel, 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.OK)
+            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, new AddVerticalItemView(verticalViewModel), 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.OK)
             {
                 if (customerBase.AreParametersOk())
                 {

@@ -71,9 +71,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // throws; the catch reports it as a doctor search error.
                 var engine = syncEngine as SyncEngine;
 
-                // The doctor tag arrives with a leading '#', while the generic tag does not; these
-                // strings must match what the caller sends.
-                if (tagName == "#Doctor")
+                // The tag is the smart search's name (022 SearchViewModel.VerticalSearch), as in
+                // IsCreateVerticalItem.
+                if (tagName == "Doctor")
                 {
                     // A single space as the search text means "list everything", capped at 50
                     // rows. Otherwise the match is a case-insensitive substring on either name or
