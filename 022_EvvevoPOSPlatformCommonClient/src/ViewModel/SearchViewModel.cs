@@ -705,8 +705,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         case SearchModule.VerticalBase:
                         case SearchModule.AddVerticalItem:
                             // The vertical searches by the tag's name (e.g. "Doctor"); the
-                            // spotlight's tag item is only its caption.
-                            return VerticalSearch(SpotlightSearchText, CurrentsmartSearch?.Name);
+                            // spotlight's tag item is only its caption. The text is the box's in
+                            // use, as for products.
+                            return VerticalSearch(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, CurrentsmartSearch?.Name);
                         case SearchModule.Category:
                             // This passes the backing field searchText, which holds the same value
                             // as SearchText.
