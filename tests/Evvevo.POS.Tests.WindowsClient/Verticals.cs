@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,9 +11,11 @@ using Evvevo.POS.Client.View;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Sales.View;
 using Evvevo.POS.WPF.Shared.Controls;
+using SQLiteNetExtensions.Extensions;
 
 namespace Evvevo.POS.Tests.WindowsClient
 {
@@ -35,6 +38,10 @@ namespace Evvevo.POS.Tests.WindowsClient
             AppSettings.WebReporter.ConfigurationFactory.Organization = organization;
             if (id == "7")
             {
+                // A restaurant's product (ServeEasy), which sign-in makes from the registration.
+                Till.Registration.BaseProductName = "SERVQUICK";
+                Till.Connection.InsertOrReplaceWithChildren(Till.Registration);
+                AppSettings.WebReporter.CurrentBaseProduct = (await new ProductSpecificationCreatorAccess().CreateProductSpecification(Till.Registration.BaseProductName, CancellationToken.None)).Result;
                 Till.Connection.Insert(new OrderType { AutoId = 5, Id = 1, Name = "Dine in" });
                 foreach (Product product in Till.Connection.Table<Product>().ToList())
                 {
@@ -45,6 +52,17 @@ namespace Evvevo.POS.Tests.WindowsClient
             {
                 Till.Connection.Insert(new Doctor { Id = 1, Name = "Dr Asha Mehta", Mobile = "9800011111", PracticeNumber = "PR-1001", PrescriberBhfNumber = "BHF-1", Status = "Active" });
                 Till.Connection.Insert(new RegisterConfiguration { Id = 1, TagId = "PHARM_CTR", ConfigValue = "1" });
+            }
+            // The built-in tax and round-off formulas (the till has no synced ones), as the
+            // selling tests' till has them.
+            ConfigFileResolver.ConfigInfo.ExecuteJSTaxFormula = false;
+            // The cashier's open session, which the sales screen needs before anything is added,
+            // and the installation type the client's start reads from the registration (the
+            // session history is read only with it).
+            AppSettings.WebReporter.InstallationType = Till.Registration.InstallationType;
+            if (!Till.Connection.Table<Session>().Any(i => i.Status == "Open"))
+            {
+                Till.Connection.Insert(new Session { Id = 1, UserName = AppSettings.WebReporter.UserName, Status = "Open", RegisterId = Till.Registration.Register.Id, RegisterName = Till.Registration.Register.Name, StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) });
             }
             await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
             await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view != Screen && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
@@ -76,17 +94,18 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// <summary>
         /// What the bill grid on the sales screen shows: its view and the rows of its grid.
         /// </summary>
-        private static Task billGrid(string argument)
+        private static async Task billGrid(string argument)
         {
             var billView = (BillView)Screen.FindName("BillView");
-            DataGrid grid = Find<DataGrid>(billView, "Salescart");
+            DataGrid grid = null;
+            // The grid's rows follow the bill's lines once the screen has laid them out.
+            await Idle(TimeSpan.FromSeconds(5), () => (grid = Find<DataGrid>(billView, "Salescart")) != null && grid.Items.Count == Client.MainViewModel.SalesViewModel.BillGridViewModel.BindModelBillItem?.Count);
             Report["billGrid"] = new
             {
                 View = Client.MainViewModel.SalesViewModel.BillGridViewModel.Content?.GetType().FullName,
                 Shown = grid != null && grid.IsVisible && grid.ActualHeight > 0,
                 Rows = grid?.Items.OfType<Product>().Select(i => new { i.Name, i.Quantity, i.Total }).ToList()
             };
-            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -100,7 +119,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             string[] parts = argument.Split('=');
             var report = new Dictionary<string, object> { ["searched"] = parts[0] };
-            var timer = new DispatcherTimer(TimeSpan.FromMilliseconds(200), DispatcherPriority.Background, null, Application.Current.Dispatcher);
+            var timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher) { Interval = TimeSpan.FromMilliseconds(200) };
             timer.Tick += async (sender, e) =>
             {
                 Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && i.Tag as string != "answered");
