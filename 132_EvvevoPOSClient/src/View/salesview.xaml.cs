@@ -317,6 +317,13 @@ namespace Evvevo.POS.Client.View
                     }
                 }
             }
+            // Enter ends a code as a scanner ends it: the text with its line break goes to the item
+            // addition, which adds a single match and opens the spotlight search otherwise.
+            else if (e.Key == Key.Return && DataContext is BaseMainViewModel main)
+            {
+                main.MainViewModel.SalesViewModel.AddItemCommand.Execute(ItemSearch.Text + Environment.NewLine);
+                e.Handled = true;
+            }
         }
 
         private void ItemSearch_GotFocus(object sender, RoutedEventArgs e)
