@@ -707,8 +707,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         default:
                             // Any module not listed above gets a plain spotlight product search
                             // that honours the cancellation token. Only this branch uses the
-                            // token.
-                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Name, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
+                            // token. The spotlight's text is in SpotlightSearchText.
+                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, ProductSearchCatagory.Name, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
                     }
                 }
             }
@@ -1451,8 +1451,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 case SearchModule.SpotlightSearchWithCode:
                     Model.BillGridViewModel.IsBindItemRunning = true;
                     // Spotlight code scans, and the single product a scan found, bind with the
-                    // code flag set and pass on the EAN optimisation flag.
-                    await Model.BillGridViewModel.BindSalesItem(result, true, false, 0, IsPerformingEancodeOptimization);
+                    // code flag set and pass on the EAN optimisation flag; a pick in the spotlight
+                    // box hands over the box, whose selected product is bound.
+                    await Model.BillGridViewModel.BindSalesItem(result, result is Product, false, 0, IsPerformingEancodeOptimization);
                     CurrentSearchModule = SearchModule.ProductType;
                     ClearTagItem();
                     break;
