@@ -318,10 +318,12 @@ namespace Evvevo.POS.Client.View
                 }
             }
             // Enter ends a code as a scanner ends it: the text with its line break goes to the item
-            // addition, which adds a single match and opens the spotlight search otherwise.
+            // addition, which adds a single match and opens the spotlight search otherwise; the box
+            // is then cleared for the next code.
             else if (e.Key == Key.Return && DataContext is BaseMainViewModel main)
             {
                 main.MainViewModel.SalesViewModel.AddItemCommand.Execute(ItemSearch.Text + Environment.NewLine);
+                ItemSearch.Clear();
                 e.Handled = true;
             }
         }
