@@ -82,6 +82,11 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             FreeQuantityVisibility = BoolHelper.ToVisibility((AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity
                                        && AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity) && isSaleOrReturn);
 
+            // Quantity starts editable and free quantity follows the inline free quantity setting;
+            // the blocks below take them away.
+            IsQuantityAvailable = true;
+            IsFreeQuantityAvailable = FreeQuantityVisibility == Visibility.Visible;
+
             IsMeterAvailable = product.AllowUnit == "Y" ? true : false;
 
             IsOpenItemAvailable = product.IsOpenItem ? true : false;

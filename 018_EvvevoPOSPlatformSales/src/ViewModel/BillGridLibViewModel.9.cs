@@ -145,7 +145,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     if (content != null)
                     {
                         ProductInputEditViewModel productInputView = new ProductInputEditViewModel(content);
-                        if (ShowWindowHelper.ShowDialog(title: productInputViewModel.Name, productInputView, width: 300, minWidth: 250, maxWidth: 550, maxHeight: 490,
+                        if (ShowWindowHelper.ShowDialog(title: productInputViewModel.Name, new ProductInputEditView(productInputView), width: 300, minWidth: 250, maxWidth: 550, maxHeight: 490,
                             sizeToContent: SizeToContent.WidthAndHeight, resizeMode: ResizeMode.NoResize) == DialogResult.OK)
                         {
                             if (!model.AreParametersOk())
