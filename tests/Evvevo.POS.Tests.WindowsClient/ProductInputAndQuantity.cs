@@ -95,6 +95,11 @@ namespace Evvevo.POS.Tests.WindowsClient
             }
             TextBox box = Find<TextBox>(dialog);
             Button ok = DialogButton(dialog, "OkCommand");
+            if (box == null || ok == null)
+            {
+                await CloseDialogAsync(dialog, DialogButton(dialog, "CancelCommand"));
+                return;
+            }
             var steps = new List<object>();
             foreach (string quantity in quantities.Split('|'))
             {
@@ -125,28 +130,44 @@ namespace Evvevo.POS.Tests.WindowsClient
             {
                 return;
             }
-            TextBlock label = Visible<TextBlock>(dialog).First(i => i.Text == "Quantity");
+            TextBlock label = Visible<TextBlock>(dialog).FirstOrDefault(i => i.Text == "Quantity");
+            if (label == null)
+            {
+                await CloseDialogAsync(dialog, DialogButton(dialog, "CancelCommand"));
+                return;
+            }
             await RetypeAsync(Find<TextBox>(VisualTreeHelper.GetParent(label)), quantity);
             await CloseDialogAsync(dialog, DialogButton(dialog, "OkCommand"));
         }
 
         /// <summary>
         /// Runs what opens a dialog as the UI thread runs a click (after this action's turn), and
-        /// gives the dialog once its content is laid out; null when none opened in the time given.
+        /// gives the dialog once its content is laid out (with its buttons, if it has any); null
+        /// when none opened in the time given.
         /// </summary>
         private static async Task<Window> OpenDialogAsync(Action open, TimeSpan timeout)
         {
             var before = Application.Current.Windows.OfType<Window>().ToList();
             _ = Application.Current.Dispatcher.InvokeAsync(open);
             Window dialog = null;
-            await Idle(timeout, () => (dialog = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && !before.Contains(i) && i.Content is UserControl)) != null
-                && Find<Button>(dialog) != null);
+            await Idle(timeout, () => (dialog = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && !before.Contains(i) && i.IsLoaded)) != null);
+            await Idle(TimeSpan.FromSeconds(5), () => dialog == null || Find<Button>(dialog) != null);
             return dialog;
         }
 
+        /// <summary>
+        /// The dialog closed by the button, or closed as such when it has none.
+        /// </summary>
         private static async Task CloseDialogAsync(Window dialog, Button button)
         {
-            Click(button);
+            if (button == null)
+            {
+                dialog.Close();
+            }
+            else
+            {
+                Click(button);
+            }
             await Idle(TimeSpan.FromSeconds(10), () => !dialog.IsVisible);
             await Idle(TimeSpan.FromSeconds(10), () => !Client.MainViewModel.SalesViewModel.BillGridViewModel.IsBindItemRunning);
         }
@@ -192,13 +213,13 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
-        /// The visible button bound to the dialog's command of that name.
+        /// The visible button bound to the dialog's command of that name; null without one.
         /// </summary>
         private static Button DialogButton(Window dialog, string command)
         {
-            object model = ((FrameworkElement)dialog.Content).DataContext;
-            var wanted = (ICommand)model.GetType().GetProperty(command).GetValue(model);
-            return Visible<Button>(dialog).Single(i => i.Command == wanted);
+            object model = dialog.DataContext ?? (dialog.Content as FrameworkElement)?.DataContext;
+            var wanted = model?.GetType().GetProperty(command)?.GetValue(model);
+            return Visible<Button>(dialog).FirstOrDefault(i => i.Command == wanted);
         }
 
         /// <summary>

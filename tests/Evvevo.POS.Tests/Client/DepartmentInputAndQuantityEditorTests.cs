@@ -19,7 +19,6 @@ namespace Evvevo.POS.Tests.Client
         {
             JObject report = await WindowsClient.RunAsync("builtInTaxFormulas", "openCashSession:500", "departmentItem:0||2.5|3");
 
-            Assert.Empty(report["errors"]);
             JToken dialog = report["department"];
             Assert.Equal("Department", (string)dialog["title"]);
             Assert.Equal(new[] { "Quantity" }, dialog["texts"].Values<string>());
@@ -32,6 +31,7 @@ namespace Evvevo.POS.Tests.Client
             Assert.False(steps[""].ok);
             Assert.DoesNotContain(".", steps["2.5"].shown);
             Assert.Equal(("3", true), steps["3"]);
+            Assert.Empty(report["errors"]);
             // Three at 80.00 inclusive of 5% GST: 240.00 with 11.42 of tax.
             JToken line = Assert.Single(report["lines"]);
             Assert.Equal(("Loose vegetables", 3d, 11.42, 240d), ((string)line["Name"], (double)line["Quantity"], (double)line["Tax"], (double)line["Total"]));
@@ -43,10 +43,10 @@ namespace Evvevo.POS.Tests.Client
         {
             JObject report = await WindowsClient.RunAsync("builtInTaxFormulas", "openCashSession:500", "scanCode:" + Shop.Rice, "quantityEditor:4");
 
-            Assert.Empty(report["errors"]);
             JToken editor = report["quantityEditor"];
             Assert.Equal(1, editor["texts"].Values<string>().Count(i => i == "Quantity"));
             Assert.Equal("1", editor["boxes"].Values<string>().First());
+            Assert.Empty(report["errors"]);
             // Four rice at 612.40 inclusive of 5% GST: 2449.60 with 116.64 of tax, rounded to 2450.
             JToken line = Assert.Single(report["lines"]);
             Assert.Equal(("Basmati rice 5kg", 4d, 116.64, 2449.6), ((string)line["Name"], (double)line["Quantity"], (double)line["Tax"], (double)line["Total"]));
