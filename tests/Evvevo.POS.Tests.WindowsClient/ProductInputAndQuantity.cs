@@ -13,6 +13,7 @@ using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Platform.Menus.ViewModel;
+using Evvevo.POS.Tests.DataAccess;
 
 namespace Evvevo.POS.Tests.WindowsClient
 {
@@ -44,12 +45,13 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
-        /// The bill taxed and rounded by the built-in formulas (as the selling tests' till is), the
-        /// till having no synced formula scripts.
+        /// The tax, net-amount and round-off formulas that the sync brings, by which the bill grid
+        /// taxes and rounds the bill (the client runs them as scripts).
         /// </summary>
-        private static Task builtInTaxFormulas(string argument)
+        private static Task syncedTaxFormulas(string argument)
         {
-            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
+            Till.AddTaxFormulas();
+            Till.Connection.Insert(new BusinessFormula { Id = 2, Name = "roundOff", Script = BillTaxTests.RoundOffScript });
             return Task.CompletedTask;
         }
 

@@ -17,7 +17,7 @@ namespace Evvevo.POS.Tests.Client
         [Fact]
         public async Task DepartmentDialogTakesAWholeQuantityAndAddsTheItemAtIt()
         {
-            JObject report = await WindowsClient.RunAsync("builtInTaxFormulas", "openCashSession:500", "departmentItem:0||2.5|3");
+            JObject report = await WindowsClient.RunAsync("syncedTaxFormulas", "openCashSession:500", "departmentItem:0||2.5|3");
 
             JToken dialog = report["department"];
             Assert.Equal("Department", (string)dialog["title"]);
@@ -41,7 +41,7 @@ namespace Evvevo.POS.Tests.Client
         [Fact]
         public async Task QuantityEditorShowsTheQuantityOnceAndTheQuantityTypedReachesTheLine()
         {
-            JObject report = await WindowsClient.RunAsync("builtInTaxFormulas", "openCashSession:500", "scanCode:" + Shop.Rice, "quantityEditor:4");
+            JObject report = await WindowsClient.RunAsync("syncedTaxFormulas", "openCashSession:500", "scanCode:" + Shop.Rice, "quantityEditor:4");
 
             JToken editor = report["quantityEditor"];
             Assert.Equal(1, editor["texts"].Values<string>().Count(i => i == "Quantity"));
