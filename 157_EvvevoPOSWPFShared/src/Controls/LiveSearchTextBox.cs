@@ -58,7 +58,7 @@ namespace Evvevo.POS.WPF.Shared.Controls
             }
             IEnumerable suggestions = null;
             bool selection = false;
-            if (!string.IsNullOrEmpty(Text) && !Provider.IsBarcodeValue(Text, DataContext))
+            if (!string.IsNullOrEmpty(Text))
             {
                 suggestions = Provider.GetSuggestions(Text, DataContext, out selection);
             }

@@ -11,6 +11,7 @@ namespace Evvevo.POS.Tests.Client
     /// (WindowsClient), typed into as a cashier types, once the session is opened from the screen's
     /// Open session button.
     /// </summary>
+    [Collection("WindowsClient")]
     public class SearchBoxTests
     {
         [Fact]
