@@ -53,17 +53,6 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Till.Connection.Insert(new Doctor { Id = 1, Name = "Dr Asha Mehta", Mobile = "9800011111", PracticeNumber = "PR-1001", PrescriberBhfNumber = "BHF-1", Status = "Active" });
                 Till.Connection.Insert(new RegisterConfiguration { Id = 1, TagId = "PHARM_CTR", ConfigValue = "1" });
             }
-            // The built-in tax and round-off formulas (the till has no synced ones), as the
-            // selling tests' till has them.
-            ConfigFileResolver.ConfigInfo.ExecuteJSTaxFormula = false;
-            // The cashier's open session, which the sales screen needs before anything is added,
-            // and the installation type the client's start reads from the registration (the
-            // session history is read only with it).
-            AppSettings.WebReporter.InstallationType = Till.Registration.InstallationType;
-            if (!Till.Connection.Table<Session>().Any(i => i.Status == "Open"))
-            {
-                Till.Connection.Insert(new Session { Id = 1, UserName = AppSettings.WebReporter.UserName, Status = "Open", RegisterId = Till.Registration.Register.Id, RegisterName = Till.Registration.Register.Name, StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) });
-            }
             await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
             await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view != Screen && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
             Screen = Client.Content as SalesView;

@@ -17,7 +17,7 @@ namespace Evvevo.POS.Tests.Client
         [Fact]
         public async Task RestaurantBillGridShowsTheLinesTypedIn()
         {
-            JObject report = await WindowsClient.RunAsync("vertical:7", "applyManageCart:", "type:" + Shop.Rice, "type:" + Shop.Flask, "type:" + Shop.Rice, "billGrid:");
+            JObject report = await WindowsClient.RunAsync("syncedTaxFormulas:", "vertical:7", "session:500", "applyManageCart:", "type:" + Shop.Rice, "type:" + Shop.Flask, "type:" + Shop.Rice, "billGrid:");
 
             Assert.Empty(report["errors"]);
             Assert.Equal("RestaurantVertical", (string)report["vertical"]);
@@ -32,7 +32,7 @@ namespace Evvevo.POS.Tests.Client
         [Fact]
         public async Task DoctorIsFoundOrAddedFromTheSalesScreenAndAssociatedWithTheBill()
         {
-            JObject report = await WindowsClient.RunAsync("vertical:1", "doctor:Mehta", "doctor:Dr Ravi Kumar=PR-2231");
+            JObject report = await WindowsClient.RunAsync("vertical:1", "session:500", "doctor:Mehta", "doctor:Dr Ravi Kumar=PR-2231");
 
             Assert.Empty(report["errors"]);
             Assert.Equal("PharmaVertical", (string)report["vertical"]);
