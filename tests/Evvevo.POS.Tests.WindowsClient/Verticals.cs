@@ -108,25 +108,27 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             string[] parts = argument.Split('=');
             var report = new Dictionary<string, object> { ["searched"] = parts[0] };
+            var answered = new HashSet<Window>();
             var timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher) { Interval = TimeSpan.FromMilliseconds(200) };
             timer.Tick += async (sender, e) =>
             {
-                Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && i.Tag as string != "answered");
+                Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && !answered.Contains(i));
                 if (window == null)
                 {
                     return;
                 }
                 if (Find<SpotLightLiveSearchTextBox>(window) is SpotLightLiveSearchTextBox box)
                 {
-                    window.Tag = "answered";
+                    answered.Add(window);
                     box.Focus();
                     TextCompositionManager.StartComposition(new TextComposition(InputManager.Current, box, parts[0]));
                     report["suggestions"] = (box.Template.FindName("PART_ListBox", box) as ListBox)?.Items.OfType<Doctor>().Select(i => i.Name).ToList();
-                    Press(box, Key.Enter);
+                    // Return runs on its own: what it opens (the add dialog) is modal.
+                    _ = Application.Current.Dispatcher.InvokeAsync(() => Press(box, Key.Enter));
                 }
                 else if (Find<AddVerticalItemView>(window) is AddVerticalItemView add)
                 {
-                    window.Tag = "answered";
+                    answered.Add(window);
                     List<TextBox> fields = FindAll<TextBox>(add);
                     Write(fields[0], parts[0]);
                     Write(fields[1], "12 Hill Road");
