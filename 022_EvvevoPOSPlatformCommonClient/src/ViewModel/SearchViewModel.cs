@@ -497,6 +497,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     AlertHelper.ScannedItemNotFound();
                 }
             }
+            else if (CurrentSearchModule == SearchModule.VerticalBase || CurrentSearchModule == SearchModule.AddVerticalItem)
+            {
+                // In a vertical search (the doctor) the add button adds the vertical's item.
+                CurrentSearchModule = SearchModule.AddVerticalItem;
+                ExecuteSearch(null);
+            }
             else
             {
                 CurrentSearchModule = SearchModule.AddCustomer;
@@ -697,9 +703,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         case SearchModule.EditCustomer:
                             return CustomerSerach(SpotlightSearchText, true);
                         case SearchModule.VerticalBase:
-                            // SpotlightTagItems.First() throws when the list is empty. The catch
-                            // below logs the exception and the method returns null.
-                            return VerticalSearch(SpotlightSearchText, SpotlightTagItems?.First());
+                        case SearchModule.AddVerticalItem:
+                            // The vertical searches by the tag's name (e.g. "Doctor"); the
+                            // spotlight's tag item is only its caption. The text is the box's in
+                            // use, as for products.
+                            return VerticalSearch(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, CurrentsmartSearch?.Name);
                         case SearchModule.Category:
                             // This passes the backing field searchText, which holds the same value
                             // as SearchText.
@@ -707,8 +715,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         default:
                             // Any module not listed above gets a plain spotlight product search
                             // that honours the cancellation token. Only this branch uses the
-                            // token.
-                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(SearchText, ProductSearchCatagory.Name, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
+                            // token. The spotlight's text is in SpotlightSearchText.
+                            return isScanOnly ? null : ProductAccess.GetProuctsBySearchAsync(Model.IsSpotlightSearch ? SpotlightSearchText : SearchText, ProductSearchCatagory.Name, Model.Model.SyncHelper.SyncEngine, token, false, false).Result.Result;
                     }
                 }
             }
@@ -1451,8 +1459,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 case SearchModule.SpotlightSearchWithCode:
                     Model.BillGridViewModel.IsBindItemRunning = true;
                     // Spotlight code scans, and the single product a scan found, bind with the
-                    // code flag set and pass on the EAN optimisation flag.
-                    await Model.BillGridViewModel.BindSalesItem(result, true, false, 0, IsPerformingEancodeOptimization);
+                    // code flag set and pass on the EAN optimisation flag; a pick in the spotlight
+                    // box hands over the box, whose selected product is bound.
+                    await Model.BillGridViewModel.BindSalesItem(result, result is Product, false, 0, IsPerformingEancodeOptimization);
                     CurrentSearchModule = SearchModule.ProductType;
                     ClearTagItem();
                     break;
@@ -2070,6 +2079,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (model != null && model.GetEnumerator().MoveNext())
             {
                 EmptyListCustomTextContent = string.Empty;
+                CurrentSearchModule = SearchModule.VerticalBase;
                 return model;
             }
             else
@@ -2267,7 +2277,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // A vertical item counts as added only when the dialog is confirmed and the extension
             // accepts the parameters. Unlike the customer dialog, nothing is retried.
-            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, verticalViewModel, 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.OK)
+            if (ShowWindowHelper.ShowDialog(Resources.PaymentsExtension_Add + " " + verticalViewModel.Header, new AddVerticalItemView(verticalViewModel), 650, 300, 650, 300, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false) == DialogResult.OK)
             {
                 if (customerBase.AreParametersOk())
                 {
