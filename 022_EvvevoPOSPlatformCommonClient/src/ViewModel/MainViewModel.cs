@@ -178,6 +178,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 salesViewModel = value;
                 AssignMenusDefaultInstances();
                 SnapWindowContentChange();
+                OnPropertyChanged("SalesViewModel");
             }
         }
 

@@ -6,7 +6,7 @@ namespace Evvevo.POS.Platform.Menus.View
     {
         public HelpMenu()
         {
-            // Loads the XAML content, which is only a ScrollViewer.
+            // Loads the XAML content: the help menu buttons in the ScrollViewer.
             InitializeComponent();
         }
     }

@@ -9,7 +9,8 @@ namespace Evvevo.POS.Platform.Menus.View
     {
         public Menu()
         {
-            // Loads the XAML content, which is an empty Grid.
+            // Loads the XAML content: the main and general menu buttons of the MenuLibViewModel
+            // it takes as DataContext.
             InitializeComponent();
         }
     }

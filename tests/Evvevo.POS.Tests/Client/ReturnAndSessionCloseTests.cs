@@ -62,7 +62,7 @@ namespace Evvevo.POS.Tests.Client
         /// <summary>
         /// A cloud stand-in holding the till's open session: cashier's, at Counter 1, 600.00 counted.
         /// </summary>
-        private static async Task<CloudApiStandIn> OpenSessionAsync()
+        internal static async Task<CloudApiStandIn> OpenSessionAsync()
         {
             var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             cloud.Store.Put("sessions", new[]

@@ -1,0 +1,47 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Client
+{
+    /// <summary>
+    /// The menu in the client itself under Wine (tests/Evvevo.POS.Tests.WindowsClient, Menus.cs),
+    /// issue 25: opened by the main window's menu button, its items as the user's menus grant them,
+    /// and the screens they show.
+    /// </summary>
+    [Collection("WindowsClient")]
+    public class MenuTests
+    {
+        private static readonly string[] Till = { "user:ALCIN=1", "user:ALCOUT=1", "menu:session", "menu:BULKORDER", "menu:SRETURN", "menu:REPRINT", "config:ASRWB=1", "signedIn:", "stock:", "tenders:" };
+
+        [Fact]
+        public async Task SessionItemShowsTheSessionScreenWhoseButtonsMoveCashAndClose()
+        {
+            await using var cloud = await ReturnAndSessionCloseTests.OpenSessionAsync();
+
+            // Session from the menu; on its screen cash in 250.00, cash out 85.50, then Close
+            // session with 760.00 counted (600.00 + 250.00 - 85.50 expected).
+            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "cashInShown:", "pick:Session", "sessionCash:in=250", "sessionCash:out=85.50", "sessionClose:760" }).ToArray());
+
+            Assert.Empty(report["errors"]);
+            Assert.Equal("SessionView", (string)report["screens"]["Session"]);
+            Assert.True((bool)report["sessionClosed"]);
+            using var http = new HttpClient();
+            var session = JsonNode.Parse(await http.GetStringAsync(cloud.Url + "/api/retail/v1/sessions/1"))["session"];
+            Assert.Equal(("Closed", 760d, 764.5, -4.5), ((string)session["status"], (double)session["closeCashInHand"], (double)session["expectedCash"], (double)session["shortage"]));
+        }
+
+        [Fact]
+        public async Task MenuItemsShowTheirScreens()
+        {
+            var report = await WindowsClient.RunAsync(Till.Concat(new[] { "pick:Configuration", "pick:BulkOrder", "pick:NewSaleReturn", "back:", "pick:RePrint", "back:", "pick:SalesOrder", "back:", "pick:Receipts" }).ToArray());
+
+            Assert.Empty(report["errors"]);
+            Assert.Equal(
+                new[] { ("Configuration", "ConfigView"), ("BulkOrder", "BulkOrderView"), ("NewSaleReturn", "SalesReturnView"), ("RePrint", "ReprintView"), ("SalesOrder", "SalesOrderView"), ("Receipts", "ReceiptsView") },
+                ((Newtonsoft.Json.Linq.JObject)report["screens"]).Properties().Select(i => (i.Name, (string)i.Value)));
+        }
+    }
+}
