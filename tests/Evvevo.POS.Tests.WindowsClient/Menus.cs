@@ -33,13 +33,31 @@ namespace Evvevo.POS.Tests.WindowsClient
             Button item = null;
             await Idle(TimeSpan.FromSeconds(5), () => (item = MenuButtons().FirstOrDefault(i => (string)i.CommandParameter == name)) != null);
             Report["menu"] = MenuButtons().Select(i => i.CommandParameter).ToList();
+            Report["screens"] = Screens;
+            if (item == null)
+            {
+                Screens[name] = "not in the menu";
+                return;
+            }
             string before = Shown();
             Click(item);
             await Idle(TimeSpan.FromSeconds(30), () => Shown() is string shown && shown != before && shown != "MenusView");
             await Idle(TimeSpan.FromSeconds(3), () => false);
             Screens[name] = Shown();
-            Report["screens"] = Screens;
             Trace("picked " + name + ": " + Screens[name]);
+        }
+
+        /// <summary>
+        /// The profile panel opened by the main window's settings button; the texts of its buttons
+        /// shown are reported (profile).
+        /// </summary>
+        private static async Task profile(string argument)
+        {
+            ICommand open = Client.MainViewModel.SettingsBasicViewModel.SettingsClickCommand;
+            Click(Buttons(Application.Current.MainWindow).First(i => i.Command == open));
+            await Idle(TimeSpan.FromSeconds(2), () => false);
+            var panel = Find<SettingsBasicPanel>((DependencyObject)Client.Content);
+            Report["profile"] = panel != null && panel.IsVisible ? Buttons(panel).Where(i => i.IsVisible).Select(i => i.Content).ToList() : null;
         }
 
         /// <summary>

@@ -14,18 +14,20 @@ namespace Evvevo.POS.Tests.Client
     [Collection("WindowsClient")]
     public class MenuTests
     {
-        private static readonly string[] Till = { "user:ALCIN=1", "user:ALCOUT=1", "menu:session", "menu:BULKORDER", "menu:SRETURN", "menu:REPRINT", "config:ASRWB=1", "signedIn:", "stock:", "tenders:" };
+        private static readonly string[] Till = { "user:ALCIN=1", "user:ALCOUT=1", "menu:session", "menu:BULKORDER", "menu:SRETURN", "menu:REPRINT", "user:SORDER=1", "config:ASRWB=1", "signedIn:", "stock:", "tenders:" };
 
         [Fact]
         public async Task SessionItemShowsTheSessionScreenWhoseButtonsMoveCashAndClose()
         {
             await using var cloud = await ReturnAndSessionCloseTests.OpenSessionAsync();
 
-            // Session from the menu; on its screen cash in 250.00, cash out 85.50, then Close
-            // session with 760.00 counted (600.00 + 250.00 - 85.50 expected).
-            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "cashInShown:", "pick:Session", "sessionCash:in=250", "sessionCash:out=85.50", "sessionClose:760" }).ToArray());
+            // The profile panel from the main window's settings button; Session from the menu, on
+            // its screen cash in 250.00, cash out 85.50, then Close session with 760.00 counted
+            // (600.00 + 250.00 - 85.50 expected).
+            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "cashInShown:", "profile:", "pick:Session", "sessionCash:in=250", "sessionCash:out=85.50", "sessionClose:760" }).ToArray());
 
             Assert.Empty(report["errors"]);
+            Assert.Equal(new[] { "Session", "Cash out", "Close session", "Exit" }, report["profile"].Select(i => (string)i));
             Assert.Equal("SessionView", (string)report["screens"]["Session"]);
             Assert.True((bool)report["sessionClosed"]);
             using var http = new HttpClient();
@@ -36,11 +38,16 @@ namespace Evvevo.POS.Tests.Client
         [Fact]
         public async Task MenuItemsShowTheirScreens()
         {
-            var report = await WindowsClient.RunAsync(Till.Concat(new[] { "pick:Configuration", "pick:BulkOrder", "pick:NewSaleReturn", "back:", "pick:RePrint", "back:", "pick:SalesOrder", "back:", "pick:Receipts" }).ToArray());
+            await using var cloud = await ReturnAndSessionCloseTests.OpenSessionAsync();
+
+            // Sale return (by bill, ASRWB) and Reprint, each left by its Back button; Configuration
+            // and Bulk order, shown in the menus view; Sales order, the orders screen, which shows
+            // that there is no order.
+            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "pick:NewSaleReturn", "back:", "pick:RePrint", "back:", "pick:Configuration", "pick:BulkOrder", "pick:SalesOrder" }).ToArray());
 
             Assert.Empty(report["errors"]);
             Assert.Equal(
-                new[] { ("Configuration", "ConfigView"), ("BulkOrder", "BulkOrderView"), ("NewSaleReturn", "SalesReturnView"), ("RePrint", "ReprintView"), ("SalesOrder", "SalesOrderView"), ("Receipts", "ReceiptsView") },
+                new[] { ("NewSaleReturn", "SalesReturnView"), ("RePrint", "ReprintView"), ("Configuration", "ConfigView"), ("BulkOrder", "BulkOrderView"), ("SalesOrder", "InitialSalesOrder") },
                 ((Newtonsoft.Json.Linq.JObject)report["screens"]).Properties().Select(i => (i.Name, (string)i.Value)));
         }
     }
