@@ -4,6 +4,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Automation.Peers;
+using System.Windows.Automation.Provider;
+using System.Windows.Controls;
+using System.Windows.Input;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.BulkSalesOrder.View;
@@ -21,9 +25,11 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// <summary>
         /// Bulk order conversion under the app type given: the till knows the orders' customers
         /// (Anand 21, Meena 22) and products (rice 301, salt 302, oil 303); the menu's Bulk Order
-        /// Conversion opens the screen, its Load Orders loads the open orders, Convert is tried with
-        /// nothing ticked, then orders 5001 and 5002 are ticked and converted. Reported: "bulkOrders"
-        /// (count and total loaded), "nothingTickedRefused", "converted" (order number, status, total).
+        /// Conversion opens the screen, where the cashier works its elements: Anand's orders loaded
+        /// by his name and the dates, then all open orders, Convert tried with nothing ticked, then
+        /// orders 5001 and 5002 ticked and converted. Reported: "byCustomer" (customer and order
+        /// listed), "bulkOrders" (count, total and list), "nothingTickedRefused", "converted"
+        /// (order number, status, total).
         /// </summary>
         private static async Task bulkOrders(string appType)
         {
@@ -60,20 +66,48 @@ namespace Evvevo.POS.Tests.WindowsClient
             {
                 return;
             }
+            // Anand's orders: his name typed in the screen's customer search and Return, the
+            // dates picked, Load Orders clicked; then Clear, Load Orders (today's orders).
+            var view = (BulkOrderView)menus.MenusLibraryInstance.MenusLibInstanceViewModel.Content;
+            if (!view.IsLoaded)
+            {
+                // Where the menus view does not place the menu's screen, it is shown on its own.
+                new Window { Content = view }.Show();
+                await Idle(TimeSpan.FromSeconds(10), () => view.IsLoaded);
+            }
+            var search = (TextBox)view.FindName("CustomerSearch");
+            Write(search, "Anand");
+            Press(search, Key.Return);
+            ((DatePicker)view.FindName("FromDate")).SelectedDate = DateTime.Today.AddDays(-1);
+            ((DatePicker)view.FindName("ToDate")).SelectedDate = DateTime.Today;
+            Func<ICommand, Button> element = command => Buttons(view).First(i => i.Command == command);
+            var list = (ItemsControl)view.FindName("CustomerOrders");
+            Func<List<string>> listed = () => FindAll<DataGrid>(list).SelectMany(g => g.Items.OfType<SalesOrderCommon>().Select(i => ((BulkOrderViewModel.CustomerGroupingModel)g.DataContext).Name + " " + i.OrderNo)).ToList();
             int shown = Messages.Count;
-            screen.LoadOrdersCommand.Execute(null);
+            Click(element(screen.LoadOrdersCommand));
             await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null || Messages.Count > shown);
-            Report["bulkOrders"] = new { screen.TotalOrders, screen.TotalAmount };
+            await Settle();
+            Report["byCustomer"] = listed();
+            Click(element(screen.ClearCommand));
+            shown = Messages.Count;
+            Click(element(screen.LoadOrdersCommand));
+            await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null || Messages.Count > shown);
+            await Settle();
+            Report["bulkOrders"] = new { screen.TotalOrders, screen.TotalAmount, Listed = listed() };
             if (screen.CustomerOrders == null)
             {
                 return;
             }
-            bool refused = !screen.ConvertToInvoicesCommand.CanExecute(null);
-            screen.ConvertToInvoicesCommand.Execute(null);
-            Report["nothingTickedRefused"] = refused && !screen.ConversionProcessing;
+            // Convert with nothing ticked, then 5001 and 5002 ticked in the list and Convert.
+            Button convert = element(screen.ConvertToInvoicesCommand);
+            Report["nothingTickedRefused"] = !convert.IsEnabled;
             var orders = screen.CustomerOrders.SelectMany(i => i.Orders).ToList();
-            orders.Where(i => i.OrderNo == 5001 || i.OrderNo == 5002).ToList().ForEach(i => i.CheckStatus = true);
-            screen.ConvertToInvoicesCommand.Execute(null);
+            foreach (DataGridRow row in FindAll<DataGridRow>(list).Where(i => i.Item is SalesOrderCommon order && (order.OrderNo == 5001 || order.OrderNo == 5002)))
+            {
+                ((IToggleProvider)new CheckBoxAutomationPeer(Find<CheckBox>(row)).GetPattern(PatternInterface.Toggle)).Toggle();
+            }
+            await Settle();
+            Click(convert);
             await Idle(TimeSpan.FromSeconds(120), () => orders.Where(i => i.CheckStatus).All(i => i.ConversionStatus != null));
             Report["converted"] = orders.Where(i => i.CheckStatus).Select(i => new { i.OrderNo, i.ConversionStatus, i.TotalAmount }).ToList();
         }

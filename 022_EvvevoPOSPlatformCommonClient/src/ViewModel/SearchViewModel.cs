@@ -2196,7 +2196,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             CustomerResultObject = null;
             // The virtual keyboard is off while the dialog is open and is turned back on when it
             // closes with either outcome.
-            if (ShowWindowHelper.ShowDialog(isEdit ? Resources.Edit_Customer : Resources.Add_Customer, editViewModel, 900, 250, 900, 250, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true) == DialogResult.OK)
+            if (ShowWindowHelper.ShowDialog(isEdit ? Resources.Edit_Customer : Resources.Add_Customer, new AddCustomerEditView(editViewModel), 900, 250, 900, 250, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true) == DialogResult.OK)
             {
                 Model.EnableVirtualKeyBoard();
                 var temp = customerBase.OnAddCustomer()?.Result as AddCustomer;
