@@ -69,12 +69,7 @@ namespace Evvevo.POS.Tests.WindowsClient
             // Anand's orders: his name typed in the screen's customer search and Return, the
             // dates picked, Load Orders clicked; then Clear, Load Orders (today's orders).
             var view = (BulkOrderView)menus.MenusLibraryInstance.MenusLibInstanceViewModel.Content;
-            if (!view.IsLoaded)
-            {
-                // Where the menus view does not place the menu's screen, it is shown on its own.
-                new Window { Content = view }.Show();
-                await Idle(TimeSpan.FromSeconds(10), () => view.IsLoaded);
-            }
+            await Idle(TimeSpan.FromSeconds(10), () => view.IsLoaded);
             var search = (TextBox)view.FindName("CustomerSearch");
             Write(search, "Anand");
             Press(search, Key.Return);
