@@ -6,9 +6,10 @@
 // plan has expired, every SamUrl licence script (*.php) answers not purchased, addonLicenseDetails
 // answers every add-on expired. Feedback (SamUrl's whatsnow_service.php) is no licence script:
 // it is kept and answered as accepted. Of the server's own work it does the cash session's part:
-// a session posted is open until a PUT with its end time closes it, and a session is served with
-// its cash in and out and expected cash (opening cash + cash sales + cash in - cash out, from the
-// sales and session cash transactions posted), and once closed with the counted cash against it.
+// a session posted is open (its bills numbered on from the last one posted) until a PUT with its
+// end time closes it, and a session is served with its cash in and out and expected cash (opening
+// cash + cash sales + cash in - cash out, from the sales and session cash transactions posted),
+// and once closed with the counted cash against it.
 // Start: dotnet run --project stubs/CloudApi -- --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
@@ -144,12 +145,19 @@ namespace CloudApi
                 }
                 if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
                 {
-                    // Opened by its post, closed by the PUT that gives its end time.
+                    // Opened by its post, closed by the PUT that gives its end time. The server
+                    // numbers the bills of a session it opens: its invoice sequence (the next bill's
+                    // number, which the till takes on reading the session back) follows the last
+                    // bill posted, 1 for the first.
                     foreach (var record in records)
                     {
                         if (HttpMethods.IsPost(method))
                         {
                             record["status"] = "Open";
+                            if (Number(record["invoiceSequence"]) <= 0)
+                            {
+                                record["invoiceSequence"] = (long)store.Get("sales").Select(i => Number(i["invoiceNo"])).DefaultIfEmpty(0).Max() + 1;
+                            }
                         }
                         else if (record["endTime"] != null)
                         {

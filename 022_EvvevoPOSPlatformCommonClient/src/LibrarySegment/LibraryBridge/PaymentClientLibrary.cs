@@ -495,11 +495,14 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                 // at least one export type and a default export name are all present.
                 if (Extensions.IsLocalPrint(ConfigFileResolver.ConfigInfo.TargetPrinter) && (saveSalesModel?.ExportOptionViewModel?.AvailableTypes != null) && saveSalesModel.ExportOptionViewModel.AvailableTypes.Any() && !string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo?.DefaultExport))
                 {
+                    // The bill's cart is taken before the export, which may start the next bill and
+                    // leave this screen's CartSegment null.
+                    CartSegment cart = CartSegment;
                     saveSalesModel.ExportOptionViewModel.Export(saveSalesModel.ExportOptionViewModel.AvailableTypes.FirstOrDefault(i => i.UniqueName == ConfigFileResolver.ConfigInfo.DefaultExport), false, CartType.Invoice);
                     // A second export through the mail extension runs only when a DO number is set
                     // and the cart is not an exchange; the loading window is closed only if that
                     // export returns, so a throw leaves it open.
-                    if (!string.IsNullOrEmpty(CartSegment.DONumber) && CartSegment.CartType != CartType.Exchange)
+                    if (!string.IsNullOrEmpty(cart.DONumber) && cart.CartType != CartType.Exchange)
                     {
                         var loadingWindow = ShowWindowHelper.ShowLoadingWindow("BFL Invoice");
 
