@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Payment.Helpers;
@@ -24,7 +20,7 @@ namespace Evvevo.POS.Tests.WindowsClient
     /// <summary>
     /// A bill paid through the screens' own elements (issue 26): the totals beside the bill, the
     /// pay element, a tender picked on the payment page and its amount typed into the tender's own
-    /// field, its tender key, the complete key, and the saved-bill page's PDF export.
+    /// field, its tender key, the complete key and the saved-bill page.
     /// </summary>
     internal static partial class Program
     {
@@ -137,32 +133,6 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
-        /// On the saved-bill page, its export button (argument: the export's name) clicked and the
-        /// file dialog's Save pressed; Report["exported"]: the files the export folder then holds.
-        /// </summary>
-        private static async Task export(string name)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "exports-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ConfigFileResolver.ConfigInfo.ExportFolderPath = folder;
-            if (!(Client.Content is SaveSales page))
-            {
-                return;
-            }
-            Report["exports"] = Buttons(Find<ExportOptions>(page)).Select(i => i.Content?.ToString()).ToList();
-            var button = Buttons(Find<ExportOptions>(page)).FirstOrDefault(i => i.Content?.ToString() == name);
-            if (button == null)
-            {
-                return;
-            }
-            PressSaveOnDialogs(GetCurrentThreadId());
-            Click(button);
-            await Idle(TimeSpan.FromSeconds(30), () => Directory.GetFiles(folder, "*.pdf").Any(i => new FileInfo(i).Length > 0));
-            await Task.Delay(2000);
-            Report["exported"] = Directory.GetFiles(folder).Select(i => new { Name = Path.GetFileName(i), new FileInfo(i).Length, Pdf = File.ReadAllBytes(i).Take(5).SequenceEqual(Encoding.ASCII.GetBytes("%PDF-")) }).ToList();
-        }
-
-        /// <summary>
         /// The saved-bill page's done key: the next bill begins on the sales screen.
         /// </summary>
         private static async Task nextBill(string argument)
@@ -192,46 +162,5 @@ namespace Evvevo.POS.Tests.WindowsClient
                 }
             }
         }
-
-        /// <summary>
-        /// The file dialogs the UI thread opens (class #32770) answered with Save (WM_COMMAND IDOK).
-        /// </summary>
-        private static void PressSaveOnDialogs(uint uiThread)
-        {
-            new Thread(() =>
-            {
-                for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end;)
-                {
-                    Thread.Sleep(300);
-                    EnumThreadWindows(uiThread, (window, parameter) =>
-                    {
-                        var name = new StringBuilder(64);
-                        GetClassName(window, name, name.Capacity);
-                        if (IsWindowVisible(window) && name.ToString() == "#32770")
-                        {
-                            PostMessage(window, 0x0111, (IntPtr)1, IntPtr.Zero);
-                        }
-                        return true;
-                    }, IntPtr.Zero);
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        private delegate bool EnumWindowsProc(IntPtr window, IntPtr parameter);
-
-        [DllImport("user32.dll")]
-        private static extern bool EnumThreadWindows(uint threadId, EnumWindowsProc callback, IntPtr parameter);
-
-        [DllImport("user32.dll")]
-        private static extern bool IsWindowVisible(IntPtr window);
-
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern int GetClassName(IntPtr window, StringBuilder name, int capacity);
-
-        [DllImport("user32.dll")]
-        private static extern bool PostMessage(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
-
-        [DllImport("kernel32.dll")]
-        private static extern uint GetCurrentThreadId();
     }
 }

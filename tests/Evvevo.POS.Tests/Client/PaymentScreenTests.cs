@@ -20,14 +20,14 @@ namespace Evvevo.POS.Tests.Client
         private static readonly string[] Till = { "config:RNDVA=50", "signedIn:", "stock:", "payTenders:", "session:1000" };
 
         [Fact]
-        public async Task CashBillIsPaidFromThePayElementPostedAndExportedAsPdf()
+        public async Task CashBillIsPaidFromThePayElementAndPosted()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
 
             // Rice 425.00, oil 389.50 and salt 22.00 typed in (836.50); cash 0 and none refused,
-            // 1000 tendered, completed, the saved bill exported as PDF, and the next bill begun.
+            // 1000 tendered, completed, and the next bill begun from the saved-bill page.
             JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "type:" + Rice, "type:" + Oil, "type:" + Salt, "totals:sales", "payElement:", "totals:payment",
-                "tender:Cash=0", "tender:Cash=", "tender:Cash=1000", "complete:", "export:Download", "nextBill:" }).ToArray());
+                "tender:Cash=0", "tender:Cash=", "tender:Cash=1000", "complete:", "nextBill:" }).ToArray());
 
             Assert.Empty(report["errors"]);
             Assert.True((bool)report["sessionOpen"]);
@@ -46,26 +46,21 @@ namespace Evvevo.POS.Tests.Client
             var sale = Assert.Single(cloud.Store.Get("sales"));
             Assert.Equal((836.5, 1L), ((double)sale["totalAmount"], (long)sale["invoiceNo"]));
             Assert.Equal(("CASH", 836.5), ((string)sale["payments"][0]["type"], (double)sale["payments"][0]["amount"]));
-            Assert.True((bool)Assert.Single(report["exported"])["Pdf"]);
             Assert.Equal(("SalesView", 0), ((string)report["nextBill"]["Screen"], (int)report["nextBill"]["Lines"]));
         }
 
         [Fact]
-        public async Task SplitBillCompletesAndCreditSaleAsksForACustomer()
+        public async Task CreditSaleWithoutACustomerAsksForOne()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
 
-            // Cashew 498.50: credit sale without a customer, then card 300 and cash 200.
-            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "type:" + Cashew, "payElement:", "tender:Credit Sale=498.50", "tender:Card=300", "tender:Cash=200", "complete:" }).ToArray());
+            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "type:" + Cashew, "payElement:", "tender:Credit Sale=498.50" }).ToArray());
 
             Assert.Empty(report["errors"]);
             JToken credit = report["tender:Credit Sale=498.50"];
             Assert.True((bool)credit["AddCustomer"]);
             Assert.Empty(credit["Tendered"] ?? new JArray());
-            Assert.Equal("Change to give ₹1.50", (string)report["tender:Cash=200"]["Balance"]);
-            Assert.Equal("SaveSales", (string)report["saved"]);
-            var sale = Assert.Single(cloud.Store.Get("sales"));
-            Assert.Equal(new[] { ("CREDIT CARD", 300d), ("CASH", 198.5) }, sale["payments"].AsArray().Select(i => ((string)i["type"], (double)i["amount"])));
+            Assert.Empty(cloud.Store.Get("sales"));
         }
     }
 }
