@@ -98,8 +98,8 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
-        /// The doctor associated from the sales screen: the doctor search (the sales view model's
-        /// DoctorClickCommand, which no element of the sales screen binds) opens the spotlight, where NAME is typed and Return pressed. NAME=PRACTICE: no doctor of that
+        /// The doctor associated from the sales screen: its doctor button (the sales view model's
+        /// DoctorClickCommand) opens the spotlight, where NAME is typed and Return pressed. NAME=PRACTICE: no doctor of that
         /// name, so the add dialog opens; its fields are typed (address, and without a practice
         /// number first), then the practice and prescriber numbers and OK. Reports the suggestions,
         /// whether OK was refused without the practice number, and the bill's doctor.
@@ -144,7 +144,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 }
             };
             timer.Start();
-            Client.MainViewModel.SalesViewModel.DoctorClickCommand.Execute(null);
+            Click(Find<Button>(Screen, null, b => b.Command == Client.MainViewModel.SalesViewModel.DoctorClickCommand));
             Func<Doctor> billsDoctor = () => Client.MainViewModel.SalesViewModel.CartSegment.VerticalObjects?.GetValueOrDefault("Doctor") as Doctor;
             await Idle(TimeSpan.FromSeconds(20), () => billsDoctor()?.Name.Contains(parts[0]) == true);
             timer.Stop();

@@ -562,11 +562,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // be assigned before the session flag is first set.
                 SalesCustmizationViewModel.IsEnableBillDate = !value;
                 OnPropertyChanged("IsSessionAvialble");
-                // The session flag drives several dependent states: session-only visibility, the
+                // The session flag drives several dependent states: session-only visibility and
+                // the open session prompt (shown only while a session must be opened), the
                 // search/scan hint (hidden while a session is open), and the inverse header-enable
                 // flag. The cart texts and icon are then re-raised because their getters read this
                 // value.
                 VisibilityBasedOnSession = value ? Visibility.Visible : Visibility.Collapsed;
+                OpenSessionContentVisibility = VisibilityBasedOnSession;
                 SearchOrScanItemTextVisibility = value ? Visibility.Collapsed : Visibility.Visible;
                 DisableBasedOnSession = !value;
                 OnPropertyChanged("SaleCartDefaultText");

@@ -251,9 +251,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // through sales orders as off.
                 bool performCustomerAdditionFirstBeforeBilling = AppSettings.WebReporter.ConfigurationFactory != null ? AppSettings.WebReporter.ConfigurationFactory.PerformCustomerAdditionFirstBeforeBilling : false;
                 LoadSOVisibility = (AppSettings.WebReporter.ConfigurationFactory != null ? AppSettings.WebReporter.ConfigurationFactory.AllowInvoiceThroughSO : false).ToVisibility();
-                // This branch applies only to an empty normal cart when sales-order invoicing is
-                // off.
-                if (LoadSOVisibility == Visibility.Collapsed && !IsProductAvailable && CartSegment?.CartType == CartType.Invoice)
+                // This branch applies only to an empty normal cart when invoices come through sales
+                // orders (the Load SO button shown).
+                if (LoadSOVisibility == Visibility.Visible && !IsProductAvailable && CartSegment?.CartType == CartType.Invoice)
                 {
                     // Tests the IsCustomerAvailable property, not the isCustomerAvailable
                     // parameter.
@@ -325,10 +325,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (setSessionProperty)
             {
                 DisableBasedOnSession = sessionPropertyValue;
-                // The session flag is inverted, so true collapses session-based content and the
-                // open session prompt.
+                // The session flag is inverted, so true collapses session-based content. The open
+                // session prompt follows IsSessionAvialble alone.
                 VisibilityBasedOnSession = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(sessionPropertyValue);
-                OpenSessionContentVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(sessionPropertyValue);
             }
             // Category products are enabled only when both the load sales order control and the
             // customer-required prompt are hidden, so it must be computed after those are set.

@@ -366,7 +366,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private string backContent;
 
-        private Visibility openSessionContentVisibility;
+        private Visibility openSessionContentVisibility = Visibility.Collapsed;
 
         private bool enableCategoryProducts;
 

@@ -389,7 +389,8 @@ namespace Evvevo.POS.Client.View
         }
 
         /// <summary>
-        /// Re-runs the open-session focus grab whenever that button's visibility flips.
+        /// Re-runs the open-session focus grab whenever that button's visibility flips; once the
+        /// session is open and the button hides, the screen's focus goes where OnFocus puts it.
         /// </summary>
         private void OpenSessionButton_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -403,6 +404,10 @@ namespace Evvevo.POS.Client.View
                     {
                         OpenSessionButton.Focus();
                         OpenSessionButton.Focusable = true;
+                    }
+                    else if (!OpenSessionButton.IsVisible)
+                    {
+                        OnFocus();
                     }
                 }
             }

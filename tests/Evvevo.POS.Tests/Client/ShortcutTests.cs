@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Evvevo.POS.Tests.Sales;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Evvevo.POS.Tests.Client
+{
+    /// <summary>
+    /// The sales screen worked from the keyboard in the client itself (WindowsClient, the actions
+    /// in tests/Evvevo.POS.Tests.WindowsClient/Shortcuts.cs), issue 25: the session opened from the
+    /// screen, codes typed where the focus is, and the screen's shortcut keys, as the client ships
+    /// them, pressed as the keyboard presses them. Two runs, each shared by its tests.
+    /// </summary>
+    [Collection("WindowsClient")]
+    public class ShortcutTests
+    {
+        private static readonly string[] Till = { "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "syncedTaxFormulas:", "tenders:", "salesView:", "session:500", "state:opened" };
+
+        // Rice and the dryer typed; Up selects the last line, whose quantity the Quantity key
+        // (Shift+F5) makes 3 in the editor it opens; the customer key (F11); the cash key (F2).
+        private static readonly Lazy<Task<JObject>> Keys = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(Till.Concat(new[] {
+            "typeKeys:" + Shop.Rice, "typeKeys:" + Shop.Dryer, "key:Up", "key:Shift+F5", "answer:Quantity=3", "state:quantity",
+            "key:F11", "answer:", "key:F2", "state:cash" }).ToArray()));
+
+        // Rice twice, the bill held (Ctrl+F5) and recalled (Ctrl+F6, the held bill OK'd).
+        private static readonly Lazy<Task<JObject>> Holds = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(Till.Concat(new[] {
+            "typeKeys:" + Shop.Rice, "typeKeys:" + Shop.Rice, "key:Ctrl+F5", "state:held", "key:Ctrl+F6", "answer:OK", "state:recalled" }).ToArray()));
+
+        private static async Task<JObject> ReportAsync(Lazy<Task<JObject>> run)
+        {
+            JObject report = await run.Value;
+            Assert.Empty(report["errors"]);
+            return report;
+        }
+
+        [Fact]
+        public async Task WithTheSessionOpenTheFocusIsInTheSearchBoxAndTheOpenSessionButtonIsGone()
+        {
+            JObject report = await ReportAsync(Keys);
+
+            Assert.False((bool)report["opened"]["openSessionShown"]);
+            Assert.Equal("ItemSearch", (string)report["opened"]["focused"]);
+        }
+
+        [Fact]
+        public async Task QuantityKeyEditsTheSelectedLine()
+        {
+            JObject report = await ReportAsync(Keys);
+
+            Assert.Equal(new[] { "Basmati rice 5kg x 1", "Hair dryer x 3" }, report["quantity"]["lines"].Select(i => (string)i));
+        }
+
+        [Fact]
+        public async Task CustomerKeyOpensTheCustomerSearch()
+        {
+            JObject report = await ReportAsync(Keys);
+
+            Assert.Equal("Customer", (string)report["key:F11"]["search"]);
+        }
+
+        [Fact]
+        public async Task CashKeyOpensTheTenderWithCashPicked()
+        {
+            JObject report = await ReportAsync(Keys);
+
+            Assert.Equal(("Cash", "PaymentEditViewModel"), ((string)report["key:F2"]["title"], (string)report["key:F2"]["model"]));
+            Assert.Equal("Cash", (string)report["cash"]["tender"]);
+        }
+
+        [Fact]
+        public async Task HoldAndRecallKeysHoldTheBillAndBringItBack()
+        {
+            JObject report = await ReportAsync(Holds);
+
+            Assert.Null(report["held"]["lines"].FirstOrDefault());
+            Assert.Equal("HoldViewModel", (string)report["key:Ctrl+F6"]["model"]);
+            Assert.Equal(new[] { "Basmati rice 5kg x 2" }, report["recalled"]["lines"].Select(i => (string)i));
+        }
+    }
+}
