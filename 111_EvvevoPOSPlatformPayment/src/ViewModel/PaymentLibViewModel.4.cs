@@ -147,6 +147,14 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         }
 
         /// <summary>
+        /// The tender dialog: the plug-in's content of PaymentEdit with its OK and Cancel.
+        /// </summary>
+        private object PaymentEditDialog()
+        {
+            return new View.PaymentEditView { DataContext = PaymentEdit };
+        }
+
+        /// <summary>
         /// Shows the tender dialog for a payment that has its own view model. When the dialog is
         /// confirmed, it checks the invoice limit, the free plan and connectivity before running
         /// the payment. Every path that stops early calls EnablePaymentRunning so the screen does
@@ -192,7 +200,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             // The popup opens only when the tender is not inline and back-to-sale was not pressed.
             // Any answer other than OK falls through to the cancel branch.
-            if ((!IsPaymentPage || ShowDialogInPaymentPage) && !IsBackToSalePressed && ShowWindowHelper.ShowDialog(payment.CustomTypeName, new View.PaymentEditView { DataContext = PaymentEdit }, payment.Width, payment.Height, payment.Width, payment.Height, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true, payment.ShowNumericKeyBoard) == DialogResult.OK)
+            if ((!IsPaymentPage || ShowDialogInPaymentPage) && !IsBackToSalePressed && ShowWindowHelper.ShowDialog(payment.CustomTypeName, PaymentEditDialog(), payment.Width, payment.Height, payment.Width, payment.Height, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, true, payment.ShowNumericKeyBoard) == DialogResult.OK)
             {
                 // The invoice-limit check is skipped for post-sale carts and on the payment page.
                 if (CartSegment.CartType != CartType.PostSale && !IsPaymentPage && AppSettings.WebReporter.IsInvoiceRestricted)
