@@ -45,7 +45,7 @@ namespace Evvevo.POS.Tests.WindowsClient
 
         /// <summary>
         /// What the sales screen shows now, as Report[LABEL]: whether the Open session button is
-        /// shown, the focused element, the bill's lines, and the tender picked.
+        /// shown, the focused element, the bill's lines, the selected line, and the tender picked.
         /// </summary>
         private static Task state(string label)
         {
@@ -55,6 +55,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 ["openSessionShown"] = ((Button)screen.FindName("OpenSessionButton")).IsVisible,
                 ["focused"] = (Keyboard.FocusedElement as FrameworkElement)?.Name,
                 ["lines"] = Sales.BillGridViewModel.ModelBillItem?.OrderBy(i => i.RowNo).Select(i => i.Name + " x " + i.Quantity).ToList(),
+                ["selected"] = Sales.BillGridViewModel.SelectedBillItem?.Name,
                 ["tender"] = Sales.PaymentViewModel?.PaymentLibraryInstance?.PaymentLibViewModel?.SelectedTenderPayment?.CustomTypeName
             };
             return Task.CompletedTask;

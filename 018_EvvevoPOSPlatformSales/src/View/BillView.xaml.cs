@@ -99,11 +99,12 @@ typeof(BillView), new PropertyMetadata(false));
                     Grid grid = VisualTreeHelper.GetChild(saleCartContentPresenter, 0) as Grid;
                     DataGrid contentDataGrid = VisualTreeHelper.GetChild(grid, 0) as DataGrid;
                     
-                    // With defaultValue true the last row is selected, so an empty grid gets
-                    // SelectedIndex -1, which means no selection.
+                    // With defaultValue true the last row is selected and focused, so an empty
+                    // grid gets SelectedIndex -1, which means no selection and no focus.
                     if (defaultValue)
                     {
                         contentDataGrid.SelectedIndex = contentDataGrid.Items.Count - 1;
+                        SetFocusOnGrid(contentDataGrid, contentDataGrid.SelectedIndex);
                     }
                     else if (index > -1)
                     {

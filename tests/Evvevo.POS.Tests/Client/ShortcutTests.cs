@@ -16,13 +16,14 @@ namespace Evvevo.POS.Tests.Client
     [Collection("WindowsClient")]
     public class ShortcutTests
     {
-        private static readonly string[] Till = { "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "syncedTaxFormulas:", "tenders:", "salesView:", "session:500", "state:opened" };
+        private static readonly string[] Till = { "user:HOLDBILL=1", "user:RECALLBILL=1", "user:ALWITMDEL=1", "signedIn:", "syncedTaxFormulas:", "tenders:", "salesView:", "session:500", "state:opened" };
 
         // Rice and the dryer typed; Up selects the last line, whose quantity the Quantity key
-        // (Shift+F5) makes 3 in the editor it opens; the customer key (F11); the cash key (F2).
+        // (Shift+F5) makes 3 in the editor it opens; Up, Up, Down go to the dryer's line through
+        // the rice's, which the Delete key removes; the customer key (F11); the cash key (F2).
         private static readonly Lazy<Task<JObject>> Keys = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(Till.Concat(new[] {
             "typeKeys:" + Shop.Rice, "typeKeys:" + Shop.Dryer, "key:Up", "key:Shift+F5", "answer:Quantity=3", "state:quantity",
-            "key:F11", "answer:", "key:F2", "state:cash" }).ToArray()));
+            "key:Up", "key:Up", "state:up", "key:Down", "key:Delete", "state:deleted", "key:F11", "answer:", "key:F2", "state:cash" }).ToArray()));
 
         // Rice twice, the bill held (Ctrl+F5) and recalled (Ctrl+F6, the held bill OK'd).
         private static readonly Lazy<Task<JObject>> Holds = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(Till.Concat(new[] {
@@ -50,6 +51,15 @@ namespace Evvevo.POS.Tests.Client
             JObject report = await ReportAsync(Keys);
 
             Assert.Equal(new[] { "Basmati rice 5kg x 1", "Hair dryer x 3" }, report["quantity"]["lines"].Select(i => (string)i));
+        }
+
+        [Fact]
+        public async Task UpAndDownMoveToALineWhichTheDeleteKeyRemoves()
+        {
+            JObject report = await ReportAsync(Keys);
+
+            Assert.Equal("Basmati rice 5kg", (string)report["up"]["selected"]);
+            Assert.Equal(new[] { "Basmati rice 5kg x 1" }, report["deleted"]["lines"].Select(i => (string)i));
         }
 
         [Fact]
