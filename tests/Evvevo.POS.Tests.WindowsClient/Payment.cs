@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Payment.Helpers;
@@ -85,7 +88,8 @@ namespace Evvevo.POS.Tests.WindowsClient
             var list = Find<ListBox>(page, "Payment");
             list.SelectedItem = list.Items.Cast<ExtensionViewModel>().First(i => i.CustomTypeName == parts[0]);
             NumericUpDown box = null;
-            await Idle(TimeSpan.FromSeconds(15), () => Find<PaymentEditView>(page) is PaymentEditView edit && (box = Find<NumericUpDown>(edit)) != null && box.IsLoaded);
+            // The field of the tender picked, not that of the one shown before it.
+            await Idle(TimeSpan.FromSeconds(15), () => model.PaymentBase?.CustomTypeName == parts[0] && Find<PaymentEditView>(page) is PaymentEditView edit && (box = Find<NumericUpDown>(edit)) != null && box.IsLoaded && box.DataContext == model.PaymentEdit?.Content);
             int before = model.SplitPayments?.Count() ?? 0;
             if (box != null)
             {
@@ -146,6 +150,82 @@ namespace Evvevo.POS.Tests.WindowsClient
             Screen = Client.Content as Evvevo.POS.Client.View.SalesView ?? Screen;
             Report["nextBill"] = new { Screen = Client.Content?.GetType().Name, Lines = Client.MainViewModel.SalesViewModel.BillGridViewModel.ModelBillItem?.Count ?? 0 };
         }
+
+        /// <summary>
+        /// The sales print profile as the sync brings it (the profile and its fields) and as the
+        /// configuration's print settings choose it, loaded as after a sync; the export folder
+        /// (the argument) as the configuration's.
+        /// </summary>
+        private static Task printProfile(string folder)
+        {
+            Till.Connection.InsertOrReplace(new PrintProfileDetail { ProfileCode = 1, ProfileType = "Sales", ProfileName = "Bill", FormName = "Roll80Mm", PaperWidth = 80, PaperHeight = 200, HeaderHeight = 20, FooterHeight = 20, DetailHeightTop = 20, DetailHeight = 150, FooterHeightTop = 170, NumberOfCopies = 1 });
+            var fields = new[] { ("TAX INVOICE", "Label", "ReportHeader", 0), ("PrintModel.InvoiceNo", "Value", "ReportHeader", 8), ("PrintModel.Products.Name", "Decimal", "Detail", 0), ("PrintModel.TotalAmount", "Decimal", "ReportFooter", 0) };
+            Till.Connection.InsertAll(fields.Select((f, i) => new PrintFieldDetail { Id = i + 1, ProfileId = 1, ColName = f.Item1, ColType = f.Item2, FieldPosition = f.Item3, YPosition = f.Item4, ControlWidth = 40, FontSize = 9, NumberFormat = f.Item1 == "PrintModel.TotalAmount" ? "#0.00" : null }));
+            Till.Connection.InsertOrReplace(new PrintProfileSettings { Id = 1, SalesPrintProfileCode = "1" });
+            Client.MainViewModel.SyncProcessViewModel.AssignPrintSettings();
+            // The store's name and GST number, which the bill's print model takes from the location.
+            AppSettings.WebReporter.ConfigurationFactory.Location.Name = "Evvevo Store";
+            AppSettings.WebReporter.ConfigurationFactory.Location.GstNo = "29ABCDE1234F1Z5";
+            ConfigFileResolver.ConfigInfo.ExportFolderPath = folder;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The saved-bill page's Download (PDF export) clicked and its save dialog answered with
+        /// Save, as the cashier would: Report["download"], the files in the export folder.
+        /// </summary>
+        private static async Task download(string argument)
+        {
+            if (!(Client.Content is SaveSales page))
+            {
+                return;
+            }
+            uint uiThread = GetCurrentThreadId();
+            var watcher = new Thread(() =>
+            {
+                var name = new System.Text.StringBuilder(64);
+                while (true)
+                {
+                    Thread.Sleep(300);
+                    EnumThreadWindows(uiThread, (window, parameter) =>
+                    {
+                        // A Windows dialog (the save dialog): WM_COMMAND IDOK, its Save button.
+                        if (IsWindowVisible(window) && GetClassName(window, name, name.Capacity) > 0 && name.ToString() == "#32770")
+                        {
+                            PostMessage(window, 0x0111, (IntPtr)1, IntPtr.Zero);
+                        }
+                        return true;
+                    }, IntPtr.Zero);
+                }
+            }) { IsBackground = true };
+            watcher.Start();
+            string folder = ConfigFileResolver.ConfigInfo.ExportFolderPath;
+            // The cashier clicks once the page has settled: the default export the completion
+            // runs, and its message, first.
+            await Idle(TimeSpan.FromSeconds(3), () => false);
+            await Idle(TimeSpan.FromSeconds(10), () => !Application.Current.Windows.OfType<Window>().Any(i => i.IsVisible && i != Application.Current.MainWindow));
+            Click(Buttons(page).First(i => i.Content as string == Core.Properties.Resources.Download));
+            await Idle(TimeSpan.FromSeconds(30), () => Directory.GetFiles(folder, "*.pdf").Any(i => !Path.GetFileName(i).StartsWith("temp", StringComparison.Ordinal)));
+            await Idle(TimeSpan.FromSeconds(3), () => false);
+            Report["download"] = Directory.GetFiles(folder).Select(Path.GetFileName).ToList();
+        }
+
+        private delegate bool WindowProc(IntPtr window, IntPtr parameter);
+
+        [DllImport("user32.dll")]
+        private static extern bool EnumThreadWindows(uint threadId, WindowProc callback, IntPtr parameter);
+
+        [DllImport("user32.dll")]
+        private static extern bool IsWindowVisible(IntPtr window);
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern int GetClassName(IntPtr window, System.Text.StringBuilder name, int capacity);
+
+        [DllImport("user32.dll")]
+        private static extern bool PostMessage(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("kernel32.dll")]
+        private static extern uint GetCurrentThreadId();
 
         private static IEnumerable<T> Elements<T>(DependencyObject root) where T : DependencyObject
         {

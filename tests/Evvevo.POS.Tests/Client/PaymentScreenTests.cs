@@ -1,6 +1,8 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CloudApi;
+using Evvevo.POS.Tests.Plugins;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -10,7 +12,8 @@ namespace Evvevo.POS.Tests.Client
     /// A bill paid through the screens' own elements in the client under Wine (WindowsClient, the
     /// actions in tests/Evvevo.POS.Tests.WindowsClient/Payment.cs), issue 26: the session opened by
     /// the sales screen's Open session button (1000.00), the totals beside the bill, the pay
-    /// element, the tender's own field and tender key, the complete key, and the saved-bill page.
+    /// element, the tender's own field and tender key, the complete key, and the saved-bill page and
+    /// its PDF export.
     /// </summary>
     [Collection("WindowsClient")]
     public class PaymentScreenTests
@@ -50,17 +53,28 @@ namespace Evvevo.POS.Tests.Client
         }
 
         [Fact]
-        public async Task CreditSaleWithoutACustomerAsksForOne()
+        public async Task SplitBillOfCardAndCashIsPostedAndItsPdfDownloaded_ThenCreditSaleOnTheNextBillAsksForACustomer()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            DirectoryInfo folder = Directory.CreateTempSubdirectory("evvevo-pdf-");
 
-            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "type:" + Cashew, "payElement:", "tender:Credit Sale=498.50" }).ToArray());
+            // Cashew 498.50: card 300 and cash 200 typed in their fields (1.50 change), the bill
+            // downloaded as PDF from the saved-bill page with the sales print profile chosen; on
+            // the next bill, credit sale without a customer.
+            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "printProfile:" + WindowsExport.WindowsPath(folder.FullName), "type:" + Cashew, "payElement:", "tender:Card=300", "tender:Cash=200", "complete:", "download:",
+                "nextBill:", "type:" + Cashew, "payElement:", "tender:Credit Sale=498.50" }).ToArray());
 
             Assert.Empty(report["errors"]);
-            JToken credit = report["tender:Credit Sale=498.50"];
-            Assert.True((bool)credit["AddCustomer"]);
-            Assert.Empty(credit["Tendered"] ?? new JArray());
-            Assert.Empty(cloud.Store.Get("sales"));
+            Assert.Equal("Change to give ₹1.50", (string)report["tender:Cash=200"]["Balance"]);
+            var sale = Assert.Single(cloud.Store.Get("sales"));
+            Assert.Equal((498.5, "CREDIT CARD", 300.0, "CASH", 198.5), ((double)sale["totalAmount"], (string)sale["payments"][0]["type"], (double)sale["payments"][0]["amount"], (string)sale["payments"][1]["type"], (double)sale["payments"][1]["amount"]));
+            string pdf = Path.Combine(folder.FullName, Assert.Single(report["download"]).ToString());
+            using (var document = UglyToad.PdfPig.PdfDocument.Open(pdf))
+            {
+                Assert.Equal("TAX INVOICE SP1 Cashew 250g 498.50 Page 1 of 1", string.Join(" ", document.GetPages().SelectMany(i => i.GetWords()).Select(i => i.Text)));
+            }
+            Assert.True((bool)report["tender:Credit Sale=498.50"]["AddCustomer"]);
+            folder.Delete(true);
         }
     }
 }
