@@ -163,9 +163,8 @@ namespace Evvevo.POS.Tests.WindowsClient
             Till.Connection.InsertAll(fields.Select((f, i) => new PrintFieldDetail { Id = i + 1, ProfileId = 1, ColName = f.Item1, ColType = f.Item2, FieldPosition = f.Item3, YPosition = f.Item4, ControlWidth = 40, FontSize = 9, NumberFormat = f.Item1 == "PrintModel.TotalAmount" ? "#0.00" : null }));
             Till.Connection.InsertOrReplace(new PrintProfileSettings { Id = 1, SalesPrintProfileCode = "1" });
             Client.MainViewModel.SyncProcessViewModel.AssignPrintSettings();
-            // The store's name and GST number, which the bill's print model takes from the location.
+            // The store's name, which the bill's print model takes from the location.
             AppSettings.WebReporter.ConfigurationFactory.Location.Name = "Evvevo Store";
-            AppSettings.WebReporter.ConfigurationFactory.Location.GstNo = "29ABCDE1234F1Z5";
             ConfigFileResolver.ConfigInfo.ExportFolderPath = folder;
             return Task.CompletedTask;
         }

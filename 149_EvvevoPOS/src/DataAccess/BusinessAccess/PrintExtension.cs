@@ -108,7 +108,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         ItemDiscountTotalAmount = sale.TotalItemDiscountAmount + sale.OfferAmount + sale.Products.Sum(i => i.SchemeOfferItemDiscountAmount),
                         DirectPrintString = sale.PrintString,
                         DoNumber = sale.DoNumber,
-                        SaleBillInfo = Base64Encode('\u0001' + GetShopName() + '\u0002' + (char)(GetTINnumber()?.Length) + GetTINnumber() +
+                        SaleBillInfo = Base64Encode('\u0001' + GetShopName() + '\u0002' + (char)(GetTINnumber()?.Length ?? 0) + GetTINnumber() +
                          '\u0003' +
                          '\u0014' + sale.BillDateTime.ToDate().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "T" + sale.BillDateTime.ToDate().ToString("HH:mm:ss", CultureInfo.CurrentCulture) + "Z" +
                         '\u0004' + (char)sale.TotalAmount.ToString().Length + sale.TotalAmount + '\u0005' + (char)sale.TotalTaxAmount.ToString().Length + sale.TotalTaxAmount),
