@@ -21,18 +21,20 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// </summary>
         private static Task customizations(string argument)
         {
-            Report["billGridButtons"] = Buttons(Find<BillGridCustomization>(Screen)).Where(i => i.IsVisible).Select(i => i.Content?.ToString()).ToList();
-            Report["salesButtons"] = Buttons(Find<SalesCustomization>(Screen)).Where(i => i.IsVisible).Select(i => i.Content?.ToString() ?? i.Name).ToList();
+            Report["billGridButtons"] = Buttons(Panel<BillGridCustomization>()).Where(i => i.IsVisible).Select(i => i.Content?.ToString()).ToList();
+            Report["salesButtons"] = Buttons(Panel<SalesCustomization>()).Where(i => i.IsVisible).Select(i => i.Content as string ?? i.Name).ToList();
             return Task.CompletedTask;
         }
 
         /// <summary>
-        /// The last line selected and the bill-grid button of the caption clicked: the title of
-        /// the dialog it opens is reported ("billGridDialog") and the dialog closed.
+        /// The cashier moves to the bill grid (its last line selected, and the buttons for that
+        /// line offered) and clicks the bill-grid button of the caption: the title of the dialog
+        /// it opens is reported ("billGridDialog") and the dialog closed.
         /// </summary>
         private static async Task billGridButton(string caption)
         {
-            Sales.BillGridCustomizationViewModel.SelectedBillItem = Sales.BillGridViewModel.ModelBillItem.Last();
+            Sales.BillGridViewModel.Focus();
+            await Idle(TimeSpan.FromSeconds(10), () => Sales.BillGridCustomizationViewModel.FilterAvailableTypes != null);
             Window dialog = null;
             _ = Application.Current.Dispatcher.InvokeAsync(async () =>
             {
@@ -40,19 +42,21 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Report["billGridDialog"] = dialog?.Title;
                 dialog?.Close();
             });
-            Click(Buttons(Find<BillGridCustomization>(Screen)).First(i => i.Content?.ToString() == caption));
+            Click(Buttons(Panel<BillGridCustomization>()).First(i => i.Content?.ToString() == caption));
             await Idle(TimeSpan.FromSeconds(25), () => Report.ContainsKey("billGridDialog"));
         }
 
         /// <summary>
-        /// The bill discount button, the percentage typed into the dialog's box and its OK pressed
-        /// when enabled, else Cancel: "billDiscount" gets the box, whether OK took it, the dialog's
-        /// message and the bill's total after.
+        /// The bill discount button, the dialog's Percentage option chosen (Space on it), the
+        /// percentage typed into its box and its OK pressed when enabled, else Cancel:
+        /// "billDiscountPERCENT" gets the box and the dialog's message ("box|message"), whether OK
+        /// was enabled, and the bill's total after.
         /// </summary>
-        private static Task billDiscount(string percent) => Dialog<BillDiscount>("BillDiscount", "billDiscount", view =>
+        private static Task billDiscount(string percent) => Dialog<BillDiscount>("BillDiscount", "billDiscount" + percent, view =>
         {
+            Press(Find<RadioButton>(view), Key.Space);
             Fill(view, "BillDiscountTextBox", percent);
-            return ((TextBlock)view.FindName("validateResult")).Text;
+            return ((TextBox)view.FindName("BillDiscountTextBox")).Text + "|" + ((TextBlock)view.FindName("validateResult")).Text;
         });
 
         /// <summary>
@@ -73,7 +77,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// </summary>
         private static async Task hold(string argument)
         {
-            Click((Button)Find<SalesCustomization>(Screen).FindName("HoldSale"));
+            Click((Button)Panel<SalesCustomization>().FindName("HoldSale"));
             await Idle(TimeSpan.FromSeconds(20), () => !(Sales.BillGridViewModel.ModelBillItem?.Any() ?? false));
             Report["held"] = !(Sales.BillGridViewModel.ModelBillItem?.Any() ?? false);
         }
@@ -84,9 +88,10 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// </summary>
         private static async Task recall(string argument)
         {
-            var button = (Button)Find<SalesCustomization>(Screen).FindName("Recall");
-            await Idle(TimeSpan.FromSeconds(10), () => button.IsVisible);
-            Report["recallShown"] = button.IsVisible;
+            // The hold put a new sales screen in place.
+            Func<Button> button = () => Panel<SalesCustomization>()?.FindName("Recall") as Button;
+            await Idle(TimeSpan.FromSeconds(10), () => button()?.IsVisible == true);
+            Report["recallShown"] = button()?.IsVisible;
             await Dialog<HoldView>("Recall", "recall", view => string.Join(";", ((DataGrid)view.FindName("HoldViewGrid")).Items.OfType<CoreHelper.DataBase.Models.Hold>().Select(i => i.CustomerName + "=" + i.TotalAmount)));
             await Idle(TimeSpan.FromSeconds(20), () => Sales.BillGridViewModel.ModelBillItem?.Any() ?? false);
         }
@@ -108,10 +113,18 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Report[key] = new { answer, ok = ok?.IsEnabled, okShown = ok?.IsVisible };
                 Click(ok?.IsEnabled == true ? ok : Find<Button>(window, "CancelButton"));
             }));
-            Click((Button)Find<SalesCustomization>(Screen).FindName(button));
+            Click((Button)Panel<SalesCustomization>().FindName(button));
             await Idle(TimeSpan.FromSeconds(30), () => Report.ContainsKey(key) && Application.Current.Windows.OfType<Window>().All(i => i == Application.Current.MainWindow || !i.IsVisible));
             await Task.Delay(1000);
             Report[key + "Total"] = Sales.TotalViewModel?.TotalAmount;
+        }
+
+        /// <summary>
+        /// The panel of the type on the sales screen shown now.
+        /// </summary>
+        private static T Panel<T>() where T : FrameworkElement
+        {
+            return Find<T>((DependencyObject)Client.Content);
         }
 
         /// <summary>

@@ -11,40 +11,39 @@ namespace Evvevo.POS.Tests.Client
     /// The customization buttons of the sales screen's right-hand panel and the dialogs they open
     /// (issues 25 and 27), on the client itself (WindowsClient, Customizations.cs): typed into
     /// their own boxes and confirmed with their window's OK. The till allows bill discounts
-    /// (ABDISC) up to 15% (MAXBD).
+    /// (ABDISC) up to 15% (MAXBD), and its cashier to hold and recall bills (HOLDBILL,
+    /// RECALLBILL: without them the hold and recall buttons do nothing).
     /// </summary>
     [Collection("WindowsClient")]
     public class CustomizationDialogTests
     {
         // Basmati Rice 425.00, Olive Oil 389.50 and Cashew 250g 498.50 (Returns.cs), sold in the
         // session open at the cloud when the till signs in.
-        private static readonly string[] Till = { "config:MAXBD=15", "user:ABDISC=1", "signedIn:", "stock:", "scan:8902000000010", "scan:8902000000027", "scan:8902000000041" };
+        private static readonly string[] Till = { "config:MAXBD=15", "user:ABDISC=1", "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "stock:", "scan:8902000000010", "scan:8902000000027", "scan:8902000000041" };
 
-        [Fact(Skip = "Unfinished (h27a): the client exits within 20 s with this action list and writes no report; expected values to be set from a run")]
-        public async Task BillDiscountOverTheCapIsRefusedAndTenPercentAndOtherChargesAreApplied()
+        [Fact]
+        public async Task BillDiscountAndChargesTypedIntoTheirDialogsAreAppliedAndTheHeldBillIsRecalledWithThem()
         {
             await using var cloud = await OpenSessionAsync();
-            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "customizations:", "billDiscount:20", "billDiscount:10", "otherCharges:Packing=40,Delivery=15.50,Misc=-5" }).ToArray());
+            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "customizations:", "billGridButton:Note", "billDiscount:20", "billDiscount:10", "otherCharges:Packing=40,Delivery=15.50,Misc=-5", "hold:", "recall:" }).ToArray());
 
             Assert.Empty(report["errors"]);
-            Assert.Equal(new JArray(), report["billGridButtons"]);
-            Assert.Equal(new JArray(), report["salesButtons"]);
-            Assert.Equal(new JObject(), report["billDiscount"]);
-            Assert.Equal(0, (double)report["billDiscountTotal"], 2);
-            Assert.Equal(new JObject(), report["otherCharges"]);
-            Assert.Equal(0, (double)report["otherChargesTotal"], 2);
-        }
-
-        [Fact(Skip = "Unfinished (h27a): the hold button leaves the bill on the screen (held false); expected values to be set from a run")]
-        public async Task HeldBillIsListedInTheHeldCartsAndRecalled()
-        {
-            await using var cloud = await OpenSessionAsync();
-            JObject report = WindowsClient.Run(cloud, Till.Concat(new[] { "hold:", "recall:" }).ToArray());
-
-            Assert.Empty(report["errors"]);
+            Assert.Contains("Quantity", report["billGridButtons"].Values<string>());
+            Assert.Equal(new[] { "Hold bill", "Discount", "Other charges" }, report["salesButtons"].Values<string>().Intersect(new[] { "Hold bill", "Discount", "Other charges" }));
+            Assert.Equal("Note", (string)report["billGridDialog"]);
+            // 20% over the cap: OK stays disabled and the dialog says why; 10% is taken.
+            Assert.Equal("20|Discount cannot exceed 15%", (string)report["billDiscount20"]["answer"]);
+            Assert.False((bool)report["billDiscount20"]["ok"]);
+            Assert.Equal(1313, (double)report["billDiscount20Total"], 2);
+            Assert.True((bool)report["billDiscount10"]["ok"]);
+            Assert.Equal(1182, (double)report["billDiscount10Total"], 2);
+            // The minus sign is refused: the misc charge box stays empty.
+            Assert.Equal("Packing=40,Delivery=15.50,Misc=", (string)report["otherCharges"]["answer"]);
+            Assert.Equal(1237, (double)report["otherChargesTotal"], 2);
             Assert.True((bool)report["held"]);
-            Assert.Equal(new JObject(), report["recall"]);
-            Assert.Equal(2625, (double)report["recallTotal"], 2);
+            Assert.True((bool)report["recallShown"]);
+            Assert.Equal("Walk-in Customer=\u20b91,237.00", (string)report["recall"]["answer"]);
+            Assert.Equal(1237, (double)report["recallTotal"], 2);
         }
 
         /// <summary>

@@ -21,15 +21,17 @@ namespace Evvevo.POS.Tests.DataAccess
     public class BillTaxTests
     {
         // Formulas as the sync stores them (TaxFormula / BusinessFormula tables): GST split into
-        // CGST and SGST on the goods value, the bill amount after item discounts, and rounding to
-        // the configured step.
+        // CGST and SGST on the goods value after the bill discount's percentage (the line's share
+        // of the bill discount, which the bill takes off its total), the bill amount after item
+        // discounts, and rounding to the configured step.
         internal const string TaxScript = @"function tax(i) {
-            var rate = i.cgst + i.sgst, amount = i.amount - i.itemDiscountAmount;
-            var goods = i.inclusiveTax == 'Y' ? amount * 100 / (100 + rate) : amount;
+            var rate = i.cgst + i.sgst, amount = i.amount - i.itemDiscountAmount, billDiscount = amount * i.billDiscountPercentage / 100;
+            var goods = i.inclusiveTax == 'Y' ? (amount - billDiscount) * 100 / (100 + rate) : amount - billDiscount;
             var cgst = Math.round(goods * i.cgst) / 100, sgst = Math.round(goods * i.sgst) / 100;
             return { amount: i.inclusiveTax == 'Y' ? amount : goods + cgst + sgst, subTotal: goods, tax: cgst + sgst,
                 cgst: cgst, sgst: sgst, cgstgoodsamount: goods, sgstgoodsamount: goods,
-                taxAliases: i.cgst_alias + ',' + i.sgst_alias, itemDiscountAmount: i.itemDiscountAmount };
+                taxAliases: i.cgst_alias + ',' + i.sgst_alias, itemDiscountAmount: i.itemDiscountAmount,
+                billDiscountPercentage: i.billDiscountPercentage, billDiscountAmount: billDiscount };
         }";
 
         internal const string NetAmountScript = @"function netamount_based_on_item_discount(i) {
