@@ -67,7 +67,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             var timer = new DispatcherTimer(TimeSpan.FromMilliseconds(200), DispatcherPriority.Background, (sender, e) =>
             {
-                foreach (Window window in Application.Current.Windows.OfType<Window>().Where(i => i.IsVisible && i.Content is Evvevo.POS.Platform.BillGridCustomization.View.BillGridCustomEdit).ToList())
+                foreach (Window window in Application.Current.Windows.OfType<Window>().Where(i => i.IsVisible && Find<Evvevo.POS.Platform.BillGridCustomization.View.BillGridCustomEdit>(i) != null).ToList())
                 {
                     Button ok = Find<Button>(window, null, b => b.IsDefault);
                     if (ok != null && ok.IsEnabled)
