@@ -120,6 +120,22 @@ namespace Evvevo.POS.Tests.WindowsClient
         }
 
         /// <summary>
+        /// Once the sales return's type dialog opens, the captions of the buttons its window
+        /// shows ("returnTypeButtons"); the window is then closed (no return begun).
+        /// </summary>
+        private static Task returnTypeButtons(string argument)
+        {
+            Answer<Evvevo.POS.Platform.CommonClient.View.SalesReturnTypeSelectionView>(view => Application.Current.Dispatcher.InvokeAsync(async () =>
+            {
+                Window window = Window.GetWindow(view);
+                await Task.Delay(500);
+                Report["returnTypeButtons"] = Buttons(window).Where(i => i.IsVisible).Select(i => i.Content as string).ToList();
+                window.Close();
+            }));
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// The panel of the type on the sales screen shown now.
         /// </summary>
         private static T Panel<T>() where T : FrameworkElement

@@ -47,6 +47,20 @@ namespace Evvevo.POS.Tests.Client
         }
 
         /// <summary>
+        /// A dialog whose view has its own default button (the sales return's Proceed) gets no
+        /// second OK and Cancel from its window.
+        /// </summary>
+        [Fact]
+        public async Task SalesReturnTypeDialogShowsOnlyItsOwnProceed()
+        {
+            await using var cloud = await OpenSessionAsync();
+            JObject report = WindowsClient.Run(cloud, "menu:SRETURN", "signedIn:", "stock:", "tenders:", "returnTypeButtons:", "pick:NewSaleReturn");
+
+            Assert.Empty(report["errors"]);
+            Assert.Equal(new[] { "Proceed" }, report["returnTypeButtons"].Values<string>());
+        }
+
+        /// <summary>
         /// A cloud stand-in holding the till's open session.
         /// </summary>
         private static async Task<CloudApiStandIn> OpenSessionAsync()
