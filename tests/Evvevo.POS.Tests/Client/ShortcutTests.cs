@@ -89,7 +89,7 @@ namespace Evvevo.POS.Tests.Client
             Assert.Equal(("Held carts", "HoldViewModel"), ((string)report["key:Ctrl+F6"]["title"], (string)report["key:Ctrl+F6"]["model"]));
         }
 
-        [Fact(Skip = "The Held carts dialog has no OK yet (146 HoldView, being given its OK and Cancel)")]
+        [Fact]
         public async Task RecallKeyBringsTheHeldBillBack()
         {
             JObject report = await ReportAsync(Holds);
