@@ -39,8 +39,7 @@ namespace Evvevo.POS.Tests.WindowsClient
             // What the sync brings: the round-off formula besides the tax formulas, the cash tender
             // (offered to this product), the customers and the products; the tenders are loaded
             // again as the client loads them after a sync.
-            Till.AddTaxFormulas();
-            Till.Connection.Insert(new BusinessFormula { Id = 2, Name = "roundOff", Script = BillTaxTests.RoundOffScript });
+            await syncedTaxFormulas(null);
             Till.Connection.InsertAll(new[]
             {
                 new Customer { Id = 21, Name = "Anand", Mobile = "9000000021", Status = "A" },

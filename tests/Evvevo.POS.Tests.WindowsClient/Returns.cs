@@ -37,8 +37,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         private static Task stock(string argument)
         {
             // The formulas that tax the lines, total and round off the bill, as the sync brings them.
-            Till.AddTaxFormulas();
-            Till.Connection.Insert(new BusinessFormula { Id = 2, Name = "roundOff", Script = BillTaxTests.RoundOffScript });
+            syncedTaxFormulas(null);
             foreach (var (id, name, code, price, tax) in new[] { (301L, "Basmati Rice", "8902000000010", 425d, 2L), (302L, "Olive Oil", "8902000000027", 389.5d, 1L), (303L, "Rock Salt", "8902000000034", 22d, 2L), (304L, "Cashew 250g", "8902000000041", 498.5d, 2L) })
             {
                 Till.AddProduct(id, name, code, price, 50);
