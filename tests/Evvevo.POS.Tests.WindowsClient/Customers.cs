@@ -33,40 +33,37 @@ namespace Evvevo.POS.Tests.WindowsClient
             string[] parts = argument.Split('=');
             var report = new Dictionary<string, object>();
             Report["customer"] = report;
-            var answered = new HashSet<Window>();
-            var timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher) { Interval = TimeSpan.FromMilliseconds(200) };
-            timer.Tick += async (sender, e) =>
+            var timer = AnswerEachWindow(window =>
             {
-                Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && !answered.Contains(i));
-                if (window == null)
-                {
-                    return;
-                }
                 if (Find<SpotlightSearchView>(window) is SpotlightSearchView spotlight && spotlight.IsLoaded)
                 {
-                    answered.Add(window);
-                    Write((TextBox)spotlight.FindName("AutoSearch"), parts[0]);
-                    await Settle();
-                    Button add = Find<Button>(spotlight, null, b => b.Command == ((SearchViewModel)spotlight.DataContext).AddNewCustomer);
-                    report["addElement"] = add?.IsVisible == true ? add.Content : null;
-                    // What it opens (the add dialog) is modal: the click runs on its own.
-                    _ = Application.Current.Dispatcher.InvokeAsync(() => Click(add));
+                    return async () =>
+                    {
+                        Write((TextBox)spotlight.FindName("AutoSearch"), parts[0]);
+                        await Settle();
+                        Button add = Find<Button>(spotlight, null, b => b.Command == ((SearchViewModel)spotlight.DataContext).AddNewCustomer);
+                        report["addElement"] = add?.IsVisible == true ? add.Content : null;
+                        // What it opens (the add dialog) is modal: the click runs on its own.
+                        _ = Application.Current.Dispatcher.InvokeAsync(() => Click(add));
+                    };
                 }
-                else if (Find<AddCustomerEditView>(window) is AddCustomerEditView dialog && dialog.IsLoaded)
+                if (Find<AddCustomerEditView>(window) is AddCustomerEditView dialog && dialog.IsLoaded)
                 {
-                    answered.Add(window);
-                    List<TextBox> fields = FindAll<TextBox>(dialog);
-                    report["dialog"] = window.Title;
-                    report["nameGiven"] = fields[0].Text;
-                    Button ok = Find<Button>(dialog, null, b => b.IsDefault);
-                    await Settle();
-                    report["refusedWithoutMobile"] = !ok.IsEnabled;
-                    Write(fields[1], parts[1]);
-                    await Settle();
-                    Click(ok);
+                    return async () =>
+                    {
+                        List<TextBox> fields = FindAll<TextBox>(dialog);
+                        report["dialog"] = window.Title;
+                        report["nameGiven"] = fields[0].Text;
+                        Button ok = Find<Button>(dialog, null, b => b.IsDefault);
+                        await Settle();
+                        report["refusedWithoutMobile"] = !ok.IsEnabled;
+                        Write(fields[1], parts[1]);
+                        await Settle();
+                        Click(ok);
+                    };
                 }
-            };
-            timer.Start();
+                return null;
+            });
             Click((Button)Screen.FindName("selectCustomerButton"));
             // The panel beside the bill, once it shows the bill's customer.
             CustomerView panel = null;

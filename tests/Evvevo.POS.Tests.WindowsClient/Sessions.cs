@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
@@ -124,6 +125,29 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             Console.WriteLine(DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + " " + step + " | content " + Client.Content?.GetType().Name + ", cart " + Sales?.CartSegment?.CartType
                 + ", lines " + string.Join(", ", Sales?.BillGridViewModel?.ModelBillItem?.Select(i => i.Name + " x" + i.Quantity) ?? Enumerable.Empty<string>()) + ", session " + (Sessions?.ActiveSession?.Id.ToString(CultureInfo.InvariantCulture) ?? "none") + ", total " + Sales?.TotalViewModel?.TotalAmount);
+        }
+
+        /// <summary>
+        /// Each dialog window that shows, answered once: answerTo gives the cashier's answer to it,
+        /// or null while there is none yet (the window is looked at again). Started here; the
+        /// caller stops it.
+        /// </summary>
+        private static DispatcherTimer AnswerEachWindow(Func<Window, Func<Task>> answerTo)
+        {
+            var answered = new HashSet<Window>();
+            var timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher) { Interval = TimeSpan.FromMilliseconds(200) };
+            timer.Tick += async (sender, e) =>
+            {
+                Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && !answered.Contains(i));
+                Func<Task> answer = window == null ? null : answerTo(window);
+                if (answer != null)
+                {
+                    answered.Add(window);
+                    await answer();
+                }
+            };
+            timer.Start();
+            return timer;
         }
 
         /// <summary>

@@ -108,42 +108,39 @@ namespace Evvevo.POS.Tests.WindowsClient
         {
             string[] parts = argument.Split('=');
             var report = new Dictionary<string, object> { ["searched"] = parts[0] };
-            var answered = new HashSet<Window>();
-            var timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher) { Interval = TimeSpan.FromMilliseconds(200) };
-            timer.Tick += async (sender, e) =>
+            var timer = AnswerEachWindow(window =>
             {
-                Window window = Application.Current.Windows.OfType<Window>().FirstOrDefault(i => i.IsVisible && i != Application.Current.MainWindow && !answered.Contains(i));
-                if (window == null)
-                {
-                    return;
-                }
                 if (Find<SpotLightLiveSearchTextBox>(window) is SpotLightLiveSearchTextBox box)
                 {
-                    answered.Add(window);
-                    box.Focus();
-                    TextCompositionManager.StartComposition(new TextComposition(InputManager.Current, box, parts[0]));
-                    report["suggestions"] = (box.Template.FindName("PART_ListBox", box) as ListBox)?.Items.OfType<Doctor>().Select(i => i.Name).ToList();
-                    // Return runs on its own: what it opens (the add dialog) is modal.
-                    _ = Application.Current.Dispatcher.InvokeAsync(() => Press(box, Key.Enter));
+                    return async () =>
+                    {
+                        box.Focus();
+                        TextCompositionManager.StartComposition(new TextComposition(InputManager.Current, box, parts[0]));
+                        report["suggestions"] = (box.Template.FindName("PART_ListBox", box) as ListBox)?.Items.OfType<Doctor>().Select(i => i.Name).ToList();
+                        // Return runs on its own: what it opens (the add dialog) is modal.
+                        _ = Application.Current.Dispatcher.InvokeAsync(() => Press(box, Key.Enter));
+                    };
                 }
-                else if (Find<AddVerticalItemView>(window) is AddVerticalItemView add)
+                if (Find<AddVerticalItemView>(window) is AddVerticalItemView add)
                 {
-                    answered.Add(window);
-                    List<TextBox> fields = FindAll<TextBox>(add);
-                    Write(fields[0], parts[0]);
-                    Write(fields[1], "12 Hill Road");
-                    Button ok = Find<Button>(add, null, b => b.IsDefault);
-                    await Settle();
-                    report["refusedWithoutPracticeNumber"] = !ok.IsEnabled;
-                    report["fields"] = fields.Where(i => i.IsVisible).Count();
-                    Write(fields[3], parts[1]);
-                    Write(fields[4], "BHF-2231");
-                    await Settle();
-                    report["acceptedWithPracticeNumber"] = ok.IsEnabled;
-                    Click(ok);
+                    return async () =>
+                    {
+                        List<TextBox> fields = FindAll<TextBox>(add);
+                        Write(fields[0], parts[0]);
+                        Write(fields[1], "12 Hill Road");
+                        Button ok = Find<Button>(add, null, b => b.IsDefault);
+                        await Settle();
+                        report["refusedWithoutPracticeNumber"] = !ok.IsEnabled;
+                        report["fields"] = fields.Where(i => i.IsVisible).Count();
+                        Write(fields[3], parts[1]);
+                        Write(fields[4], "BHF-2231");
+                        await Settle();
+                        report["acceptedWithPracticeNumber"] = ok.IsEnabled;
+                        Click(ok);
+                    };
                 }
-            };
-            timer.Start();
+                return null;
+            });
             Click(Find<Button>(Screen, null, b => b.Command == Client.MainViewModel.SalesViewModel.DoctorClickCommand));
             Func<Doctor> billsDoctor = () => Client.MainViewModel.SalesViewModel.CartSegment.VerticalObjects?.GetValueOrDefault("Doctor") as Doctor;
             await Idle(TimeSpan.FromSeconds(20), () => billsDoctor()?.Name.Contains(parts[0]) == true);
