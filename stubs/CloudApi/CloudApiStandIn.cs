@@ -9,7 +9,8 @@
 // a session posted is open (its bills numbered on from the last one posted) until a PUT with its
 // end time closes it, and a session is served with its cash in and out and expected cash (opening
 // cash + cash sales + cash in - cash out, from the sales and session cash transactions posted),
-// and once closed with the counted cash against it.
+// once closed with the counted cash against it, and with its sales, discounts, refunds, orders and
+// payment summary as the session screen reads them, from the sales, refunds and orders posted.
 // Start: dotnet run --project stubs/CloudApi -- --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
@@ -200,7 +201,7 @@ namespace CloudApi
             var pageItems = all.Skip((page - 1) * limit).Take(limit).ToList();
             if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
             {
-                pageItems.ForEach(i => CashTotals(i, store));
+                pageItems.ForEach(i => SessionTotals(i, store));
             }
             var result = new JsonObject
             {
@@ -232,28 +233,32 @@ namespace CloudApi
             }
             if (resource.Equals(Sessions, StringComparison.OrdinalIgnoreCase))
             {
-                CashTotals(record, store);
+                SessionTotals(record, store);
             }
             var singular = resource.EndsWith("s", StringComparison.Ordinal) ? resource.Substring(0, resource.Length - 1) : resource + "Item";
             return new JsonObject { [resource] = new JsonArray(record.DeepClone()), [singular] = record };
         }
 
         /// <summary>
-        /// The session's cash as the server reports it: cash in and out from the session cash
-        /// transactions posted for it, and expected cash = opening cash + the cash paid on its
-        /// sales (cancelled ones left out) + cash in - cash out; a closed session also gets the
-        /// counted cash (closeCashInHand) as actualCash and shortage = actual - expected (negative
-        /// when short).
+        /// The session's figures as the server reports them, from what was posted for it (sales,
+        /// refunds and orders cancelled left out): cash in and out from the session cash
+        /// transactions, expected cash = opening cash + the cash paid on its sales + cash in - cash
+        /// out; a closed session also gets the counted cash (closeCashInHand) as actualCash and
+        /// shortage = actual - expected (negative when short). Its sales (count, total, and those
+        /// with a bill or item discount: count, amount), refunds and orders (count, total), and a
+        /// payment summary row per transaction type (sale, return) and payment type; each row has
+        /// its own autoId, the key the till keeps it under.
         /// </summary>
-        private static void CashTotals(JsonObject session, ResourceStore store)
+        private static void SessionTotals(JsonObject session, ResourceStore store)
         {
             var id = session["id"]?.ToString();
             var moves = store.Get("sessionCashTransactions").Where(t => t["sessionId"]?.ToString() == id).ToList();
             double cashIn = moves.Where(t => string.Equals(t["type"]?.ToString(), "cashIn", StringComparison.OrdinalIgnoreCase)).Sum(t => Number(t["amount"]));
             double cashOut = moves.Where(t => string.Equals(t["type"]?.ToString(), "cashOut", StringComparison.OrdinalIgnoreCase)).Sum(t => Number(t["amount"]));
-            double cashSales = store.Get("sales")
-                .Where(s => s["sessionId"]?.ToString() == id && !(s["status"]?.ToString() ?? string.Empty).StartsWith("Cancel", StringComparison.OrdinalIgnoreCase))
-                .SelectMany(s => (s["payments"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            var sales = Posted("sales", id, store);
+            var refunds = Posted("refunds", id, store);
+            var orders = Posted("orders", id, store);
+            double cashSales = sales.SelectMany(Payments)
                 .Where(p => string.Equals(p["type"]?.ToString(), "CASH", StringComparison.OrdinalIgnoreCase))
                 .Sum(p => Number(p["amount"]));
             double expected = Number(session["openingCash"]) + cashSales + cashIn - cashOut;
@@ -266,6 +271,32 @@ namespace CloudApi
                 session["actualCash"] = actual;
                 session["shortage"] = Math.Round(actual - expected, 2);
             }
+            var discounts = sales.Select(s => Number(s["totalBillDiscountAmount"]) + Number(s["totalItemDiscountAmount"])).Where(d => d != 0).ToList();
+            session["salesCount"] = sales.Count;
+            session["totalSalesValue"] = sales.Sum(s => Number(s["totalAmount"]));
+            session["discountCount"] = discounts.Count;
+            session["discountAmount"] = discounts.Sum();
+            session["refundCount"] = refunds.Count;
+            session["refundAmount"] = refunds.Sum(r => Number(r["totalAmount"]));
+            session["ordersCount"] = orders.Count;
+            session["totalOrdersValue"] = orders.Sum(o => Number(o["totalAmount"]));
+            var payments = sales.SelectMany(Payments).Select(p => (Transaction: "sale", Payment: p)).Concat(refunds.SelectMany(Payments).Select(p => (Transaction: "return", Payment: p)));
+            session["paymentSummaries"] = new JsonArray(payments.GroupBy(i => (i.Transaction, Type: i.Payment["type"]?.ToString()))
+                .Select((g, n) => (JsonNode)new JsonObject { ["autoId"] = (long)Number(session["id"]) * 1000 + n + 1, ["transactionType"] = g.Key.Transaction, ["type"] = g.Key.Type, ["name"] = g.Key.Type, ["amount"] = g.Sum(i => Number(i.Payment["amount"])) })
+                .ToArray());
+        }
+
+        /// <summary>
+        /// What was posted to the resource for the session, cancelled ones left out.
+        /// </summary>
+        private static List<JsonObject> Posted(string resource, string sessionId, ResourceStore store)
+        {
+            return store.Get(resource).Where(i => i["sessionId"]?.ToString() == sessionId && !(i["status"]?.ToString() ?? string.Empty).StartsWith("Cancel", StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
+        private static IEnumerable<JsonObject> Payments(JsonObject posted)
+        {
+            return (posted["payments"] as JsonArray ?? new JsonArray()).OfType<JsonObject>();
         }
 
         private static double Number(JsonNode value)

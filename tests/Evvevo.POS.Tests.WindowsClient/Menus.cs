@@ -10,6 +10,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.Platform.CommonClient.View;
 using Evvevo.POS.Platform.Menus.View;
 using Evvevo.POS.Platform.Session.View;
+using Evvevo.POS.Platform.Session.ViewModel;
 
 namespace Evvevo.POS.Tests.WindowsClient
 {
@@ -98,14 +99,18 @@ namespace Evvevo.POS.Tests.WindowsClient
 
         /// <summary>
         /// On the session screen Close session clicked and the counted cash typed in the
-        /// denomination dialog, OK; whether the session closed is reported.
+        /// denomination dialog, OK; whether the session closed is reported, and the closed
+        /// session's figures as the screen shows them (sessionFigures: "name: value | transactions")
+        /// and the payment summary of its report (paymentSummary: "name amount").
         /// </summary>
         private static async Task sessionClose(string counted)
         {
             Answer<DenominationView>(view => Enter(view, "CashInHandTextBox", counted));
             Click(SessionButton(Sessions.CloseSessionCommand));
-            await Idle(TimeSpan.FromSeconds(30), () => Sessions.IsCreateSession);
+            await Idle(TimeSpan.FromSeconds(30), () => Sessions.IsCreateSession && Sessions.Content is SessionReport);
             Report["sessionClosed"] = Sessions.IsCreateSession;
+            Report["sessionFigures"] = Sessions.ClosedSessionMenus?.Select(i => i.LabelName + ": " + i.LabelValues + " | " + i.Transactions).ToList();
+            Report["paymentSummary"] = ((Sessions.Content as SessionReport)?.DataContext as SessionReportViewModel)?.PaymentSummaryList?.Select(i => i.Name + " " + i.AmountWithCurrency).ToList();
         }
 
         /// <summary>

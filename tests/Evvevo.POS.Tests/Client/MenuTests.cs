@@ -21,18 +21,20 @@ namespace Evvevo.POS.Tests.Client
         {
             await using var cloud = await ReturnAndSessionCloseTests.OpenSessionAsync();
 
-            // The profile panel from the main window's settings button; Session from the menu, on
-            // its screen cash in 250.00, cash out 85.50, then Close session with 760.00 counted
-            // (600.00 + 250.00 - 85.50 expected).
-            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "cashInShown:", "profile:", "pick:Session", "sessionCash:in=250", "sessionCash:out=85.50", "sessionClose:760" }).ToArray());
+            // Basmati Rice 425.00 sold in cash; the profile panel from the main window's settings
+            // button; Session from the menu, on its screen cash in 250.00, cash out 85.50, then
+            // Close session with 1185.00 counted (600.00 + 425.00 + 250.00 - 85.50 expected).
+            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "scan:8902000000010", "pay:", "cashInShown:", "profile:", "pick:Session", "sessionCash:in=250", "sessionCash:out=85.50", "sessionClose:1185" }).ToArray());
 
             Assert.Empty(report["errors"]);
             Assert.Equal(new[] { "Session", "Cash out", "Close session", "Exit" }, report["profile"].Select(i => (string)i));
             Assert.Equal("SessionView", (string)report["screens"]["Session"]);
             Assert.True((bool)report["sessionClosed"]);
+            Assert.Contains("Total sales: ₹425.00 | 1 Invoices", report["sessionFigures"].Select(i => (string)i));
+            Assert.Equal(new[] { "CASH ₹425.00" }, report["paymentSummary"].Select(i => (string)i));
             using var http = new HttpClient();
             var session = JsonNode.Parse(await http.GetStringAsync(cloud.Url + "/api/retail/v1/sessions/1"))["session"];
-            Assert.Equal(("Closed", 760d, 764.5, -4.5), ((string)session["status"], (double)session["closeCashInHand"], (double)session["expectedCash"], (double)session["shortage"]));
+            Assert.Equal(("Closed", 1185d, 1189.5, -4.5), ((string)session["status"], (double)session["closeCashInHand"], (double)session["expectedCash"], (double)session["shortage"]));
         }
 
         [Fact]
