@@ -1,5 +1,6 @@
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.Sales.ViewModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -88,6 +89,7 @@ namespace Evvevo.POS.Platform.Sales.View
                         DataGrid dataGrid = sender as DataGrid;
                         MOveScrollLast(dataGrid);
                         focusedRow.MoveFocus(new System.Windows.Input.TraversalRequest(System.Windows.Input.FocusNavigationDirection.Next));
+                        Salescart.CurrentCell = new DataGridCellInfo(Salescart.SelectedItem, Salescart.Columns.First(i => i.SortMemberPath == billGridLibViewModel.DataGridFocusColumnName));
                         Salescart.BeginEdit();
                         MOveScrollLast(dataGrid);
                     }
@@ -109,6 +111,18 @@ namespace Evvevo.POS.Platform.Sales.View
                 // The click-focus request is one-shot and is cleared on every selection change
                 // that reaches this point.
                 billGridLibViewModel.IsSetFocusOnClickedItem = false;
+            }
+        }
+
+        /// <summary>
+        /// Enter in a quantity being edited ends the edit, which updates the line (CellEditEnding),
+        /// instead of reaching the grid's Enter binding (Manage Cart).
+        /// </summary>
+        private void Salescart_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Return && (this.DataContext as BillGridLibViewModel)?.IsDirectQuantityEdit == true)
+            {
+                e.Handled = Salescart.CommitEdit(DataGridEditingUnit.Row, true);
             }
         }
 

@@ -11,7 +11,7 @@ namespace Evvevo.POS.Tests.Client
     /// The sales screen worked from the keyboard in the client itself (WindowsClient, the actions
     /// in tests/Evvevo.POS.Tests.WindowsClient/Shortcuts.cs), issue 25: the session opened from the
     /// screen, codes typed where the focus is, and the screen's shortcut keys, as the client ships
-    /// them, pressed as the keyboard presses them. Two runs, each shared by its tests.
+    /// them, pressed as the keyboard presses them. Three runs, each shared by its tests.
     /// </summary>
     [Collection("WindowsClient")]
     public class ShortcutTests
@@ -28,6 +28,13 @@ namespace Evvevo.POS.Tests.Client
         // Rice twice, the bill held (Ctrl+F5) and recalled (Ctrl+F6, the held bill OK'd).
         private static readonly Lazy<Task<JObject>> Holds = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(Till.Concat(new[] {
             "typeKeys:" + Shop.Rice, "typeKeys:" + Shop.Rice, "key:Ctrl+F5", "state:held", "key:Ctrl+F6", "answer:OK", "state:recalled" }).ToArray()));
+
+        // Goods with no default billing quantity (the stock action's), whose added line is edited in
+        // its Qty cell (issue 30): the oil's 3 typed there, Enter with nothing typed for the salt,
+        // the cashew's 0 refused; each next code goes from the search box to a new line.
+        private static readonly Lazy<Task<JObject>> Quantities = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(
+            "signedIn:", "stock:", "tenders:", "salesView:", "session:500", "applyManageCart:",
+            "typeKeys:8902000000027", "typeKeys:3", "typeKeys:8902000000034", "key:Enter", "typeKeys:8902000000041", "typeKeys:0"));
 
         private static async Task<JObject> ReportAsync(Lazy<Task<JObject>> run)
         {
@@ -95,6 +102,16 @@ namespace Evvevo.POS.Tests.Client
             JObject report = await ReportAsync(Holds);
 
             Assert.Equal(new[] { "Basmati rice 5kg x 2" }, report["recalled"]["lines"].Select(i => (string)i));
+        }
+
+        [Fact]
+        public async Task QuantityTypedInTheAddedLinesQtyCellWithEnterSetsItAndTheNextCodeAddsALine()
+        {
+            JObject report = await ReportAsync(Quantities);
+
+            Assert.Empty(report["windows"]);
+            Assert.Equal(new[] { ("Olive Oil", 3d), ("Rock Salt", 1d), ("Cashew 250g", 1d) }, report["lines"].Select(i => ((string)i["Name"], (double)i["Quantity"])));
+            Assert.Contains("Enter a valid quantity.", report["messages"].Select(i => (string)i));
         }
     }
 }

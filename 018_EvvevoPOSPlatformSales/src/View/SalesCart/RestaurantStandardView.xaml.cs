@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -43,6 +44,7 @@ namespace Evvevo.POS.Platform.Sales.View.SalesCart
                         var dataGrid = sender as DataGrid;
                         MOveScrollLast(dataGrid);
                         dataGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                        Salescart.CurrentCell = new DataGridCellInfo(Salescart.SelectedItem, Salescart.Columns.First(i => i.SortMemberPath == dataContext.DataGridFocusColumnName));
                         Salescart.BeginEdit();
                         MOveScrollLast(dataGrid);
                     }
@@ -59,6 +61,18 @@ namespace Evvevo.POS.Platform.Sales.View.SalesCart
                 {
                     scrollViewer.ScrollToEnd();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Enter in a quantity being edited ends the edit, which updates the line (CellEditEnding),
+        /// instead of reaching the grid's Enter binding (Manage Cart).
+        /// </summary>
+        private void Salescart_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Return && (this.DataContext as BillGridLibViewModel)?.IsDirectQuantityEdit == true)
+            {
+                e.Handled = Salescart.CommitEdit(DataGridEditingUnit.Row, true);
             }
         }
 
