@@ -18,8 +18,9 @@ namespace Evvevo.POS.Tests.Client
     public class CustomizationDialogTests
     {
         // Basmati Rice 425.00, Olive Oil 389.50 and Cashew 250g 498.50 (Returns.cs), sold in the
-        // session open at the cloud when the till signs in.
-        private static readonly string[] Till = { "config:MAXBD=15", "user:ABDISC=1", "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "stock:", "scan:8902000000010", "scan:8902000000027", "scan:8902000000041" };
+        // session open at the cloud when the till signs in; the last line's quantity, which waits
+        // in its Qty cell (issue 30), kept with Enter.
+        private static readonly string[] Till = { "config:MAXBD=15", "user:ABDISC=1", "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "stock:", "scan:8902000000010", "scan:8902000000027", "scan:8902000000041", "key:Enter" };
 
         [Fact]
         public async Task BillDiscountAndChargesTypedIntoTheirDialogsAreAppliedAndTheHeldBillIsRecalledWithThem()
