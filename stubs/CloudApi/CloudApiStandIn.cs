@@ -242,8 +242,8 @@ namespace CloudApi
         /// <summary>
         /// The session's figures as the server reports them, from what was posted for it (sales,
         /// refunds and orders cancelled left out): cash in and out from the session cash
-        /// transactions, expected cash = opening cash + the cash paid on its sales + cash in - cash
-        /// out; a closed session also gets the counted cash (closeCashInHand) as actualCash and
+        /// transactions, expected cash = opening cash + the cash paid on its sales - the cash paid
+        /// out on its refunds + cash in - cash out; a closed session also gets the counted cash (closeCashInHand) as actualCash and
         /// shortage = actual - expected (negative when short). Its sales (count, total, and those
         /// with a bill or item discount: count, amount), refunds and orders (count, total), and a
         /// payment summary row per transaction type (sale, return) and payment type; each row has
@@ -258,10 +258,7 @@ namespace CloudApi
             var sales = Posted("sales", id, store);
             var refunds = Posted("refunds", id, store);
             var orders = Posted("orders", id, store);
-            double cashSales = sales.SelectMany(Payments)
-                .Where(p => string.Equals(p["type"]?.ToString(), "CASH", StringComparison.OrdinalIgnoreCase))
-                .Sum(p => Number(p["amount"]));
-            double expected = Number(session["openingCash"]) + cashSales + cashIn - cashOut;
+            double expected = Number(session["openingCash"]) + Cash(sales) - Cash(refunds) + cashIn - cashOut;
             session["cashIn"] = cashIn;
             session["cashOut"] = cashOut;
             session["expectedCash"] = expected;
@@ -292,6 +289,14 @@ namespace CloudApi
         private static List<JsonObject> Posted(string resource, string sessionId, ResourceStore store)
         {
             return store.Get(resource).Where(i => i["sessionId"]?.ToString() == sessionId && !(i["status"]?.ToString() ?? string.Empty).StartsWith("Cancel", StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
+        /// <summary>
+        /// The cash paid on what was posted (its payments of type CASH).
+        /// </summary>
+        private static double Cash(IEnumerable<JsonObject> posted)
+        {
+            return posted.SelectMany(Payments).Where(p => string.Equals(p["type"]?.ToString(), "CASH", StringComparison.OrdinalIgnoreCase)).Sum(p => Number(p["amount"]));
         }
 
         private static IEnumerable<JsonObject> Payments(JsonObject posted)

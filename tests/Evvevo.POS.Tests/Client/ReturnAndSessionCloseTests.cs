@@ -27,9 +27,10 @@ namespace Evvevo.POS.Tests.Client
             await using var cloud = await OpenSessionAsync();
 
             // Rice 425.00, oil 2 x 389.50 and salt 3 x 22.00 sold in cash (1270.00); on the
-            // return screen oil x 1 and salt x 2 ticked (433.50), Proceed, and the return paid.
+            // return screen oil x 1 and salt x 2 ticked (433.50), Proceed, and the return paid in
+            // cash; the session closed with what the drawer holds (600 + 1270 - 433.50) counted.
             var report = WindowsClient.Run(cloud, Till.Concat(new[] { "scan:" + Rice, "scan:" + Oil, "scan:" + Oil, "scan:" + Salt, "scan:" + Salt, "scan:" + Salt, "pay:",
-                "returnScreen:1270", "returnLine:Olive Oil=1", "returnLine:Rock Salt=2", "proceed:", "pay:" }).ToArray());
+                "returnScreen:1270", "returnLine:Olive Oil=1", "returnLine:Rock Salt=2", "proceed:", "pay:", "closeSession:1436.50" }).ToArray());
 
             Assert.Empty(report["errors"]);
             Assert.Equal("SalesReturn", (string)report["cartType"]);
@@ -38,6 +39,9 @@ namespace Evvevo.POS.Tests.Client
             Assert.Equal(433.5, (double)refund["totalAmount"], 2);
             Assert.Equal(new[] { 389.5, 44 }, refund["products"].AsArray().Select(i => (double)i["amount"]));
             Assert.Equal(("CASH", 433.5), ((string)Assert.Single(refund["payments"].AsArray())["type"], (double)refund["payments"][0]["amount"]));
+            Assert.True((bool)report["sessionClosed"]);
+            var session = await SessionAsync(cloud);
+            Assert.Equal((1436.5, 0d), ((double)session["expectedCash"], (double)session["shortage"]));
         }
 
         [Fact]
