@@ -8,9 +8,10 @@
 // it is kept and answered as accepted. Of the server's own work it does the cash session's part:
 // a session posted is open (its bills numbered on from the last one posted) until a PUT with its
 // end time closes it, and a session is served with its cash in and out and expected cash (opening
-// cash + cash sales + cash in - cash out, from the sales and session cash transactions posted),
-// once closed with the counted cash against it, and with its sales, discounts, refunds, orders and
-// payment summary as the session screen reads them, from the sales, refunds and orders posted.
+// cash + cash sales - cash refunds + cash in - cash out, from the sales, refunds and session cash
+// transactions posted), once closed with the counted cash against it, and with its sales,
+// discounts, refunds, orders and payment summary as the session screen reads them, from the
+// sales, refunds and orders posted.
 // Start: dotnet run --project stubs/CloudApi -- --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
@@ -243,11 +244,11 @@ namespace CloudApi
         /// The session's figures as the server reports them, from what was posted for it (sales,
         /// refunds and orders cancelled left out): cash in and out from the session cash
         /// transactions, expected cash = opening cash + the cash paid on its sales - the cash paid
-        /// out on its refunds + cash in - cash out; a closed session also gets the counted cash (closeCashInHand) as actualCash and
-        /// shortage = actual - expected (negative when short). Its sales (count, total, and those
-        /// with a bill or item discount: count, amount), refunds and orders (count, total), and a
-        /// payment summary row per transaction type (sale, return) and payment type; each row has
-        /// its own autoId, the key the till keeps it under.
+        /// out on its refunds + cash in - cash out; a closed session also gets the counted cash
+        /// (closeCashInHand) as actualCash and shortage = actual - expected (negative when short).
+        /// Its sales (count, total, and those with a bill or item discount: count, amount), refunds
+        /// and orders (count, total), and a payment summary row per transaction type (sale, return)
+        /// and payment type; each row has its own autoId, the key the till keeps it under.
         /// </summary>
         private static void SessionTotals(JsonObject session, ResourceStore store)
         {
