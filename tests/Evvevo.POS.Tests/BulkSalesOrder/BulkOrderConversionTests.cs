@@ -53,7 +53,8 @@ namespace Evvevo.POS.Tests.BulkSalesOrder
             var screen = new BulkOrderViewModel(client.Object);
 
             screen.LoadOrders();
-            await Poll.Until(() => screen.CustomerOrders != null);
+            // The loaded orders are stored before they are counted: wait for the count.
+            await Poll.Until(() => screen.CustomerOrders != null && screen.TotalOrders != 0);
             AppSettings.WebReporter.LocationId = null;
             // The fully supplied order 104 is not offered.
             Assert.Equal(3, screen.TotalOrders);
