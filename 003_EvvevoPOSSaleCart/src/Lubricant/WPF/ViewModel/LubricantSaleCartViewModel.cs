@@ -164,7 +164,7 @@ namespace Evvevo.POS.SaleCart.Lubricant.WPF.ViewModel
             {
                 return selectedBillItem;
             }
-            // Setting a null item throws on ToModel.
+            // Setting a null item leaves no snapshot.
             set
             {
                 selectedBillItem = value;
