@@ -346,8 +346,8 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF.ViewModel
         {
             double commision = 0;
 
-            // A null CommissionType would throw here.
-            if (salesMan != null && !salesMan.CommissionType.Equals("Ageing", StringComparison.OrdinalIgnoreCase))
+            // A null CommissionType counts as a non-ageing type.
+            if (salesMan != null && !string.Equals(salesMan.CommissionType, "Ageing", StringComparison.OrdinalIgnoreCase))
             {
                 commision = salesMan.RepCommision;
             }

@@ -714,7 +714,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         private double GetCommission(SalesMan salesMan, Product product)
         {
             double commission = 0;
-            if (salesMan != null && !salesMan.CommissionType.Equals("Ageing", StringComparison.OrdinalIgnoreCase))
+            if (salesMan != null && !string.Equals(salesMan.CommissionType, "Ageing", StringComparison.OrdinalIgnoreCase))
             {
                 commission = salesMan.RepCommision;
             }
