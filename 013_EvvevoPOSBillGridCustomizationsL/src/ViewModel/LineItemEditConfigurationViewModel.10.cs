@@ -63,7 +63,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             bool isPriceEditApplied = CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_ALPL") : AppSettings.WebReporter.GetUserConfigBoolValues("ALPL");
 
-            // This block can only clear IsPriceLevelAvailable. When the condition is false, the
+            // This block can only set IsPriceLevelAvailable. When the condition is false, the
             // value set before this call stays.
             if ((AppSettings.WebReporter.ConfigurationFactory != null
                  && (AppSettings.WebReporter.ConfigurationFactory.AllowItemWisePriceLevel
@@ -72,7 +72,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                                                || AppSettings.WebReporter.ConfigurationFactory.EnablePriceLevels)))
                 && !(product.IsPriceEditApplied && !AppSettings.WebReporter.AppType.ToAllowBothPriceEditAndPriceList))
             {
-                IsPriceLevelAvailable = false;
+                IsPriceLevelAvailable = true;
             }
 
             bool isSaleOrReturn = Model.CartType == CartType.Invoice || Model.CartType == CartType.SalesReturn;
