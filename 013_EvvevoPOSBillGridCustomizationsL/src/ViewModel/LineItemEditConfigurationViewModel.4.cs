@@ -53,7 +53,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             var today = DateTime.Now.Date;
             // Only local calendar dates are compared, and both ends count, so an offer ending
             // today is still valid.
-            return today.Date >= start.ToLocalTime().Date && today <= end.DateTime.ToLocalTime().Date;
+            return today.Date >= start.ToLocalTime().Date && today <= end.ToLocalTime().Date;
         }
 
 
@@ -213,9 +213,9 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 MaxVolumeDiscountInfoMessage = Resources.Max + ": " + DoubleHelper.RoundedStringWithCurrency(maxVolAmount);
             }
 
-            // This cap is built from the editedPrice argument. Called with the default 0, the cap
-            // is 0, so any positive special-offer amount shows the message.
-            double maxSOAmount = DoubleHelper.RoundedDouble(editedPrice / ((((LineItemEditCustomization)Model).Product as Product).Volume > 0 ? (((LineItemEditCustomization)Model).Product as Product).Volume : 1) * maxSpecialOfferDisCount / 100);
+            // This cap uses the same per-volume base as IsRefreshDiscountUIValidParameters, so the
+            // message and the validity check agree.
+            double maxSOAmount = DoubleHelper.RoundedDouble((((LineItemEditCustomization)Model)?.Product as Product).Total / (((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) > 0 ? ((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) : 1) * maxSpecialOfferDisCount / 100);
             if (IsPercentageForSpecialOffer && DoubleHelper.ConvertDouble(UISpecialOfferDiscount) > maxSpecialOfferDisCount)
             {
                 IsValidMessageForSpecialOffer = Visibility.Visible;

@@ -1711,9 +1711,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         {
             DateTime currentDate = cartSegment.BillDate.Date;
 
-            // The check compares dates only and includes both end days. The end date is converted
-            // through DateTime.ToLocalTime rather than the offset's own conversion.
-            return (currentDate.Date >= start.ToLocalTime().Date) && (currentDate.Date <= end.DateTime.ToLocalTime().Date);
+            // The check compares dates only and includes both end days. Both dates are converted
+            // with the offset's own conversion.
+            return (currentDate.Date >= start.ToLocalTime().Date) && (currentDate.Date <= end.ToLocalTime().Date);
         }
 
         /// <summary>
