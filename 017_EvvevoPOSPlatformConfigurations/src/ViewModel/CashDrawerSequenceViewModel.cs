@@ -332,7 +332,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             DataGridRow row = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
             // Moving focus to the next element lands it inside the row, so Enter keeps working
             // from the keyboard.
-            row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            row?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
 
         private async void CheckCashDrawerAsync()
