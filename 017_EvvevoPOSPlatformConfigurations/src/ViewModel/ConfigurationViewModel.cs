@@ -1350,6 +1350,8 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             bool isSuccess = false;
             string webRepoterLink = null;
             string webReporterlinkExtension = null;
+            var isIntranet = AppSettings.WebReporter.IsIntranet;
+            var isLiveStockEnabled = AppSettings.WebReporter.IsLiveStockEnabled;
             // Keeps the current links so they can be restored if the new server does not answer.
             if (!string.IsNullOrEmpty(AppSettings.WebReporter.WebReporterLink))
             {
@@ -1367,7 +1369,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
 
                 AppSettings.WebReporter.WebReporterURlWithoutExtension = (Model.MenusToClientBridge.RegistrationData as RegistrationData).StoreUrl.InternetUrl;
                 // IsIntranet and IsLiveStockEnabled are set before the connection check and are
-                // not restored on failure; only the two links are.
+                // restored on failure along with the two links.
                 AppSettings.WebReporter.IsIntranet = false;
                 string intranetUrl = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
                 // Evaluated synchronously against the new server address; LiveStockStatus blocks
@@ -1377,10 +1379,15 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 {
                     isSuccess = true;
                 }
-                else if (!string.IsNullOrEmpty(webRepoterLink))
+                else
                 {
-                    AppSettings.WebReporter.WebReporterLink = webRepoterLink;
-                    AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
+                    AppSettings.WebReporter.IsIntranet = isIntranet;
+                    AppSettings.WebReporter.IsLiveStockEnabled = isLiveStockEnabled;
+                    if (!string.IsNullOrEmpty(webRepoterLink))
+                    {
+                        AppSettings.WebReporter.WebReporterLink = webRepoterLink;
+                        AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
+                    }
                 }
             }
             return isSuccess;
@@ -1391,6 +1398,8 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             bool isSuccess = false;
             string webRepoterLink = null;
             string webReporterlinkExtension = null;
+            var isIntranet = AppSettings.WebReporter.IsIntranet;
+            var isLiveStockEnabled = AppSettings.WebReporter.IsLiveStockEnabled;
             if (!string.IsNullOrEmpty(AppSettings.WebReporter.WebReporterLink))
             {
                 webRepoterLink = AppSettings.WebReporter.WebReporterLink;
@@ -1409,10 +1418,15 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 {
                     isSuccess = true;
                 }
-                else if (!string.IsNullOrEmpty(webRepoterLink))
+                else
                 {
-                    AppSettings.WebReporter.WebReporterLink = webRepoterLink;
-                    AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
+                    AppSettings.WebReporter.IsIntranet = isIntranet;
+                    AppSettings.WebReporter.IsLiveStockEnabled = isLiveStockEnabled;
+                    if (!string.IsNullOrEmpty(webRepoterLink))
+                    {
+                        AppSettings.WebReporter.WebReporterLink = webRepoterLink;
+                        AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
+                    }
                 }
             }
             // Runs on success and failure alike, unlike SwitchToInternet, so the API URL always
