@@ -259,14 +259,18 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             {
                 #region CatchBlock
 
-                // Closes the loading window before the exception is rethrown, so a failure does
+                // Closes the loading window before the error is shown, so a failure does
                 // not leave it open.
                 if (loadingWindow != null)
                 {
                     ShowWindowHelper.ShowLoadingClose(loadingWindow);
                 }
 
-                throw serverEx;
+                ToastAlertMessage = serverEx.Message;
+
+                ShowToastMsg = Visibility.Visible;
+
+                return;
 
                 #endregion
             }
