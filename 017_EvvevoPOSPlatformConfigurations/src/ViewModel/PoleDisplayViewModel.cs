@@ -642,6 +642,11 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             else
             {
+                if (!ListHelper.IsNullOrEmpty(TempPorts))
+                {
+                    SerialPorts = TempPorts;
+                }
+
                 AssignPeripheralsConfiguration(operationResult, true);
             }
             // These steps run for both results: the menus are shown and the toggle is checked, and

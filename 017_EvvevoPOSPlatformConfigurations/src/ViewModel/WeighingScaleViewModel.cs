@@ -685,8 +685,13 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             else
             {
                 // A null result means the service gave no configuration. In that case every field
-                // falls back to a default. SerialPorts is not refreshed on this path, which is why
-                // the null-conditional is used when picking the port.
+                // falls back to a default. SerialPorts takes the fetched ports when there are any
+                // and can still be null otherwise, which is why the null-conditional is used when
+                // picking the port.
+                if (!ListHelper.IsNullOrEmpty(TempPorts))
+                {
+                    this.SerialPorts = TempPorts;
+                }
                 AssignPeripheralsConfiguration(operationResult, true);
             }
 
