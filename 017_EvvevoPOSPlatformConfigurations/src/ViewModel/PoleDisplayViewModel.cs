@@ -545,7 +545,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
         private bool PoleDisplayValidations()
         {
             bool isValid = true;
-            if (SelectedPort == "No Ports Found" || selectedPort == null)
+            if (SelectedPort == "No Ports Found" || string.IsNullOrEmpty(selectedPort))
             {
                 AlertHelper.UnAssignedPort();
                 isValid = false;

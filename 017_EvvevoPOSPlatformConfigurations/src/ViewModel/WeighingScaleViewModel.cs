@@ -448,7 +448,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
 
             // The checks stop at the first failure, so only one alert shows at a time. Start may
             // be "0", but Length must not be zero or empty.
-            if (this.SelectedPort == "No Ports Found" || this.selectedPort == null)
+            if (this.SelectedPort == "No Ports Found" || string.IsNullOrEmpty(this.selectedPort))
             {
                 AlertHelper.UnAssignedPort();
                 isValid = false;
