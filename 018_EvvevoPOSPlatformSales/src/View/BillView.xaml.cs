@@ -119,7 +119,10 @@ typeof(BillView), new PropertyMetadata(false));
                         // ScrollIntoView runs before the row container is looked up, because
                         // virtualised rows that are off screen have no container and
                         // ContainerFromIndex would return null.
-                        contentDataGrid.ScrollIntoView(contentDataGrid.SelectedIndex);
+                        if (contentDataGrid.SelectedItem != null)
+                        {
+                            contentDataGrid.ScrollIntoView(contentDataGrid.SelectedItem);
+                        }
                         if (DataContext != null && DataContext is BillGridLibViewModel)
                         {
                             if ((DataContext as BillGridLibViewModel).Model.BillGridCustomizationViewModel.IsQuantityEditUsingShortcutKey || (DataContext as BillGridLibViewModel).Model.BillGridCustomizationViewModel.IsRetainSelectedRowFocus)

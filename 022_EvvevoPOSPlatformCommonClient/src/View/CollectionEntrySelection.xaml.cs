@@ -169,7 +169,10 @@ namespace Evvevo.POS.Platform.CommonClient.View
                         }
                         // The row is scrolled into view first so its container is generated before
                         // ContainerFromIndex is called.
-                        this.CollectionEntryDataGrid.ScrollIntoView(this.CollectionEntryDataGrid.SelectedIndex);
+                        if (this.CollectionEntryDataGrid.SelectedItem != null)
+                        {
+                            this.CollectionEntryDataGrid.ScrollIntoView(this.CollectionEntryDataGrid.SelectedItem);
+                        }
 
                         if (this.DataContext != null && this.DataContext is CollectionEntryViewModel viewModel)
                         {
