@@ -46,7 +46,7 @@ namespace Evvevo.POS.Platform.Sales.View
         /// Dependency property For Select Option
         /// </summary>
         public static readonly DependencyProperty IsSelectOptionProperty =
-        DependencyProperty.Register("IsSelectOption", typeof(bool),
+        DependencyProperty.Register("IsRestrictSelectOption", typeof(bool),
         typeof(BillView), new PropertyMetadata(false));
 
         /// <summary>

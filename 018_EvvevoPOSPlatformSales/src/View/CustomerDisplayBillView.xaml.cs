@@ -30,7 +30,7 @@ namespace Evvevo.POS.Platform.Sales.View
             set { SetValue(IsStandardProperty, value); }
         }
 
-        public static readonly DependencyProperty IsSelectOptionProperty = DependencyProperty.Register("IsSelectOption", typeof(bool), typeof(CustomerDisplayBillView), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsSelectOptionProperty = DependencyProperty.Register("IsRestrictSelectOption", typeof(bool), typeof(CustomerDisplayBillView), new PropertyMetadata(false));
         public bool IsRestrictSelectOption
         {
             get { return (bool)GetValue(IsSelectOptionProperty); }
