@@ -9,10 +9,10 @@ namespace Evvevo.POS.Platform.Sales.View
     public partial class TransactionTotalView : UserControl
     {
         /// <summary>
-        /// These properties register under names ending in "s" with TotalView as the owner type.
+        /// These properties register under names ending in "s" with TransactionTotalView as the owner type.
         /// </summary>
         public static readonly DependencyProperty IsExpandedProperty =
-         DependencyProperty.Register("IsExpandeds", typeof(bool), typeof(TotalView),
+         DependencyProperty.Register("IsExpandeds", typeof(bool), typeof(TransactionTotalView),
          new PropertyMetadata(true));
         public bool IsExpandeds
         {
@@ -21,7 +21,7 @@ namespace Evvevo.POS.Platform.Sales.View
         }
 
         public static readonly DependencyProperty IsToggleVisibilityProperty =
-          DependencyProperty.Register("IsToggleVisibilitys", typeof(Visibility), typeof(TotalView),
+          DependencyProperty.Register("IsToggleVisibilitys", typeof(Visibility), typeof(TransactionTotalView),
           new PropertyMetadata(Visibility.Visible));
         public Visibility IsToggleVisibilitys
         {
@@ -30,7 +30,7 @@ namespace Evvevo.POS.Platform.Sales.View
         }
 
         public static readonly DependencyProperty TotalViewHeightProperty =
-         DependencyProperty.Register("TotalViewHeights", typeof(double), typeof(TotalView),
+         DependencyProperty.Register("TotalViewHeights", typeof(double), typeof(TransactionTotalView),
          new PropertyMetadata(default(double)));
         public double TotalViewHeights
         {
@@ -39,7 +39,7 @@ namespace Evvevo.POS.Platform.Sales.View
         }
 
         public static readonly DependencyProperty IsSnapViewProperty =
-            DependencyProperty.Register("IsSnapViews", typeof(bool), typeof(TotalView),
+            DependencyProperty.Register("IsSnapViews", typeof(bool), typeof(TransactionTotalView),
             new PropertyMetadata(false));
         public bool IsSnapViews
         {
