@@ -294,10 +294,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 Model.TotalViewModel.SubTotal = Model.TotalViewModel.TotalPriceWithoutTax;
 
                 // In formula mode the subtotal already has the item discount removed, so only the
-                // bill discount is subtracted here. The advance is also taken off at this point.
+                // bill discount is subtracted here. The advance is not taken off at this point.
                 // CalculateRoundOff then rebuilds TotalAmount from this value and removes the
-                // advance a second time.
-                Model.TotalViewModel.TotalAmount = priceWithoutTax.RoundedDouble() + tax.RoundedDouble() - Model.TotalViewModel.TotalBillDiscountAmount.RoundedDouble() + Model.TotalViewModel.TotalItemExtraCess.RoundedDouble() - Model.CartSegment.AdvanceAmount;
+                // advance once.
+                Model.TotalViewModel.TotalAmount = priceWithoutTax.RoundedDouble() + tax.RoundedDouble() - Model.TotalViewModel.TotalBillDiscountAmount.RoundedDouble() + Model.TotalViewModel.TotalItemExtraCess.RoundedDouble();
             }
             else
             {
