@@ -136,7 +136,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             IsReturnAvailable = AppSettings.WebReporter.ConfigurationFactory.AllowReturnInSales && CartType != CartType.SalesReturn
                                 && CartType != CartType.Estimation && CartType != CartType.SalesOrder
-                                && (Model.Product as Product).ProductType.ToUpper() != "SERIALIZED"
+                                && (Model.Product as Product).ProductType?.ToUpper() != "SERIALIZED"
                                 && (Model.Product as Product).ProductType != "Service"
                                 && string.IsNullOrEmpty(product.DoNumber);
 
@@ -172,7 +172,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             }
 
             // Serialized items in a sale cannot change quantity here.
-            if (CartType == CartType.Invoice && (Model.Product as Product).ProductType.ToUpper() == "SERIALIZED")
+            if (CartType == CartType.Invoice && (Model.Product as Product).ProductType?.ToUpper() == "SERIALIZED")
             {
                 IsQuantityAvailable = false;
                 IsFreeQuantityAvailable = false;

@@ -182,9 +182,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     Product editableProduct = Value.ToModel();
                     // Uses order type 1 when the cart has no order type.
                     Model.BillGridCustomizationViewModel.LineItemEdit.OrderTypeId = Model.Model.SalesViewModel.CartSegment.OrderType != null ? (Model.Model.SalesViewModel.CartSegment.OrderType as OrderType).Id : 1;
-                    // Serialized products never open the dialog. ProductType must be non-null
-                    // here, because ToUpper is called on it directly.
-                    if (isRedirectToCustomize && Value.ProductType.ToUpper(CultureInfo.InvariantCulture) != "SERIALIZED") { 
+                    // Serialized products never open the dialog. A line with no product type
+                    // is treated as not serialized.
+                    if (isRedirectToCustomize && Value.ProductType?.ToUpper(CultureInfo.InvariantCulture) != "SERIALIZED") { 
                         foreach (var CartItem in Model.BillGridCustomizationViewModel.FilterAvailableTypes.Where(i => i.UniqueName == "LineItemEdit" || (AppSettings.WebReporter.CurrentVertical.ShowVariants && i.UniqueName == "Variants")))
                         {
                             billgrid = CartItem;
