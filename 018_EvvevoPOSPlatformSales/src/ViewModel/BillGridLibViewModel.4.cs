@@ -94,7 +94,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         if ((item.PreparationStatus == "Child"
                                    && DoubleHelper.RoundedDouble(wantedQty * item.ChildConversionFactor) <= actualStock)
                                || (item.PreparationStatus != "Child" && wantedQty <= actualStock)
-                               || (Value.PreparationStatus?.ConvertUpper() == "ASSEMBLY"))
+                               || (item.PreparationStatus?.ConvertUpper() == "ASSEMBLY"))
                         {
                             liveStockActionResult.Result = true;
                             continue;
