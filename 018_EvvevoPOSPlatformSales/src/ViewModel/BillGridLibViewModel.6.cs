@@ -276,7 +276,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 items = ignoreParent ? new List<Product>() : item.ToList();
 
                 // While a sales order is loading, sub-products are not expanded and the input
-                // lines are appended again after the copies made above.
+                // lines are added only when ignoreParent left the list empty.
                 if (!this.Model.CartSegment.IsSOLoading)
                 {
                     foreach (var currentProduct in item)
@@ -293,15 +293,15 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 items.Add(subProduct);
                             }
                         }
-                        else
+                        else if (ignoreParent)
                         {
-                            // Lines without sub-products are appended here as well, so when
-                            // ignoreParent is false they appear twice in the result.
+                            // Lines without sub-products are appended here only when
+                            // ignoreParent left them out of the list above.
                             items.Add(currentProduct);
                         }
                     }                  
                 }
-                else
+                else if (ignoreParent)
                 {
                     items.AddRange(item);
                 }
@@ -535,9 +535,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             catch (Exception ex)
             {
-                // Only the inner exception is logged, which is null for exceptions that do not
-                // wrap another; the products are returned whatever state they are in.
-                Log.Error(ex.InnerException, null);
+                // The exception is logged; the products are returned whatever state they are in.
+                Log.Error(ex, null);
             }
 
             return products;
