@@ -346,14 +346,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
         #region Private Methods
 
-        void RxTrigger(object product)
+        async void RxTrigger(object product)
         {
             if (product != null && product is Product &&
                 !Model.CartSegment.IsPrintScreen)
             {
-                // This blocks on the async prescription check with .Result, so the prescription
-                // dialog runs while this call waits for it.
-                if (ToCheckPrescription((Product)product).Result &&
+                // This awaits the async prescription check, so the prescription dialog completes
+                // before any result is applied.
+                if (await ToCheckPrescription((Product)product) &&
                                 prescriptionResult != null)
                 {
                     Update(prescriptionResult);
