@@ -146,7 +146,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             set
             {
                 batchLockToastMessage = value;
-                OnPropertyChanged("batchLockToastMessage");
+                OnPropertyChanged("BatchLockToastMessage");
             }
         }
 
@@ -548,7 +548,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 {
                     // Without negative stock, a batch with no stock cannot take any quantity, so
                     // the tick is undone.
-                    if(!quantityOrStock && skuDetailGroupView.StockQuantity == 0)
+                    if(!quantityOrStock && skuDetailGroupView.StockQuantity <= 0)
                     {
                         BatchSelectionToastMessage = "The batch with zero stock cannot be selected.";
                         PerformRevertCheck(skuDetailGroupView);
