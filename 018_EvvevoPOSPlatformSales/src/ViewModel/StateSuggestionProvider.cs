@@ -135,9 +135,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 }
                             }
                         }
-                        // The search module is set to SupplierReturn even outside the return cart,
+                        // Outside the return cart the search module is set to Product,
                         // and ExecuteSearch receives the resolved product or null.
-                        viewModel.CurrentSearchModule = SearchModule.SupplierReturn;
+                        viewModel.CurrentSearchModule = SearchModule.Product;
                         viewModel.ExecuteSearch(product);
                     }
                 }
