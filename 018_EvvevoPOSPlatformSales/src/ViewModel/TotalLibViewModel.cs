@@ -1810,7 +1810,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             // does not depend on the profit-margin setting or on a customer being present.
             if (AppSettings.WebReporter.CurrentBaseProduct.CalculateProfitMargin && TotalProduct > 0
                     && customer != null && customer.MinimumMarginControl > 0
-                || TotalProduct > 0 && AppSettings.WebReporter.ConfigurationFactory.MinimumMarginFromProfitConfig > 0)
+                || TotalProduct > 0 && AppSettings.WebReporter.ConfigurationFactory?.MinimumMarginFromProfitConfig > 0)
             {
                 // Either threshold that the bill falls below triggers the low-margin state. With
                 // no customer, the lifted comparison against a null minimum is false, so only the
