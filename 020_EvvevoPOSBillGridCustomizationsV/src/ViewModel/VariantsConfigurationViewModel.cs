@@ -180,9 +180,10 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
         /// </summary>
         private void UpdateVariantsStatus()
         {
+            var newlyCheckedVariant = Variants.FirstOrDefault(i => i.CheckStatus && !(i.Id == SelectedVariant.Id));
             foreach (var item in Variants)
             {
-                if (item.CheckStatus && !(item.Id == SelectedVariant.Id))
+                if (newlyCheckedVariant != null && item == newlyCheckedVariant)
                 {
                     SelectedVariant = item;
                 }
