@@ -305,7 +305,7 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
         /// </summary>
         public static async void RestartApplication()
         {
-            string applicationPath = Application.ResourceAssembly.Location;
+            string applicationPath = Process.GetCurrentProcess().MainModule?.FileName;
             await Task.Delay(100);
             Process.Start(new ProcessStartInfo { FileName = applicationPath, UseShellExecute = true });
             Application.Current.Shutdown();
@@ -792,9 +792,10 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                     AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled = (AppSettings.WebReporter.SalePostErrorCode == "1" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3006");
                     if ((AppSettings.WebReporter.SalePostErrorCode == "1" || AppSettings.WebReporter.SalePostErrorCode == "ZAK-3006") || AppSettings.WebReporter.SalePostErrorCode == "0")
                     {
+                        string sessionStatusCode = AppSettings.WebReporter.SalePostErrorCode;
                         Task.Run(async () =>
                         {
-                            return await ClientHelper.RegisterViewModel.RegisterLibraryAccess.UpdateRegisterConfigurationData(AppSettings.WebReporter.SalePostErrorCode);
+                            return await ClientHelper.RegisterViewModel.RegisterLibraryAccess.UpdateRegisterConfigurationData(sessionStatusCode);
                         });
                     }
                     // Reopens the sales view with the current cart type, falling back to Sales
@@ -963,11 +964,11 @@ namespace Evvevo.POS.Platform.CommonClient.Helpers
                 string isinactivePriceList = string.Empty;
 
                 // Outside payment, a selected item with no price list or an active one ("A")
-                // passes straight through with true. The code is then left pending for the next
+                // passes straight through with the incoming result. The code is then left pending for the next
                 // call.
                 if ((!isPayment && (ClientHelper.RegisterViewModel.Model?.SalesViewModel.BillGridCustomizationViewModel.SelectedBillItem?.ProductProperty.PriceList == null || (ClientHelper.RegisterViewModel.Model?.SalesViewModel.BillGridCustomizationViewModel.SelectedBillItem?.ProductProperty.PriceList.Status == "A"))))
                 {
-                    return true;
+                    return result;
                 }
                 else
                 {

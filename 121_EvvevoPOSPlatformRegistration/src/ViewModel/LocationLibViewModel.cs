@@ -941,7 +941,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             // The new process starts before shutdown; reversing the order would end this process
             // before the new one was launched.
-            Process.Start(System.Windows.Application.ResourceAssembly.Location);
+            Process.Start(Process.GetCurrentProcess().MainModule?.FileName);
             System.Windows.Application.Current.Shutdown();
         }
 

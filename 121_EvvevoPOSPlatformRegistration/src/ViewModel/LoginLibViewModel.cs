@@ -954,7 +954,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                         var dataCleanUpResult = await this.PerformPracticeDataCleanUpAction();
                         if (dataCleanUpResult.Result)
                         {
-                            Process.Start(Application.ResourceAssembly.Location);
+                            Process.Start(Process.GetCurrentProcess().MainModule?.FileName);
                             Application.Current.Shutdown();
                             return;
                         }

@@ -782,7 +782,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             // A new process is started before this one shuts down. If the start throws, shutdown
             // is skipped.
-            System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
+            System.Diagnostics.Process.Start(System.Diagnostics.Process.GetCurrentProcess().MainModule?.FileName);
             Application.Current.Shutdown();
         }
         private void GetAuthTokenSuccess(ThirdPartyUserData value)
