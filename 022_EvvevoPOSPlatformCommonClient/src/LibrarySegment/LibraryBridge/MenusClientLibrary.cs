@@ -712,10 +712,10 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         public async void NewSaleTask(bool triggerIncSyncAfterClear = false, bool clearCartWithoutAlert = false)
         {
             // async void: exceptions from NewSaleTask cannot be awaited by the caller. If
-            // SalesCustmizationViewModel is null, awaiting the null task throws.
-            if (Model?.Model.Model?.SalesViewModel != null)
+            // SalesCustmizationViewModel is null, nothing is done.
+            if (Model?.Model.Model?.SalesViewModel?.SalesCustmizationViewModel != null)
             {
-                await Model.Model.Model.SalesViewModel.SalesCustmizationViewModel?.NewSaleTask(triggerIncSyncAfterClear, clearCartWithoutAlert, false);
+                await Model.Model.Model.SalesViewModel.SalesCustmizationViewModel.NewSaleTask(triggerIncSyncAfterClear, clearCartWithoutAlert, false);
             }
         }
 
