@@ -317,7 +317,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         {
             // In touch view, a category id of zero or less counts as no selection, so the first
             // category is selected; it stays null when the list is null or empty.
-            if (Model.IsTouchView && Model.CategoryProductsViewModel.SelectedCategoryItem.Id <= 0)
+            if (Model.IsTouchView && (Model.CategoryProductsViewModel.SelectedCategoryItem == null || Model.CategoryProductsViewModel.SelectedCategoryItem.Id <= 0))
                 Model.CategoryProductsViewModel.SelectedCategoryItem = Model.CategoryProductsViewModel.CategoryItem?.FirstOrDefault();
         }
         /// <summary>
