@@ -65,22 +65,30 @@ namespace Evvevo.POS.Platform.CommonClient
                 viewModel.SnapViewModel = null;
             }
         }
+        private bool _changingState;
+
         private void SwitchWindowState()
         {
             switch (this.WindowState)
             {
                 // Only Normal goes to Maximized. A maximized or minimized window is left as it is.
                 case WindowState.Normal:
+                    _changingState = true;
                     this.WindowState = WindowState.Maximized;
+                    _changingState = false;
                     break;
             }
         } 
         /// <summary>
-        /// Any move puts the window back to Normal, so dragging it off a maximized state restores
-        /// its normal size.
+        /// Any move other than one caused by maximizing puts the window back to Normal, so dragging
+        /// it off a maximized state restores its normal size.
         /// </summary>
         private void Window_LocationChanged(object sender, EventArgs e)
         {
+            if (_changingState)
+            {
+                return;
+            }
             this.WindowState = WindowState.Normal;
         }
 
@@ -97,7 +105,9 @@ namespace Evvevo.POS.Platform.CommonClient
         {
             // The window is maximized on load when a second monitor exists, filling the screen
             // chosen in the constructor. Otherwise it stays Normal.
+            _changingState = true;
             WindowState = System.Windows.Forms.Screen.AllScreens?.Length > 1 ? WindowState.Maximized : WindowState.Normal;
+            _changingState = false;
         }
     }
 }
