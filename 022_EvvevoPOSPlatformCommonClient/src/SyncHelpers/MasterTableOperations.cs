@@ -301,6 +301,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                 syncEngine.SQLiteConnection.DeleteAll<DeliveryAddress>();
                 syncEngine.SQLiteConnection.DeleteAll<PaymentSummary>();
                 syncEngine.SQLiteConnection.DeleteAll<Session>();
+                syncEngine.SQLiteConnection.DeleteAll<SessionCashTransactions>();
                 syncEngine.SQLiteConnection.DeleteAll<SessionDenomination>();
                 syncEngine.SQLiteConnection.DeleteAll<Tax>();
                 syncEngine.SQLiteConnection.DeleteAll<TaxGroup>();
@@ -774,8 +775,8 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                                 {
                                     string query;
                                     // The restaurant-vertical query leaves out the zero-stock
-                                    // filter. The else branch reads CurrentBaseProduct.IsChildItem
-                                    // without the null check done here.
+                                    // filter. The else branch treats a missing CurrentBaseProduct
+                                    // as having no child items.
                                     if (AppSettings.WebReporter.CurrentBaseProduct != null && AppSettings.WebReporter.CurrentBaseProduct.IsRestaurantVerticalAvailable)
                                     {
                                         query = string.Format("SELECT COUNT(1) FROM Product WHERE CategoryId == {0} AND status = 'Active' AND Is_Stock_Available_In_Location = 1 ", category.Id);
@@ -786,7 +787,7 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                                     }
                                     else
                                     {
-                                        string childCondition = AppSettings.WebReporter.CurrentBaseProduct.IsChildItem ? " or preparationStatus = 'Child'" : string.Empty;
+                                        string childCondition = AppSettings.WebReporter.CurrentBaseProduct?.IsChildItem == true ? " or preparationStatus = 'Child'" : string.Empty;
                                         // The zero-stock filter applies only when the
                                         // configuration tag DSZRITM has the value "1". Assembly
                                         // items, child items (when enabled), negative-stock items,
