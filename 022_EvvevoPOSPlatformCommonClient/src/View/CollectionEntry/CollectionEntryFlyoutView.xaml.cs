@@ -15,9 +15,9 @@ namespace Evvevo.POS.Platform.CommonClient.View.CollectionEntry
         public void CloseOnEscape(object sender, KeyEventArgs e)
         {
             CollectionEntryViewModel collectionEntryViewModel = this.DataContext as CollectionEntryViewModel;
-            // Every key except Return closes the flyout, not only Escape; the data context must be
+            // Only Escape closes the flyout; the data context must be
             // a CollectionEntryViewModel or this throws.
-            if (e.Key != Key.Return)
+            if (e.Key == Key.Escape)
             {
                 collectionEntryViewModel.FlyoutSettingClose = true;
                 collectionEntryViewModel.FlyoutSettingOpen = false;
