@@ -32,13 +32,14 @@ namespace Evvevo.POS.Platform.CommonClient.View.Customer
             {
                 AssemblyViewGrid.Items.Refresh();
                 // A negative selected index (nothing selected) falls back to the first row.
-                SetFocusOnGrid(AssemblyViewGrid, AssemblyViewGrid.SelectedIndex < 0 ? 0 : AssemblyViewGrid.SelectedIndex);
+                if (AssemblyViewGrid.Items.Count > 0)
+                    SetFocusOnGrid(AssemblyViewGrid, AssemblyViewGrid.SelectedIndex < 0 ? 0 : AssemblyViewGrid.SelectedIndex);
             }
         }
 
         /// <summary>
-        /// Expects a valid index; an empty grid makes GetItemAt throw, and a row not yet generated
-        /// gives a null container.
+        /// Expects a valid index; an empty grid makes GetItemAt throw. Focus is not moved when the
+        /// row is not yet generated.
         /// </summary>
         private void SetFocusOnGrid(DataGrid grid, int index)
         {
@@ -49,7 +50,7 @@ namespace Evvevo.POS.Platform.CommonClient.View.Customer
             grid.SelectionUnit = DataGridSelectionUnit.FullRow;
             grid.SelectedIndex = index;
             DataGridRow row = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
-            row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            row?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
     }
 }
