@@ -16,11 +16,15 @@ namespace Evvevo.POS.Platform.CommonClient.View
         }
 
         /// <summary>
-        /// Same flow as FlyoutSettings, but for the menu settings flyout: it runs on any key and
+        /// Same flow as FlyoutSettings, but for the menu settings flyout: it runs on Escape and
         /// gives focus back to the sale.
         /// </summary>
         public void CloseOnEscape(object sender, KeyEventArgs e)
         {
+            if (e.Key != Key.Escape)
+            {
+                return;
+            }
             SettingsBasicViewModel model = this.DataContext as SettingsBasicViewModel;
             model.IsFlyoutsOpen = true;
             // Only the menu flyout's close flag is set here; the settings flyout flag is left
