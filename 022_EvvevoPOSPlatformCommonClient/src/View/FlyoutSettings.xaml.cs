@@ -18,11 +18,15 @@ namespace Evvevo.POS.Platform.CommonClient.View
         }
 
         /// <summary>
-        /// Runs on every key press, not only Escape: it marks the settings flyout closed and sends
+        /// Runs when Escape is pressed: it marks the settings flyout closed and sends
         /// focus back to the payment text and the sale.
         /// </summary>
         public void CloseOnEscape(object sender, KeyEventArgs e)
         {
+            if (e.Key != Key.Escape)
+            {
+                return;
+            }
             SettingsBasicViewModel model = this.DataContext as SettingsBasicViewModel;
             // The flags are set before focus moves, so the flyout state is updated before the
             // sales view takes focus.
