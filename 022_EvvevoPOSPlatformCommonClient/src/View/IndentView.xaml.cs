@@ -35,7 +35,12 @@ namespace Evvevo.POS.Platform.CommonClient.View
             };
             // If SearchViewModel is null the binding has no command, and if no gesture is produced
             // the binding has no key, so F5 then does nothing.
-            KeyBinding search = new KeyBinding(model.SearchViewModel?.AssignFocusCommand, ShortCutHelper.GetKeyGesture(searchShortcutEntry.Shortcut)?.Result);
+            var searchGesture = ShortCutHelper.GetKeyGesture(searchShortcutEntry.Shortcut)?.Result;
+            KeyBinding search = new KeyBinding { Command = model.SearchViewModel?.AssignFocusCommand };
+            if (searchGesture != null)
+            {
+                search.Gesture = searchGesture;
+            }
 
             ShortcutEntry suggestionShortcutEntry = new ShortcutEntry
             {
