@@ -16,11 +16,15 @@ namespace Evvevo.POS.Platform.CommonClient.View
         public SalesOrderCommonLoadView(SalesOrderCommonLoadViewModel model)
         {
             DataContext = model;
-            // The search key gesture is looked up by the name "search"; if no gesture is found,
-            // the binding gets a null gesture and never fires.
+            // The search key gesture is looked up by the name "search"; if no gesture or command
+            // is found, no binding is added.
             shortcutKey = new ShortcutRepositry().GetShortcutBasedonName(model.Model.Model.SyncHelper.SyncEngine, "search");
-            KeyBinding key = new KeyBinding(model.SalesOrderSearchViewModel?.AssignFocusCommand, ShortCutHelper.GetKeyGesture(shortcutKey)?.Result);
-            InputBindings.Add(key);
+            var searchGesture = ShortCutHelper.GetKeyGesture(shortcutKey)?.Result;
+            if (model.SalesOrderSearchViewModel?.AssignFocusCommand != null && searchGesture != null)
+            {
+                KeyBinding key = new KeyBinding(model.SalesOrderSearchViewModel.AssignFocusCommand, searchGesture);
+                InputBindings.Add(key);
+            }
             InitializeComponent();
         }
 
@@ -87,9 +91,10 @@ namespace Evvevo.POS.Platform.CommonClient.View
                             lastItemContainer.Focus();
                         }
                 }
-            // Runs on every scroll event, including ones that load nothing, so focus always ends
-            // back in the search box.
-            salesInvoiceViewModel.SalesOrderSearchViewModel.Focus();
+            // Runs on every scroll event, including ones that load nothing, so focus ends back in
+            // the search box unless keyboard focus is inside the grid.
+            if (!SkuViewGrid.IsKeyboardFocusWithin)
+                salesInvoiceViewModel.SalesOrderSearchViewModel.Focus();
         }
         private void JobOrderSearchView_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
