@@ -54,13 +54,14 @@ namespace Evvevo.POS.Platform.CommonClient.View
             if (e.PropertyName == ("SaleProducts"))
             {
                 SkuViewGrid.Items.Refresh();
-                SetFocusOnGrid(SkuViewGrid, SkuViewGrid.SelectedIndex < 0 ? 0 : SkuViewGrid.SelectedIndex);
+                if (SkuViewGrid.Items.Count > 0)
+                    SetFocusOnGrid(SkuViewGrid, SkuViewGrid.SelectedIndex < 0 ? 0 : SkuViewGrid.SelectedIndex);
             }
         }
 
         /// <summary>
         /// GetItemAt throws when index is out of range, so an empty grid fails here; the row
-        /// container is cast without a null check and exists only once the row is realized.
+        /// container exists only once the row is realized, and focus is not moved without it.
         /// </summary>
         private void SetFocusOnGrid(DataGrid grid, int index)
         {
@@ -72,7 +73,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             DataGridRow dataGridRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
             // Focus moves to the next element from the row, which puts it on a cell inside the
             // row.
-            dataGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            dataGridRow?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
 
         private void SkuViewGrid_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
