@@ -36,7 +36,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             ShortcutViewModel.Modifiers = e.KeyboardDevice.Modifiers;
             ShortcutViewModel.KeyPressed = e.Key; 
             // Index of the current shortcut group, used below for wrap-around.
-            int SelectedIndex = ShortcutList.Items.IndexOf(ShortcutList.SelectedItems[0]);
+            int SelectedIndex = ShortcutList.SelectedItems.Count > 0 ? ShortcutList.Items.IndexOf(ShortcutList.SelectedItems[0]) : -1;
             int CategoryCount = ShortcutList.Items.Count;
 
             // Ctrl+Left moves focus from the details back to the selected group in the list.
