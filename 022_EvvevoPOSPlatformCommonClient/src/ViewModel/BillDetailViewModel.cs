@@ -54,8 +54,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Counts product lines and summed quantities separately, e.g. two lines with
             // quantities 3 and 2 give items 2 and quantity 5.
             TotalItem = $"{Resources.Total_Items} : {sale.Products.Count()} | {Resources.Total_Quantity} : {sale?.Products.Sum(i => i.Quantity)}";
-            // The lookup has not finished at this point, so this is normally Collapsed even when a
-            // salesperson exists.
+            // The lookup has usually not finished at this point; it makes the salesperson visible
+            // itself once the name is found.
             SalesManVisibility = SalesMan == null ? Visibility.Collapsed : Visibility.Visible;
             // A ShippingId of 0 means the sale has no shipping address.
             ShippingVisibility = sale.Customers.First().ShippingId == 0 ? Visibility.Collapsed : Visibility.Visible;
@@ -149,9 +149,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(sale.RepCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
             if (result != null && result.Result != null && result.HasError == false)
             {
-                // SalesMan has no change notification, so bound views may not show this later
-                // value.
+                // SalesMan has no change notification of its own, so it is raised here along
+                // with the visibility.
                 SalesMan = result.Result.Name;
+                OnPropertyChanged("SalesMan");
+                SalesManVisibility = Visibility.Visible;
             }
         }
     }
