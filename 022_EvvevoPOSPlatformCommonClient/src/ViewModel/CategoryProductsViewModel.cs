@@ -369,7 +369,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         IsAllCategory = false;
                         Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(value, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
                         CategoryWiseCount = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsCategoryWiseCount(value, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly).Result?.Result ?? 0;
-                        if (CategoryWiseCount > 35)
+                        if (CategoryWiseCount > PageSize)
                         {
                             ShowLoadMoreButton = Visibility.Visible;
                         }
@@ -631,7 +631,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 CheckRightHandConfigChanges();
                 var startsWith = SearchCategoryItem.Where(i => i.Name.ToUpper().StartsWith(searchText.ToUpper()))?.ToList();
 
-                if (!startsWith.IsNullOrEmpty())
+                if (startsWith != null)
                 {
                     startsWith.AddRange(SearchCategoryItem.Where(i => !i.Name.ToUpper().StartsWith(searchText.ToUpper()) && i.Name.ToUpper().Contains(searchText.ToUpper())));
                     CategoryItem = startsWith;
