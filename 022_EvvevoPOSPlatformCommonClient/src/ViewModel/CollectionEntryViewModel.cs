@@ -1923,12 +1923,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         
         protected override bool CanValidate(Window w)
         {
-            if (SelectedCollectionEntryItem != null)
-            {
-                dialogResultSet = false;
-                base.Validate(w);
-            }
-            return false;
+            // The same view model opens the picker again, so OK must be able to close it again.
+            dialogResultSet = false;
+            return SelectedCollectionEntryItem != null;
         }
 
         /// <summary>
@@ -2371,11 +2368,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             grid.SelectionUnit = DataGridSelectionUnit.FullRow;
             grid.SelectedIndex = index;
             // The row container exists only once the row has been generated. ScrollIntoView above
-            // brings it into view first.
+            // brings it into view and the layout pass below generates it.
+            grid.UpdateLayout();
             DataGridRow focusedGridRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
             //Set this line to focus element inside Datagrid
            
-            focusedGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            focusedGridRow?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
         private void FullClose()
         {
