@@ -99,8 +99,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             CustomerKey = ShortcutBindings.GetKey(model.Model.SyncHelper.SyncEngine, "selectCustomer");
             ShowCustomerKey = string.IsNullOrEmpty(CustomerKey).ToInverseVisibility();
             // The outstanding info block is shown only when the "SHWOUTSTD" user config flag is
-            // on. Later binds change only the inner outstanding visibilities, so a config of false
-            // keeps the whole block hidden.
+            // on. Each bind sets it again from the same flag, so a config of false keeps the whole
+            // block hidden.
             CustomerInfoVisibility = AppSettings.WebReporter.GetUserConfigBoolValues("SHWOUTSTD").ToVisibility();
             // Sales-return carts label the panel as the associated customer. Every other cart type
             // gets the plain customer caption.
@@ -846,6 +846,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             var backGroundThreadStatus = false;
             Window loadingWindow = null;
+            var previousCustomer = this.customer;
+            this.customer = null;
             try
             {
 
@@ -883,7 +885,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
 
                     }
-                    else
+                    else if (Customer == null)
                     {
                         backGroundThreadStatus = true;
                     }
@@ -922,7 +924,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 backGroundThreadStatus = true;
                             }
                         }
-                        else
+                        else if (Customer == null)
                         {
                             backGroundThreadStatus = true;
                         }
@@ -936,6 +938,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 if (backGroundThreadStatus)
                 {
+                    this.customer = previousCustomer;
                     // An empty search also disables the add option, because there is no value to
                     // prefill the new customer with.
                     var validateSalesAllow = ((Model?.CartSegment?.CartType == CartType.OnScreenReceipts) ||
@@ -953,6 +956,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception exception)
             {
+                this.customer ??= previousCustomer;
                 if (loadingWindow != null)
                     ShowWindowHelper.ShowLoadingClose(loadingWindow);
                 var internalException = ExceptionHandler.Exception(exception, String.Empty, "", "", "",
@@ -1244,6 +1248,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         : Visibility.Collapsed;
                     CustomerAddressDetails = AssignCustomerAddress();
                     Model.ShowCustomerView = Visibility.Visible;
+                    CustomerInfoVisibility = AppSettings.WebReporter.GetUserConfigBoolValues("SHWOUTSTD").ToVisibility();
                     // The remove button is hidden while the bill carries sales-order content.
                     Model.ShowCustomerRemoveButton = string.IsNullOrEmpty(Model.BillGridViewModel.SONoContent)
                         ? Visibility.Visible
@@ -1304,10 +1309,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     triggerTaxFormulaForBillDiscount = CheckAndSetBillDiscount(customer, out setByBillDiscountCondition);
                 }
 
-                // This overwrites the value that CheckAndSetBillDiscount returned through its out
-                // parameter. From here on the flag is true when a discount was set or when
-                // CheckCustomerState returns true.
-                setByBillDiscountCondition = triggerTaxFormulaForBillDiscount ||
+                // The tax trigger flag also becomes true when CheckCustomerState returns true, so
+                // the tax formula is run again for that customer.
+                triggerTaxFormulaForBillDiscount = triggerTaxFormulaForBillDiscount ||
                                              CheckCustomerState(customer);
 
                 // With "Customer" as the default tender, the payment types are narrowed to the
