@@ -213,6 +213,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The caught exception is logged and shown, and the cashier stays on the screen.
                 exception = null;
             }
+            finally
+            {
+                if (!isDueBill)
+                {
+                    this.executeduebillprint = false;
+                }
+            }
         }
 
         public async Task<bool> ValidatePrintProfile(bool isRestrictView, PrintProfileDetail printProfileDetail, List<PrintFieldDetail> printFieldDetails, bool ignorePrintSelectionConfig = false)
@@ -329,14 +336,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
 
             // After a due copy, Export is called once more with isDueBill false so a second copy
-            // prints with the regular sales profile. The flag is raised only around that call.
-            // Export is async void, so the flag is lowered as soon as the nested call reaches its
-            // first await, not when its printing ends.
+            // prints with the regular sales profile. The flag is raised before that call, and the
+            // nested call lowers it when it finishes.
             if (isDuePrint)
             {
                 this.executeduebillprint = true;
-                this.Export(item, false, this.Model.CartSegment.CartType, isDueBill: false);
-                this.executeduebillprint = false;
+                this.Export(item, false, cartType, localObject, isDueBill: false);
             }
         }
 
