@@ -513,7 +513,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
-                ClientException.ShowError(internalException, null);
+                result.InternalException = internalException;
             }
 
             return result;
@@ -561,7 +561,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 InternalException internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.BusinessLogic, ErrorCode.NoDataFound, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, System.Reflection.MethodBase.GetCurrentMethod());
-                ClientException.ShowError(internalException, null);
+                result.InternalException = internalException;
             }
 
             return result;
