@@ -313,7 +313,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 ClientException.ShowError(operationResult.InternalException);
             }
-            else if (operationResult != null)
+            else if (operationResult?.Result != null)
             {
                 JobOrderList = operationResult.Result.ToList();
                 SetJobOrders();
