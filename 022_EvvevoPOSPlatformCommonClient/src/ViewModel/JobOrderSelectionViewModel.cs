@@ -639,7 +639,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
 
                 // The prescription is added to SalesOrder.PrescriptionMasters before building.
-                // Each submit appends another copy for the row.
+                // Any earlier master for the row is replaced.
                 if (item.PrescriptionDtl != null)
                 {
                     this.AssignPrescriptionMaster(item.PrescriptionDtl, item.RowId);
@@ -701,8 +701,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <param name="rowNo">The row no.</param>
         private void AssignPrescriptionMaster(OptPrescriptionMaster prescriptionMaster, int rowNo)
         {
-            // The list is recreated only when it is null or empty, so existing masters are kept
-            // and the new one is appended.
+            // The list is recreated only when it is null or empty. Masters of other rows are kept,
+            // and any master already held for this row is replaced by the new one.
             if (this.SalesOrder.PrescriptionMasters == null || this.SalesOrder.PrescriptionMasters?.Count == 0)
             {
                 this.SalesOrder.PrescriptionMasters = new List<OptPrescriptionMaster>();
@@ -725,6 +725,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             presMaster.LeftLens = string.IsNullOrEmpty(prescriptionMaster.LeftLens) ? GetLensString(prescriptionMaster.PrescriptionId, 1) : prescriptionMaster.LeftLens;
             presMaster.RightLens = string.IsNullOrEmpty(prescriptionMaster.RightLens) ? GetLensString(prescriptionMaster.PrescriptionId, 2) : prescriptionMaster.RightLens;
 
+            var existingMasters = this.SalesOrder.PrescriptionMasters.Where(i => i.RowId == rowNo).ToList();
+            foreach (var existingMaster in existingMasters)
+            {
+                this.SalesOrder.PrescriptionMasters.Remove(existingMaster);
+            }
+
             this.SalesOrder.PrescriptionMasters.Add(presMaster);
         }
 
@@ -736,9 +742,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <returns>System.String.</returns>
         private string GetLensString(int prescriptionId, int lensType)
         {
-            // PrescriptionDtls must already be loaded. When an id matches but no detail exists for
+            // When PrescriptionDtls is not loaded, an empty string is returned. When an id matches but no detail exists for
             // that eye, the serializer returns "null".
-            if (PrescriptionDtls.Any(i => i.ReferenceNo == prescriptionId))
+            if (PrescriptionDtls != null && PrescriptionDtls.Any(i => i.ReferenceNo == prescriptionId))
             {
                 if (lensType == 1)
                 {
