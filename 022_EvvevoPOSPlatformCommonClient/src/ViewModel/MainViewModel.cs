@@ -745,8 +745,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     SalesViewModel.SalesOrderViewModel.NewSalesOrder =  null;
                                     SalesViewModel.SalesOrderViewModel.NewSalesOrder = salesOrderCommon;
                                 }
-                                //clear the table
-                                ClientHelper.SyncHelper.SyncEngine.MessageServiceSQLiteConnection.Execute("DELETE from ServiceMessage");
+                                //remove the processed message, later ones are handled on the next polls
+                                ClientHelper.SyncHelper.SyncEngine.MessageServiceSQLiteConnection.Execute("DELETE from ServiceMessage WHERE OrderId = ?", value.OrderId);
                             }
                             else
                             {
