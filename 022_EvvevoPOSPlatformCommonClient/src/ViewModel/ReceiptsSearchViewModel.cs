@@ -324,6 +324,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 case SearchModule.Shortcut:
                     this.CurrentsmartSearch = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", result as LiveSearchTextBox) as System.Windows.Controls.ListBox).SelectedItem as SmartSearch;
+                    if (this.CurrentsmartSearch == null)
+                    {
+                        break;
+                    }
+
                     this.TagItems.Clear();
                     this.TagItems.Add(this.CurrentsmartSearch.Name);
                     this.SetSearchModule(this.CurrentsmartSearch);
