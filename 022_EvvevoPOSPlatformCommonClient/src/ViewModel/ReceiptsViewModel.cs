@@ -691,7 +691,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // This counts the decimal digits of the amount just entered. Each rule below
                 // applies only while the count stays within DecimalPlaces, and the final check
                 // rejects anything longer.
-                var count = DoubleHelper.GetDecimalCount(outstandingBill.AdjustmentAmount);
+                var count = outstandingBill != null ? DoubleHelper.GetDecimalCount(outstandingBill.AdjustmentAmount) : 0;
 
                 // A positive amount that leaves a negative balance has its sign flipped and the
                 // row is still ticked. This applies only to rows whose receivable amount is itself
@@ -744,6 +744,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     AlertHelper.InvalidInputQtyAllow();
                     this.outstandingBill.AdjustmentAmount = 0;
+                    this.outstandingBill.Balance = this.outstandingBill.ReceivableAmount;
                     this.IsCustomerAvailable = (outstandingBills.Any(i => i.CheckStatus) ? true : false);
                     ReceiptPay();
                 }
@@ -849,6 +850,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             index = index > 0 ? index : 0;
 
             grid.ScrollIntoView(grid.Items.GetItemAt(index));
+            grid.UpdateLayout();
             grid.SelectionMode = DataGridSelectionMode.Single;
             grid.SelectionUnit = DataGridSelectionUnit.FullRow;
             grid.SelectedIndex = index;
@@ -856,7 +858,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // The row container exists only after layout has been updated and the row scrolled
             // into view, which is why ScrollIntoView comes first.
             DataGridRow headerDataGridRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
-            headerDataGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            headerDataGridRow?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
 
         }
         #endregion
