@@ -45,12 +45,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             model.Content = receiptView;
             ReceiptAdjustmentBill = receipts.AdjustmentBills;
             // Only the first customer is shown; if the receipt has no customers this is null and
-            // the next line throws.
+            // the customer fields stay empty.
             ReceiptCustomer = receipts.Customers.FirstOrDefault();
-            CustomerName = ReceiptCustomer.Name;
-            CustomerMobile = ReceiptCustomer.Mobile;
-            CustomerAddress = ReceiptCustomer.Address1;
-            CustomerId = ReceiptCustomer.Id;
+            CustomerName = ReceiptCustomer?.Name;
+            CustomerMobile = ReceiptCustomer?.Mobile;
+            CustomerAddress = ReceiptCustomer?.Address1;
+            CustomerId = ReceiptCustomer?.Id ?? 0;
             TotalAmount = receipts.TotalAdjustedAmount;
             // Clears the grid's bind-in-progress flag that the shared bill grid model carries.
             model.Model.BillGridViewModel.IsBindItemRunning = false;
