@@ -1292,9 +1292,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     Customer customer = base.Model.Model.CartSegment.Customer as Customer;
                     // Takes this order's credit-sale payments off the customer's outstanding
-                    // balance, so the edit does not count them twice. A null outstanding ends at
-                    // 0.
-                    customer.Outstanding = (customer.Outstanding - Sale.Payments?.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount)) ?? 0;
+                    // balance, so the edit does not count them twice. A null payments list takes
+                    // nothing off.
+                    customer.Outstanding = (customer.Outstanding - (Sale.Payments?.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount) ?? 0));
                     base.Model.Model.CartSegment.Customer = customer;
                     base.Model.Model.CustomerViewViewModel.Customer = customer;
                     await base.Model.Model.CustomerViewViewModel.BindViewCart(customer, true, false, true, true, true, true);
