@@ -287,6 +287,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             foreach (var salesOrderDetail in salesOrders)
                             {
                                 var parentProdut = await ProductBuilder(salesOrderDetail, token);
+                                if (parentProdut == null)
+                                    continue;
                                 parentProdut.RowId = salesOrderDetail.RowId;
                                 parentProdut.Key = count;
                                 products.Add(parentProdut);
