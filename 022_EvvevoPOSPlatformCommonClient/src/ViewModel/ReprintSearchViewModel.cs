@@ -286,14 +286,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     break;
                 case SearchModule.Category:
                     var listCategory = ((result as LiveSearchTextBox)?.Template?.FindName("PART_ListBox", result as LiveSearchTextBox)) as ListBox;
-                    CurrentsmartSearch = listCategory?.SelectedItem as SmartSearch;
+                    var selectedCategory = listCategory?.SelectedItem as SmartSearch;
                     // Nothing picked from the list means the text itself is used as the search.
-                    if (CurrentsmartSearch == null)
+                    if (selectedCategory == null)
                     {
                         this.GetReprintSearchAccessResult(result);
                         break;
                     }
 
+                    CurrentsmartSearch = selectedCategory;
                     // Only one tag is ever kept. The new one replaces any earlier tag.
                     this.TagItems.Clear();
                     this.TagItems.Add(CurrentsmartSearch.Name);
