@@ -709,17 +709,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     {
                                         this.DirtctString = new DirectPrintString();
                                         string journal = postSalesResult.Result.Journal;
-                                        // The service journal must hold at least two
-                                        // Environment.NewLine breaks, because LastIndexOf returns
-                                        // -1 otherwise and Remove throws. Example:
+                                        // A bare line feed counts as a line break when
+                                        // Environment.NewLine is absent, and with no line break
+                                        // left the header is empty. Example:
                                         // "H1\r\nH2\r\nF\r\n" loses its trailing break and becomes
                                         // "H1\r\nH2\r\nF". The footer is then "F" and the header
                                         // is "H1\r\nH2".
-                                        journal = journal.Remove(journal.LastIndexOf(Environment.NewLine));
+                                        int lastLineBreak = journal.LastLineBreakIndex();
+                                        journal = lastLineBreak >= 0 ? journal.Remove(lastLineBreak) : journal;
+                                        int headerEnd = journal.LastLineBreakIndex();
                                         // The split uses '\n' only, so the footer is the text
                                         // after the last line feed, with no '\r' left on it.
                                         this.DirtctString.FooterText = journal.Split('\n').Last();
-                                        this.DirtctString.HeaderText = journal.Remove(journal.LastIndexOf(Environment.NewLine));
+                                        this.DirtctString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
                                         this.DirtctString.QRCodeText = postSalesResult.Result.VerificationQRCode;
                                         this.Model.Sale.PrintString = this.DirtctString;
                                         this.Model.Sale.TransactionRefNo = postSalesResult.Result.IN;
@@ -863,12 +865,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     {
                                         this.DirtctString = new DirectPrintString();
                                         string journal = postSalesResult.Result.Journal;
-                                        // Same journal layout and two-break rule as the sales
+                                        // Same journal layout and line-break rule as the sales
                                         // branch: the trailing break is dropped, the last line
                                         // becomes the footer and the rest becomes the header.
-                                        journal = journal.Remove(journal.LastIndexOf(Environment.NewLine));
+                                        int lastLineBreak = journal.LastLineBreakIndex();
+                                        journal = lastLineBreak >= 0 ? journal.Remove(lastLineBreak) : journal;
+                                        int headerEnd = journal.LastLineBreakIndex();
                                         this.DirtctString.FooterText = journal.Split('\n').Last();
-                                        this.DirtctString.HeaderText = journal.Remove(journal.LastIndexOf(Environment.NewLine));
+                                        this.DirtctString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
                                         this.DirtctString.QRCodeText = postSalesResult.Result.VerificationQRCode;
                                         this.Model.SaleReturn.PrintString = this.DirtctString;
                                         this.Model.SaleReturn.TransactionRefNo = postSalesResult.Result.IN;

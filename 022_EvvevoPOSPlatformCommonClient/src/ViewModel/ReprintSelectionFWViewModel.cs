@@ -331,6 +331,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
         private async void PerformReprint(OperationResult<bool> operationResult)
         {
+            if (operationResult != null && operationResult.HasError)
+            {
+                ClientException.ShowError(operationResult.InternalException);
+                return;
+            }
             this.ReprintProcessorAccess = new ReprintProcessorAccess();
             Reprint reprint = new Reprint
             {
@@ -410,14 +415,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         string fiscalPrintString = result.Result.Journal;
                         // The journal is trimmed twice from its end: first the text after the last
                         // newline is dropped, then the last remaining line becomes the footer and
-                        // everything before it the header. If the journal has no
-                        // Environment.NewLine, LastIndexOf returns -1 and Remove throws, which is
-                        // logged and rethrown to the caller.
-                        fiscalPrintString = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine));
+                        // everything before it the header. A bare line feed is accepted as a line
+                        // break when Environment.NewLine is absent, and with no line break left
+                        // the header is empty.
+                        int lastLineBreak = fiscalPrintString.LastLineBreakIndex();
+                        if (lastLineBreak >= 0)
+                        {
+                            fiscalPrintString = fiscalPrintString.Remove(lastLineBreak);
+                        }
+                        int headerEnd = fiscalPrintString.LastLineBreakIndex();
                         this.DirectPrintString = new DirectPrintString
                         {
                             FooterText = fiscalPrintString.Split('\n').Last(),
-                            HeaderText = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine)),
+                            HeaderText = headerEnd >= 0 ? fiscalPrintString.Remove(headerEnd) : string.Empty,
                             QRCodeText = result.Result.VerificationQRCode
                         };
                         // Attaching the fiscal strings to the return object is what lets the later

@@ -1232,6 +1232,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private async void PerformReprint(OperationResult<bool> operationResult)
         {
+            if (operationResult != null && operationResult.HasError)
+            {
+                ClientException.ShowError(operationResult.InternalException);
+                return;
+            }
             this.ReprintProcessorAccess = new ReprintProcessorAccess();
             string billnumber = this.Sale.SaleId;
             if (ConfigFileResolver.ConfigInfo.TargetPrinter.IsServerPrint())
@@ -1307,16 +1312,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         string fiscalPrintString = result.Result.Journal;
                         // Drops the last line of the journal. Both the footer and the header below
-                        // are cut from what is left. If the journal holds no line break,
-                        // LastIndexOf returns -1 and Remove throws, so the call reaches the catch
-                        // below.
-                        fiscalPrintString = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine));
+                        // are cut from what is left. A bare line feed counts as a line break when
+                        // Environment.NewLine is absent, and with no line break left the header
+                        // is empty.
+                        int lastLineBreak = fiscalPrintString.LastLineBreakIndex();
+                        fiscalPrintString = lastLineBreak >= 0 ? fiscalPrintString.Remove(lastLineBreak) : fiscalPrintString;
+                        int headerEnd = fiscalPrintString.LastLineBreakIndex();
                         // Example: for a journal "A\r\nB\r\nC\r\n", the trim above leaves
                         // "A\r\nB\r\nC". The footer becomes "C" and the header becomes "A\r\nB".
                         var directPrintString = new DirectPrintString
                         {
                             FooterText = fiscalPrintString.Split('\n').Last(),
-                            HeaderText = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine)),
+                            HeaderText = headerEnd >= 0 ? fiscalPrintString.Remove(headerEnd) : string.Empty,
                             QRCodeText = result.Result.VerificationQRCode
                         };
                         Sale.PrintString = directPrintString;

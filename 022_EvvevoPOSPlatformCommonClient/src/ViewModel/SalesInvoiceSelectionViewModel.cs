@@ -922,9 +922,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         string fiscalPrintString = result.Result.Journal;
                         // Drops the journal's final line break and everything after it, so the
-                        // printed text ends at the last full line. A journal with no line break
-                        // makes LastIndexOf return -1, and Remove then throws.
-                        fiscalPrintString = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine));
+                        // printed text ends at the last full line. A bare line feed counts as a
+                        // line break when Environment.NewLine is absent, and with no line break
+                        // left the header is empty.
+                        int lastLineBreak = fiscalPrintString.LastLineBreakIndex();
+                        fiscalPrintString = lastLineBreak >= 0 ? fiscalPrintString.Remove(lastLineBreak) : fiscalPrintString;
+                        int headerEnd = fiscalPrintString.LastLineBreakIndex();
 
                         // Footer and header are split at the last line break that remains.
                         // Example: "A\r\nB\r\nC" gives footer "C" and header "A\r\nB". Split on
@@ -933,7 +936,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         DirectPrintString directPrintString = new DirectPrintString
                         {
                             FooterText = fiscalPrintString.Split('\n').Last(),
-                            HeaderText = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine)),
+                            HeaderText = headerEnd >= 0 ? fiscalPrintString.Remove(headerEnd) : string.Empty,
                             QRCodeText = result.Result.VerificationQRCode
                         };
                         Sale.PrintString = directPrintString;
@@ -959,6 +962,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         private async void PerformReprint(OperationResult<bool> operationResult)
         {
+            if (operationResult != null && operationResult.HasError)
+            {
+                ClientException.ShowError(operationResult.InternalException);
+                return;
+            }
             ReprintProcessorAccess = new ReprintProcessorAccess();
             string saleId = SalesInvoice.SaleId;
             // Sale is pointed at the invoice here, so the print helpers below read it.

@@ -207,14 +207,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         var fiscalPrintString = result.Result.Journal;
                         // Drops the journal's last line, then takes the new last line as the
                         // footer and everything before it as the header. For "H1\nH2\nF\n" the
-                        // header is "H1\nH2" and the footer is "F". LastIndexOf returning -1 makes
-                        // Remove throw, so the journal must hold at least two Environment.NewLine
-                        // breaks.
-                        fiscalPrintString = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine));
+                        // header is "H1\nH2" and the footer is "F". A bare line feed counts as a
+                        // line break when Environment.NewLine is absent, and with no line break
+                        // left the header is empty.
+                        int lastLineBreak = fiscalPrintString.LastLineBreakIndex();
+                        fiscalPrintString = lastLineBreak >= 0 ? fiscalPrintString.Remove(lastLineBreak) : fiscalPrintString;
+                        int headerEnd = fiscalPrintString.LastLineBreakIndex();
                         // Splits on '\n' only, so with "\r\n" line ends the footer keeps no stray
                         // '\r' because the header split already cut at the full newline before it.
                         directPrintString.FooterText = fiscalPrintString.Split('\n').Last();
-                        directPrintString.HeaderText = fiscalPrintString.Remove(fiscalPrintString.LastIndexOf(Environment.NewLine));
+                        directPrintString.HeaderText = headerEnd >= 0 ? fiscalPrintString.Remove(headerEnd) : string.Empty;
                         directPrintString.QRCodeText = result.Result.VerificationQRCode;
                         // Sale always gets the print data and reference number. The cart-specific
                         // target below also gets them.

@@ -25,6 +25,16 @@ namespace Evvevo.POS.Core.Helpers
         }
 
         /// <summary>
+        /// Index of the last Environment.NewLine, or of the last bare line feed when there is
+        /// none; -1 when the text holds neither.
+        /// </summary>
+        public static int LastLineBreakIndex(this string value)
+        {
+            int index = value.LastIndexOf(Environment.NewLine, StringComparison.Ordinal);
+            return index >= 0 ? index : value.LastIndexOf('\n');
+        }
+
+        /// <summary>
         /// this function will check for number of decimals a string contains and compares with the 
         /// decimal places set 
         /// </summary>
