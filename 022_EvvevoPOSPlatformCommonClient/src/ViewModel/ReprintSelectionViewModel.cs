@@ -127,15 +127,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     : !sale.IsLiveFetchedBill ? Visibility.Visible : Visibility.Collapsed;
             this.ToEnableBillCancelOption = !(AppSettings.WebReporter.CurrentBaseProduct.RestrictBillCancel 
                                               || !AppSettings.WebReporter.GetUserConfigBoolValues("ALWCANCEL") ||
-                                              !sale.IsLiveFetchedBill || !sale.Status.Equals("active", StringComparison.OrdinalIgnoreCase)
+                                              !sale.IsLiveFetchedBill || !"active".Equals(sale.Status, StringComparison.OrdinalIgnoreCase)
                                            || AppSettings.WebReporter.ConfigurationFactory.ShouldCallServiceSale)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             // Edit shows only when the product and the user setting both allow it, and the bill is
-            // live-fetched and active. Status must not be null here.
+            // live-fetched and active.
             this.ToEnableBillEditOption = (AppSettings.WebReporter.CurrentBaseProduct.IsBillEditOption &&
                                           AppSettings.WebReporter.GetUserConfigBoolValues("SALEDIT") &&
-                                          sale.IsLiveFetchedBill && sale.Status.Equals("active", StringComparison.OrdinalIgnoreCase))
+                                          sale.IsLiveFetchedBill && "active".Equals(sale.Status, StringComparison.OrdinalIgnoreCase))
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             this.ShowSaleasSO = Core.Settings.AppSettings.WebReporter.AppType.SalesActAsOrder ? Visibility.Visible : Visibility.Collapsed;
@@ -1128,7 +1128,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // Credit sale amounts on this bill are subtracted from the customer's
                         // outstanding, so re-saving the edit does not count them twice. Example:
                         // 1000 outstanding with a 300 credit sale gives 700.
-                        customer.Outstanding = customer.Outstanding - this.Sale.Payments?.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount) ?? 0;
+                        customer.Outstanding = customer.Outstanding - (this.Sale.Payments?.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount) ?? 0);
                         this.Model.Model.CartSegment.Customer = customer;
                         await this.Model.Model.CustomerViewViewModel.BindViewCart(customer, true, false, true, true, true, true);
                     }

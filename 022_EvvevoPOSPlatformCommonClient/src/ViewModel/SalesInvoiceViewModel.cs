@@ -636,13 +636,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // buttons bind to its commands.
                 Model.ReprintViewModel.ReprintSelectionModel = new ReprintSelectionViewModel(Model.ReprintViewModel, SalesInvoiceSelectionViewModel.SalesInvoice);
                 Model.ReprintViewModel.ReprintSelectionModel.SaleProducts = new ObservableCollection<SaleProduct>(SelectedSale?.Products ?? new List<SaleProduct>());
-                if (!AppSettings.WebReporter.CurrentBaseProduct.RestrictBillCancel && AppSettings.WebReporter.GetUserConfigBoolValues("ALWCANCEL") && SalesInvoiceSelectionViewModel.SalesInvoice.IsLiveFetchedBill && SalesInvoiceSelectionViewModel.SalesInvoice.Status.Equals("active", StringComparison.OrdinalIgnoreCase) && !AppSettings.WebReporter.ConfigurationFactory.ShouldCallServiceSale)
+                if (!AppSettings.WebReporter.CurrentBaseProduct.RestrictBillCancel && AppSettings.WebReporter.GetUserConfigBoolValues("ALWCANCEL") && SalesInvoiceSelectionViewModel.SalesInvoice.IsLiveFetchedBill && "active".Equals(SalesInvoiceSelectionViewModel.SalesInvoice.Status, StringComparison.OrdinalIgnoreCase) && !AppSettings.WebReporter.ConfigurationFactory.ShouldCallServiceSale)
                 {
                     menu.Add(new TabControlDetail { ButtonName = Evvevo.POS.Core.Properties.Resources.Cancel_Bill, ClickAction = Model.ReprintViewModel.ReprintSelectionModel.BillCancelClickCommand, Style = (Style)Application.Current.Resources["SOSIFooterEndSessionButtonStyle"], Visibility = Visibility.Collapsed, Foreground = (SolidColorBrush)Application.Current.Resources["Foreground"], LabelMargin = labelMargin });
                 }
 
                 // Add Edit Bill if user has permission to do so
-                if (AppSettings.WebReporter.CurrentBaseProduct.IsBillEditOption && AppSettings.WebReporter.GetUserConfigBoolValues("SALEDIT") && SalesInvoiceSelectionViewModel.SalesInvoice.IsLiveFetchedBill && SalesInvoiceSelectionViewModel.SalesInvoice.Status.Equals("active", StringComparison.OrdinalIgnoreCase))
+                if (AppSettings.WebReporter.CurrentBaseProduct.IsBillEditOption && AppSettings.WebReporter.GetUserConfigBoolValues("SALEDIT") && SalesInvoiceSelectionViewModel.SalesInvoice.IsLiveFetchedBill && "active".Equals(SalesInvoiceSelectionViewModel.SalesInvoice.Status, StringComparison.OrdinalIgnoreCase))
                 {
                     menu.Add(new TabControlDetail { ButtonName = Evvevo.POS.Core.Properties.Resources.Edit_Bill, ClickAction = Model.ReprintViewModel.ReprintSelectionModel.BillEditClickCommand, Style = (Style)Application.Current.Resources["SOSIFooterEndSessionButtonStyle"], Visibility = Visibility.Collapsed, Foreground = (SolidColorBrush)Application.Current.Resources["Foreground"], LabelMargin = labelMargin });
                 }
