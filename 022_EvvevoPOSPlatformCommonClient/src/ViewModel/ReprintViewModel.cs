@@ -166,7 +166,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // Receipts are hidden only when the configuration factory is present and both the
             // receipt setting and the base product's receipt option are off.
-            if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowReceiptOption && !AppSettings.WebReporter.CurrentBaseProduct.HasReceiptOption)
+            if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowReceiptOption && AppSettings.WebReporter.CurrentBaseProduct != null && !AppSettings.WebReporter.CurrentBaseProduct.HasReceiptOption)
             {
                 ReprintModes = ReprintModes.Where(i => i != ReprintMode.Receipts);
             }
@@ -1090,9 +1090,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // and returned as the result's InternalException.
                     var filters = long.Parse(filter);
                     OperationResult<Receipts> receiptResult = await ((Receipt)new ReceiptAccess()).GetReceiptInfoValuesFromId(filters, token);
-                    // A search by Id always returns a one-item list, and that item is whatever the
-                    // lookup gave back.
-                    operationResult.Result = new List<Receipts> { receiptResult.Result };
+                    // A search by Id returns a one-item list when the lookup finds the receipt. A
+                    // failed lookup passes its error on, and a missing receipt leaves the result null.
+                    if (receiptResult.HasError)
+                    {
+                        operationResult.InternalException = receiptResult.InternalException;
+                    }
+                    else if (receiptResult.Result != null)
+                    {
+                        operationResult.Result = new List<Receipts> { receiptResult.Result };
+                    }
                 }
             }
             catch (Exception ex)
@@ -1475,7 +1482,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             else
             {
-                if (operationResult != null && operationResult.Result == null)
+                if (operationResult != null && operationResult.HasError && operationResult.InternalException != null)
+                {
+                    ClientException.ShowError(operationResult.InternalException);
+                }
+                else if (operationResult != null && operationResult.Result == null)
                 {
                     this.ReprintModeContent = new ReprintSearchEmpty();
                     this.Content = new ReprintSearchSelectionEmpty();
@@ -2213,14 +2224,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         }
 
         /// <summary>
-        /// This is async void because it is a completion callback. On error it only shows the
-        /// error, so releasing the in-progress guard is left to the code it calls.
+        /// This is async void because it is a completion callback. On error or with no data it
+        /// releases the in-progress guard itself; otherwise that is left to the code it calls.
         /// </summary>
         private async void ReprintSelectionBasedOnIdSuccess(OperationResult<object> operationResult)
         {
             if (operationResult.HasError)
             {
+                this.Model.BillGridViewModel.IsBindItemRunning = false;
                 ClientException.ShowError(operationResult.InternalException);
+            }
+            else if (operationResult.Result == null)
+            {
+                this.Model.BillGridViewModel.IsBindItemRunning = false;
             }
             else
             {
@@ -2303,9 +2319,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             if (Keyboard.FocusedElement is ListViewItem focusedControl)
             {
-                // Enter opens the list item that has keyboard focus. The cast assumes the item's
-                // content is a Sale.
-                this.SelectedSale = (Sale)focusedControl.Content;
+                // Enter opens the list item that has keyboard focus. A Sale goes through
+                // SelectedSale; any other transaction is opened directly.
+                if (focusedControl.Content is Sale focusedSale)
+                {
+                    this.SelectedSale = focusedSale;
+                }
+                else
+                {
+                    this.Sale(focusedControl.Content);
+                }
             }
         }
     }
