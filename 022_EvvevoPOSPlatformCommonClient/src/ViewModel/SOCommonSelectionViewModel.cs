@@ -934,7 +934,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (!deliveryTypes.HasError && deliveryTypes.Result != null && deliveryTypes.Result.Any() && SalesOrder.DeliveryType != -1)
                 {
                     OrderTypeVisibility = Visibility.Visible;
-                    OrderTypeName = SalesOrder.DeliveryType == 2 ? Resources.FulfilledAtCheckout : deliveryTypes.Result.FirstOrDefault(i => i.Id == SalesOrder.DeliveryType).DeliveryType;
+                    OrderTypeName = SalesOrder.DeliveryType == 2 ? Resources.FulfilledAtCheckout : deliveryTypes.Result.FirstOrDefault(i => i.Id == SalesOrder.DeliveryType)?.DeliveryType;
                 }
 
                 // The customer is bound before the shipping check below, because that check reads

@@ -1168,9 +1168,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     OrderTypeVisibility = System.Windows.Visibility.Visible;
                     // Delivery type 2 always shows as "fulfilled at checkout" and skips the
-                    // lookup. Any other id must be in the delivery-type list, because a missing id
-                    // makes FirstOrDefault return null and the property access throws.
-                    OrderTypeName = SalesInvoice.DeliveryType == 2 ? Resources.FulfilledAtCheckout : results.Result.FirstOrDefault(i => i.Id == SalesInvoice.DeliveryType).DeliveryType;
+                    // lookup. Any other id is looked up in the delivery-type list, and an id
+                    // missing from it leaves the name null.
+                    OrderTypeName = SalesInvoice.DeliveryType == 2 ? Resources.FulfilledAtCheckout : results.Result.FirstOrDefault(i => i.Id == SalesInvoice.DeliveryType)?.DeliveryType;
                 }
                 var result = await CustomerBinding(token);
                 await BuildSalesMan(SalesInvoice.RepCode);                
