@@ -910,8 +910,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<bool> operationResult = new OperationResult<bool>();
             try
             {
-                // This reads Sale, which PerformReprint sets. Before the first reprint, Sale still
-                // holds whatever it was set to earlier.
+                // Sale is pointed at the invoice here, so the service sale is built from it and the
+                // print text is stored on it.
+                Sale = SalesInvoice;
                 OperationResult<ServiceSales> operationServiceBuilderResult = await new SaleBuilderAccess().GetServiceSalesBuilderAsync(Sale, Model.Model.BillGridViewModel.ModelBillItem, true, token);
 
                 if (!operationServiceBuilderResult.HasError && operationServiceBuilderResult.Result != null)
