@@ -123,7 +123,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             // Restores the last chosen filter, falling back to the first entry when none is saved
             // or it is not in the list.
-            SelectedInvoicetype = AppSettings.WebReporter.InvoiceType == null ? InvoiceTypes.FirstOrDefault() : InvoiceTypes.FirstOrDefault(i => i.Type == AppSettings.WebReporter.InvoiceType.Type);
+            SelectedInvoicetype = AppSettings.WebReporter.InvoiceType == null ? InvoiceTypes.FirstOrDefault() : InvoiceTypes.FirstOrDefault(i => i.Type == AppSettings.WebReporter.InvoiceType.Type) ?? InvoiceTypes.FirstOrDefault();
             Model.CheckNetworkConnectionStop = false;
             SelectedThirdPartSalesMode = ThirdPartySaleSearch?.FirstOrDefault();
             ShowSalesTabMenus = Visibility.Collapsed;
@@ -503,7 +503,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             values.Add(new TabControlDetail
             {
                 LabelName = Evvevo.POS.Core.Properties.Resources.CUSTOMER_TOUCH_UI,
-                LabelValues = SalesInvoiceSelectionViewModel.SalesInvoice.Customers.Count() > 0 ? SalesInvoiceSelectionViewModel.SalesInvoice.Customers.FirstOrDefault().Name : !string.IsNullOrEmpty(SalesInvoiceSelectionViewModel.SalesInvoice.CustomerNameForDisplay) ? SalesInvoiceSelectionViewModel.SalesInvoice.CustomerNameForDisplay : "-",
+                LabelValues = SalesInvoiceSelectionViewModel.SalesInvoice.Customers?.Count() > 0 ? SalesInvoiceSelectionViewModel.SalesInvoice.Customers.FirstOrDefault().Name : !string.IsNullOrEmpty(SalesInvoiceSelectionViewModel.SalesInvoice.CustomerNameForDisplay) ? SalesInvoiceSelectionViewModel.SalesInvoice.CustomerNameForDisplay : "-",
                 FillColor = (SolidColorBrush)Application.Current.Resources["Foreground"],
                 Visibility = Visibility.Visible,
                 ShowActiveList = Visibility.Collapsed,
@@ -1412,9 +1412,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             NewInvoiceVisibility = Visibility.Collapsed;
             LoadingNew = Visibility.Visible;
-            // Sorts by sale date, parsed with the configured date format because SaleDate has
+            // Sorts by sale date, parsed with the same format AssignCartValue used because SaleDate has
             // already been turned into display text, then by invoice number, both descending.
-            var list = LoadedNewInvoice.OrderByDescending(i => DateHelper.ToDate(i.SaleDate, AppSettings.WebReporter.ConfigurationFactory.DateFormat)).ThenByDescending(j => j.InvoiceNo).ToList();
+            var list = LoadedNewInvoice.OrderByDescending(i => DateHelper.ToDate(i.SaleDate, AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.DateFormat) ? AppSettings.WebReporter.ConfigurationFactory.DateFormat : "dd/MM/yyyy")).ThenByDescending(j => j.InvoiceNo).ToList();
             SalesItems = new List<Sale>(list);
             LoadingNew = Visibility.Collapsed;
         }
