@@ -224,6 +224,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
 
 
+            Model.CartSegment.SalesMan = null;
+            SalesMan = null;
+            Id = 0;
+            Name = string.Empty;
+
             Model.ShowSalesManView = false;
             Model.ShowSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToVisibility(Model.ShowSalesManView);
             Model.HideSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
