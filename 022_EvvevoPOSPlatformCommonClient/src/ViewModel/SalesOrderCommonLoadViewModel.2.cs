@@ -48,9 +48,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 Model.SalesCustmizationViewModel.DeliveryTypeViewModel.SelectedDeliveryType = Model.SalesCustmizationViewModel.DeliveryTypeViewModel.DeliveryTypes.FirstOrDefault(i => i.Id == sale.DeliveryType);
                 // Home delivery (type 1) with a saved shipping id and name restores an address.
-                // The first customer entry is dereferenced directly, so Customers must be
-                // non-empty here.
-                if (sale.DeliveryType == 1 && sale.Customers.FirstOrDefault().ShippingId != 0 && !string.IsNullOrEmpty(sale.Customers.FirstOrDefault().ShippingName))
+                // An empty customer list skips this branch.
+                if (sale.DeliveryType == 1 && sale.Customers.FirstOrDefault() != null && sale.Customers.FirstOrDefault().ShippingId != 0 && !string.IsNullOrEmpty(sale.Customers.FirstOrDefault().ShippingName))
                 {
                     Model.SalesCustmizationViewModel.DeliveryTypeName = Model.SalesCustmizationViewModel.DeliveryTypeViewModel.DeliveryTypes.FirstOrDefault(i => i.Id == 1).DeliveryType;
                     DeliveryAddressRepositoryAccess deliveryAddressRepository = new DeliveryAddressRepositoryAccess(() => Model.Model.SyncHelper.SyncEngine);
@@ -99,7 +98,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     };
                     Model.CartSegment.HomeDeliveryAttribute = homeDeliveryAttribute;
                     Model.SalesCustmizationViewModel.IsDeliveryBillVisibility = System.Windows.Visibility.Visible;
-                    Model.DeliveryTypeName = Model.SalesCustmizationViewModel.DeliveryTypeViewModel.DeliveryTypes.First(i => i.Id == sale.DeliveryType).DeliveryType;
+                    Model.DeliveryTypeName = Model.SalesCustmizationViewModel.DeliveryTypeViewModel.DeliveryTypes.FirstOrDefault(i => i.Id == sale.DeliveryType)?.DeliveryType;
                     Model.SalesCustmizationViewModel.DeliveryTypeName = Model.DeliveryTypeName;
                 }
             }
