@@ -77,6 +77,16 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 double price = product.SkuDetail != null ? product.SkuDetail.Price : product.EditedPrice;
 
                                 double skuStock = product.Stock;
+
+                                if (product.SkuDetail == null)
+                                {
+                                    // Under third-party login the SKU is left null rather than
+                                    // matched by MRP and price.
+                                    product.SkuDetail = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? null : skuDetails?.FirstOrDefault(i => i.Mrp == product.Mrp && i.Price == price);
+
+                                    product.SkuNo = product?.SkuDetail?.SkuNo ?? product.SkuNo;
+                                }
+
                                 // Sums the base-unit quantity of earlier items in this same call
                                 // that share this product's Id and SKU, so two order lines for one
                                 // SKU cannot both claim the same stock. A unit's factor is
@@ -88,15 +98,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 // Stock still free for this line in base units, for example Stock
                                 // 30 with 24 already taken leaves 6.
                                 double stock = skuStock - (preProductStock.HasValue ? preProductStock.GetValueOrDefault() : 0);
-
-                                if (product.SkuDetail == null)
-                                {
-                                    // Under third-party login the SKU is left null rather than
-                                    // matched by MRP and price.
-                                    product.SkuDetail = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? null : skuDetails?.FirstOrDefault(i => i.Mrp == product.Mrp && i.Price == price);
-
-                                    product.SkuNo = product?.SkuDetail?.SkuNo ?? product.SkuNo;
-                                }
 
                                 if (product.SelectedConversion != null)
                                 {
@@ -198,19 +199,18 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                                 else if (product.Quantity > stock)
                                 {
-                                    // In the lubricant vertical the check uses raw product.Stock,
-                                    // not the SKU-adjusted and unit-converted stock. The line is
-                                    // capped at Stock and bound, and the shortfall is listed.
+                                    // In the lubricant vertical the line is capped at the stock
+                                    // still free for it and bound, and the shortfall is listed.
                                     if (AppSettings.WebReporter.CurrentBaseProduct.LubricantVertical)
                                     {
                                         stockValidationResponse.MatchProductList.Add(new MisMatchProductList
                                         {
-                                            AvailableStock = product.Stock.ToString(),
+                                            AvailableStock = stock.ToString(),
                                             IsBindedInCart = false,
-                                            PendingStock = (product.Quantity - product.Stock),
+                                            PendingStock = (product.Quantity - stock),
                                             Product = product
                                         });
-                                        product.Quantity = product.Stock;
+                                        product.Quantity = stock;
                                         stockValidationResponse.BindingProducts.AddRange(UpdateProduct(product));
                                     }
                                     else
