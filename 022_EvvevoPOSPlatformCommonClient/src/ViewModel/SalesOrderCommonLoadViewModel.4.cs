@@ -94,12 +94,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.CartSegment.IsSoToSalesLoadingProcess = true;
                 Model.CartSegment = await ToAssignCartValues(Model.CartSegment, LoadedSalesOrderItem);
 
-                // Customer is read through a direct cast here, before the null check on the
-                // customer further down. A cart without a customer fails at this line and ends in
-                // the catch block.
-                OperationResult<CustomerOutstanding> outstandingResult = await new CustomerBuildHelper().GetCustomerOutstandingDetails((Model.CartSegment.Customer as Customer).Id, token);
+                // Customer is read here, before the null check on the customer further down. A
+                // cart without a customer skips the outstanding lookup.
+                OperationResult<CustomerOutstanding> outstandingResult = Model.CartSegment.Customer is Customer ? await new CustomerBuildHelper().GetCustomerOutstandingDetails((Model.CartSegment.Customer as Customer).Id, token) : null;
 
-                if (!outstandingResult.HasError && outstandingResult.Result != null)
+                if (outstandingResult != null && !outstandingResult.HasError && outstandingResult.Result != null)
                 {
                     // TotalBalance is negated, so only a negative balance counts as advance. For
                     // example, a TotalBalance of -500 gives an advance of 500, while a balance of
