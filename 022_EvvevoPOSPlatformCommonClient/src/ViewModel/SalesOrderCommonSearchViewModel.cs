@@ -139,10 +139,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             if (result == null)
                 return;
             string filter = result.ToString();
-            // Hides the text box before validating, so an invalid filter leaves it collapsed until
-            // ResetSearch shows it again.
+            // Hides the text box before validating; it is shown again when no reset button
+            // appears, so the user can search again.
             ShowSearchTextBox = Visibility.Collapsed;
             ReprintSearchAccess(filter);
+            if (!ShowSearchResetButton)
+                ShowSearchTextBox = Visibility.Visible;
         }
 
         public void Focus()
