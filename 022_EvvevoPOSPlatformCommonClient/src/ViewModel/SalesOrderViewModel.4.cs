@@ -100,9 +100,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // three remain and index 2 now holds the order that followed it.
             var currIndex = ListOfNewOrders.IndexOf(ListOfNewOrders.FirstOrDefault(a => a.Id == NewSalesOrder.Id));
             ListOfNewOrders.Remove(newOrder);
-            // A new order is chosen only while more than one remains. With exactly one left,
-            // NewSalesOrder is not reassigned here.
-            if (ListOfNewOrders.Count > 1)
+            // A new order is chosen while at least one remains.
+            if (ListOfNewOrders.Count > 0)
             {
                 if (currIndex == 0)
                 {
