@@ -431,6 +431,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             operationResult.InternalException = jobOrderResults?.InternalException;
                         }
                     }
+                    else
+                    {
+                        operationResult.InternalException = jobOrderResults?.InternalException;
+                    }
                 }
                 else if(!isOrderSearch)
                 {
