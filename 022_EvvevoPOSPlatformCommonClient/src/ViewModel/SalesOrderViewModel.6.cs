@@ -142,7 +142,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderStatusSearchResultAsync(filter, Model.Model.SyncHelper.SyncEngine, string.Empty, token, true, 100);
                 if (!jobOrderResult.HasError)
                 {
-                    // When the result is empty or there is an error, SalesOrderItems is left
+                    // An empty result clears SalesOrderItems. On an error it is left
                     // unchanged, so the previous list stays on screen.
                     if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
                     {
@@ -165,6 +165,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             operationResult.Result = jobOrderResult.Result;
                             SalesOrderItems = new List<SalesOrderCommon>(operationResult.Result);
                         }
+                    }
+                    else
+                    {
+                        SalesOrderItems = new List<SalesOrderCommon>();
                     }
                 }
                 else
