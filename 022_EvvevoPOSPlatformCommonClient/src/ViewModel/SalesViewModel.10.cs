@@ -129,9 +129,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     SearchViewModel.AddCustomerButtonVisibility = Visibility.Visible;
                                 }
                                 InvokeSpotLightSearch(Core.Properties.Resources.Associate_Customer, Core.Properties.Resources.Search_Customer_WaterMark, SearchOption.Customer.ToString(), SearchModule.Customer, null, true, false);
-                                // If the cart was cleared during the search and a consumer
-                                // customer was chosen, the flag is reset and nothing further is
-                                // done.
+                                // If the cart was cleared during the search, nothing further is
+                                // done. When a consumer customer was chosen, the flag is reset
+                                // first.
                                 if (CartSegment == null)
                                 {
                                     if (ValidationHelper.IsConsumerCustomer)
@@ -139,6 +139,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         ValidationHelper.IsConsumerCustomer = false;
                                         return;
                                     }
+                                    return;
                                 }
                                 // Mandatory-customer visibility follows whether a customer is now
                                 // attached to the customer view.
