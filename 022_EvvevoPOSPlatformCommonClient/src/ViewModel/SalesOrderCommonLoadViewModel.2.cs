@@ -84,10 +84,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // example, 2 hours at 10:50 gives a delivery date of today and a time of 13:10
                     // after the extra 20 minutes.
                     var hours = AppSettings.WebReporter.GetConfigIntValues(0, "GB_DLVTIME");
-                    DateTime selectedDate = DateTime.Now.AddHours(hours);
-                    // TimeOfDay plus 20 minutes can pass 24 hours. The Hours component then wraps
-                    // (23:50 gives 0 : 10), while DeliveryDate stays on the earlier day.
-                    var selectedTime = selectedDate.TimeOfDay.Add(TimeSpan.FromMinutes(20));
+                    // The 20 minutes are added to the moment itself, so a time past midnight
+                    // (23:50 gives 0 : 10) also moves DeliveryDate to the next day.
+                    DateTime selectedDate = DateTime.Now.AddHours(hours).AddMinutes(20);
+                    var selectedTime = selectedDate.TimeOfDay;
                     HomeDeliveryAttribute homeDeliveryAttribute = new HomeDeliveryAttribute
                     {
                         Id = Model.CartSegment.CartId.ToString(),

@@ -514,8 +514,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // GB_DLVTIME 2 at 10:50, the date part is that day and the time is "13 : 10". Minutes
             // are not padded, so 13:05 gives "13 : 5".
             var timeAdvance = AppSettings.WebReporter.GetConfigIntValues(0, "GB_DLVTIME");
-            var deliveryDate = DateTime.Now.AddHours(timeAdvance);
-            var deliveryTime = deliveryDate.TimeOfDay.Add(TimeSpan.FromMinutes(20));
+            var deliveryDate = DateTime.Now.AddHours(timeAdvance).AddMinutes(20);
+            var deliveryTime = deliveryDate.TimeOfDay;
             var homeDelivery = new HomeDeliveryAttribute
             {
                 Id = CartSegment.CartId.ToString(),

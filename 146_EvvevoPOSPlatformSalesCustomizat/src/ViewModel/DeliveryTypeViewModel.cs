@@ -689,13 +689,13 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             Content = model;
             int timespanHour = AppSettings.WebReporter.GetConfigIntValues(0, "GB_DLVTIME");
             IsVirtualKeyBoardRequired = isVirtualKeyBoardRequired;
-            // Default date is now plus the configured hour offset, e.g. 3 hours from 22:30 gives
-            // 01:30 on the next day.
-            SelectedDate = DateTime.Now.AddHours(timespanHour);//To set Default value in Delivery Date
+            // Default date is now plus the configured hour offset and 20 minutes, e.g. 3 hours
+            // from 22:30 gives 01:50 on the next day.
+            SelectedDate = DateTime.Now.AddHours(timespanHour).AddMinutes(20);//To set Default value in Delivery Date
             TimeSpan timeSelected = SelectedDate.TimeOfDay;
-            // The time adds 20 minutes to that offset time, e.g. 01:30 becomes 01:50; TimeSpan
-            // keeps going past 24 hours, so 23:50 gives a value of 1.00:10 whose Hours is 0.
-            SelectedTime = timeSelected.Add(TimeSpan.FromMinutes(20));//(Minimum 20 Mins)To set Default value in Delivery Time
+            // The time is that moment's time of day, so 23:50 plus 20 minutes gives 00:10 on the
+            // next day's date.
+            SelectedTime = timeSelected;//(Minimum 20 Mins)To set Default value in Delivery Time
             CurrentDate = DateTime.Now;
             // The date is always stored at midnight and the time separately as "H : M" without
             // padding, e.g. 9 : 5 for 09:05.
