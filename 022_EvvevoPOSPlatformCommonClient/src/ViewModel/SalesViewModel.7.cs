@@ -173,15 +173,17 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
 
                     SaleHistoryViewModel = new BillGridCustomization.ViewModel.SaleHistoryViewModel(BillGridCustomizationViewModel);
-                    using (var saleHistoryBuilderAccess = new SaleHistoryBuilderAccess())
+                    IsBusy = false;
+                    // The lookup runs on a worker thread through ExecuteAsync. Errors go to
+                    // ShowWindowHelper.ShowError, and a completed result goes to
+                    // DisplayRateHistory.
+                    ExecuteAsync(async token => await Task.Run(async () =>
                     {
-                        IsBusy = false;
-                        // The lookup runs on a worker thread through ExecuteAsync. Errors go to
-                        // ShowWindowHelper.ShowError, and a completed result goes to
-                        // DisplayRateHistory.
-                        ExecuteAsync(async token => await Task.Run(() =>
-                        saleHistoryBuilderAccess.GetSaleHistoryBuilderAsync(SelectedBillItem, token, RateHistoryQueryParam)), null, ShowWindowHelper.ShowError, null, DisplayRateHistory, true, true, Resources.Loading_Sales_History);
-                    }
+                        using (var saleHistoryBuilderAccess = new SaleHistoryBuilderAccess())
+                        {
+                            return await saleHistoryBuilderAccess.GetSaleHistoryBuilderAsync(SelectedBillItem, token, RateHistoryQueryParam);
+                        }
+                    }), null, ShowWindowHelper.ShowError, null, DisplayRateHistory, true, true, Resources.Loading_Sales_History);
                 }
             }
             catch (Exception ex)
