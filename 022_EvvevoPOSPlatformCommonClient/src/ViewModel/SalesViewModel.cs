@@ -525,9 +525,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 // Any installation type other than "Live", compared without regard to case, is
                 // shown in upper case inside brackets, for example "[DEMO]". Live installations
-                // show nothing. Model.RegistrationData is not null-checked in this condition,
-                // unlike in the line below.
-                if (!Model.RegistrationData.InstallationType.Equals("Live", StringComparison.OrdinalIgnoreCase))
+                // show nothing, and so does a missing installation type.
+                if (Model.RegistrationData?.InstallationType != null && !Model.RegistrationData.InstallationType.Equals("Live", StringComparison.OrdinalIgnoreCase))
                 {
                     InstallationType = $"[{Model.RegistrationData?.InstallationType?.ConvertUpper()}]";
                 }
