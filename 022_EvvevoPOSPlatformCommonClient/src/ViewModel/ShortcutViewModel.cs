@@ -231,7 +231,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // as the old content.
                     ShortcutsList = new ShortcutRepositryAccess().GetShortcutsAsync(Model.SyncHelper.SyncEngine, CancellationToken.None).Result?.Result;
                     ShortcutViewModel shortcutVM = new ShortcutViewModel(Model.SalesViewModel);
-                    Model.AssignNewContent(new ShortcutView(shortcutVM));
+                    shortcutVM.RedirectFromOtherView = RedirectFromOtherView;
+                    shortcutVM.OtherView = OtherView;
+                    Model.AssignNewContent(shortcutVM.ShortcutView);
                 }
                 // Runs on both branches, so the names are replaced on whichever list was loaded.
                 // With a lazy filtered list, the edits apply only to the items produced in that
