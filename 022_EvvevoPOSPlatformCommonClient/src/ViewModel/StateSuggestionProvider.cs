@@ -419,11 +419,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     // The batch list is kept only for a sales invoice, open item
                                     // or negative-stock product that is not ASSEMBLY, or when skus
                                     // are grouped by sku number. Otherwise it is cleared.
-                                    if (!((searchModel.Model.CartSegment.CartType == CartType.SalesInvoice || product.IsOpenItem || product.AllowNegativeStock) && product.PreparationStatus?.Trim().ToUpper() != "ASSEMBLY") && !AppSettings.WebReporter.AppType.IsGroupSkuBySkuNo)
+                                    if (product != null && !((searchModel.Model.CartSegment.CartType == CartType.SalesInvoice || product.IsOpenItem || product.AllowNegativeStock) && product.PreparationStatus?.Trim().ToUpper() != "ASSEMBLY") && !AppSettings.WebReporter.AppType.IsGroupSkuBySkuNo)
                                     {
                                         product.SkuDetails = null;
                                     }
-                                    else if (!AppSettings.WebReporter.ConfigurationFactory.DoNotGroupBatches && product.PreparationStatus != "Child" && product.PreparationStatus != "Parent")
+                                    else if (product != null && !AppSettings.WebReporter.ConfigurationFactory.DoNotGroupBatches && product.PreparationStatus != "Child" && product.PreparationStatus != "Parent")
                                     {
                                         var layoutRepository = new LayoutRepositry();
                                         var layout = layoutRepository.FindUILayountNameAsync(searchModel.Model.Model.SyncHelper.SyncEngine, "batchSelection", CancellationToken.None).Result.Result;
