@@ -5,13 +5,14 @@ using static Evvevo.POS.Platform.CommonClient.Helpers.ClientHelper;
 
 namespace Evvevo.POS.Platform.CommonClient.ViewModel
 {
+    [DisallowConcurrentExecution]
     public class SyncJob:IJob
     {
         public async Task Execute(IJobExecutionContext context)
         {
-            // The sync call is not awaited, so the job returns to the scheduler at once while
-            // synchronisation runs on; it always asks for a non-forced sync with no cancellation.
-            SyncHelper.SyncEngine.SyncEngineAync(SyncHelper.MeteData, false, CancellationToken.None);
+            // The sync call is awaited, so the job returns to the scheduler only when
+            // synchronisation ends; it always asks for a non-forced sync with no cancellation.
+            await SyncHelper.SyncEngine.SyncEngineAync(SyncHelper.MeteData, false, CancellationToken.None);
         }
     }
 }
