@@ -1146,7 +1146,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             try
             {
-                if (this.Model.CommonClientBridge.GetProductVersion() != null && version != null && int.Parse(this.Model.CommonClientBridge.GetProductVersion()?.Replace(".", string.Empty)) < int.Parse(version?.Replace(".", string.Empty)))
+                if (this.Model.CommonClientBridge.GetProductVersion() != null && version != null && new Version(this.Model.CommonClientBridge.GetProductVersion()) < new Version(version))
                 {
                     return true;
                 }
