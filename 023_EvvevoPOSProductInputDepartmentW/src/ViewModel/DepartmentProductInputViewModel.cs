@@ -30,16 +30,19 @@ namespace Evvevo.POS.ProductInput.Department.WPF.ViewModel
                 else if (!value.Contains(".") && !string.IsNullOrEmpty(value))
                 {
                     this.quantity = value;
-                    int i = Convert.ToInt32(value);
+                    int i;
                     // Zero is refused as a quantity; only a nonzero value reaches the product.
-                    if (i == 0)
+                    if (!int.TryParse(value, out i) || i == 0)
                     {
                         ((DepartmentProductInput)Model).IsValidParameters = false;
                     }
                     else
                     {
                         ((DepartmentProductInput)Model).IsValidParameters = true;
-                        ((DepartmentProductInput)Model).Product.Quantity = i;
+                        if (((DepartmentProductInput)Model).Product != null)
+                        {
+                            ((DepartmentProductInput)Model).Product.Quantity = i;
+                        }
                     }
                     
                 }
