@@ -514,7 +514,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     // Lines with a sales-order discrepancy are resolved here instead of being
                     // edited. A true result means the flow ends, whether it ended in a fix, a
                     // removal or a cancel.
-                    bool discrepeny = ProcessSODiscrepency(SelectedBillItem).Result;
+                    bool discrepeny = await ProcessSODiscrepency(SelectedBillItem);
                     if (discrepeny)
                     {
                         this.isLineItemCustomizationRunning = false;
@@ -989,7 +989,9 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 }
                 else
                 {
-                    // Cancelling the pick returns null without resetting the running flag.
+                    // Cancelling the pick returns null and resets the running flags.
+                    this.isLineItemCustomizationRunning = false;
+                    this.OnCompleteCustomizationRunning();
                     return viewModel;
                 }
             }
@@ -1898,7 +1900,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         // Yes drops the cart price list and marks the result for tax and UI
                         // recalculation. No removes the item discount just entered.
                         if (AppSettings.WebReporter.ConfigurationFactory.RestrictDiscountIfPriceLevelApplied && this.SalesToClientBridge.CartSegment.PriceLevelId > 0 &&
-                            (result.ItemDiscountAmount > 0 || result.ItemDiscountPercentage > 0))
+                            result != null && (result.ItemDiscountAmount > 0 || result.ItemDiscountPercentage > 0))
                         {
                             if (AlertHelper.DiscountRestrictionIfPriceLevelAppliedMessage() == DialogResult.Yes)
                             {
@@ -1922,7 +1924,12 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                         if (result != null && result.IsSubProduct)
                         {
-                            this.SelectedBillItem.SubProducts.ForEach(i => i = i.Id == result.Id ? result : i);
+                            var subProducts = this.SelectedBillItem.SubProducts;
+                            var match = subProducts.FirstOrDefault(i => i.Id == result.Id);
+                            if (match != null)
+                            {
+                                subProducts[subProducts.IndexOf(match)] = result;
+                            }
                             this.Result = this.SelectedBillItem;
                         }
                         else
@@ -2024,7 +2031,12 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     Log.Info($"CustomChanges contract - 8", MethodBase.GetCurrentMethod());
                     if (result != null && result.IsSubProduct)
                     {
-                        this.SelectedBillItem.SubProducts.ForEach(i => i = i.Id == result.Id ? result : i);
+                        var subProducts = this.SelectedBillItem.SubProducts;
+                        var match = subProducts.FirstOrDefault(i => i.Id == result.Id);
+                        if (match != null)
+                        {
+                            subProducts[subProducts.IndexOf(match)] = result;
+                        }
                         this.Result = this.SelectedBillItem;
                     }
                     else
