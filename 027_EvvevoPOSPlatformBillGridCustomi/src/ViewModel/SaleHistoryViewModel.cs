@@ -451,7 +451,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             set
             {
                 this.waterMarkText = value;
-                this.OnPropertyChanged("waterMarkText");
+                this.OnPropertyChanged("WaterMarkText");
             }
         }
 
@@ -1253,7 +1253,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             set
             {
                 this.addCustomerVisibility = value;
-                this.OnPropertyChanged("addCustomerVisibility");
+                this.OnPropertyChanged("AddCustomerVisibility");
             }
         }
 
@@ -1270,7 +1270,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             set
             {
                 this.removeCustomerVisibility = value;
-                this.OnPropertyChanged("removeCustomerVisibility");
+                this.OnPropertyChanged("RemoveCustomerVisibility");
             }
         }
 
@@ -1287,7 +1287,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             set
             {
                 this.removeButtonVisibility = value;
-                this.OnPropertyChanged("removeButtonVisibility");
+                this.OnPropertyChanged("RemoveButtonVisibility");
             }
         }
 
