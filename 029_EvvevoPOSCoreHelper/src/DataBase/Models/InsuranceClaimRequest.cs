@@ -25,7 +25,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
 
         [JsonProperty("OperatorName")] public string OperatorName { get; set; }
 
-        [OneToMany(CascadeOperations = CascadeOperation.All)]
+        [OneToOne(CascadeOperations = CascadeOperation.All)]
         [JsonProperty("ClaimHeader")]
         public InsuranceClaimHeader ClaimHeader { get; set; }
 
