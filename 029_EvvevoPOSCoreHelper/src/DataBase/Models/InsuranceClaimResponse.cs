@@ -12,7 +12,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
     [JsonObject]
     public class InsuranceClaimResponse : IInsuranceClaimResponse<InsuranceClaimResponseHeader, InsuranceClaimItemRejectedResponse, InsuranceClaimItemPaidResponse>
     {
-        [OneToMany(CascadeOperations = CascadeOperation.All)]
+        [OneToOne(CascadeOperations = CascadeOperation.All)]
         [JsonProperty("ResponseHeader")]
         public InsuranceClaimResponseHeader ResponseHeader { get; set; }
 
