@@ -59,6 +59,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
 
         [JsonProperty("prescriptionFk")]
         [Column("prescriptionFk")]
+        [ForeignKey(typeof(Prescription))]
         public long PrescriptionFK { get; set; }
 
         [JsonProperty("prescriptionItemCode")]
