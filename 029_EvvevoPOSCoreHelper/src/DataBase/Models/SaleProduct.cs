@@ -651,8 +651,8 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
 
         /// <summary>
         /// Decides whether the return screen lets this line be ticked. A unit-allowed line ("Y") or
-        /// a line whose Type is exactly "Service" is always refused, whatever AllowRefund says.
-        /// Otherwise AllowRefund alone decides. The check is case-sensitive, so "service" or "y" do
+        /// a line whose Type is "Service" in any letter case is always refused, whatever AllowRefund says.
+        /// Otherwise AllowRefund alone decides. The AllowUnit check is case-sensitive, so "y" does
         /// not block the line. Null AllowUnit or Type simply fall through to the AllowRefund check.
         /// </summary>
         [JsonIgnore]
@@ -660,7 +660,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         {
             get
             {
-                if (AllowUnit == "Y" || Type == "Service")
+                if (AllowUnit == "Y" || string.Equals(Type, "Service", System.StringComparison.OrdinalIgnoreCase))
                     return false;
 
                 if (AllowRefund == false)
