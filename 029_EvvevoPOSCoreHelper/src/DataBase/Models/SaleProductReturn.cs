@@ -372,16 +372,22 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         /// names; both sets are excluded from JSON, and each one is read and written on its own.
         /// </summary>
         [JsonIgnore]
+        [Ignore]
         public double CgstAmount { get; set; }
         [JsonIgnore]
+        [Ignore]
         public double SgstAmount { get; set; }
         [JsonIgnore]
+        [Ignore]
         public double IgstAmount { get; set; }
         [JsonIgnore]
+        [Ignore]
         public double CgstPercentage { get; set; }
         [JsonIgnore]
+        [Ignore]
         public double SgstPercentage { get; set; }
         [JsonIgnore]
+        [Ignore]
         public double IgstPercentage { get; set; }
         [JsonIgnore]
         public int DecimalPlaces { get; set; }
