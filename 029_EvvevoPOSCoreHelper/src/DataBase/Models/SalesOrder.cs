@@ -177,11 +177,12 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         public List<SalesOrderDetail> SalesOrderDetails { get; set; }
 
         /// <summary>
-        /// Not sent in JSON, yet declared as a column without Ignore or a relation attribute.
+        /// Not sent in JSON and not stored as a column; held in memory only.
         /// </summary>
         [JsonIgnore]
         [JsonProperty("jobOrderDetails")]
         [Column("jobOrderDetails")]
+        [Ignore]
         public List<JobOrder> JobOrderDetails { get; set; }
         
         [Column("prescriptionMast")]
@@ -231,6 +232,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         /// </summary>
         [Column("payments")]
         [JsonProperty("payments")]
+        [Ignore]
         public List<SalePayment> Payments { get; set; }
 
         /// <summary>
