@@ -716,8 +716,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 string paymentStatus = string.Empty;
                 // The status is Paid when the payments add up exactly to the total, Unpaid when
                 // nothing has been paid, and Partially Paid in every other case. The comparison is
-                // an exact comparison of doubles.
-                if (SalesInvoice.TotalAmount == SalesInvoice.Payments.Sum(a => a.Amount))
+                // made in decimal, so payments of 33.33, 33.33 and 33.34 pay a total of 100.
+                if ((decimal)SalesInvoice.TotalAmount == SalesInvoice.Payments.Sum(a => (decimal)a.Amount))
                     paymentStatus = Evvevo.POS.Core.Properties.Resources.Paid_Status;
                 else if (SalesInvoice.PendingAmount == SalesInvoice.TotalAmount)
                     paymentStatus = Evvevo.POS.Core.Properties.Resources.UnPaid;

@@ -642,11 +642,11 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
                     {
                         // Counts as paid when the payment amounts sum exactly to TotalAmount, or
                         // when Status is "Full supply" or "FullSales", whatever the payments hold.
-                        // The comparison is exact double equality, so 100.0 against payments of
-                        // 33.33, 33.33 and 33.34 can miss by a rounding step and show partially
-                        // paid. A null Payments list fails the sum test but can still show paid
+                        // The comparison is made in decimal, so 100.0 against payments of
+                        // 33.33, 33.33 and 33.34 counts as paid. A null Payments list fails the
+                        // sum test but can still show paid
                         // through Status.
-                        return ((Payments != null ? TotalAmount == Payments.Sum(a => a.Amount) : false) || (Status == "Full supply" || Status == "FullSales")) ? Resources.Paid_Status :
+                        return ((Payments != null ? (decimal)TotalAmount == Payments.Sum(a => (decimal)a.Amount) : false) || (Status == "Full supply" || Status == "FullSales")) ? Resources.Paid_Status :
                             Resources.Partially_Paid_Status;
                     }
                 }
