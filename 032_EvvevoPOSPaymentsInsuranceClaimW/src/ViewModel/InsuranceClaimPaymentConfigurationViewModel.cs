@@ -74,7 +74,7 @@ namespace Evvevo.POS.Payments.InsuranceClaim.WPF.ViewModel
             if (InsuranceResponse.ItemPaidResponse.Count() == 0)
             {
                 RejectResponseVisibility = Visibility.Visible;
-                RejectResponse = Resources.InsuranceClaimRejected + " : " + InsuranceResponse.ItemRejectedResponse.FirstOrDefault().SchemeRejectMessage;
+                RejectResponse = Resources.InsuranceClaimRejected + " : " + InsuranceResponse.ItemRejectedResponse.FirstOrDefault()?.SchemeRejectMessage;
             }
             else
             {
