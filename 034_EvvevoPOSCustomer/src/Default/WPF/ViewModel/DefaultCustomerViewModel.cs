@@ -699,9 +699,9 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                     this.DefaultDoctor = this.Doctors.Where(i => i.Id == this.LocalCustomer.DefaultDoctor).FirstOrDefault();
                 }
 
-                // The SelectedPrimaryId setter reads value.Id, so this relies on the stored holder
-                // id being in Customers.
-                if (this.LocalCustomer.PrimaryHolderId != 0 && this.Customers.Count() > 1)
+                // The SelectedPrimaryId setter reads value.Id, so it is set only when the stored
+                // holder id is in Customers.
+                if (this.LocalCustomer.PrimaryHolderId != 0 && this.Customers.Count() > 1 && this.Customers.Any(i => i.Id == this.LocalCustomer.PrimaryHolderId))
                 {
                     this.SelectedPrimaryId = this.Customers.Where(i => i.Id == this.LocalCustomer.PrimaryHolderId).FirstOrDefault();
                 }
