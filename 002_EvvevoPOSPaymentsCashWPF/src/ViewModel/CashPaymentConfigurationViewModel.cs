@@ -61,7 +61,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 			// The amount due is prefilled only for custom payment groups, or for express tender
 			// when preloading is on; otherwise the cashier starts from an empty field and the
 			// payment stays invalid until a value is typed.
-			if (AppSettings.WebReporter.AppType.IsCustomPaymentGroup || (IsExpressTender && AppSettings.WebReporter.ConfigurationFactory.ShouldPreLoadTenderAmount))
+			if (AppSettings.WebReporter.AppType.IsCustomPaymentGroup || (IsExpressTender && AppSettings.WebReporter.ConfigurationFactory?.ShouldPreLoadTenderAmount == true))
 			{
 				if (Model.PaymentWrapper.Amount > Model.PaymentWrapper.AlreadyPaid)
 				{

@@ -30,7 +30,7 @@ namespace Evvevo.POS.Payments.ThirdPartyFinance.WPF.ViewModel
             
             // Only express tenders are pre-filled with the payable amount; otherwise the entry
             // starts empty and the payment invalid until the cashier types a value.
-            if (AppSettings.WebReporter.ConfigurationFactory.ShouldPreLoadTenderAmount && IsExpressTender)
+            if (AppSettings.WebReporter.ConfigurationFactory?.ShouldPreLoadTenderAmount == true && IsExpressTender)
             {
                 uiEnterAmount = DoubleHelper.RoundedString(Model.PayableAmount);
             }

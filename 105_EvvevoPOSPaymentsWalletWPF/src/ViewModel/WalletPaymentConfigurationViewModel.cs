@@ -30,7 +30,7 @@ namespace Evvevo.POS.Payments.Wallet.WPF.ViewModel
             IsExpressTender = model.IsExpressTender;
             // Only express tenders are pre-filled with the payable amount; otherwise the field
             // starts empty and the payment starts invalid until a valid amount is typed.
-            if (AppSettings.WebReporter.ConfigurationFactory.ShouldPreLoadTenderAmount && IsExpressTender)
+            if (AppSettings.WebReporter.ConfigurationFactory?.ShouldPreLoadTenderAmount == true && IsExpressTender)
             {
                 uiEnterAmount = DoubleHelper.RoundedString(Model.PayableAmount);
             }
