@@ -40,13 +40,14 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             {
                 AssemblyViewGrid.Items.Refresh();
                 // A negative SelectedIndex (no selection) falls back to row 0.
-                SetFocusOnGrid(AssemblyViewGrid, AssemblyViewGrid.SelectedIndex < 0 ? 0 : AssemblyViewGrid.SelectedIndex);
+                if (AssemblyViewGrid.Items.Count > 0)
+                    SetFocusOnGrid(AssemblyViewGrid, AssemblyViewGrid.SelectedIndex < 0 ? 0 : AssemblyViewGrid.SelectedIndex);
             }
         }
 
         /// <summary>
-        /// The caller must pass an index inside Items; an empty grid throws from GetItemAt, and a
-        /// row not yet generated makes ContainerFromIndex return null.
+        /// The caller must pass an index inside Items; an empty grid throws from GetItemAt. A row
+        /// not yet generated makes ContainerFromIndex return null, and focus then stays where it is.
         /// </summary>
         private void SetFocusOnGrid(DataGrid grid, int index)
         {
@@ -57,7 +58,7 @@ namespace Evvevo.POS.Platform.SalesRetail.View
             grid.SelectionUnit = DataGridSelectionUnit.FullRow;
             grid.SelectedIndex = index;
             DataGridRow dataGridRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
-            dataGridRow.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            dataGridRow?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
     }
 }
