@@ -94,12 +94,12 @@ namespace Evvevo.POS.BillGridCustomizations.Conversion.WPF.ViewModel
                 selectedConversion = value;
                 // Id 0 is treated as "no conversion": the product's selection is cleared and the
                 // note hidden, while any other Id is stored on the product and shows the note.
-                if (value.Id != 0)
+                if (value != null && value.Id != 0)
                 {
                     ((Model as ConversionCustomization).Product as Product).SelectedConversion = value;
                     ConversionNoteVisibility = Visibility.Visible;
                 }
-                else if (value.Id == 0)
+                else if (value == null || value.Id == 0)
                 {
                     ((Model as ConversionCustomization).Product as Product).SelectedConversion = null;
                     ConversionNoteVisibility = Visibility.Collapsed;
