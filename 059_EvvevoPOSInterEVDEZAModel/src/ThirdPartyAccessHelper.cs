@@ -64,7 +64,8 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
        {
            // Only fills the result and does not signal the wait, so the waiting thread is released
            // later by the photo callbacks, by a cancel, or by the timeout.
-           Result!.Result=new ThirdPartyUserData();
+           Result!.InternalException=null;
+           Result.Result=new ThirdPartyUserData();
            Result.Result!.AuthToken=AccessToken.Token;
            Result.Result!.Email=userData?.Email;
            Result.Result!.DisplayName=userData?.DisplayName;
