@@ -137,9 +137,9 @@ namespace Evvevo.POS.Payments.EFT.Model
             if (!string.IsNullOrEmpty(initResponse) && initResponse.Contains("APPROVE"))
             {
                 decimal cashback = 0;
-                // The time is formatted as hour, second, minute after a leading 9, then cut to 6
-                // characters, e.g. 14:05:37 gives "9143705", then "914370".
-                var transactionID = string.Format("9{0:HHssmm}", DateTime.Now);
+                // A leading 9 is followed by the seconds since midnight as 5 digits, giving 6
+                // characters, e.g. 14:05:37 gives "950737".
+                var transactionID = string.Format("9{0:D5}", (int)DateTime.Now.TimeOfDay.TotalSeconds);
                 transactionID = transactionID.Substring(0, 6);
                 // What is still owed (the page's PaidAmount, not the whole bill in Amount) is
                 // sent in minor units, e.g. 12.34 becomes 1234.
@@ -147,7 +147,15 @@ namespace Evvevo.POS.Payments.EFT.Model
 
                 string paymentMessage = string.Format("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Esp:Interface Version=\"1\" xmlns:Esp=\"http://www.mosaicsoftware.com/Postilion/eSocket.POS/\"><Esp:Transaction TerminalId=\"TERM0001\" TransactionAmount=\"{0}\" TransactionId=\"{1}\" RetrievalRefNr=\"SP5192071450\" Type=\"PURCHASE\"/></Esp:Interface>", transactionAmount, transactionID);
                 response = EFT.SendMessage(paymentMessage, 3, cashback, "TERM0001",false);
-                // Deserialization runs before the approval check, so a null or malformed reply
+                if (response == null)
+                {
+                    base.PaymentWrapper.IsSuccess = false;
+                    return new OperationResult<PaymentWrapper>()
+                    {
+                        Result = base.PaymentWrapper
+                    };
+                }
+                // Deserialization runs before the approval check, so a malformed reply
                 // throws here and no result is built.
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(Interface));
                 Interface transactionResponse;
@@ -174,10 +182,13 @@ namespace Evvevo.POS.Payments.EFT.Model
                 else
                 {
                     base.PaymentWrapper.IsSuccess = false;
-                    // Only the codes listed above have a message; any other code throws
-                    // KeyNotFoundException, and a missing or non-numeric ResponseCode throws
+                    // Only the codes listed above have their own message; any other code gets a
+                    // general decline message, and a missing or non-numeric ResponseCode throws
                     // during parsing.
-                    base.PaymentWrapper.ErrorMessage = responseCodes[Int32.Parse(transactionResponse.Transaction.ResponseCode)];
+                    string errorMessage;
+                    base.PaymentWrapper.ErrorMessage = responseCodes.TryGetValue(Int32.Parse(transactionResponse.Transaction.ResponseCode), out errorMessage)
+                        ? errorMessage
+                        : "Transaction declined (" + transactionResponse.Transaction.ResponseCode + ")";
                 }
             }
             else
@@ -202,6 +213,34 @@ namespace Evvevo.POS.Payments.EFT.Model
                 return data;
             }
             return Regex.Replace(data, "(CardNumber|Track2|ExpiryDate)=\"[^\"]*\"", "$1=\"****\"");
+        }
+
+        private static string ReceiveFrame(Socket socketConn)
+        {
+            byte[] header = ReceiveExact(socketConn, 2);
+            int length = (header[0] << 8) | header[1];
+            if (length == 0xFFFF)
+            {
+                byte[] ext = ReceiveExact(socketConn, 4);
+                length = (ext[0] << 24) | (ext[1] << 16) | (ext[2] << 8) | ext[3];
+            }
+            return Encoding.ASCII.GetString(ReceiveExact(socketConn, length));
+        }
+
+        private static byte[] ReceiveExact(Socket socketConn, int count)
+        {
+            byte[] buffer = new byte[count];
+            int offset = 0;
+            while (offset < count)
+            {
+                int read = socketConn.Receive(buffer, offset, count - offset, SocketFlags.None);
+                if (read == 0)
+                {
+                    throw new SocketException((int)SocketError.ConnectionReset);
+                }
+                offset += read;
+            }
+            return buffer;
         }
 
         /// <summary>
@@ -249,6 +288,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                 IPAddress serverAddress = hostEntry.AddressList[0];
                 IPEndPoint remoteEndPoint = new IPEndPoint(serverAddress, Port);
                 Socket socketConn = new Socket(serverAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                bool purchaseSent = false;
                 try
                 {
                     socketConn.Connect(remoteEndPoint);
@@ -263,6 +303,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                     // text.
                     byte[] messageBytes = Encoding.ASCII.GetBytes(xmlDataMessage);
                     Array.Copy(messageBytes, 0, headerBytes, headerLength, messageBytes.Length);
+                    purchaseSent = xmlDataMessage.Contains("Type=\"PURCHASE\"");
                     int sent = socketConn.Send(headerBytes);
                     bool stillNeedToReceive = true;
                     bool didContainEvent = false;
@@ -270,13 +311,8 @@ namespace Evvevo.POS.Payments.EFT.Model
                     int recv = 0;
                     while (stillNeedToReceive)
                     {
-                        // A single Receive is treated as one whole frame; a message split across
-                        // reads or two messages in one read are not reassembled.
-                        recv = socketConn.Receive(byData);
-                        receivedData = Encoding.ASCII.GetString(byData, 0, recv);
-                        // Every received frame is assumed to start with a 2-byte length header,
-                        // which is dropped here and never checked against the byte count.
-                        receivedData = receivedData.Substring(2, receivedData.Length - 2);
+                        // Each read takes one whole frame, sized by its length header.
+                        receivedData = ReceiveFrame(socketConn);
                         receivedData = receivedData.Replace("\0?", "");
                         Log.Info(MaskSensitiveData(receivedData));
                         // Event and callback frames are interim; the loop keeps reading until a
@@ -316,16 +352,14 @@ namespace Evvevo.POS.Payments.EFT.Model
                         }
                     }
                     // Reached only after a non-event frame without APPROVE or DECLINE; when a
-                    // callback was answered, no further read is made and byData is decoded again.
+                    // callback was answered, no further read is made and the last frame is kept.
                     if (didContainEvent)
                     {
                         Log.Info("Inside didContainEvent");
                         if (!didWeNeedToUnlock)
                         {
-                            recv = socketConn.Receive(byData);
+                            receivedData = ReceiveFrame(socketConn);
                         }
-                        receivedData = Encoding.ASCII.GetString(byData, 0, recv);
-                        receivedData = receivedData.Substring(2, receivedData.Length - 2);
                     }
                     Log.Info("Socket closed");
                 }
@@ -361,9 +395,9 @@ namespace Evvevo.POS.Payments.EFT.Model
                         case SocketError.NotConnected:
                         case SocketError.HostUnreachable:
                             // Each retry lowers retryCounter, so with the default of 3 there are
-                            // up to four attempts in all, and each one resends on a fresh
-                            // connection.
-                            if (retryCounter < 1) return null;
+                            // up to four attempts in all; a purchase is retried only when it was
+                            // not yet sent, and a retry goes out on a fresh connection.
+                            if (retryCounter < 1 || purchaseSent) return null;
                             // A retry always goes out with jumpOut false, so a retried callback
                             // reply waits for a final frame instead of returning on the first
                             // event.
