@@ -274,10 +274,10 @@ namespace Evvevo.POS.Export.Pdf.Model
             for (int i = 0; i < targetDocument.Pages.Count; i++)
             {
                 PdfPage page = targetDocument.Pages[i];
-                // The footer box starts 240 points from the left edge and sits 10 points above the
+                // The footer box starts at the left edge and sits 10 points above the
                 // bottom. Its width is the full page width, and the text is centred inside that
                 // box.
-                XRect rect = new XRect(240, page.Height - font.Height - 10, page.Width, font.Height);
+                XRect rect = new XRect(0, page.Height - font.Height - 10, page.Width, font.Height);
 
                 using (XGraphics gfx = XGraphics.FromPdfPage(page))
                 {
