@@ -56,7 +56,7 @@ namespace Evvevo.POS.Platform.Session.View
 
         public void SetFocusOnGrid()
         {
-            if (DenominationGrid.ItemsSource != null)
+            if (DenominationGrid.ItemsSource != null && DenominationGrid.Items.Count > 0)
             {
                 // Index 0 is used when nothing is selected (-1) or the first row is selected.
                 int itemIndex = DenominationGrid.SelectedIndex > 0 ? DenominationGrid.SelectedIndex : 0;
