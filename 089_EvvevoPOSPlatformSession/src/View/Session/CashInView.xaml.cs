@@ -22,6 +22,7 @@ namespace Evvevo.POS.Platform.Session.View.Session
             // model.
             this.InputBindings.AddRange(ShortcutBindings.GetBindingCollection("Evvevo.POS.Client.View.SalesView", new System.Collections.Generic.List<string>() { "openSession" }, cashOutViewModel.Content, cashOutViewModel));
             InitializeComponent();
+            CashActivityDatagrid.PreviewKeyDown += (sender, e) => { if (e.Key is Key.Down || e.Key is Key.Up) e.Handled = true; };
         }
 
         /// <summary>
