@@ -1039,7 +1039,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
           DenominationMaster itsDenominationMaster = new DenominationMaster();
           foreach (SessionDenomination item in sessionDenomination)
           {
-            if (!isViewMode)
+            if (!isViewMode && DenominationMasters != null)
             {
               itsDenominationMaster = DenominationMasters.FirstOrDefault(i => i.DenominationId == item.DenominationId);
 
@@ -1082,7 +1082,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       this.DenominationViewHeight = Math.Truncate(temp) * 54;
       // One extra row of height is reserved beyond the item count. Three denominations give (3 +
       // 1) * 54 = 216.
-      DenominationHeight = (DenominationMasters.Count() + 1) * 54;
+      DenominationHeight = ((DenominationMasters?.Count() ?? 0) + 1) * 54;
     }
   }
 }
