@@ -83,10 +83,10 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 this.RefundUITotal = returnTotal.RoundedStringWithCurrency();
                 this.PaymentUITotal = total.RoundedStringWithCurrency();
                 // Scales each amount against the sale total for the chart. For example, 25 out of
-                // a sale total of 100 gives 25 * 100 / 100 * 4 = 100. Return rows are also scaled
-                // against the sale total, not the return total. This must run before
+                // a sale total of 100 gives 25 * 100 / 100 * 4 = 100. Return rows are scaled
+                // against the return total, and a zero total gives 0. This must run before
                 // GetPaymentSummary, because the chart entries copy AmountForChart.
-                this.Session.PaymentSummaries.ForEach(i => { i.AmountForChart = (i.Amount * 100) / total * 4; });
+                this.Session.PaymentSummaries.ForEach(i => { var basis = i.TransactionType.ToUpperInvariant() == "RETURN" ? returnTotal : total; i.AmountForChart = basis != 0 ? (i.Amount * 100) / basis * 4 : 0; });
                 NoSalesSummary = total == 0 ? Visibility.Visible : Visibility.Collapsed;
                 NoRefundSummary = returnTotal == 0 ? Visibility.Visible : Visibility.Collapsed;
                 // GetPaymentSummary reads this list rather than Session.PaymentSummaries. It stays
