@@ -159,9 +159,6 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 || AppSettings.WebReporter.ConfigurationFactory?.AllowUserCashOut == 1);
             BackButtonWidth = AppSettings.WebReporter.AppType.ShowBackButton ? 40 : 0;
             CashHandViewModel = new CashHandViewModel(this);
-            // Selecting the first session runs History on it through the SelectedSession setter,
-            // so the first session's view is shown on load.
-            SelectedSession = SessionItems?.FirstOrDefault();
             // The caption follows the permissions: "Cash In/Out" when both are allowed, "Cash In"
             // when only cash-in is allowed, and "Cash Out" otherwise, including when cash-in is
             // not shown.
@@ -169,6 +166,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 AppSettings.WebReporter.ConfigurationFactory.AllowUserCashIn == 1 && AppSettings.WebReporter.ConfigurationFactory.AllowUserCashOut == 1 ? Properties.Resources.Cash_In_Out :
                 AppSettings.WebReporter.ConfigurationFactory.AllowUserCashIn == 1 ? Properties.Resources.Cash_In : Properties.Resources.CashOut
               : Properties.Resources.CashOut;
+            // Selecting the first session runs History on it through the SelectedSession setter,
+            // so the first session's view is shown on load.
+            SelectedSession = SessionItems?.FirstOrDefault();
         }
 
         #endregion
@@ -979,7 +979,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                                 isSameDate = true;
                                 item.OtherInfoEndTimeUI = string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.DateFormat) ? (item.Status == "Open" ? string.Empty : item.EndTime) : item.EndTime.ToDate("").ToString("hh:mm tt", CultureInfo.InvariantCulture);
                             }
-                            item.EndTimeUI = string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.DateFormat) ? (item.Status == "Open" ? string.Empty : item.EndTime) : item.EndTime.ToDate("").Date.ToString(AppSettings.WebReporter.ConfigurationFactory.DateFormat, CultureInfo.InvariantCulture) + ", " + item.EndTime.ToDate("").ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                            item.EndTimeUI = item.Status == "Open" && string.IsNullOrEmpty(item.EndTime) ? string.Empty : string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.DateFormat) ? (item.Status == "Open" ? string.Empty : item.EndTime) : item.EndTime.ToDate("").Date.ToString(AppSettings.WebReporter.ConfigurationFactory.DateFormat, CultureInfo.InvariantCulture) + ", " + item.EndTime.ToDate("").ToString("hh:mm tt", CultureInfo.InvariantCulture);
 
                             item.SessionTimeUI = item.StartTimeUI + (!string.IsNullOrEmpty(item.EndTimeUI) ? " - " + (isSameDate ? item.OtherInfoEndTimeUI : item.EndTimeUI) : string.Empty);
                             isSameDate = false;
@@ -1135,9 +1135,22 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     if (AppSettings.WebReporter.OfflineBillCount > 0 || AppSettings.WebReporter.OfflineCashTransactionsCount > 0)
                     {
                         var winObj = WPF.Shared.Helpers.ShowWindowHelper.ShowLoadingWindow("Saving offline transactions", this);
-                        await new SaleRepositryAccess().SyncUnsyncedSales(SyncEngine, CancellationToken.None, false);
-                        Model.MenusToClientBridge.SetOfflineBillsCount();
-                        ShowWindowHelper.ShowLoadingClose(winObj);
+                        try
+                        {
+                            await new SaleRepositryAccess().SyncUnsyncedSales(SyncEngine, CancellationToken.None, false);
+                            Model.MenusToClientBridge.SetOfflineBillsCount();
+                        }
+                        catch (Exception ex)
+                        {
+                            var internalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.DataAccessProcess, ErrorCode.CL_SessionProcessError,
+                                ExceptionType.ERROR, true);
+                            Log.Error(internalException, MethodBase.GetCurrentMethod());
+                            return;
+                        }
+                        finally
+                        {
+                            ShowWindowHelper.ShowLoadingClose(winObj);
+                        }
                     }
                     // PostSessionAction is expected to refresh ActiveSession. When a session is
                     // available afterwards, its history view is shown.
@@ -1375,7 +1388,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
             long sessionId = isSessionClosed ? SessionObject.Id : ActiveSession.Id;
             if (!isSessionClosed && ActiveSession != null && ActiveSession.Status == "Open")
             {
-                this.History(ActiveSession);
+                await this.HistoryAsync(ActiveSession);
                 ShowSessionFooterMenus = Visibility.Visible;
             }
             this.SelectedSessionMenus = SessionMenus?.FirstOrDefault(i => i.ButtonName == Properties.Resources.CashActivity);
@@ -1419,6 +1432,11 @@ namespace Evvevo.POS.Platform.Session.ViewModel
 
         public async void History(Session session)
         {
+            await HistoryAsync(session);
+        }
+
+        private async Task HistoryAsync(Session session)
+        {
 
             // Resets to the first tab, which is overview, on every selection. SessionMenus must
             // already be assigned, otherwise this line throws.
@@ -1431,11 +1449,11 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 SessionNo = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess == false ? SessionObject.Id.ToString() : SessionObject.SessionNo;
                 SetHistoryVisibility();
                 AssignSessionFooterMenu();
-                // Open sessions go through ActiveSessionHistory, which is not awaited here, so the
-                // rest of this method runs without waiting for it.
+                // Open sessions go through ActiveSessionHistory, which is awaited here, so this
+                // method completes only after it.
                 if (SessionObject.Status == "Open")
                 {
-                    ActiveSessionHistory();
+                    await ActiveSessionHistory();
                 }
                 else
                 {
