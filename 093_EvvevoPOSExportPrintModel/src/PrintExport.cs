@@ -156,6 +156,7 @@ namespace Evvevo.POS.Export.Print.Model
             {
                 var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
+                throw;
             }
             return new OperationResult<ExportWrapper>()
             {
@@ -211,6 +212,7 @@ namespace Evvevo.POS.Export.Print.Model
             {
                 var internalException = ExceptionHandler.Exception(ex);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
+                throw;
             }
             return new OperationResult<ExportWrapper>()
             {
