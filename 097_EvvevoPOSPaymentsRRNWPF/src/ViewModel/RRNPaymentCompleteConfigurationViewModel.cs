@@ -417,7 +417,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 // Rounded so that comparing with the balance is not thrown off by floating-point
                 // noise.
                 double totalAdjustedAmount = RrnCnDetails.Sum(i => i.AdjustedAmount).RoundedDouble();
-                double balanceTopay = UITotal - this.AlreadyPaid;
+                double balanceTopay = (UITotal - this.AlreadyPaid).RoundedDouble();
                 // When the total fits the bill, paid amount and balance follow it directly.
                 // Otherwise only the selected note is trimmed, and only if the other notes alone
                 // still fit.
@@ -442,6 +442,10 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                         {
                             SelectedRrnCnDetail.AdjustedAmount = SelectedRrnCnDetail.RedeemedAmount;
                         }
+
+                        double trimmedTotal = RrnCnDetails.Sum(i => i.AdjustedAmount).RoundedDouble();
+                        (Model as RRNPayment).PaymentWrapper.PaidAmount = trimmedTotal;
+                        UIBalance = balanceTopay - trimmedTotal;
                     }
                 }
 
@@ -474,6 +478,11 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
 
         private void SetFocusOnGrid(DataGrid grid, int index)
         {
+            if (grid.Items.Count == 0)
+            {
+                return;
+            }
+
             // A negative SelectedIndex (no selection) falls back to the first row.
             index = (index > 0) ? index : 0;
             grid.ScrollIntoView(grid.Items.GetItemAt(index));
