@@ -115,7 +115,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 // The combined check runs before any format check, so input that would push the
                 // total paid past the bill is dropped silently and the field keeps its previous
                 // text.
-                if (DoubleHelper.ConvertDouble(value) + this.AlreadyPaid <= this.UITotal)
+                if (DoubleHelper.ConvertDouble(value) + (this.IsExpressTender ? 0.0 : this.AlreadyPaid) <= this.UITotal)
                 {
                     if (string.IsNullOrEmpty(value))
                     {
