@@ -663,13 +663,29 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             }
         }
 
+        private static int CompareVersionParts(string left, string right)
+        {
+            var leftParts = left.Split('.');
+            var rightParts = right.Split('.');
+            for (int i = 0; i < Math.Max(leftParts.Length, rightParts.Length); i++)
+            {
+                int l = i < leftParts.Length ? Int32.Parse(leftParts[i]) : 0;
+                int r = i < rightParts.Length ? Int32.Parse(rightParts[i]) : 0;
+                if (l != r)
+                {
+                    return l.CompareTo(r);
+                }
+            }
+            return 0;
+        }
+
         private bool CheckLatestVersion(string version)
         {
             try
             {
                 if (Content?.MenusToClientBridge?.GetProductVersion() != null && version != null)
                 {
-                    if ((Int32.Parse(Content?.MenusToClientBridge?.GetProductVersion()?.Replace(".", string.Empty)) < Int32.Parse(version?.Replace(".", string.Empty))))
+                    if (CompareVersionParts(Content?.MenusToClientBridge?.GetProductVersion(), version) < 0)
                     {
                         return true;
                     }
