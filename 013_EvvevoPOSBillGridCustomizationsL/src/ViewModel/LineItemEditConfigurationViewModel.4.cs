@@ -335,7 +335,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                     }
                     else if (!value.Contains("-") && ((decimalDigit == 0 && !value.Contains(".")) ||
                              (decimalDigit > 0 && value.Count(x => x == '.') <= 1 &&
-                              StringHelper.CheckDigits(value, true, decimalDigit))))
+                              StringHelper.CheckDigits(value, true, decimalDigit))) && double.TryParse(value, out _))
                     {
                         freeQuantity = value;
                         // Zero clears the applied flag and hides the content error. A positive

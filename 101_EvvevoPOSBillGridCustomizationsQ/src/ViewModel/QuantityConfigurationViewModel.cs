@@ -285,8 +285,8 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
             }
             set
             {
-                // When free quantity is disabled for the product, every input is ignored and only
-                // the error is shown.
+                // When free quantity is disabled for the product, every input is ignored, the
+                // product's free quantity is kept, and the error is shown for a differing input.
                 if ((((QtyCustomization)Model)?.Product as Product).ProductProperty.IsEnableFreeQuantity)
                 {
                     if (string.IsNullOrEmpty(value))
@@ -299,7 +299,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                         freeQuantity = value;
                         this.IsInternalValidParameters = false;
                     }
-                    else if ((!value.Contains("-") && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))))
+                    else if (((!value.Contains("-") || (((QtyCustomization)Model)?.Product as Product).IsReturn) && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))) && double.TryParse(value, out _))
                     {
                         freeQuantity = value;
                         // IsFreeQuantityApplied follows the entered value: above zero sets it,
@@ -322,7 +322,9 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                 }
                 else
                 {
-                    this.FreeQuantityErrorVisibility = Visibility.Visible;
+                    freeQuantity = (((QtyCustomization)Model)?.Product as Product).FreeQuantity.ToString();
+                    this.IsInternalValidParameters = VerifyQuantities();
+                    this.FreeQuantityErrorVisibility = value == freeQuantity ? Visibility.Collapsed : Visibility.Visible;
                 }
                 OnPropertyChanged(nameof(FreeQuantity));
             }
