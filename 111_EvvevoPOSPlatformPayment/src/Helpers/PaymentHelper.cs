@@ -274,8 +274,9 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                             }
                         }
                     }
-                    else if (payment.Catagory == PaymentCatagory.IntegratedPayment)
+                    else if (payment != null && payment.Catagory == PaymentCatagory.IntegratedPayment)
                     {
+                        if (isSaleReturnPage && !payment.IsWorkForSalesReturn) continue;
                         // Only the first active type with add-on 933 is used, so at most one
                         // integrated-payment button is produced per extension.
                         var addonPayment = ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 933);
