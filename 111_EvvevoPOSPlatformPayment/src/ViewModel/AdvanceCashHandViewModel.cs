@@ -136,7 +136,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
 
                 // Text with more than one dot is kept for display, but HandCash keeps its last
-                // parsed value, so validation still checks the previous number.
+                // parsed value, so validation rejects the text.
                 if (!string.IsNullOrEmpty(value) && value.Count(x => x.Equals('.')) > 1)
                 {
                     uiHandCash = value;
@@ -244,9 +244,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             try
             {
-                // Requires non-empty text and an amount not above the cap; if evaluating this
-                // throws, the error is logged and only the base check decides.
-                return base.CanValidate(w) && !string.IsNullOrEmpty(UIHandCash) && HandCash <= MaximumAdvanceAmount;
+                // Requires non-empty text with at most one dot and an amount not above the cap; if
+                // evaluating this throws, the error is logged and only the base check decides.
+                return base.CanValidate(w) && !string.IsNullOrEmpty(UIHandCash) && UIHandCash.Count(x => x.Equals('.')) <= 1 && HandCash <= MaximumAdvanceAmount;
             }
             catch (Exception ex)
             {
