@@ -554,7 +554,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             ShowQRErrorImage = Visibility.Visible;
                             ShowIntegratedPaymentMsg = Visibility.Collapsed;
                             ShowIntegratedPaymentErrorMsg = Visibility.Visible;
-                            if (integratedPaymentResult?.Result.TransactionError.Code == "1029")
+                            if (integratedPaymentResult?.Result.TransactionError?.Code == "1029")
                             {
                                 ShowTryAgainButton = Visibility.Collapsed;
                                 HideTryAgainButton = Visibility.Visible;
@@ -564,7 +564,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 ShowTryAgainButton = Visibility.Visible;
                                 HideTryAgainButton = Visibility.Collapsed;
                             }
-                            IntegratedPaymentErrorMessage = integratedPaymentResult?.Result.TransactionError.Message;
+                            IntegratedPaymentErrorMessage = integratedPaymentResult?.Result.TransactionError?.Message;
                         }
                     }
                     else
@@ -679,7 +679,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 TerminalGifImage = "/Images/terminalError.png";
                                 ShowIntegratedPaymentMsg = Visibility.Collapsed;
                                 ShowIntegratedPaymentErrorMsg = Visibility.Visible;
-                                if (integratedPaymentResult?.Result.TransactionError.Code == "1029")
+                                if (integratedPaymentResult?.Result.TransactionError?.Code == "1029")
                                 {
                                     ShowTryAgainButton = Visibility.Collapsed;
                                     HideTryAgainButton = Visibility.Visible;
@@ -689,7 +689,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                     ShowTryAgainButton = Visibility.Visible;
                                     HideTryAgainButton = Visibility.Collapsed;
                                 }
-                                IntegratedPaymentErrorMessage = integratedPaymentResult?.Result.TransactionError.Message;
+                                IntegratedPaymentErrorMessage = integratedPaymentResult?.Result.TransactionError?.Message;
                             }
                             terminalResult = null;
                         }
@@ -1492,6 +1492,11 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 {
                                     EnableCancelTrasaction = true;
                                     CancelTransactionClick();
+                                }
+                                else
+                                {
+                                    EnableCheckStatus = true;
+                                    EnableCancelTrasaction = true;
                                 }
                                 return;
                             }
