@@ -248,13 +248,20 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     InternalException = response2?.InternalException
                 };
                 // On failure, the exception message is parsed as JSON and the first value of its
-                // last property is shown. A message that is not JSON makes JObject.Parse throw.
+                // last property is shown. A message that is not JSON is shown as it is.
                 if (response2.HasError || response2.Result == null)
                 {
                     EnablePaymentRunning();
-                    var errorMessage = response2.InternalException.Message;
-                    JObject jsonError = JObject.Parse(errorMessage);
-                    var displayErrorMessage = jsonError.Last.First.ToString();
+                    var errorMessage = response2.InternalException?.Message ?? string.Empty;
+                    var displayErrorMessage = errorMessage;
+                    try
+                    {
+                        JObject jsonError = JObject.Parse(errorMessage);
+                        displayErrorMessage = jsonError.Last.First.ToString();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     AlertHelper.InsuranceFailMessage(displayErrorMessage);
                     return;
                 }
@@ -278,7 +285,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Without custom payment groups, the prompt also needs a balance still to collect and
             // a previous tender that is not IntegratedPayment.
             if (!AppSettings.WebReporter.AppType.IsCustomPaymentGroup)
-                stateValidationToShowIfUnrecordState = stateValidationToShowIfUnrecordState && PreviousSelectedTender.Name != "IntegratedPayment" && balanceToCollect > 0;
+                stateValidationToShowIfUnrecordState = stateValidationToShowIfUnrecordState && PreviousSelectedTender != null && PreviousSelectedTender.Name != "IntegratedPayment" && balanceToCollect > 0;
 
             if (!AppSettings.WebReporter.AppType.IsCustomPaymentGroup & stateValidationToShowIfUnrecordState)
             {
@@ -310,6 +317,12 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 return;
             }
             wrapper.Payment = await GetPaymentType(payment.CustomTypeId, wrapper);
+            if (wrapper.Payment == null)
+            {
+                ShowWindowHelper.ShowMessage(Resources.Warning, Resources.PaymentNotEnableInServer, MessageBoxImage.Asterisk, MessageBoxButton.OK);
+                EnablePaymentRunning();
+                return;
+            }
             var activeType = EnumHelper.GetDescription(payment.Catagory);
             // With custom payment groups, a custom tender takes its group from the payment type's
             // own Type instead of the category description.
