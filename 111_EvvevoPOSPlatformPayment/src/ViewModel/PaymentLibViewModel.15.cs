@@ -277,9 +277,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     var loyaltyValues = (CartSegment.Customer as Customer).LoyaltyPoints;
                     var loyaltyProgram = await new LoyaltyProgramRepositry().GetLoyaltyProgram(SyncEngine, token);
-                    // This call is not awaited, so the loyalty values may not be settled before
-                    // posting continues.
-                    new TaxCalculator().CalculateLoyaltyValues(CartSegment,
+                    // This call is awaited, so the loyalty values are settled before posting
+                    // continues.
+                    await new TaxCalculator().CalculateLoyaltyValues(CartSegment,
                                                 this.RedeemedPoints, this.RedeemedAmount,
                                                 this.SelectedLoyaltyProgram, loyaltyValues,
                                                 this.SyncEngine, BillGridModelItems.ModelBillItem, loyaltyProgram?.Result, token);

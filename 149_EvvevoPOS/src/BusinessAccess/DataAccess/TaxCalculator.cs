@@ -942,10 +942,9 @@ public class TaxCalculator
     }
 
     /// <summary>
-    /// async void: callers cannot await this method or see its errors. Exceptions are only logged,
-    /// and the customer's fields may be left partly updated.
+    /// Exceptions are only logged, and the customer's fields may be left partly updated.
     /// </summary>
-    public async void CalculateLoyaltyValues(CartSegment cart, double redeemedPoints, double redeemedAmount,
+    public async Task CalculateLoyaltyValues(CartSegment cart, double redeemedPoints, double redeemedAmount,
         LoyaltyProgram selectedLoyaltyProgram,
         List<LoyaltyPoint> loyaltyPointsDetails,
         SyncEngine syncEngine, IEnumerable<Product> products, List<LoyaltyProgram> loyaltyPrograms,
