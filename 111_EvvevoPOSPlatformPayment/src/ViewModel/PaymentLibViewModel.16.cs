@@ -65,6 +65,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             // completed.
                             if (invoiceResult.HasError || (AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence && invoiceResult?.Result.InvoiceNumber == 0))
                             {
+                                if (invoiceResult.InternalException == null)
+                                    invoiceResult.InternalException = ExceptionHandler.Exception(new Exception(Resources.Invoice_Number_Error), Resources.Invoice_Number_Error, exceptionHandlerType: InternalExceptionType.UIException);
                                 // For WebServiceUnavailable only, help link details are attached
                                 // before the error is shown.
                                 if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.UnableToAccessServer)
@@ -194,8 +196,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     Sale editSale = CartSegment.EditedSale as Sale;
                     // The edited bill's transaction prefix is reused when present. A new one is
                     // generated only when it is empty.
-                    localSale.TransactionPrefix = string.IsNullOrEmpty(editSale.TransactionPrefix) ? string.Empty : editSale.TransactionPrefix?.Trim();
-                    if (string.IsNullOrEmpty(localSale.TransactionPrefix) && (operationResult?.Result != null && (operationResult.Result?.InvoiceNumber > 0 || !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence)) && localSale != null)
+                    if (localSale != null) localSale.TransactionPrefix = string.IsNullOrEmpty(editSale.TransactionPrefix) ? string.Empty : editSale.TransactionPrefix?.Trim();
+                    if (localSale != null && string.IsNullOrEmpty(localSale.TransactionPrefix) && (operationResult?.Result != null && (operationResult.Result?.InvoiceNumber > 0 || !AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence)) && localSale != null)
                     {
                         Sale editedSale = localSale;
                         string tranPrefix = await GenerateTranscationPrefixAsync(operationResult.Result.InvoiceNumber, localSale.InvoicePrefix, taxType);
@@ -216,7 +218,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     await WriteInvoiceNumber(operationResult.Result.InvoiceNumber, string.IsNullOrEmpty(CartSegment.SONOContent) && AppSettings.WebReporter.ConfigurationFactory.AutoSOEnabled ? operationResult.Result.SaleActAsOrderNumber : operationResult.Result.SaleActAsOrderNumber - 1);
                     // The returned order number is lowered as well, so it matches the value that
                     // was written back.
-                    if (!string.IsNullOrEmpty(CartSegment.SONOContent)) operationResult.Result.SaleActAsOrderNumber -= 1;
+                    if (!(string.IsNullOrEmpty(CartSegment.SONOContent) && AppSettings.WebReporter.ConfigurationFactory.AutoSOEnabled)) operationResult.Result.SaleActAsOrderNumber -= 1;
                 }
                 else
                 {

@@ -32,8 +32,9 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (invoiceResult.HasError || (AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence &&
                     invoiceResult?.Result.InvoiceNumber == 0))
                 {
-                    // A zero invoice number without HasError still reaches this line and reads
-                    // InternalException.
+                    // A zero invoice number without HasError gets the invoice number error.
+                    if (invoiceResult.InternalException == null)
+                        invoiceResult.InternalException = ExceptionHandler.Exception(new Exception(Resources.Invoice_Number_Error), Resources.Invoice_Number_Error, exceptionHandlerType: InternalExceptionType.UIException);
                     if (invoiceResult.InternalException.ExceptionHandlerType == InternalExceptionType.ServerAccessProcess)
                     {
                         // Adds the connection-help link and caption to web service operational
