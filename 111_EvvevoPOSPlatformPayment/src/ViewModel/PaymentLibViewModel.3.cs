@@ -666,7 +666,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         finalResult = GiftVoucherValidation.NoSoldVouchers;
                     }
-                    else if (voucherResult.Result.Count() > 0 && voucherResult.Result.Any(i => i.GiftVoucherDetails.Count > 0))
+                    else if (voucherResult.Result.Count() > 0 && voucherResult.Result.Any(i => i.GiftVoucherDetails?.Count > 0))
                     {
                         // The vouchers are attached to the wrapper only on success.
                         wrapper.GiftVouchers = voucherResult.Result;                        
