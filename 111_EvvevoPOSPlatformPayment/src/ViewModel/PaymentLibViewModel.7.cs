@@ -102,13 +102,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 foreach (var item in products.Where(i => i.PendingSplitQty != 0 && i.CategoryId != 0))
                 {
                     var pgc = productCatGroups.FirstOrDefault(i => i.CatId == item.CategoryId && item.CategoryId != 0);
+                    if (pgc == null)
+                    {
+                        tempPageProducts.Add(this.SplitProduct(item, item.PendingSplitQty));
+                        item.PendingSplitQty = 0;
+                        continue;
+                    }
 
                     // Quantity is measured in the same unit as AllowedQty, using what is still
                     // pending rather than the original quantity.
                     double quantity = this.GetQuantity(item);
                     // Amount of this category already on the current invoice, so the limit applies
                     // per invoice and not per bill.
-                    var qty = tempPageProducts.Where(j => j.CategoryId == pgc.CatId)?.Sum(i => this.GetQuantity(i)) ?? 0;
+                    var qty = tempPageProducts.Where(j => j.CategoryId == pgc.CatId)?.Sum(i => (i.SelectedConversion != null ? i.Quantity * i.ConversionFactor : i.Quantity) * (i.Volume != 0 ? i.Volume : 1)) ?? 0;
                     double balanceQty = pgc.AllowedQty - qty;
 
                     // With setting "2", once the invoice holds any product from a known category,
@@ -132,10 +138,16 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                         var tempQty = item.SelectedConversion != null ? balanceQty / item.ConversionFactor : balanceQty;
                         var pieceQty = item.Volume != 0 ? (long)(tempQty / item.Volume) : tempQty;
                         // Not even one piece fits the remaining allowance, so nothing of this line
-                        // is added on this pass.
-                        if (pieceQty == 0)
+                        // is added on this pass, unless the invoice holds nothing of this category;
+                        // then one piece is placed.
+                        if (pieceQty <= 0)
                         {
-                            continue;
+                            if (qty != 0)
+                            {
+                                continue;
+                            }
+
+                            pieceQty = Math.Min(1, item.PendingSplitQty);
                         }
 
                         tempPageProducts.Add(this.SplitProduct(item, pieceQty));
