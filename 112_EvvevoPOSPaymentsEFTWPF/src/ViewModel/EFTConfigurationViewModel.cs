@@ -39,7 +39,7 @@ namespace Evvevo.POS.Payments.EFT.WPF.ViewModel
             IsPaymentPage = model.IsPaymentPage;
             // Express tenders pre-fill the payable amount only when settings ask for it; otherwise
             // the payment stays invalid until an amount is entered.
-            if (IsExpressTender && (AppSettings.WebReporter.ConfigurationFactory.ShouldPreLoadTenderAmount || AppSettings.WebReporter.AppType.IsCustomPaymentGroup))
+            if (IsExpressTender && (AppSettings.WebReporter.ConfigurationFactory?.ShouldPreLoadTenderAmount == true || AppSettings.WebReporter.AppType.IsCustomPaymentGroup))
             {
                 uiEnterAmount = DoubleHelper.RoundedString(((Model.EFT)Model).PayableAmount);
             }
@@ -64,6 +64,8 @@ namespace Evvevo.POS.Payments.EFT.WPF.ViewModel
                 // Auto-load fills in exactly what is still owed, e.g. total 100 with 30 already
                 // paid gives 70.
                 uiEnterAmount = DoubleHelper.RoundedString((((Model.EFT)Model).PaymentWrapper.Amount) - ((Model.EFT)Model).PaymentWrapper.AlreadyPaid);
+                ((Model.EFT)Model).PaymentWrapper.PaidAmount = DoubleHelper.ConvertDouble(uiEnterAmount);
+                BalanceCalculation(DoubleHelper.ConvertDouble(uiEnterAmount));
                 isCallFromConstructor = false;
                 ((Model.EFT)Model).IsValidParameters = true;
             }
@@ -393,9 +395,9 @@ namespace Evvevo.POS.Payments.EFT.WPF.ViewModel
 
         private void BindDenominationValue(Denomination denomination)
         {
-            // Sets the field only, so the entry checks and balance recalculation in the
-            // UIEnterAmount setter do not run.
-            uiEnterAmount = denomination.DenominationValue.ToString();
+            // Goes through the UIEnterAmount setter, so the entry checks and balance
+            // recalculation run.
+            UIEnterAmount = denomination.DenominationValue.ToString();
         }
         #endregion
     }
