@@ -472,6 +472,10 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                             this.UiRedeemAmount = DoubleHelper.RoundedDouble((double)(ConversionFactor * pointValue)).ToString();
                             this.uiRedeemPoint = value;
                         }
+                        else
+                        {
+                            ((LoyaltyPayment)this.Model).IsValidParameters = false;
+                        }
                         // Points needed to cover what is still due; e.g. 8.00 due at a factor of
                         // 0.05 shows 160.
                         UIPointToBePaid = DoubleHelper.RoundedString((this.Model.PaymentWrapper.Amount - this.Model.PaymentWrapper.AlreadyPaid) / this.ConversionFactor);
@@ -568,6 +572,10 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                             this.UiRedeemPoint = DoubleHelper.RoundedDouble((double)pointValue).ToString();
                             this.uiRedeemAmount = value;
                             this.EnterAmountCalculaton(value);
+                        }
+                        else
+                        {
+                            ((LoyaltyPayment)this.Model).IsValidParameters = false;
                         }
                     }
                 }
@@ -819,7 +827,7 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                 {
                     this.ConversionFactor = slabDetails.ValueAmount / slabDetails.Value;
                 }
-                else if (slabDetails is not null && this.EligibleAmount >= slabDetails.StartValue && this.EligibleAmount <= slabDetails.EndValue)
+                else if (slabDetails is not null && this.CustomerLoyaltyPoint.LoyaltyAmount >= slabDetails.StartValue && this.CustomerLoyaltyPoint.LoyaltyAmount <= slabDetails.EndValue)
                 {
                     this.ConversionFactor = slabDetails.ValueAmount / slabDetails.Value;
                 }
