@@ -341,9 +341,8 @@ namespace Evvevo.POS.SaleCart.Default.WPF
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A non-null value that is not a Product makes the "as" cast null and throws here; no
-            // catch is present in this converter.
-            if (value != null && ((value as Product).IsOpenItem) && (!string.IsNullOrEmpty((value as Product).OpenItemRemarks))) 
+            // A value that is not a Product collapses; no catch is present in this converter.
+            if (value is Product product && product.IsOpenItem && !string.IsNullOrEmpty(product.OpenItemRemarks)) 
             {
                 return Visibility.Visible;
             }

@@ -341,8 +341,8 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             
-            // Null collapses; a non-null value must be a Product.
-            if (value != null && (value as Product).IsOpenItem && ! string.IsNullOrEmpty((value as Product).OpenItemRemarks))
+            // A value that is not a Product collapses.
+            if (value is Product product && product.IsOpenItem && !string.IsNullOrEmpty(product.OpenItemRemarks))
             {
                 return Visibility.Visible;
             }
