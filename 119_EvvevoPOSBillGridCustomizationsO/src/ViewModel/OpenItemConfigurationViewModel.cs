@@ -148,7 +148,7 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.WPF.ViewModel
         {
             get
             {
-                return AppSettings.WebReporter.ConfigurationFactory.AllowRemarksForOpenItem;
+                return AppSettings.WebReporter.ConfigurationFactory?.AllowRemarksForOpenItem ?? false;
             }
         }
 
@@ -170,6 +170,7 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.WPF.ViewModel
                     this.IsInternalValidParameters = false;
                     IsValidMessage = Visibility.Visible;
                     ValidationMessage = "Open item remarks is mandatory";
+                    RefreshInvalidParameters();
                 }
                 else
                 {
