@@ -111,7 +111,7 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
             OperationResult<GenerateOtpResponse> operationResult = new OperationResult<GenerateOtpResponse>();
             try
             {
-                var url = $"{ConfigFileResolver.ConfigInfo.SamUrl}/ismile/generate_otp.php?request_from=3&mobile_no={generateOtp.MobileNumber}&email_id={generateOtp.EmailId}&product_code={generateOtp.ProductCode}&device_id={generateOtp.DeviceId}";
+                var url = $"{ConfigFileResolver.ConfigInfo.SamUrl}/ismile/generate_otp.php?request_from=3&mobile_no={Uri.EscapeDataString(generateOtp.MobileNumber ?? string.Empty)}&email_id={Uri.EscapeDataString(generateOtp.EmailId ?? string.Empty)}&product_code={generateOtp.ProductCode}&device_id={generateOtp.DeviceId}";
                 var requestData = JsonConvert.SerializeObject(generateOtp);
                 var headers = AppSettings.WebReporter.AppType.GetAgentAuthHeaders();
                 var apiClient = new APIClient(url, AuthenticationType.None, HttpMethod.Get, headers, requestData);
@@ -663,8 +663,11 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     // before the status checks below.
                     var register = JsonConvert.DeserializeObject<ResultType>(apiResult.JSONString);
                     operationResult.Result = register.Register;
-                    AppSettings.WebReporter.RegisterName = register.Register.Name;
-                    AppSettings.WebReporter.LocationName = register.Register.LocationName;
+                    if (operationResult.Result != null)
+                    {
+                        AppSettings.WebReporter.RegisterName = operationResult.Result.Name;
+                        AppSettings.WebReporter.LocationName = operationResult.Result.LocationName;
+                    }
 
                     if (operationResult.Result == null)
                     {
