@@ -80,7 +80,7 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
                 UserId = loginDetails.UserId,
                 UserName = loginDetails.UserName,
                 Password = loginDetails.Password,
-                AuthToken = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? string.Empty : loginDetails.AuthToken,
+                AuthToken = AppSettings.WebReporter.AppType?.ThirdPartyLoginAccess == true ? string.Empty : loginDetails.AuthToken,
                 MailId = loginDetails.MailId,
                 UserImage = loginDetails.UserImage,
                 ThirdPartyUserId = loginDetails.ThirdPartyUserId
