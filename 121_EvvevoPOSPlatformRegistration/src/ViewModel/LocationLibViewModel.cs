@@ -477,6 +477,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 // In demo mode the API link is replaced with the resolved adapter URL; otherwise
                 // the existing link is kept.
                 AppSettings.WebReporter.WebReporterAPILink = isDemo ? url : AppSettings.WebReporter.WebReporterAPILink;
+                this.isDemo = isDemo;
 
                 this.IsBusy = false;
                 this.ExecuteAsync(
@@ -565,6 +566,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             else
             {
                 this.ShowLocationSelection = Visibility.Collapsed;
+                this.SelectedOutletLocation = null;
                 await this.FetchRegisters();
             }
         }
