@@ -926,7 +926,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 }
                 else if (string.IsNullOrEmpty(operationResult.Result))
                 {
-                    //// do nothing
+                    ShowWindowHelper.ShowLoadingClose(window);
                 }
                 else
                 {
