@@ -485,8 +485,8 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             if (result)
             {
-                // GetRegisterDetails returns null when an exception is thrown. It returns the
-                // service result, possibly null, when the service reports an error. A null
+                // GetRegisterDetails returns null when an exception is thrown or the service
+                // reports an error. Otherwise it returns the service result, possibly null. A null
                 // register ends the flow here.
                 Register register = await GetRegisterDetails(AppSettings.WebReporter.DeviceId);
                 if (register != null)
@@ -554,9 +554,9 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
 
         private async Task<Register> GetRegisterDetails(string registerKey)
         {
-            // A new Register is the starting value. It is replaced with the service result only
+            // Null is the starting value. It is replaced with the service result only
             // when there is no error.
-            Register register = new Register();
+            Register register = null;
             try
             {
                 OperationResult<Register> operationResult = new OperationResult<Register>();
