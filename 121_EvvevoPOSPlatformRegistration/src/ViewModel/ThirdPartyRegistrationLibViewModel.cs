@@ -518,8 +518,8 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     }
                     else
                     {
-                        // A failed save reports the post's exception, which is null on this path.
-                        operationResult.InternalException = result.InternalException;
+                        // A failed save reports the save's exception.
+                        operationResult.InternalException = registartionResult.InternalException;
                     }
                 }
             }
@@ -661,6 +661,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             this.Model.Model.RegisterToClientBridge.ActivateOnlyMainWindow();
             if ((value != null && !value.HasError && value.Result != null))
             {
+                AppSettings.WebReporter.AthuenticationKey = value.Result.AuthToken;
                 // When an app type is set, the portal link comes from it; otherwise the adapter
                 // URL from the configuration is used unchanged.
                 var portalLink = AppSettings.WebReporter.AppType != null ? await AppSettings.WebReporter.AppType.GetThirdPartyTransformLink(ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL) : ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL;
