@@ -94,10 +94,15 @@ namespace OAuthLib.Evdeza.Accounts.Models
                 {
                     if (forceRefresh || OAuthTokenCache.HasExpired(specialCase))
                     {
-                        if((await RefreshAccessTokenAsync(userData).ConfigureAwait(false)) == null)
+                        var refreshed = await RefreshAccessTokenAsync(userData).ConfigureAwait(false);
+                        if(refreshed == null)
                         {
                             throw new Exception("No Tokens present in DB!");
                         }    
+                        if(OAuthTokenCache == null)
+                        {
+                            return refreshed;
+                        }
                     }
                 }
                 catch(Exception ex)
