@@ -88,7 +88,7 @@ namespace OAuthLib.Evdeza.Accounts.Util
             System.Net.HttpStatusCode statusCode, string reasonPhrase = null,
             URLInfo.ZSSOUrls zSSOUrl = URLInfo.ZSSOUrls.TokenFetchUrl, string zuid = null)
         {
-            GetInstance().LogResponseToFile(result, headers, statusCode, reasonPhrase, zSSOUrl, zuid);
+            GetInstance()?.LogResponseToFile(result, headers, statusCode, reasonPhrase, zSSOUrl, zuid);
             if (ShowLogs) { }
         }
 

@@ -29,7 +29,7 @@ namespace OAuthLib.Evdeza.Accounts.Util
 
         internal static async Task<Response> ConnectAsync(URLInfo urlInfo)
         {
-            LoggerUtil.GetInstance().LogNetworkCallsToFile(urlInfo);
+            LoggerUtil.GetInstance()?.LogNetworkCallsToFile(urlInfo);
             HttpResponseMessage httpResponse = await ConnectToServerAsync(urlInfo).ConfigureAwait(false);
             JObject responseObject = CheckIfErrorInResponse(await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false));
             LoggerUtil.LogNetworkResponse(responseObject, httpResponse.Headers, httpResponse.StatusCode, httpResponse.ReasonPhrase, urlInfo.ZSSOUrl, urlInfo.Zuid);
@@ -106,7 +106,7 @@ namespace OAuthLib.Evdeza.Accounts.Util
                 throw new Exception(ZErrorUtil.GetErrorDescription(ZErrorCodes.networkError));
             }
 
-            LoggerUtil.GetInstance().LogNetworkCallsToFile(urlInfo);
+            LoggerUtil.GetInstance()?.LogNetworkCallsToFile(urlInfo);
             byte[] photo = null;
             HttpClient httpClient = new HttpClient();
             HttpResponseMessage responseMessage = new HttpResponseMessage();
