@@ -28,9 +28,10 @@ namespace OAuthLib.Evdeza.Accounts.Util
                 {
                     if (thisInstance == null)
                     {
-                        thisInstance = new SQLiteUtil();
-                        thisInstance.Init();
-                        thisInstance.CreateTables();
+                        var instance = new SQLiteUtil();
+                        instance.Init();
+                        instance.CreateTables();
+                        thisInstance = instance;
                     }
                 }
             }
@@ -71,13 +72,18 @@ namespace OAuthLib.Evdeza.Accounts.Util
         internal ZOAuthToken GetFromTokenTable(string zuid, string type)
         {
             var cmd = "SELECT * FROM TokenTable WHERE Zuid = ? AND Type = ?";
+            var tokenRow = CreateCommand(cmd, zuid, type).ExecuteQuery<TokenTable>().FirstOrDefault();
+            if (tokenRow == null)
+            {
+                return null;
+            }
             if (!InDebugMode)
             {
-                return CryptographyUtil.GetDecryptedToken(CreateCommand(cmd, zuid, type).ExecuteQuery<TokenTable>().FirstOrDefault()).GetZOAuthToken();
+                return CryptographyUtil.GetDecryptedToken(tokenRow).GetZOAuthToken();
             }
             else
             {
-                return CreateCommand(cmd, zuid, type).ExecuteQuery<TokenTable>().FirstOrDefault().GetZOAuthToken();
+                return tokenRow.GetZOAuthToken();
             }
         }
 
