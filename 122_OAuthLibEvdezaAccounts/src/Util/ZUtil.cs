@@ -55,7 +55,10 @@ namespace OAuthLib.Evdeza.Accounts.Util
             {
                 paramStr = paramStr + Uri.EscapeDataString(entry.Key) + '=' + Uri.EscapeDataString(entry.Value) + '&';
             }
-            basicStr = basicStr + '?' + paramStr.Substring(0, paramStr.Length - 1);
+            if (paramStr.Length > 0)
+            {
+                basicStr = basicStr + '?' + paramStr.Substring(0, paramStr.Length - 1);
+            }
             return basicStr;
         }
         internal static BitmapImage GetBitmapAsync(byte[] img)
