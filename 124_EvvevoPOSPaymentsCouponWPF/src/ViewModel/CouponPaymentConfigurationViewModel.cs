@@ -88,8 +88,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             }
 
             // Coupon master is set before payment so POSDenominations is filled when
-            // SelectedPayment decides ShowPOSDenominations; swapping these blocks would hide the
-            // POS denomination list on load.
+            // SelectedPayment decides ShowPOSDenominations.
             if (model.PaymentWrapper.SelectedCouponMaster is null && CouponMasters?.Count() > 0)
             {
                 SelectedCouponMaster = CouponMasters?.FirstOrDefault();
@@ -181,6 +180,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
                 // Also selects the first denomination of the series through the POSDenominations
                 // setter.
                 POSDenominations = value.Denominations;
+                ShowPOSDenominations = SelectedPayment != null && SelectedPayment.ShowPosDenominations && POSDenominations != null && POSDenominations.Any();
                 Model.PaymentWrapper.SelectedCouponMaster = value;
                 OnPropertyChanged(nameof(SelectedCouponMaster));
             }
@@ -322,6 +322,8 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
                 else if (value == "." || DoubleHelper.ConvertDouble(value) == 0.00)
                 {
                     uiEnterAmount = value;
+                    Model.PaymentWrapper.PaidAmount = 0;
+                    BalanceCalculation(0.00);
                     ((CouponPayment)Model).IsValidParameters = false;
                 }
                 else if (!value.Contains("-") && value.Count(x => x == '.') <= 1 && value.First() != '.' && StringHelper.CheckDigits(value, false, 0))
