@@ -337,7 +337,12 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
         public void SelectAll()
         {
             // Each call flips the state, so the same command serves both Select All and Deselect
-            // All. It throws if no orders have been loaded.
+            // All. It does nothing if no orders have been loaded.
+            if (customerOrders == null)
+            {
+                return;
+            }
+
             this.selectAllState = !this.selectAllState;
 
             foreach (var customer in customerOrders)
@@ -441,7 +446,13 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                 case SearchModule.SmartSearch:
                     // Picking a search type replaces the tag and switches the module, so later
                     // searches query customers or salespeople.
-                    this.CurrentsmartSearch = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SmartSearch;
+                    var smartSearch = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SmartSearch;
+                    if (smartSearch == null)
+                    {
+                        break;
+                    }
+
+                    this.CurrentsmartSearch = smartSearch;
                     this.TagItems.Clear();
                     this.TagItems.Add(this.CurrentsmartSearch.Name);
                     SetSearchModule(this.CurrentsmartSearch);
@@ -512,6 +523,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                     return;
                 }
 
+                CustomerOrders = null;
                 ShowWindowHelper.ShowMessage(Resources.NoRecords, Resources.NoOrdersMatchingTheCurrentFilter, System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OK, string.Empty, string.Empty, string.Empty,
                             false, true, false);
             }
