@@ -32,7 +32,7 @@ namespace Evvevo.POS.Client.Settings
         public const string LiveChatUrl = "https://help.corp.example/";
         public const string ResourcesUrl = "https://help.vendor.example/portal/en/kb/app/sales/pos-application";
         public const string AdapterService = "https://app.vendor.example";
-        public const string PeripheralsDownloadUrl = "http://download.supplier.example/Peripherals/Release/Peripherals.exe";
+        public const string PeripheralsDownloadUrl = "https://download.supplier.example/Peripherals/Release/Peripherals.exe";
         /// <summary>
         /// Both backslashes are kept because this is passed with the application name to
         /// PeripheralsHelper.InvokePeripherals.
