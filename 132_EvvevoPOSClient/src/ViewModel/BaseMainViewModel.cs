@@ -245,9 +245,9 @@ namespace Evvevo.POS.Client.ViewModel
                     else
                     {
                         // Reuses the cached SalesView unless it is another type or a bill or order
-                        // edit is in progress, in which case a fresh view is created. CartSegment
-                        // is dereferenced here without a null check.
-                        if (!(MainViewModel.SalesViewModel.SalesViewObject is SalesView) || MainViewModel.SalesViewModel.CartSegment.IsBillEdit || MainViewModel.SalesViewModel.CartSegment.IsOrderEdit)
+                        // edit is in progress, in which case a fresh view is created. A null
+                        // CartSegment counts as no edit in progress.
+                        if (!(MainViewModel.SalesViewModel.SalesViewObject is SalesView) || MainViewModel.SalesViewModel.CartSegment?.IsBillEdit == true || MainViewModel.SalesViewModel.CartSegment?.IsOrderEdit == true)
                         {
                             MainViewModel.SalesViewModel.SalesViewObject = new SalesView(this);
                         }
@@ -287,7 +287,7 @@ namespace Evvevo.POS.Client.ViewModel
                     else
                     {
                         // Same reuse rule as the sales branch, but for the touch view.
-                        if (!(MainViewModel.SalesViewModel.SalesViewObject is SaleTouchView) || MainViewModel.SalesViewModel.CartSegment.IsBillEdit || MainViewModel.SalesViewModel.CartSegment.IsOrderEdit)
+                        if (!(MainViewModel.SalesViewModel.SalesViewObject is SaleTouchView) || MainViewModel.SalesViewModel.CartSegment?.IsBillEdit == true || MainViewModel.SalesViewModel.CartSegment?.IsOrderEdit == true)
                         {
                             MainViewModel.SalesViewModel.SalesViewObject = new SaleTouchView(this);
                         }
