@@ -122,7 +122,7 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                 {
                     quantity = value;
                     var tempQty = value.ConvertDouble();
-                    if (tempQty == 0d)
+                    if (tempQty <= 0d)
                     {
                         IsQtyInternalValidParameters = false;
                     }
