@@ -412,9 +412,9 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 {
                     DefaultDoctor = Doctors.Where(i => i.Id == LocalCustomer.DefaultDoctor).FirstOrDefault();
                 }
-                // This only sets SelectedPrimaryId when more than one customer is loaded;
-                // Customers excludes primary holders.
-                if (LocalCustomer.PrimaryHolderId != 0 && Customers.Count() > 1)
+                // This only sets SelectedPrimaryId when more than one customer is loaded and the
+                // stored primary holder is among them; Customers holds only primary holders.
+                if (LocalCustomer.PrimaryHolderId != 0 && Customers.Count() > 1 && Customers.Any(i => i.Id == LocalCustomer.PrimaryHolderId))
                 {
                     SelectedPrimaryId =
                        Customers.Where(i => i.Id == LocalCustomer.PrimaryHolderId).FirstOrDefault();
@@ -1746,11 +1746,11 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
             try
             {
                 CustomerRepositryAccess customer = new CustomerRepositryAccess();
-                // A single-space search term is passed; only customers whose PrimaryHolder is not
+                // A single-space search term is passed; only customers whose PrimaryHolder is
                 // "Y" are kept.
                 OperationResult<IEnumerable<Customer>> resultUnit = await customer.GetCustomerBySearchAsync(" ", Model.SyncEngine as Platform.SyncEngine.Helpers.SyncEngine, System.Threading.CancellationToken.None, false);
                 if (!resultUnit.HasError)
-                    customers = resultUnit.Result.Where(i => i.PrimaryHolder != "Y").ToList<Customer>();
+                    customers = resultUnit.Result.Where(i => i.PrimaryHolder == "Y").ToList<Customer>();
             }
             catch (Exception ex)
             {

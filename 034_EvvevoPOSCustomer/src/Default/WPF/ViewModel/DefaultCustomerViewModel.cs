@@ -524,8 +524,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                 this.SelectedPriceLevel = this.CustomerPriceLevel?.FirstOrDefault();
             }
 
-            // Customers has already had primary holders ("Y") filtered out, so the default here is
-            // a non-holder.
+            // Customers holds only primary holders ("Y"), so the default here is a holder.
             if (this.Customers != null && this.Customers.Count() > 0 && model?.IsEdit != true)
             {
                 this.SelectedPrimaryHolder = this.Customers?.FirstOrDefault();
@@ -2569,13 +2568,13 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             try
             {
                 var customerRepositry = new CustomerRepositryAccess();
-                // A single-space search is sent to fetch customers. Primary holders ("Y") are
-                // removed from the result.
+                // A single-space search is sent to fetch customers. Only primary holders ("Y") are
+                // kept from the result.
                 var operationResult = await customerRepositry.GetCustomerBySearchAsync(" ", ((CustomerBase)(this.Model as DefaultCustomer)).SyncEngine as SyncEngine, CancellationToken.None, false);
 
                 if (!operationResult.HasError)
                 {
-                    customers = operationResult.Result.Where(i => i.PrimaryHolder != "Y").ToList();
+                    customers = operationResult.Result.Where(i => i.PrimaryHolder == "Y").ToList();
                 }
             }
             catch (Exception ex)
