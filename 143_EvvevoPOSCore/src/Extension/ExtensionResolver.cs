@@ -72,8 +72,8 @@ namespace Evvevo.POS.Core.Extension
             Log.Info("Before AssertExtensionsLoaded call", System.Reflection.MethodBase.GetCurrentMethod(), "");
             AssertExtensionsLoaded();
             Log.Info("After AssertExtensionsLoaded call", System.Reflection.MethodBase.GetCurrentMethod(), "");
-            // An unknown uid returns null rather than throwing. The dictionary can still be null
-            // here if loading failed inside the catch in AssertExtensionsLoaded.
+            // An unknown uid returns null rather than throwing. If loading failed inside the catch
+            // in AssertExtensionsLoaded, the dictionary is empty here.
             return extensions.TryGetValue(uid, out var extension) ? extension : default(T);
         }
 
@@ -186,6 +186,8 @@ namespace Evvevo.POS.Core.Extension
                 InternalExceptionType.ExtensionProcess, ErrorCode.EXT_ExtensionResolverInitializationError, ExceptionType.ERROR,
             true, false, false, false, false);
                 Log.Error(ie, System.Reflection.MethodBase.GetCurrentMethod());
+                // An empty dictionary lets callers get no extensions instead of a null.
+                extensions = new Dictionary<Guid, T>();
             }
         }
 
