@@ -174,8 +174,8 @@ namespace Evvevo.POS.Core.Helpers
         {
             int i = 0;
             // Counts decimals by rounding at growing precision; 1.25 gives 2. Values that never
-            // equal their rounding, such as NaN, loop forever.
-            while (Math.Round(val, i) != val)
+            // equal their rounding, such as NaN, stop at 15.
+            while (i < 15 && Math.Round(val, i) != val)
             {
                 i++;
             }
