@@ -184,12 +184,11 @@ namespace Evvevo.POS.Core.Helpers
             object v = null;
             try
             {
-                // The switch is on the property's name, not its type name. A property literally
-                // named "System.Guid" gets a random Guid instead of the parsed value.
-                switch (prop.Name)
+                // The switch is on the property's type name. Guid properties get the parsed value.
+                switch (prop.PropertyType.FullName)
                 {
                     case "System.Guid":
-                        v = Guid.NewGuid();
+                        v = Guid.Parse(value);
                         break;
                     default:
                         // DateTimeOffset values keep only the date part, built in local time, so
@@ -200,9 +199,10 @@ namespace Evvevo.POS.Core.Helpers
                         }
                         else
                         {
-                            // ChangeType uses the current culture for numbers and dates. It throws
-                            // for nullable types and for enums.
-                            v = Convert.ChangeType(value, prop.PropertyType);
+                            // ChangeType uses the current culture for numbers and dates. Nullable
+                            // types use their underlying type, and enums are parsed by name or value.
+                            Type targetType = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
+                            v = targetType.IsEnum ? Enum.Parse(targetType, value) : Convert.ChangeType(value, targetType);
                         }
 
                         break;
