@@ -129,6 +129,7 @@ namespace Evvevo.POS.Core.Helpers
                 double intPortion;
                 double decPortion = 0;
                 int decimalLength = 0;
+                n = Math.Round(n, 7);
                 if (n == 0)
                 {
                     return "zero";
@@ -157,7 +158,7 @@ namespace Evvevo.POS.Core.Helpers
                         words += " and ";
                     }
 
-                    // Fractions longer than seven digits get the number words but no unit word.
+                    // The value is rounded to seven decimals above, so each fraction has a unit word.
                     switch (decimalLength)
                     {
                         case 1:
