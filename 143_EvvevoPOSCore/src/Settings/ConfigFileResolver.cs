@@ -561,8 +561,9 @@ namespace Evvevo.POS.Core.Settings
         }
 
         /// <summary>
-        /// Reads Settings/POSConfiguration.xml; on any failure, including a missing file or bad
-        /// boolean text, replaces it with Settings/Copy/POSConfiguration.xml and reads that.
+        /// Reads Settings/POSConfiguration.xml; on a failure other than a locked or access-denied
+        /// file, including a missing file or bad boolean text, replaces it with
+        /// Settings/Copy/POSConfiguration.xml and reads that.
         /// </summary>
         private static ConfigFileClass LoadConfigurationFile()
         {
@@ -578,7 +579,8 @@ namespace Evvevo.POS.Core.Settings
                     return (ConfigFileClass)deserializer.Deserialize(stream);
                 }
             }
-            catch (Exception)
+            catch (Exception ex) when (ex is FileNotFoundException || ex is DirectoryNotFoundException
+                || !(ex is IOException || ex is UnauthorizedAccessException))
             {
                 Log.Info("POSconfig file get corrupted, replacing the file from backup", null, "");
                 // Delete before copy; a missing original is not an error for File.Delete.
