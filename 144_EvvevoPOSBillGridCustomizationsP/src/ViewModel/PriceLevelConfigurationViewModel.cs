@@ -35,9 +35,12 @@ namespace Evvevo.POS.BillGridCustomizations.PriceLevel.WPF.ViewModel
             {
                 if (product.PriceLevelId > 0)
                 {
-                    // If the stored id is not among the offered lists this yields null, which the
-                    // setter then dereferences.
-                    SelectedPriceLevel = PriceLevels.FirstOrDefault(i => i.Id == product.PriceLevelId);
+                    // If the stored id is not among the offered lists, nothing is preselected.
+                    var storedPriceLevel = PriceLevels.FirstOrDefault(i => i.Id == product.PriceLevelId);
+                    if (storedPriceLevel != null)
+                    {
+                        SelectedPriceLevel = storedPriceLevel;
+                    }
                 }
                 else
                 {
