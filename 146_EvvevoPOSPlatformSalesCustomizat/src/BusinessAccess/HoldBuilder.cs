@@ -140,7 +140,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.BusinessAccess
                     Id = cart.CartId.ToString(),
                     Products = holdProducts?.ToList(),
                     OfferList = holdOffers?.ToList(),
-                    HoldDate = System.DateTime.Now.ToString(!string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.DateFormat) ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture),
+                    HoldDate = System.DateTime.Now.ToString(!string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.DateFormat) ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
                     TotalAmount = cart.UITotalAmount,
                     TotalQuantity = cart.TotalQuantity,
                     TotalProducts = cart.TotalProduct,
