@@ -43,6 +43,11 @@ namespace Evvevo.POS.Platform.SalesCustomization.View
 
         private void SetFocusOnGrid(DataGrid grid, int index)
         {
+            if (index >= grid.Items.Count)
+            {
+                return;
+            }
+
             // The row container exists only once scrolled into view, so scrolling must come before
             // ContainerFromIndex.
             grid.ScrollIntoView(grid.Items.GetItemAt(index));
@@ -51,10 +56,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.View
             grid.SelectionUnit = DataGridSelectionUnit.FullRow;
             grid.SelectedIndex = index;
 
-            // The row is used without a null check here, so the grid must hold at least index + 1
-            // items.
+            // The row container may not be generated yet, so focus moves only when it exists.
             DataGridRow row = (System.Windows.Controls.DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
-            row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            row?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
     }
 }
