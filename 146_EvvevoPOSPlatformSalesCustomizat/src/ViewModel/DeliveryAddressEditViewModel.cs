@@ -52,7 +52,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             if (DeliveryAddress.ShippingName == null && DeliveryAddress.Mobile == null)
             {
                 DeliveryAddress.ShippingName = customer.Name;
-                Mobile = customer.Mobile;
+                Mobile = customer.Mobile ?? string.Empty;
             }
             // This runs after the prefill, so Mobile ends up as the address's own mobile or empty.
             // The customer mobile set above is only kept because that setter also copied it onto
@@ -349,9 +349,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             //Address
             var addressRegex = new Regex("^[0-9a-zA-Z_%\\~\\\\{\\}\\|\\&quot;\\*\\^\\#\\-\\=\\;\\.\\$@\\?\\,\\&amp;\\+\\(\\)\\[\\]\\:'\\`\\/\\!\\s]+$");
-            // Unlike the other fields, Address is checked even when it is empty. So an empty
-            // Address fails here with "Address is not valid" in the standard mode too.
-            if (!(!string.IsNullOrWhiteSpace(this.DeliveryAddress.Address) && this.DeliveryAddress.Address.Length <= 150) || !addressRegex.IsMatch(this.DeliveryAddress.Address))
+            // Like the other fields, Address is only checked for format when present: at most
+            // 150 characters and only the allowed character set.
+            if (!string.IsNullOrEmpty(this.DeliveryAddress.Address?.Trim()) &&
+                (!(!string.IsNullOrWhiteSpace(this.DeliveryAddress.Address) && this.DeliveryAddress.Address.Length <= 150) || !addressRegex.IsMatch(this.DeliveryAddress.Address)))
             {
                 validationMessage = "Address is not valid";
                 this.ValidationVisibility = Visibility.Visible;
