@@ -672,9 +672,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 if (response != null && !response.HasError && response.Result != null && response.Result.Count() > 0)
                 {
                     var tempDeliveryTypes = new List<HomeDeliveryType>();
-                    // Id 2 is moved to the front; if no type has id 2, a null entry is added at
+                    // Id 2 is moved to the front; if no type has id 2, nothing is added at
                     // the front of the list.
-                    tempDeliveryTypes.Add(response.Result.FirstOrDefault(i => i.Id == 2));
+                    tempDeliveryTypes.AddRange(response.Result.Where(i => i.Id == 2).Take(1));
                     tempDeliveryTypes.AddRange(response.Result.Where(i => i.Id != 2));
                     
                     DeliveryTypes = tempDeliveryTypes;
@@ -974,6 +974,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // validation, whose message is shown in the editor.
             if (showDeliveryEdit == System.Windows.Visibility.Visible)
             {
+                if (DeliveryAddressEditViewModel == null)
+                {
+                    return false;
+                }
                 bool result = DeliveryAddressEditViewModel.DeliveryAddressValidation(out string message);
                 if (!result)
                 {
