@@ -70,9 +70,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         }
 
         /// <summary>
-        /// A null result does nothing. An empty list shows an alert and opens no dialog. The
-        /// HasError branch runs only when Result is non-empty, because the empty-list branch is
-        /// tested first.
+        /// A null result does nothing. An empty list without an error shows an alert and opens no
+        /// dialog. The HasError branch runs only when Result is null or empty, because the
+        /// non-empty branch is tested first.
         /// </summary>
         private void SalesOrderModeAsyncSuccess(OperationResult<List<DeliveryMode>>? operationResult)
         {
@@ -106,7 +106,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     Content.BillGridModelItems.RefreshCartItems();
                 }
             }
-            else if (operationResult is not null && (operationResult.Result is null || operationResult.Result.Count == 0))
+            else if (operationResult is not null && !operationResult.HasError && (operationResult.Result is null || operationResult.Result.Count == 0))
             {
                 AlertHelper.EmptyListRetrived();
             }
