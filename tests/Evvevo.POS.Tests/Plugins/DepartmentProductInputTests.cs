@@ -28,5 +28,19 @@ namespace Evvevo.POS.Tests.Plugins
             editor.Quantity = string.Empty;
             Assert.False(input.AreParametersOk());
         }
+
+        [Fact]
+        public void QuantityThatIsNotAWholeNumber_IsRefusedAndLeavesTheItemsQuantity()
+        {
+            var item = new Product { Name = "Grocery", Quantity = 1, SkuDetail = new SkuDetail { IU = 1 } };
+            var input = (DepartmentProductInput)new DepartmentExtension().BuildNew(item);
+            var editor = new DepartmentProductInputViewModel(input);
+
+            editor.Quantity = "3a";
+            Assert.False(input.AreParametersOk());
+            editor.Quantity = "99999999999";
+            Assert.False(input.AreParametersOk());
+            Assert.Equal(1, item.Quantity);
+        }
     }
 }
