@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Tests.DataAccess;
 using SQLiteNetExtensions.Extensions;
@@ -33,6 +34,27 @@ namespace Evvevo.POS.Tests.CoreHelper
             Assert.Equal(2, read.SessionDenominations.Count);
             Assert.All(read.SessionDenominations, d => Assert.Equal(42, d.SessionId));
             Assert.Equal(35, read.SessionDenominations[0].TotalValue + read.SessionDenominations[1].TotalValue);
+        }
+
+        [Fact]
+        public void PrescriptionIsSavedAndReadBackWithItsDetails()
+        {
+            using var connection = Till.Database(typeof(Prescription), typeof(PrescriptionDtl)).SQLiteConnection;
+            var prescription = new Prescription
+            {
+                PrescriptionPK = 7,
+                UserPrescriptionid = "RX-7",
+                PrescriptionDtl = new List<PrescriptionDtl>
+                {
+                    new PrescriptionDtl { PrescriptionFK = 7, PrescriptonItemCode = 101, PrescribedQty = 2 },
+                    new PrescriptionDtl { PrescriptionFK = 7, PrescriptonItemCode = 102, PrescribedQty = 1 }
+                }
+            };
+
+            connection.InsertOrReplaceAllWithChildren(new[] { prescription }, recursive: true);
+            Prescription read = connection.GetWithChildren<Prescription>(7L);
+
+            Assert.Equal(new long[] { 101, 102 }, read.PrescriptionDtl.Select(d => d.PrescriptonItemCode).OrderBy(c => c));
         }
     }
 }
