@@ -88,5 +88,16 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
             Assert.Equal("2", afterDecimal);
             Assert.False(customization.AreParametersOk());
         }
+
+        [Fact]
+        public void ProductWithoutFreeQuantity_TakesATypedQuantity()
+        {
+            using var settings = new TillSettings();
+            var (customization, editor) = Open(new Product { Quantity = 2, ProductProperty = new ProductProperty { IsEnableFreeQuantity = false } });
+
+            editor.Quantity = "3";
+
+            Assert.True(customization.AreParametersOk());
+        }
     }
 }

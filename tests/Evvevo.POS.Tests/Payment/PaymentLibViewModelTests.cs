@@ -60,5 +60,26 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             await Poll.Until(() => till.Connection.Find<Sale>(split.ClientUID) != null);
             Assert.NotNull(till.Connection.Find<Sale>(split.ClientUID));
         }
+
+        /// <summary>
+        /// VAT lines of a category limited to 5 per invoice: two lines of 3 go 3 and 2 on the first
+        /// invoice and the last 1 on the second.
+        /// </summary>
+        [Fact]
+        public async Task VatLinesOfALimitedCategoryAreSplitAtTheLimitOfEachInvoice()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            PaymentCounter.Open(till);
+            till.Connection.Insert(new Category { Id = 5, Name = "Spirits", ItemCount = 2, MaximumQuantityInVolume = 5 });
+            AppSettings.WebReporter.ConfigurationFactory.RestrictOrSplitInvoiceBasedOnLimit = "1";
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var vm = PaymentCounter.Screen(till, cart, lines, new TaskCompletionSource<Sale>()).PaymentLibViewModel;
+
+            lines.ToList().ForEach(i => { i.TaxType = "VAT"; i.CategoryId = 5; i.Quantity = 3; i.Volume = 1; });
+            var invoices = vm.SplitBillItems(lines);
+
+            Assert.Equal(new[] { new[] { 3d, 2d }, new[] { 1d } }, invoices.Select(i => i.Select(j => j.Quantity).ToArray()).ToArray());
+        }
     }
 }
