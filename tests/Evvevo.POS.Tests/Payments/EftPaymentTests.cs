@@ -108,6 +108,14 @@ namespace Evvevo.POS.Tests.Payments
         }
 
         [Fact]
+        public void AutoLoadedAmount_LeavesNoBalanceToPay()
+        {
+            var (payment, _) = Open(new PaymentWrapper { Amount = 120.5, AlreadyPaid = 20.5, PaidAmount = 100 });
+
+            Assert.Equal((100d, 0d), (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.Balance));
+        }
+
+        [Fact]
         public async Task ShortFundsRefusedInitOrNoTerminalService_FailThePayment()
         {
             terminal.AvailableFunds = 100;

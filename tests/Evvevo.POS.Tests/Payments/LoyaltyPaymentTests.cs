@@ -63,6 +63,18 @@ namespace Evvevo.POS.Tests.Payments
         }
 
         [Fact]
+        public void PointsRaisedBeyondTheBalanceAfterAValidEntry_AreRefused()
+        {
+            using var settings = new TillSettings();
+            var (payment, viewModel) = Open(customerPoints: 300);
+
+            viewModel.UiRedeemPoint = "200";
+            viewModel.UiRedeemPoint = "400";
+
+            Assert.False(payment.AreParametersOk());
+        }
+
+        [Fact]
         public void BelowTheMinimumRedemption_NoPointsCanBeEntered()
         {
             using var settings = new TillSettings();
