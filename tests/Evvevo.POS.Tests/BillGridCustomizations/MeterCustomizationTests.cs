@@ -58,6 +58,19 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
         }
 
         [Fact]
+        public void NegativeWholeQuantity_IsRefused()
+        {
+            using var settings = new TillSettings();
+            var (customization, editor) = Open(new Product { AllowUnit = "Y", Quantity = 1, Meters = 2 });
+
+            editor.UIMeter = "4";
+            editor.Quantity = "-3";
+
+            Assert.False(customization.AreParametersOk());
+            Assert.Equal(1, ((Product)customization.Product).Quantity);
+        }
+
+        [Fact]
         public void Meter_IsOnlyForProductsSoldByTheUnit()
         {
             using var settings = new TillSettings();

@@ -70,6 +70,20 @@ namespace Evvevo.POS.Tests.BillGridCustomizations
         }
 
         [Fact]
+        public void StoredPriceList_NoLongerOfferedForTheItem_OpensWithNothingChosen()
+        {
+            using var settings = PriceListsOn();
+            var extension = new PriceLevelCustomizationWPF();
+            var customization = CustomizationFactory.Build<PriceLevelCustomization>(extension, new Product { Id = 100, PriceLevelId = 8 });
+            customization.SyncEngine = syncEngine;
+
+            var editor = Assert.IsType<PriceLevelConfigurationViewModel>(CustomizationFactory.Editor(extension, customization));
+
+            Assert.Null(editor.SelectedPriceLevel);
+            Assert.Equal(8L, ((Product)customization.Product).PriceLevelId);
+        }
+
+        [Fact]
         public void PriceList_IsWithheldAfterAPriceEditOrWithoutTheUsersRight()
         {
             using var settings = PriceListsOn();
