@@ -104,6 +104,21 @@ namespace Evvevo.POS.Tests.StandIns
             Assert.Equal(200, engine.SQLiteConnection.Find<ApiResource>(4).SyncTS);
         }
 
+        [Fact]
+        public async Task FullSyncClearsTheCashTransactionsWithTheSessions()
+        {
+            await PostMasterData();
+            var connection = syncHelper.SyncEngine.SQLiteConnection;
+            connection.Insert(new Session { Id = 7 });
+            connection.Insert(new SessionCashTransactions { ClientUID = "cash-in-1", SessionId = 7, Type = "CashIn", Amount = 50, Status = "InActive" });
+
+            var synced = await syncHelper.SyncEngine.SyncEngineAync(SyncMeta, true, CancellationToken.None);
+
+            Assert.True(synced.Result, synced.InternalException?.Message);
+            Assert.Equal(0, connection.Table<Session>().Count());
+            Assert.Equal(0, connection.Table<SessionCashTransactions>().Count());
+        }
+
         /// <summary>
         /// The back office's master data, and the change stamps of its resources.
         /// </summary>
