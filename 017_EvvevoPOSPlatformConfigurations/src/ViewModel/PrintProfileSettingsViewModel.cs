@@ -402,7 +402,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             {
                 if (!AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
-                    ExecuteAsync(async token => await Task.Run(() => GetSalesOrderFromServer(token)), null, ShowWindowHelper.ShowError, null, SalesOrderSuccess, true, true, "Getting salesorder Transaction...");
+                    ExecuteAsync(async token => await Task.Run(() => GetSalesOrderFromServer(token)), null, ShowWindowHelper.ShowError, null, result => SalesOrderSuccess(result, Model.PrintProfileSettings.SalesOrderPrintProfileCode, CartType.SalesOrder), true, true, "Getting salesorder Transaction...");
                 }
                 else
                 {
@@ -419,7 +419,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
         {
             try
             {
-                ExecuteAsync(async token => await Task.Run(() => GetSalesOrderFromServer(token)), null, ShowWindowHelper.ShowError, null, JobOrderSuccess, true, true, "Getting salesorder Transaction...");
+                ExecuteAsync(async token => await Task.Run(() => GetSalesOrderFromServer(token)), null, ShowWindowHelper.ShowError, null, result => SalesOrderSuccess(result, Model.PrintProfileSettings.JobOrderPrintProfileCode, CartType.JobOrder), true, true, "Getting salesorder Transaction...");
 
             }
             catch (Exception ex)
@@ -667,40 +667,16 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 Model.Model.MenusToClientBridge.PostClientException(internalException);
             }
         }
-        private async void SalesOrderSuccess(OperationResult<SalesOrder> operationResult)
+        private async void SalesOrderSuccess(OperationResult<SalesOrder> operationResult, string printProfile, CartType cartType)
         {
             if (!operationResult.HasError && operationResult.Result != null)
             {
-                string printProfile = Model.PrintProfileSettings.SalesOrderPrintProfileCode;
                 if (String.IsNullOrEmpty(printProfile) || printProfile == "0")
                 {
                     AlertHelper.ExportConfigEnableWarning(false);
                     return;
                 }
-                OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(operationResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.SalesOrder);
-                if (result.HasError)
-                {
-                    Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
-                    return;
-                }
-                Model.Model.MenusToClientBridge.ShowPrintPreview(result.Result, "");
-            }
-            else
-            {
-                AlertHelper.NoReprintItem();
-            }
-        }
-        private async void JobOrderSuccess(OperationResult<SalesOrder> operationResult)
-        {
-            if (!operationResult.HasError && operationResult.Result != null)
-            {
-                string printProfile = Model.PrintProfileSettings.JobOrderPrintProfileCode;
-                if (String.IsNullOrEmpty(printProfile) || printProfile == "0")
-                {
-                    AlertHelper.ExportConfigEnableWarning(false);
-                    return;
-                }
-                OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(operationResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, CartType.JobOrder);
+                OperationResult<List<FlowDocument>> result = await Model.Model.MenusToClientBridge.GetFlowDocument(operationResult.Result, CancellationToken.None, Evvevo.POS.Core.Properties.Resources.Print_Preview, cartType);
                 if (result.HasError)
                 {
                     Model.Model.MenusToClientBridge.PostClientException(result.InternalException);
