@@ -257,7 +257,6 @@ namespace Evvevo.POS.Payments.EFT.Model
             // Sized for the 2-byte header only, so the buffer has no room for the 6-byte header
             // case.
             byte[] headerBytes = new byte[lengthOfMsg + 2];
-            byte[] byData = new byte[10240];
             int remainder = 0;
 
             // Lengths below 65535 use a 2-byte big-endian header, e.g. 300 bytes gives 0x01 0x2C
@@ -308,7 +307,6 @@ namespace Evvevo.POS.Payments.EFT.Model
                     bool stillNeedToReceive = true;
                     bool didContainEvent = false;
                     bool didWeNeedToUnlock = false;
-                    int recv = 0;
                     while (stillNeedToReceive)
                     {
                         // Each read takes one whole frame, sized by its length header.
