@@ -1924,11 +1924,10 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                         if (result != null && result.IsSubProduct)
                         {
-                            var subProducts = this.SelectedBillItem.SubProducts;
-                            var match = subProducts.FirstOrDefault(i => i.Id == result.Id);
-                            if (match != null)
+                            int index = this.SelectedBillItem.SubProducts.FindIndex(i => i.Id == result.Id);
+                            if (index >= 0)
                             {
-                                subProducts[subProducts.IndexOf(match)] = result;
+                                this.SelectedBillItem.SubProducts[index] = result;
                             }
                             this.Result = this.SelectedBillItem;
                         }
@@ -2031,11 +2030,10 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     Log.Info($"CustomChanges contract - 8", MethodBase.GetCurrentMethod());
                     if (result != null && result.IsSubProduct)
                     {
-                        var subProducts = this.SelectedBillItem.SubProducts;
-                        var match = subProducts.FirstOrDefault(i => i.Id == result.Id);
-                        if (match != null)
+                        int index = this.SelectedBillItem.SubProducts.FindIndex(i => i.Id == result.Id);
+                        if (index >= 0)
                         {
-                            subProducts[subProducts.IndexOf(match)] = result;
+                            this.SelectedBillItem.SubProducts[index] = result;
                         }
                         this.Result = this.SelectedBillItem;
                     }
