@@ -489,9 +489,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             get
             {
-                // Reading this getter also updates the "more" item count, based on whether any
-                // bill discount exceeds 0. Each binding read has that side effect.
-                AppliedMoreItemCount(SalesCustomizationToClientBridge.TotalModelTotalBillDiscountAmount > 0);
+                // Reading this getter updates the "more" item count only when the bill discount
+                // goes from 0 to above 0 (adds one) or back to 0 (takes one away).
+                bool isApplied = SalesCustomizationToClientBridge.TotalModelTotalBillDiscountAmount > 0;
+                if (isApplied != isBillDiscountCounted)
+                    AppliedMoreItemCount(isApplied);
+                isBillDiscountCounted = isApplied;
                 totalBillDiscountAmount = DoubleHelper.RoundedStringWithCurrency(SalesCustomizationToClientBridge.TotalModelTotalBillDiscountAmount);
                 return totalBillDiscountAmount;
             }

@@ -77,11 +77,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             get
             {
-                // This getter changes MoreContentCount on every read. It adds one when a price
-                // level name is set and takes one away otherwise, so repeated notifications for
-                // this property move the count each time.
-                AppliedMoreItemCount(!string.IsNullOrEmpty(SalesCustomizationToClientBridge.PriceLevelName));
-                uiPriceLevelName = SalesCustomizationToClientBridge.PriceLevelName;
+                // This getter changes MoreContentCount only when the price level name goes from
+                // unset to set (adds one) or from set to unset (takes one away).
+                var priceLevelName = SalesCustomizationToClientBridge.PriceLevelName;
+                if (string.IsNullOrEmpty(priceLevelName) != string.IsNullOrEmpty(uiPriceLevelName))
+                    AppliedMoreItemCount(!string.IsNullOrEmpty(priceLevelName));
+                uiPriceLevelName = priceLevelName;
                 return uiPriceLevelName;
             }
 
@@ -282,6 +283,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // to the view.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
+                        products.Remove(product);
                         if (product.IsVariantParent)
                         {
                             // Variant parents are not added back to the list. VariantChildItems is

@@ -69,6 +69,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         private Visibility showOtherCharges = Visibility.Collapsed;
         private bool isDeliveryBill;
         private string totalBillDiscountAmount;
+        private bool isBillDiscountCounted;
         private Visibility isBillDiscountApplied;
         private Visibility isDeliveryBillVisibility = Visibility.Collapsed;
         private Visibility totalBillDiscountAmountVisibility = Visibility.Collapsed;
