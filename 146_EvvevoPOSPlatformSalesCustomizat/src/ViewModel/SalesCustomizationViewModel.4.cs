@@ -448,6 +448,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             {
                 InternalException internalException = ExceptionHandler.Exception(ex);
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
+                CartSegment.DONumber = string.Empty;
+                CartSegment.TotalNetLoanAmount = 0;
+                FlyoutSettingOpen = false;
+                ClientException(internalException, string.Empty);
             }
         }
         /// <summary>
@@ -511,6 +515,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             catch (Exception ex)
             {
                 InternalException internalException = ExceptionHandler.Exception(ex);
+                operationResult.InternalException = internalException;
                 Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
                 return operationResult;
             }
