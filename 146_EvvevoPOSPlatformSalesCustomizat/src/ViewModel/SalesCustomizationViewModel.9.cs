@@ -59,7 +59,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     #region SO Details
                     Log.Info("ReCallAsync assigning Sales order ---", MethodBase.GetCurrentMethod());
                     this.BillGridModelItems.SONoVisiblity = Visibility.Visible;
-                    this.BillGridModelItems.SONoContent = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? model.SelectedHoldItem.SalesOrderNumberWithPrefix : string.Format(CultureInfo.InvariantCulture, Resources.SO_No, this.CartSegment.SalesOrderNumber);
+                    this.BillGridModelItems.SONoContent = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? model.SelectedHoldItem.SalesOrderNumberWithPrefix : string.Format(CultureInfo.InvariantCulture, Resources.SO_No, model.SelectedHoldItem.SalesOrderNumber);
                     this.SONoContent = this.BillGridModelItems.SONoContent;        
                     #endregion
                 }
@@ -313,10 +313,6 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     Log.Info("ReCallAsync assigning cartsegment ends ---", MethodBase.GetCurrentMethod());
                 }
 
-                // The hold is removed before the grid is filled. If a later step throws, the hold
-                // is already gone even though the result is false.
-                await this.HoldRepositryAccess.RemoveHoldAsync(model.SelectedHoldItem, this.SyncEngine, token);
-
                 int productKey = 1;
                 foreach (Product product in products)
                 {
@@ -376,6 +372,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     #endregion
 
                 }
+
+                // The hold is removed only after the grid is filled, so a failed step keeps it.
+                await this.HoldRepositryAccess.RemoveHoldAsync(model.SelectedHoldItem, this.SyncEngine, token);
 
                 // Clearing the list and dropping the model reference only affect this method's
                 // copies; the grid items were already created from the products.
