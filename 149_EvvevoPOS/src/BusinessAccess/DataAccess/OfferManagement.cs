@@ -538,8 +538,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
                 List<OfferProductIssueGroup> fitlerMultiple;
                 // After the user has picked among clashing offers, only the chosen offer is kept
-                // for a product that was decided. Groups for other products pass through as well,
-                // which may add duplicate entries.
+                // for a product that was decided. Groups for other products pass through as well.
                 if (multipleOfferResult != null && multipleOfferResult.Any())
                 {
                     //Keep the offers chosen for the product
@@ -547,7 +546,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         .Where(i => multipleOfferResult.Any(x => x.Product?.Id == i.Product?.Id && x.Offer?.OfferId == i.Offer?.OfferId && !x.DontApply)).ToList();
                     //Keep the offers of the other products
                     List<OfferProductIssueGroup> fitlerMultipleReverse = allIssueItemOffers
-                        .Where(i => multipleOfferResult.Any(x => x.Product?.Id != i.Product?.Id)).ToList();
+                        .Where(i => !multipleOfferResult.Any(x => x.Product?.Id == i.Product?.Id)).ToList();
 
                     fitlerMultiple.AddRange(fitlerMultipleReverse);
                 }
