@@ -37,11 +37,10 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 double editedPrice = product.TotalWithDiscount;
                 if (AppSettings.WebReporter.AppType.CalculateProfitWithCostPrice)
                 {
-                    // In cost-price mode the percentage comes from cost and MinimumMargin, not
-                    // from profit; with a MinimumMargin of 100 this divides by zero and yields
-                    // infinity.
-                    itemProfitPercentage = skuDetail.Cost / (100 - product.MinimumMargin) * 100;
+                    // In cost-price mode the percentage is the profit over the edited price; a
+                    // price that is not positive gives zero.
                     itemProfitAmount = editedPrice - skuDetail.Cost;
+                    itemProfitPercentage = editedPrice > 0 ? Round(itemProfitAmount / editedPrice * 100) : 0;
                 }
                 else
                 {
