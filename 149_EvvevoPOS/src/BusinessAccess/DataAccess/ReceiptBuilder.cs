@@ -47,9 +47,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // "2024-03-05 00:00:00".
                 var date = cart.BillDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00";
 
-                // A receipt is rebuilt for every checked bill and each one overwrites Result, so
-                // only the last checked bill supplies TotalDiscount and Balance. The lists and
-                // TotalAdjustedAmount still cover all checked bills.
+                // A receipt is rebuilt for every checked bill and each one overwrites Result.
+                // The lists, TotalDiscount, TotalAdjustedAmount and Balance all cover every
+                // checked bill, so each rebuilt receipt carries the same values.
                 foreach (var outstandingBill in outstandingBills)
                 {
                     if (outstandingBills != null && outstandingBill.CheckStatus)
@@ -62,7 +62,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             CompanyId = customerOutstandings.CompanyId.ToString(),
                             Register = registrationData.Register.Name,
                             Remarks = string.Empty,
-                            TotalDiscount = (long)outstandingBill.DiscountAmount,
+                            TotalDiscount = (long)outstandingBills.Where(i => i.CheckStatus).Sum(i => i.DiscountAmount),
                             TotalAdjustedAmount = outstandingBills
                                                   ?.Where(i => i.CheckStatus)
                                                   .Sum(i => i.AdjustmentAmount) ?? 0,
@@ -75,7 +75,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             Customers = BuildCustomer(customer, outstandingBills),
                             Payments = BuildReceiptPayment(paymentMadeEvent, outstandingBills, cart),
                             Bank = BuildBankDetails(paymentMadeEvent),
-                            Balance = outstandingBill.Balance,
+                            Balance = outstandingBills.Where(i => i.CheckStatus).Sum(i => i.Balance),
                             Organization = AppSettings.WebReporter.ConfigurationFactory?.Organization,
                             Name = customer.Name,
                         };
