@@ -105,9 +105,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             if (!double.IsNaN(amount) && !double.IsNaN(roundOffValue)
                 && roundOffValue != 0 && !string.IsNullOrEmpty(roundOffType))
             {
-                // The remainder is taken on the amount scaled to hundredths, so binary floating
-                // point can leave a small nonzero remainder.
-                double modValue = (amount * 100) % input.RoundOffValue / 100;
+                // The remainder is taken in decimal on the amount scaled to hundredths, so an
+                // amount that is already a multiple of the step leaves a remainder of exactly 0.
+                double modValue = (double)((decimal)amount * 100 % input.RoundOffValue / 100);
 
                 // An amount that is already a multiple, a zero step, a NaN value, an empty type or
                 // an unknown type all return the amount unchanged with a round-off of 0.
