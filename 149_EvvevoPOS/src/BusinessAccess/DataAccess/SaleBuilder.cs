@@ -607,8 +607,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         totalSaleTaxSummary.TotalCalamityCessAmount = saleTaxesByType.FindAll(i => i.Type == "CALAMITY_CESS")?.Sum(j => j.Amount) ?? 0;
                         totalSaleTaxSummary.TotalCessAmount = saleTaxesByType.FindAll(i => i.Type == "CESS")?.Sum(j => j.Amount) ?? 0;
                         totalSaleTaxSummary.TotalTaxAmount = saleTaxesByType.Sum(j => j.Amount);
-                        totalSaleTaxSummary.TotalPriceWithoutTax = saleTaxesByType.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmount);
-                        totalSaleTaxSummary.GoodsAmountForSingleQty = saleTaxesByType.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmountForSingleQty);
+                        totalSaleTaxSummary.TotalPriceWithoutTax = saleTaxesByType.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmount);
+                        totalSaleTaxSummary.GoodsAmountForSingleQty = saleTaxesByType.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmountForSingleQty);
                         // The goods value comes from the CGST rows, or from the IGST rows when
                         // there is no CGST, so intra- and inter-state lines both count. Every tax
                         // in the group is then added.

@@ -68,7 +68,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     UserId = AppSettings.WebReporter.UserName ?? string.Empty,
                     UserName = AppSettings.WebReporter.CustomerId,
                     BillType = paymentEvent.BillType,
-                    Remarks = string.IsNullOrEmpty(cart.BillRemarks) && cart.BillRemarks.Length <= 1 ? " " : cart.BillRemarks,
+                    Remarks = string.IsNullOrEmpty(cart.BillRemarks) && (cart.BillRemarks?.Length ?? 0) <= 1 ? " " : cart.BillRemarks,
                     PaymentAmount = paymentEvent.TotalAmountPaid,
                     TotalProducts = cart.TotalProduct,
                     TotalQuantity = cart.TotalQuantity,
@@ -314,9 +314,9 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     var saleTaxs = grp?.ToList();
                     if (saleTaxs != null)
                     {
-                        // Taxable value and single-quantity value are summed from CGST rows only.
-                        // This makes each product line count once in a group rather than once per
-                        // tax type. TotalTaxPercentage is the sum of the rates of the first
+                        // Taxable value and single-quantity value are summed from CGST and IGST
+                        // rows only. This makes each product line count once in a group rather
+                        // than once per tax type. TotalTaxPercentage is the sum of the rates of the first
                         // product found in the group.
                         SaleTaxSummary saleTaxSummary = new SaleTaxSummary()
                         {
@@ -326,8 +326,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             TotalCalamityCessAmount = saleTaxs.FindAll(i => i.Type == "CALAMITY_CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalCessAmount = saleTaxs.FindAll(i => i.Type == "CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalTaxAmount = saleTaxs.Sum(j => j.Amount),
-                            TotalPriceWithoutTax = saleTaxs.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmount),
-                            GoodsAmountForSingleQty = saleTaxs.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmountForSingleQty),
+                            TotalPriceWithoutTax = saleTaxs.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmount),
+                            GoodsAmountForSingleQty = saleTaxs.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmountForSingleQty),
                             TaxType = taxType,
                             TotalTaxPercentage = saleTaxs.GroupBy(i => i.ProductId).FirstOrDefault()?.Sum(j => j.Value) ?? 0,
                             CGSTPercentage = saleTaxs.FindAll(i => i.Type == "CGST")?.FirstOrDefault()?.Value ?? 0,

@@ -202,7 +202,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     if (grpData != null)
                     {
                         // Price without tax and single-quantity goods amount are taken from CGST
-                        // rows only, so a group holding only IGST reports zero for both.
+                        // and IGST rows only, so each product line counts once.
                         SaleTaxSummary saleTaxItem = new SaleTaxSummary
                         {
                             TotalCGSTAmount = grpData.FindAll(i => i.Type == "CGST").Sum(j => j.Amount),
@@ -211,8 +211,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             TotalCalamityCessAmount = grpData.FindAll(i => i.Type == "CALAMITY_CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalCessAmount = grpData.FindAll(i => i.Type == "CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalTaxAmount = grpData.Sum(j => j.Amount),
-                            TotalPriceWithoutTax = grpData.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmount),
-                            GoodsAmountForSingleQty = grpData.FindAll(i => i.Type == "CGST").Sum(i => i.GoodsAmountForSingleQty),
+                            TotalPriceWithoutTax = grpData.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmount),
+                            GoodsAmountForSingleQty = grpData.FindAll(i => i.Type == "CGST" || i.Type == "IGST").Sum(i => i.GoodsAmountForSingleQty),
                             TaxType = taxType,
                             TotalTaxPercentage = grpData.GroupBy(i => i.ProductId).FirstOrDefault()?.Sum(j => j.Value) ?? 0,
                             CGSTPercentage = grpData.FindAll(i => i.Type == "CGST")?.FirstOrDefault()?.Value ?? 0,

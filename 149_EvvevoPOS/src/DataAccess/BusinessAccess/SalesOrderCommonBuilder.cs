@@ -240,7 +240,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             {
                 // Product taxes are grouped by rate value, so each summary row covers one
                 // percentage. TotalPriceWithoutTax and the single-quantity goods amount come from
-                // CGST rows only, so IGST-only groups report zero there.
+                // CGST and IGST rows only, so each product line counts once.
                 var productTaxeGroup = saleTaxes?.GroupBy(x => x.Value);
                 foreach (var taxes in productTaxeGroup)
                 {
@@ -255,8 +255,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             TotalCalamityCessAmount = productTaxes.FindAll(i => i.Type == "CALAMITY_CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalCessAmount = productTaxes.FindAll(i => i.Type == "CESS")?.Sum(j => j.Amount) ?? 0,
                             TotalTaxAmount = productTaxes.Sum(j => j.Amount),
-                            TotalPriceWithoutTax = productTaxes.FindAll(i => i.Type == "CGST")?.Sum(i => i.GoodsAmount) ?? 0,
-                            GoodsAmountForSingleQty = productTaxes.FindAll(i => i.Type == "CGST")?.Sum(i => i.GoodsAmountForSingleQty) ?? 0,
+                            TotalPriceWithoutTax = productTaxes.FindAll(i => i.Type == "CGST" || i.Type == "IGST")?.Sum(i => i.GoodsAmount) ?? 0,
+                            GoodsAmountForSingleQty = productTaxes.FindAll(i => i.Type == "CGST" || i.Type == "IGST")?.Sum(i => i.GoodsAmountForSingleQty) ?? 0,
                             TaxType = taxType,
                             TotalTaxPercentage = productTaxes.GroupBy(i => i.ProductId).FirstOrDefault()?.Sum(j => j.Value) ?? 0,
                             CGSTPercentage = productTaxes.FindAll(i => i.Type == "CGST")?.FirstOrDefault()?.Value ?? 0,
