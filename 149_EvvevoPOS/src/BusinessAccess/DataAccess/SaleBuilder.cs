@@ -639,6 +639,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             var productTaxes = new List<SaleProductTax>();
             int rowNo = 1;
             int taxRound = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
+            taxRound = taxRound == 0 ? 2 : taxRound;
             foreach (var product in products)
             {
                 var quantity = product.Quantity * product.Meters;

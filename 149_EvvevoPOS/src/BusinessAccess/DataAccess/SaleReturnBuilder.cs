@@ -426,6 +426,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             // Tax amounts are rounded to the configured TAXROUND digits. The taxable goods amounts
             // are stored unrounded.
             int round = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
+            round = round == 0 ? 2 : round;
 
             foreach (Product product in products)
             {

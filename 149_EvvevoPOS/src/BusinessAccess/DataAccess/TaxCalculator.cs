@@ -361,7 +361,7 @@ public class TaxCalculator
                 }
 
                 // Modifier splits are worked out only for the restaurant vertical. Each modifier's
-                // dictionary is built here, but it is not stored anywhere.
+                // dictionary is built here and added to the line's ModifierTaxSplitUp.
                 if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical &&
                     !product.ProductProperty.ModifierTaxSplitUpResult.IsNullOrEmpty())
                 {
@@ -372,6 +372,8 @@ public class TaxCalculator
                         {
                             AddModifierTaxSplit(taxBase, modifiertaxMapResult, taxSplitUp);
                         }
+
+                        product.ModifierTaxSplitUp.Add(taxSplitUp);
                     }
                 }
 
@@ -408,8 +410,8 @@ public class TaxCalculator
 
     /// <summary>
     /// Adds one line's non-zero split-up into the cart totals, rounding each sum to TAXROUND digits
-    /// (2 when that setting is not configured). The same dictionary is changed in place and also
-    /// returned.
+    /// (2 when that setting is not configured or is 0). The same dictionary is changed in place
+    /// and also returned.
     /// </summary>
     public virtual Dictionary<ITaxBase, double> UpdateTax(Product sku,
         Dictionary<ITaxBase, double> cartTaxSplitUp)
@@ -418,6 +420,7 @@ public class TaxCalculator
         try
         {
             var taxRoundOffDigit = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
+            taxRoundOffDigit = taxRoundOffDigit == 0 ? 2 : taxRoundOffDigit;
             Dictionary<ITaxBase, double> taxSplitUp = sku.NonZeroTaxSplitUp;
             foreach (var taxMap in taxSplitUp)
             {
@@ -502,6 +505,7 @@ public class TaxCalculator
         try
         {
             var taxRoundOffDigit = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
+            taxRoundOffDigit = taxRoundOffDigit == 0 ? 2 : taxRoundOffDigit;
             var modifiersTaxSplitUp = sku.NonZeroModifierTaxSplitUp;
             foreach (var modifierTaxSplitUp in modifiersTaxSplitUp)
             {
@@ -1292,7 +1296,7 @@ public class TaxCalculator
             sku.PriceListDiscount = priceLevelDtl.Discount;
         }
         bool isPriceZero = false;
-        if (priceLevel.PriceSlabs.Count > 0)
+        if (priceLevel.PriceSlabs?.Count > 0)
         {
             var priceSlabs = priceLevel.PriceSlabs?.Where(i => i.ItemId == priceLevelDtl.Id &&
                                                                priceLevel.Id == i.PriceLevelId)

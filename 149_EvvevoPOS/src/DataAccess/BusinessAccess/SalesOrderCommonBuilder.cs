@@ -276,6 +276,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             List<SaleProductTax> saleTaxes = new List<SaleProductTax>();
             int i = 1;
             int roundoff = AppSettings.WebReporter.GetConfigIntValues(2, "TAXROUND");
+            roundoff = roundoff == 0 ? 2 : roundoff;
             foreach (Product product in products)
             {
                 // The quantity is product quantity times meters. A zero gives an infinite or NaN
