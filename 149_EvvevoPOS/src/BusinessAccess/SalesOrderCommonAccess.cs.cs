@@ -503,7 +503,7 @@ namespace Evvevo.POS.BusinessAccess
                             {
                                 if (AppSettings.WebReporter.ConfigurationFactory.LocationDetails.WarehouseId > 0)
                                 {
-                                    locationdetails += $",q=warehouseId=={AppSettings.WebReporter.ConfigurationFactory.LocationDetails.WarehouseId}";
+                                    locationdetails += $"?q=warehouseId=={AppSettings.WebReporter.ConfigurationFactory.LocationDetails.WarehouseId}";
                                 }
                             }                            
                             // Outside search, third-party login fetches a single order by id in
