@@ -451,7 +451,7 @@ namespace Evvevo.POS.BusinessAccess
         }
 
         /// <summary>
-        /// Queries the sales endpoint by id and returns the first Active entry of its SaleReturn
+        /// Queries the refunds endpoint by id and returns the first Active entry of its SaleReturn
         /// list.
         /// </summary>
         public virtual async Task<OperationResult<SaleReturn>> GetAllSaleReturnFromId(int billId, SyncEngine syncEngine, CancellationToken token)
@@ -461,7 +461,7 @@ namespace Evvevo.POS.BusinessAccess
             try
             {
                 string attributes = string.Format(System.Globalization.CultureInfo.InvariantCulture, "q=id=={0}", billId);
-                string host = $"{AppSettings.WebReporter.WebReporterAPILink}{"sales"}?{attributes}";
+                string host = $"{AppSettings.WebReporter.WebReporterAPILink}{"refunds"}?{attributes}";
                 host = AppSettings.WebReporter.CurrentBaseProduct.SetCompanyDataContextIfRequired(host);
                 var authTokenResult = await AuthHeaders.GetAuthHeaders();
                 if (authTokenResult.HasError || (authTokenResult.Result == null))
