@@ -160,13 +160,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
                             ServiceChargePercentage = payment.ServiceCharge
                         });
 
-                        finalAmount -= final;
+                        finalAmount = (double)((decimal)finalAmount - (decimal)final);
                         // The wrapper's amount is reduced in place, so tenders are used up across
                         // bills in the order the sales are listed.
-                        wrapper.PaidAmount -= final;
+                        wrapper.PaidAmount = (double)((decimal)wrapper.PaidAmount - (decimal)final);
 
-                        // This exact equality check on doubles can only be true when the last
-                        // tender matched the remaining bill amount exactly.
+                        // The amounts are subtracted in decimal, so the remainder is exactly zero
+                        // once the tenders have covered the bill.
                         if (finalAmount == 0)
                         {
                             break;
@@ -222,11 +222,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.CollectionEntry
                             DueBillId = i
                         });
 
-                        finalAmount -= final;
+                        finalAmount = (double)((decimal)finalAmount - (decimal)final);
                         // The wrapper's own PaidAmount is consumed here, so later bills only see
                         // what is left. Running this on the same wrappers again would find them
                         // drained.
-                        wrapper.PaidAmount -= final;
+                        wrapper.PaidAmount = (double)((decimal)wrapper.PaidAmount - (decimal)final);
 
                         if (finalAmount == 0)
                         {
