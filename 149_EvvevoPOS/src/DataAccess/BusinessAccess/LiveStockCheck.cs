@@ -44,7 +44,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     var items = JArray.Parse(res);
                     var trendsArray = items.Children().FirstOrDefault();
                     var stockValue = trendsArray["stock"];
-                    int value = Convert.ToInt32(stockValue.ToString(), CultureInfo.InvariantCulture);
+                    double value = (double)stockValue;
                     result.Result = value;
                     return result;
                 }
