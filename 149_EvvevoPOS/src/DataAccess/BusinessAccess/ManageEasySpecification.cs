@@ -101,15 +101,15 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // joined with '&'. Example: "sales?x=1" becomes "sales?x=1&companyId=…".
                 if (api.Contains("?"))
                 {
-                    // The company name is joined without URL encoding, so spaces or '&' in it go
-                    // into the query string as they are.
+                    // The company name is URL encoded before it is joined, so spaces or '&' in it
+                    // stay inside the parameter value.
                     api = isAccountsContext ?
-                        $"{api}&companyId={AppSettings.WebReporter.CompanyId}" : api + "&companyDataContext=" + AppSettings.WebReporter.CompanyName;
+                        $"{api}&companyId={AppSettings.WebReporter.CompanyId}" : api + "&companyDataContext=" + Uri.EscapeDataString(AppSettings.WebReporter.CompanyName ?? string.Empty);
                 }
                 else
                 {
                     api = isAccountsContext ?
-                        $"{api}?companyId={AppSettings.WebReporter.CompanyId}" : api + "?companyDataContext=" + AppSettings.WebReporter.CompanyName;
+                        $"{api}?companyId={AppSettings.WebReporter.CompanyId}" : api + "?companyDataContext=" + Uri.EscapeDataString(AppSettings.WebReporter.CompanyName ?? string.Empty);
                 }
             }
 
@@ -164,7 +164,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // Math.Pow gives 1 for 0 places and fractional steps for negative places.
             double divisor = Math.Pow(10, Convert.ToDouble(places));
-            return Math.Ceiling(input * divisor) / divisor;
+            return (double)(Math.Ceiling((decimal)input * (decimal)divisor) / (decimal)divisor);
         }
 
         public string GetAboutLogoPath(Theme theme)
