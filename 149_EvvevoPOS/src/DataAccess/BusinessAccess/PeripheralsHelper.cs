@@ -78,8 +78,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         }
 
         /// <summary>
-        /// Closes and then disposes the connection, but leaves the shared reference set, so a later
-        /// InvokePeripherals will not create a new one.
+        /// Closes and then disposes the connection, and clears the shared reference, so a later
+        /// InvokePeripherals creates a new one.
         /// </summary>
         public static void CloseWebSocket()
         {
@@ -93,6 +93,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     }
                     PeripheralsAccessHelper.PeripheralsWebSocketProcessor.Close();
                     PeripheralsAccessHelper.PeripheralsWebSocketProcessor.Dispose();
+                    PeripheralsAccessHelper.PeripheralsWebSocketProcessor = null;
                 }
             }
             catch (Exception exception)
@@ -232,9 +233,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // The catch below turns that into a WS_RESPONSE error.
                 var peripheralsResult = await PeripheralsAccessHelper.PeripheralsWebSocketProcessor?.SendMessage(PeripheralType.WeighingScale, input);
 
-                // Because of the OR, a result with HasError set but a non-empty body is still
-                // parsed as a reading.
-                if(!peripheralsResult.HasError || !string.IsNullOrEmpty(peripheralsResult.Result))
+                // A result is only parsed as a reading when it has no error and a non-empty
+                // body.
+                if(!peripheralsResult.HasError && !string.IsNullOrEmpty(peripheralsResult.Result))
                 {
                     var response = JsonConvert.DeserializeObject<WeighingScaleResponse>(peripheralsResult.Result);
                     tResult.Result = response;
