@@ -90,6 +90,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 if (IsReady)
                 {
                     Connected?.Invoke(this, EventArgs.Empty);
+                    _pingResponse.Reset();
                     websocket.Send(data);
 
                     // A card terminal or weighing scale reply is awaited; other devices return at
@@ -98,9 +99,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     {
                         // Blocks the calling thread for up to 10 seconds until MessageRecieved
                         // sees a PASS reply. On timeout, a FAIL reply or a reply without "status"
-                        // it returns without error, and the result is whatever MessageRecieved
-                        // last stored.
-                        _pingResponse.WaitOne(10000);
+                        // the result is whatever MessageRecieved last stored; a card terminal
+                        // timeout adds an error when no error is stored.
+                        if (!_pingResponse.WaitOne(10000) && PeripheralType == PeripheralType.EDCDevice && PeripheralsResult.InternalException == null)
+                        {
+                            Exception timeoutException = ExceptionHelper.CustomException("No response from card terminal");
+                            PeripheralsResult.InternalException = ExceptionHandler.Exception(timeoutException, timeoutException.Message, "", "", "", InternalExceptionType.ExtensionProcess, ErrorCode.PeripheralServerNotRunning, ExceptionType.ERROR);
+                        }
                     }
                 }
                 else
