@@ -191,10 +191,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 return retVal;
             }
 
-            // The cash-only figure sums what the customer tendered (TotalAmountGiven), not the
-            // bill Amount. Any change handed back is still inside this total, unlike the
+            // The cash-only figure sums the bill Amount, not what the customer tendered
+            // (TotalAmountGiven). Any change handed back is left out of this total, as in the
             // mixed-method version below.
-            retVal = cashPayments.Sum(j => j.TotalAmountGiven);
+            retVal = cashPayments.Sum(j => j.Amount);
 
             return retVal;
         }
