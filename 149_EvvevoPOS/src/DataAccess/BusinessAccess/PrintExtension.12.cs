@@ -57,7 +57,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             ItemType = itemType.GroupItem
                         };
 
-                        var exist = saleProducts.FirstOrDefault(i => i.ItemGroupId == saleProduct.ReferralItemId);
+                        var exist = saleProducts.FirstOrDefault(i => i.ItemType == itemType.GroupItem && i.ItemId == saleProduct.ReferralItemId);
                         if (exist != null)
                         {
                             // A merged group line counts whole groups: each part adds its quantity
