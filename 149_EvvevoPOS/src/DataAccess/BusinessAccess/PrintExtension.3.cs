@@ -251,13 +251,15 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         private PrintPrescription PrescriptionDetails(SalesOrder salesOrder)
         {
             PrintPrescription printPrescription = null;
-            // Returns null when there are no prescriptions, so callers must allow for a receipt
-            // without a prescription block.
+            // Returns null when no prescription has both lens entries, so callers must allow for
+            // a receipt without a prescription block.
             if (salesOrder.PrescriptionMasters != null && salesOrder.PrescriptionMasters.Count() > 0)
             {
                 // Only the first prescription that has both a left and a right lens entry is
                 // printed. Each lens entry is held as a JSON string.
                 var prescription = salesOrder.PrescriptionMasters.FirstOrDefault(i => !string.IsNullOrEmpty(i.LeftLens) && !string.IsNullOrEmpty(i.RightLens));
+                if (prescription == null)
+                    return printPrescription;
                 var leftLens = JsonConvert.DeserializeObject<OptPrescriptionDtl>(prescription?.LeftLens);
                 var rightLens = JsonConvert.DeserializeObject<OptPrescriptionDtl>(prescription?.RightLens);
                 printPrescription = new PrintPrescription
@@ -317,20 +319,20 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     product.Amount = n.Sum(x => x.Amount);
                     product.TaxAmount = n.Sum(x => x.TaxAmount);
                     product.BillDiscountAmount = n.Sum(z => z.BillDiscountAmount);
-                    product.BillDiscountPercentage = n.Sum(z => z.BillDiscountPercentage);
+                    product.BillDiscountPercentage = n.Average(z => z.BillDiscountPercentage);
                     product.ItemDiscountAmount = n.Sum(z => z.ItemDiscountAmount);
-                    product.ItemDiscountPercentage = n.Sum(z => z.ItemDiscountPercentage);
+                    product.ItemDiscountPercentage = n.Average(z => z.ItemDiscountPercentage);
                     product.Meters = n.Sum(z => z.Meters);
                     product.OfferBillDiscountAmount = n.Sum(z => z.OfferBillDiscountAmount);
-                    product.OfferBillDiscountPercent = n.Sum(z => z.OfferBillDiscountPercent);
+                    product.OfferBillDiscountPercent = n.Average(z => z.OfferBillDiscountPercent);
                     product.OfferItemDiscountAmount = n.Sum(z => z.OfferItemDiscountAmount);
-                    product.OfferItemDiscountPercent = n.Sum(z => z.OfferItemDiscountPercent);
+                    product.OfferItemDiscountPercent = n.Average(z => z.OfferItemDiscountPercent);
                     product.SchemeBillDiscountAmount = n.Sum(z => z.SchemeBillDiscountAmount);
-                    product.SchemeBillDiscountPercentage = n.Sum(z => z.SchemeBillDiscountPercentage);
+                    product.SchemeBillDiscountPercentage = n.Average(z => z.SchemeBillDiscountPercentage);
                     product.SchemeOfferItemDiscountAmount = n.Sum(z => z.SchemeOfferItemDiscountAmount);
-                    product.SchemeItemDiscountPercent = n.Sum(z => z.SchemeItemDiscountPercent);
+                    product.SchemeItemDiscountPercent = n.Average(z => z.SchemeItemDiscountPercent);
                     product.FlatOfferDiscountAmount = n.Sum(z => z.FlatOfferDiscountAmount);
-                    product.FlatOfferDiscountPercent = n.Sum(z => z.FlatOfferDiscountPercent);
+                    product.FlatOfferDiscountPercent = n.Average(z => z.FlatOfferDiscountPercent);
                     // Row numbers are given in the order the groups are built and run on through
                     // the serialized items appended after them. Three grouped lines and two
                     // serialized items are numbered 1 to 5, grouped lines first.
