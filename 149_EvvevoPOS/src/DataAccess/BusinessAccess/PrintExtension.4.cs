@@ -41,21 +41,21 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         temp.Amount = n.Sum(y => y.Amount);
         temp.TaxAmount = n.Sum(z => z.TaxAmount);
         temp.BillDiscountAmount = n.Sum(z => z.BillDiscountAmount);
-        // Percentages are summed like amounts, so two rows at 5% print as 10%, not 5%.
-        temp.BillDiscountPercentage = n.Sum(z => z.BillDiscountPercentage);
+        // Percentages are not summed like amounts; the merged row keeps the average rate of its rows.
+        temp.BillDiscountPercentage = n.Average(z => z.BillDiscountPercentage);
         temp.ItemDiscountAmount = n.Sum(z => z.ItemDiscountAmount);
-        temp.ItemDiscountPercentage = n.Sum(z => z.ItemDiscountPercentage);
+        temp.ItemDiscountPercentage = n.Average(z => z.ItemDiscountPercentage);
         temp.Meters = n.Sum(z => z.Meters);
         temp.OfferBillDiscountAmount = n.Sum(z => z.OfferBillDiscountAmount);
-        temp.OfferBillDiscountPercent = n.Sum(z => z.OfferBillDiscountPercent);
+        temp.OfferBillDiscountPercent = n.Average(z => z.OfferBillDiscountPercent);
         temp.OfferItemDiscountAmount = n.Sum(z => z.OfferItemDiscountAmount);
-        temp.OfferItemDiscountPercent = n.Sum(z => z.OfferItemDiscountPercent);
+        temp.OfferItemDiscountPercent = n.Average(z => z.OfferItemDiscountPercent);
         temp.ItemSchemeOfferAmount = n.Sum(z => z.ItemSchemeOfferAmount);
-        temp.ItemSchemeOfferPercent = n.Sum(z => z.ItemSchemeOfferPercent);
+        temp.ItemSchemeOfferPercent = n.Average(z => z.ItemSchemeOfferPercent);
         temp.BillSchemeOfferAmount = n.Sum(z => z.BillSchemeOfferAmount);
-        temp.BillSchemeOfferPercent = n.Sum(z => z.BillSchemeOfferPercent);
+        temp.BillSchemeOfferPercent = n.Average(z => z.BillSchemeOfferPercent);
         temp.FlatOfferItemDiscountAmount = n.Sum(z => z.FlatOfferItemDiscountAmount);
-        temp.FlatOfferItemDiscountPercentage = n.Sum(z => z.FlatOfferItemDiscountPercentage);
+        temp.FlatOfferItemDiscountPercentage = n.Average(z => z.FlatOfferItemDiscountPercentage);
         // Rows are numbered in the order the groups first appear in the input, starting at 1.
         temp.RowNo = ++slno;
         return temp;
@@ -94,20 +94,20 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                      temp.Amount = n.Sum(y => y.Amount);
                      temp.TaxAmount = n.Sum(z => z.TaxAmount);
                      temp.BillDiscountAmount = n.Sum(z => z.BillDiscountAmount);
-                     temp.BillDiscountPercentage = n.Sum(z => z.BillDiscountPercentage);
+                     temp.BillDiscountPercentage = n.Average(z => z.BillDiscountPercentage);
                      temp.ItemDiscountAmount = n.Sum(z => z.ItemDiscountAmount);
-                     temp.ItemDiscountPercentage = n.Sum(z => z.ItemDiscountPercentage);
+                     temp.ItemDiscountPercentage = n.Average(z => z.ItemDiscountPercentage);
                      temp.Meters = n.Sum(z => z.Meters);
                      temp.OfferBillDiscountAmount = n.Sum(z => z.OfferBillDiscountAmount);
-                     temp.OfferBillDiscountPercent = n.Sum(z => z.OfferBillDiscountPercent);
+                     temp.OfferBillDiscountPercent = n.Average(z => z.OfferBillDiscountPercent);
                      temp.OfferItemDiscountAmount = n.Sum(z => z.OfferItemDiscountAmount);
-                     temp.OfferItemDiscountPercent = n.Sum(z => z.OfferItemDiscountPercent);
+                     temp.OfferItemDiscountPercent = n.Average(z => z.OfferItemDiscountPercent);
                      temp.SchemeBillDiscountAmount = n.Sum(z => z.SchemeBillDiscountAmount);
-                     temp.SchemeBillDiscountPercentage = n.Sum(z => z.SchemeBillDiscountPercentage);
+                     temp.SchemeBillDiscountPercentage = n.Average(z => z.SchemeBillDiscountPercentage);
                      temp.SchemeOfferItemDiscountAmount = n.Sum(z => z.SchemeOfferItemDiscountAmount);
-                     temp.SchemeItemDiscountPercent = n.Sum(z => z.SchemeItemDiscountPercent);
+                     temp.SchemeItemDiscountPercent = n.Average(z => z.SchemeItemDiscountPercent);
                      temp.FlatOfferDiscountAmount = n.Sum(z => z.FlatOfferDiscountAmount);
-                     temp.FlatOfferDiscountPercent = n.Sum(z => z.FlatOfferDiscountPercent);
+                     temp.FlatOfferDiscountPercent = n.Average(z => z.FlatOfferDiscountPercent);
                      temp.RowNo = ++slno;
                      return temp;
                  }).ToList();
