@@ -52,6 +52,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         private async Task<ResultType> GetProductCatCombinations(string sph, string cyl, string addi, CancellationToken token, bool isPageQuery = false, string pageQuery = null)
         {
+            sph = Uri.EscapeDataString(sph ?? string.Empty);
+            cyl = Uri.EscapeDataString(cyl ?? string.Empty);
+            addi = Uri.EscapeDataString(addi ?? string.Empty);
             string host = string.Format(CultureInfo.InvariantCulture, "{0}{1}?sph={2}&cyl={3}&addi={4}&{5}", AppSettings.WebReporter.WebReporterAPILink, "productCatCombination", sph, cyl, addi, "limit=" + 1000);
             if (isPageQuery)
             {
