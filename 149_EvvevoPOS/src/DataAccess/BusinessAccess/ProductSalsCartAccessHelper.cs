@@ -431,18 +431,18 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 double totalWithDiscountDouble, itemDiscountAmountDouble, editedPriceDouble, mrpDouble;
                 // Each amount makes an invariant-culture round trip through a string before it is
                 // formatted with currency. A failed parse formats as zero.
-                double.TryParse(product.TotalWithDiscount.ToString(CultureInfo.InvariantCulture) ?? "0", out totalWithDiscountDouble);
+                double.TryParse(product.TotalWithDiscount.ToString(CultureInfo.InvariantCulture) ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out totalWithDiscountDouble);
                 product.SaleCartTotalWithDiscountDecimalString = totalWithDiscountDouble.RoundedStringWithCurrency();
 
                 // Volumetric stores show the per-litre discount in the discount column instead of
                 // the line discount.
-                if (!AppSettings.WebReporter.CurrentVertical.IsVolumetric) { double.TryParse(product.ItemDiscountAmount.ToString(CultureInfo.InvariantCulture) ?? "0", out itemDiscountAmountDouble); }
-                else { double.TryParse(product.ItemDiscountAmountPerLitre.ToString(CultureInfo.InvariantCulture) ?? "0", out itemDiscountAmountDouble); }
+                if (!AppSettings.WebReporter.CurrentVertical.IsVolumetric) { double.TryParse(product.ItemDiscountAmount.ToString(CultureInfo.InvariantCulture) ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out itemDiscountAmountDouble); }
+                else { double.TryParse(product.ItemDiscountAmountPerLitre.ToString(CultureInfo.InvariantCulture) ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out itemDiscountAmountDouble); }
 
                 product.SaleCartItemDiscountDecimalString = itemDiscountAmountDouble.RoundedStringWithCurrency();
-                double.TryParse(product.EditedPrice.ToString(CultureInfo.InvariantCulture) ?? "0", out editedPriceDouble);
+                double.TryParse(product.EditedPrice.ToString(CultureInfo.InvariantCulture) ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out editedPriceDouble);
                 product.SaleCartEditedPriceDecimalString = editedPriceDouble.RoundedStringWithCurrency();
-                double.TryParse(product.Mrp.ToString(CultureInfo.InvariantCulture) ?? "0", out mrpDouble);
+                double.TryParse(product.Mrp.ToString(CultureInfo.InvariantCulture) ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out mrpDouble);
                 product.SaleCartMrpDecimalString = mrpDouble.RoundedStringWithCurrency();
             }
         }
