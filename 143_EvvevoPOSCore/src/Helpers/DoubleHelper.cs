@@ -208,7 +208,7 @@ namespace Evvevo.POS.Core.Helpers
             double multiplier = Math.Pow(10, Convert.ToDouble(places));
             // Rounds toward positive infinity; 1.231 with 2 places gives 1.24, while -1.239 gives
             // -1.23.
-            return Math.Ceiling(input * multiplier) / multiplier;
+            return (double)(Math.Ceiling((decimal)input * (decimal)multiplier) / (decimal)multiplier);
         }
         #endregion
     }

@@ -154,9 +154,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             // places of 0 rounds up to a whole number; a negative places rounds up to tens,
             // hundreds and so on.
             double multiplier = Math.Pow(10, Convert.ToDouble(places));
-            // Scaling by a power of ten works in binary floating point, so a value that is already
-            // exact to the given places can still step up by one unit.
-            return (Math.Ceiling(input * (multiplier)) / multiplier);
+            // Scaling by a power of ten is done in decimal, so a value that is already exact to the
+            // given places stays as it is.
+            decimal scale = Convert.ToDecimal(multiplier);
+            return Convert.ToDouble(Math.Ceiling(Convert.ToDecimal(input) * scale) / scale);
         }
 
         public string BillDiscountContent { get; set; } = Resources.Discount;
