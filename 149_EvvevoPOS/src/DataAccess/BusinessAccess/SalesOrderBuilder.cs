@@ -255,19 +255,18 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 saleProductTaxes.AddRange(subTaxArr);
                 rowNum += 1;
 
-                // When a product has sub-products this loop walks the whole products list again,
-                // not the sub-products, and its results go into subTaxArr after that list was
-                // already copied into the result.
+                // When a product has sub-products this loop walks those sub-products and adds
+                // their taxes to the result, each with its own row number.
                 if (product.SubProducts != null && product.SubProducts.Count > 0)
                 {
-                    foreach (var kit in products)
+                    foreach (var kit in product.SubProducts)
                     {
                         var qtyTax = kit.Quantity * kit.Meters;
 
                         var taxSplits = kit.NonZeroTaxSplitUp;
                         var goodSplits = kit.GoodsSplitUp;
                         var subTaxKitArr = new List<Evvevo.POS.CoreHelper.DataBase.Models.SaleProductTax>();
-                        subTaxArr.AddRange(this.GetSaleProductTaxList(qtyTax, taxSplits, kit, goodSplits, rowNum));
+                        subTaxKitArr.AddRange(this.GetSaleProductTaxList(qtyTax, taxSplits, kit, goodSplits, rowNum));
                         saleProductTaxes.AddRange(subTaxKitArr);
                         rowNum += 1;
                     }
