@@ -80,7 +80,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     OrderRefNo = invoiceNo,
                     DoNumber = cart.DONumber.Trim(),
                     OrderType = "visit",
-                    Remarks = !String.IsNullOrEmpty(cart.BillRemarks) || cart.BillRemarks.Length > 1 ? cart.BillRemarks : " ",
+                    Remarks = !String.IsNullOrEmpty(cart.BillRemarks) ? cart.BillRemarks : " ",
                     TotalInclusiveTaxAmount = 0,
                     TotalBillDiscountAmount = cart.TotalBillDiscountAmount,
                     TotalBillDiscountPercentage = (cart.BillDiscountMode == DiscountMode.Amount && cart.TotalBillDiscountAmount > 0) ? 0 : cart.BillDiscountPercentage,
