@@ -148,7 +148,7 @@ public class SalesOrderCommonProcessor
             {
                 var rootResult = JsonConvert.DeserializeObject<ResultRoot>(json.JSONString);
                 // Only the first returned id is used, since exactly one order was posted.
-                result.Result = rootResult?.Result?.Ids?.FirstOrDefault().IdValue.ToString();
+                result.Result = rootResult?.Result?.Ids?.FirstOrDefault()?.IdValue.ToString();
                 // The prefix is overwritten only when the server returns a non-empty one, so a
                 // blank reply, or an id sent without data, keeps the local prefix.
                 if (rootResult?.Result?.Ids?.FirstOrDefault() != null && !string.IsNullOrEmpty(rootResult?.Result?.Ids.FirstOrDefault().Data?.TransactionPrefix))
