@@ -95,12 +95,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
             try
             {
-                // Only the listed fields are copied, and RegisterId is not one of them. Any field
-                // added to Session must also be added here, or it is lost in the copy.
+                // Only the listed fields are copied. Any field added to Session must also be
+                // added here, or it is lost in the copy.
                 Session result = new Session
                 {
                     Id = session.Id,
                     RegisterName = session.RegisterName ?? "SERVE",
+                    RegisterId = session.RegisterId,
                     UserName = session.UserName,
                     ActualCash = session.ActualCash,
                     SalesAmount = session.SalesAmount,
