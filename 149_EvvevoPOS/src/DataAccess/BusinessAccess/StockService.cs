@@ -392,7 +392,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             "", InternalExceptionType.ServerAccessProcess, ErrorCode.StockConfirmationFailed);
                     }
                 }
-                result.Result = true;
                 return result;
             }
             catch (Exception ex)
