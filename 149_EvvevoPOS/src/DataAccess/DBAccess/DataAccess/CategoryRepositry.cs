@@ -92,11 +92,16 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // Item-wise sales returns cannot include service items.
                 string serviceItemQuery = isItemWiseSalesReturn == true ? " AND (productType <> 'Service') " : string.Empty;
                 string childCondition = AppSettings.WebReporter.CurrentBaseProduct.IsChildItem ? " or preparationStatus = 'Child'" : string.Empty;
-                // Here the zero-stock rule is read from the DSZRITM configuration row, not from
-                // DontShowZeroStockItem as in the other two queries. When on, a product passes if
-                // it is an assembly, optionally a child, allows negative stock, is a service, or
-                // has nonzero stock; matrix items use totalStock and others use stock.
-                string zeroStockCondition = syncEngine.SQLiteConnection.Table<Configuration>().FirstOrDefault(i => i.TagId == "DSZRITM")?.ConfigValue == "1" ? " AND (preparationStatus = 'Assembly' " + childCondition + " or allowNegativeStock = 1 or (productType = 'Matrix' and totalStock <> 0) or (productType <> 'Matrix' and stock <> 0) or (productType = 'Service')) " : string.Empty;
+                // The zero-stock rule is read from DontShowZeroStockItem, as in the other two
+                // queries. When on, a product passes if it is an assembly, optionally a child,
+                // allows negative stock, is a service, or has nonzero stock; matrix items use
+                // totalStock and others use stock.
+                string zeroStockCondition = AppSettings.WebReporter.ConfigurationFactory.DontShowZeroStockItem ? " AND (preparationStatus = 'Assembly' " + childCondition + " or allowNegativeStock = 1 or (productType = 'Matrix' and totalStock <> 0) or (productType <> 'Matrix' and stock <> 0) or (productType = 'Service')) " : string.Empty;
+
+                if (!AppSettings.WebReporter.CurrentBaseProduct.IsChildItem)
+                {
+                    zeroStockCondition += @" AND ifnull(preparationStatus,'') <> 'Child'";
+                }
 
                 string query = selectQuery;
                 query += zeroStockCondition;
