@@ -57,7 +57,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // are not SPLIT bills.
                     if (sale != null && sale.BillType != "SPLIT")
                     {
-                        sale.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Payment>()?.Where(j => j.Id == i.Id)?.FirstOrDefault().Name; });
+                        sale.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Payment>()?.Where(j => j.Id == i.Id)?.FirstOrDefault()?.Name; });
                     }
                     result.Result = sale;
                 }
@@ -89,7 +89,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 if (salerealm != null && salerealm.BillType != "SPLIT")
                 {
-                    salerealm.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Payment>()?.Where(j => j.Id ==i.Id)?.FirstOrDefault().Name; });
+                    salerealm.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Payment>()?.Where(j => j.Id ==i.Id)?.FirstOrDefault()?.Name; });
                 }
                 // The list always holds exactly one element, so FirstOrDefault simply returns
                 // salerealm, which may be null.

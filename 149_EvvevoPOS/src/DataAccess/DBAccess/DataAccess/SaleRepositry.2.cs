@@ -65,7 +65,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (sale.BillType != "SPLIT")
                 {
                     // Each payment name is looked up by matching Id in the Payment table.
-                    sale.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<Payment>()?.Where(j => j.Id == i.Id)?.FirstOrDefault().Name; });
+                    sale.Payments.ForEach(i => { i.PaymentName = syncEngine.SQLiteConnection.Table<Payment>()?.Where(j => j.Id == i.Id)?.FirstOrDefault()?.Name; });
                 }
 
                 result.Result = sale;
