@@ -78,7 +78,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 else if (result.IsSuccess)
                 {
                     operationResult.Result = true;
-                    sale.Status = "Canceled";
+                    sale.Status = "Active";
 
                     // The local copy is updated only after the server accepted the PUT, and only
                     // if a row with this ClientUID already exists locally. An exception thrown
