@@ -81,11 +81,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     }
                     if (isDueBill)
                     {
-                        // This appends without a "?q=" prefix, so when neither customer nor
-                        // invoice is given the query starts with a bare ",isDueBill==true". The
+                        // This opens a new "?q=" when neither customer nor invoice is given. The
                         // location clause below is then added to that string rather than opening a
                         // new "?q=".
-                        querycheck += $",isDueBill==true";
+                        querycheck += string.IsNullOrEmpty(querycheck) ? $"?q=isDueBill==true" : $",isDueBill==true";
                     }
                     if (AppSettings.WebReporter.ConfigurationFactory.LocationDetails != null && !string.IsNullOrEmpty(querycheck))
                     {
