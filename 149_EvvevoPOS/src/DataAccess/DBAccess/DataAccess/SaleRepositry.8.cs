@@ -87,10 +87,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 sessionStatus = sessionResult;
                             }
                         }
-                        // Batches run only while the flagged error code is still set. The branch
-                        // above clears it, so an auto session made there does not lead into this
-                        // loop on the same call.
-                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004")
+                        // Batches run while the flagged error code is still set, or when the
+                        // branch above has made an auto session on this call.
+                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004" || autoSession.Result != null))
                         {
                             var amount = 50;
                             // The bound is inclusive, so 120 pending sales give 3 passes of up to
