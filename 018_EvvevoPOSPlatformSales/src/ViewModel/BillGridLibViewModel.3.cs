@@ -323,7 +323,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     if (layoutfieldResult.Result != null)
                     {
                         List<string> fieldsToGroup = GroupingHelper.GetGroupByFields(layoutfieldResult.Result);
-                        skuDetailList = rowId > 0 ? GroupingHelper.GetGroupedSkuDetailsListByRowId(product, fieldsToGroup, rowId, true) : GroupingHelper.GetGroupedSkuDetailsList(product, fieldsToGroup, true);
+                        skuDetailList = rowId > 0 ? GroupingHelper.GetGroupedSkuDetailsListByRowId(product, fieldsToGroup, rowId, true, ignoreStock) : GroupingHelper.GetGroupedSkuDetailsList(product, fieldsToGroup, true, ignoreStock);
 
                         // Grouping runs first so stock is judged on the grouped total, not on each
                         // batch.

@@ -47,7 +47,7 @@ namespace Evvevo.POS.DataAccess.Helpers
             return fieldsToGroup;
         }
 
-        public static List<SkuDetail> GetGroupedSkuDetailsList(Product product, List<string> fieldsToGroup, bool isHoldCall = false)
+        public static List<SkuDetail> GetGroupedSkuDetailsList(Product product, List<string> fieldsToGroup, bool isHoldCall = false, bool keepZeroStock = false)
         {
             // && binds tighter than ||, so isHoldCall matters only together with
             // IsGroupSkuBySkuNo; the other conditions ignore stock on their own.
@@ -80,9 +80,9 @@ namespace Evvevo.POS.DataAccess.Helpers
                 // is.
                 groupedSkuDetails = product.SkuDetails;
             }
-            // With stock not ignored, groups whose total stock is zero or less are dropped.
-            // Example: batches with -2 and 2 sum to 0 and are hidden.
-            skuDetails = (!ignoreStock
+            // With stock not ignored here or by the caller, groups whose total stock is zero or
+            // less are dropped. Example: batches with -2 and 2 sum to 0 and are hidden.
+            skuDetails = (!ignoreStock && !keepZeroStock
     ? groupedSkuDetails?.Where(k => k.StockQuantity > 0)?.ToList() : groupedSkuDetails != null ? groupedSkuDetails?.ToList() : null);
             return skuDetails;
         }
@@ -114,9 +114,10 @@ namespace Evvevo.POS.DataAccess.Helpers
                     if (layoutFieldsResult.Result != null)
                     {
                         var fieldsToGroup = GetGroupByFields(layoutFieldsResult.Result);
-                        // The call passes isHoldCall as true, and the result is then filtered
-                        // again using this method's ignoreStock.
-                        skuDetails = GetGroupedSkuDetailsList(product, fieldsToGroup, true);
+                        // The call passes isHoldCall as true and keeps zero-stock groups when
+                        // this method ignores stock; the result is then filtered again using this
+                        // method's ignoreStock.
+                        skuDetails = GetGroupedSkuDetailsList(product, fieldsToGroup, true, ignoreStock);
                         skuDetails = (!ignoreStock ? skuDetails?.Where(k => k.StockQuantity > 0)?.ToList() : skuDetails != null ? skuDetails?.ToList() : null);
                     }
                 }
@@ -125,7 +126,7 @@ namespace Evvevo.POS.DataAccess.Helpers
             return skuDetails;
         }
 
-        public static List<SkuDetail> GetGroupedSkuDetailsListByRowId(Product product, List<string> fieldsToGroup, long rowId, bool isHoldCall = false)
+        public static List<SkuDetail> GetGroupedSkuDetailsListByRowId(Product product, List<string> fieldsToGroup, long rowId, bool isHoldCall = false, bool keepZeroStock = false)
         {
             var ignoreStock = product.IsOpenItem || product.AllowNegativeStock || isHoldCall && AppSettings.WebReporter.AppType.IsGroupSkuBySkuNo || (product.PreparationStatus != null ? StringHelper.ConvertUpper(product.PreparationStatus) : null) == "ASSEMBLY";
             var skuDetails = new List<SkuDetail>();
@@ -139,7 +140,7 @@ namespace Evvevo.POS.DataAccess.Helpers
                     result.StockQuantity = j?.Sum(l => l?.StockQuantity) ?? 0;
                     return result;
                 });
-            skuDetails = !ignoreStock
+            skuDetails = !ignoreStock && !keepZeroStock
                 ? groupedSkuDetails?.Where(k => k.StockQuantity > 0)?.ToList() : groupedSkuDetails != null ? groupedSkuDetails?.ToList() : null;
             return skuDetails;
         }
