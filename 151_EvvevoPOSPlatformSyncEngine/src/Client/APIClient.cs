@@ -381,7 +381,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                     // ResponseHeadersRead instructs SendAsync to return once headers are read
                     // rather than buffer the whole response. This gives a big perf boost.
                     using (var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token))
-                    using (Stream streamToReadFrom = await response.Content.ReadAsStreamAsync())
+                    using (Stream streamToReadFrom = await response.EnsureSuccessStatusCode().Content.ReadAsStreamAsync())
                     {
                         string executionPath = ConfigCreater.AppDataPath;
                         string patchPath = Path.Combine(executionPath, "Updates", version);
@@ -439,7 +439,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                     // ResponseHeadersRead instructs SendAsync to return once headers are read
                     // rather than buffer the whole response. This gives a big perf boost.
                     using (var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token))
-                    using (Stream streamToReadFrom = await response.Content.ReadAsStreamAsync())
+                    using (Stream streamToReadFrom = await response.EnsureSuccessStatusCode().Content.ReadAsStreamAsync())
                     {
                         string executionPath = ConfigCreater.AppDataPath;
                         string patchPath = Path.Combine(executionPath, folderName);
