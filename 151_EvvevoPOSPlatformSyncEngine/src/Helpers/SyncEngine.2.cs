@@ -176,7 +176,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         // ignoring case; each local row is compared with every received row, so
                         // one local row can appear more than once and is deleted more than once.
                         var customerIds = webReceivedCustomer.SelectMany(i => unsyncedCustomerList, (i, j) => new { i, j })
-                                                              .Where(i => i.i.Name.Equals(i.j.Name, StringComparison.OrdinalIgnoreCase) && i.i.Mobile.Equals(i.j.Mobile, StringComparison.OrdinalIgnoreCase)).Select(i => i.j.Id).ToList();
+                                                              .Where(i => string.Equals(i.i.Name, i.j.Name, StringComparison.OrdinalIgnoreCase) && string.Equals(i.i.Mobile, i.j.Mobile, StringComparison.OrdinalIgnoreCase)).Select(i => i.j.Id).ToList();
                         foreach (var id in customerIds)
                         {
                             SQLiteConnection.Delete<Customer>(id);
