@@ -330,10 +330,9 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                                     SQLiteConnection.DeleteAll<AccountsApiResource>();
                                 }
 
-                                // The account rows are only written when the general resource
-                                // table is non-null. With isDrop set and table null, the account
-                                // table is cleared and nothing is inserted in its place.
-                                if (table != null)
+                                // The account rows are written whenever account resources were
+                                // fetched, whether or not the general resource table is present.
+                                if (accountAPIResource?.ApiResources != null)
                                 {
                                     foreach (var item in accountAPIResource?.ApiResources)
                                     {
@@ -653,20 +652,21 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                     request.Timeout = (int)TimeSpan.FromMinutes(timer).TotalMilliseconds;
                     request.CachePolicy = new System.Net.Cache.HttpRequestCachePolicy(System.Net.Cache.HttpRequestCacheLevel.CacheIfAvailable);
 
-                    System.Net.WebResponse response = await request.GetResponseAsync();
-                    Stream responseStream = response.GetResponseStream();
-
+                    using (System.Net.WebResponse response = await request.GetResponseAsync())
+                    using (Stream responseStream = response.GetResponseStream())
                     // The image is re-encoded as JPEG so every stored image has the same format.
-                    System.Drawing.Image image = System.Drawing.Image.FromStream(responseStream);
-                    var data = GetEncodedImageBytes(image, ImageFormat.Jpeg);
-
-                    ProductImage productImage = new ProductImage
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(responseStream))
                     {
-                        ImageByte = data,
-                        ProductId = product.Id,
-                        ImageURL = imageUrlToSave
-                    };
-                    return productImage;
+                        var data = GetEncodedImageBytes(image, ImageFormat.Jpeg);
+
+                        ProductImage productImage = new ProductImage
+                        {
+                            ImageByte = data,
+                            ProductId = product.Id,
+                            ImageURL = imageUrlToSave
+                        };
+                        return productImage;
+                    }
                 }
                 catch (Exception ex)
                 {
