@@ -28,9 +28,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
         /// <returns></returns>
         public async Task<OperationResult<bool>> FetchData(CancellationToken token, List<ApiResource> apiResources, List<AccountsApiResource> accountApiResources, bool isAutoSync = false, bool isManualNot = false)
         {
-            // Result starts at its default; if every table falls to the final unchanged branch it
-            // is set true there, otherwise only early returns assign it, so a run with no tables
-            // returns the default.
+            // Result starts at its default; after the table loop it takes the outcome of the last
+            // table, and failures return early, so a run with no tables returns the default.
             OperationResult<bool> operationResult = new OperationResult<bool>();
             bool isSuccessSync = false;
             List<string> shouldRefreshDataCheck = new List<string> { "Offer", "Payment", "Configuration", "UserMenu", "UserConfiguration" };
@@ -235,6 +234,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         operationResult.Result = isSuccessSync;
                     }
                 }
+                operationResult.Result = isSuccessSync;
                 // Cleared only after the loop finishes; any early return leaves it set so the next
                 // run forces the user tables again.
                 AppSettings.WebReporter.IsLoggedInWithAnotherUser = false;
