@@ -137,8 +137,8 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                     operationResult.InternalException = incSyncResult.InternalException;
                     if (AppSettings.WebReporter.AppType.IsReserverStock && AppSettings.WebReporter.IsLiveStockEnabled)
                     {
-                        // Not awaited, so stock release runs alongside the rest of the sync. Its
-                        // exceptions cannot reach the catch below.
+                        // Not awaited, so stock release runs alongside the rest of the sync. It
+                        // catches and logs its own exceptions, which cannot reach the catch below.
                         ClearReserveStock(token);
                     }
                 }
@@ -184,16 +184,24 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
         /// </summary>
         private async void ClearReserveStock(CancellationToken token)
         {
-            var cartIds = await SyncEngineLibraryInstance.SyncEngineDataRepo.GetCartIdsAsync(token);
-            foreach (CartId cart in cartIds)
+            try
             {
-                // The stored id must be a valid GUID string, or the Guid constructor throws.
-                CartSegment cartSegment = new CartSegment(new Guid(cart.CartUUIDId));
-                OperationResult<bool> operationResult = await SyncEngineLibraryInstance.SyncEngineDataRepo.LiveStockRegisterDirectClearAsync(cartSegment, token);
-                if (!operationResult.HasError && operationResult.Result)
+                var cartIds = await SyncEngineLibraryInstance.SyncEngineDataRepo.GetCartIdsAsync(token);
+                foreach (CartId cart in cartIds)
                 {
-                    await SyncEngineLibraryInstance.SyncEngineDataRepo.DeleteCurrentCartID(cart.CartUUIDId, token);
+                    // The stored id must be a valid GUID string, or the Guid constructor throws.
+                    CartSegment cartSegment = new CartSegment(new Guid(cart.CartUUIDId));
+                    OperationResult<bool> operationResult = await SyncEngineLibraryInstance.SyncEngineDataRepo.LiveStockRegisterDirectClearAsync(cartSegment, token);
+                    if (!operationResult.HasError && operationResult.Result)
+                    {
+                        await SyncEngineLibraryInstance.SyncEngineDataRepo.DeleteCurrentCartID(cart.CartUUIDId, token);
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                InternalException internalException = ExceptionHandler.Exception(ex, ex.Message);
+                Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 
