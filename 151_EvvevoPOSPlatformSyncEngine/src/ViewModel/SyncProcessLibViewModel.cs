@@ -83,6 +83,7 @@ namespace Evvevo.POS.Platform.SyncEngine.ViewModel
                 {
                     // A failed validation for an automatic sync still runs the failure path, so
                     // the engine is reinitialised and alerts appear; a manual sync just stops.
+                    IsNotManualSync = isNotManual;
                     IncrementalSyncSuccess(new OperationResult<bool>() { Result = false });
                 }
             }
