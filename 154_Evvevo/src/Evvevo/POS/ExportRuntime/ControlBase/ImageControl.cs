@@ -76,7 +76,10 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
         {
             using (var memoryStream = new MemoryStream(imageData))
             {
-                return System.Drawing.Image.FromStream(memoryStream);
+                using (var streamImage = System.Drawing.Image.FromStream(memoryStream))
+                {
+                    return new Bitmap(streamImage);
+                }
             }
         }
 
