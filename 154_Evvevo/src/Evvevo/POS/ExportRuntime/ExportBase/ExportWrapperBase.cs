@@ -56,6 +56,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
         private List<PrintFieldDetail> PrintFieldDetails { get; set; }
         private bool ShouldConsiderPageTitle { get; set; }
         private long CopyNo { get; set; }
+        private double LastPageDetailHeight { get; set; }
 
         /// <summary>
         /// Lays out every profile in the wrapper and returns an ExportResult. A value-based profile
@@ -464,6 +465,9 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 // Starts from productCount, so a continuation page carries on from the first
                 // product not yet laid out.
                 int n = productCount;
+                int firstProduct = n;
+                // Until a row is placed, productCount points just before the first product.
+                productCount = n - 1;
                 for (; n < products?.Count; n++)
                 {
                     var product = products[n];
@@ -484,11 +488,11 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                         // On fixed-height paper the break compares against the page height. On
                         // continuous and dynamic paper it compares against the profile's
                         // DetailHeight limit.
-                        if ((detailHeight + pageHeight) > FlowDocumentWrapper.PageHeight && PaperType != PaperType.Continuous)
+                        if ((detailHeight + pageHeight) > FlowDocumentWrapper.PageHeight && PaperType != PaperType.Continuous && !(callFromDetailPane && n == firstProduct))
                         {
                             break;
                         }
-                        else if (detailHeight > (PrintProfileDetail.DetailHeight * Pixel) && (PaperType == PaperType.Continuous || PaperType == PaperType.DynamicDotNoMatrix))
+                        else if (detailHeight > (PrintProfileDetail.DetailHeight * Pixel) && (PaperType == PaperType.Continuous || PaperType == PaperType.DynamicDotNoMatrix) && !(callFromDetailPane && n == firstProduct))
                         {
                             break;
                         }
@@ -566,6 +570,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 FlowDocumentWrapper.Blocks.Add(blockUIContainer1);
                 FlowDocuments.Add(FlowDocumentWrapper);
                 CreateFlowDocument(0, productCount + 1, false, true, graphics);
+                detailHeight = LastPageDetailHeight;
             }
             else
             {
@@ -578,9 +583,11 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                     FlowDocumentWrapper.Blocks.Add(blockUIContainer1);
                     FlowDocuments.Add(FlowDocumentWrapper);
                     CreateFlowDocument(0, productCount + 1, false, true, graphics);
+                    detailHeight = LastPageDetailHeight;
                 }
                 else
                 {
+                    LastPageDetailHeight = detailHeight;
                     AssignPageFooter(detailHeight, true, graphics);
                 }
             }
