@@ -96,7 +96,7 @@ public static class Utils
 
     public static TextDecorationCollection GetTextDecorations(bool textUnderline)
     {
-        return TextDecorations.Underline;
+        return textUnderline ? TextDecorations.Underline : new TextDecorationCollection();
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ public static class Utils
     }
 
     /// <summary>
-    /// Bold, italic and underline are combined from the flags; italic on its own stays Regular
+    /// Bold, italic and underline are combined from the flags; underline on its own stays Regular
     /// because no branch handles it.
     /// </summary>
     public static System.Drawing.Font GetDrawingFontFamily(string fontName, double size, bool isBold = false,
@@ -159,6 +159,10 @@ public static class Utils
         else if (isBold)
         {
             fontStyles = System.Drawing.FontStyle.Bold;
+        }
+        else if (isItalic)
+        {
+            fontStyles = System.Drawing.FontStyle.Italic;
         }
 
         // The fallback and Akarathi fonts use the default GDI+ font unit, while a named font uses
