@@ -221,8 +221,8 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
                         }
                         else
                         {
-                            // The title is drawn at top 0 rather than at footerTop.
-                            double footerHeight = TextControl.WriteString(footer, adjustedHeight, footer.FontSize, pageTitle, pixel, 0, graphics, 0);
+                            // The title is drawn at footerTop like the other fields.
+                            double footerHeight = TextControl.WriteString(footer, adjustedHeight, footer.FontSize, pageTitle, pixel, footerTop, graphics, 0);
                         }
                         break;
                 }
@@ -254,9 +254,8 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
                 };
 
                 int j = 0;
-                // This throws when SaleTaxSummary is null, even though the count above allows for
-                // that case.
-                foreach (var saleTaxSummary in printModel.SaleTaxSummary)
+                // Rows are drawn only when SaleTaxSummary is present.
+                foreach (var saleTaxSummary in printModel.SaleTaxSummary ?? new List<SaleTaxSummary>())
                 {
                     var rftCanvasRow = new Canvas
                     {
@@ -355,8 +354,7 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
         }
 
         /// <summary>
-        /// Gives the tax summary's top on the printer surface. On cut sheets it ignores
-        /// taxSummaryTop, and it never uses yPosision.
+        /// Gives the tax summary's top on the printer surface. It never uses yPosision.
         /// </summary>
         public double CalculateTaxSummaryRowHeight(PaperType paperType, bool isPageFooter, double detailHeightTop, double detailHeight, double yPosision, double pageFooterHeight, double pageFooterHeightTop, double FooterHeightTop, double taxSummaryTop, double pixcelValue)
         {
@@ -376,11 +374,11 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
             {
                 if (isPageFooter)
                 {
-                    specialLineHeight = pageFooterHeightTop * pixcelValue;
+                    specialLineHeight = pageFooterHeightTop * pixcelValue + taxSummaryTop * pixcelValue;
                 }
                 else
                 {
-                    specialLineHeight = FooterHeightTop * pixcelValue;
+                    specialLineHeight = FooterHeightTop * pixcelValue + taxSummaryTop * pixcelValue;
                 }
             }
             return specialLineHeight;
