@@ -21,7 +21,7 @@ namespace Evvevo.POS.ExportRuntime.PaneBase;
 public class HeaderPane
 {
     /// <summary>
-    /// adjustedHeight is shared with the caller and only ever grows or is reset here; every later
+    /// adjustedHeight is shared with the caller and only ever grows here; every later
     /// field is drawn that much higher (YPosition minus adjustedHeight), so empty fields pull the
     /// rest up.
     /// </summary>
@@ -236,7 +236,7 @@ public class HeaderPane
     }
 
     /// <summary>
-    /// Adds or sets vertical shift for known customer and shop fields whose value is empty, and for
+    /// Adds vertical shift for known customer and shop fields whose value is empty, and for
     /// most of them also a value of "0".
     /// </summary>
     public void CalculateAdjustedHeight(string value, PrintFieldDetail header, ref double adjustedHeight, bool isDue = false)
@@ -244,9 +244,8 @@ public class HeaderPane
         if (header.ColName != null && string.IsNullOrEmpty(value) &&
             header.ColName.Equals("PrintModel.CustomerName", StringComparison.OrdinalIgnoreCase))
         {
-            // This assigns rather than adds, so it discards any shift already built up by earlier
-            // fields.
-            adjustedHeight = isDue ? header.ControlHeight : header.ControlHeight * 2;
+            // This adds to any shift already built up by earlier fields.
+            adjustedHeight += isDue ? header.ControlHeight : header.ControlHeight * 2;
         }
         else if (header.ColName != null && (string.IsNullOrEmpty(value) || value.Equals("0", StringComparison.Ordinal)) &&
                  (header.ColName.Equals("PrintModel.BranchName", StringComparison.OrdinalIgnoreCase) ||
