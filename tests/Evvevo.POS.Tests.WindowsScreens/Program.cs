@@ -31,7 +31,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
 {
     /// <summary>
     /// Arguments: the job, CreditSale (with the cloud API's address), IntegratedPayment (with the
-    /// payment servers' address), Recall or Devices, and for the payment jobs the client's
+    /// payment servers' address), Recall, ClearConflict or Devices, and for the payment jobs the client's
     /// Extensions\Payments folder. The job runs in a WPF application, as the client runs it; each
     /// window it opens is noted (title, content and the texts its view model shows), and each
     /// dialog is answered or closed as the cashier does. Prints what the job did as JSON.
@@ -62,6 +62,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
                     WatchWindows();
                     var report = args[0] == "IntegratedPayment" ? await IntegratedPaymentAsync(args[1], args[2])
                         : args[0] == "Recall" ? await RecallAsync()
+                        : args[0] == "ClearConflict" ? await ClearConflictAsync()
                         : args[0] == "Devices" ? await DevicesAsync()
                         : await CreditSaleAsync(args[1], args[2]);
                     report["windows"] = Windows;
@@ -258,6 +259,38 @@ namespace Evvevo.POS.Tests.WindowsScreens
                 ["recalled"] = sales.Sales.TotalViewModel.TotalAmount,
                 ["billDiscount"] = sales.Sales.TotalViewModel.TotalBillDiscountAmount
             };
+        }
+
+        /// <summary>
+        /// A bill of two lines, Clear Conflict pressed on the customization screen and its
+        /// question answered Yes.
+        /// </summary>
+        private static async Task<Dictionary<string, object>> ClearConflictAsync()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddProduct(101, "Rice 5kg", "8900000000001", 100, 10);
+            till.AddProduct(102, "Dal 1kg", "8900000000002", 50, 10);
+            using var sales = new SalesScreen(till, CartType.Invoice, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evvevo-no-plug-ins"));
+            var client = new Mock<ISalesCustomizationToClientBridge> { DefaultValue = DefaultValue.Mock };
+            client.Setup(i => i.CartSegment).Returns(sales.Cart);
+            client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
+            var items = DispatchProxy.Create<IBillGridModelItems, SalesScreen.GridItems>();
+            ((SalesScreen.GridItems)(object)items).Grid = sales.Grid;
+            var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), sales.Cart, true)
+            {
+                SalesCustomizationToClientBridge = client.Object,
+                CommonClientBridge = new Mock<ICommonClientBridge>().Object,
+                BillGridModelItems = items
+            };
+            sales.Grid.BillItem = new List<Product> { await till.CartLineAsync("8900000000001", 2), await till.CartLineAsync("8900000000002", 1) };
+            sales.Grid.UpdateProductItem();
+            // The question's first button, Clear.
+            Answers["StackPanel"] = (window, view) => ((System.Windows.Controls.StackPanel)((System.Windows.Controls.StackPanel)view).Children[^1]).Children[0]
+                .RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
+            screen.SalesCustomizationViewModel.ClearConflict();
+            await Idle(TimeSpan.FromSeconds(10), () => screen.SalesCustomizationViewModel.ShowClearConflictOption == Visibility.Collapsed);
+
+            return new Dictionary<string, object> { ["lines"] = sales.Grid.BillItem?.Select(i => i.Id).ToList() };
         }
 
         private static async Task Idle(TimeSpan most, Func<bool> done)

@@ -121,6 +121,20 @@ namespace Evvevo.POS.Tests.SalesCustomization
             Assert.Equal(180, (double)report["recalled"], 2);
         }
 
+        /// <summary>
+        /// A bill of two lines, its conflicts cleared with Yes: each line is on the rebuilt bill
+        /// once. The question is WPF, so this runs in tests/Evvevo.POS.Tests.WindowsScreens under
+        /// Wine.
+        /// </summary>
+        [Fact]
+        public void ClearingConflictsKeepsEachLineOnce()
+        {
+            string output = WindowsExport.RunProgram("Evvevo.POS.Tests.WindowsScreens", "ClearConflict");
+
+            var report = JObject.Parse(output.Split('\n').Single(i => i.StartsWith("REPORT ")).Substring("REPORT ".Length));
+            Assert.Equal(new long[] { 101, 102 }, report["lines"].ToObject<long[]>());
+        }
+
         [Fact]
         public async Task CrashHoldIsTheOnlyOneOfferedAtStartupAndOpensNoNewSale()
         {
