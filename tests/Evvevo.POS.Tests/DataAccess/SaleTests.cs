@@ -49,6 +49,23 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task LastSaleIsReadBackWhenItsPaymentTypeIsNoLongerOnTheTill()
+        {
+            using var till = await Till.OpenAsync();
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
+            var repositry = new SaleRepositryAccess();
+            await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+            till.Connection.Delete<Payment>(1L);
+
+            var read = await repositry.GetLastSaleInCart(cart, till.SyncEngine, CancellationToken.None);
+
+            Assert.Null(read.InternalException);
+            Assert.Equal(sale.ClientUID, read.Result.ClientUID);
+            Assert.Null(Assert.Single(read.Result.Payments).PaymentName);
+        }
+
+        [Fact]
         public async Task SaleIsKeptOnTheTillWhenTheServerCannotBeReachedAndSyncedLater()
         {
             using var till = await Till.OpenAsync();
