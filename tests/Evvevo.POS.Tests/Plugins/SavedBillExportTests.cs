@@ -69,6 +69,22 @@ namespace Evvevo.POS.Tests.Plugins
         }
 
         [Fact]
+        public async Task PrintOfABillWhoseHeaderLeavesNoRoomOnTheFirstPage_CarriesEveryLineToTheNextPage()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
+            ((PrintProfileDetail)wrapper.PrintProfileDetail).HeaderHeight = 198;
+
+            var result = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
+
+            var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
+            Assert.Equal(2, pages.Count);
+            Assert.Equal(Bill, pages.SelectMany(Texts));
+        }
+
+        [Fact]
         public async Task PrintLaysOutEachCopyUnderItsCloudTitle_WhileTheFileExportsGetOneLayoutAndACopyCount()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
