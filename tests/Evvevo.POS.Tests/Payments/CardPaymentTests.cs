@@ -88,5 +88,15 @@ namespace Evvevo.POS.Tests.Payments
             Assert.Equal("$204.00", expressViewModel.UiTotalToBePaid);
             Assert.True(express.AreParametersOk());
         }
+
+        [Fact]
+        public void ServiceCharge_AlreadyExactToTheCent_IsNotRoundedUpAnotherCent()
+        {
+            using var settings = new TillSettings();
+            var (payment, viewModel) = Open(new PaymentWrapper { Amount = 110, ServiceCharge = 2, BankDetails = new List<Banks>() }, expressTender: true);
+
+            Assert.Equal(2.2, payment.PaymentWrapper.ServiceChargeAmount);
+            Assert.Equal("$112.20", viewModel.UiTotalToBePaid);
+        }
     }
 }

@@ -57,5 +57,15 @@ namespace Evvevo.POS.Tests.Payments
             Assert.False(payment.AreParametersOk());
             Assert.Equal(3.2, viewModel.ExchangeRate);
         }
+
+        [Fact]
+        public void ForeignTotal_AlreadyExactAtTheRoundingPlaces_IsNotRoundedUp()
+        {
+            using var settings = new TillSettings();
+            var currency = new CurrencyMaster { Id = 2, Symbol = "€", ExchangeRateMasters = new List<ExchangeRateMaster> { new ExchangeRateMaster { CurrencyId = 2, ExchangeRate = 12.5 } } };
+            var (_, viewModel) = TillSettings.Tender<MultiCurrencyPayment, MultiCurrencyPaymentConfigurationViewModel>(new MultiCurrencyPaymentWPF(), new PaymentWrapper { Amount = 14, CurrencyMasters = new List<CurrencyMaster> { currency } });
+
+            Assert.Equal("1.12", viewModel.UICurrencyValueBasedTotal);
+        }
     }
 }
