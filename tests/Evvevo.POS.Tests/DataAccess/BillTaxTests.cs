@@ -107,6 +107,7 @@ namespace Evvevo.POS.Tests.DataAccess
         [InlineData(10.3, "Lower", 50, 10, -0.3)]
         [InlineData(10.3, "Upper", 50, 10.5, 0.2)]
         [InlineData(10.5, "Upper", 50, 10.5, 0)]
+        [InlineData(20.1, "Upper", 10, 20.1, 0)]
         public async Task BillIsRoundedOffByTheBuiltInRules(double amount, string type, int step, double rounded, double roundOff)
         {
             using var till = await Till.OpenAsync();

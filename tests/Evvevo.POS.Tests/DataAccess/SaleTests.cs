@@ -108,5 +108,19 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.NotEqual("Canceled", fetched.Status);
             Assert.NotEqual("Canceled", till.Connection.Find<Sale>(sale.ClientUID).Status);
         }
+
+        [Fact]
+        public async Task SaleIsBuiltForACartWithoutBillRemarks()
+        {
+            using var till = await Till.OpenAsync();
+            var (lines, cart) = await till.TwoLineBillAsync();
+            cart.BillRemarks = null;
+
+            var sale = await till.BuildSaleAsync(cart, lines);
+
+            Assert.NotNull(sale);
+            Assert.Equal(" ", sale.Remark);
+            Assert.Equal(163, sale.TotalAmount, 2);
+        }
     }
 }
