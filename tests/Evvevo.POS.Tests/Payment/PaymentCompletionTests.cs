@@ -135,6 +135,23 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         }
 
         [Fact]
+        public async Task CollectionEntrySplitsTwoTendersOverThreeDueBillsWithOneRowEach()
+        {
+            using var settings = new Evvevo.POS.Tests.Payments.TillSettings();
+            // Card 4.65 pays the bills of 1.00 and 3.65, cash 5.00 the bill of 5.00.
+            var bills = new[] { ("5001", 1.00), ("5002", 3.65), ("5003", 5.00) }.Select(i => new Sale { SaleId = i.Item1, TotalAmount = i.Item2 }).ToList();
+            var card = new PaymentWrapper { Payment = new PaymentType { Id = 2, Type = "CARD" }, PaidAmount = 4.65 };
+            var cash = new PaymentWrapper { Payment = new PaymentType { Id = 1, Type = "CASH" }, PaidAmount = 5.00 };
+            var paid = new PaymentMadeEvent { PaymentSplit = new Dictionary<PaymentWrapper, string> { [card] = "CARD", [cash] = "CASH" } };
+            var collection = new CartSegment(Guid.NewGuid()) { CartType = CartType.CollectionEntry, TotalAmount = 9.65, BillDate = DateTime.Today };
+
+            var entry = await new Evvevo.POS.DomainHelper.BusinessEngine.DataAccess.Collection.CollectionEntryBuilderAccess().GetDueBillCollectionBuilderAsync(
+                bills, collection, new RegistrationData { Register = new Register { Name = "R1" } }, null, paid, null, CancellationToken.None);
+
+            Assert.Equal(new[] { (5001L, "CARD", 1.00), (5002L, "CARD", 3.65), (5003L, "CASH", 5.00) }, entry.Result.Payments.Select(i => (i.BillId, i.Type, i.Amount)));
+        }
+
+        [Fact]
         public async Task EstimateIsPostedAsTheVerticalsOrderAndNotBilled()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
