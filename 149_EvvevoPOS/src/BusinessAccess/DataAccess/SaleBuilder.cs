@@ -82,7 +82,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     UserId = AppSettings.WebReporter.UserName ?? string.Empty,
                     ThirdPartyUserId = AppSettings.WebReporter.ThidPartyRegisterUserId,
                     UserName = AppSettings.WebReporter.CustomerId,
-                    Remark = !(string.IsNullOrEmpty(cart.BillRemarks) && (cart.BillRemarks?.Length ?? 0) <= 1) ? cart.BillRemarks : " ",
+                    Remark = !string.IsNullOrEmpty(cart.BillRemarks) ? cart.BillRemarks : " ",
                     RepCode = cart.SalesMan == null || !(cart.SalesMan is SalesMan) ? 0 : (cart.SalesMan as SalesMan).UserId,
                     BillType = paymentEvent.BillType,
                     PaymentAmount = !dontBuildPayments ? GetTotalSaleAmount(paymentEvent) : 0d,

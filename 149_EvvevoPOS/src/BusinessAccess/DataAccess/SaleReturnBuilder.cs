@@ -68,7 +68,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     UserId = AppSettings.WebReporter.UserName ?? string.Empty,
                     UserName = AppSettings.WebReporter.CustomerId,
                     BillType = paymentEvent.BillType,
-                    Remarks = string.IsNullOrEmpty(cart.BillRemarks) && (cart.BillRemarks?.Length ?? 0) <= 1 ? " " : cart.BillRemarks,
+                    Remarks = string.IsNullOrEmpty(cart.BillRemarks) ? " " : cart.BillRemarks,
                     PaymentAmount = paymentEvent.TotalAmountPaid,
                     TotalProducts = cart.TotalProduct,
                     TotalQuantity = cart.TotalQuantity,
