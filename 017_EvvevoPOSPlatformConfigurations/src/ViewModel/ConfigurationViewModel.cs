@@ -1381,13 +1381,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 }
                 else
                 {
-                    AppSettings.WebReporter.IsIntranet = isIntranet;
-                    AppSettings.WebReporter.IsLiveStockEnabled = isLiveStockEnabled;
-                    if (!string.IsNullOrEmpty(webRepoterLink))
-                    {
-                        AppSettings.WebReporter.WebReporterLink = webRepoterLink;
-                        AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
-                    }
+                    RestoreServer(isIntranet, isLiveStockEnabled, webRepoterLink, webReporterlinkExtension);
                 }
             }
             return isSuccess;
@@ -1420,19 +1414,28 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 }
                 else
                 {
-                    AppSettings.WebReporter.IsIntranet = isIntranet;
-                    AppSettings.WebReporter.IsLiveStockEnabled = isLiveStockEnabled;
-                    if (!string.IsNullOrEmpty(webRepoterLink))
-                    {
-                        AppSettings.WebReporter.WebReporterLink = webRepoterLink;
-                        AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
-                    }
+                    RestoreServer(isIntranet, isLiveStockEnabled, webRepoterLink, webReporterlinkExtension);
                 }
             }
             // Runs on success and failure alike, unlike SwitchToInternet, so the API URL always
             // follows the current link.
             ConnectionHelper.AppendApiUrl();
             return isSuccess;
+        }
+
+        /// <summary>
+        /// Puts back the server settings kept before a switch whose server did not answer; the
+        /// links only when there were links before.
+        /// </summary>
+        private static void RestoreServer(bool isIntranet, bool isLiveStockEnabled, string webRepoterLink, string webReporterlinkExtension)
+        {
+            AppSettings.WebReporter.IsIntranet = isIntranet;
+            AppSettings.WebReporter.IsLiveStockEnabled = isLiveStockEnabled;
+            if (!string.IsNullOrEmpty(webRepoterLink))
+            {
+                AppSettings.WebReporter.WebReporterLink = webRepoterLink;
+                AppSettings.WebReporter.WebReporterURlWithoutExtension = webReporterlinkExtension;
+            }
         }
 
         public bool LiveStockStatus()
