@@ -35,7 +35,7 @@ namespace Evvevo.POS.Tests.Client
 
         /// <summary>
         /// The test project references the client without its assembly, so the client is built
-        /// first; its output is 132_EvvevoPOSClient/bin/&lt;configuration&gt;/&lt;framework&gt;,
+        /// first; its output is Evvevo.POS.Client/bin/&lt;configuration&gt;/&lt;framework&gt;,
         /// in the layout of this project's own output (tests/Evvevo.POS.Tests/bin/...).
         /// </summary>
         internal static string ClientOutput
@@ -43,7 +43,7 @@ namespace Evvevo.POS.Tests.Client
             get
             {
                 var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "132_EvvevoPOSClient", "bin", output.Parent.Name, output.Name);
+                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Client", "bin", output.Parent.Name, output.Name);
             }
         }
 

@@ -69,7 +69,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         }
 
         /// <summary>
-        /// The client's build output (132_EvvevoPOSClient/bin/&lt;configuration&gt;/&lt;framework&gt;),
+        /// The client's build output (Evvevo.POS.Client/bin/&lt;configuration&gt;/&lt;framework&gt;),
         /// laid out as this project's own output, as in ClientStartTests.
         /// </summary>
         private static string ClientOutput
@@ -77,7 +77,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             get
             {
                 var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "132_EvvevoPOSClient", "bin", output.Parent.Name, output.Name);
+                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "Evvevo.POS.Client", "bin", output.Parent.Name, output.Name);
             }
         }
     }
