@@ -66,7 +66,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         public bool IsDeleteOperationFromLineItemCustomization { get; set; } = false;
         private bool isSetScrollOnLastEditedItem = false;
 
-        //Bug 57111: [Critical] Items Quantity Update is not working properly when Quantity EDIT form CTM (Ctrl+M+E)
+        //Marks a quantity edit from CTM (Ctrl+M+E); without it the items quantity update did not work properly
         private bool isQuantityEditUsingShortcutKey = false;
 
         /// <summary>

@@ -537,10 +537,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     product.FlatOfferItemDiscountPercentage = 0;
                     product.FlatOfferItemDiscountAmount = 0;
                     product.SpecialOfferItemDiscountPercentage = 0;
-                    product.SchemeOfferItemDiscountAmount = 0; //#845 resetting item discount amount
-                    product.SchemeOfferItemDiscountPercentage = 0;//#845 resetting item discount percentage
-                    product.ItemSchemeBillDiscountAmount = 0;//#845 resetting Bill discount amount
-                    product.ItemSchemeBillDiscountPercentage = 0;//#845 resetting Bill discount percentage
+                    product.SchemeOfferItemDiscountAmount = 0; //resetting item discount amount
+                    product.SchemeOfferItemDiscountPercentage = 0;//resetting item discount percentage
+                    product.ItemSchemeBillDiscountAmount = 0;//resetting Bill discount amount
+                    product.ItemSchemeBillDiscountPercentage = 0;//resetting Bill discount percentage
                     product.ItemSpecialBillDiscountAmount = 0;
                     product.ItemSpecialBillDiscountPercentage = 0;
                     product.OfferAppliedQty = 0;
