@@ -89,112 +89,106 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                 {
                     // Each product with competing offers gets its own dialog. All picks are
                     // collected in MultipleOfferList before the single re-run below.
-                    foreach (MultipleOffers multipleOffers2 in result.Result.MultipleOfferList)
+                    foreach (MultipleOffers multipleOffers in result.Result.MultipleOfferList)
                     {
-                        MultipleOffers multipleOffers = multipleOffers2;
-                        // flag2 is true only when exactly one global offer is present. With zero
-                        // or two or more, the cashier has to choose.
-                        bool flag2;
+                        // hasOneGlobalOffer is true only when exactly one global offer is present.
+                        // With zero or two or more, the cashier has to choose.
+                        bool hasOneGlobalOffer;
                         List<Offer> offerList = multipleOffers.OfferList;
                         if (offerList == null)
                         {
-                            flag2 = false;
+                            hasOneGlobalOffer = false;
                         }
                         else
                         {
-                            IEnumerable<Offer> source7 = offerList.Where((Offer i) => i.IsOfferGlobal);
-                            int? num = (source7 != null) ? new int?(source7.Count<Offer>()) : null;
-                            flag2 = num == 1;
+                            IEnumerable<Offer> globalOffers = offerList.Where((Offer i) => i.IsOfferGlobal);
+                            int? globalOfferCount = (globalOffers != null) ? new int?(globalOffers.Count<Offer>()) : null;
+                            hasOneGlobalOffer = globalOfferCount == 1;
                         }
                         // The same rule applies to offers that are not global. For example, 1
                         // global and 3 local offers pre-select the global one and show the 3 local
                         // ones.
-                        bool flag4;
-                        List<Offer> offerList2 = multipleOffers.OfferList;
-                        if (offerList2 == null)
+                        bool hasOneLocalOffer;
+                        if (offerList == null)
                         {
-                            flag4 = false;
+                            hasOneLocalOffer = false;
                         }
                         else
                         {
-                            IEnumerable<Offer> source8 = offerList2.Where((Offer i) => !i.IsOfferGlobal);
-                            int? num4 = (source8 != null) ? new int?(source8.Count<Offer>()) : null;
-                            flag4 = num4 == 1;
+                            IEnumerable<Offer> localOffers = offerList.Where((Offer i) => !i.IsOfferGlobal);
+                            int? localOfferCount = (localOffers != null) ? new int?(localOffers.Count<Offer>()) : null;
+                            hasOneLocalOffer = localOfferCount == 1;
                         }
                         // Holds the offers picked automatically. They are checked here, so the
                         // filter below keeps them out of the dialog.
-                        List<Offer> offerList3 = new List<Offer>();
-                        if (flag2)
+                        List<Offer> autoPickedOffers = new List<Offer>();
+                        if (hasOneGlobalOffer)
                         {
-                            Offer offer = multipleOffers.OfferList.FirstOrDefault((Offer i) => i.IsOfferGlobal);
-                            offer.CheckStatus = true;
-                            offerList3.Add(offer);
+                            Offer globalOffer = multipleOffers.OfferList.FirstOrDefault((Offer i) => i.IsOfferGlobal);
+                            globalOffer.CheckStatus = true;
+                            autoPickedOffers.Add(globalOffer);
                         }
-                        if (flag4)
+                        if (hasOneLocalOffer)
                         {
-                            Offer offer2 = multipleOffers.OfferList.FirstOrDefault((Offer i) => !i.IsOfferGlobal);
-                            offer2.CheckStatus = true;
-                            offerList3.Add(offer2);
+                            Offer localOffer = multipleOffers.OfferList.FirstOrDefault((Offer i) => !i.IsOfferGlobal);
+                            localOffer.CheckStatus = true;
+                            autoPickedOffers.Add(localOffer);
                         }
                         // Only offers still unchecked are shown. This relies on the automatic
                         // picks above having CheckStatus set to true.
-                        IEnumerable<Offer> source = multipleOffers.OfferList?.Where((Offer i) => !i.CheckStatus).Distinct();
-                        OfferLibViewModel viewModel = new OfferLibViewModel(Model, source);
+                        IEnumerable<Offer> offersToShow = multipleOffers.OfferList?.Where((Offer i) => !i.CheckStatus).Distinct();
+                        OfferLibViewModel viewModel = new OfferLibViewModel(Model, offersToShow);
                         viewModel.OkCaption = Resources.Done;
-                        View.OfferLibView offerLibView2 = new View.OfferLibView(viewModel);
-                        string text = Model.CartSegment.IsBulkOrder ? string.Format(CultureInfo.InvariantCulture, Resources.Offers_For_Order_No, new object[] { Model.CartSegment.SalesOrderNumber }) : Resources.Offers;
-                        IEnumerable<Offer> source2 = source;
-                        bool flag5;
-                        if (source2 == null)
+                        View.OfferLibView offerLibView = new View.OfferLibView(viewModel);
+                        string dialogTitle = Model.CartSegment.IsBulkOrder ? string.Format(CultureInfo.InvariantCulture, Resources.Offers_For_Order_No, new object[] { Model.CartSegment.SalesOrderNumber }) : Resources.Offers;
+                        bool hasNoOffersToShow;
+                        if (offersToShow == null)
                         {
-                            flag5 = false;
+                            hasNoOffersToShow = false;
                         }
                         else
                         {
-                            // flag5 is true only when the list exists but is empty; then the
-                            // dialog is skipped and handled as OK. A null list gives false, so the
+                            // hasNoOffersToShow is true only when the list exists but is empty; then
+                            // the dialog is skipped and handled as OK. A null list gives false, so the
                             // dialog opens.
-                            flag5 = source2.Count<Offer>() == 0;
+                            hasNoOffersToShow = offersToShow.Count<Offer>() == 0;
                         }
                         // The same window size figures are passed as both the size and the second
                         // size pair.
-                        if (flag5 || ShowWindowHelper.ShowDialog(text, offerLibView2, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, true, false, true, false, false, false, false, false) == DialogResult.OK)
+                        if (hasNoOffersToShow || ShowWindowHelper.ShowDialog(dialogTitle, offerLibView, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, false, true, false, true, false, false, false, false, false) == DialogResult.OK)
                         {
                             // The automatic picks are added back after the dialog, so they count
                             // as selected together with whatever the cashier checked.
-                            if (offerList3?.Count > 0)
+                            if (autoPickedOffers?.Count > 0)
                             {
-                                viewModel.OfferDetails.AddRange(offerList3);
+                                viewModel.OfferDetails.AddRange(autoPickedOffers);
                             }
                             if (viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer i) => i.CheckStatus))
                             {
-                                ObservableCollection<Offer> offerDetails2 = viewModel.OfferDetails;
-                                List<MultipleOffersResult> collection = MultipleOffersCheckStatus(offerDetails2, multipleOffers, false);
-                                MultipleOfferList.AddRange(collection);
+                                MultipleOfferList.AddRange(MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, false));
                             }
                             else
                             {
                                 // When nothing is checked, MultipleOffersCheckStatus is called
                                 // with true. Compare the false passed when offers are selected.
-                                List<MultipleOffersResult> collection4 = MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, true);
-                                MultipleOfferList.AddRange(collection4);
+                                MultipleOfferList.AddRange(MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, true));
                             }
                         }
                         else
                         {
                             // On cancel, the cashier's checks are dropped, but the automatic picks
                             // are re-added below with CheckStatus still true.
-                            ObservableCollection<Offer> offerDetails3 = viewModel.OfferDetails;
-                            if (offerDetails3 != null)
+                            ObservableCollection<Offer> offerDetails = viewModel.OfferDetails;
+                            if (offerDetails != null)
                             {
-                                offerDetails3.ToList<Offer>().ForEach(delegate (Offer i)
+                                offerDetails.ToList<Offer>().ForEach(delegate (Offer i)
                                 {
                                     i.CheckStatus = false;
                                 });
                             }
-                            if (offerList3?.Count > 0)
+                            if (autoPickedOffers?.Count > 0)
                             {
-                                viewModel.OfferDetails.AddRange(offerList3);
+                                viewModel.OfferDetails.AddRange(autoPickedOffers);
                             }
                             // On cancel, the offer already applied to the product (its OfferId
                             // equals the product's OfferCode) is kept, provided the OfferCode is
@@ -202,15 +196,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             if (multipleOffers != null && multipleOffers.Product != null && multipleOffers.Product.OfferCode > 0 && viewModel.OfferDetails != null && viewModel.OfferDetails.Any((Offer x) => x.OfferId == multipleOffers.Product.OfferCode))
                             {
                                 viewModel.OfferDetails.FirstOrDefault((Offer x) => x.OfferId == multipleOffers.Product.OfferCode).CheckStatus = true;
-                                ObservableCollection<Offer> offerDetails4 = viewModel.OfferDetails;
-                                List<MultipleOffersResult> collection2 = MultipleOffersCheckStatus(offerDetails4, multipleOffers, false);
-                                MultipleOfferList.AddRange(collection2);
+                                MultipleOfferList.AddRange(MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, false));
                             }
                             else
                             {
-                                ObservableCollection<Offer> offerDetails5 = viewModel.OfferDetails;
-                                List<MultipleOffersResult> collection3 = MultipleOffersCheckStatus(offerDetails5, multipleOffers, false);
-                                MultipleOfferList.AddRange(collection3);
+                                MultipleOfferList.AddRange(MultipleOffersCheckStatus(viewModel.OfferDetails, multipleOffers, false));
                             }
                         }
                         // Resets the checks on every offer in this dialog, automatic picks
@@ -235,16 +225,16 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         ProductLibViewModel model = new ProductLibViewModel(Model.BillGridCustomizationViewModel, operationResult.Result);
                         ProductLibView productLibView = new ProductLibView(model);
                         // Unlike the offer dialogs, this dialog passes true as the ninth argument.
-                        DialogResult dialogResult2 = ShowWindowHelper.ShowDialog(Resources.Auto_Product_list, productLibView, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false);
-                        if (dialogResult2 == DialogResult.OK)
+                        DialogResult dialogResult = ShowWindowHelper.ShowDialog(Resources.Auto_Product_list, productLibView, 550.0, 490.0, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, false, false, false);
+                        if (dialogResult == DialogResult.OK)
                         {
                             if (model.ProductDetails != null && model.SelectedProductItem != null)
                             {
                                 // The quantity suggested with the item is preferred. The selected
                                 // product's own quantity is used only when the list gives none for
                                 // that ItemId.
-                                double? num7 = result.Result.AutoProductCodeList.FirstOrDefault((NextProductList i) => i.ItemId == model.SelectedProductItem.Id)?.Quantity;
-                                double quantity = num7 ?? model.SelectedProductItem.Quantity;
+                                double? suggestedQuantity = result.Result.AutoProductCodeList.FirstOrDefault((NextProductList i) => i.ItemId == model.SelectedProductItem.Id)?.Quantity;
+                                double quantity = suggestedQuantity ?? model.SelectedProductItem.Quantity;
                                 // Marks the line as an added follow-up item before it is bound
                                 // into the bill.
                                 model.SelectedProductItem.IsNextAddedItem = true;
@@ -260,15 +250,15 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             // On cancel, every suggestion is recorded with DontApply set to true,
                             // so the same follow-up products are not offered again on the next
                             // pass.
-                            foreach (NextProductList item3 in result.Result.AutoProductCodeList)
+                            foreach (NextProductList nextProduct in result.Result.AutoProductCodeList)
                             {
-                                NextProductListResult item4 = new NextProductListResult
+                                NextProductListResult declinedProduct = new NextProductListResult
                                 {
-                                    ItemId = item3.ItemId,
+                                    ItemId = nextProduct.ItemId,
                                     DontApply = true,
-                                    Offer = item3.Offer
+                                    Offer = nextProduct.Offer
                                 };
-                                NextProductListResult.Add(item4);
+                                NextProductListResult.Add(declinedProduct);
                             }
                             OnUpdateOfferResult(result);
                             // Returns early and skips the end-of-step log line.
@@ -287,54 +277,54 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     // Only the first product flagged for an auto-load stock check is validated on
                     // this pass. Any others are left to later passes through UpdateProductItem.
                     Product product = result.Result.ProductList.FirstOrDefault((Product i) => i.ValidateStockForAutoLoadItem);
-                    OperationResult<bool> operationResult2 = await CustomStockValidation(product, false);
-                    if (!operationResult2.Result)
+                    OperationResult<bool> stockValidation = await CustomStockValidation(product, false);
+                    if (!stockValidation.Result)
                     {
                         // Starts as No, so a failed validation with no exception removes the
                         // item without asking.
-                        DialogResult dialogResult3 = DialogResult.No;
-                        if (operationResult2.HasError && operationResult2.InternalException != null)
+                        DialogResult dialogResult = DialogResult.No;
+                        if (stockValidation.HasError && stockValidation.InternalException != null)
                         {
                             // The Yes button is captioned with the OK text and the No button with
                             // Remove. Any answer other than No leads to the quantity edit.
-                            dialogResult3 = ShowWindowHelper.ShowMessage(Resources.Information, operationResult2.InternalException.InnerException.Message, MessageBoxImage.Hand, MessageBoxButton.YesNo, Resources.WPF_Shared_OkCancel_OkCaption, Resources.Remove, "", false, true, false, false, false);
+                            dialogResult = ShowWindowHelper.ShowMessage(Resources.Information, stockValidation.InternalException.InnerException.Message, MessageBoxImage.Hand, MessageBoxButton.YesNo, Resources.WPF_Shared_OkCancel_OkCaption, Resources.Remove, "", false, true, false, false, false);
                         }
                         OfferResult offerResult = result.Result;
-                        List<Product> list = offerResult.ProductList.ToList<Product>();
+                        List<Product> remainingProducts = offerResult.ProductList.ToList<Product>();
                         // The cart line is matched by product Id. It may be the same object as
                         // product, or another entry for the same item.
-                        Product product2 = result.Result.ProductList.FirstOrDefault((Product i) => i.Id == product.Id);
-                        if (dialogResult3 == DialogResult.No)
+                        Product cartProduct = result.Result.ProductList.FirstOrDefault((Product i) => i.Id == product.Id);
+                        if (dialogResult == DialogResult.No)
                         {
-                            list.Remove(product);
-                            list.Remove(product2);
+                            remainingProducts.Remove(product);
+                            remainingProducts.Remove(cartProduct);
                             // On removal, the product goes from both the offer result and the bill
                             // grid. Both the validated object and the one matched by product Id are
                             // removed.
                             BillItem.Remove(product);
-                            BillItem.Remove(product2);
+                            BillItem.Remove(cartProduct);
                         }
                         else
                         {
                             // Only the validated object leaves the result list. The line matched
                             // by product Id stays so its quantity can be edited.
-                            list.Remove(product);
-                            if (product2 != null)
+                            remainingProducts.Remove(product);
+                            if (cartProduct != null)
                             {
                                 ExtensionViewModel extensionViewModel = Model.BillGridCustomizationViewModel.AvailableTypes?.ToList<ExtensionViewModel>().Find((ExtensionViewModel i) => i.UniqueName == "Quantity");
                                 // Uses the "Quantity" customization when it is available.
                                 // Otherwise the first configured WPF extension is used.
                                 IBillGridCustomizationExtension billGridCustomizationExtension = (extensionViewModel?.Model as IBillGridCustomizationExtension) ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault<IBillGridCustomizationWPFExtension>();
-                                BillGridCustomizationBase billGridCustomization = billGridCustomizationExtension.BuildNew(product2);
+                                BillGridCustomizationBase billGridCustomization = billGridCustomizationExtension.BuildNew(cartProduct);
                                 ViewModelBase<BillGridCustomizationBase> content = Model.BillGridCustomizationViewModel.GetContent(billGridCustomization, extensionViewModel);
                                 // Serialized products are excluded from the edit dialog. The
                                 // comparison uses ToUpper with the invariant culture, so it does
                                 // not depend on the current culture.
                                 if (content != null && !billGridCustomization.IsDisableConfiguration && product.ProductType.ToUpper(CultureInfo.InvariantCulture) != "SERIALIZED")
                                 {
-                                    List<ViewModelBase<BillGridCustomizationBase>> list2 = new List<ViewModelBase<BillGridCustomizationBase>>();
-                                    list2.Add(content);
-                                    CustomizationEditViewModel customizationEditViewModel = new CustomizationEditViewModel(Value, content, Model.BillGridCustomizationViewModel, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired, true, list2, true);
+                                    List<ViewModelBase<BillGridCustomizationBase>> contents = new List<ViewModelBase<BillGridCustomizationBase>>();
+                                    contents.Add(content);
+                                    CustomizationEditViewModel customizationEditViewModel = new CustomizationEditViewModel(Value, content, Model.BillGridCustomizationViewModel, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired, true, contents, true);
                                     customizationEditViewModel.OkCaption = Resources.Done;
                                     // Rate history is loaded only when all of these are true: the
                                     // REDTT user setting, the rate-edit and previous-rates
@@ -351,26 +341,26 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                         customizationEditViewModel.SetVisibilityForRateHistoryElements(customizationEditViewModel.SaleHistoryListView, false);
                                     }
                                     BillGridCustomEdit billGridCustomEdit = new BillGridCustomEdit(customizationEditViewModel);
-                                    string text2 = string.Empty;
+                                    string focusPropertyName = string.Empty;
                                     Type elementTypeEnum = null;
                                     // Works out which field gets focus when the edit dialog opens.
-                                    Model.BillGridCustomizationViewModel.SetFocusProperties(Value, null, ref text2, ref elementTypeEnum);
+                                    Model.BillGridCustomizationViewModel.SetFocusProperties(Value, null, ref focusPropertyName, ref elementTypeEnum);
                                     billGridCustomEdit.FocusElementType = elementTypeEnum;
-                                    billGridCustomEdit.FocusPropertyName = text2;
+                                    billGridCustomEdit.FocusPropertyName = focusPropertyName;
                                     customizationEditViewModel.BillGridCustomEditView = billGridCustomEdit;
                                     // Touch sizes are used when the virtual keyboard is required.
                                     if (ShowWindowHelper.ShowDialog(billGridCustomization.Name, billGridCustomEdit, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired ? billGridCustomization.TouchViewWidth : billGridCustomization.Width, Model.Model.SalesToClientBridge.IsVirtualKeyBoardRequired ? billGridCustomization.TouchViewHeight : billGridCustomization.Height, 550.0, 490.0, SizeToContent.WidthAndHeight, ResizeMode.NoResize, true, true, false, true, false, false, true, false, false) == DialogResult.OK)
                                     {
                                         // Applies the cashier's edit. The result replaces the
                                         // local reference only.
-                                        product2 = ((OperationResult<object>)billGridCustomization.OnCustomization(product2)).Result as Product;
+                                        cartProduct = ((OperationResult<object>)billGridCustomization.OnCustomization(cartProduct)).Result as Product;
                                     }
                                 }
                             }
                         }
                         // The trimmed list is written back, so the re-run below no longer sees the
                         // validated product or its ValidateStockForAutoLoadItem flag.
-                        offerResult.ProductList = list;
+                        offerResult.ProductList = remainingProducts;
                         result.Result = offerResult;
                         UpdateProductItem(false, true, false, false, false, false, true, "");
                     }
@@ -392,8 +382,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             {
                 // Any failure is reported as a sales business warning with the end-transaction
                 // error code, after the update state is reset.
-                Exception ex2 = ex;
-                InternalException publishException = ExceptionHandler.Exception(ex2, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E_END_TRANSACTION, ExceptionType.WARNING, true, false, false, false, false);
+                InternalException publishException = ExceptionHandler.Exception(ex, string.Empty, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.E_END_TRANSACTION, ExceptionType.WARNING, true, false, false, false, false);
                 ResetUpdateProcessProperties();
                 Model.Model.ClientException(publishException, null);
             }
