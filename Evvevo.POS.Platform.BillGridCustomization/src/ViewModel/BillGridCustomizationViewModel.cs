@@ -745,8 +745,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         }
 
                         //Split for Serialized quantity
-                        var temps = selectedBillItem;
-                        this.ToAddProduct = temps.ToModel();
+                        this.ToAddProduct = selectedBillItem.ToModel();
                         List<Product> serialproduct = new List<Product>();
                         foreach (SerialNumberDetail item in selectedBillItem.SerialNumberDetails.Where(i => i.IsChecked))
                         {
@@ -788,10 +787,9 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         // line is removed on each call.
                         if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0))
                         {
-                            List<Product> tempo = new List<Product>();
-                            tempo = this.BillGridModelItems.BillItem.ToList();
-                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
-                            this.BillGridModelItems.BillItem = new List<Product>(tempo);
+                            List<Product> billItems = this.BillGridModelItems.BillItem.ToList();
+                            billItems.Remove(billItems.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
+                            this.BillGridModelItems.BillItem = new List<Product>(billItems);
                             this.BillGridModelItems.UpdateProductItem();
                         }
 
@@ -814,11 +812,10 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                             return true;
                         }
 
-                        Product temp = selectedBillItem;
                         // Each checked batch becomes its own clean line carrying that batch's
                         // selected quantity, taken from the same overwritten template as in the
                         // serial case.
-                        this.ToAddProduct = temp.ToModel();
+                        this.ToAddProduct = selectedBillItem.ToModel();
                         List<Product> products = new List<Product>();
                         foreach (SkuDetail item in selectedBillItem.SkuDetails.Where(i => i.IsChecked))
                         {
@@ -855,10 +852,9 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                         if (this.BillGridModelItems.BillItem.Any(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity <= 0))
                         {
-                            List<Product> tempo = new List<Product>();
-                            tempo = this.BillGridModelItems.BillItem.ToList();
-                            tempo.Remove(tempo.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
-                            this.BillGridModelItems.BillItem = new List<Product>(tempo);
+                            List<Product> billItems = this.BillGridModelItems.BillItem.ToList();
+                            billItems.Remove(billItems.FirstOrDefault(i => i.SODiscrepancyDetail != SODiscrepancyDetails.None && i.Quantity == 0));
+                            this.BillGridModelItems.BillItem = new List<Product>(billItems);
                             this.BillGridModelItems.UpdateProductItem();
                         }
 
@@ -876,12 +872,11 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                         DialogResult yesorno = selectedBillItem.Status.ToUpperInvariant() == "Inactive".ToUpperInvariant() ? AlertHelper.InactiveItem() : AlertHelper.InsufficientStock();
                         if (yesorno == DialogResult.Yes)
                         {
-                            List<Product> temp = new List<Product>();
-                            temp = this.BillGridModelItems.BillItem.ToList();
+                            List<Product> billItems = this.BillGridModelItems.BillItem.ToList();
                             // The line is matched by both item Id and Key, so other lines of the
                             // same item stay.
-                            temp.Remove(temp.FirstOrDefault(i => i.Id == selectedBillItem.Id && i.Key == selectedBillItem.Key));
-                            this.BillGridModelItems.BillItem = new List<Product>(temp);
+                            billItems.Remove(billItems.FirstOrDefault(i => i.Id == selectedBillItem.Id && i.Key == selectedBillItem.Key));
+                            this.BillGridModelItems.BillItem = new List<Product>(billItems);
                             this.BillGridModelItems.UpdateProductItem();
 
                             // Removing the last line opens a fresh sales screen.
@@ -930,12 +925,12 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     DialogResult priceLeveldialogResult = AlertHelper.PriceLevelAlreadyAppliedWarning(SelectedBillItem.PriceLevelName);
                     if (priceLeveldialogResult == DialogResult.No)
                     {
-                        Product temp = this.SelectedBillItem.ToModel();
+                        Product lineWithoutPriceLevel = this.SelectedBillItem.ToModel();
 
-                        temp.PriceLevelId = 0;
-                        temp.IsItemWisePriceLevelApplied = false;
+                        lineWithoutPriceLevel.PriceLevelId = 0;
+                        lineWithoutPriceLevel.IsItemWisePriceLevelApplied = false;
 
-                        this.Result = temp;
+                        this.Result = lineWithoutPriceLevel;
                         this.GetResult(new OperationResult<bool> { Result = true });
 
                         return viewModel;
@@ -997,11 +992,11 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             }
 
             // Falls back to the first configured extension when the model is not a WPF extension.
-            BillGridCustomizationBase base1 = ((IBillGridCustomizationExtension)(item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault())).BuildNew(selectedProduct ?? toCustomize);
-            base1.SyncEngine = this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
-            base1.CartType = this.SalesToClientBridge.CartSegment.CartType;
-            base1.IsSOToSalesConversionProcess = this.SalesToClientBridge.CartSegment.IsSoToSalesLoadingProcess;
-            this.CustomizationProduct = (CoreHelper.DataBase.Models.Product)base1.Product;
+            BillGridCustomizationBase billGridCustomization = (item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault()).BuildNew(selectedProduct ?? toCustomize);
+            billGridCustomization.SyncEngine = this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
+            billGridCustomization.CartType = this.SalesToClientBridge.CartSegment.CartType;
+            billGridCustomization.IsSOToSalesConversionProcess = this.SalesToClientBridge.CartSegment.IsSoToSalesLoadingProcess;
+            this.CustomizationProduct = (CoreHelper.DataBase.Models.Product)billGridCustomization.Product;
 
             // With local reserve stock, product stock is re-read from SQLite. For a line with a
             // batch, the line's own quantity is added back to the stored batch stock, so the
@@ -1009,9 +1004,9 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
             // line allows 6.
             if (AppSettings.WebReporter.AppType.PerformLocalReserveStock)
             {
-                var syncEngine = base1.SyncEngine as SyncEngine.Helpers.SyncEngine;
-                var prdCopy = syncEngine.SQLiteConnection.Find<Product>(this.CustomizationProduct.Id);
-                this.CustomizationProduct.Stock = prdCopy.Stock;
+                var syncEngine = billGridCustomization.SyncEngine as SyncEngine.Helpers.SyncEngine;
+                var storedProduct = syncEngine.SQLiteConnection.Find<Product>(this.CustomizationProduct.Id);
+                this.CustomizationProduct.Stock = storedProduct.Stock;
                 if (this.SelectedBillItem.SkuDetail != null)
                 {
                     var sku = syncEngine.SQLiteConnection.Find<SkuDetail>(this.SelectedBillItem.SkuDetail.Id);
@@ -1035,7 +1030,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 this.DiscountRestrictionIfPriceLevelApplied = false;
             }
 
-            if (this.SelectedBillItem == null || base1.Product == null)
+            if (this.SelectedBillItem == null || billGridCustomization.Product == null)
             {
                 this.isLineItemCustomizationRunning = false;
                 //set the running status as false
@@ -1056,13 +1051,13 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 // A cart holding SO content marks the edited product as auto-loaded for the SO.
                 if (!string.IsNullOrEmpty(SalesToClientBridge.CartSegment.SONOContent))
                 {
-                    (base1.Product as Product).IsAutoLoadForSo = true;
+                    (billGridCustomization.Product as Product).IsAutoLoadForSo = true;
                 }
 
                 // A null view model means the extension has no dialog, or it refused. The two
                 // flags below tell a refusal apart and pick the message.
-                viewModel = this.GetContent(base1, item);
-                if (viewModel == null && base1.IsDisableConfiguration)
+                viewModel = this.GetContent(billGridCustomization, item);
+                if (viewModel == null && billGridCustomization.IsDisableConfiguration)
                 {
                     this.isLineItemCustomizationRunning = false;
                     //set the running status as false
@@ -1071,7 +1066,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                     return viewModel;
                 }
 
-                if (viewModel == null && base1.IsNotApplicableForProduct)
+                if (viewModel == null && billGridCustomization.IsNotApplicableForProduct)
                 {
                     this.isLineItemCustomizationRunning = false;
                     //set the running status as false
@@ -1346,7 +1341,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
 
                 Log.Info($"Customization Contract -- 10", MethodBase.GetCurrentMethod());
 
-                BillGridCustomizationBase customization = ((IBillGridCustomizationExtension)(item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault())).BuildNew(selectedProduct ?? toCustomize);
+                BillGridCustomizationBase customization = (item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault()).BuildNew(selectedProduct ?? toCustomize);
                 customization.SyncEngine = this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
                 customization.CartType = this.SalesToClientBridge.CartSegment.CartType;
                 customization.IsSOToSalesConversionProcess = this.SalesToClientBridge.CartSegment.IsSoToSalesLoadingProcess;
@@ -1391,7 +1386,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 // line-item editor.
                 foreach (var extension in this.FilterAvailableTypes.Where(i => i.Model.UniqueName == "LineItemEdit" || (AppSettings.WebReporter.CurrentVertical.ShowVariants && i.Model.UniqueName == "Variants")))
                 {
-                    BillGridCustomizationBase lineItemCustomization = ((IBillGridCustomizationExtension)(extension.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault())).BuildNew(selectedProduct ?? toCustomize);
+                    BillGridCustomizationBase lineItemCustomization = (extension.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault()).BuildNew(selectedProduct ?? toCustomize);
                     lineItemCustomization.SyncEngine = this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
                     lineItemCustomization.CartType = this.SalesToClientBridge.CartSegment.CartType;
                     lineItemCustomization.IsSOToSalesConversionProcess = this.SalesToClientBridge.CartSegment.IsSoToSalesLoadingProcess;
@@ -1588,7 +1583,7 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
         /// the list is set it is never rebuilt. On failure the list stays null, so the next call
         /// tries again.
         /// </summary>
-        public async Task ToFilterAvailableTypesAsync(CoreHelper.DataBase.Models.Product temp)
+        public async Task ToFilterAvailableTypesAsync(CoreHelper.DataBase.Models.Product product)
         {
             try
             {
@@ -1602,13 +1597,13 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                 {
                     foreach (var item in this.AvailableTypes)
                     {
-                        BillGridCustomizationBase billgridcustomBase = ((IBillGridCustomizationExtension)(item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault())).BuildNew(temp);
+                        BillGridCustomizationBase billgridcustomBase = (item.Model as IBillGridCustomizationWPFExtension ?? CoreConfigurationHelper.GetBillGridCustomizationWPFExtensions().FirstOrDefault()).BuildNew(product);
                         billgridcustomBase.SyncEngine = this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine;
 
                         billgridcustomBase.Customer = (this.SalesToClientBridge.CartSegment.Customer as Customer);
                         billgridcustomBase.CartType = this.SalesToClientBridge.CartSegment.CartType;
                         billgridcustomBase.IsSOToSalesConversionProcess = this.SalesToClientBridge.CartSegment.IsSoToSalesLoadingProcess;
-                        var result = billgridcustomBase.OnShowBasedOnProduct(temp);
+                        var result = billgridcustomBase.OnShowBasedOnProduct(product);
                         if (result != null && result.Result)
                         {
                             extensionViews.Add(item);
@@ -1683,7 +1678,6 @@ namespace Evvevo.POS.Platform.BillGridCustomization.ViewModel
                             var procducts = new List<Product>() { this.SelectedBillItem };
                             Log.Info($@"LiveStockAction contract - 3", MethodBase.GetCurrentMethod());
 
-                            var temp = this.SelectedBillItem;
                             // A delete gives the line's stock back locally before the line is
                             // removed.
                             var stockOperation = new ProductRepositryAccess().UpdateProductStockAsync(procducts, this.SalesToClientBridge.GetSyncEngine() as SyncEngine.Helpers.SyncEngine, SalesToClientBridge.CartSegment.CartType, CancellationToken.None, 0, 0, true, null);
