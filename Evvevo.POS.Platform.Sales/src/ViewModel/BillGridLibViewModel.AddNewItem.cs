@@ -118,10 +118,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         // and item are taken from the displayed stock, so the cashier sees what
                         // remains. For example, stock 10 with 3 already billed shows 7.
                         applicableProductModal = BillItem.Where(i => i.SkuNo == skuDetail.SkuNo && i.Id == skuDetail.ItemId && i.PreparationStatus != "Child").ToList();
-                        foreach (var item1 in applicableProductModal)
+                        foreach (var billedLine in applicableProductModal)
                         {
-                            var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == item1.SkuNo);
-                            skuItem.StockQuantity -= item1.Quantity;
+                            var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == billedLine.SkuNo);
+                            skuItem.StockQuantity -= billedLine.Quantity;
                             skuItem.DisplayStock = skuItem.StockQuantity.ToString();
                         }
                     }
@@ -153,10 +153,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 {
                                     // Adds back the quantities taken off earlier so the view's
                                     // stock values return to their stored amounts.
-                                    foreach (var item1 in applicableProductModal)
+                                    foreach (var billedLine in applicableProductModal)
                                     {
-                                        var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == item1.SkuNo);
-                                        skuItem.StockQuantity += item1.Quantity;
+                                        var skuItem = model.SkuDetailGroupViews.FirstOrDefault(i => i.SkuNo == billedLine.SkuNo);
+                                        skuItem.StockQuantity += billedLine.Quantity;
                                         skuItem.DisplayStock = skuItem.StockQuantity.ToString();
                                     }
                                 }

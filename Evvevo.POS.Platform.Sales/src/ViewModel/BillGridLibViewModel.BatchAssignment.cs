@@ -98,7 +98,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     List<SkuDetail> finalSkuDetailList = new List<SkuDetail>();
                     foreach (var skuDetail in skuDetails)
                     {
-                        var temp = skuDetail.ToModel();
+                        var batchCopy = skuDetail.ToModel();
                         // Per-batch copies are reduced by quantity already taken on other matching
                         // lines, so the allocation below sees what is left in each batch. The test
                         // uses the selected batch's Id, not the batch being looped over, so every
@@ -107,16 +107,16 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         {
                             foreach (var item in list.Where(x => x.Key != Value.Key && x.Id == Value.Id && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
                             {
-                                if ((item.PreparationStatus != "Child" && temp.StockQuantity >= item.QuantityWithFree) || (item.PreparationStatus == "Child" && temp.StockQuantity >= (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble()))
+                                if ((item.PreparationStatus != "Child" && batchCopy.StockQuantity >= item.QuantityWithFree) || (item.PreparationStatus == "Child" && batchCopy.StockQuantity >= (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble()))
                                 {
-                                    temp.StockQuantity -= item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
+                                    batchCopy.StockQuantity -= item.PreparationStatus == "Child" ? (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble() : item.QuantityWithFree;
                                 }
                             }
-                            finalSkuDetailList.Add(temp);
+                            finalSkuDetailList.Add(batchCopy);
                         }
                         else
                         {
-                            finalSkuDetailList.Add(temp);
+                            finalSkuDetailList.Add(batchCopy);
                         }
                     }
                     Log.Info("Auto Batch Contract - 3", MethodBase.GetCurrentMethod(), "");
@@ -130,29 +130,29 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         if (requiredQuantity == 0)
                             break;
 
-                        var temp = Value.ToModel();
+                        var batchLine = Value.ToModel();
 
-                        if (temp.PreparationStatus == "Child")
+                        if (batchLine.PreparationStatus == "Child")
                         {
                             // Free quantity is taken first from each batch, capped by the batch's
                             // stock converted to child units.
                             if (requiredFreeQuantiy > 0)
                             {
-                                temp.FreeQuantity = sku.StockQuantity >= (requiredFreeQuantiy * temp.ChildConversionFactor).RoundedDouble() ? requiredFreeQuantiy : (sku.StockQuantity / temp.ChildConversionFactor).RoundedDouble();
-                                requiredFreeQuantiy -= temp.FreeQuantity;
+                                batchLine.FreeQuantity = sku.StockQuantity >= (requiredFreeQuantiy * batchLine.ChildConversionFactor).RoundedDouble() ? requiredFreeQuantiy : (sku.StockQuantity / batchLine.ChildConversionFactor).RoundedDouble();
+                                requiredFreeQuantiy -= batchLine.FreeQuantity;
                             }
                             if (requiredQuantityWithoutFree > 0)
                             {
                                 // Paid quantity fills what the batch has left after free quantity.
                                 // For stock 10 and factor 1, with 3 paid and 2 free required, free
                                 // takes 2 and paid takes 3.
-                                temp.Quantity = sku.StockQuantity >= ((requiredQuantity * temp.ChildConversionFactor) - (requiredFreeQuantiy * temp.ChildConversionFactor) + (temp.FreeQuantity * temp.ChildConversionFactor)).RoundedDouble() ? requiredQuantity - requiredFreeQuantiy : (sku.StockQuantity / temp.ChildConversionFactor).RoundedDouble() - (temp.FreeQuantity / temp.ChildConversionFactor).RoundedDouble();
-                                requiredQuantity -= temp.Quantity;
-                                requiredQuantityWithoutFree -= temp.Quantity;
+                                batchLine.Quantity = sku.StockQuantity >= ((requiredQuantity * batchLine.ChildConversionFactor) - (requiredFreeQuantiy * batchLine.ChildConversionFactor) + (batchLine.FreeQuantity * batchLine.ChildConversionFactor)).RoundedDouble() ? requiredQuantity - requiredFreeQuantiy : (sku.StockQuantity / batchLine.ChildConversionFactor).RoundedDouble() - (batchLine.FreeQuantity / batchLine.ChildConversionFactor).RoundedDouble();
+                                requiredQuantity -= batchLine.Quantity;
+                                requiredQuantityWithoutFree -= batchLine.Quantity;
                             }
                             else
                             {
-                                temp.Quantity = 0;
+                                batchLine.Quantity = 0;
                             }
                             // Once paid and free are both met, the remaining total is forced to
                             // zero so the loop stops even if rounding left a remainder.
@@ -168,18 +168,18 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 // For a non-Child item with stock 4 and 6 free required, the batch
                                 // gives 4 free and 0 paid, and the rest is taken from later
                                 // batches.
-                                temp.FreeQuantity = sku.StockQuantity >= requiredFreeQuantiy + temp.Quantity ? requiredFreeQuantiy : sku.StockQuantity;
-                                requiredFreeQuantiy -= temp.FreeQuantity;
+                                batchLine.FreeQuantity = sku.StockQuantity >= requiredFreeQuantiy + batchLine.Quantity ? requiredFreeQuantiy : sku.StockQuantity;
+                                requiredFreeQuantiy -= batchLine.FreeQuantity;
                             }
                             if (requiredQuantityWithoutFree > 0)
                             {
-                                temp.Quantity = sku.StockQuantity >= requiredQuantity - requiredFreeQuantiy + temp.FreeQuantity ? requiredQuantity - requiredFreeQuantiy : sku.StockQuantity - temp.FreeQuantity;
-                                requiredQuantity -= temp.Quantity;
-                                requiredQuantityWithoutFree -= temp.Quantity;
+                                batchLine.Quantity = sku.StockQuantity >= requiredQuantity - requiredFreeQuantiy + batchLine.FreeQuantity ? requiredQuantity - requiredFreeQuantiy : sku.StockQuantity - batchLine.FreeQuantity;
+                                requiredQuantity -= batchLine.Quantity;
+                                requiredQuantityWithoutFree -= batchLine.Quantity;
                             }
                             else
                             {
-                                temp.Quantity = 0;
+                                batchLine.Quantity = 0;
                             }
                             if (requiredQuantityWithoutFree == 0 && requiredFreeQuantiy == 0)
                             {
@@ -188,14 +188,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                         }
                         // The line points at the batch as it is in the filtered list, not the
                         // reduced copy, so it keeps the batch's real stock value.
-                        temp.SkuDetail = skuDetails.FirstOrDefault(x => x.Id == sku.Id).ToModel();
+                        batchLine.SkuDetail = skuDetails.FirstOrDefault(x => x.Id == sku.Id).ToModel();
 
                         if (AppSettings.WebReporter.ConfigurationFactory.DoNotConsiderRatesInBatches)
                         {
-                            AssignSkuValues(temp.SkuDetail, temp);
+                            AssignSkuValues(batchLine.SkuDetail, batchLine);
                         }
 
-                        listOfProducts.Add(temp.ToModel());
+                        listOfProducts.Add(batchLine.ToModel());
                     }
 
                     // A shortfall after all batches aborts the assignment, except on returns,
@@ -235,14 +235,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 ModelBillItem.FirstOrDefault(comp => comp.Key == productGroup.Key).IsTaxCalculated = false;
                                 ModelBillItem.FirstOrDefault(comp => comp.Key == productGroup.Key).IsUiPropertiesAssigned = false;
                             }
-                            double newQty = item.Quantity;
-                            double newFqty = item.FreeQuantity;
-                            var barcodeResult = item.WeighableBarcodeResult;
-                            var temp = productGroup.ToModel();
-                            temp.WeighableBarcodeResult = barcodeResult;
-                            temp.Quantity = productGroup.Quantity + newQty;
-                            temp.FreeQuantity = productGroup.FreeQuantity + newFqty;
-                            finalList.Add(temp);
+                            var mergedLine = productGroup.ToModel();
+                            mergedLine.WeighableBarcodeResult = item.WeighableBarcodeResult;
+                            mergedLine.Quantity = productGroup.Quantity + item.Quantity;
+                            mergedLine.FreeQuantity = productGroup.FreeQuantity + item.FreeQuantity;
+                            finalList.Add(mergedLine);
                         }
                         else
                         {

@@ -285,8 +285,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             Organization organization = AppSettings.WebReporter.ConfigurationFactory?.Organization as Organization;
             TaxesRepositoryAccess taxesRepositoryAccess = new TaxesRepositoryAccess();
             Log.Info(" Inside CreateModelBillItem ", MethodBase.GetCurrentMethod());
-            ConcurrentBag<Task<Product>> tasks = new ConcurrentBag<Task<Product>>();
-            ConcurrentBag<Task<Product>> tasks2 = new ConcurrentBag<Task<Product>>();
+            ConcurrentBag<Task<Product>> newLineTasks = new ConcurrentBag<Task<Product>>();
+            ConcurrentBag<Task<Product>> changedLineTasks = new ConcurrentBag<Task<Product>>();
             // An empty bill resets the cache, so every later line counts as new.
             if (BillItem.Count == 0)
             {
@@ -306,7 +306,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     product.IsTaxCalculated = false;
                     product.IsUiPropertiesAssigned = false;
                     var task = GetProduct(product, organization, taxesRepositoryAccess);
-                    tasks.Add(task);
+                    newLineTasks.Add(task);
                 }
                 else if (!(!product.IsOfferApplied && ModelBillItem.FirstOrDefault(i => i.Key == product.Key).IsTaxCalculated &&
                     !ModelBillItem.FirstOrDefault(i => i.Key == product.Key).IsOfferApplied) ||
@@ -315,14 +315,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     product.IsTaxCalculated = false;
                     product.IsUiPropertiesAssigned = false;
                     var task = GetProduct(product, organization, taxesRepositoryAccess);
-                    tasks2.Add(task);
+                    changedLineTasks.Add(task);
                 }
             });
 
             // Reading .Result blocks until each task finishes; new lines are then sorted by RowNo,
             // because the bag loses the order in which they were added.
             var results = new List<Product>();
-            foreach (var task in tasks)
+            foreach (var task in newLineTasks)
             {
                 results.Add(task.Result);
             }
@@ -330,7 +330,7 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
 
             // Changed lines replace their cached entry in place, matched by Key, so their position
             // in the list is kept.
-            foreach (var task in tasks2)
+            foreach (var task in changedLineTasks)
             {
                 for (int i = 0; i < ModelBillItem.ToList().Count; i++)
                 {
@@ -343,8 +343,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
 
             //To release taxation tasks and free up memory
-            tasks = null;
-            tasks2 = null;
+            newLineTasks = null;
+            changedLineTasks = null;
 
             // ToList takes a copy so that entries can be removed while looping; cached lines whose
             // key is gone from the bill are dropped, and key 0 entries are always kept.

@@ -227,21 +227,21 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 }
                             }
                         }
-                        Product tempProduct = SelectedBillItem;
+                        Product marginLine = SelectedBillItem;
                         if (SelectedBillItem != null)
-                            tempProduct = SelectedBillItem;
+                            marginLine = SelectedBillItem;
                         if (SelectedBillItem != null)
                         {
-                            if (tempProduct.TaxForSingleQuantity != 0)
+                            if (marginLine.TaxForSingleQuantity != 0)
                             {
-                                SelectedBillItem.SkuDetail.TaxAmount = tempProduct.TaxForSingleQuantity;
+                                SelectedBillItem.SkuDetail.TaxAmount = marginLine.TaxForSingleQuantity;
                             }
                             skipholdconfiguration = false;
                             skipholdconfiguration = ProfitCalculation(SelectedBillItem, SelectedBillItem.SkuDetail, SelectedBillItem.Quantity, SelectedBillItem.FreeQuantity).Result;
                             ModelBillItem.LastOrDefault(i => i.Quantity + i.FreeQuantity == SelectedBillItem.Quantity + SelectedBillItem.FreeQuantity && i.SkuDetail.Id == SelectedBillItem.SkuDetail.Id).ItemMargin = SelectedBillItem.SkuDetail.ItemMargin;
                             ModelBillItem.LastOrDefault(i => i.Quantity + i.FreeQuantity == SelectedBillItem.Quantity + SelectedBillItem.FreeQuantity && i.SkuDetail.Id == SelectedBillItem.SkuDetail.Id).ItemMarginPercentage = SelectedBillItem.SkuDetail.ItemMarginPercentage;
-                            tempProduct.ItemMargin = SelectedBillItem.SkuDetail.ItemMargin;
-                            tempProduct.ItemMarginPercentage = SelectedBillItem.SkuDetail.ItemMarginPercentage;
+                            marginLine.ItemMargin = SelectedBillItem.SkuDetail.ItemMargin;
+                            marginLine.ItemMarginPercentage = SelectedBillItem.SkuDetail.ItemMarginPercentage;
                             if (!skipholdconfiguration)
                             {
                                 BillItem.Clear();
@@ -256,35 +256,35 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     // the controls that depend on available products are shown.
                     if (Value != null && Value?.SkuDetail != null && !isRemoveItem && !isCustomerAddAction && PaymentAction == null && !AppSettings.WebReporter.ConfigurationFactory.AutoBatchSelection && !Model.CartSegment.IsPrintScreen)
                     {
-                        Product tempProduct = SelectedBillItem;
+                        Product marginLine = SelectedBillItem;
                         if (SelectedBillItem != null)
-                            tempProduct = SelectedBillItem;
+                            marginLine = SelectedBillItem;
                         if (Value != null && SelectedBillItem == null)
-                            tempProduct = ModelBillItem.Last();
-                        if (tempProduct != null && SelectedBillItem == null)
+                            marginLine = ModelBillItem.Last();
+                        if (marginLine != null && SelectedBillItem == null)
                         {
-                            if (tempProduct.TaxForSingleQuantity != 0)
-                                Value.SkuDetail.TaxAmount = tempProduct.TaxForSingleQuantity;
+                            if (marginLine.TaxForSingleQuantity != 0)
+                                Value.SkuDetail.TaxAmount = marginLine.TaxForSingleQuantity;
                         }
                         if (SelectedBillItem != null)
                         {
-                            if (tempProduct.TaxForSingleQuantity != 0)
-                                SelectedBillItem.SkuDetail.TaxAmount = tempProduct.TaxForSingleQuantity;
+                            if (marginLine.TaxForSingleQuantity != 0)
+                                SelectedBillItem.SkuDetail.TaxAmount = marginLine.TaxForSingleQuantity;
                         }
                         bool skipHoldConfiguration;
                         if (SelectedBillItem == null)
                         {
                             skipHoldConfiguration = ProfitCalculation(Value, Value.SkuDetail, Value.Quantity, Value.FreeQuantity).Result;
-                            tempProduct.ItemMargin = Value.SkuDetail.ItemMargin;
-                            tempProduct.ItemMarginPercentage = Value.SkuDetail.ItemMarginPercentage;
+                            marginLine.ItemMargin = Value.SkuDetail.ItemMargin;
+                            marginLine.ItemMarginPercentage = Value.SkuDetail.ItemMarginPercentage;
                         }
                         else
                         {
                             skipHoldConfiguration = ProfitCalculation(Model.BillGridCustomizationViewModel.LineItemEdit, Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail, Model.BillGridCustomizationViewModel.LineItemEdit.Quantity, SelectedBillItem.FreeQuantity).Result;
                             ModelBillItem.LastOrDefault(i => i.Quantity + i.FreeQuantity == Model.BillGridCustomizationViewModel.LineItemEdit.Quantity + Model.BillGridCustomizationViewModel.LineItemEdit.FreeQuantity && i.SkuDetail.Id == Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.Id).ItemMargin = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMargin;
                             ModelBillItem.LastOrDefault(i => i.Quantity + i.FreeQuantity == Model.BillGridCustomizationViewModel.LineItemEdit.Quantity + Model.BillGridCustomizationViewModel.LineItemEdit.FreeQuantity && i.SkuDetail.Id == Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.Id).ItemMarginPercentage = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMarginPercentage;
-                            tempProduct.ItemMargin = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMargin;
-                            tempProduct.ItemMarginPercentage = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMarginPercentage;
+                            marginLine.ItemMargin = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMargin;
+                            marginLine.ItemMarginPercentage = Model.BillGridCustomizationViewModel.LineItemEdit.SkuDetail.ItemMarginPercentage;
                         }
                         if (!skipHoldConfiguration)
                         {

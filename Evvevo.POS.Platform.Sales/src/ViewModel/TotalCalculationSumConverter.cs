@@ -64,10 +64,10 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     sum = values.Sum(x => x.EditedPrice);
                     break;
             }
-            string sumv = sum.ToString();
-            double outt;
-            bool res = double.TryParse(sumv ?? "0", out outt);
-            return DoubleHelper.RoundedStringWithCurrency(outt);
+            string sumText = sum.ToString();
+            double parsedSum;
+            double.TryParse(sumText ?? "0", out parsedSum);
+            return DoubleHelper.RoundedStringWithCurrency(parsedSum);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -377,9 +377,9 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                     var operationResult = await Model.ProductAccess.GetProuctByIdAsync(item.IngredientProductCode, Model.Model.SyncEngine, System.Threading.CancellationToken.None);
                     if (!operationResult.HasError && operationResult.Result != null)
                     {
-                        var res = operationResult.Result.ToModel();
-                        res.Quantity = item.Quantity;
-                        products.Add(res);
+                        var ingredient = operationResult.Result.ToModel();
+                        ingredient.Quantity = item.Quantity;
+                        products.Add(ingredient);
                     }
                 }
 
@@ -414,7 +414,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
 
         private async Task<List<SkuDetail>> MatrixCalculationBasedOnEanCode(Product item)
         {
-            List<SkuDetail> tempskuDetails = new List<SkuDetail>();
+            List<SkuDetail> skuDetails = new List<SkuDetail>();
 
             if (item?.SkuDetails.Count > 0 && !string.IsNullOrEmpty(item.MatrixEanCode))
             {
@@ -444,18 +444,18 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                             // showing a dialog.
                             var dr = matrixCombinationResult.Result.Rows[0];
                             var selectedMatrixItem = matrixCombinationResult.Result.DefaultView[matrixCombinationResult.Result.Rows.IndexOf(dr)];
-                            tempskuDetails = await GetSkuFromMatrix(item, selectedMatrixItem.Row, selectedMatrixItem, matrixRepositryAccess);
+                            skuDetails = await GetSkuFromMatrix(item, selectedMatrixItem.Row, selectedMatrixItem, matrixRepositryAccess);
                         }
                     }
                 }
             }
 
-            return tempskuDetails;
+            return skuDetails;
         }
 
         private async Task<List<SkuDetail>> MatrixCalculation(Product item)
         {
-            var tempskuDetails = new List<SkuDetail>();
+            var skuDetails = new List<SkuDetail>();
             if (item?.SkuDetails?.Count > 0)
             {
                 var matrixRepositryAccess = new MatrixRepositryAccess();
@@ -495,7 +495,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                                 Model.Model.SalesLibraryInstance.SalesToClientBridge.EnableVirtualKeyBoard();
                                 if (MatrixViewModel.SelectedMatrixItem != null)
                                 {
-                                    tempskuDetails = await GetSkuFromMatrix(item, MatrixViewModel.SelectedMatrixItem.Row, MatrixViewModel.SelectedMatrixItem, matrixRepositryAccess);
+                                    skuDetails = await GetSkuFromMatrix(item, MatrixViewModel.SelectedMatrixItem.Row, MatrixViewModel.SelectedMatrixItem, matrixRepositryAccess);
                                 }
                                 else
                                 {
@@ -525,7 +525,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 }
             }
 
-            return tempskuDetails;
+            return skuDetails;
         }
 
         /// <summary>
@@ -534,7 +534,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
         /// </summary>
         private async Task<List<SkuDetail>> GetSkuFromMatrix(Product item, DataRow dr, DataRowView selectedMatrixItem, MatrixRepositryAccess matrixRepositryAccess)
         {
-            var tempskuDetails = new List<SkuDetail>();
+            var skuDetails = new List<SkuDetail>();
             if (selectedMatrixItem is not null)
             {
                 var builder = new System.Text.StringBuilder();
@@ -562,7 +562,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 var skuOperationResult = await matrixRepositryAccess.GetMatrixSkuDeatilAsync(item, selectedMatrixItem.Row["Id"] as string, Model.Model.SyncEngine);
                 if (skuOperationResult is not null && !skuOperationResult.HasError && skuOperationResult.Result is not null && skuOperationResult.Result.Any())
                 {
-                    tempskuDetails = skuOperationResult.Result.ToList();
+                    skuDetails = skuOperationResult.Result.ToList();
                 }
             }
             else
@@ -570,7 +570,7 @@ namespace Evvevo.POS.Platform.SalesRetail.Helper
                 return null;
             }
 
-            return tempskuDetails;
+            return skuDetails;
         }
 
         #endregion
