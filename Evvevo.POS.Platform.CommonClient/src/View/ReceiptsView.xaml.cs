@@ -29,11 +29,9 @@ namespace Evvevo.POS.Platform.CommonClient.View
 
             if (receiptViewModel != null && receiptViewModel.Model != null && receiptViewModel.Model.TotalViewModel != null)
             {
-                //BNF-6089
                 receiptViewModel.Model.TotalViewModel.SetVisibilityForSalesSummaryHeader = Visibility.Collapsed;
             }
 
-            //BNF-7728
             if(receiptViewModel != null)
             {
                 // Adds the sales-view shortcuts minus the four names in the list. This needs
@@ -56,8 +54,6 @@ namespace Evvevo.POS.Platform.CommonClient.View
             }
         }
 
-        //BNF-3693
-        //BNF-2711
         public void OnFocus()
         {
             Focusable = true;
