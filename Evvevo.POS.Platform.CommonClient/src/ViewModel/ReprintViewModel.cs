@@ -184,7 +184,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // not it is still in ReprintModes.
             this.SelectedReprintMode = ReprintMode.SaleReturn;
             this.ReprintViewChangesAction();
-            // The cart type is captured before line 184 overwrites it with the cartType argument.
+            // The cart type is captured before the assignment below sets it to the cartType argument.
             // ClearReprintScreen later rebuilds the sales model with this captured value, so this
             // line must stay ahead of the overwrite.
             this.MainCartType = this.Model?.CartSegment?.CartType ?? CartType.Invoice;
@@ -215,7 +215,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
 
             // Choosing the first entry runs the setter, which sets the watermark and invoice
-            // column for that entry. Line 202 then overwrites the watermark.
+            // column for that entry. The next assignment then overwrites the watermark.
             this.SelectedThirdPartReprintMode = this.ThirdPartyRepintSearch?.FirstOrDefault();
             // The watermark ends with the shortcut bound to "search" in brackets, so staff can see
             // which key focuses the search box.
