@@ -742,8 +742,8 @@ namespace Evvevo.POS.Platform.CommonClient.SyncHelpers
                             }
                             goto case 13;
                         case 13:
-                            int ingCount = syncEngine.SQLiteConnection.ExecuteScalar<int>("select count(1) from Ingredient");
-                            if (ingCount > 0)
+                            int ingredientCount = syncEngine.SQLiteConnection.ExecuteScalar<int>("select count(1) from Ingredient");
+                            if (ingredientCount > 0)
                             {
                                 // Rebuilds Ingredient with a composite text key
                                 // (id-productCode-ingredientProductCode) in place of the old id.

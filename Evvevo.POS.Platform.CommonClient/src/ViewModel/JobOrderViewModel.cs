@@ -382,9 +382,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Only acts when a loaded order is displayed; the empty placeholder has no grid to
             // focus.
-            if (Content is JobOrderSelection salerrtrnSlctn)
+            if (Content is JobOrderSelection jobOrderSelection)
             {
-                salerrtrnSlctn.SetSaleReturnGridFocus();
+                jobOrderSelection.SetSaleReturnGridFocus();
             }
         }
 

@@ -641,8 +641,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     };
                     // Live fetching is used only when enabled and the reporter link answers the
                     // connection check. Otherwise the local search by id or mobile is used.
-                    bool isReportecCon = AppSettings.WebReporter.AppType.LiveCustomerFetching && await CheckConnectionHelper.CheckConnection(AppSettings.WebReporter.WebReporterLink, 2);
-                    OperationResult<Customer> customerResult = isReportecCon ? await new CustomerBuildHelperAccess().GetLiveCustomerAsync(customerTemp, base.Model.Model.Model.SyncHelper.SyncEngine, token) : await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(customerTemp.Id, customerTemp.Mobile, base.Model.Model.Model.SyncHelper.SyncEngine, token, false);
+                    bool fetchLiveCustomer = AppSettings.WebReporter.AppType.LiveCustomerFetching && await CheckConnectionHelper.CheckConnection(AppSettings.WebReporter.WebReporterLink, 2);
+                    OperationResult<Customer> customerResult = fetchLiveCustomer ? await new CustomerBuildHelperAccess().GetLiveCustomerAsync(customerTemp, base.Model.Model.Model.SyncHelper.SyncEngine, token) : await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(customerTemp.Id, customerTemp.Mobile, base.Model.Model.Model.SyncHelper.SyncEngine, token, false);
                     if (customerResult != null && customerResult.Result != null)
                     {
                         Customer customer = customerResult.Result;

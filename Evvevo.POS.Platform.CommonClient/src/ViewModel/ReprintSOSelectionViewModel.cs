@@ -314,7 +314,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private List<FrameAndLensDtl> ToGenerteDefaultFrameAndLensPairs()
         {
             var frameAndLensDtls = new List<FrameAndLensDtl>();
-            var norml = new FrameAndLensDtl
+            var original = new FrameAndLensDtl
             {
                 Type = FrameAndLensType.Original,
                 IsVisible = false,
@@ -330,7 +330,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Type = FrameAndLensType.LeftLens,
                 IsVisible = true
             };
-            frameAndLensDtls.Add(norml);
+            frameAndLensDtls.Add(original);
             frameAndLensDtls.Add(right);
             frameAndLensDtls.Add(left);
 

@@ -593,10 +593,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             {
                                 // When the matrix detail cannot be read by sale id, it is rebuilt
                                 // from the sale's matrix record and tied to this item id.
-                                var dataFromSitchResult = await new CategoryRepositryAccess().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
-                                if (!dataFromSitchResult.HasError)
+                                var saleMatrixDetailResult = await new CategoryRepositryAccess().GetMatrixDetailFromSaleMatrixDetailAsync(matrixDetail, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                                if (!saleMatrixDetailResult.HasError)
                                 {
-                                    var matrixdetail = dataFromSitchResult.Result;
+                                    var matrixdetail = saleMatrixDetailResult.Result;
                                     matrixdetail.ItemId = saleProduct.Id;
                                     product.MatrixDetail = matrixdetail;
                                     var matrixStringResult = await new MatrixRepositryAccess().GetMatrixValueString(product.MatrixDetail, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);

@@ -249,14 +249,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if ("matrix".Equals(product.ProductType, StringComparison.OrdinalIgnoreCase))
                             {
                                 var matrixRepositry = new MatrixRepositry();
-                                var germaxddetail = sale.MatrixDetails.FirstOrDefault(i => i.ItemCode == saleProduct1.SkuNo);
-                                if (germaxddetail != null)
+                                var saleMatrixDetail = sale.MatrixDetails.FirstOrDefault(i => i.ItemCode == saleProduct1.SkuNo);
+                                if (saleMatrixDetail != null)
                                 {
-                                    var operationResult = await matrixRepositry.GetMatrixDeatilBySaleIdAsync(germaxddetail, Model.Model.SyncHelper.SyncEngine);
+                                    var operationResult = await matrixRepositry.GetMatrixDeatilBySaleIdAsync(saleMatrixDetail, Model.Model.SyncHelper.SyncEngine);
                                     if (operationResult?.Result != null)
                                     {
-                                        var skureesult = await matrixRepositry.GetMatrixSkuDeatilAsync(product, operationResult.Result, Model.Model.SyncHelper.SyncEngine);
-                                        skuDetailsList = skureesult?.Result?.ToList() ?? temp.SkuDetails;
+                                        var skuResult = await matrixRepositry.GetMatrixSkuDeatilAsync(product, operationResult.Result, Model.Model.SyncHelper.SyncEngine);
+                                        skuDetailsList = skuResult?.Result?.ToList() ?? temp.SkuDetails;
                                     }
                                 }
                             }
@@ -533,9 +533,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 }
                                 if (sale != null && sale.MatrixDetails != null && sale.MatrixDetails.Any(i => i.ItemCode == saleProduct1.SkuNo))
                                 {
-                                    var germaxddetail = sale.MatrixDetails.FirstOrDefault(i => i.ItemCode == saleProduct1.SkuNo);
+                                    var saleMatrixDetail = sale.MatrixDetails.FirstOrDefault(i => i.ItemCode == saleProduct1.SkuNo);
 
-                                    var matrixResult = await new MatrixRepositryAccess().GetMatrixDeatilBySaleIdAsync(germaxddetail, Model.Model.SyncHelper.SyncEngine);
+                                    var matrixResult = await new MatrixRepositryAccess().GetMatrixDeatilBySaleIdAsync(saleMatrixDetail, Model.Model.SyncHelper.SyncEngine);
                                     if (matrixResult != null && !matrixResult.HasError && matrixResult.Result != null)
                                     {
                                         {
@@ -569,11 +569,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // as unable to fetch, so the caller can report them.
                     if ((result?.Result == null || result.HasError) && saleProduct1 != null)
                     {
-                        var uproduct = new Product();
-                        uproduct.Name = saleProduct1.Name;
-                        uproduct.Id = saleProduct1.Id;
-                        uproduct.IsUnableToFetch = true;
-                        products.Add(uproduct);
+                        var unfetchedProduct = new Product();
+                        unfetchedProduct.Name = saleProduct1.Name;
+                        unfetchedProduct.Id = saleProduct1.Id;
+                        unfetchedProduct.IsUnableToFetch = true;
+                        products.Add(unfetchedProduct);
                     }
                 }
                 sno++;

@@ -153,14 +153,14 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 LabelMargin = new Thickness(0, 0, 70, 0)
             });
 
-            string ddate;
+            string deliveryTime;
             // The delivery time label uses the formatted text passed back through the out
             // parameter, and the formatter's return value is ignored.
-            GetDefaultFormattedDate(NewSalesOrder, true, out ddate);
+            GetDefaultFormattedDate(NewSalesOrder, true, out deliveryTime);
             tempList.Add(new TabControlDetail()
             {
                 LabelName = Resources.SODeliveryTime,
-                LabelValues = ddate,
+                LabelValues = deliveryTime,
                 FillColor = (System.Windows.Media.SolidColorBrush)(System.Windows.Application.Current.Resources["Foreground"]),
                 Visibility = Visibility.Visible,
                 ShowActiveList = Visibility.Collapsed,

@@ -454,8 +454,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             if (Model.IsSessionAvialble)
             {
-                DialogResult ddresult = AlertHelper.OpenSessionMessage();
-                if (ddresult == DialogResult.Yes)
+                DialogResult dialogResult = AlertHelper.OpenSessionMessage();
+                if (dialogResult == DialogResult.Yes)
                 {
                     Model.InvokeSessionCreation();
                 }
@@ -2338,8 +2338,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             if (Model.IsSessionAvialble)
             {
-                DialogResult ddresult = AlertHelper.OpenSessionMessage();
-                if (ddresult == DialogResult.Yes)
+                DialogResult dialogResult = AlertHelper.OpenSessionMessage();
+                if (dialogResult == DialogResult.Yes)
                 {
                     Model.InvokeSessionCreation();
                 }
