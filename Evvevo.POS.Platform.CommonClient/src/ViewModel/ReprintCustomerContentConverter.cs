@@ -25,24 +25,20 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Any other input, including null, falls through to an empty string, so the binding
             // never shows a type name.
-            if (value != null && value is ReprintSelectionViewModel)
+            if (value is ReprintSelectionViewModel reprintSelection)
             {
-                ReprintSelectionViewModel rselectModel = (value as ReprintSelectionViewModel);
-
                 //below code for getting customerdetails in String foramt 
-                string customerDetails = String.IsNullOrEmpty(rselectModel.CustomerName) ? String.Empty : ", " + rselectModel.CustomerName + 
-                    (!String.IsNullOrEmpty(rselectModel.CustomerMobile) && !rselectModel.CustomerMobile.Equals("0", StringComparison.Ordinal) ? " | " + rselectModel.CustomerMobile : string.Empty);
+                string customerDetails = String.IsNullOrEmpty(reprintSelection.CustomerName) ? String.Empty : ", " + reprintSelection.CustomerName + 
+                    (!String.IsNullOrEmpty(reprintSelection.CustomerMobile) && !reprintSelection.CustomerMobile.Equals("0", StringComparison.Ordinal) ? " | " + reprintSelection.CustomerMobile : string.Empty);
                 //below code return value in String foramt for cutomerdetails
                 return customerDetails;
             } //below code for getting customerdetails in String foramt for SO
-            else if (value != null && value is ReprintSOCommonSelectionViewModel)
+            else if (value is ReprintSOCommonSelectionViewModel reprintSOCommonSelection)
             {
                 // Unlike bills, a sales order mobile of "0" is still shown.
-                ReprintSOCommonSelectionViewModel rsoselectModel = (value as ReprintSOCommonSelectionViewModel);
-
                 //below code for getting customerdetails in String foramt for  SO
-                string customerDetails = String.IsNullOrEmpty(rsoselectModel.CustomerName) ? String.Empty : ", " + rsoselectModel.CustomerName +
-                    (String.IsNullOrEmpty(rsoselectModel.CustomerMobile)  ? String.Empty : " | " + rsoselectModel.CustomerMobile);
+                string customerDetails = String.IsNullOrEmpty(reprintSOCommonSelection.CustomerName) ? String.Empty : ", " + reprintSOCommonSelection.CustomerName +
+                    (String.IsNullOrEmpty(reprintSOCommonSelection.CustomerMobile)  ? String.Empty : " | " + reprintSOCommonSelection.CustomerMobile);
                 //below code return value in String foramt for cutomerdetails
                 return customerDetails;
             }

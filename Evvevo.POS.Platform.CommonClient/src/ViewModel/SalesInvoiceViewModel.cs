@@ -375,8 +375,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Blocks on .Result to read the unsynced count synchronously. The constructor and the
             // refresh path both depend on UnsyncedInvoices being set when this returns.
-            var syncv = new SaleRepositryAccess().GetSalesInActiveCount(Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
-            OperationResult<int> result = syncv.Result;
+            OperationResult<int> result = new SaleRepositryAccess().GetSalesInActiveCount(Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result;
             UnsyncedInvoices = result.Result.ToString();
             // UnsyncedInvoices holds the count as text. Other methods parse it with
             // Convert.ToInt64 to decide whether to sync.

@@ -84,7 +84,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
                     if (Model?.Model?.Model?.SalesViewModel?.SalesCustmizationViewModel != null)
                     {
                         // The value read here is never used; the property read is the only effect.
-                        var isPLal = Model.Model.Model.SalesViewModel.SalesCustmizationViewModel.IsPriceLevelAppliedVisibility;
+                        _ = Model.Model.Model.SalesViewModel.SalesCustmizationViewModel.IsPriceLevelAppliedVisibility;
                     }
                 }
             }
