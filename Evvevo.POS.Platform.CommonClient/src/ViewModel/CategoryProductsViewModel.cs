@@ -87,10 +87,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             if (!IsProductSelectionByScanOnly)
             {
-                CategoryItem = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetCategoriesAsync(model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result?.Result;
+                CategoryItem = CategoryRepositry.GetCategoriesAsync(model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result?.Result;
                 CategoryItem = CategoryItem.Where(i => i.ShouldDisplayCategory && i.Status == "Active");
                 tempCategory.AddRange(CategoryItem?.ToList());
-                TotalCount = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsCount(model.Model.SyncHelper.SyncEngine, CancellationToken.None, false).Result?.Result ?? 0;
+                TotalCount = CategoryRepositry.GetProductsCount(model.Model.SyncHelper.SyncEngine, CancellationToken.None, false).Result?.Result ?? 0;
 
                 TotalIndex = (int)Math.Ceiling((double)TotalCount / PageSize);
                 SelectedIndex = 1;
@@ -342,13 +342,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (value.Id == -1 && !DontCheckProduct)
                     {
                         IsAllCategory = false;
-                        Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetFavItems(Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
+                        Products = CategoryRepositry.GetFavItems(Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
                         ShowLoadMoreButton = Visibility.Collapsed;
                     }
                     else if (value.Id == 0 && !DontCheckProduct)
                     {
                         IsAllCategory = true;
-                        Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(value, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
+                        Products = CategoryRepositry.GetProductsByIndex(value, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
 
                         if (TotalCount > PageSize)
                         {
@@ -367,8 +367,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
 
                         IsAllCategory = false;
-                        Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(value, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
-                        CategoryWiseCount = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsCategoryWiseCount(value, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly).Result?.Result ?? 0;
+                        Products = CategoryRepositry.GetProductsByIndex(value, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly)?.Result?.Result;
+                        CategoryWiseCount = CategoryRepositry.GetProductsCategoryWiseCount(value, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, isCartViewOnly).Result?.Result ?? 0;
                         if (CategoryWiseCount > PageSize)
                         {
                             ShowLoadMoreButton = Visibility.Visible;
@@ -515,7 +515,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 SelectedIndex += 1;
                 PageSepartion();
-                Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(SelectedCategoryItem, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
+                Products = CategoryRepositry.GetProductsByIndex(SelectedCategoryItem, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
             }
         }
 
@@ -657,7 +657,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 SelectedIndex -= 1;
                 PageSepartion();
-                Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(SelectedCategoryItem, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
+                Products = CategoryRepositry.GetProductsByIndex(SelectedCategoryItem, EndIndex, StartIndex, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
             }
         }
         public void ShowCategoryList()
@@ -691,7 +691,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     }
                 }
 
-                Products = ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetProductsByIndex(SelectedCategoryItem, EndIndex * tmpNext, 0, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
+                Products = CategoryRepositry.GetProductsByIndex(SelectedCategoryItem, EndIndex * tmpNext, 0, Model.Model.SyncHelper.SyncEngine, CancellationToken.None, false)?.Result?.Result;
             }
         }
         public async Task AddFavProductInSegment(object product)
@@ -757,10 +757,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 if (product != null)
                 {
-                    result = await ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).InsertProductToFavItem(SelectedFavProduct.FavId, product, Model.Model.SyncHelper.SyncEngine, cancellationToken);
+                    result = await CategoryRepositry.InsertProductToFavItem(SelectedFavProduct.FavId, product, Model.Model.SyncHelper.SyncEngine, cancellationToken);
                     if (result != null && result.Result)
                     {
-                        OperationResult<IEnumerable<Product>> operationResult = await ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetFavItems(Model.Model.SyncHelper.SyncEngine, cancellationToken);
+                        OperationResult<IEnumerable<Product>> operationResult = await CategoryRepositry.GetFavItems(Model.Model.SyncHelper.SyncEngine, cancellationToken);
                         Products = operationResult?.Result;
                     }
                     else
@@ -907,10 +907,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 if (product != null)
                 {
-                    result = await ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).DeleteProductToFavItem(product, Model.Model.SyncHelper.SyncEngine, cancellationToken);
+                    result = await CategoryRepositry.DeleteProductToFavItem(product, Model.Model.SyncHelper.SyncEngine, cancellationToken);
                     if (result != null && result.Result)
                     {
-                        OperationResult<IEnumerable<Product>> operationResult = await ((DataAccess.DBAccess.DataAccess.CategoryRepositry)CategoryRepositry).GetFavItems(Model.Model.SyncHelper.SyncEngine, cancellationToken);
+                        OperationResult<IEnumerable<Product>> operationResult = await CategoryRepositry.GetFavItems(Model.Model.SyncHelper.SyncEngine, cancellationToken);
                         Products = operationResult?.Result;
                     }
                     else

@@ -1556,8 +1556,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         CustomerEmail = customerResult?.Result?.Email ;
                         CustomerAddress1 = customerResult?.Result?.Address1 ;
                         CustomerAddress2 = customerResult?.Result?.Address2;
-                        ShippingMobile = (SalesInvoice.Customers.FirstOrDefault() as SaleCustomerShippingAddress).ShippingMobile;
-                        ShippingName = (SalesInvoice.Customers.FirstOrDefault() as SaleCustomerShippingAddress).ShippingName; 
+                        ShippingMobile = SalesInvoice.Customers.FirstOrDefault().ShippingMobile;
+                        ShippingName = SalesInvoice.Customers.FirstOrDefault().ShippingName; 
                         PANNumber = SalesInvoice.Customers.FirstOrDefault().PanNumber;
                         if (ListHelper.IsNullOrEmpty(PANNumber))
                         {
@@ -1753,7 +1753,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.OfferCode = saleProduct.OfferCode;
                     var offerRepository = new OfferRepositry();
 
-                    var productUnicodeName = await Model.SearchViewModel.ProductAccess.GetProductUniCodeName((long)temp.Id, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                    var productUnicodeName = await Model.SearchViewModel.ProductAccess.GetProductUniCodeName(temp.Id, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                     if (productUnicodeName != null && !productUnicodeName.HasError && !string.IsNullOrEmpty(productUnicodeName.Result))
                     {
                         temp.UnicodeName = productUnicodeName.Result;

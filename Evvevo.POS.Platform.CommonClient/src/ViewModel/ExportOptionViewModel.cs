@@ -630,7 +630,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     // The state name is filled from the GST master by state code
                                     // when a record is found. Otherwise the customer keeps its
                                     // existing state name.
-                                    var gstCheckResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                                    var gstCheckResult = await new CustomerRepositryAccess().GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
 
                                     if (gstCheckResult != null && gstCheckResult.Result != null)
                                     {
@@ -641,7 +641,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     salesOrderCommon.Customers = new List<SalesOrderCommonCustomer>() { customerData };
                                 }
 
-                                printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(salesOrderCommon, getItemByIdResult.Result, unicodeCustomerResult.Result, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
+                                printModelResult = await new PrintExtensionAccess().ConstructModel(salesOrderCommon, getItemByIdResult.Result, unicodeCustomerResult.Result, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             }
                             else
                             {
@@ -687,7 +687,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                                 // This path uses the configured currency names and ignores the
                                 // profile's currency and the item grouping flag.
-                                printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(salesOrder, getItemByIdResult.Result, unicodeCustomerResult.Result, ConfigFileResolver.ConfigInfo.CurrencyName, ConfigFileResolver.ConfigInfo.CoinName);
+                                printModelResult = await new PrintExtensionAccess().ConstructModel(salesOrder, getItemByIdResult.Result, unicodeCustomerResult.Result, ConfigFileResolver.ConfigInfo.CurrencyName, ConfigFileResolver.ConfigInfo.CoinName);
                             }
 
                             break;
@@ -701,10 +701,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // reference is stored on the sale. A post error is rethrown.
                             if (Preferences.ConfigurationFactory.ShouldCallServiceSale)
                             {
-                                var serviceSalesBuilderResult = await ((SaleBuilder)new SaleBuilderAccess()).GetServiceSalesBuilderAsync(this.Model.Sale, this.Model.BillGridViewModel.ModelBillItem, this.Model.CartSegment.IsPrintScreen, token);
+                                var serviceSalesBuilderResult = await new SaleBuilderAccess().GetServiceSalesBuilderAsync(this.Model.Sale, this.Model.BillGridViewModel.ModelBillItem, this.Model.CartSegment.IsPrintScreen, token);
                                 if (serviceSalesBuilderResult?.Result != null)
                                 {
-                                    var postSalesResult = await ((SalesServiceRepositry)new SalesServiceRepositryAccess()).PostSalesAsync(serviceSalesBuilderResult.Result, token);
+                                    var postSalesResult = await new SalesServiceRepositryAccess().PostSalesAsync(serviceSalesBuilderResult.Result, token);
                                     if (!postSalesResult.HasError && postSalesResult?.Result != null)
                                     {
                                         this.DirtctString = new DirectPrintString();
@@ -779,7 +779,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (sale?.Customers?.Count > 0)
                             {
                                 var customerData = sale?.Customers?.FirstOrDefault();
-                                var gstCheckResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                                var gstCheckResult = await new CustomerRepositryAccess().GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
 
                                 if (gstCheckResult != null && gstCheckResult.Result != null)
                                 {
@@ -809,7 +809,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 unicodeCustomerResult = await customerAccess.GetUnicodeCustomerIdORMobileBySearchAsync(sale.CustomerId, this.Model.Model.SyncHelper.SyncEngine, token);
                             }
                             Log.Info("Contract 7");
-                            printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(sale, unicodeProductResult.Result, unicodeCustomerResult.Result, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
+                            printModelResult = await new PrintExtensionAccess().ConstructModel(sale, unicodeProductResult.Result, unicodeCustomerResult.Result, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
 
                             break;
                         }
@@ -822,7 +822,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (saleReturn?.Customers?.Count > 0)
                             {
                                 var customerData = saleReturn?.Customers?.FirstOrDefault();
-                                var gstCheckResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                                var gstCheckResult = await new CustomerRepositryAccess().GetGstMasterByStateCode(customerData.StateCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
 
                                 if (gstCheckResult != null && gstCheckResult.Result != null)
                                 {
@@ -857,10 +857,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 // This branch always posts this.Model.SaleReturn, even when a
                                 // different return arrives through localObject. The print model
                                 // below is still built from saleReturn.
-                                var serviceSalesBuilderResult = await ((SaleBuilder)new SaleBuilderAccess()).GetServiceSalesBuilderAsync(this.Model.SaleReturn, productList, this.Model.CartSegment.IsPrintScreen, token);
+                                var serviceSalesBuilderResult = await new SaleBuilderAccess().GetServiceSalesBuilderAsync(this.Model.SaleReturn, productList, this.Model.CartSegment.IsPrintScreen, token);
                                 if (serviceSalesBuilderResult?.Result != null)
                                 {
-                                    var postSalesResult = await ((SalesServiceRepositry)new SalesServiceRepositryAccess()).PostSalesAsync(serviceSalesBuilderResult.Result, token);
+                                    var postSalesResult = await new SalesServiceRepositryAccess().PostSalesAsync(serviceSalesBuilderResult.Result, token);
                                     if (!postSalesResult.HasError && postSalesResult?.Result != null)
                                     {
                                         this.DirtctString = new DirectPrintString();
@@ -885,7 +885,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 }
                             }
 
-                            printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(saleReturn, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
+                            printModelResult = await new PrintExtensionAccess().ConstructModel(saleReturn, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             break;
                         }
                     case CartType.Receipt:
@@ -898,7 +898,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 var customerData = salesReceipt.Customers.FirstOrDefault();
                                 salesReceipt.Customers = new List<ReceiptCustomers>() { customerData };
                             }
-                            printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(salesReceipt, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
+                            printModelResult = await new PrintExtensionAccess().ConstructModel(salesReceipt, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             break;
                         }
                     case CartType.CollectionEntry:
@@ -908,12 +908,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             if (isCollectionPreview)
                             {
                                 var sale = localObject as Sale ?? this.Model.Sale;
-                                printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(sale, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
+                                printModelResult = await new PrintExtensionAccess().ConstructModel(sale, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, currencyName, currencyCoinName);
                             }
                             else
                             {
                                 var collectionEntry = localObject as CollectionEntry ?? this.Model.CollectionEntry;
-                                printModelResult = await ((PrintExtension)new PrintExtensionAccess()).ConstructModel(collectionEntry, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, ConfigFileResolver.ConfigInfo.CurrencyName, ConfigFileResolver.ConfigInfo.CoinName);
+                                printModelResult = await new PrintExtensionAccess().ConstructModel(collectionEntry, null, null, isItemGroup, this.Model.Model.SyncHelper.SyncEngine, ConfigFileResolver.ConfigInfo.CurrencyName, ConfigFileResolver.ConfigInfo.CoinName);
                             }
                             break;
                         }

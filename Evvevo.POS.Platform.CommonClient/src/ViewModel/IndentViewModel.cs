@@ -463,7 +463,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             // The save result is passed back as is, so its error, if any, reaches
             // PostIndentSuccess.
-            OperationResult<bool> indentResult = await ((Indent)new IndentRepositryAccess()).PostIndentSave(indent, token);
+            OperationResult<bool> indentResult = await new IndentRepositryAccess().PostIndentSave(indent, token);
 
             if (indentResult.HasError)
             {
@@ -485,7 +485,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             try
             {
-                OperationResult<IEnumerable<IndentList>> indentResult = await ((Indent)new IndentRepositryAccess()).GetIndentListAccess(this.Model.Model.SyncHelper.SyncEngine, token);
+                OperationResult<IEnumerable<IndentList>> indentResult = await new IndentRepositryAccess().GetIndentListAccess(this.Model.Model.SyncHelper.SyncEngine, token);
 
                 if (indentResult.HasError)
                 {
@@ -530,7 +530,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
             try
             {
-                OperationResult<IEnumerable<IndentList>> indentResult = await ((Indent)new IndentRepositryAccess()).GetIndentListFromProductCodeAccess(product.Id, this.Model.Model.SyncHelper.SyncEngine, token);
+                OperationResult<IEnumerable<IndentList>> indentResult = await new IndentRepositryAccess().GetIndentListFromProductCodeAccess(product.Id, this.Model.Model.SyncHelper.SyncEngine, token);
 
                 if (indentResult.HasError)
                 {

@@ -459,7 +459,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         //Added to set Selectall checkbox false in case if cart type is CollectionEntry
                         if (SalesViewModel?.CartSegment.CartType == Core.Domain.Models.CartType.CollectionEntry)
                         {
-                            ((ViewModelBase<MainSalesLibViewModel>)((ViewModelBase<SalesLibViewModel>)this.SalesViewModel.BillGridViewModel).Model).Model.SalesToClientBridge.CurrentViewOnFocus(false);
+                            this.SalesViewModel.BillGridViewModel.Model.Model.SalesToClientBridge.CurrentViewOnFocus(false);
                         }
                     }
                 }
@@ -533,7 +533,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     else if (ignoreBillViewCase && SalesViewModel.CartSegment.CartType == Core.Domain.Models.CartType.CollectionEntry && !SalesViewModel.CartSegment.IsPrintScreen && !SalesViewModel.CartSegment.IsSaveSalesScreen)
                     {
                         AlertHelper.CollectionEntryInfoMessageToClearCartAndProceed(considerBlurEffect);
-                        ((ViewModelBase<MainSalesLibViewModel>)((ViewModelBase<SalesLibViewModel>)SalesViewModel.BillGridViewModel).Model).Model.SalesToClientBridge.CurrentViewOnFocus(false);
+                        SalesViewModel.BillGridViewModel.Model.Model.SalesToClientBridge.CurrentViewOnFocus(false);
                         Isexit = false;
                     }
                 }

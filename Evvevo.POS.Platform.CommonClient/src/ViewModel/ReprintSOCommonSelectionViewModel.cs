@@ -836,8 +836,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         saleProduct.Type = temp.ProductType;
                     }
                     temp.BillNo = saleProduct.BillNo;
-                    temp.RowNo = (int)saleProduct.RowNo;
-                    temp.RowSeQ = (int)saleProduct.RowNo;
+                    temp.RowNo = saleProduct.RowNo;
+                    temp.RowSeQ = saleProduct.RowNo;
                     temp.Key = key;
                     temp.ItemDiscountPercentage = saleProduct.ItemDiscountPercentage;
                     temp.ItemDiscountAmount = saleProduct.ItemDiscountAmount;

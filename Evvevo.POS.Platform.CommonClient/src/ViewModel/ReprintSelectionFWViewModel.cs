@@ -493,7 +493,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // 2 returned gives 3.
                         product.Quantity = (saleProduct.Quantity - saleProduct.ReturnQuantity);
                         product.FreeQuantity = saleProduct.FreeQuantity - saleProduct.ReturnFreeQuantity;
-                        product.Meters = (double)1;
+                        product.Meters = 1;
                         product.SaleReturnQty = (saleProduct.Quantity - saleProduct.ReturnQuantity);
                         product.SkuNo = saleProduct?.SkuNo;
                         product.EditedPrice = saleProduct.Price;

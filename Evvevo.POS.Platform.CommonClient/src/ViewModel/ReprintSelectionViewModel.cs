@@ -1245,7 +1245,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // client UID and register, not by this.Sale.SaleId. If nothing is found, the
                 // reprint stops with an alert.
                 string queryFilter = "q=clientUID==" + Sale.ClientUID + ",registerName==" + Sale.RegisterName;
-                var salesResult = await ((SalesReturns)new SalesReturnAccess()).GetSaleReturnInfoAccess(queryFilter, CancellationToken.None);
+                var salesResult = await new SalesReturnAccess().GetSaleReturnInfoAccess(queryFilter, CancellationToken.None);
                 if (salesResult.Result != null && salesResult.Result.Count() > 0)
                 {
                     // Only the first match is used when the filter returns several rows.
@@ -1567,7 +1567,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // A missing salesman or a lookup error leaves the salesman view untouched and
             // ShowSalesMan collapsed.
             var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(salesManCode,
-                (object)this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
             if (result != null && !result.HasError && result.Result != null)
             {
                 ShowSalesMan = !string.IsNullOrEmpty(result.Result.Name) ? Visibility.Visible : Visibility.Collapsed;
@@ -1780,11 +1780,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     // This blocks on .Result inside an async method. The disease name is null when
                     // no match is found.
-                    var diseaseResult = new DiseaseRepository().GetInsuranceClaimDiseaseByIdAsync(temp.DiseaseId.ConvertLong(), (object)this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result;
+                    var diseaseResult = new DiseaseRepository().GetInsuranceClaimDiseaseByIdAsync(temp.DiseaseId.ConvertLong(), this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None).Result;
                     temp.ProductProperty.DiseaseName = diseaseResult.Result?.DiseaseName;
                     temp.ProductProperty.SalesOrderNo = saleProduct.SalesOrderNo;
                     temp.OrderTypeId = sale.OrderTypeId;
-                    OperationResult<Variant> variantResult = await ((VariantRepository)variantAccess).GetVariantById(this.Model.Model.Model.SyncHelper.SyncEngine, saleProduct.VariantId);
+                    OperationResult<Variant> variantResult = await variantAccess.GetVariantById(this.Model.Model.Model.SyncHelper.SyncEngine, saleProduct.VariantId);
                     temp.SelectedVariant = variantResult.Result;
                     if (!saleProduct.SelectedModifierOptions.IsNullOrEmpty())
                     {

@@ -1018,7 +1018,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<SaleReturn>> operationResult = new OperationResult<IEnumerable<SaleReturn>>();
             try
             {
-                OperationResult<IEnumerable<SaleReturn>> saleReturnResult = await ((SalesReturns)new SalesReturnAccess()).GetSaleReturnInfoFilterAccess(filter, token);
+                OperationResult<IEnumerable<SaleReturn>> saleReturnResult = await new SalesReturnAccess().GetSaleReturnInfoFilterAccess(filter, token);
                 if (!saleReturnResult.HasError)
                 {
                     if (saleReturnResult.Result != null && saleReturnResult.Result?.Count() > 0)
@@ -1052,7 +1052,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<Receipts>> operationResult = new OperationResult<IEnumerable<Receipts>>();
             try
             {
-                OperationResult<IEnumerable<Receipts>> ReceiptResult = await ((Receipt)new ReceiptAccess()).GetAllReceiptAccess(token);
+                OperationResult<IEnumerable<Receipts>> ReceiptResult = await new ReceiptAccess().GetAllReceiptAccess(token);
                 if (!ReceiptResult.HasError)
                 {
                     if (ReceiptResult.Result != null && ReceiptResult.Result?.Count() > 0)
@@ -1089,7 +1089,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     // overflowing value make long.Parse throw, and that exception is caught below
                     // and returned as the result's InternalException.
                     var filters = long.Parse(filter);
-                    OperationResult<Receipts> receiptResult = await ((Receipt)new ReceiptAccess()).GetReceiptInfoValuesFromId(filters, token);
+                    OperationResult<Receipts> receiptResult = await new ReceiptAccess().GetReceiptInfoValuesFromId(filters, token);
                     // A search by Id returns a one-item list when the lookup finds the receipt. A
                     // failed lookup passes its error on, and a missing receipt leaves the result null.
                     if (receiptResult.HasError)
@@ -1123,7 +1123,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<SalesOrder>> operationResult = new OperationResult<IEnumerable<SalesOrder>>();
             try
             {
-                OperationResult<IEnumerable<SalesOrder>> jobOrderResult = await ((SalesOrderAccess)new SalesOrderRepoAccess()).GetSalesOrderAccess(filter, this.Model.Model.SyncHelper.SyncEngine, false, token);
+                OperationResult<IEnumerable<SalesOrder>> jobOrderResult = await new SalesOrderRepoAccess().GetSalesOrderAccess(filter, this.Model.Model.SyncHelper.SyncEngine, false, token);
                 if (!jobOrderResult.HasError)
                 {
                     if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
@@ -1153,7 +1153,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             OperationResult<IEnumerable<SalesOrderCommon>> operationResult = new OperationResult<IEnumerable<SalesOrderCommon>>();
             try
             {
-                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token, 100, false);
+                OperationResult<IEnumerable<SalesOrderCommon>> jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token, 100, false);
                 if (!jobOrderResult.HasError)
                 {
                     if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
@@ -1575,7 +1575,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         {
                             if (salesView.RepCode != 0)
                             {
-                                OperationResult<SalesMan> operationResult = await ((SalesManRepositry)new SalesManRepositryAccess()).GetSalesManByIdAsync(salesView.RepCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                                OperationResult<SalesMan> operationResult = await new SalesManRepositryAccess().GetSalesManByIdAsync(salesView.RepCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                                 if (operationResult != null && operationResult.Result != null && !operationResult.HasError)
                                 {
                                     salesView.RepName = operationResult.Result.Name;
@@ -1674,7 +1674,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // A fresh tab content model is created before the salesman is bound, so the binding
             // lands on a clean tab view rather than the previous transaction's.
             this.Model.TabViewContentViewModel = new TabViewContentViewModel(this.Model);
-            OperationResult<SalesMan> result = await ((SalesManRepositry)new SalesManRepositryAccess()).GetSalesManByIdAsync(salesManCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+            OperationResult<SalesMan> result = await new SalesManRepositryAccess().GetSalesManByIdAsync(salesManCode, this.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
             if (result != null && !result.HasError && result.Result != null)
             {
                 var salesMan = result.Result;
@@ -1920,7 +1920,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             Mobile = liveSale.Customers.FirstOrDefault().Mobile
                                         };
 
-                                        OperationResult<Customer> customerResult = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
+                                        OperationResult<Customer> customerResult = await new CustomerBuildHelperAccess().GetLiveCustomerAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
                                         if (customerResult != null && customerResult.Result != null)
                                         {
                                             customer = customerResult.Result;
@@ -1932,7 +1932,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             liveSale.Customers = new List<SaleCustomer> { saleCustomer };
                                         }
 
-                                        OperationResult<CreditInfo> customerCredit = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerCreditInfosAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
+                                        OperationResult<CreditInfo> customerCredit = await new CustomerBuildHelperAccess().GetLiveCustomerCreditInfosAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
                                         if (customerCredit != null && !customerCredit.HasError && customerCredit.Result != null)
                                         {
                                             var saleCustomer = liveSale.Customers.FirstOrDefault();
@@ -1940,7 +1940,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             liveSale.Customers = new List<SaleCustomer> { saleCustomer };
                                         }
 
-                                        OperationResult<List<LoyaltyPoint>> loyaltyInfo = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerLoyaltyPointsInfosAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
+                                        OperationResult<List<LoyaltyPoint>> loyaltyInfo = await new CustomerBuildHelperAccess().GetLiveCustomerLoyaltyPointsInfosAsync(customer, this.Model.Model.SyncHelper.SyncEngine, token);
                                         if (loyaltyInfo != null && !loyaltyInfo.HasError && loyaltyInfo.Result != null)
                                         {
                                             SaleCustomer saleCustomer = liveSale.Customers.FirstOrDefault();
@@ -2023,7 +2023,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         if (sale != null && sale is SaleReturn returnobj)
                         {
-                            OperationResult<SaleReturn> operationResultReturn = await ((SalesReturns)new SalesReturnAccess()).GetSaleReturnInfoValuesFromId(returnobj.Id, this.Model.Model.SyncHelper.SyncEngine, token);
+                            OperationResult<SaleReturn> operationResultReturn = await new SalesReturnAccess().GetSaleReturnInfoValuesFromId(returnobj.Id, this.Model.Model.SyncHelper.SyncEngine, token);
                             if (!operationResultReturn.HasError)
                             {
                                 if (operationResultReturn.Result != null)
@@ -2069,7 +2069,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         // The customer master fills address, code and tax details
                                         // that the return record does not carry. Outstanding
                                         // credit is fetched only when the customer is found.
-                                        OperationResult<Customer> result = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(saleCustomer.CustomerId, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
+                                        OperationResult<Customer> result = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(saleCustomer.CustomerId, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
                                         if (result != null && !result.HasError && result.Result != null)
                                         {
                                             saleCustomer.Pincode = result.Result.Pincode;
@@ -2081,7 +2081,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                             saleCustomer.CustomerCode = result.Result.CustomerCode;
                                             saleCustomer.CID = result.Result.CID;
                                             saleCustomer.VatTin = result.Result.VatTin;
-                                            OperationResult<CreditInfo> creditInfo = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerCreditInfosAsync(result.Result, this.Model.Model.SyncHelper.SyncEngine, token);
+                                            OperationResult<CreditInfo> creditInfo = await new CustomerBuildHelperAccess().GetLiveCustomerCreditInfosAsync(result.Result, this.Model.Model.SyncHelper.SyncEngine, token);
                                             if (creditInfo != null && !creditInfo.HasError && creditInfo.Result != null)
                                             {
                                                 saleCustomer.Outstanding = creditInfo.Result.Outstanding;
@@ -2111,7 +2111,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         if (sale != null && sale is Receipts receipt)
                         {
-                            OperationResult<Receipts> operationResultReceipt = await ((Receipt)new ReceiptAccess()).GetReceiptInfoValuesFromId(receipt.Id, token);
+                            OperationResult<Receipts> operationResultReceipt = await new ReceiptAccess().GetReceiptInfoValuesFromId(receipt.Id, token);
                             if (!operationResultReceipt.HasError)
                             {
                                 if (operationResultReceipt.Result != null)
@@ -2124,7 +2124,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         // Receipt customers are looked up by their Id, and their
                                         // name, addresses and mobile are refreshed from the
                                         // customer master.
-                                        OperationResult<Customer> result = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(saleCustomer.Id, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
+                                        OperationResult<Customer> result = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(saleCustomer.Id, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
                                         if (result != null && !result.HasError && result.Result != null)
                                         {
                                             saleCustomer.Name = result.Result.Name;
@@ -2160,7 +2160,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             {
                                 // Common sales orders are reloaded by order number, and each
                                 // product is enriched from the product master.
-                                OperationResult<SalesOrderCommon> operationResultReturn = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSaleFromID(returnobj.OrderNo, this.Model.Model.SyncHelper.SyncEngine, token, false);
+                                OperationResult<SalesOrderCommon> operationResultReturn = await new SalesOrderCommonRepoAccess().GetSaleFromID(returnobj.OrderNo, this.Model.Model.SyncHelper.SyncEngine, token, false);
                                 if (!operationResultReturn.HasError)
                                 {
                                     if (operationResultReturn.Result != null)
@@ -2180,7 +2180,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         if (value.Customers != null && value.Customers.Any())
                                         {
                                             var saleCustomer = value.Customers.FirstOrDefault();
-                                            OperationResult<Customer> result = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(saleCustomer.CustomerId, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
+                                            OperationResult<Customer> result = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(saleCustomer.CustomerId, string.Empty, this.Model.Model.SyncHelper.SyncEngine, token);
                                             if (result != null && !result.HasError && result.Result != null)
                                             {
                                                 saleCustomer.Pincode = result.Result.Pincode;

@@ -927,7 +927,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.Model.CartSegment = isValidClientUid ? new CartSegment(new Guid(SalesOrder.ClientUID)) : new CartSegment(Guid.NewGuid());
                 Model.Model.CartSegment.IsPrintScreen = true;
                 // The delivery types are read synchronously through .Result.
-                var deliveryTypes = ((DeliveryTypeRepositry)new DeliveryTypeRepositryAccess()).GetAllDeliveryTypeAsync(Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result;
+                var deliveryTypes = new DeliveryTypeRepositryAccess().GetAllDeliveryTypeAsync(Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result;
                 // A DeliveryType of -1 means no order type is shown. The value 2 always shows the
                 // "fulfilled at checkout" text, and any other value is looked up by id in the
                 // delivery-type list.
@@ -997,7 +997,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         private async Task BuildSalesMan(long salesManCode)
         {
             Model.Model.TabViewContentViewModel = new TabViewContentViewModel(Model.Model);
-            var result = await ((SalesManRepositry)new SalesManRepositryAccess()).GetSalesManByIdAsync(salesManCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+            var result = await new SalesManRepositryAccess().GetSalesManByIdAsync(salesManCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
             if (result != null && !result.HasError && result.Result != null)
             {
                 ShowSalesMan = !string.IsNullOrEmpty(result.Result.Name) ? Visibility.Visible : Visibility.Collapsed;
@@ -1042,19 +1042,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     OperationResult<Customer> customerResult;
                     if (AppSettings.WebReporter.AppType.LiveCustomerFetching)
                     {
-                        customerResult = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerAsync(customerTemp, Model.Model.Model.SyncHelper.SyncEngine, token);
+                        customerResult = await new CustomerBuildHelperAccess().GetLiveCustomerAsync(customerTemp, Model.Model.Model.SyncHelper.SyncEngine, token);
                     }
                     else
                     {
                         // The lookup goes by id or mobile, matching the id and mobile taken from
                         // the order's customer.
-                        customerResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(customerTemp.Id, customerTemp.Mobile, Model.Model.Model.SyncHelper.SyncEngine, token, false);
+                        customerResult = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(customerTemp.Id, customerTemp.Mobile, Model.Model.Model.SyncHelper.SyncEngine, token, false);
                     }
 
                     if (customerResult != null && customerResult.Result != null)
                     {
-                        var stateMaster = await ((CustomerRepositry)new CustomerRepositryAccess()).GetGstMasterByStateCode(Convert.ToInt32(saleCustomer.ShippingStateCode), Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
-                        customerStateMaster = await ((CustomerRepositry)new CustomerRepositryAccess()).GetGstMasterByStateCode(saleCustomer.StateCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var stateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode(Convert.ToInt32(saleCustomer.ShippingStateCode), Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        customerStateMaster = await new CustomerRepositryAccess().GetGstMasterByStateCode(saleCustomer.StateCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         Customer customer = customerResult.Result;
                         customer.StateCode = saleCustomer.StateCode;
                         customer.IsGstExempted = saleCustomer.IsGstExempted;
@@ -1389,7 +1389,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.IsInclusiveTax = saleProduct.IsInclusiveTax;
                     temp.DiscountMode = saleProduct.ItemDiscountMode;
                     var variantAccess = new VariantAccess();
-                    var variant = await ((VariantRepository)variantAccess).GetVariantById(Model.Model.Model.SyncHelper.SyncEngine, saleProduct.VariantId);
+                    var variant = await variantAccess.GetVariantById(Model.Model.Model.SyncHelper.SyncEngine, saleProduct.VariantId);
                     temp.SelectedVariant = variant.Result;
                     if (!string.IsNullOrEmpty(saleProduct.Remark) && !string.IsNullOrWhiteSpace(saleProduct.Remark))
                     {
@@ -1464,7 +1464,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     if (temp.PriceLevelId > 0)
                     {
-                        var priceLevelResult = await ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevelByIdAsync(
+                        var priceLevelResult = await new PriceLevelAccess().GetPriceLevelByIdAsync(
                             temp.PriceLevelId,
                             Model?.Model?.Model?.SyncHelper?.SyncEngine,
                             CancellationToken.None,
@@ -1553,7 +1553,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     if (temp != null && temp.ConversionApplicable)
                     {
-                        var conversionResult = await ((ConversionRepositry)new ConversionRepositryAccess()).GetConversionMappingAsync(
+                        var conversionResult = await new ConversionRepositryAccess().GetConversionMappingAsync(
                             temp.Id,
                             Model?.Model?.Model?.SyncHelper?.SyncEngine,
                             CancellationToken.None);
@@ -1579,11 +1579,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (sale != null && sale.MatrixDetails != null && sale.MatrixDetails.Any(i => i.RowNo == saleProduct.RowNo))
                     {
                         var saleMatrix = sale.MatrixDetails.FirstOrDefault(i => i.RowNo == saleProduct.RowNo);
-                        var matrixResult = await ((MatrixRepositry)new MatrixRepositryAccess()).GetMatrixDeatilBySaleIdAsync(saleMatrix, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var matrixResult = await new MatrixRepositryAccess().GetMatrixDeatilBySaleIdAsync(saleMatrix, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (matrixResult != null && !matrixResult.HasError && matrixResult.Result != null)
                         {
                             temp.MatrixDetail = matrixResult.Result;
-                            var matrixValueResult = await ((MatrixRepositry)new MatrixRepositryAccess()).GetMatrixValueString(
+                            var matrixValueResult = await new MatrixRepositryAccess().GetMatrixValueString(
                                 temp.MatrixDetail,
                                 Model.Model.Model.SyncHelper.SyncEngine,
                                 CancellationToken.None);
@@ -1594,13 +1594,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         else
                         {
-                            var matrixResultR = await ((CategoryRepositry)new CategoryRepositryAccess()).GetMatrixDetailFromSaleMatrixDetailAsync(saleMatrix, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                            var matrixResultR = await new CategoryRepositryAccess().GetMatrixDetailFromSaleMatrixDetailAsync(saleMatrix, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                             if (!matrixResultR.HasError)
                             {
                                 MatrixDetail matrixDetailForSO = matrixResultR.Result;
                                 matrixDetailForSO.ItemId = saleProduct.Id;
                                 temp.MatrixDetail = matrixDetailForSO;
-                                var matrixValueResult = await ((MatrixRepositry)new MatrixRepositryAccess()).GetMatrixValueString(
+                                var matrixValueResult = await new MatrixRepositryAccess().GetMatrixValueString(
                                 temp.MatrixDetail,
                                 Model.Model.Model.SyncHelper.SyncEngine,
                                 CancellationToken.None);

@@ -91,7 +91,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             get
             {
                 {
-                    return this.selectedItemCommand ?? (this.selectedItemCommand = new RelayCommand<object>((Action<object>)((result) => ExecuteSearch(result)), null));
+                    return this.selectedItemCommand ?? (this.selectedItemCommand = new RelayCommand<object>((result) => ExecuteSearch(result), null));
                 }
             }
         }

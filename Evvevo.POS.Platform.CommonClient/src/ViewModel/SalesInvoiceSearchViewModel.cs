@@ -302,7 +302,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // is.
                         if (customer.Id < 0)
                         {
-                            var liveCustomer = await ((CustomerBuildHelper)new CustomerBuildHelperAccess()).GetLiveCustomerAsync(customer, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                            var liveCustomer = await new CustomerBuildHelperAccess().GetLiveCustomerAsync(customer, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                             if (liveCustomer.Result != null && !liveCustomer.HasError)
                             {
                                 customer = liveCustomer.Result;
@@ -386,7 +386,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             // Blocks on the async repository call with .Result and ignores the token passed in, so
             // the caller's thread waits for the lookup.
-            IEnumerable result = ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerBySearchAsync(text, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, true).Result.Result;
+            IEnumerable result = new CustomerRepositryAccess().GetCustomerBySearchAsync(text, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None, true).Result.Result;
             // The enumerator is only used to test whether at least one item exists, without
             // counting them all.
             if (result != null && result.GetEnumerator().MoveNext())

@@ -901,7 +901,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         if (saleresult.Customers != null && saleresult.Customers.Any())
                         {
                             var Customer = saleresult.Customers.FirstOrDefault();
-                            var customerResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(Customer.CustomerId, string.Empty, Model.Model.SyncHelper.SyncEngine, token, false);
+                            var customerResult = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(Customer.CustomerId, string.Empty, Model.Model.SyncHelper.SyncEngine, token, false);
                             if (!customerResult.HasError && customerResult.Result != null)
                             {
                                 Customer.Pincode = customerResult.Result.Pincode;
@@ -1321,7 +1321,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     if (item.CustomerId > 0)
                     {
-                        var customerResult = await ((CustomerRepositry)new CustomerRepositryAccess()).GetCustomerIdORMobileBySearchAsync(item.CustomerId, string.Empty, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var customerResult = await new CustomerRepositryAccess().GetCustomerIdORMobileBySearchAsync(item.CustomerId, string.Empty, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (!customerResult.HasError && customerResult.Result != null)
                         {
                             item.CustomerNameForDisplay = customerResult.Result.Name;
@@ -1785,7 +1785,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             {
                 // The shortcut key for search is appended, for example "Search by invoice no
                 // [F3]", so every assignment rereads it from the store.
-                salesOrderSearchWaterMark = value + " [" + ((ShortcutRepositry)new ShortcutRepositryAccess()).GetKey(Model.Model.SyncHelper.SyncEngine, "search") + "]";
+                salesOrderSearchWaterMark = value + " [" + new ShortcutRepositryAccess().GetKey(Model.Model.SyncHelper.SyncEngine, "search") + "]";
                 OnPropertyChanged("SalesOrderSearchWaterMark");
             }
         }

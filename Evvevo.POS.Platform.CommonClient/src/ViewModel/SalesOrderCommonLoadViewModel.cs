@@ -308,7 +308,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 DateTime fromDateFilter = AppSettings.WebReporter.ConfigurationFactory.SalesOrderExpiryDate <= 0 ? default(DateTime) : DateTime.Now.Date.AddDays(-1 * Math.Abs(AppSettings.WebReporter.ConfigurationFactory.SalesOrderExpiryDate - 1));
                 // Results are capped at 50 rows per request, and the upper bound is the current
                 // moment rather than the end of today.
-                var salesOrderResult = await ((SalesOrderCommonAccess)SalesOrderRepoAccess).GetSalesOrderAccess(filter,customerId, isCustomerSearch, Content.Model.SyncHelper.SyncEngine, false, token, 50, false, fromDate: fromDateFilter, toDate: DateTime.Now);
+                var salesOrderResult = await SalesOrderRepoAccess.GetSalesOrderAccess(filter,customerId, isCustomerSearch, Content.Model.SyncHelper.SyncEngine, false, token, 50, false, fromDate: fromDateFilter, toDate: DateTime.Now);
                 if (!salesOrderResult.HasError)
                 {
                     // An empty list is treated like no result: Result stays null, so callers see a

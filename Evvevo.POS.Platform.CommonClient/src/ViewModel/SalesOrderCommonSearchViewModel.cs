@@ -39,7 +39,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public SalesOrderCommonSearchViewModel(SalesOrderCommonLoadViewModel model) : base(model)
         {
             SearchViewTemplateName = "DefaultTemplate";
-            SearchWatermarkText = Resources.Search_by_ordernumber + " [" + ((ShortcutRepositry)new ShortcutRepositryAccess()).GetKey(model.Content.Model.SyncHelper.SyncEngine, "search") + "]";
+            SearchWatermarkText = Resources.Search_by_ordernumber + " [" + new ShortcutRepositryAccess().GetKey(model.Content.Model.SyncHelper.SyncEngine, "search") + "]";
         }
 
         public ICommand AssignFocusCommand

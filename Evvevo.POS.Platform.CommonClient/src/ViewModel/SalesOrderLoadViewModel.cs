@@ -102,7 +102,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             IsBusy = false;
             try
             {
-                ExecuteAsync(token => LoadSalesOrderAsync(token), (Action<OperationResult<IEnumerable<SalesOrder>>>)null, ShowWindowHelper.ShowError, (Func<CancellationToken, Func<OperationResult<IEnumerable<SalesOrder>>, Task>>)null, LoadSalesOrderSuccess, true, true, "Fetching sales order");
+                ExecuteAsync(token => LoadSalesOrderAsync(token), null, ShowWindowHelper.ShowError, null, LoadSalesOrderSuccess, true, true, "Fetching sales order");
 
             }
             catch (Exception sysex)
@@ -117,7 +117,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             IsBusy = false;
             try
             {
-                ExecuteAsync(token => LoadJobOrderAsync(token), (Action<OperationResult<IEnumerable<JobOrder>>>)null, ShowWindowHelper.ShowError, (Func<CancellationToken, Func<OperationResult<IEnumerable<JobOrder>>, Task>>)null, LoadJobOrderSuccess, true, true, "Fetching sales order");
+                ExecuteAsync(token => LoadJobOrderAsync(token), null, ShowWindowHelper.ShowError, null, LoadJobOrderSuccess, true, true, "Fetching sales order");
 
             }
             catch (Exception sysex)
@@ -132,7 +132,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             IsBusy = false;
             try
             {
-                ExecuteAsync(token => IsEditMode ? LoadDirectSalesCartAsync(token) : LoadSalesCartUsingJobOrderAsync(token), (Action<OperationResult<bool>>)null, ShowWindowHelper.ShowError, (Func<CancellationToken, Func<OperationResult<bool>, Task>>)null, LoadSaleCartSuccess, true, true, "Fetching sale cart");
+                ExecuteAsync(token => IsEditMode ? LoadDirectSalesCartAsync(token) : LoadSalesCartUsingJobOrderAsync(token), null, ShowWindowHelper.ShowError, null, LoadSaleCartSuccess, true, true, "Fetching sale cart");
 
             }
             catch (Exception sysex)

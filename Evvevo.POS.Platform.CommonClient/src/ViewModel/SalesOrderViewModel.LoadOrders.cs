@@ -405,7 +405,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 {
                     // Asks for pages of 100 orders. The last argument filters by order type in the
                     // same way as in LoadMore.
-                    var jobOrderResults = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, isSerach, false, 0, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                    var jobOrderResults = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(filter, customerId, isCustomerSearch, Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, isSerach, false, 0, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
 
                     if (!jobOrderResults.HasError)
                     {
@@ -438,7 +438,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 }
                 else if(!isOrderSearch)
                 {
-                    var jobOrderResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, false, false, 0 , isInvoicesearch);
+                    var jobOrderResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(filter, customerId, isCustomerSearch, this.Model.Model.SyncHelper.SyncEngine, false, token, 100, false, null, null, 0, false, isOnlineOrders, false, false, 0 , isInvoicesearch);
                     if (!jobOrderResult.HasError)
                     {
                         if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
@@ -521,11 +521,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 long custID = SalesOrderItems.FirstOrDefault().Customers.FirstOrDefault().CustomerId;
                 // Passes an empty string for the plain sales-order type and the lower-case enum
                 // name for any other type, for example "pending".
-                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(string.Empty, custID, true, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                jobResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(string.Empty, custID, true, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
             }
             else
             {
-                jobResult = await ((SalesOrderCommonAccess)new SalesOrderCommonRepoAccess()).GetSalesOrderAccess(SalesOrderSearchViewModel.SearchTextContent, 0, false, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
+                jobResult = await new SalesOrderCommonRepoAccess().GetSalesOrderAccess(SalesOrderSearchViewModel.SearchTextContent, 0, false, this.Model.Model.SyncHelper.SyncEngine, false, CancellationToken.None, 100, false, null, null, 0, false, false, false, true, PageNo, false, SelectedOrdertype.Type.Equals(OrderType.AllOrder) ? string.Empty : SelectedOrdertype.Type.ToString().ToLowerInvariant());
             }
             if (!jobResult.HasError && jobResult.Result != null)
             {

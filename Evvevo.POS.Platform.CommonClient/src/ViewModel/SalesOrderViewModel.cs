@@ -689,7 +689,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // The watermark setter always appends the search shortcut key, so callers pass
                 // only the base text. Example: "Search [key]". Reading the value back and
                 // assigning it again would append the key a second time.
-                salesOrderSearchWaterMark = string.Format("{0} [{1}]", value, ((ShortcutRepositry)new ShortcutRepositryAccess()).GetKey(Model.Model.SyncHelper.SyncEngine, "search"));
+                salesOrderSearchWaterMark = string.Format("{0} [{1}]", value, new ShortcutRepositryAccess().GetKey(Model.Model.SyncHelper.SyncEngine, "search"));
 
                 OnPropertyChanged("SalesOrderSearchWaterMark");
             }

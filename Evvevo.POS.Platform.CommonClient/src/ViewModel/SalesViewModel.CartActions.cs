@@ -495,7 +495,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // then builds a new one for the selected address.
             CartSegment.HomeDeliveryAttribute = null;
             this.SalesCustmizationViewModel.ShippingAddressVisibility = Visibility.Visible;
-            CartSegment.DeliveryAddress = (Core.Domain.Interfaces.IDeliveryAddress)this.SalesCustmizationViewModel.DeliveryTypeViewModel.SelectedDeliveryAddress;
+            CartSegment.DeliveryAddress = this.SalesCustmizationViewModel.DeliveryTypeViewModel.SelectedDeliveryAddress;
             this.DeliveryViewModel.DeliveryAddress = this.SalesCustmizationViewModel.DeliveryTypeViewModel.SelectedDeliveryAddress.ToModel();
             // The type is set again because ShowDeliveryScreen and the address change can replace
             // it.

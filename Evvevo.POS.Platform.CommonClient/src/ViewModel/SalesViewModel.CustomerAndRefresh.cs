@@ -165,7 +165,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                 // on .Result. Count() == 0 is false when the lookup returns null,
                                 // so a null lookup falls to the else branch.
                                 if (CartSegment.CartType == CartType.Invoice && CartSegment.Customer != null && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
-                                    && ((DeliveryAddressRepository)DeliveryAddressRepositoryAccess).GetDeliveryAddressesForCustomerId(CustomerViewViewModel.Customer.Id, CancellationToken.None).Result?.Result.Count() == 0)
+                                    && DeliveryAddressRepositoryAccess.GetDeliveryAddressesForCustomerId(CustomerViewViewModel.Customer.Id, CancellationToken.None).Result?.Result.Count() == 0)
                                 {
                                     DeliveryAddress deliveryAddress = new DeliveryAddress();
                                     deliveryAddress = SalesCustmizationViewModel.AssignDeliveryAddress();
@@ -262,7 +262,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             // Both counts block on .Result. A null result anywhere in the chain is stored as 0.
             int? offlineBillCount = new SaleRepositryAccess().GetSalesInActiveCount(Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result?.Result;
             AppSettings.WebReporter.OfflineBillCount = offlineBillCount ?? 0;
-            int? offlineCashOutCount = ((SessionRepositry)new SessionRepositryAccess()).GetInactiveCashOutAsync(Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result?.Result?.Count();
+            int? offlineCashOutCount = new SessionRepositryAccess().GetInactiveCashOutAsync(Model.SyncHelper.SyncEngine, CancellationToken.None)?.Result?.Result?.Count();
             AppSettings.WebReporter.OfflineCashTransactionsCount = offlineCashOutCount ?? 0;
             OfflineBillsCount = AppSettings.WebReporter.OfflineBillCount;
             // The warning is shown only when offline bills exist. Offline cash-out transactions

@@ -124,8 +124,8 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         {
             // The cast assumes BillGridViewModel derives from ViewModelBase<SalesLibViewModel>,
             // and it throws InvalidCastException when it does not.
-            get => ((ViewModelBase<SalesLibViewModel>)Model.BillGridViewModel).Model.BillGridCustomizationViewModel.SetFocusOnDataGrid;
-            set => ((ViewModelBase<SalesLibViewModel>)Model.BillGridViewModel).Model.BillGridCustomizationViewModel.SetFocusOnDataGrid = value;
+            get => Model.BillGridViewModel.Model.BillGridCustomizationViewModel.SetFocusOnDataGrid;
+            set => Model.BillGridViewModel.Model.BillGridCustomizationViewModel.SetFocusOnDataGrid = value;
         }
 
         /// <summary>

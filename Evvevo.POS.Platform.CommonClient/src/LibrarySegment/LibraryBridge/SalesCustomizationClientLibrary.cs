@@ -379,7 +379,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
         /// </summary>
         public void TriggerUIForHeaderSelection()
         {
-            ((Evvevo.POS.WPF.Shared.ViewModel.ViewModelBase)Model).OnPropertyChanged("IsHeaderSelectionEnable");
+            Model.OnPropertyChanged("IsHeaderSelectionEnable");
         }
 
         public async Task<OperationResult<PasswordAuthenticationResult>> PerformPasswordAuthentication(string tagId, System.Threading.CancellationToken token)
