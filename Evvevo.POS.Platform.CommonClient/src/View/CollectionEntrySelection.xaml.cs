@@ -88,7 +88,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
             // that row has no container.
             if (e.Key == Key.Up || (e.KeyboardDevice.Modifiers == ModifierKeys.Shift && e.Key == Key.Tab))
             {
-                if (this.DataContext != null && this.DataContext is CollectionEntryViewModel viewModel)
+                if (this.DataContext is CollectionEntryViewModel)
                 {
                     CollectionEntryDataGrid.SelectionMode = DataGridSelectionMode.Single;
                     CollectionEntryDataGrid.SelectionUnit = DataGridSelectionUnit.FullRow;

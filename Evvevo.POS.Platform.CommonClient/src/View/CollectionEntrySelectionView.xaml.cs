@@ -103,8 +103,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
         {
             if (e.Key == Key.Up || (e.KeyboardDevice.Modifiers == ModifierKeys.Shift && e.Key == Key.Tab))
             {
-                CollectionEntryViewModel model;
-                if (this.DataContext != null && (model = this.DataContext as CollectionEntryViewModel) != null)
+                if (this.DataContext is CollectionEntryViewModel)
                 {
                     CollectionEntryDataGrid.SelectionMode = DataGridSelectionMode.Single;
                     CollectionEntryDataGrid.SelectionUnit = DataGridSelectionUnit.FullRow;

@@ -48,8 +48,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
 
         public void CollectionEntryViewLoaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            CollectionEntryViewModel billsToPrintViewModel;
-            if ((billsToPrintViewModel = this.DataContext as CollectionEntryViewModel) != null)
+            if (this.DataContext is CollectionEntryViewModel)
             {
                 OnFocus();
             }

@@ -47,8 +47,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
         /// </summary>
         public void ReceiptViewLoaded(object sender, RoutedEventArgs e)
         {
-            ReceiptsViewModel viewModel;
-            if (this.DataContext != null && (viewModel = this.DataContext as ReceiptsViewModel) != null)
+            if (this.DataContext is ReceiptsViewModel)
             {
                 OnFocus();
             }

@@ -37,7 +37,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
         {
             if (DataContext != null)
             {
-                if (DataContext is SalesReturnViewModel model)
+                if (DataContext is SalesReturnViewModel)
                 {
                     OnFocus();
                 }

@@ -22,7 +22,7 @@ namespace Evvevo.POS.Platform.CommonClient.View
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            if (DataContext is SnapBillViewModel snapBillViewModel)
+            if (DataContext is SnapBillViewModel)
             {
                 if (ClientHelper.SnapViewFont != null)
                 {

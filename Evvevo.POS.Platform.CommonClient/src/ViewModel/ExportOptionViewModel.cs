@@ -557,7 +557,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 // Otherwise the invalid-profile alert is shown.
                 if (exportExtension != null && exportExtension.ExportWrapper.PrintFieldDetails != null && exportExtension.ExportWrapper.PrintProfileDetail != null)
                 {
-                    var errorResult = exportExtension.OnPerformExportCustomization(ConfigFileResolver.ConfigInfo.Printer, value).Result;
+                    _ = exportExtension.OnPerformExportCustomization(ConfigFileResolver.ConfigInfo.Printer, value).Result;
                 }
                 else
                 {

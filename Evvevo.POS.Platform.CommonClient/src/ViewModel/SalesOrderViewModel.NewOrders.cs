@@ -227,7 +227,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         {
             var salesOrderProcessorAccess = new SalesOrderCommonProcessorAccess();
             // The result of the post is not inspected, so a failed post gives no feedback here.
-            var operationResult = await salesOrderProcessorAccess.PostSalesOrderCommonAsync(salesOrderCommon, true, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+            await salesOrderProcessorAccess.PostSalesOrderCommonAsync(salesOrderCommon, true, Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
         }
     }
 }

@@ -898,7 +898,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     applicationProperties.ApiMigrationVersion = latestVersion;
                     if (applicationProperties != null)
                     {
-                        OperationResult<bool> writeResult = await settingsProcessorAccess.WriteApplicationPropertiesAsync(applicationProperties, this.Model.SyncHelper.SyncEngine, token);
+                        await settingsProcessorAccess.WriteApplicationPropertiesAsync(applicationProperties, this.Model.SyncHelper.SyncEngine, token);
                     }
                 }
             }
@@ -978,7 +978,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         public async void SetGridSplitterWidth()
         {
             SettingsProcessorAccess settingsProcessorAccess = new SettingsProcessorAccess();
-            OperationResult<bool> writeResult = await settingsProcessorAccess.WriteUserUIConfigurationAsync(this.Model.SyncHelper.SyncEngine, CancellationToken.None);
+            await settingsProcessorAccess.WriteUserUIConfigurationAsync(this.Model.SyncHelper.SyncEngine, CancellationToken.None);
         }
 
         /// <summary>
