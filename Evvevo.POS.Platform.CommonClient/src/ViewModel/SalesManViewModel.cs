@@ -56,7 +56,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 Model.Model.SalesViewModel.SalesManTagVisibility = !string.IsNullOrEmpty(value) ? Visibility.Visible : Visibility.Collapsed;
                 if (ConfigFileResolver.ConfigInfo.View == Core.Settings.View.Touch)
                 {
-                    Model.Model.SalesViewModel.SalesManTagMargin = Model.Model.SalesViewModel.VisibleBasedOnProdcutAvailable == 0 ? (Thickness)(Application.Current.Resources["SalesManTagMargin"]) : (Thickness)(Application.Current.Resources["SalesManTagMarginWithoutProduct"]);
+                    Model.Model.SalesViewModel.SalesManTagMargin = Model.Model.SalesViewModel.VisibleBasedOnProdcutAvailable == Visibility.Visible ? (Thickness)(Application.Current.Resources["SalesManTagMargin"]) : (Thickness)(Application.Current.Resources["SalesManTagMarginWithoutProduct"]);
                 }
                 else
                 {

@@ -1328,7 +1328,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     ConfigFileResolver.ConfigInfo.HasFirstLaunch = true;
                     ConfigFileResolver.WriteConfigurationFile();
                     this.Model.SalesViewModel.AssignDefaultPrintSettings();
-                    if (ConfigFileResolver.ConfigInfo.Language != 0)
+                    if (ConfigFileResolver.ConfigInfo.Language != Language.English)
                     {
                         string message = string.Format(CultureInfo.InvariantCulture, "Seems like you have changed the default language for {0}. Language changes requires application restart. Do you want to restart now?", ConfigFileResolver.ConfigInfo.AppName);
                         if (ShowWindowHelper.ShowMessage(Resources.Information, message, MessageBoxImage.Asterisk, MessageBoxButton.YesNo) == DialogResult.Yes)
