@@ -301,8 +301,6 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception e)
             {
-                /// <Mode ="Catch" name ="POS_TS_78"/>
-                /// <Handler-For-Addon ="POS_TS_78_H2"/>
                 InternalException exception = ExceptionHandler.Exception(e, isToSync: true);
                 Log.Error(exception, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(exception);
