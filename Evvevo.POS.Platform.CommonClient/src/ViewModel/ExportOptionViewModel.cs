@@ -77,7 +77,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public ExportRepositryAccess ExportRepositry { get; set; }
 
-        public DirectPrintString DirtctString { get; set; }
+        public DirectPrintString DirectPrintString { get; set; }
 
         private bool executeduebillprint = false;
         private int extensionCount;
@@ -707,7 +707,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     var postSalesResult = await new SalesServiceRepositryAccess().PostSalesAsync(serviceSalesBuilderResult.Result, token);
                                     if (!postSalesResult.HasError && postSalesResult?.Result != null)
                                     {
-                                        this.DirtctString = new DirectPrintString();
+                                        this.DirectPrintString = new DirectPrintString();
                                         string journal = postSalesResult.Result.Journal;
                                         // A bare line feed counts as a line break when
                                         // Environment.NewLine is absent, and with no line break
@@ -720,15 +720,15 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         int headerEnd = journal.LastLineBreakIndex();
                                         // The split uses '\n' only, so the footer is the text
                                         // after the last line feed, with no '\r' left on it.
-                                        this.DirtctString.FooterText = journal.Split('\n').Last();
-                                        this.DirtctString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
-                                        this.DirtctString.QRCodeText = postSalesResult.Result.VerificationQRCode;
-                                        this.Model.Sale.PrintString = this.DirtctString;
+                                        this.DirectPrintString.FooterText = journal.Split('\n').Last();
+                                        this.DirectPrintString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
+                                        this.DirectPrintString.QRCodeText = postSalesResult.Result.VerificationQRCode;
+                                        this.Model.Sale.PrintString = this.DirectPrintString;
                                         this.Model.Sale.TransactionRefNo = postSalesResult.Result.IN;
                                         // The direct-print text now lives on the sale. The
                                         // property is cleared so the next export starts without
                                         // it.
-                                        this.DirtctString = null;
+                                        this.DirectPrintString = null;
                                     }
                                     else
                                     {
@@ -863,7 +863,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     var postSalesResult = await new SalesServiceRepositryAccess().PostSalesAsync(serviceSalesBuilderResult.Result, token);
                                     if (!postSalesResult.HasError && postSalesResult?.Result != null)
                                     {
-                                        this.DirtctString = new DirectPrintString();
+                                        this.DirectPrintString = new DirectPrintString();
                                         string journal = postSalesResult.Result.Journal;
                                         // Same journal layout and line-break rule as the sales
                                         // branch: the trailing break is dropped, the last line
@@ -871,12 +871,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         int lastLineBreak = journal.LastLineBreakIndex();
                                         journal = lastLineBreak >= 0 ? journal.Remove(lastLineBreak) : journal;
                                         int headerEnd = journal.LastLineBreakIndex();
-                                        this.DirtctString.FooterText = journal.Split('\n').Last();
-                                        this.DirtctString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
-                                        this.DirtctString.QRCodeText = postSalesResult.Result.VerificationQRCode;
-                                        this.Model.SaleReturn.PrintString = this.DirtctString;
+                                        this.DirectPrintString.FooterText = journal.Split('\n').Last();
+                                        this.DirectPrintString.HeaderText = headerEnd >= 0 ? journal.Remove(headerEnd) : string.Empty;
+                                        this.DirectPrintString.QRCodeText = postSalesResult.Result.VerificationQRCode;
+                                        this.Model.SaleReturn.PrintString = this.DirectPrintString;
                                         this.Model.SaleReturn.TransactionRefNo = postSalesResult.Result.IN;
-                                        this.DirtctString = null;
+                                        this.DirectPrintString = null;
                                     }
                                     else
                                     {

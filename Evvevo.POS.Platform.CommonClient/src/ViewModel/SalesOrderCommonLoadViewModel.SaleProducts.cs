@@ -157,11 +157,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // to get offer name
                         if (saleProduct1.OfferCode > 0)
                         {
-                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
+                            var offerNameResult = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
-                            if (offeName != null && !offeName.HasError && !string.IsNullOrEmpty(offeName.Result))
+                            if (offerNameResult != null && !offerNameResult.HasError && !string.IsNullOrEmpty(offerNameResult.Result))
                             {
-                                temp.SaleCartSpecialOfferName = offeName.Result;
+                                temp.SaleCartSpecialOfferName = offerNameResult.Result;
                             }
                         }
 
@@ -170,11 +170,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         temp.SpecialOfferItemDiscountPercentage = saleProduct1.OfferItemDiscountPercent;
                         if (saleProduct1.SchemeofferCode > 0)
                         {
-                            var offeName = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
+                            var offerNameResult = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
-                            if (offeName != null && !offeName.HasError && !string.IsNullOrEmpty(offeName.Result))
+                            if (offerNameResult != null && !offerNameResult.HasError && !string.IsNullOrEmpty(offerNameResult.Result))
                             {
-                                temp.SaleCartSchemeOfferName = offeName.Result;
+                                temp.SaleCartSchemeOfferName = offerNameResult.Result;
                             }
                         }
                         else if (saleProduct1.ItemSchemeOfferAmount > 0 || saleProduct1.ItemSchemeOfferPercent > 0)
