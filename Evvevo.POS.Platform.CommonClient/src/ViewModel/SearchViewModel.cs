@@ -1122,8 +1122,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         var temp = model as JobOrderSearchViewModel;
                         temp.SearchText = filter;
-                        var list = temp.GetSearchValues(CancellationToken.None);
-                        return list;
+                        return temp.GetSearchValues(CancellationToken.None);
                     }
                     else if (model is IndentProductSearchViewModel)
                     {
@@ -1137,15 +1136,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         var temp = model as ReprintSearchViewModel;
                         temp.SearchText = filter;
-                        var list = temp.GetSearchValues(CancellationToken.None);
-                        return list;
+                        return temp.GetSearchValues(CancellationToken.None);
                     }
                     else if (model is SOSearchViewModel)
                     {
                         var temp = model as SOSearchViewModel;
                         temp.SearchText = filter;
-                        var list = temp.GetSearchValues(CancellationToken.None);
-                        return list;
+                        return temp.GetSearchValues(CancellationToken.None);
                     }
                     else
                     {

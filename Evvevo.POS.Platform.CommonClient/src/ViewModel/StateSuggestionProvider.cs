@@ -81,8 +81,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // selection, so their suggestions stay selectable.
                         var jobOrderSearchViewModel = model as JobOrderSearchViewModel;
                         jobOrderSearchViewModel.SearchText = filter;
-                        var iEnumerable = jobOrderSearchViewModel.GetSearchValues(CancellationToken.None);
-                        return iEnumerable;
+                        return jobOrderSearchViewModel.GetSearchValues(CancellationToken.None);
                     }
                     else if (model is IndentProductSearchViewModel)
                     {
@@ -96,22 +95,19 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     {
                         var reprintSearchViewModel = model as ReprintSearchViewModel;
                         reprintSearchViewModel.SearchText = filter;
-                        var iEnumerable = reprintSearchViewModel.GetSearchValues(CancellationToken.None);
-                        return iEnumerable;
+                        return reprintSearchViewModel.GetSearchValues(CancellationToken.None);
                     }
                     else if (model is SOSearchViewModel)
                     {
                         var soSearchViewModel = model as SOSearchViewModel;
                         soSearchViewModel.SearchText = filter;
-                        var iEnumerable = soSearchViewModel.GetSearchValues(CancellationToken.None);
-                        return iEnumerable;
+                        return soSearchViewModel.GetSearchValues(CancellationToken.None);
                     }
                     else if (model is SalesInvoiceSearchViewModel)
                     {
                         var invoiceSearchViewModel = model as SalesInvoiceSearchViewModel;
                         invoiceSearchViewModel.SearchText = filter;
-                        var iEnumerable = invoiceSearchViewModel.GetSearchValues(CancellationToken.None);
-                        return iEnumerable;
+                        return invoiceSearchViewModel.GetSearchValues(CancellationToken.None);
                     }
                     else
                     {

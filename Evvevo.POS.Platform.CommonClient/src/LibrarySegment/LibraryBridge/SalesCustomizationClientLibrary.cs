@@ -263,8 +263,7 @@ namespace Evvevo.POS.Platform.CommonClient.LibrarySegment.LibraryBridge
             {
                 await Model.SearchViewModel.ProductAccess.UpdateSerialItemDetails(serialItems, Model.Model.SyncHelper.SyncEngine, Model.CartSegment.CartType,true, token);
             }
-            var result = await Model.SearchViewModel.ProductAccess.UpdateProductStockAfterTransactionAsync(sale, Model.Model.SyncHelper.SyncEngine, Model.CartSegment.CartType, false, Model.CartSegment.BillDate, token);
-            return result;
+            return await Model.SearchViewModel.ProductAccess.UpdateProductStockAfterTransactionAsync(sale, Model.Model.SyncHelper.SyncEngine, Model.CartSegment.CartType, false, Model.CartSegment.BillDate, token);
         }
         /// <summary>
         /// The result argument is not read; the screen chosen depends only on cart type and the
