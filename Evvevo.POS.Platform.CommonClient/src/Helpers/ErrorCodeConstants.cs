@@ -12,7 +12,7 @@ namespace Evvevo.POS.Platform.CommonClient
         /// </summary>
         public const string Parser = "Parser";
 
-        public const ErrorCode FullSyncDone = ErrorCode.CL_SyncProcessError;
+        public const ErrorCode SyncProcessError = ErrorCode.CL_SyncProcessError;
         public const ErrorCode InitializerFullSyncError = ErrorCode.CL_InitializeProcessError;
         public const ErrorCode IssueInLoadingSalesView = ErrorCode.CL_LoadSalesViewProcessError;
         public const ErrorCode LoadBillSeriesInNetworkOfflineFalied = ErrorCode.CL_InternetConnectivityProcessError;

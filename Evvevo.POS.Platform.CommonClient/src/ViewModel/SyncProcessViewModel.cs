@@ -181,7 +181,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.SyncProcessError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1001,7 +1001,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.SyncProcessError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1258,7 +1258,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.SyncProcessError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
@@ -1400,7 +1400,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             }
             catch (Exception ex)
             {
-                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.FullSyncDone, ExceptionType.ERROR, true, false, false, false, false);
+                InternalException internalException = ExceptionHandler.Exception(ex, string.Empty, CommonClientExceptionConstants.AdditionalDetail, ErrorCodeConstants.Parser, string.Empty, InternalExceptionType.UIException, ErrorCodeConstants.SyncProcessError, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
                 ClientException.ShowError(internalException);
             }
