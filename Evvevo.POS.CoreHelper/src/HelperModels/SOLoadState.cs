@@ -1,30 +1,21 @@
-using SQLite;
-using Evvevo.POS.CoreHelper.DataBase.Models;
-using System.Collections.Generic;
-
 namespace Evvevo.POS.CoreHelper.HelperModels
 {
     /// <summary>
-    /// While Using Load this class is Required.
+    /// Success is 0, so an unset value reads as success; every other value names a reason the sales
+    /// order load failed.
     /// </summary>
-    public class StockValidationResponse
+    public enum SOLoadState
     {
-        public SOLoadState SOLoadState { get; set; }
-        public List<Product> BindingProducts { get; set; }
-        public List<MisMatchProductList> MatchProductList { get; set; }
-        public List<Product> InsufficientStockProduct { get; set; }
-    }
-    /// <summary>
-    /// A cart product whose stock does not match, shown during load.
-    /// </summary>
-    public class MisMatchProductList
-    {
-        public Product Product { get; set; }
-        public bool IsBindedInCart { get; set; }
-        /// <summary>
-        /// A string here, while PendingStock is a double, so comparisons need parsing.
-        /// </summary>
-        public string AvailableStock { get; set; }
-        public double PendingStock { get; set; }
+        Success=0,
+        Fail=1,
+        SoFetchingFail =2,
+        SoToSalesStockMisMatch=3,
+        SoToSalesVoidProducts=4,
+        SoToSalesStockValidationFailed=5,
+        ServerConnectionFailed=6,
+        SoAlreadyLoadedInHold=7,
+        InActiveCustomer=8,
+        WarehouseRestriction=9,
+        YetToSyncProduct = 10
     }
 }
