@@ -310,7 +310,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // sequence number captured for this payment.
                 var clientResultObject = this.PaymentToClientBridge.CallSaveSalesModel(this.transactionSequenceNumber);
 
-                //Bug 70666 - [POS][Nepal]- Delivery postpaid confirm window close button is blocked
                 if (this.invokeCashDrawer)
                 {
                     PeripheralsHelper.OpenCashDrawer(CancellationToken.None);
@@ -321,7 +320,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 if (cartType == CartType.SalesOrder && !AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
-                    //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     this.BillGridModelItems.SalesOrder = this.LocalSalesOrder;
                     // A sequence number that is not numeric gives order number 0 instead of
                     // failing.
@@ -331,7 +329,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 else if (cartType == CartType.SalesOrder && AppSettings.WebReporter.CurrentVertical.IsCommonSalesOrderProcess)
                 {
-                    //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     this.BillGridModelItems.SalesOrderCommon = this.LocalSalesOrderCommon;
                     bool isOrderNoParsed = long.TryParse(this.transactionSequenceNumber, out long orderNo);
                     this.BillGridModelItems.SalesOrderCommon.OrderNo = isOrderNoParsed ? orderNo : 0;
@@ -359,10 +356,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             else if (result.HasError)
             {
-                //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                 if (!AppSettings.WebReporter.IsInternetAvailable() && this.CartSegment.CartType == CartType.SalesOrder)
                 {
-                    //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderInternetError();
                 }
                 else if ((this.CartSegment.CartType == CartType.SalesOrder ||
@@ -378,7 +373,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 else if (this.CartSegment.CartType == CartType.SalesOrder)
                 {
-                    //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderError();
                 }
 
@@ -388,7 +382,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 if (this.CartSegment.CartType == CartType.SalesOrder)
                 {
-                    //// Bug #45710 [SQL][Int]-Billing Cookie failure error popup in Tablet POS during Order Prepaid.
                     AlertHelper.SaleOrderError();
                 }
                 else

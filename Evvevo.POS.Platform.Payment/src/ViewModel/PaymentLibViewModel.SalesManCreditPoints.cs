@@ -112,7 +112,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             if (loyaltyLivePoints is not null && !loyaltyLivePoints.HasError && loyaltyLivePoints.Result is not null)
                             {
 
-                                // Deep clone as we are getting this customer from referance BackES-489
+                                // Deep clone as we are getting this customer from referance
                                 var tempCustomer = (this.CartSegment.Customer as Customer).ToModel();
                                 tempCustomer.LoyaltyPoints = loyaltyLivePoints.Result;
                                 // The cart now holds the copy carrying the live points.
