@@ -476,7 +476,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     sale.BillType = paymentMadeEvent.BillType == "Integrated Payment" ? "WALLET" : paymentMadeEvent.BillType;
                     sale.TransactionTypeMessage = Resources.Paid_Successfully;
 
-                    iteration = salesList.Count > 1 ? true : false;
+                    iteration = salesList.Count > 1;
                 }
 
                 operationResult.Result = salesList;

@@ -35,21 +35,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 if (AlertHelper.SODiscrepencyBatch() == DialogResult.Yes)
                 {
-                    var productList = new List<Product>();
                     // Items are removed from a copy because removing from BillItem while the loop
                     // enumerates it would throw.
-                    productList = BillGridModelItems.BillItem.ToList();
+                    var productList = BillGridModelItems.BillItem.ToList();
 
                     foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail != SODiscrepancyDetails.None))
                     {
-                        var data = productList.Remove(i);
+                        productList.Remove(i);
                     }
                      
                     // A new list is assigned instead of editing in place, and UpdateProductItem
                     // then refreshes the grid from it.
                     BillGridModelItems.BillItem = new List<Product>(productList);
                     BillGridModelItems.UpdateProductItem(true, true, false, false, false, false);
-                    productList = null;
                 }
                
             // Whether the cashier answered Yes or No, payment is re-enabled and this attempt
@@ -62,17 +60,15 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
              
                 if (AlertHelper.InactiveItemInCart() == DialogResult.Yes)
                 {
-                    var productList = new List<Product>();
-                    productList = BillGridModelItems.BillItem.ToList();
+                    var productList = BillGridModelItems.BillItem.ToList();
                     foreach (var i in BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock && i.SODiscrepancy == "Inactive Item"))
                     {
 
-                        var data = productList.Remove(i);
+                        productList.Remove(i);
                     }
 
                     BillGridModelItems.BillItem = new List<Product>(productList);
                     BillGridModelItems.UpdateProductItem(true, true, false, false, false, false);
-                    productList = null;
                 }
 
                 EnablePaymentRunning();
@@ -83,15 +79,13 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                 if (AlertHelper.SODiscrepencyInsufficientStock() == DialogResult.Yes)
                 {
-                    var productList = new List<Product>();
-                    productList = BillGridModelItems.BillItem.ToList();
+                    var productList = BillGridModelItems.BillItem.ToList();
                     foreach (var i in BillGridModelItems.BillItem.Where(i => i.IsSODiscrepancy || i.SODiscrepancyDetail == SODiscrepancyDetails.SODiscrepancyInsufficientStock))
                     {
-                        var data = productList.Remove(i);
+                        productList.Remove(i);
                     }
                     BillGridModelItems.BillItem = new List<Product>(productList);
                     BillGridModelItems.UpdateProductItem(true, true, false, false, false, false);
-                    productList = null;
                 }
 
                 EnablePaymentRunning();
@@ -185,7 +179,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     // Only a Customer with both zero points value and zero loyalty amount loses
                     // the Loyalty tender. Any other customer object keeps it.
-                    bool isLoyalCustomerHasNoPoints = CartSegment.Customer is Customer customer && customer?.LoyaltyPointsValue == 0 && customer.LoyaltyAmount == 0 ? true : false;
+                    bool isLoyalCustomerHasNoPoints = CartSegment.Customer is Customer customer && customer?.LoyaltyPointsValue == 0 && customer.LoyaltyAmount == 0;
                     SetAvailableTypes(isSalesReturnScreen, isReceiptScreen, CartSegment);
                     AvailableTypes = isLoyalCustomerHasNoPoints ? AvailableTypes.Where(i => i.Name != "Loyalty") : AvailableTypes;
                 }
