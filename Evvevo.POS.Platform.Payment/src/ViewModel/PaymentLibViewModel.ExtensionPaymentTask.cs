@@ -135,8 +135,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             if (CartSegment?.VerticalObjects != null && CartSegment.VerticalObjects.ContainsKey(POSConstants.Prescription))
                 if (CartSegment.VerticalObjects[POSConstants.Prescription] is Prescription prescriptionObj && CartSegment.Customer is Customer customer && !Equals(prescriptionObj.Prescriptionforcustomer, customer.Id) && !prescriptionObj.PrescriptionTypeNew)
                 {
-                    var response1 = await new CustomerRepositryAccess().GetAllCustomerIdORMobileBySearchAsync(prescriptionObj.Prescriptionforcustomer, string.Empty, SyncEngine, CancellationToken.None);
-                    AlertHelper.PrescriptionNotMatchCustomer(response1.Result.Name);
+                    var prescriptionCustomer = await new CustomerRepositryAccess().GetAllCustomerIdORMobileBySearchAsync(prescriptionObj.Prescriptionforcustomer, string.Empty, SyncEngine, CancellationToken.None);
+                    AlertHelper.PrescriptionNotMatchCustomer(prescriptionCustomer.Result.Name);
                     EnablePaymentRunning();
                     return;
                 }
@@ -162,8 +162,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return;
                 }
             }
-            OperationResult<InsuranceClaimResponse> response2 = new OperationResult<InsuranceClaimResponse>();
-            InsuranceClaimRequest insuranceClaimResponseNew = new InsuranceClaimRequest();
+            OperationResult<InsuranceClaimResponse> insuranceClaimResult = new OperationResult<InsuranceClaimResponse>();
+            InsuranceClaimRequest insuranceClaimRequest = new InsuranceClaimRequest();
             // The pharmacy insurance flow runs only when pharmacy validation is on and the tender
             // is not a credit sale. The customer, doctor, doctor details, disease on every line
             // and prescription are checked in that order, and the first failure stops the payment.
@@ -225,34 +225,29 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 var insuranceClaimAccess = new InsuranceClaimAccess();
                 var insuranceClaimBuilderAcces = new InsuranceClaimBuilderAccess();
-                var response1 = await insuranceClaimAccess.GetInsurance(activePaymentType.InsurancePk, CancellationToken.None);
+                var insurances = await insuranceClaimAccess.GetInsurance(activePaymentType.InsurancePk, CancellationToken.None);
                 InvoiceReturnDetail invoiceNumber;
                 InvoiceDetailRepositryAccess = new InvoiceDetailRepositryAccess();
                 // The invoice number is fetched before the claim is built, so the claim carries
                 // the invoice number.
                 invoiceNumber = await GetInvoiceNumber();
-                var response4 = await insuranceClaimBuilderAcces.GetInsuranceClaimBuilderAsync(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, response1?.Result.FirstOrDefault(), invoiceNumber.InvoiceNumber, CancellationToken.None);
+                var claimRequestResult = await insuranceClaimBuilderAcces.GetInsuranceClaimBuilderAsync(BillGridModelItems.ModelBillItem, (CartSegment.VerticalObjects as Dictionary<string, object>)?[POSConstants.Doctor] as Doctor, CartSegment, CartSegment.Customer as Customer, insurances?.Result.FirstOrDefault(), invoiceNumber.InvoiceNumber, CancellationToken.None);
 
-                insuranceClaimResponseNew = response4.Result;
+                insuranceClaimRequest = claimRequestResult.Result;
 
                 var loadingWindow = ShowWindowHelper.ShowLoadingWindow(Resources.Post_SaleReturn, null, false, null, false, false, false);
 
 
-                response2 = await insuranceClaimAccess.POSTInsuranceClaimAsync(insuranceClaimResponseNew, SyncEngine, CancellationToken.None);
+                insuranceClaimResult = await insuranceClaimAccess.POSTInsuranceClaimAsync(insuranceClaimRequest, SyncEngine, CancellationToken.None);
 
 
                 ShowWindowHelper.ShowLoadingClose(loadingWindow);
-                OperationResult<bool> responseInsuranceClaim = new OperationResult<bool>
-                {
-                    Result = response2.HasError ? false : true,
-                    InternalException = response2?.InternalException
-                };
                 // On failure, the exception message is parsed as JSON and the first value of its
                 // last property is shown. A message that is not JSON is shown as it is.
-                if (response2.HasError || response2.Result == null)
+                if (insuranceClaimResult.HasError || insuranceClaimResult.Result == null)
                 {
                     EnablePaymentRunning();
-                    var errorMessage = response2.InternalException?.Message ?? string.Empty;
+                    var errorMessage = insuranceClaimResult.InternalException?.Message ?? string.Empty;
                     var displayErrorMessage = errorMessage;
                     try
                     {
@@ -266,7 +261,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     return;
                 }
                 InsuranceClaimResponse = new InsuranceClaimResponse();
-                InsuranceClaimResponse = response2.Result;
+                InsuranceClaimResponse = insuranceClaimResult.Result;
                 // The claim response is tied to the payment type it was made with.
                 InsuranceClaimResponse.PaymentID = activePaymentType.Id;
 
@@ -337,7 +332,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // The amount still owed is the cart total minus what has already been paid. For
             // example, 1000 - 400 = 600.
             wrapper.PaidAmount = totalAmount - TotalPaidAmt;
-            wrapper.InsuranceResponse = response2.Result;
+            wrapper.InsuranceResponse = insuranceClaimResult.Result;
             wrapper.Product = this.BillGridModelItems.ModelBillItem;
             wrapper.ServiceCharge = wrapper.Payment.ServiceCharge;
             wrapper.ServiceChargeAmount = wrapper.Payment.ServiceChargeAmount;
@@ -432,8 +427,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // recording anything.
                 if (!isPaymentPage)
                 {
-                    var response5 = await CreditSaleTenderValidation(payment);
-                    if (!response5.Result)
+                    var creditValidation = await CreditSaleTenderValidation(payment);
+                    if (!creditValidation.Result)
                     {
                         return;
                     }
