@@ -233,14 +233,14 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                         // A fresh view model is made for each payment type, so one
                                         // extension can show as several tenders with their own
                                         // name, id and order.
-                                        var model2 = new ExtensionViewModel(paymentExtension);
+                                        var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                        var payment2 = (((model2.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
-                                        payment2.PaymentObject = activeType;
-                                        model2.CustomTypeName = activeType.Name;
-                                        model2.CustomTypeId = activeType.Id;
-                                        model2.DisplayOrder = activeType.DisplayOrder;
-                                        model.Add(model2);
+                                        var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                        tenderPayment.PaymentObject = activeType;
+                                        tenderModel.CustomTypeName = activeType.Name;
+                                        tenderModel.CustomTypeId = activeType.Id;
+                                        tenderModel.DisplayOrder = activeType.DisplayOrder;
+                                        model.Add(tenderModel);
                                     }
                                 }
                             }
@@ -262,14 +262,14 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                 if (!IsNormalPayment(paymentType.AddonPk) || (paymentType.ProcessingType == "dynamic_upi_qrcode" || paymentType.ProcessingType == "integrated_payment_terminal"))
                                 {
                                     var paymentExtension = (p.Model as IPaymentWPFExtension);
-                                    var model2 = new ExtensionViewModel(paymentExtension);
+                                    var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                    var payment2 = (((model2.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
-                                    payment2.PaymentObject = paymentType;
-                                    model2.CustomTypeName = paymentType.Name;
-                                    model2.DisplayOrder = paymentType.DisplayOrder;
-                                    model2.CustomTypeId = paymentType.Id;
-                                    model.Add(model2);
+                                    var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                    tenderPayment.PaymentObject = paymentType;
+                                    tenderModel.CustomTypeName = paymentType.Name;
+                                    tenderModel.DisplayOrder = paymentType.DisplayOrder;
+                                    tenderModel.CustomTypeId = paymentType.Id;
+                                    model.Add(tenderModel);
                                 }
                             }
                         }
@@ -283,14 +283,14 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                         if (addonPayment != null)
                         {
                             var paymentExtension = (p.Model as IPaymentWPFExtension);
-                            var model2 = new ExtensionViewModel(paymentExtension);
+                            var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                            var payment2 = (((model2.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
-                            payment2.PaymentObject = addonPayment;
-                            model2.CustomTypeName = addonPayment.Name;
-                            model2.CustomTypeId = addonPayment.Id;
-                            model2.DisplayOrder = addonPayment.DisplayOrder;
-                            model.Add(model2);
+                            var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                            tenderPayment.PaymentObject = addonPayment;
+                            tenderModel.CustomTypeName = addonPayment.Name;
+                            tenderModel.CustomTypeId = addonPayment.Id;
+                            tenderModel.DisplayOrder = addonPayment.DisplayOrder;
+                            model.Add(tenderModel);
                         }
                     }
                     else if (AppSettings.WebReporter.AppType.IsCustomPaymentGroup && payment != null)
@@ -327,14 +327,14 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                 if (activePayment.VendorCode == 0)
                                 {
                                     var paymentExtension = (p.Model as IPaymentWPFExtension);
-                                    var model2 = new ExtensionViewModel(paymentExtension);
+                                    var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                    var payment2 = (((model2.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
-                                    payment2.PaymentObject = activePayment;
-                                    model2.CustomTypeName = activePayment.Name;
-                                    model2.DisplayOrder = activePayment.DisplayOrder;
-                                    model2.CustomTypeId = activePayment.Id;
-                                    model.Add(model2);
+                                    var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                    tenderPayment.PaymentObject = activePayment;
+                                    tenderModel.CustomTypeName = activePayment.Name;
+                                    tenderModel.DisplayOrder = activePayment.DisplayOrder;
+                                    tenderModel.CustomTypeId = activePayment.Id;
+                                    model.Add(tenderModel);
                                 }
                             }
                         }
@@ -430,13 +430,13 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                     if (activeType.VendorCode == 0)
                                     {
                                         var paymentExtension = (p.Model as IPaymentWPFExtension);
-                                        var model2 = new ExtensionViewModel(paymentExtension);
+                                        var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                        var payment2 = (((model2.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
-                                        payment2.PaymentObject = activeType;
-                                        model2.CustomTypeName = activeType.Name;
-                                        model2.CustomTypeId = activeType.Id;
-                                        model.Add(model2);
+                                        var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                        tenderPayment.PaymentObject = activeType;
+                                        tenderModel.CustomTypeName = activeType.Name;
+                                        tenderModel.CustomTypeId = activeType.Id;
+                                        model.Add(tenderModel);
                                     }
                                 }
                             }

@@ -567,10 +567,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Each panel's minimum is 90% of its share of the window: 65% for the left and 35% for
             // the right. For a 1000-pixel window that gives a left minimum of 585 and a right
             // minimum of 315.
-            double width = (Application.Current.MainWindow.ActualWidth * 65) / 100;
-            this.LeftPanelMinWidth = (width * 90) / 100;
-            double width1 = (Application.Current.MainWindow.ActualWidth * 35) / 100;
-            this.RightPanelMinWidth = (width1 * 90) / 100;
+            double leftWidth = (Application.Current.MainWindow.ActualWidth * 65) / 100;
+            this.LeftPanelMinWidth = (leftWidth * 90) / 100;
+            double rightWidth = (Application.Current.MainWindow.ActualWidth * 35) / 100;
+            this.RightPanelMinWidth = (rightWidth * 90) / 100;
         }
 
         /// <summary>
