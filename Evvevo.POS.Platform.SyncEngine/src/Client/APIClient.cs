@@ -119,11 +119,11 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
 
                 var logurl = PrintEncruptedLog == true ? blowfish.Encrypt_ECB_64(url) : url;
                 Log.Info("URL: " + logurl, MethodBase.GetCurrentMethod(),"");
-                var requestUserTimeline = new HttpRequestMessage(RequestMode, url);
+                var request = new HttpRequestMessage(RequestMode, url);
 
                 foreach (var item in Headers)
                 {
-                    requestUserTimeline.Headers.Add(item.Key, item.Value);
+                    request.Headers.Add(item.Key, item.Value);
                     if (item.Key != "Authorization" && item.Key != "X-Auth-Token")
                     {
                         Log.Debug(item.Key + " : " + item.Value, MethodBase.GetCurrentMethod(), "");
@@ -132,24 +132,24 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                 Log.Debug("API request method :::: " + RequestMode, null, "");
                 if ((RequestMode == HttpMethod.Post || RequestMode == HttpMethod.Put) && !string.IsNullOrEmpty(Content))
                 {
-                    requestUserTimeline.Content = new StringContent(Content, Encoding.UTF8, "application/json");
+                    request.Content = new StringContent(Content, Encoding.UTF8, "application/json");
                     Log.Debug("Request body : " + Content, MethodBase.GetCurrentMethod(), "");
                 }
-                requestUserTimeline.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 var httpClient = new HttpClient() { Timeout = TimeSpan.FromMinutes(timer) };
                 httpClient.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", AppSettings.WebReporter.UserAgent);
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                var responseUserTimeLine = await httpClient.SendAsync(requestUserTimeline, token);
+                var response = await httpClient.SendAsync(request, token);
                 watch.Stop();
                 var json = string.Empty;
-                Log.Debug(String.Format(CultureInfo.InvariantCulture, string.Format("Time Taken : {0}ms  Status Code  : {1} ", watch.ElapsedMilliseconds, (int)responseUserTimeLine.StatusCode)), MethodBase.GetCurrentMethod(),  "");
+                Log.Debug(String.Format(CultureInfo.InvariantCulture, string.Format("Time Taken : {0}ms  Status Code  : {1} ", watch.ElapsedMilliseconds, (int)response.StatusCode)), MethodBase.GetCurrentMethod(),  "");
 
-                if (responseUserTimeLine.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
                     apiResult.IsSuccess = true;
-                    apiResult.StatusCode = responseUserTimeLine.StatusCode.ToString();
-                    json = await responseUserTimeLine.Content.ReadAsStringAsync();
+                    apiResult.StatusCode = response.StatusCode.ToString();
+                    json = await response.Content.ReadAsStringAsync();
 
                     string responseLog = PrintEncruptedLog == true ? blowfish.Encrypt_ECB_64(json) : json;
                     if (WriteResponseInLog) { Log.Info("Response : " + responseLog, MethodBase.GetCurrentMethod(),"");}
@@ -157,15 +157,15 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                 }
                 else
                 {
-                    var res = responseUserTimeLine.Content.ReadAsStringAsync().Result;
+                    var res = response.Content.ReadAsStringAsync().Result;
                     apiResult.ErrorResponseString = res;
                     try
                     {
                         string responseLog = PrintEncruptedLog == true ? blowfish.Encrypt_ECB_64(res) : res;
                         if (WriteResponseInLog) { Log.Info("Response : " + responseLog, MethodBase.GetCurrentMethod(),"");}
-                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && responseUserTimeLine.StatusCode == HttpStatusCode.Unauthorized)
+                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && response.StatusCode == HttpStatusCode.Unauthorized)
                         {
-                            apiResult.ErrorCode = responseUserTimeLine.StatusCode.ToString();
+                            apiResult.ErrorCode = response.StatusCode.ToString();
                             ConfigFileResolver.ConfigInfo.IsAuthTokenExpired = true;
                             ConfigFileResolver.WriteConfigurationFile();
                             await AppSettings.WebReporter.CurrentIntegrationBase.CheckAndLogoutAsync();
@@ -269,27 +269,27 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                 }
 
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                var responseUserTimeLine = await client.ExecuteAsync(request, token);
+                var response = await client.ExecuteAsync(request, token);
                 watch.Stop();
 
                 var json = string.Empty;
-                Log.Debug(String.Format(CultureInfo.InvariantCulture, string.Format("Time Taken : {0}ms  Status Code  : {1} ", watch.ElapsedMilliseconds, (int)responseUserTimeLine.StatusCode)), MethodBase.GetCurrentMethod(),"");
-                if (responseUserTimeLine.IsSuccessful)
+                Log.Debug(String.Format(CultureInfo.InvariantCulture, string.Format("Time Taken : {0}ms  Status Code  : {1} ", watch.ElapsedMilliseconds, (int)response.StatusCode)), MethodBase.GetCurrentMethod(),"");
+                if (response.IsSuccessful)
                 {
                     apiResult.IsSuccess = true;
-                    apiResult.StatusCode = responseUserTimeLine.StatusCode.ToString();
-                    json = responseUserTimeLine.Content;
+                    apiResult.StatusCode = response.StatusCode.ToString();
+                    json = response.Content;
                     if (WriteResonseInLog) { Log.Info("Response : " + json, MethodBase.GetCurrentMethod(),"");}
                     apiResult.JSONString = json;
                 }
                 else
                 {
-                    var res = responseUserTimeLine.Content;
+                    var res = response.Content;
                     try
                     {
-                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && responseUserTimeLine.StatusCode == HttpStatusCode.Unauthorized)
+                        if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && response.StatusCode == HttpStatusCode.Unauthorized)
                         {
-                            apiResult.ErrorCode = responseUserTimeLine.StatusCode.ToString();
+                            apiResult.ErrorCode = response.StatusCode.ToString();
                             ConfigFileResolver.ConfigInfo.IsAuthTokenExpired = true;
                             ConfigFileResolver.WriteConfigurationFile();
                             await AppSettings.WebReporter.CurrentIntegrationBase.CheckAndLogoutAsync();
@@ -299,10 +299,10 @@ namespace Evvevo.POS.Platform.SyncEngine.Client
                         }
                         else
                         {
-                            if (string.IsNullOrEmpty(res)&&!string.IsNullOrEmpty(responseUserTimeLine.ErrorMessage)) 
+                            if (string.IsNullOrEmpty(res)&&!string.IsNullOrEmpty(response.ErrorMessage)) 
                             {
-                                Log.Info("ResponseUserTimeLine.ErrorMessage : " + responseUserTimeLine.ErrorMessage, MethodBase.GetCurrentMethod(),"");
-                                var ex = ExceptionHelper.CustomException(responseUserTimeLine.ErrorMessage);
+                                Log.Info("ResponseUserTimeLine.ErrorMessage : " + response.ErrorMessage, MethodBase.GetCurrentMethod(),"");
+                                var ex = ExceptionHelper.CustomException(response.ErrorMessage);
                                 apiResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, "", "", "", InternalExceptionType.Common, ErrorCode.APIError, ExceptionType.ERROR, false, false, false, false, false);
                             }
                             else

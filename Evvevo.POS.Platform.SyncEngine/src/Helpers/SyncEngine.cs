@@ -360,7 +360,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         // gets only matrix products, so their combinations can be rebuilt later.
                         if (!isDrop && table.ClassName == "Product" && incrementalSync)
                         {
-                            var data = jsonResult[table.ClassName] as IEnumerable<object>;
+                            var records = jsonResult[table.ClassName] as IEnumerable<object>;
                             foreach (var x in jsonResult[table.ClassName] as IEnumerable<Product>)
                             {
                                 SyncedProductIds.Add(x.Id);
@@ -390,7 +390,7 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                                     SQLiteConnection.InsertOrReplaceAllWithChildren(x.EanCodeDetails, true);
                                 }
                             }
-                            SQLiteConnection.InsertOrReplaceAllWithChildren(data, true);
+                            SQLiteConnection.InsertOrReplaceAllWithChildren(records, true);
                         }
                         else if (!isDrop && table.ClassName == "MatrixCategory"
                             && incrementalSync)
@@ -467,18 +467,18 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                         {
                             if (table.ClassName == "EanCodeDetail")
                             {
-                                var data = jsonResult[table.ClassName] as IEnumerable<EanCodeDetail>;
+                                var eanCodeDetails = jsonResult[table.ClassName] as IEnumerable<EanCodeDetail>;
                                 // Barcode updates count as product changes. This lets later steps
                                 // refresh the affected items.
-                                SyncedProductIds.AddRange(data.Select(i => i.ItemId).ToList());
+                                SyncedProductIds.AddRange(eanCodeDetails.Select(i => i.ItemId).ToList());
                             }
                             if (!isDrop)
                             {
                                 ToDeletetheRelationShipTables(jsonResult, table);
                             }
 
-                            var data1 = jsonResult[table.ClassName] as IEnumerable<object>;
-                            SQLiteConnection.InsertOrReplaceAllWithChildren(data1, true);
+                            var records = jsonResult[table.ClassName] as IEnumerable<object>;
+                            SQLiteConnection.InsertOrReplaceAllWithChildren(records, true);
                         }
                         // Removal of deleted records applies only to incremental, non-drop runs. A
                         // full run relies on rebuilding the table instead.
