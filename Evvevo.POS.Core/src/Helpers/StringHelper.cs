@@ -90,19 +90,19 @@ namespace Evvevo.POS.Core.Helpers
 
         public static int ToInt(this string value, int defaultValue=0)
         {
-            int value2 = 0;
+            int number = 0;
             try
             {
                 // Parses with the current culture; failures are logged and the default returned.
-                value2 = int.Parse(value, CultureInfo.CurrentCulture);
+                number = int.Parse(value, CultureInfo.CurrentCulture);
             }
             catch(Exception ex)
             {
                 Log.Error(ex);
-                value2 = defaultValue;
+                number = defaultValue;
             }
 
-            return value2;
+            return number;
         }
 
         public static string ConvertStringtoMD5(this string strword)
@@ -152,9 +152,8 @@ namespace Evvevo.POS.Core.Helpers
 
             try
             {
-                // Any text the current culture reads as a double passes; values outside the long
-                // range still pass, since the cast does not throw.
-                long checkanothervar = (long)Convert.ToDouble(source);
+                // Any text the current culture reads as a double passes.
+                Convert.ToDouble(source);
                 isValid = true;
             }
             catch

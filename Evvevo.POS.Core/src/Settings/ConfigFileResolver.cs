@@ -346,9 +346,9 @@ namespace Evvevo.POS.Core.Settings
             set
             {
                 // Same fallback rule: a failed parse gives the zero member of SnapViewFontType.
-                SnapViewFontType currentValue1 = SnapViewFontType.Regular;
-                Enum.TryParse(value, true, out currentValue1);
-                this.SnapViewFontType = currentValue1;
+                SnapViewFontType currentValue = SnapViewFontType.Regular;
+                Enum.TryParse(value, true, out currentValue);
+                this.SnapViewFontType = currentValue;
             }
         }
         /// <summary>
