@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Helpers;
@@ -217,7 +218,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                 foreach (var activeType in activeTypees)
                                 {
                                     // Skip loyalty wallet payment type
-                                    if (activeType.AddonPk == 757 && payment.Catagory == PaymentCatagory.Loyalty) continue;
+                                    if (activeType.AddonPk == POSConstants.BFLAddonCode && payment.Catagory == PaymentCatagory.Loyalty) continue;
 
                                     // Wallet tenders that are not add-on 933 and are not normal
                                     // payments, or any wallet in custom-group mode, are listed
@@ -225,7 +226,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                     // processing type is neither dynamic UPI QR nor an integrated
                                     // terminal. Every other non-933 type is always listed. Type
                                     // 933 is never listed from this loop.
-                                    if (activeType.AddonPk != 933 && (activeType.Type.Equals("WALLET", StringComparison.OrdinalIgnoreCase) && (AppSettings.WebReporter.AppType.IsCustomPaymentGroup || !IsNormalPayment(activeType.AddonPk))
+                                    if (activeType.AddonPk != POSConstants.EFTAddOnCode && (activeType.Type.Equals("WALLET", StringComparison.OrdinalIgnoreCase) && (AppSettings.WebReporter.AppType.IsCustomPaymentGroup || !IsNormalPayment(activeType.AddonPk))
                                         ? (AppSettings.WebReporter.AppType.IsCustomPaymentGroup && activeType.ProcessingType != "dynamic_upi_qrcode" && activeType.ProcessingType != "integrated_payment_terminal")
                                         : true))
                                     {
@@ -279,7 +280,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                         if (isSaleReturnPage && !payment.IsWorkForSalesReturn) continue;
                         // Only the first active type with add-on 933 is used, so at most one
                         // integrated-payment button is produced per extension.
-                        var addonPayment = ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 933);
+                        var addonPayment = ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == POSConstants.EFTAddOnCode);
                         if (addonPayment != null)
                         {
                             var paymentExtension = (p.Model as IPaymentWPFExtension);

@@ -302,7 +302,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     // returns null and .Name throws.
                     if (!string.IsNullOrEmpty(CartSegment.DONumber))
                     {
-                        if (AlertHelper.BFLSalesOrderAdvanceMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) != DialogResult.Yes)
+                        if (AlertHelper.BFLSalesOrderAdvanceMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == POSConstants.BFLAddonCode).Name) != DialogResult.Yes)
                             return;
                     }
 
@@ -403,8 +403,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // AddonPk 757. Without either, a null reference is thrown.
             var extensionViewModel = CoreConfigurationHelper.GetPaymentWPFExtensions().Select(p => new ExtensionViewModel(p)).FirstOrDefault(i => i.UniqueName == "ThirdPartyFinance");
 
-            extensionViewModel.CustomTypeName = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name;
-            extensionViewModel.CustomTypeId = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Id;
+            extensionViewModel.CustomTypeName = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == POSConstants.BFLAddonCode).Name;
+            extensionViewModel.CustomTypeId = PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == POSConstants.BFLAddonCode).Id;
             var payment = (extensionViewModel.Model as IPaymentWPFExtension ?? CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault()).BuildNew(wrapper);
 
             payment.CustomTypeName = extensionViewModel.CustomTypeName;
@@ -422,7 +422,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             paymentGroup = await GetPaymentGroup(paymentGroupValue);
             wrapper.Payment.GroupId = paymentGroup.Id;
-            wrapper.Payment.AddonPk = 757;
+            wrapper.Payment.AddonPk = POSConstants.BFLAddonCode;
             wrapper.PaymentCatagory = payment.Catagory;
             wrapper.POSPaymentType = paymentGroup.Name;
             wrapper.POSPaymentTypeName = payment.CustomTypeName;

@@ -161,7 +161,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // A Yes here ends tendering for a Normal or Exchange cart that has a DO number and
                 // no sales order number. The tender name comes from the active payment type with
                 // that addon key.
-                if ((CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.Exchange) && (!string.IsNullOrEmpty(CartSegment.DONumber) && CartSegment.SalesOrderNumber == 0) && (AlertHelper.BFLSaveSaleMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == 757).Name) == DialogResult.Yes))
+                if ((CartSegment.CartType == CartType.Invoice || CartSegment.CartType == CartType.Exchange) && (!string.IsNullOrEmpty(CartSegment.DONumber) && CartSegment.SalesOrderNumber == 0) && (AlertHelper.BFLSaveSaleMessage(DoubleHelper.RoundedStringWithCurrency(CartSegment.TotalNetLoanAmount), PaymentHelper.ActivePaymentTypes.FirstOrDefault(i => i.AddonPk == POSConstants.BFLAddonCode).Name) == DialogResult.Yes))
                 {
                     return;
                 }

@@ -699,8 +699,8 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             // Advance usage, and the two payments identified here by addon key, are treated as
             // already processed. The cashier only gets an alert and the payment is not removed.
             if (paymentWrapper.PaymentCatagory == PaymentCatagory.AdvanceUsage ||
-               (paymentWrapper.PaymentCatagory == PaymentCatagory.Loyalty &&  paymentWrapper.Payment.AddonPk == 757) ||
-                (paymentWrapper.PaymentCatagory == PaymentCatagory.WALLET && paymentWrapper.Payment.AddonPk == 933))
+               (paymentWrapper.PaymentCatagory == PaymentCatagory.Loyalty &&  paymentWrapper.Payment.AddonPk == POSConstants.BFLAddonCode) ||
+                (paymentWrapper.PaymentCatagory == PaymentCatagory.WALLET && paymentWrapper.Payment.AddonPk == POSConstants.EFTAddOnCode))
             {
                
                 AlertHelper.ProcessedPaymentAlert(paymentWrapper.Payment.Name);
