@@ -298,7 +298,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                     // Payment rows come from the sale builder, so they match the split a normal
                     // sale would produce, and are then stamped with this register's context.
-                    var salePayment = ((SaleBuilder)saleBuilderAccess).BuildPayments(paymentMadeEvent, CartSegment);
+                    var salePayment = saleBuilderAccess.BuildPayments(paymentMadeEvent, CartSegment);
 
                     foreach (var item in salePayment)
                     {

@@ -424,19 +424,19 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 if (splitProductList.Count > 1)
                     splitBill = true;
 
-                foreach (var splitBillItemitem in splitProductList)
+                foreach (var productGroup in splitProductList)
                 {
-                    var splitItemProducts = splitBillItemitem;
+                    var splitItemProducts = productGroup;
 
                     if (splitBill)
                     {
-                        splitItemProducts = PaymentToClientBridge.SalesLibraryAccess.CalculateSplitBillTax(splitBillItemitem) as ObservableCollection<Product>;
+                        splitItemProducts = PaymentToClientBridge.SalesLibraryAccess.CalculateSplitBillTax(productGroup) as ObservableCollection<Product>;
                     }
 
                     // Each group gets its own sale. All groups share the same payment event, state
                     // master and token, so the tender totals and split details are the same for
                     // every sale built here.
-                    var saleResult = await ((SaleBuilder)saleBuilderAccess).GetSaleBuilderAsync(CartSegment, splitItemProducts, paymentMadeEvent,
+                    var saleResult = await saleBuilderAccess.GetSaleBuilderAsync(CartSegment, splitItemProducts, paymentMadeEvent,
                     (RegistrationData)PaymentToClientBridge.RegistrationData, PaymentToClientBridge.SessionLibrary.ActiveSession as Session, InsuranceClaimResponse,
                     stateMaster.Result, token, splitBill);
 

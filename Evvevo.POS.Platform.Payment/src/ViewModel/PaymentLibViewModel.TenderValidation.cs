@@ -357,7 +357,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// <param name="payment">The payment.</param>
         private Helpers.DialogResult CrediSaleValidationErrors(CreditSaleValidation creditSaleValidation, PaymentBase payment)
         {
-            var dialogResutltemp = Helpers.DialogResult.None;
+            var dialogResult = Helpers.DialogResult.None;
             switch (creditSaleValidation)
             {
                 // When the customer cannot be shown as a Customer, a generic excess alert is used
@@ -381,7 +381,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // credit limit check dialog. All the other cases return None, so the caller never
                 // retries them.
                 case CreditSaleValidation.Fail:
-                    dialogResutltemp =  AlertHelper.CustomerCreditLimitCheck();
+                    dialogResult =  AlertHelper.CustomerCreditLimitCheck();
                     break;
                 case CreditSaleValidation.LiveFetchFail:
                     AlertHelper.CustomerFetchingException();
@@ -389,10 +389,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 case CreditSaleValidation.Success:
                     break;              
                 default:
-                    dialogResutltemp = AlertHelper.CustomerCreditLimitCheck();
+                    dialogResult = AlertHelper.CustomerCreditLimitCheck();
                     break;
             }
-            return dialogResutltemp;
+            return dialogResult;
         }
 
         /// <summary>
