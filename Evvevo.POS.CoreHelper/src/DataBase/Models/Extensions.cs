@@ -1772,7 +1772,7 @@ namespace Evvevo.POS.CoreHelper.DataBase.Models
         /// </summary>
         public static PaymentWrapper ToModel(this PaymentWrapper paymentWrapper)
         {
-            return (object)paymentWrapper != null ? new PaymentWrapper
+            return paymentWrapper != null ? new PaymentWrapper
             {
                 AlreadyPaid = paymentWrapper.AlreadyPaid,
                 Amount = paymentWrapper.Amount,
