@@ -163,7 +163,7 @@ namespace Evvevo.POS.Core.Helpers
         public static double ConvertDouble(this string value)
         {
             double returnVal = 0.00;
-            bool checker = double.TryParse(value, out returnVal);
+            double.TryParse(value, out returnVal);
             return returnVal;
         }
 
