@@ -69,9 +69,8 @@ namespace Evvevo.POS.Platform.Payment.BusinessAccess
             }
             catch (Exception exc)
             {
-                InternalException internalException = new InternalException();
                 // Any failure here, JSON parsing included, is classified as a network error.
-                internalException = ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.NetworkError);
+                InternalException internalException = ExceptionHandler.Exception(exc, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UnableToAccessServer, ErrorCode.NetworkError);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
                 returnResult.InternalException = internalException;
             }

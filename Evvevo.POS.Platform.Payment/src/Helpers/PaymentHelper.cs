@@ -190,7 +190,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                 {
                     // An extension whose model is not a payment extension falls back to the first
                     // registered extension. This keeps BuildNew from getting a null receiver.
-                    var payment = (((p.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                    var payment = ((p.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
 
                     if (!AppSettings.WebReporter.AppType.IsCustomPaymentGroup && p.Name != "CustomTender" && payment != null && ActivePaymentGroups.Any(i => i.Name.Equals(payment.Catagory.GetDescription(), StringComparison.OrdinalIgnoreCase)))
                     {
@@ -236,7 +236,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                         // name, id and order.
                                         var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                        var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                        var tenderPayment = ((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
                                         tenderPayment.PaymentObject = activeType;
                                         tenderModel.CustomTypeName = activeType.Name;
                                         tenderModel.CustomTypeId = activeType.Id;
@@ -265,7 +265,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                     var paymentExtension = (p.Model as IPaymentWPFExtension);
                                     var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                    var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                    var tenderPayment = ((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
                                     tenderPayment.PaymentObject = paymentType;
                                     tenderModel.CustomTypeName = paymentType.Name;
                                     tenderModel.DisplayOrder = paymentType.DisplayOrder;
@@ -286,7 +286,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                             var paymentExtension = (p.Model as IPaymentWPFExtension);
                             var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                            var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                            var tenderPayment = ((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
                             tenderPayment.PaymentObject = addonPayment;
                             tenderModel.CustomTypeName = addonPayment.Name;
                             tenderModel.CustomTypeId = addonPayment.Id;
@@ -330,7 +330,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                     var paymentExtension = (p.Model as IPaymentWPFExtension);
                                     var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                    var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                    var tenderPayment = ((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
                                     tenderPayment.PaymentObject = activePayment;
                                     tenderModel.CustomTypeName = activePayment.Name;
                                     tenderModel.DisplayOrder = activePayment.DisplayOrder;
@@ -408,7 +408,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
             {
                 foreach (ExtensionViewModel p in payments)
                 {
-                    var payment = (((p.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                    var payment = ((p.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
 
                     if (payment != null && ActiveAccountPaymentGroups.Any(i => i.Name.Equals(payment.Catagory.GetDescription(), StringComparison.OrdinalIgnoreCase)))
                     {
@@ -433,7 +433,7 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
                                         var paymentExtension = (p.Model as IPaymentWPFExtension);
                                         var tenderModel = new ExtensionViewModel(paymentExtension);
 
-                                        var tenderPayment = (((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())) as IPaymentExtension).BuildNew(new PaymentWrapper());
+                                        var tenderPayment = ((tenderModel.Model as IPaymentWPFExtension) ?? (CoreConfigurationHelper.GetPaymentWPFExtensions().FirstOrDefault())).BuildNew(new PaymentWrapper());
                                         tenderPayment.PaymentObject = activeType;
                                         tenderModel.CustomTypeName = activeType.Name;
                                         tenderModel.CustomTypeId = activeType.Id;
@@ -509,7 +509,6 @@ namespace Evvevo.POS.Platform.Payment.Helpers {
         /// <returns></returns>
         public static List<SupportedAddons> GetSupportedAddons(List<AccountSupportedAddons> accountSupportedAddons)
         {
-            var _repoPayement = new PaymentRepositry();
             var SupportedAddons = new List<SupportedAddons>();
             // A null addon list throws here, while an empty list gives an empty result.
             foreach (AccountSupportedAddons addon in accountSupportedAddons)

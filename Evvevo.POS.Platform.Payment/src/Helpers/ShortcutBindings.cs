@@ -70,15 +70,15 @@ namespace Evvevo.POS.Platform.Payment.Helpers
                         // missing from the filters is skipped even when it is stored.
                         if (shortcut.UniqueKey == "checkStatus" && filters.Contains("checkStatus") && paymentLibViewModel.IntegratedPaymentQRViewModel != null)
                         {
-                            var keyBinding1 = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.CheckStatusCommand, ShortCutHelper.GetKeyGesture(shortcut as IShortcut).Result);
-                            inputBindingCollection.Add(keyBinding1);
+                            var keyBinding = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.CheckStatusCommand, ShortCutHelper.GetKeyGesture(shortcut).Result);
+                            inputBindingCollection.Add(keyBinding);
                         }
                         else if (shortcut.UniqueKey == "CancelTransaction" && filters.Contains("CancelTransaction") && paymentLibViewModel.IntegratedPaymentQRViewModel != null
                             && paymentLibViewModel.PaymentBase.PaymentWrapper.Payment.ProcessingType == "payment_link"
                             && paymentLibViewModel.IntegratedPaymentQRViewModel.PayuIntegrationViewModel != null)
                         {
-                            var keyBinding1 = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.PayuIntegrationViewModel.CancelTransactionCommand, ShortCutHelper.GetKeyGesture(shortcut as IShortcut).Result);
-                            inputBindingCollection.Add(keyBinding1);
+                            var keyBinding = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.PayuIntegrationViewModel.CancelTransactionCommand, ShortCutHelper.GetKeyGesture(shortcut).Result);
+                            inputBindingCollection.Add(keyBinding);
                         }
                         else if (shortcut.UniqueKey.Equals("cancelTask", StringComparison.OrdinalIgnoreCase) && filters.Contains("cancelTask") && paymentLibViewModel.IntegratedPaymentQRViewModel != null)
                         {
@@ -86,8 +86,8 @@ namespace Evvevo.POS.Platform.Payment.Helpers
                             // because Key has no member named "ESC"; this change stays on the
                             // shared shortcut object.
                             if (shortcut.Key.Equals("ESC", StringComparison.OrdinalIgnoreCase)) { shortcut.Key = "Escape"; }
-                            var keyBinding1 = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.CancelTransactionCommand, ShortCutHelper.GetKeyGesture(shortcut as IShortcut).Result);
-                            inputBindingCollection.Add(keyBinding1);
+                            var keyBinding = new KeyBinding(paymentLibViewModel.IntegratedPaymentQRViewModel?.CancelTransactionCommand, ShortCutHelper.GetKeyGesture(shortcut).Result);
+                            inputBindingCollection.Add(keyBinding);
                         }
                     }
                 }

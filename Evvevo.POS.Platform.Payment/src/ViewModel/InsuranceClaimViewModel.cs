@@ -39,7 +39,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         public Visibility CustomerDetail1Visibility { get; set; }
 
         public InsuranceClaimViewModel(IEnumerable<Product> products, Doctor doctor, CartSegment cartSegment, Customer customer, PaymentWrapper wrapper)
-            : base((ViewModelBase)null)
+            : base(null)
         {
             Doctor = doctor;
             Customer = customer;

@@ -161,7 +161,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             oldShippingDetails.SaveOldAddress();
 
                             deliveryAddress.OldShippingDetails = oldShippingDetails.OldShippingDetails;
-                            CartSegment.DeliveryAddress = deliveryAddress as IDeliveryAddress;
+                            CartSegment.DeliveryAddress = deliveryAddress;
                             await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token);
                         }
                     }
@@ -264,7 +264,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                             var oldShippingDetails = localshippingDetails.Result;
                             oldShippingDetails.SaveOldAddress();
                             deliveryAddress.OldShippingDetails = oldShippingDetails.OldShippingDetails;
-                            CartSegment.DeliveryAddress = deliveryAddress as IDeliveryAddress;
+                            CartSegment.DeliveryAddress = deliveryAddress;
                             await deliveryAddressRepositoryAccess.DeliveryAddressUpdate(deliveryAddress, SyncEngine, token);
                         }
                     }

@@ -268,7 +268,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             // Tenders named RRN, Due Bill or Coupon on the payment page suppress the
             // unrecorded-payment prompt.
-            if (IsPaymentPage && PreviousSelectedTender != null && ((((IExtension)(PreviousSelectedTender.Model)).UniqueName.Equals("RRN", StringComparison.OrdinalIgnoreCase) || ((IExtension)(PreviousSelectedTender.Model)).UniqueName.Equals("Due Bill", StringComparison.OrdinalIgnoreCase)) || ((IExtension)(PreviousSelectedTender.Model)).UniqueName.Equals("Coupon", StringComparison.OrdinalIgnoreCase)))
+            if (IsPaymentPage && PreviousSelectedTender != null && ((PreviousSelectedTender.Model.UniqueName.Equals("RRN", StringComparison.OrdinalIgnoreCase) || PreviousSelectedTender.Model.UniqueName.Equals("Due Bill", StringComparison.OrdinalIgnoreCase)) || PreviousSelectedTender.Model.UniqueName.Equals("Coupon", StringComparison.OrdinalIgnoreCase)))
                 RestrictUnrecordedAlert = true;
             else
                 RestrictUnrecordedAlert = false;

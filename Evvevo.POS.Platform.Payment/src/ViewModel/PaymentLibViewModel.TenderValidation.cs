@@ -363,7 +363,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 // When the customer cannot be shown as a Customer, a generic excess alert is used
                 // in place of the detail dialog.
                 case CreditSaleValidation.Exceed:
-                    if (CartSegment.Customer is Customer customer)
+                    if (CartSegment.Customer is Customer)
                     {                                      
                         this.CreditSaleExceedViewModel = new CreditSaleExceedViewModel(this);
                         CreditSaleExceedErrorView view = new CreditSaleExceedErrorView(this.CreditSaleExceedViewModel);
@@ -575,7 +575,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 }
                 // Any exception, including one from the live fetch or the local save, gives Error.
                 // The caller turns Error into a retry prompt.
-                return finalResult = CreditSaleValidation.Fail;
+                return CreditSaleValidation.Fail;
             }
             if (window != null)
             {
@@ -688,7 +688,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     ShowWindowHelper.ShowLoadingClose(loadingWindow, false);
                 }
-                return finalResult = GiftVoucherValidation.Fail;
+                return GiftVoucherValidation.Fail;
             }
 
             if (IsExpressTender && loadingWindow != null)
