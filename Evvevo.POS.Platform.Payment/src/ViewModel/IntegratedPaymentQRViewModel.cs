@@ -1005,7 +1005,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             OperationResult<bool> paymentResult = new OperationResult<bool>();
             paymentResult.Result = false;
-            OperationResult<IntegratedPaymentResult> transactionStatusResult = new OperationResult<IntegratedPaymentResult>();
+            OperationResult<IntegratedPaymentResult> transactionStatusResult;
 
             try
             {
@@ -1222,7 +1222,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         {
             if (EnableCheckStatus || checkStatusFromAlert)
             {
-                OperationResult<IntegratedPaymentResult> transactionStatusResult = new OperationResult<IntegratedPaymentResult>();
+                OperationResult<IntegratedPaymentResult> transactionStatusResult;
                 if (Content.TransactionId != null)
                 {
                     ShowLoadingIndicator();
@@ -1246,7 +1246,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                                 }
                                 Content.TenderClickEventResult(paymentResult);
                             }
-                            paymentResult = null;
                         }
                         else if ("Failure".Equals(transactionStatusResult.Result?.TransactionStatus?.Status, StringComparison.OrdinalIgnoreCase))
                         {
@@ -1342,7 +1341,6 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     }
                 }
                 SetFocus();
-                transactionStatusResult = null;
             }
         }
 
@@ -1361,7 +1359,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
             if (dialogResult == DialogResult.Yes)
             {
-                OperationResult<IntegratedPaymentResult> transactionStatusResult = new OperationResult<IntegratedPaymentResult>();
+                OperationResult<IntegratedPaymentResult> transactionStatusResult;
                 ShowLoadingIndicator();
                 transactionStatusResult = await GetTransactionStatus(Content.TransactionId);
                 HideLoadingIndicator();
@@ -1429,7 +1427,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             {
                 EnableCheckStatus = false;
                 EnableCancelTrasaction = false;
-                OperationResult<IntegratedPaymentResult> transactionStatusResult = new OperationResult<IntegratedPaymentResult>();
+                OperationResult<IntegratedPaymentResult> transactionStatusResult;
                 String processType = Content.PaymentBase.PaymentWrapper.Payment.ProcessingType;
                 string cancellationMsg = processType == "dynamic_upi_qrcode" ? Resources.Cancel_Transaction_Msg :
                                                Content.PaymentBase.PaymentWrapper.Payment.PaymentProvider == "paytm" ? Resources.Cancel_Transaction_PaytmMsg :
