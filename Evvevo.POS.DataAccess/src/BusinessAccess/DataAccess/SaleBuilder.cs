@@ -34,7 +34,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     today = today.Date;
                     date = today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
-                else //BIZ-52576 - Issue 5.3 Backdate bill won't be inserted when "Create sales for yesterday's date?" is true and today is both settlement date and next day
+                else // Backdate bill won't be inserted when "Create sales for yesterday's date?" is true and today is both settlement date and next day
                 {
                     date = cart.BillDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
@@ -52,7 +52,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     OldCartClientUID = oldCartId,
                     ClientUID = cart.IsBillEdit ? Guid.NewGuid().ToString() : cart.CartId.ToString(),
                     SaleDate = AppSettings.WebReporter.ConfigurationFactory.Settlement && session.SettlementStatus == POSConstants.Open ? session.SettlementDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 00:00:00" : date,
-                    BillDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), // CartCreatedDateTime to DateTime.Now - BIZ-59572
+                    BillDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), // CartCreatedDateTime to DateTime.Now
                     BillTime = time,
                     SessionId = AppSettings.WebReporter.ConfigurationFactory.HasSessionTrackingEnabled ? (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && !AppSettings.WebReporter.CurrentVertical.HasSessionRequired ? 0 : session?.Id) ?? 0 : registrationData.SessionIdFromRegister,
                     RegisterName = registrationData.Register.Name,
@@ -115,7 +115,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     FreightCharge = cart.FreightCharges,
                     SalesOrderPk = cart.SalesOrderPk,
                     OrderNo = cart.SalesOrderNumber,
-                    // BIZ-84471 - Changes in THIRDPARTYREGISTER to update Order Number for SalesOrder Synced Bills
+                    // Changes in THIRDPARTYREGISTER to update Order Number for SalesOrder Synced Bills
                     // Since SalesOrderCommonPk is saved in localDB instead of Order Number in the Bills, THIRDPARTYREGISTER will fail to update Order Number for Bills saved in Rest POS where they will not have info about their DBREF and this will cause AE_CONFLICT error while saving Bills in DataVol
                     // SalesOrderPk doesn't refer to the Bill in DBREF for the POS where Sale Orders are synced, however fetching the Correct DBREFPk will solve this issue and will give proper SalesOrderPk
                     SalesOrderNo = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? AppSettings.WebReporter.ConfigurationFactory.AutoSOEnabled ? AppSettings.WebReporter.CurrentBaseProduct.ConsiderSalesOrderPkForPosting ? cart.SalesOrderCommonPk.ToString() : cart.SalesOrderNumber.ToString() : string.Empty : AppSettings.WebReporter.CurrentBaseProduct.ConsiderSalesOrderPkForPosting ? cart.SalesOrderCommonPk.ToString() : cart.SalesOrderNumber.ToString(),
@@ -149,8 +149,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     TipsAmount = 0.0,
                     ModifierTaxes = BuildModifierTaxes(cart),
                     DoNumber = cart.DONumber.Trim(),
-                    TotalProfitAmount = cart.TotalProfitAmount, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
-                    TotalProfitPerc = cart.TotalProfitAmount != 0 ? cart.TotalProfitPercentage : 0d, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
+                    TotalProfitAmount = cart.TotalProfitAmount, // Pass value for To be BillProfit - Duplicate Key Error
+                    TotalProfitPerc = cart.TotalProfitAmount != 0 ? cart.TotalProfitPercentage : 0d, // Pass value for To be BillProfit - Duplicate Key Error
                     ServiceChargeAmount = paymentEvent.PaymentSplit.Keys.ToList().Sum(i => i.ServiceChargeAmount),
                     ServiceChargePercentage = paymentEvent.PaymentSplit.Keys.ToList().Where(i => i.PaymentCatagory == PaymentCatagory.CREDIT_CARD).Select(i => i.ServiceCharge).DefaultIfEmpty(0.0).Max(),
                     ShipmentStatus = BuildShipmentStatus(cart),
@@ -464,7 +464,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 }
                 else
                 {
-                    // EDC BIZ-33591: Changed the invoice number from string to long as per ServiceSales
+                    // EDC: Changed the invoice number from string to long as per ServiceSales
                     string paymentType = null;
                     if ((sale as SaleReturn).Payments.Count > 1)
                     {
@@ -618,7 +618,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         // product in the group. For example, CGST 9 and SGST 9 for one product
                         // land in the same group and give 18. Adding up every row in the group
                         // would multiply the rate by the number of products.
-                        totalSaleTaxSummary.TotalTaxPercentage = saleTaxGroup.GroupBy(i => i.ProductId).FirstOrDefault()?.Sum(j => j.Value) ?? 0;// BIZ-37103 - BIZ-37636 - Fix found during overall test for 73.0060 SR's
+                        totalSaleTaxSummary.TotalTaxPercentage = saleTaxGroup.GroupBy(i => i.ProductId).FirstOrDefault()?.Sum(j => j.Value) ?? 0;
                         totalSaleTaxSummary.CGSTPercentage = saleTaxesByType.FindAll(i => i.Type == "CGST")?.FirstOrDefault()?.Value ?? 0;
                         totalSaleTaxSummary.SGSTPercentage = saleTaxesByType.FindAll(i => i.Type == "SGST")?.FirstOrDefault()?.Value ?? 0;
                         totalSaleTaxSummary.IGSTPercentage = saleTaxesByType.FindAll(i => i.Type == "IGST")?.FirstOrDefault()?.Value ?? 0;
@@ -766,7 +766,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 double totalAmount = product.EditedPrice * (quantity * product.Meters);
 
                 double actualPrice = product.EditedPrice / 1;
-                // Removing the item and Bill discount from Unitprice as mentioned in BIZ-81300
+                // Removing the item and Bill discount from Unitprice
                 var itemSales = new ServiceSalesDetails
                 {
                     Name = product.Name,
@@ -838,7 +838,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 CnPk = 0,
                 CustomerCode = sale?.CustomerId ?? rrnCnDetail?.CustomerCode ?? 0,
                 Amount = rrnCnDetail.RedeemedAmount - rrnCnDetail.AdjustedAmount,
-                InventoryType = 1, //BIZ-103265 - inventoryType needs to be updated from Model class since Sales Order Edit will also insert in PreGenCreditNote_temp Table without InventoryType updated
+                InventoryType = 1, //inventoryType needs to be updated from Model class since Sales Order Edit will also insert in PreGenCreditNote_temp Table without InventoryType updated
                 ParentBillNo = rrnCnDetail.CnParentBillNo,
                 RefAmount = rrnCnDetail.RefAmount,
                 Id = rrnCnDetail.RrnCnPk,
@@ -1255,7 +1255,6 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // the reference.
                 if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.CREDIT_CARD))
                 {
-                    // As per BIZ-49285
                     transactionId = paymentWrapper.CardNumber;
                     reference = paymentWrapper.CardName;
                 }
@@ -1266,7 +1265,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     reference = paymentWrapper.ChequeBankName;
                     referenceDate = date;
                 }
-                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.WALLET))// BIZ-53608 Show WalletReferenceNumber in Cashier For FoodPanda
+                else if (paymentWrapper.PaymentCatagory.Equals(PaymentCatagory.WALLET))// Show WalletReferenceNumber in Cashier For FoodPanda
                 {
                     reference = paymentWrapper.WalletReferenceNumber;
                 }
@@ -1503,7 +1502,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // When a sales order is loaded, a parent line takes the sum of its sub-products'
                 // edited price, price and MRP. This overwrites the product object passed in before
                 // the line totals below are computed.
-                if (cart.IsSOLoading && product.SubProducts != null && product.SubProducts.Count > 0) // As mentioned in BIZ-76946 after service charge and tax calculation, in order to set item property totals correctly
+                if (cart.IsSOLoading && product.SubProducts != null && product.SubProducts.Count > 0) // After service charge and tax calculation, in order to set item property totals correctly
                 {
                     product.EditedPrice = product.SubProducts.Sum(subProduct => subProduct.EditedPrice);
                     product.Price = product.SubProducts.Sum(subProduct => subProduct.Price);
@@ -1519,7 +1518,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // conversion factor.
                 var actualPrice = product.EditedPrice / product.ConversionFactor;
                 var currentAmount = product.EditedPrice;
-                // For tampering reason , we added skunumber based on conditon. BIZ-12770
+                // For tampering reason , we added skunumber based on conditon.
                 string skuNumber = string.Empty;
                 if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess && product.SkuDetail != null)
                 {
@@ -1640,8 +1639,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     ConversionVolume = product.Volume,
                     SelectedVariant = product.SelectedVariant,
                     SelectedModifierOptions = product.SelectedModifierOptions,
-                    ItemProfit = product.ItemMargin, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
-                    ItemProfitPer = product.ItemMargin != 0 ? product.ItemMarginPercentage : 0d, // BIZ-102412 - Pass value for To be BillProfit - Duplicate Key Error
+                    ItemProfit = product.ItemMargin, // Pass value for To be BillProfit - Duplicate Key Error
+                    ItemProfitPer = product.ItemMargin != 0 ? product.ItemMarginPercentage : 0d, // Pass value for To be BillProfit - Duplicate Key Error
                     DoNumber = product.DoNumber,
                     OrderItemId = product.OrderItemId
                 };

@@ -89,7 +89,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // Keeps a separating space before the optional fragments that follow.
                 selectQuery += " ";
 
-                //SAAS-14833 - Don't allow products to pos
+                //Don't allow products to pos
                 if (AppSettings.WebReporter.ConfigurationFactory?.DontAllowItemIfEANCodeMapped ?? false)
                 {
 
@@ -172,7 +172,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // nothing.
                 if (products.Count == 0)
                 {
-                    //SAAS-20411 single quote
                     var query = selectQuery;
                     var queryArgs = new List<object>();
                     // Single quotes are removed from the search text before matching. A name such

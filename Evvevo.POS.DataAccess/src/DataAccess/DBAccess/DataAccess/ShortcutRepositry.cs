@@ -162,7 +162,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         }
 
         /// <summary>
-        /// [REPT-366] - Below lines used to fetch the key name and supports the filteration
+        /// Below lines used to fetch the key name and supports the filteration
         /// </summary>
         /// <param name="syncEngine"></param>
         /// <param name="name"></param>
@@ -225,7 +225,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         }
 
         /// <summary>
-        /// [REPT-366] - Below lines used to interchage the shortcut key type
+        /// Below lines used to interchage the shortcut key type
         /// </summary>
         /// <param name="syncEngine"></param>
         /// <param name="name"></param>
