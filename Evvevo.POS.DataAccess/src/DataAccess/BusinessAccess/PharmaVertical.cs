@@ -71,7 +71,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 // throws; the catch reports it as a doctor search error.
                 var engine = syncEngine as SyncEngine;
 
-                // The tag is the smart search's name (022 SearchViewModel.VerticalSearch), as in
+                // The tag is the smart search's name (SearchViewModel.VerticalSearch), as in
                 // IsCreateVerticalItem.
                 if (tagName == "Doctor")
                 {

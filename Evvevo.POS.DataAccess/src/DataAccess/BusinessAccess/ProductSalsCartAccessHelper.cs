@@ -132,8 +132,8 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 bool getdiscountparse = double.TryParse(product.ItemDiscountPercentage.ToString(CultureInfo.InvariantCulture), out itemdiscountpercentageoutput);
                 if (itemdiscountpercentageoutput > 0)
                 {
-                    // This part always starts with " | ". It relies on line 107 having already put
-                    // text in the builder.
+                    // This part always starts with " | ". It relies on the tax name above having already
+                    // put text in the builder.
                     builder.Append(" | Disc. " + product.ItemDiscountPercentage + "%");
                     cartsmallContentBuilder.Append("Disc. " + product.ItemDiscountPercentage + "%");
                 }
