@@ -765,7 +765,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 double productQuantity = product.SelectedConversion == null ? quantity : quantity * product.ConversionFactor;
                 double totalAmount = product.EditedPrice * (quantity * product.Meters);
 
-                double actualPrice = product.EditedPrice / 1;
+                double actualPrice = product.EditedPrice;
                 // Removing the item and Bill discount from Unitprice
                 var itemSales = new ServiceSalesDetails
                 {

@@ -65,7 +65,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     LocationBillPrefix = !string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory.Location?.BillPrefix) ?
                         AppSettings.WebReporter.ConfigurationFactory.Location.BillPrefix : string.Empty,
                     TotalDiscountAmount = GetTotalDiscountAmount(saleOrder),
-                    YouHaveSavedAmount = saleOrder.SalesOrderDetails.Sum(i => i.MaxRate * (i.Quantity * 1)) - saleOrder.SalesOrderDetails.Sum(i => i.ItemRate * (i.Quantity * 1)),
+                    YouHaveSavedAmount = saleOrder.SalesOrderDetails.Sum(i => i.MaxRate * i.Quantity) - saleOrder.SalesOrderDetails.Sum(i => i.ItemRate * i.Quantity),
                     Time = saleOrder.OrderDate.ToDate().ToString("hh:mm tt", CultureInfo.CurrentCulture)
                 };
 

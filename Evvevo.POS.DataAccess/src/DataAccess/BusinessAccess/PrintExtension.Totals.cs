@@ -12,94 +12,57 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         private double? GetNetSalesQuantity(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
             // This is the total of Quantity across all lines, not a count of lines.
-            retVal = items.Sum(i => i.Quantity);
-
-            return retVal;
+            return items.Sum(i => i.Quantity);
         }
 
 
 
         private double? GetLongPackQuantity(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
             // This counts matching lines, not units. A "LL" line with Quantity 3 adds 1, not 3.
-            retVal = items.Where(i => i.ItemType.Equals("LL", StringComparison.OrdinalIgnoreCase)).Count();
-
-            return retVal;
+            return items.Where(i => i.ItemType.Equals("LL", StringComparison.OrdinalIgnoreCase)).Count();
         }
 
         private double? GetRetailPackQuantity(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
-            retVal = items.Where(i => i.ItemType.Equals("RL", StringComparison.OrdinalIgnoreCase)).Count();
-
-            return retVal;
+            return items.Where(i => i.ItemType.Equals("RL", StringComparison.OrdinalIgnoreCase)).Count();
         }
 
         private double? GetFixedPackQuantity(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
-            retVal = items.Where(i => i.ItemType.Equals("F", StringComparison.OrdinalIgnoreCase)).Count();
-
-            return retVal;
+            return items.Where(i => i.ItemType.Equals("F", StringComparison.OrdinalIgnoreCase)).Count();
         }
 
         private double? GetNoPackQuantity(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
             // Only lines whose ItemType equals the empty string are counted here.
-            retVal = items.Where(i => i.ItemType.Equals(string.Empty, StringComparison.OrdinalIgnoreCase)).Count();
-
-            return retVal;
+            return items.Where(i => i.ItemType.Equals(string.Empty, StringComparison.OrdinalIgnoreCase)).Count();
         }
 
         private double? GetDiscount(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
-            // The multiplier of 1 leaves Quantity unchanged, so each line adds MaxRate times
-            // Quantity.
-            retVal = items.Sum(i => i.MaxRate * (i.Quantity * 1));
-
-            return retVal;
+            // Each line adds MaxRate times Quantity.
+            return items.Sum(i => i.MaxRate * i.Quantity);
         }
 
         private double? GetNetSaleValue(List<SalesOrderDetail> items)
         {
-            double? retVal = 0;
-
             // Each line adds ItemRate times Quantity. An empty list gives 0.
-            retVal = items.Sum(i => i.ItemRate * (i.Quantity * 1));
-
-            return retVal;
+            return items.Sum(i => i.ItemRate * i.Quantity);
         }
 
         private double? GetCGSTDiscount(List<SaleProductTax> taxes)
         {
-            double? retVal = 0;
-
             // This sums every entry passed in, with no filter on tax kind. The caller must pass
             // only the CGST rows.
-            retVal = taxes.Sum(j => j.Value);
-
-            return retVal;
+            return taxes.Sum(j => j.Value);
         }
 
         private double? GetSGSTDiscount(List<SaleProductTax> taxes)
         {
-            double? retVal = 0;
-
             // As with CGST, the caller must pass only the SGST rows.
-            retVal = taxes.Sum(j => j.Value);
-
-            return retVal;
+            return taxes.Sum(j => j.Value);
         }
 
         private bool AreThereAnyCurrencyPayments(List<SalePayment> paymentDetails)
@@ -111,69 +74,41 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         private double? GetIGSTDiscount(List<SaleProductTax> taxes)
         {
-            double? retVal = 0;
-
             // The caller must pass only the IGST rows.
-            retVal = taxes.Sum(j => j.Value);
-
-            return retVal;
+            return taxes.Sum(j => j.Value);
         }
 
         private double? GetCessDiscount(List<SaleProductTax> taxes)
         {
-            double? retVal = 0;
-
             // The caller must pass only the cess rows.
-            retVal = taxes.Sum(j => j.Value);
-
-            return retVal;
+            return taxes.Sum(j => j.Value);
         }
 
         private double GetTotalAmountWithoutItemDiscount(List<PrintProduct> items)
         {
-            double? retVal = 0;
-
-            retVal = items.Sum(i => i.ItemAmountWithoutItemDiscount);
-
-            return (double)retVal;
+            return items.Sum(i => i.ItemAmountWithoutItemDiscount);
         }
 
         private double GetTotalAmount(List<PrintProduct> items)
         {
-            double? retVal = 0;
-
-            retVal = items.Sum(i => i.Amount);
-
-            return (double)retVal;
+            return items.Sum(i => i.Amount);
         }
 
         private double GetGrandTotal(List<PrintProduct> items)
         {
-            double? retVal = 0;
-
-            retVal = items.Sum(i => i.Price);
-
-            return (double)retVal;
+            return items.Sum(i => i.Price);
         }
 
         private double GetItemLevelDiscount(List<PrintProduct> items)
         {
-            double? retVal = 0;
-
             // Only lines whose Tax is exactly 0 contribute their pre-discount amount.
-            retVal = items.Where(i => i.Tax == 0).Sum(i => i.ItemAmountWithoutItemDiscount);
-
-            return (double)retVal;
+            return items.Where(i => i.Tax == 0).Sum(i => i.ItemAmountWithoutItemDiscount);
         }
 
         private double GetTransactionLevelDiscount(List<PrintProduct> items)
         {
-            double? retVal = 0;
-
             // The transaction-level figure here is the plain sum of Mrp over all printed lines.
-            retVal = items.Sum(i => i.Mrp);
-
-            return (double)retVal;
+            return items.Sum(i => i.Mrp);
         }
 
         private double? GetCashSaleWithSingleCashPaymentMethod(List<SalePayment> payments)
@@ -321,13 +256,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         private double? GetMRPValue(List<SaleProduct> items)
         {
-            double? retVal = 0;
-
             // Each line is weighted by both Quantity and Meters. For example, Mrp 100 with
             // Quantity 2 and Meters 1.5 gives 300, so a line with Meters 0 adds nothing.
-            retVal = items.Sum(i => i.Mrp * (i.Quantity * i.Meters));
-
-            return retVal;
+            return items.Sum(i => i.Mrp * (i.Quantity * i.Meters));
         }
     }
 }
