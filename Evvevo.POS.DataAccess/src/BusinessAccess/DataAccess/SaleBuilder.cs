@@ -1025,7 +1025,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             if (cart.Customer != null)
             {
                 var customer = cart.Customer as Customer;
-                var sugarCustomer = new SaleCustomer
+                var saleCustomer = new SaleCustomer
                 {
                     ClientUID = cart.CartId.ToString(),
                     Name = customer.Name,
@@ -1083,13 +1083,13 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 // UnicodeCustomer.
                 if (cart.UnicodeCustomer is UnicodeCustomer unicodeCustomer)
                 {
-                    sugarCustomer.UnicodeAddress1 = unicodeCustomer.CustomerUnicodeAddress1;
-                    sugarCustomer.UnicodeAddress2 = unicodeCustomer.CustomerUnicodeAddress2;
-                    sugarCustomer.UnicodeName = unicodeCustomer.CustomerUnicodeName;
+                    saleCustomer.UnicodeAddress1 = unicodeCustomer.CustomerUnicodeAddress1;
+                    saleCustomer.UnicodeAddress2 = unicodeCustomer.CustomerUnicodeAddress2;
+                    saleCustomer.UnicodeName = unicodeCustomer.CustomerUnicodeName;
 
                 }
 
-                customers.Add(sugarCustomer);
+                customers.Add(saleCustomer);
             }
 
             return customers;

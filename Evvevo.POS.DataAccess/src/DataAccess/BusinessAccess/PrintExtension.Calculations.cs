@@ -58,11 +58,11 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // Savings are the MRP-to-price gap over quantity times meters, plus all
                         // four discount kinds. For example, MRP 100, price 90, quantity 2, meters
                         // 1, with 5 item discount, gives (200 - 180) + 5 = 25.
-                        var usd = (saleInfo.Products.Sum(i => i.Mrp * (i.Quantity * i.Meters)) - saleInfo.Products.Sum(i => i.Price * (i.Quantity * i.Meters))) + saleInfo.Products.Sum(i => i.ItemDiscountAmount + i.OfferItemDiscountAmount + i.OfferBillDiscountAmount + i.BillDiscountAmount);
+                        var savedAmount = (saleInfo.Products.Sum(i => i.Mrp * (i.Quantity * i.Meters)) - saleInfo.Products.Sum(i => i.Price * (i.Quantity * i.Meters))) + saleInfo.Products.Sum(i => i.ItemDiscountAmount + i.OfferItemDiscountAmount + i.OfferBillDiscountAmount + i.BillDiscountAmount);
                         // Free items add their MRP once each, not multiplied by quantity. A free
                         // line with MRP 30 adds 30 to the savings above.
                         var freeAmount = saleInfo.Products.Where(j => j.IsFree)?.Sum(i => i.Mrp);
-                        printModel.YouHaveSavedAmount = usd + freeAmount ?? 0;
+                        printModel.YouHaveSavedAmount = savedAmount + freeAmount ?? 0;
                         // Card and cheque details come from the first matching payment only. When
                         // a bill has several cards or cheques, the others are summed into the
                         // totals but their numbers are not printed.
@@ -122,9 +122,9 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         printModel.TotalChequeAmount = saleInfo.Payments.Where(i => i.Type.Equals("CHEQUE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount).RoundedString() ?? string.Empty;
                         printModel.TotalCouponAmount = saleInfo.Payments.Where(i => i.Type.Equals("COUPON", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount).RoundedString() ?? string.Empty;
                         printModel.TotalRRNAmount = saleInfo.Payments.Where(i => i.Type.Equals("RETURN REDEEMPTION NOTE", StringComparison.OrdinalIgnoreCase) || i.Type.Equals("RRN", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount).RoundedString() ?? string.Empty;
-                        var usd = (saleInfo.Products.Sum(i => i.Mrp * (i.Quantity * i.Meters)) - saleInfo.Products.Sum(i => i.Price * (i.Quantity * i.Meters))) + saleInfo.Products.Sum(i => i.ItemDiscountAmount + i.OfferItemDiscountAmount + i.OfferBillDiscountAmount + i.BillDiscountAmount);
+                        var savedAmount = (saleInfo.Products.Sum(i => i.Mrp * (i.Quantity * i.Meters)) - saleInfo.Products.Sum(i => i.Price * (i.Quantity * i.Meters))) + saleInfo.Products.Sum(i => i.ItemDiscountAmount + i.OfferItemDiscountAmount + i.OfferBillDiscountAmount + i.BillDiscountAmount);
                         var freeAmount = saleInfo.Products.Where(j => j.IsFree)?.Sum(i => i.Mrp);
-                        printModel.YouHaveSavedAmount = usd + freeAmount ?? 0;
+                        printModel.YouHaveSavedAmount = savedAmount + freeAmount ?? 0;
                         printModel.CardNumber = saleInfo.Payments.FirstOrDefault(i => i.Type.Equals("CREDIT CARD", StringComparison.OrdinalIgnoreCase))?.TxnId ?? string.Empty;
                         printModel.CardName = saleInfo.Payments.FirstOrDefault(i => i.Type.Equals("CREDIT CARD", StringComparison.OrdinalIgnoreCase))?.ReferenceId ?? string.Empty;
                         printModel.ChequeNumber = saleInfo.Payments.FirstOrDefault(i => i.Type.Equals("CHEQUE", StringComparison.OrdinalIgnoreCase))?.TxnId ?? string.Empty;
