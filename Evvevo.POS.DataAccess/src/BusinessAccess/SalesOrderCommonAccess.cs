@@ -423,12 +423,11 @@ namespace Evvevo.POS.BusinessAccess
                     if (results != null)
                     {
                         //soloading filter
-                        var resultofso = isSOLoading ? AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? results.SalesOrderCommon
+                        var orders = isSOLoading ? AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? results.SalesOrderCommon
                         : results.SalesOrderCommon?.Where(i => i.Status == "Pending" || i.Status == "Partial supply" || i.Status == "0") : results.SalesOrderCommon;
-                        var values = resultofso;
                         // Third-party login keeps the server's order. Otherwise the list is sorted
                         // by parsed order date, newest first, then by order number.
-                        operationResult.Result = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? values : values?.OrderByDescending(i => DateHelper.ToDate(i.OrderDate)).ThenByDescending(j => j.OrderNo);
+                        operationResult.Result = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? orders : orders?.OrderByDescending(i => DateHelper.ToDate(i.OrderDate)).ThenByDescending(j => j.OrderNo);
                     }
                     return operationResult;
                 }

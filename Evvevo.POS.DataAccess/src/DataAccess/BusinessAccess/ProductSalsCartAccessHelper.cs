@@ -24,14 +24,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// <summary>
         /// Gets the product sales cart access.
         /// </summary>
-        /// <param name="temp">The temporary.</param>
-        public virtual async Task<Product> GetProductSalesCartAccessAsync(Product temp, CartSegment cartSegment, CancellationToken token)
+        /// <param name="product">The product.</param>
+        public virtual async Task<Product> GetProductSalesCartAccessAsync(Product product, CartSegment cartSegment, CancellationToken token)
         {
             try
             {
                 // The product is changed in place and returned. Callers get the same instance, not
                 // a copy.
-                var product = temp;
 
                 // The order of steps matters only where one step reads a field that another
                 // writes. AssingProductType and the visibility steps read density settings on
@@ -80,7 +79,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
                 // A failure is logged and the input is returned instead of being rethrown, so one
                 // bad line cannot stop the cart from rendering.
-                return temp;
+                return product;
             }
 
         }

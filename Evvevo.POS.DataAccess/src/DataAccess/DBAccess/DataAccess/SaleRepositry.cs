@@ -32,7 +32,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine syncEngine, bool isPrintRequired, CancellationToken token)
         {
             var result = new OperationResult<bool>();
-            var salerealm = sale;
             try
             {
                 var serializerSettings = new JsonSerializerSettings { ContractResolver = GetSaleJsonContractResolver(sale, false) };
@@ -92,7 +91,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         // A success status with an empty body is treated as not accepted, so the
                         // sale is kept for a later retry instead of being taken as posted.
                         result.Result = false;
-                        salerealm.Status = "InActive";
+                        sale.Status = "InActive";
                         if (sale.IsBillEdit)
                         {
                             var exc = ExceptionHandler.Exception(ExceptionHelper.CustomException("Bill edit cannot be processed. Please check the server and try again."), "Bill edit cannot be processed. Please check the server and try again.");
@@ -115,7 +114,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     Log.Error(json.InternalException, null);
                     result.InternalException = json.InternalException;
                     result.Result = false;
-                    salerealm.Status = "InActive";
+                    sale.Status = "InActive";
                 }
 
                 if (sale.IsBillEdit && json.IsSuccess && !json.HasError && result.Result == true)
@@ -146,7 +145,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         else if (AppSettings.WebReporter.SalePostErrorCode == "ZAK-3004")
                         {
                             result.Result = false;
-                            salerealm.Status = "InActive";
+                            sale.Status = "InActive";
                         }
                     }
                     else if (json?.ErrorCode != null)
@@ -166,7 +165,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         syncEngine.SQLiteConnection.RunInTransaction(() =>
                         {
-                            syncEngine.SQLiteConnection.InsertOrReplaceWithChildren(salerealm, recursive: true);
+                            syncEngine.SQLiteConnection.InsertOrReplaceWithChildren(sale, recursive: true);
                         });
                         syncEngine.SQLiteConnection.Commit();
                     }
@@ -180,7 +179,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // retried; a bill edit is left untouched. The returned task is not awaited.
                 if (!sale.IsBillEdit)
                 {
-                    CommitSalesTransaction(salerealm, syncEngine, "InActive");
+                    CommitSalesTransaction(sale, syncEngine, "InActive");
                 }
                 InternalException exception = ExceptionHandler.Exception(ex);
                 Log.Error(exception, System.Reflection.MethodInfo.GetCurrentMethod());

@@ -34,8 +34,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
             try
             {
-                ServiceSales salerealm = integrationServerSales;
-                var output = JsonConvert.SerializeObject(salerealm);
+                var output = JsonConvert.SerializeObject(integrationServerSales);
                 // The endpoint is built by appending a fixed path to the configured reporter base
                 // address, so that setting must not end with a slash.
                 var host = AppSettings.WebReporter.WebReporterURlWithoutExtension + "/tfa/fiji/e-invoice/sync-bill";
