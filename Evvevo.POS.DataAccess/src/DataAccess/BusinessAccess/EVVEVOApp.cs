@@ -213,10 +213,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 IotModel iotModel = new IotModel
                 {
                     CustomerId = AppSettings.WebReporter.CustomerId,
-                    ProductCode = 539,
+                    ProductCode = POSConstants.ProductCode,
                     Purpose = "report_issue",
-                    ComplaintStatus = "T71",
-                    ComplaintType = 166,
+                    ComplaintStatus = POSConstants.IotComplaintStatus,
+                    ComplaintType = POSConstants.IotComplaintType,
                     Summary = summary,
                     Description = description,
                     BaseProductId = BaseProductCode
