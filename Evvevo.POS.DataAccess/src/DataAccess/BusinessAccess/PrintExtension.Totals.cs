@@ -52,14 +52,14 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             return items.Sum(i => i.ItemRate * i.Quantity);
         }
 
-        private double? GetCGSTDiscount(List<SaleProductTax> taxes)
+        private double? GetCGSTAmount(List<SaleProductTax> taxes)
         {
             // This sums every entry passed in, with no filter on tax kind. The caller must pass
             // only the CGST rows.
             return taxes.Sum(j => j.Value);
         }
 
-        private double? GetSGSTDiscount(List<SaleProductTax> taxes)
+        private double? GetSGSTAmount(List<SaleProductTax> taxes)
         {
             // As with CGST, the caller must pass only the SGST rows.
             return taxes.Sum(j => j.Value);
@@ -72,13 +72,13 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             return paymentDetails.Any(i => i.Type == "Multi_Currency");
         }
 
-        private double? GetIGSTDiscount(List<SaleProductTax> taxes)
+        private double? GetIGSTAmount(List<SaleProductTax> taxes)
         {
             // The caller must pass only the IGST rows.
             return taxes.Sum(j => j.Value);
         }
 
-        private double? GetCessDiscount(List<SaleProductTax> taxes)
+        private double? GetCessAmount(List<SaleProductTax> taxes)
         {
             // The caller must pass only the cess rows.
             return taxes.Sum(j => j.Value);
@@ -151,7 +151,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             return retVal;
         }
 
-        private double? GetCreditSale(List<SalePayment> payments)
+        private double? GetCreditCardSale(List<SalePayment> payments)
         {
             double? retVal = 0;
 
@@ -171,7 +171,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             return retVal;
         }
 
-        private double? GetCreditSaleMiss(List<SalePayment> payments)
+        private double? GetCreditSale(List<SalePayment> payments)
         {
             double? retVal = 0;
 
