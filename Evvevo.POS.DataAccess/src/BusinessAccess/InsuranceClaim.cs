@@ -45,7 +45,6 @@ namespace Evvevo.POS.BusinessAccess
             try
             {
                 var collection = new List<InsuranceClaimRequest> { insuranceClaimRequest };
-                var collectionWrapper = new ClaimPayloadWrapper<List<InsuranceClaimRequest>>(collection);
 
                 // This resolver controls how property names on InsuranceClaimRequest appear in the
                 // JSON that is sent.

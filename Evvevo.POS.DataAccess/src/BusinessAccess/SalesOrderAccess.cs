@@ -45,7 +45,7 @@ namespace Evvevo.POS.BusinessAccess
                 {
                     // If the text is numeric but outside the int range, TryParse fails and code
                     // stays 0, so the lookup runs for order number 0.
-                    bool convert = int.TryParse(name, out code);
+                    int.TryParse(name, out code);
                     OperationResult<SalesOrder> saleOrderResult = await GetSaleFromID(code, syncEngine, token);
                     if (saleOrderResult != null)
                     {

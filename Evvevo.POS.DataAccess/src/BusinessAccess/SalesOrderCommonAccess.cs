@@ -358,7 +358,6 @@ namespace Evvevo.POS.BusinessAccess
             {
                 string queryFields = string.Empty;
                 string host = string.Empty;
-                string isSOLoadingDetail = string.Empty;
                 string loadSOfilter = string.Empty;
                 string param = string.Empty;
 

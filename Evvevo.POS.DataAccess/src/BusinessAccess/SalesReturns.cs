@@ -377,7 +377,7 @@ namespace Evvevo.POS.BusinessAccess
                 // leaves code at 0, and the lookup is made for id 0.
                 if (DoubleHelper.IsNumeric(name))
                 {
-                    bool convert = int.TryParse(name, out code);
+                    int.TryParse(name, out code);
                     var saleOrderResult = await GetAllSaleReturnFromId(code, syncEngine, token);
                     // A failed or empty lookup yields an empty list rather than an error, because
                     // the lookup's InternalException is not copied.

@@ -32,8 +32,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public virtual async Task<OperationResult<string>> PostCollectionEntry(CoreHelper.DataBase.Models.CollectionEntry collectionEntry, CancellationToken token)
         {
             OperationResult<string> result = new OperationResult<string>();
-            //realm instance
-            CoreHelper.DataBase.Models.CollectionEntry collectionEntryrealm = collectionEntry;
             try
             {
                 // The resolver starts with fields hidden, and each mode un-hides only the fields

@@ -107,7 +107,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     int code;
                     // If the number is numeric but outside the int range, TryParse fails and code
                     // stays 0, so the query asks for job order number 0.
-                    bool convert = int.TryParse(name, out code);
+                    int.TryParse(name, out code);
                     // The space in the sort clause is pre-encoded as %20 because the query string
                     // is appended to the URL unchanged.
                     string queryString = "q=jobOrderNo==" + code + "&order=jobOrderDate%20desc";

@@ -69,7 +69,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     ClientUID = salesOrder.ClientUID,
 
                 };
-                var stockTransfers = new List<StockTransfer> { stockTransfer };
                 var collectionWrapper = new CollectionWrapper<StockTransfer>(stockTransfer);
                 // The single transfer is serialized inside StockTransferArrayCollection, so the
                 // JSON carries the wrapper's shape rather than a bare StockTransfer object.

@@ -39,17 +39,13 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             try
             {
                 List<Product> products = new List<Product>();
-                // Built but never used; the text match below goes through Contains on the raw name
-                // instead.
-                var searchName = "*" + name + "*";
-
                 long code = 0;
 
                 // For the ProductId category only the parsed code is kept; the exact-id query
                 // happens in the shared search below. A non-numeric name leaves code at 0.
                 if (catagory == ProductSearchCatagory.Id)
                 {
-                    var converResult = long.TryParse(name, out code);
+                    long.TryParse(name, out code);
                 }
                 else if (DoubleHelper.IsNumeric(name) && (catagory != ProductSearchCatagory.Id))
                 {

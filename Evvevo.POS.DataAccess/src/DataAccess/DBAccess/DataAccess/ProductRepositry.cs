@@ -77,9 +77,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 List<Product> products = new List<Product>();
 
 
-                // This value is never used. The actual LIKE patterns are built with '%' below.
-                string searchName = '*' + name + '*';
-
                 var selectQuery = $"SELECT * FROM Product WHERE status like 'ACTIVE' ";
 
                 // The base query ends with a space, so the location fragment, which has no leading
@@ -128,7 +125,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // query is then expected to return nothing.
                 if (catagory == ProductSearchCatagory.Id)
                 {
-                    bool converResult = long.TryParse(name, out code);
+                    long.TryParse(name, out code);
                 }
 
                 // A purely numeric text that is not a barcode is tried first as an item code or
@@ -1302,7 +1299,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                     stockToReduce = DoubleHelper.RoundedDouble(stockToReduce * (saleProduct.ChildItemConversion / saleProduct.ParentItemConversion));
                                 }
 
-                                var skuDetailsList = new List<SkuDetail>();
                                 // Takes the batches of the selected group. Null entries are
                                 // skipped.
                                 foreach (var sku in selectedGrouping)
