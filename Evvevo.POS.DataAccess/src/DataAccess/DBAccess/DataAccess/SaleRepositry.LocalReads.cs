@@ -36,24 +36,24 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // Sorting happens in memory after ToList, so the whole active set is read before
                 // ordering by SaleDate.
-                var sales1 = syncEngine.SQLiteConnection.Table<Sale>()?.Where(i => i.Status == "Active")?.ToList()?.OrderByDescending(i => i.SaleDate);
-                if (sales1 != null && sales1.Count() > 0)
+                var sales = syncEngine.SQLiteConnection.Table<Sale>()?.Where(i => i.Status == "Active")?.ToList()?.OrderByDescending(i => i.SaleDate);
+                if (sales != null && sales.Count() > 0)
                 {
                     var salesWithChildren = new List<Sale>();
-                    foreach (var sale in sales1)
+                    foreach (var sale in sales)
                     {
                         // One extra lookup per sale by ClientUID; the false argument keeps the
                         // load non-recursive, so only direct children are filled. Ten active sales
                         // cost eleven queries.
                         salesWithChildren.Add(syncEngine.SQLiteConnection.GetWithChildren<Sale>(sale.ClientUID, false));
                     }
-                    // The order of sales1 is kept, so the list stays newest first.
+                    // The order of sales is kept, so the list stays newest first.
                     operationResult.Result = salesWithChildren;
                 }
             }
-            catch (System.Exception sys)
+            catch (System.Exception exception)
             {
-                InternalException internalExeption = ExceptionHandler.Exception(sys);
+                InternalException internalExeption = ExceptionHandler.Exception(exception);
                 Log.Error(internalExeption, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalExeption;
             }
@@ -74,11 +74,11 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 // Several rows can share an invoice number; sorting newest first lets
                 // FirstOrDefault below pick the most recent, whatever its status.
-                var sales1 = syncEngine.SQLiteConnection.Table<Sale>()?.Where(i => i.InvoiceNo == id )?.ToList()?.OrderByDescending(i => i.SaleDate);
-                if (sales1 != null && sales1.Count() > 0)
+                var sales = syncEngine.SQLiteConnection.Table<Sale>()?.Where(i => i.InvoiceNo == id )?.ToList()?.OrderByDescending(i => i.SaleDate);
+                if (sales != null && sales.Count() > 0)
                 {
                     var salesWithChildren = new List<Sale>();
-                    foreach (var sale in sales1)
+                    foreach (var sale in sales)
                     {
                         salesWithChildren.Add(syncEngine.SQLiteConnection.GetWithChildren<Sale>(sale.ClientUID, false));
                     }
@@ -87,9 +87,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     operationResult.Result = salesWithChildren.FirstOrDefault();
                 }
             }
-            catch (Exception sys)
+            catch (Exception exception)
             {
-                InternalException internalExeption = ExceptionHandler.Exception(sys);
+                InternalException internalExeption = ExceptionHandler.Exception(exception);
                 Log.Error(internalExeption, MethodBase.GetCurrentMethod());
                 operationResult.InternalException = internalExeption;
             }
