@@ -1174,7 +1174,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     {
                         Dosage = item.Quantity,
                         PrescribedQty = item.Quantity,
-                        PrescriptionFK = (long)0,
+                        PrescriptionFK = 0,
                         PrescriptonItemCode = item.Id,
                         UsageDetails = item.ItemRemarks,
                         ClientUid = cart.CartId.ToString()
@@ -1695,8 +1695,8 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                         double cessAmount = modifierTaxes.Where(i => i.ItemId == item.Id && i.ModifierId == modifier.Id && i.RowNo == item.RowNo && i.TaxType == "CESS")?.Sum(j => j.Amount) ?? 0;
                         var restaurantSaleModifier = new RestaurantSaleModifier
                         {
-                            ItemRefId = (long)0,
-                            VariantId = (long)item.VariantId,
+                            ItemRefId = 0,
+                            VariantId = item.VariantId,
                             Name = modifier.Name,
                             Price = modifier.Price,
                             OriginalPrice = modifier.OriginalPrice,
@@ -1704,19 +1704,19 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             ConfigQuantity = 1,
                             PreparationStatus = modifier.PreparationStatus,
                             ItemRowNo = item.RowNo,
-                            GroupId = (long)0,
+                            GroupId = 0,
                             ItemId = modifier.Id,
                             Quantity = 1,
                             Amount = modifier.Price,
                             TaxAmount = taxAmount,
                             BillDiscountAmount = 0,
-                            BillDiscountPercentage = (double)0,
-                            ServiceChargeAmount = (double)0,
+                            BillDiscountPercentage = 0,
+                            ServiceChargeAmount = 0,
                             CgstAmount = cgstAmount,
                             SgstAmount = sgstAmount,
                             IgstAmount = igstAmount.ToString(CultureInfo.InvariantCulture),
                             CessAmount = cessAmount.ToString(CultureInfo.InvariantCulture),
-                            FreeQuantity = (double)0
+                            FreeQuantity = 0
                         };
                         restaurantSaleModifiers.Add(restaurantSaleModifier);
                     }

@@ -50,7 +50,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 uri = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}/{2}", uri, port, "ws");
             }
                         
-            websocket = new WebSocket(uri, "", (List<KeyValuePair<string, string>>)null, (List<KeyValuePair<string, string>>)null, "", "", WebSocketVersion.None, null, SslProtocols.None,0);
+            websocket = new WebSocket(uri, "", null, null, "", "", WebSocketVersion.None, null, SslProtocols.None,0);
             websocket.Opened += new EventHandler(WebSocketOpened);
             websocket.Closed += new EventHandler(WebSocketClosed);
             websocket.MessageReceived += MessageRecieved;

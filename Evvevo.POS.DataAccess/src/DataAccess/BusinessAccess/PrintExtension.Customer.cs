@@ -76,7 +76,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         double? amount = saleCustomer?.Outstanding;
                         //We don't require live fecthed bill as the payments from outside will not update in live bill
                         //so i am not calculating credit in that case. instead i will just use the outstanding coming from live bill
-                        double? currentTransactionAmount = currentSale.IsLiveFetchedBill ? (double?)0 : currentSale.Payments.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount);
+                        double? currentTransactionAmount = currentSale.IsLiveFetchedBill ? 0 : currentSale.Payments.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount);
                         // Null when the sale has no customer, since Outstanding is then null, or
                         // when there are no CREDIT SALE payments to sum; the lifted addition then
                         // yields null and Outstanding prints as 0. Example: outstanding 1500 plus
@@ -229,7 +229,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         // own credit payments are not subtracted again. Only an unsaved return
                         // with Id 0 has its CREDIT SALE payments summed, and Payments must not be
                         // null on that path.
-                        double? currentTransactionAmount = currentSale.Id != 0 ? (double?)0 : currentSale.Payments.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount);
+                        double? currentTransactionAmount = currentSale.Id != 0 ? 0 : currentSale.Payments.Where(i => i.Type.Equals("CREDIT SALE", StringComparison.OrdinalIgnoreCase))?.Sum(j => j.Amount);
                         // On a return the credit taken in this document is subtracted instead of
                         // added. Example: outstanding 1500 less a 400 credit-sale payment prints
                         // 1100.

@@ -527,7 +527,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                             selectedBatchDetails.ColumnName = layoutField.ColumnName;
                             // Values are read from SkuDetail when present, otherwise from the
                             // product itself.
-                            obj = productSKU.SkuDetail != null ? (object)productSKU.SkuDetail : productSKU;
+                            obj = productSKU.SkuDetail != null ? productSKU.SkuDetail : productSKU;
                             selectedBatchDetails.Value = ClassHelper.GetPropValueAsString(obj, layoutField.Field);
                             if (selectedBatchDetails.Value != null)
                             {
@@ -546,7 +546,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         if (layoutField?.Field == "expiresAt")
                         {
                             var dateTimeOffset = DateTimeOffset.UtcNow;
-                            obj = productSKU.SkuDetail != null ? (object)productSKU.SkuDetail : productSKU;
+                            obj = productSKU.SkuDetail != null ? productSKU.SkuDetail : productSKU;
                             if (obj is SkuDetail)
                             {
                                 dateTimeOffset = productSKU.SkuDetail.ExpiresAt;
@@ -565,7 +565,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         }
                         else
                         {
-                            obj = productSKU.SkuDetail != null ? (object)productSKU.SkuDetail : productSKU;
+                            obj = productSKU.SkuDetail != null ? productSKU.SkuDetail : productSKU;
                             selectedBatchDetails.Value = ClassHelper.GetPropValueAsString(obj, layoutField.Field);
                         }
 

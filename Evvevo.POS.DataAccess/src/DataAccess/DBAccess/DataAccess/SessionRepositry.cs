@@ -395,7 +395,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 foreach (SessionDenomination sessionDenomination in sessionDenominations)
                 {
-                    denominations.Add(sessionDenomination as object);
+                    denominations.Add(sessionDenomination);
                 }
 
                 // If any pending cash transaction fails to post, the close is skipped. When the
@@ -1078,7 +1078,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         // matching the sessionId sent to the server.
                         cashTransactionList.ForEach(i => i.SessionId = id);
                     }
-                    IEnumerable<object> list1 = cashTransactionList as IEnumerable<object>;
+                    IEnumerable<object> list1 = cashTransactionList;
                     lock (syncEngine.SQLiteConnection)
                     {
                         syncEngine.SQLiteConnection.RunInTransaction(() =>
