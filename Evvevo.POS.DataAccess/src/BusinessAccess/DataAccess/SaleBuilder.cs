@@ -348,7 +348,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 {
                     // With customer invoice types enabled, the customer's own type is returned
                     // exactly as stored, without upper-casing.
-                    return invoiceType = customer.InvoiceType;
+                    return customer.InvoiceType;
                 }
 
 
@@ -761,9 +761,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
             foreach (var product in products)
             {
                 double quantity = product.Quantity;
-                double freeQuantity = product.FreeQuantity;
                 double productQuantity = product.SelectedConversion == null ? quantity : quantity * product.ConversionFactor;
-                double totalAmount = product.EditedPrice * (quantity * product.Meters);
 
                 double actualPrice = product.EditedPrice;
                 // Removing the item and Bill discount from Unitprice

@@ -128,7 +128,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                 double itemdiscountpercentageoutput = 0;
                 // The percentage goes through an invariant-culture string and back, so only a
                 // value above zero adds the discount. Zero and negatives add nothing.
-                bool getdiscountparse = double.TryParse(product.ItemDiscountPercentage.ToString(CultureInfo.InvariantCulture), out itemdiscountpercentageoutput);
+                double.TryParse(product.ItemDiscountPercentage.ToString(CultureInfo.InvariantCulture), out itemdiscountpercentageoutput);
                 if (itemdiscountpercentageoutput > 0)
                 {
                     // This part always starts with " | ". It relies on the tax name above having already
@@ -590,7 +590,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             if (product != null)
             {
                 double getdiscountpercentageoutput = 0;
-                bool getdiscountparse = double.TryParse(product.ItemDiscountPercentage.ToString(), out getdiscountpercentageoutput);
+                double.TryParse(product.ItemDiscountPercentage.ToString(), out getdiscountpercentageoutput);
                 if (getdiscountpercentageoutput > 0)
                 {
                     // As in the detail line, only a discount above zero is added. The text begins

@@ -695,11 +695,6 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             List<SalesOrderCommonPayment> paymentList = new List<SalesOrderCommonPayment>();
 
-            bool hasMultiplePayments = false;
-            if (paymentEvent.PaymentSplit.Keys.Count > 1)
-            {
-                hasMultiplePayments = true;
-            }
             int paymentCount = 0;
             SalesOrderCommonPayment salePayment = null;
             foreach (PaymentWrapper p in paymentEvent.PaymentSplit.Keys)
