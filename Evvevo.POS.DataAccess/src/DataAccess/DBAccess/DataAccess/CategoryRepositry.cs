@@ -15,7 +15,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using DataAccessHelper = Evvevo.POS.DataAccess.Helpers.ImageSourcHelper;
+using ImageSourcHelper = Evvevo.POS.DataAccess.Helpers.ImageSourcHelper;
 #endregion
 
 namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
@@ -226,7 +226,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                     // The image is loaded for every product on the page, so page size bounds this
                     // cost.
-                    product.ImageSource = DataAccessHelper.GetBitmapImage(product, syncEngine);
+                    product.ImageSource = ImageSourcHelper.GetBitmapImage(product, syncEngine);
 
                 }
 
@@ -410,7 +410,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             product.LimitedStockVisbility = Visibility.Visible;
                         }
 
-                        product.ImageSource = DataAccessHelper.GetBitmapImage(product, syncEngine);
+                        product.ImageSource = ImageSourcHelper.GetBitmapImage(product, syncEngine);
                     }
                 }
 
