@@ -85,8 +85,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                             innerOfferList.Add(offer);
                         }
                     });
-            offers = innerOfferList;
-            return offers;
+            return innerOfferList;
         }
 
         /// <summary>
@@ -1427,7 +1426,6 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         /// <returns>True or false is returned</returns>
         private bool GetWhenIsActiveOfferList(Offer offer, bool checkShortTimeOffer, bool checkDateAndDays, CartSegment cartSegment)
         {
-            bool isMathcing = false;
             try
             {
                 bool isHappyDayMatching = true;
@@ -1453,9 +1451,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     isPeriodMatching = CheckValidPeriod(offer.Period.FirstOrDefault().FromDate, offer.Period.FirstOrDefault().ToDate, cartSegment);
                 }
 
-                isMathcing = isHappyDayMatching && isHappyHourMatching && isPeriodMatching;
-
-                return isMathcing;
+                return isHappyDayMatching && isHappyHourMatching && isPeriodMatching;
             }
             catch (Exception ex)
             {
@@ -1474,7 +1470,6 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         /// <returns>True or false is returned</returns>
         private bool GetShortTimeOfferList(Offer offer)
         {
-            bool isMathcing = false;
             try
             {
                 bool isHappyHourMatching = true;
@@ -1485,8 +1480,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     isHappyHourMatching = CheckValidTime(offer.HappyHours.FirstOrDefault().FromTime, offer.HappyHours.FirstOrDefault().ToTime);
                 }
 
-                isMathcing = isHappyHourMatching;
-                return isMathcing;
+                return isHappyHourMatching;
             }
             catch (Exception ex)
             {
@@ -1748,8 +1742,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
         private bool CheckHappyDays(IList<HappyDays> days, CartSegment cartSegment)
         {
             DayOfWeek currentDay = cartSegment.BillDate.DayOfWeek;
-            bool hasValidDay = days.Any(i => (DayOfWeek)Enum.Parse(typeof(DayOfWeek), i.Day, true) == currentDay);
-            return hasValidDay;
+            return days.Any(i => (DayOfWeek)Enum.Parse(typeof(DayOfWeek), i.Day, true) == currentDay);
         }
 
         /// <summary>
