@@ -359,8 +359,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
         private List<SaleReturnPayment> BuildZeroPayments(PaymentMadeEvent paymentEvent)
         {
-            List<SaleReturnPayment> payments = new List<SaleReturnPayment>();
-            return payments;
+            return new List<SaleReturnPayment>();
         }
 
         private List<SaleReturnPayment> BuildPayments(PaymentMadeEvent paymentEvent, CartSegment cart)

@@ -24,8 +24,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public string SetSalesCartContentView(bool isSalesPage = false)
         {
-            string View = "Evvevo.POS.Platform.Sales.View.DmsStandardView";
-            return View;
+            return "Evvevo.POS.Platform.Sales.View.DmsStandardView";
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public string SetSalesCartContentView(bool isSalesPage = false)
         {
-            string View = "Evvevo.POS.Platform.Sales.View.DmsStandardView";
-            return View;
+            return "Evvevo.POS.Platform.Sales.View.DmsStandardView";
         }
 
         public OperationResult<CartType> GetCartType(CancellationToken token)

@@ -267,8 +267,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // This profile sends no extra headers for agent calls, so callers receive an empty
             // dictionary rather than null.
-            Dictionary<string, string> headers = new Dictionary<string, string>();
-            return headers;
+            return new Dictionary<string, string>();
         }
         /// <summary>
         /// Gets the image download link.
@@ -313,8 +312,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // Always reports Result false without posting anything. The method is async only to
             // satisfy the interface, so it completes synchronously.
-            OperationResult<bool> postResult = new OperationResult<bool> { Result = false };
-            return postResult;
+            return new OperationResult<bool> { Result = false };
         }
 
         /// <summary>

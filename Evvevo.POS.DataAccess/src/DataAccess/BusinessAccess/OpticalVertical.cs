@@ -170,8 +170,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
 
         public string SetSalesCartContentView(bool isSalesPage = false)
         {
-            var salesViewName = "Evvevo.POS.Platform.Sales.View.OpticalStandardView";
-            return salesViewName;
+            return "Evvevo.POS.Platform.Sales.View.OpticalStandardView";
         }
 
         //To Retrive Smart Search Collection

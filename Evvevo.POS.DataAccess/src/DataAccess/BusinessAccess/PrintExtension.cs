@@ -212,8 +212,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         private String Date(String bill)
         {
             var formatTime = DateTime.Parse(bill);
-            var times = formatTime.ToString("hh:mm tt", CultureInfo.InvariantCulture);
-            return times;
+            return formatTime.ToString("hh:mm tt", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

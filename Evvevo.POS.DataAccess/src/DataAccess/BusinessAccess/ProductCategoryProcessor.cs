@@ -68,8 +68,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             APIResult json = await client.GetAPIResultAsync(token);
             if (json.IsSuccess && !json.HasError)
             {
-                ResultType resultType = JsonConvert.DeserializeObject<ResultType>(json.JSONString);
-                return resultType;
+                return JsonConvert.DeserializeObject<ResultType>(json.JSONString);
             }
             return null;
         }

@@ -214,8 +214,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // This view name is fixed whether or not the caller is on the sales page; isSalesPage
             // is ignored.
-            string view = "Evvevo.POS.Platform.Sales.View.SalesCart.RestaurantStandardView";
-            return view;
+            return "Evvevo.POS.Platform.Sales.View.SalesCart.RestaurantStandardView";
         }
 
         /// <inheritdoc/>

@@ -65,8 +65,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // e.g. "?q=customerId==5&page=2" or "?page=2".
                     url = !string.IsNullOrEmpty(url) ? $"{url}&page={pageNo}" : $"?page={pageNo}";
 
-                    var saleresult = await GetSales(url, syncEngine, token, false);
-                    return saleresult;
+                    return await GetSales(url, syncEngine, token, false);
                 }
                 if (ConfigFileResolver.ConfigInfo.AppType == AppType.OCBackOffice && noInternet == false)
                 {
@@ -106,8 +105,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     }
                     if (!string.IsNullOrEmpty(filter))
                         querycheck += string.IsNullOrEmpty(querycheck) ? $"?q=status=={filter}" : $",status=={filter}";
-                    var salesResult = await GetSales(querycheck, syncEngine, token, false);
-                    return salesResult;
+                    return await GetSales(querycheck, syncEngine, token, false);
                 }
                 if (string.IsNullOrEmpty(attributes) && isCustomerSearch == false)
                 {
@@ -135,8 +133,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 {
                     // This query has no leading '?', unlike the back-office queries above.
                     var query = attributes != string.Empty ? $"q=invoiceNo=={attributes},registerName=={AppSettings.WebReporter.RegisterName}" : string.Empty;
-                    var salesResult = await GetSales(query, syncEngine, token, false);
-                    return salesResult;
+                    return await GetSales(query, syncEngine, token, false);
                 }
                 else if (isCustomerSearch == true && AppSettings.WebReporter.AppType.LiveProductFetching && AppSettings.WebReporter.ConfigurationFactory.TransacionFetchFromOffline == false)
                 {
@@ -145,8 +142,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         query += $",invoiceNo=={attributes}";
                     }
-                    var salesResult = await GetSales(query, syncEngine, token, false);
-                    return salesResult;
+                    return await GetSales(query, syncEngine, token, false);
                 }
                 if (isCustomerSearch)
                 {

@@ -214,8 +214,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             var Shortcuts = GetAllDynamicShortcutsAsync(syncEngine, CancellationToken.None).Result?.Result;
             if (Shortcuts != null)
             {
-                Shortcut shortcut = Shortcuts.FirstOrDefault(i => i.UniqueKey == name);
-                return shortcut;
+                return Shortcuts.FirstOrDefault(i => i.UniqueKey == name);
             }
             else
             {
