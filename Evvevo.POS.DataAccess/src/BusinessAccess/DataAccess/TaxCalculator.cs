@@ -956,11 +956,10 @@ public class TaxCalculator
     {
         try
         {
-            var operationResultLoyalty = loyaltyPrograms;
-            if (operationResultLoyalty != null &&
-                !operationResultLoyalty.IsNullOrEmpty())
+            if (loyaltyPrograms != null &&
+                !loyaltyPrograms.IsNullOrEmpty())
             {
-                LoyaltyProgram activeLoyaltyProgram = operationResultLoyalty.FirstOrDefault(i => i.IsActive);
+                LoyaltyProgram activeLoyaltyProgram = loyaltyPrograms.FirstOrDefault(i => i.IsActive);
                 if (activeLoyaltyProgram != null &&
                     activeLoyaltyProgram.IsActive)
                 {

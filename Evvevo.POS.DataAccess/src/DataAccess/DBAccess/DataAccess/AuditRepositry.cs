@@ -176,10 +176,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // post and leaves Result false.
                 if (!ListHelper.IsNullOrEmpty(menuAuditList))
                 {
-                var collection = menuAuditList;
                 var collectionWrapper = new
                 {
-                    menuAudits = collection 
+                    menuAudits = menuAuditList 
                 };
                 var output = Newtonsoft.Json.JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented);
 

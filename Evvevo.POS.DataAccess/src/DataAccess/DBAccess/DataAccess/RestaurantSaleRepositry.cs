@@ -390,8 +390,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // lock the same object.
                 lock (syncEngine.SQLiteConnection)
                 {
-                    var tempSale = sales;
-                    syncEngine.SQLiteConnection.RunInTransaction(() => { syncEngine.SQLiteConnection.InsertOrReplaceAllWithChildren(tempSale); });
+                    syncEngine.SQLiteConnection.RunInTransaction(() => { syncEngine.SQLiteConnection.InsertOrReplaceAllWithChildren(sales); });
                     syncEngine.SQLiteConnection.Commit();
                 }
 

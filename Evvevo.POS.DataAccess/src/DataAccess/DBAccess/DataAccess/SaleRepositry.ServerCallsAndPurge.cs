@@ -505,9 +505,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (saleresultTemp != null && saleresultTemp.Count() > 0)
                     {
                         List<Sale> saleresult = new List<Sale>();
-                        foreach (var item in saleresultTemp)
+                        foreach (var sale in saleresultTemp)
                         {
-                            Sale sale = item;
                             // A sale with no customers is shown as "Walk-in Customer"; otherwise
                             // the first customer's name is used.
                             sale.CustomerNameForDisplay = sale?.Customers?.Count > 0 ? sale.Customers.FirstOrDefault().Name : "Walk-in Customer";
