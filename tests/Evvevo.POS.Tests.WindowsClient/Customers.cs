@@ -15,7 +15,7 @@ using Evvevo.POS.WPF.Shared.Controls;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The customer of the bill and the About dialog (issue 27).
+    /// The customer of the bill and the About dialog.
     /// </summary>
     internal static partial class Program
     {

@@ -10,7 +10,7 @@ using Evvevo.POS.Platform.SalesCustomization.View;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The customization buttons of the sales screen's right-hand panel (issues 25 and 27): the
+    /// The customization buttons of the sales screen's right-hand panel: the
     /// bill-grid plug-ins' and the sales customization's, and the dialogs these open, answered
     /// through their own boxes and the OK or Cancel of their window.
     /// </summary>

@@ -15,7 +15,7 @@ using Evvevo.POS.Platform.Session.ViewModel;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The menu (issue 25): opened by the main window's menu button, an item of its flyout clicked,
+    /// The menu: opened by the main window's menu button, an item of its flyout clicked,
     /// and the screen it shows; the session screen's own buttons for cash in, cash out and close.
     /// </summary>
     internal static partial class Program

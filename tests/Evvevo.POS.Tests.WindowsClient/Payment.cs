@@ -21,7 +21,7 @@ using SQLiteNetExtensions.Extensions;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// A bill paid through the screens' own elements (issue 26): the totals beside the bill, the
+    /// A bill paid through the screens' own elements: the totals beside the bill, the
     /// pay element, a tender picked on the payment page and its amount typed into the tender's own
     /// field, its tender key, the complete key and the saved-bill page.
     /// </summary>

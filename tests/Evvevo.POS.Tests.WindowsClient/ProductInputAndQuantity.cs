@@ -18,8 +18,8 @@ using Evvevo.POS.Tests.DataAccess;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The department product-input dialog and the bill grid's Quantity editor (issue 21, items 2
-    /// and 3), worked through the elements of the windows they open.
+    /// The department product-input dialog and the bill grid's Quantity editor, worked
+    /// through the elements of the windows they open.
     /// </summary>
     internal static partial class Program
     {

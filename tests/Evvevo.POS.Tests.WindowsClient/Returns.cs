@@ -20,7 +20,7 @@ using Payment = Evvevo.POS.CoreHelper.DataBase.Models.Payment;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// A bill sold and part of it returned on the return screen (issue 22): the goods and the cash
+    /// A bill sold and part of it returned on the return screen: the goods and the cash
     /// tender as the sync brings them, the bill's lines found by the item search and paid in cash on
     /// the payment page, then the return screen opened from the menu, the bill picked, its lines
     /// ticked with the quantity coming back, Proceed, and the return paid on the payment page.
@@ -114,7 +114,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 saved.OkCommand.Execute(null);
             }
             // The sale posted, and a moment at the new bill before the cashier goes on (a close
-            // at once after a sale hangs the client: see the report of issue 22).
+            // at once after a sale hangs the client).
             await Idle(TimeSpan.FromSeconds(30), () => !Till.Connection.Table<Sale>().ToList().Any(i => i.Status == "InActive" || i.Status == "Pending"));
             await Task.Delay(TimeSpan.FromSeconds(10));
             Trace("paid");

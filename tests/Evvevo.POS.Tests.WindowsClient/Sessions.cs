@@ -13,7 +13,7 @@ using Evvevo.POS.Platform.Session.ViewModel;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The cash session of the till (issue 22), open at the cloud when the till signs in: cash in
+    /// The cash session of the till, open at the cloud when the till signs in: cash in
     /// and out from the menu, and closed from the menu's Close Session with the cash counted in the
     /// denomination dialog; the session screen's figures of the closed session are reported.
     /// </summary>

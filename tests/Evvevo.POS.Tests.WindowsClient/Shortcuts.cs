@@ -14,7 +14,7 @@ using Evvevo.POS.Core.Settings;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The sales screen worked from the keyboard (issue 25): the focus once the session is open,
+    /// The sales screen worked from the keyboard: the focus once the session is open,
     /// codes typed where the focus is, and the screen's shortcut keys (the shortcuts the client
     /// ships, bound by the screen's key bindings) pressed as the keyboard presses them.
     /// </summary>

@@ -20,7 +20,7 @@ using SQLiteNetExtensions.Extensions;
 namespace Evvevo.POS.Tests.WindowsClient
 {
     /// <summary>
-    /// The trades' own screens (issue 21): the organisation's vertical, the restaurant's bill grid
+    /// The trades' own screens: the organisation's vertical, the restaurant's bill grid
     /// with its Manage Cart dialog, and the doctor associated from the spotlight search.
     /// </summary>
     internal static partial class Program

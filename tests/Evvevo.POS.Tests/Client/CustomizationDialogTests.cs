@@ -9,7 +9,7 @@ namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
     /// The customization buttons of the sales screen's right-hand panel and the dialogs they open
-    /// (issues 25 and 27), on the client itself (WindowsClient, Customizations.cs): typed into
+    /// on the client itself (WindowsClient, Customizations.cs): typed into
     /// their own boxes and confirmed with their window's OK. The till allows bill discounts
     /// (ABDISC) up to 15% (MAXBD), and its cashier to hold and recall bills (HOLDBILL,
     /// RECALLBILL: without them the hold and recall buttons do nothing).
@@ -19,7 +19,7 @@ namespace Evvevo.POS.Tests.Client
     {
         // Basmati Rice 425.00, Olive Oil 389.50 and Cashew 250g 498.50 (Returns.cs), sold in the
         // session open at the cloud when the till signs in; the last line's quantity, which waits
-        // in its Qty cell (issue 30), kept with Enter.
+        // in its Qty cell, kept with Enter.
         private static readonly string[] Till = { "config:MAXBD=15", "user:ABDISC=1", "user:HOLDBILL=1", "user:RECALLBILL=1", "signedIn:", "stock:", "scan:8902000000010", "scan:8902000000027", "scan:8902000000041", "key:Enter" };
 
         [Fact]

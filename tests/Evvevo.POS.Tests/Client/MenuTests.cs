@@ -7,8 +7,8 @@ using Xunit;
 namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
-    /// The menu in the client itself under Wine (tests/Evvevo.POS.Tests.WindowsClient, Menus.cs),
-    /// issue 25: opened by the main window's menu button, its items as the user's menus grant them,
+    /// The menu in the client itself under Wine (tests/Evvevo.POS.Tests.WindowsClient, Menus.cs):
+    /// opened by the main window's menu button, its items as the user's menus grant them,
     /// and the screens they show.
     /// </summary>
     [Collection("WindowsClient")]

@@ -10,7 +10,7 @@ namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
     /// A bill paid through the screens' own elements in the client under Wine (WindowsClient, the
-    /// actions in tests/Evvevo.POS.Tests.WindowsClient/Payment.cs), issue 26: the session opened by
+    /// actions in tests/Evvevo.POS.Tests.WindowsClient/Payment.cs): the session opened by
     /// the sales screen's Open session button (1000.00), the totals beside the bill, the pay
     /// element, the tender's own field and tender key, the complete key, and the saved-bill page and
     /// its PDF export.

@@ -10,7 +10,7 @@ namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
     /// The return screen and the session close in the client itself under Wine
-    /// (tests/Evvevo.POS.Tests.WindowsClient, Returns.cs and Sessions.cs), issue 22. The till's
+    /// (tests/Evvevo.POS.Tests.WindowsClient, Returns.cs and Sessions.cs). The till's
     /// session is open at the cloud stand-in when it signs in (600.00 opening cash), so its bills
     /// are numbered by the till from 1.
     /// </summary>

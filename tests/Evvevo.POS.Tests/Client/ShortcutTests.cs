@@ -9,7 +9,7 @@ namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
     /// The sales screen worked from the keyboard in the client itself (WindowsClient, the actions
-    /// in tests/Evvevo.POS.Tests.WindowsClient/Shortcuts.cs), issue 25: the session opened from the
+    /// in tests/Evvevo.POS.Tests.WindowsClient/Shortcuts.cs): the session opened from the
     /// screen, codes typed where the focus is, and the screen's shortcut keys, as the client ships
     /// them, pressed as the keyboard presses them. Three runs, each shared by its tests.
     /// </summary>
@@ -30,7 +30,7 @@ namespace Evvevo.POS.Tests.Client
             "typeKeys:" + Shop.Rice, "typeKeys:" + Shop.Rice, "key:Ctrl+F5", "state:held", "key:Ctrl+F6", "answer:OK", "state:recalled" }).ToArray()));
 
         // Goods with no default billing quantity (the stock action's), whose added line is edited in
-        // its Qty cell (issue 30): the oil's 3 typed there, Enter with nothing typed for the salt,
+        // its Qty cell: the oil's 3 typed there, Enter with nothing typed for the salt,
         // the cashew's 0 refused; each next code goes from the search box to a new line.
         private static readonly Lazy<Task<JObject>> Quantities = new Lazy<Task<JObject>>(() => WindowsClient.RunAsync(
             "signedIn:", "stock:", "tenders:", "salesView:", "session:500", "applyManageCart:",

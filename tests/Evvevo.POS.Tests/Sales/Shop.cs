@@ -11,7 +11,7 @@ using SQLiteNetExtensions.Extensions;
 namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
-    /// What the till of the selling tests sells (issue 18): rice at 612.40 inclusive of 5% GST, a
+    /// What the till of the selling tests sells: rice at 612.40 inclusive of 5% GST, a
     /// flask at 849 inclusive of 18% and a hair dryer at 1250 with 12% on top, each with one batch
     /// in stock (40, 15 and 6) and discountable up to the user's limit. The till under Wine
     /// (tests/Evvevo.POS.Tests.WindowsSales) stocks it; the tests scan its barcodes.
