@@ -1,4 +1,4 @@
-// Stand-in for the sign-in accounts service that 122 OAuthLib (ZOAuthKit, AccountsHandler,
+// Stand-in for the sign-in accounts service that OAuthLib (ZOAuthKit, AccountsHandler,
 // NetworkUtil) calls. It has no login page: the authorize call signs in the account it was started
 // with and redirects to the app's listener (http://localhost:20000/) with a code and the client
 // secret encrypted to the app's key (ss_id); the token, user-info and revoke calls then go to the

@@ -1,4 +1,4 @@
-// Stand-in for the DesktopBridge.Helpers library (not served): only the member its caller (132 App)
+// Stand-in for the DesktopBridge.Helpers library (not served): only the member its caller (App)
 // uses. A process runs packaged (through the desktop bridge) when Windows gives it a package name.
 using System;
 using System.Runtime.InteropServices;

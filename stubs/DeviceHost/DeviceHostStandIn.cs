@@ -1,4 +1,4 @@
-// Stand-in for the peripherals device host (the Peripherals/DeviceHost.exe that 149
+// Stand-in for the peripherals device host (the Peripherals/DeviceHost.exe that
 // PeripheralsHelper starts) with a weighing scale, a pole display and a cash drawer behind it.
 // ws://localhost:54749/ws takes the JSON messages of PeripheralsWebSocketProcessor
 // ({deviceType, actionCode, content, deviceName}) and answers {status: PASS|FAIL, message};

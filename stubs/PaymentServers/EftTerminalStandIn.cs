@@ -1,4 +1,4 @@
-// Stand-in for the EFT terminal service (Postilion eSocket.POS) that 080 EFT talks to over TCP at
+// Stand-in for the EFT terminal service (Postilion eSocket.POS) that Payments.EFT.Model talks to over TCP at
 // EFT.HostName:EFT.Port (localhost:23001). Each message is XML after a 2-byte big-endian length
 // (or 0xFF 0xFF and a 4-byte length). Admin INIT of a known terminal is approved, of any other
 // declined. A PURCHASE is approved while the card's available funds cover it (they are then taken)

@@ -1,5 +1,5 @@
 // Stand-in for PdfSharp.Xps (XpsModel.XpsDocument.Open, XpsConverter.Convert): only the members
-// 083 PdfExport calls. The fixed pages of the XPS package are read as markup and drawn on PDF
+// PdfExport calls. The fixed pages of the XPS package are read as markup and drawn on PDF
 // pages of the same size: text (Glyphs) in Arial at its origin and size, and the straight-line
 // paths (Path Data of M, L and Z) that draw rules and boxes; images and curves are left out.
 using System;

@@ -1,7 +1,7 @@
 /*
  * Stand-in for .NET Framework's wminet_utils.dll, for running the client under Wine.
  *
- * System.Management (143 ProcessorHelper's WMI queries) loads the native helper
+ * System.Management (ProcessorHelper's WMI queries) loads the native helper
  * <InstallRoot>\v4.0.30319\wminet_utils.dll, InstallRoot read from
  * HKLM\SOFTWARE\Microsoft\.NETFramework; on Windows the .NET Framework always ships it, a Wine
  * prefix has none. This one exports every function System.Management looks up (all must be

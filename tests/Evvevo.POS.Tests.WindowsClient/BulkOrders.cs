@@ -34,7 +34,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         private static async Task bulkOrders(string appType)
         {
             ConfigFileResolver.ConfigInfo.AppType = Enum.Parse<AppType>(appType);
-            // The till's location, as sign-in (121 LoginLibViewModel) sets it from the registration.
+            // The till's location, as sign-in (LoginLibViewModel) sets it from the registration.
             AppSettings.WebReporter.LocationId = Till.Registration.Register.LocationId.ToString(System.Globalization.CultureInfo.InvariantCulture);
             // What the sync brings: the round-off formula besides the tax formulas, the cash tender
             // (offered to this product), the customers and the products; the tenders are loaded

@@ -34,7 +34,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// </summary>
         private static async Task openCashSession(string openingCash)
         {
-            // Sign-in sets it from the registration (121 MainRegisterLibViewModel); the session
+            // Sign-in sets it from the registration (MainRegisterLibViewModel); the session
             // history is read for it.
             AppSettings.WebReporter.InstallationType = Till.Registration.InstallationType;
             Session session = (await new SessionBuilderAccess().CreateSessionAsync(Till.Registration, double.Parse(openingCash, CultureInfo.InvariantCulture), CancellationToken.None)).Result;
@@ -121,7 +121,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         private static async Task quantityEditor(string quantity)
         {
             // The cashier moves to the bill grid: its last line selected, and the buttons for that
-            // line offered (022 SalesViewModel.IsProductSelected).
+            // line offered (SalesViewModel.IsProductSelected).
             var customizations = Client.MainViewModel.SalesViewModel.BillGridCustomizationViewModel;
             Client.MainViewModel.SalesViewModel.BillGridViewModel.Focus();
             await Idle(TimeSpan.FromSeconds(10), () => customizations.FilterAvailableTypes != null);

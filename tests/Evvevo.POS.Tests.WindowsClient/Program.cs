@@ -30,8 +30,8 @@ namespace Evvevo.POS.Tests.WindowsClient
     /// window, BaseMainViewModel with its database and registration) in this process, with a fresh
     /// configuration and database. Once the first screen is up, the client's database becomes a
     /// registered till stocked by Shop (Till), whose cloud API is the address given, and the sales
-    /// screen is loaded the way sign-in loads it (IRegisterToClientBridge.LoadSalesView, which 121
-    /// calls after a login, through the login sync). Then the cashier's actions run in order on the
+    /// screen is loaded the way sign-in loads it (IRegisterToClientBridge.LoadSalesView, which
+    /// Platform.Registration calls after a login, through the login sync). Then the cashier's actions run in order on the
     /// UI thread: each argument NAME:ARGUMENT calls the method NAME(string) of this class (the
     /// actions of a job are in their own file beside this one). Message boxes are read and closed,
     /// other windows are noted. Arguments: the report file, the cloud API's address, the actions.

@@ -20,7 +20,7 @@ namespace Evvevo.POS.Tests.WindowsClient
     internal static partial class Program
     {
         /// <summary>
-        /// What sign-in takes from the registration into the settings (121 MainRegisterLibViewModel
+        /// What sign-in takes from the registration into the settings (MainRegisterLibViewModel
         /// after a login), which the harness's start leaves unset: the installation type, register
         /// and location that the session list and the cloud queries read.
         /// </summary>

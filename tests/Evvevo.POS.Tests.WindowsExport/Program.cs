@@ -17,7 +17,7 @@ namespace Evvevo.POS.Tests.WindowsExport
     /// <summary>
     /// Arguments: the export (Pdf, Xps or Mail), the export folder, the export wrapper as JSON
     /// (types named), the file name the export screen passes and, for mail, the cloud API link.
-    /// The export runs as 022 ExportOptionViewModel.PerformExportOperation runs it, on an STA
+    /// The export runs as ExportOptionViewModel.PerformExportOperation runs it, on an STA
     /// thread, with the settings the client has set by then; the save dialog is answered with
     /// Save, as the cashier would.
     /// </summary>

@@ -150,7 +150,7 @@ namespace Evvevo.POS.Tests.WindowsSales
             }
             var customizations = screen.Sales.BillGridCustomizationViewModel;
             // The buttons of the selected line, as the client's bridge filters them when a line
-            // is selected (022 SalesViewModel.IsProductSelected).
+            // is selected (SalesViewModel.IsProductSelected).
             await customizations.ToFilterAvailableTypesAsync(screen.Grid.SelectedBillItem);
             customizations.Customization(customizations.FilterAvailableTypes.Single(i => i.UniqueName == button));
             for (int wait = 0; (customizations.isCustomizationRunning || screen.Grid.IsBindItemRunning) && wait < 200; wait++)

@@ -207,7 +207,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
             till.AddProduct(101, "Rice 5kg", "8900000000001", 100, 10);
             using var sales = new SalesScreen(till, CartType.Invoice, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evvevo-no-plug-ins"));
             // The sales screen and the customization screen share the client's cart and bill
-            // discount, as 022's bridges do.
+            // discount, as Platform.CommonClient's bridges do.
             var cart = new[] { sales.Cart };
             sales.Client.Setup(i => i.CartSegment).Returns(() => cart[0]);
             sales.Client.SetupProperty(i => i.BillDiscount);

@@ -2,7 +2,7 @@
 namespace System.Windows.Documents
 {
     /// <summary>
-    /// Named in signatures (the client bridge's print preview), and built by the print layout (154):
+    /// Named in signatures (the client bridge's print preview), and built by the print layout (ExportRuntime):
     /// its page size and its blocks, with no pagination.
     /// </summary>
     public class FlowDocument : FrameworkContentElement

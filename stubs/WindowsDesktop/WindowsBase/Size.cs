@@ -1,5 +1,5 @@
 // Stand-in for System.Windows.Size of WPF's WindowsBase, for test runs on Linux: only the type, for the
-// UIElement.Measure calls of the print layout (154), which measures against an empty size.
+// UIElement.Measure calls of the print layout (ExportRuntime), which measures against an empty size.
 namespace System.Windows
 {
     public struct Size

@@ -17,8 +17,8 @@ using Xunit;
 namespace Evvevo.POS.Tests.BulkSalesOrder
 {
     /// <summary>
-    /// Bulk order conversion (131 BulkOrderViewModel): the open orders are loaded from the cloud API
-    /// grouped by customer, and the ticked ones are handed to the client (022 MenusClientLibrary,
+    /// Bulk order conversion (BulkOrderViewModel): the open orders are loaded from the cloud API
+    /// grouped by customer, and the ticked ones are handed to the client (MenusClientLibrary,
     /// played by a mock), which invoices each through the payment library (see
     /// BulkOrderInvoiceTests).
     /// </summary>

@@ -10,8 +10,8 @@ using Xunit;
 namespace Evvevo.POS.Tests.BulkSalesOrder
 {
     /// <summary>
-    /// How the client (022 MenusClientLibrary.BulkOrderConversion) turns one bulk order into an
-    /// invoice: the order's cart is paid by cash through the payment library (111), which for a
+    /// How the client (MenusClientLibrary.BulkOrderConversion) turns one bulk order into an
+    /// invoice: the order's cart is paid by cash through the payment library (Platform.Payment), which for a
     /// bulk order takes the payment without any prompt or print and saves the numbered sale.
     /// </summary>
     [Collection("ConfigFileResolver")]

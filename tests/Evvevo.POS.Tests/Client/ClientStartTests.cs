@@ -21,7 +21,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.Client
 {
     /// <summary>
-    /// What the client (132) does before its first window, through the classes App and
+    /// What the client (Evvevo.POS.Client) does before its first window, through the classes App and
     /// BaseMainViewModel use, in the client's own build output: the configuration written, the
     /// RuntimeConfiguration of the WPF extension interfaces over the Extensions folder beside the
     /// program, and SyncHelper creating the database for the sync meta shipped beside the program.

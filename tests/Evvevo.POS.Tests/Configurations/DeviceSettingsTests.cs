@@ -14,7 +14,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.Configurations
 {
     /// <summary>
-    /// The settings of 017's printer, pole display, weighing scale, cash drawer and payment terminal
+    /// The settings of Platform.Configurations' printer, pole display, weighing scale, cash drawer and payment terminal
     /// screens, saved and read back through what those view models call (their constructors need
     /// the WPF screens): the till's settings tables and the device host (its stand-in, on a free
     /// port instead of 54749). The printer, terminal and device switches they keep in the

@@ -22,7 +22,7 @@ namespace Evvevo.POS.Tests.DataAccess
     /// <summary>
     /// A retail till for the data-layer tests: a POS database file opened as the client opens it
     /// (SyncEngine.CreateDBInstanceAsync, key included), holding the tables that
-    /// MasterTableOperations.CreateTables and TableOperations.CreateTables (022) create, and the
+    /// MasterTableOperations.CreateTables and TableOperations.CreateTables (Platform.CommonClient) create, and the
     /// settings the till runs with (TillSettings). AppSettings and ConfigFileResolver are static,
     /// so the tests using a till run in the "ConfigFileResolver" collection.
     /// </summary>

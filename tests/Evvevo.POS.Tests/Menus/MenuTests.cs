@@ -12,9 +12,9 @@ using Xunit;
 namespace Evvevo.POS.Tests.Menus
 {
     /// <summary>
-    /// The side menu and About of 099, joined as 022 joins them (MenusLibraryInstance, its
+    /// The side menu and About of Platform.Menus, joined as Platform.CommonClient joins them (MenusLibraryInstance, its
     /// MenusLibraryAccess and MenusToChilderenBridge). The client side of the bridge,
-    /// IMenusToClientBridge (022's MenusClientLibrary, which drives the client's windows), is a
+    /// IMenusToClientBridge (MenusClientLibrary, which drives the client's windows), is a
     /// mock that records what the menus dispatch.
     /// </summary>
     [Collection("ConfigFileResolver")]

@@ -13,7 +13,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.PaymentLibrary
 {
     /// <summary>
-    /// The credit check of 111 that the payment page runs when Credit Sale is tendered
+    /// The credit check of Platform.Payment that the payment page runs when Credit Sale is tendered
     /// (PaymentLibViewModel.TenderClickEventResult): the customer's outstanding comes from the
     /// cloud API, and a sale past the credit limit is refused, with the credit limit dialog, when
     /// the store restricts credit sales there. The check opens a loading window and the dialog, so

@@ -24,7 +24,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
 {
     /// <summary>
     /// A cart paid in cash on the payment page (TenderCommand, then PaymentCompleteCommand), as the
-    /// client (022) joins the page: each cart type is completed with its own document, kept on the
+    /// client (Platform.CommonClient) joins the page: each cart type is completed with its own document, kept on the
     /// till or posted to its own resource of the cloud API stand-in, and nothing else is posted.
     /// </summary>
     [Collection("ConfigFileResolver")]
@@ -201,7 +201,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
             var saved = new TaskCompletionSource<Sale>();
             var completed = new TaskCompletionSource<string>();
             var screen = PaymentCounter.Screen(till, cart, lines, saved);
-            // The documents the page hands to the bill grid (022 BillGridModelLibrary keeps them).
+            // The documents the page hands to the bill grid (BillGridModelLibrary keeps them).
             var items = Mock.Get(screen.BillGridModelItems);
             items.SetupProperty(i => i.Sale);
             items.SetupProperty(i => i.SaleReturn);

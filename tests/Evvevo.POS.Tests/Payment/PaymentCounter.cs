@@ -34,7 +34,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
     internal static class PaymentCounter
     {
         /// <summary>
-        /// The tenders as the client offers them: the payment plug-ins that its build ships (132's
+        /// The tenders as the client offers them: the payment plug-ins that its build ships (the client's
         /// Extensions/Payments and its config.extension) made into tender buttons by
         /// PaymentHelper.EnableActivePayments for the tender types, groups and add-ons synced to
         /// the till. Dispose puts the plug-in set-up back.
@@ -81,7 +81,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         {
             AppSettings.WebReporter.ConfigurationFactory.CounterInvoiceSequence = true;
             AppSettings.WebReporter.ConfigurationFactory.RestrictOrSplitInvoiceBasedOnLimit = "0";
-            // The margin that the theme (157 Standard.xaml) gives the tender screen, in the
+            // The margin that the theme (Standard.xaml) gives the tender screen, in the
             // application's resources (WPF's types are not compiled against here).
             var application = Type.GetType("System.Windows.Application, PresentationFramework", true);
             var resources = application.GetProperty("Resources").GetValue(application.GetProperty("Current").GetValue(null) ?? Activator.CreateInstance(application));
@@ -153,7 +153,7 @@ namespace Evvevo.POS.Tests.PaymentLibrary
         }
 
         /// <summary>
-        /// The payment library as the client (022 PaymentViewModel) makes it, over mocks of the
+        /// The payment library as the client (PaymentViewModel) makes it, over mocks of the
         /// client's bridges.
         /// </summary>
         public static PaymentLibraryInstance Screen(Till till, CartSegment cart, IEnumerable<Product> lines, TaskCompletionSource<Sale> saved)

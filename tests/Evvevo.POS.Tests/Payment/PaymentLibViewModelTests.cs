@@ -29,10 +29,10 @@ using Xunit;
 namespace Evvevo.POS.Tests.PaymentLibrary
 {
     /// <summary>
-    /// The payment page of 111 (PaymentLibViewModel) with the real Cash and Card tenders: a tender
+    /// The payment page of Platform.Payment (PaymentLibViewModel) with the real Cash and Card tenders: a tender
     /// opens in the page, the cashier types the amount and presses Tender, the page shows what is
     /// still to pay or the change, and completing the payment builds, numbers and saves the sale.
-    /// The client (022) is played by mocks of its bridges; the data is a till database (Till).
+    /// The client (Platform.CommonClient) is played by mocks of its bridges; the data is a till database (Till).
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class PaymentLibViewModelTests

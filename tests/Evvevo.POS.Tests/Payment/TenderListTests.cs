@@ -16,7 +16,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.PaymentLibrary
 {
     /// <summary>
-    /// The tender lists of the payment page (111 PaymentHelper.EnableActivePayments), made from the
+    /// The tender lists of the payment page (PaymentHelper.EnableActivePayments), made from the
     /// payment plug-ins that the client's output ships: the page keeps tenders out of a list by
     /// the plug-in's name ("Insurance Claim", "Due Bill", "Credit Sale"), which comes from the
     /// Core resources.

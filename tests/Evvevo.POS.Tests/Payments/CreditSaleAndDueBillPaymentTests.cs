@@ -11,7 +11,7 @@ namespace Evvevo.POS.Tests.Payments
 {
     /// <summary>
     /// Tenders that leave the bill (partly) unpaid: credit sale, charged to the customer, and due
-    /// bill. The customer's credit limit itself is checked by the payment screen (111), which reads
+    /// bill. The customer's credit limit itself is checked by the payment screen (Platform.Payment), which reads
     /// IsCheckCustomerCreditLimit.
     /// </summary>
     [Collection("ConfigFileResolver")]

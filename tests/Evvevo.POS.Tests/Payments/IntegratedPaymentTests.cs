@@ -22,8 +22,8 @@ using Xunit;
 namespace Evvevo.POS.Tests.Payments
 {
     /// <summary>
-    /// Integrated payment tender (078): the payment screen's terminal dialog
-    /// (111 IntegratedPaymentQRViewModel, whose windows are WPF) starts the transaction on the
+    /// Integrated payment tender (Payments.IntegratedPayment.Model): the payment screen's terminal dialog
+    /// (IntegratedPaymentQRViewModel, whose windows are WPF) starts the transaction on the
     /// integrated payments server (the stand-in, IntegratedPaymentsUrl) for the configured
     /// terminal and reads its status; the tender then completes.
     /// </summary>

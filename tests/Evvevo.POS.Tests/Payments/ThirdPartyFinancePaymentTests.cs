@@ -12,7 +12,7 @@ namespace Evvevo.POS.Tests.Payments
     /// <summary>
     /// Third-party finance tender: the amount the finance company pays is entered on the
     /// configuration view model. The tender itself calls no server; the delivery order lookup
-    /// (getDoDetails on the cloud API) sits behind the sales screen's DO dialog (146), which is WPF.
+    /// (getDoDetails on the cloud API) sits behind the sales screen's DO dialog (Platform.SalesCustomization), which is WPF.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class ThirdPartyFinancePaymentTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
-    /// The EVDEZA integration (064/059/001) as the client starts it (BaseMainViewModel: BuildNew,
+    /// The EVDEZA integration (Inter.EVDEZA, Inter.EVDEZA.Model and Inter.EVDEZA.WPF) as the client starts it (BaseMainViewModel: BuildNew,
     /// InitializeThirdPartyFunctions) and as the sale upload asks it for its request headers
     /// (SyncEngine through AuthHeaders.GetAuthHeaders) in the EVDEZA app.
     /// </summary>

@@ -15,7 +15,7 @@ namespace Evvevo.POS.Tests.Plugins
     /// <summary>
     /// Writing the PDF or XPS file needs WPF's XPS writer, pagination and rendering (and a file
     /// dialog), and printing needs a print queue, none of which run on Linux; these tests stop at the
-    /// checks made before that. The layout of the bill (154 ExportRuntime): SavedBillExportTests.
+    /// checks made before that. The layout of the bill (ExportRuntime): SavedBillExportTests.
     /// </summary>
     public class ExportTests
     {

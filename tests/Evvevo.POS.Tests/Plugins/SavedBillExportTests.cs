@@ -31,8 +31,8 @@ namespace Evvevo.POS.Tests.Plugins
 {
     /// <summary>
     /// Exports of a bill saved on the till (SaleBuilder, SaleRepositry), with its print model built as
-    /// the export screen builds it (022 ExportOptionViewModel: PrintExtension.ConstructModel and an
-    /// ExportWrapper around the profile). The print layout runs through 154's panes on the test
+    /// the export screen builds it (ExportOptionViewModel: PrintExtension.ConstructModel and an
+    /// ExportWrapper around the profile). The print layout runs through ExportRuntime's panes on the test
     /// stand-in of WPF's element types, which keep the elements and their text but lay out nothing.
     /// </summary>
     [Collection("ConfigFileResolver")]
@@ -56,7 +56,7 @@ namespace Evvevo.POS.Tests.Plugins
             Sale bill = await SavedBillAsync(till);
             PrintModel printModel = await PrintModelAsync(bill, till);
 
-            // As 093 PrintExport lays the bill out before sending it to the printer.
+            // As PrintExport lays the bill out before sending it to the printer.
             IExportConfiguration layout = new ExportWrapperBase();
             var result = (ExportResult)layout.GetFlowDocument(PrintWrapper(printModel), true);
 
@@ -101,7 +101,7 @@ namespace Evvevo.POS.Tests.Plugins
             };
             ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
 
-            // Print (093) lays out every copy with its title; PDF and XPS (083, 113) lay out once.
+            // Print (PrintExport) lays out every copy with its title; PDF and XPS (PdfExport, XpsExport) lay out once.
             var printed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
             var filed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, false);
 
@@ -115,7 +115,7 @@ namespace Evvevo.POS.Tests.Plugins
         }
 
         /// <summary>
-        /// 113 XpsExport and 083 PdfExport on Windows' own WPF (WindowsExport), as the export screen
+        /// XpsExport and PdfExport on Windows' own WPF (WindowsExport), as the export screen
         /// runs them, the file named after the invoice and saved where the dialog offers it: the
         /// export folder. PDF text is read with PdfPig.
         /// </summary>
@@ -150,8 +150,8 @@ namespace Evvevo.POS.Tests.Plugins
         private static readonly string[] PdfBill = Bill.SelectMany(i => i.Split(' ')).Concat(new[] { "Page", "1", "of", "1" }).ToArray();
 
         /// <summary>
-        /// The mail export (107) on Windows' own WPF: the mail data composed as the export screen
-        /// composes it (ExportOptionViewModel.MailInvoiceData), then MailExport has 083 write the
+        /// The mail export (Export.Mail.Model) on Windows' own WPF: the mail data composed as the export screen
+        /// composes it (ExportOptionViewModel.MailInvoiceData), then MailExport has PdfExport write the
         /// bill's PDF and posts the mail with that PDF attached.
         /// </summary>
         [Fact]

@@ -16,7 +16,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.Registration
 {
     /// <summary>
-    /// Login and register selection (121) against the cloud API stand-in, whose licence answers
+    /// Login and register selection (Platform.Registration) against the cloud API stand-in, whose licence answers
     /// always refuse. Register selection starts behind the login: from a registration and login
     /// kept in the till's database by an earlier run, as the location screen (LocationLibViewModel,
     /// internal and WPF-bound) drives RegistrationActivator.

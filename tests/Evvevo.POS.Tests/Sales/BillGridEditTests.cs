@@ -5,8 +5,8 @@ using static Evvevo.POS.Tests.Sales.WindowsTill;
 namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
-    /// A scanned line edited through the bill grid's buttons (027 BillGridCustomizationViewModel,
-    /// with the plug-ins the client ships), and the bill grid (018) taxing and totalling the bill
+    /// A scanned line edited through the bill grid's buttons (BillGridCustomizationViewModel,
+    /// with the plug-ins the client ships), and the bill grid (Platform.Sales) taxing and totalling the bill
     /// again, on Windows' own WPF (WindowsTill).
     /// </summary>
     public class BillGridEditTests

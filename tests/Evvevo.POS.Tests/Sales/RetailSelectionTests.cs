@@ -15,7 +15,7 @@ namespace Evvevo.POS.Tests.Sales
 {
     /// <summary>
     /// Item selection of the retail vertical: the matrix and serial steps of RetailSalesMediater
-    /// (041) on 149's matrix and serial repositories, and the bill grid's (018) automatic batch
+    /// (Platform.SalesRetail) on DataAccess's matrix and serial repositories, and the bill grid's (Platform.Sales) automatic batch
     /// selection. The selection dialogs are WPF windows; these are the steps around them.
     /// </summary>
     [Collection("ConfigFileResolver")]

@@ -25,7 +25,7 @@ namespace Evvevo.POS.Tests.Sales
     /// The sales screen's view models joined as the client joins them (SalesLibraryInstance,
     /// SalesLibraryAccess with the retail mediator), on a till, with the plug-ins that
     /// RuntimeConfiguration finds under the extension folder given (the Extensions folder the
-    /// client ships beside its program), as the client's start makes it. The client's bridges (022's SalesClientLibrary and BillGridModelLibrary)
+    /// client ships beside its program), as the client's start makes it. The client's bridges (SalesClientLibrary and BillGridModelLibrary)
     /// work on the client's own sales screen, so ISalesToClientBridge is a mock holding the cart,
     /// and IBillGridModelItems hands each call to the grid view model's member of the same name,
     /// as BillGridModelLibrary does. The cart views are WPF controls: without WPF (the Linux test
@@ -85,8 +85,8 @@ namespace Evvevo.POS.Tests.Sales
         public BillGridLibViewModel Grid => Sales.BillGridViewModel;
 
         /// <summary>
-        /// A barcode scanned: looked up as the scanner's search does (022
-        /// SearchViewModel.GetSearchResult: the active products of that EAN code), and what it
+        /// A barcode scanned: looked up as the scanner's search does
+        /// (SearchViewModel.GetSearchResult: the active products of that EAN code), and what it
         /// found bound as the search binds a scan; done when the bill grid has done with it.
         /// </summary>
         public async Task ScanAsync(string barcode)
@@ -106,7 +106,7 @@ namespace Evvevo.POS.Tests.Sales
         }
 
         /// <summary>
-        /// Stand-in for 022's BillGridModelLibrary: each member goes to the grid's member of the
+        /// Stand-in for BillGridModelLibrary: each member goes to the grid's member of the
         /// same name and parameter types (and defaults for the grid's further optional ones).
         /// </summary>
         public class GridItems : DispatchProxy

@@ -23,7 +23,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.SalesCustomization
 {
     /// <summary>
-    /// Sales customization (146): Hold, as the screen's hold button and the client's hold key run
+    /// Sales customization (Platform.SalesCustomization): Hold, as the screen's hold button and the client's hold key run
     /// it (SalesCustomizationLibraryAccess.PerformHoldBill), parks the sale's cart with its bill
     /// discount, other charges and salesman in the program's hold tables and opens a new sale; a
     /// recalled bill comes back with its discount. The client's bridges are mocks over the cart
@@ -33,7 +33,7 @@ namespace Evvevo.POS.Tests.SalesCustomization
     public class HoldRecallTests : IDisposable
     {
         private readonly TillSettings settings = new TillSettings();
-        // The hold tables as 022 MasterTableOperations creates them.
+        // The hold tables as MasterTableOperations creates them.
         private readonly SyncEngine engine = Till.Database(typeof(Hold), typeof(HoldProduct), typeof(HoldOffers), typeof(HoldModifier),
             typeof(VerticlHoldObjetcts), typeof(DeliveryAddress), typeof(HomeDeliveryAttribute));
         private readonly Mock<ISalesCustomizationToClientBridge> client = new Mock<ISalesCustomizationToClientBridge> { DefaultValue = DefaultValue.Mock };
@@ -104,7 +104,7 @@ namespace Evvevo.POS.Tests.SalesCustomization
         /// <summary>
         /// A sale of two at 100 with a 10% bill discount (180), held with the hold button and
         /// recalled into the new sale with the recall button, the held bill taken in its dialog:
-        /// the sales screen's grid (018) taxes and totals the recalled bill with its discount, as
+        /// the sales screen's grid (Platform.Sales) taxes and totals the recalled bill with its discount, as
         /// before the hold. The recall dialog is WPF, so the screens run on Windows' own WPF, in
         /// tests/Evvevo.POS.Tests.WindowsScreens under Wine, with the client's bridges as mocks
         /// that share its cart and bill discount.

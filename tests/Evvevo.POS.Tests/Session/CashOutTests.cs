@@ -19,11 +19,11 @@ using Cash = Evvevo.POS.CoreHelper.DataBase.Models.SessionCashTransactions;
 namespace Evvevo.POS.Tests.Sessions
 {
     /// <summary>
-    /// Cash in and out of the open session through 089 CashOutViewModel, as the session screen
+    /// Cash in and out of the open session through CashOutViewModel, as the session screen
     /// and the menu's cash in/out use it, and a session opened, moved and closed (CashHandViewModel)
     /// against the cloud API stand-in. SessionViewModel's constructor builds WPF views, so the
     /// session screen is made without it and given what the screens read: the session repositry
-    /// and builder, the open session and the bridge (a mock: the client side is 022's).
+    /// and builder, the open session and the bridge (a mock: the client side is Platform.CommonClient's).
     /// Opening and closing the session beneath the screens is DataAccess/SessionTests.
     /// </summary>
     [Collection("ConfigFileResolver")]

@@ -12,7 +12,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.StandIns
 {
     /// <summary>
-    /// Add-on licences asked for by 151 SyncEngine from the cloud API stand-in, which
+    /// Add-on licences asked for by SyncEngine from the cloud API stand-in, which
     /// WebReporterLink points at, and feedback sent to it as SamUrl. Sales upload and offline
     /// bills against it: DataAccess/SaleTests.
     /// </summary>
@@ -50,7 +50,7 @@ namespace Evvevo.POS.Tests.StandIns
             ConfigFileResolver.ConfigInfo.SamUrl = cloud.Url;
             ConfigFileResolver.ConfigInfo.ProductCode = "GB";
 
-            // What the feedback dialog (022 FeedBackViewModel.SendFeedback) sends.
+            // What the feedback dialog (FeedBackViewModel.SendFeedback) sends.
             var sent = await new FeedbackProcessorAccess().PostFeedbackToSam("Rating : 4Remarks : Printer is slow", CancellationToken.None);
 
             Assert.True(sent.Result, sent.InternalException?.Message);

@@ -8,7 +8,7 @@ namespace Evvevo.POS.Tests.StandIns
     /// <summary>
     /// The device host where a Windows build has it (peripherals\RalnedexPOS_peripherals.exe beside
     /// the program, the device host stand-in, deployed as in the client's Windows build): with the
-    /// pole display enabled, 149 PeripheralsHelper.InvokePeripherals, as the client's bridge calls
+    /// pole display enabled, PeripheralsHelper.InvokePeripherals, as the client's bridge calls
     /// it, starts it, and the welcome text reaches its pole display. Runs in
     /// tests/Evvevo.POS.Tests.WindowsScreens under Wine, since the device host is started as a
     /// Windows program.

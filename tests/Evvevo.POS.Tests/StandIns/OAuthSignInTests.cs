@@ -18,7 +18,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.StandIns
 {
     /// <summary>
-    /// The sign-in of 122 OAuthLib against the accounts stand-in, up to its tokens and user.
+    /// The sign-in of OAuthLib against the accounts stand-in, up to its tokens and user.
     /// PresentLoginScreenInBrowser itself needs Windows (WinForms, a browser, DPAPI), so the test
     /// plays the browser and calls the steps it runs after the redirect.
     /// </summary>

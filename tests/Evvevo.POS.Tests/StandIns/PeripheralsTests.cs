@@ -10,7 +10,7 @@ using Xunit;
 namespace Evvevo.POS.Tests.StandIns
 {
     /// <summary>
-    /// Weighing scale, pole display and cash drawer through 149 PeripheralsHelper and its web socket
+    /// Weighing scale, pole display and cash drawer through PeripheralsHelper and its web socket
     /// client, against the device host stand-in (on a free port instead of the fixed 54749).
     /// </summary>
     [Collection("ConfigFileResolver")]

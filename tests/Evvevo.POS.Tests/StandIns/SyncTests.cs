@@ -23,10 +23,10 @@ using CustomerModel = Evvevo.POS.CoreHelper.DataBase.Models.Customer;
 namespace Evvevo.POS.Tests.StandIns
 {
     /// <summary>
-    /// Full and incremental syncs of 151 SyncEngine from master data kept by the cloud API
+    /// Full and incremental syncs of SyncEngine from master data kept by the cloud API
     /// stand-in, joined as the client joins it (BaseMainViewModel): the sync screen's library
-    /// instance over 022's SyncEngineDataRepo, 022's SyncHelper made from it and given to
-    /// MainViewModel, and SyncHelper.DBInstanceAsync making the database with 022's master table
+    /// instance over SyncEngineDataRepo, SyncHelper made from it and given to
+    /// MainViewModel, and SyncHelper.DBInstanceAsync making the database with Platform.CommonClient's master table
     /// bridge and tables. The screen's side of the bridge (SyncProcessViewModel, which needs the
     /// sales screen) is played by a small stand-in below.
     /// </summary>
@@ -141,7 +141,7 @@ namespace Evvevo.POS.Tests.StandIns
         }
 
         /// <summary>
-        /// The sync screen's part of a sync (022's SyncProcessViewModel): nothing to show, nothing
+        /// The sync screen's part of a sync (SyncProcessViewModel): nothing to show, nothing
         /// to start.
         /// </summary>
         private sealed class SyncScreen : ISyncEngineToClientBridge
