@@ -14,7 +14,6 @@ using Evvevo.POS.Client;
 using Evvevo.POS.Client.View;
 using Evvevo.POS.Client.ViewModel;
 using Evvevo.POS.Core.Helpers;
-using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -135,7 +134,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Till.Connection.InsertOrReplace(new Organization { Id = 1, StateCode = 29, TaxType = "GST", FinancialYearEnd = DateTime.Today.AddYears(1).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) });
                 Till.Connection.InsertOrReplace(new Location { Id = 11, StateCode = 29, GstRegType = RegType.GST, TaxType = "GST" });
 
-                await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
+                await Client.MainViewModel.RegisterViewModel.LoadSalesView();
                 await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
                 Screen = Client.Content as SalesView;
                 Report["screen"] = Client.Content?.GetType().Name;

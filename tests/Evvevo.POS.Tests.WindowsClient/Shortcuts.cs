@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Evvevo.POS.Client.View;
-using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 
 namespace Evvevo.POS.Tests.WindowsClient
@@ -38,7 +37,7 @@ namespace Evvevo.POS.Tests.WindowsClient
         /// </summary>
         private static async Task salesView(string argument)
         {
-            await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
+            await Client.MainViewModel.RegisterViewModel.LoadSalesView();
             await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view != Screen && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
             Screen = Client.Content as SalesView;
         }

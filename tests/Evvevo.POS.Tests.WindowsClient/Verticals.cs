@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Evvevo.POS.Client.View;
-using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
@@ -53,7 +52,7 @@ namespace Evvevo.POS.Tests.WindowsClient
                 Till.Connection.Insert(new Doctor { Id = 1, Name = "Dr Asha Mehta", Mobile = "9800011111", PracticeNumber = "PR-1001", PrescriberBhfNumber = "BHF-1", Status = "Active" });
                 Till.Connection.Insert(new RegisterConfiguration { Id = 1, TagId = "PHARM_CTR", ConfigValue = "1" });
             }
-            await ((IRegisterToClientBridge)Client.MainViewModel.RegisterViewModel).LoadSalesView();
+            await Client.MainViewModel.RegisterViewModel.LoadSalesView();
             await Idle(TimeSpan.FromSeconds(60), () => Client.Content is SalesView view && view != Screen && view.IsLoaded && !AppSettings.WebReporter.IsLoginSync);
             Screen = Client.Content as SalesView;
             Report["vertical"] = AppSettings.WebReporter.CurrentVertical?.GetType().Name;

@@ -222,7 +222,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
             client.Setup(i => i.PerformPasswordAuthentication(It.IsAny<string>(), It.IsAny<CancellationToken>()))
                 .ReturnsAsync(new OperationResult<PasswordAuthenticationResult> { Result = PasswordAuthenticationResult.ConfigurationDisabled });
             var items = DispatchProxy.Create<IBillGridModelItems, SalesScreen.GridItems>();
-            ((SalesScreen.GridItems)(object)items).Grid = sales.Grid;
+            ((SalesScreen.GridItems)items).Grid = sales.Grid;
             var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), sales.Cart, true)
             {
                 SalesCustomizationToClientBridge = client.Object,
@@ -275,7 +275,7 @@ namespace Evvevo.POS.Tests.WindowsScreens
             client.Setup(i => i.CartSegment).Returns(sales.Cart);
             client.Setup(i => i.GetSyncEngine()).Returns(till.SyncEngine);
             var items = DispatchProxy.Create<IBillGridModelItems, SalesScreen.GridItems>();
-            ((SalesScreen.GridItems)(object)items).Grid = sales.Grid;
+            ((SalesScreen.GridItems)items).Grid = sales.Grid;
             var screen = new SalesCustomizationLibraryInstance(new ViewModelBase(), sales.Cart, true)
             {
                 SalesCustomizationToClientBridge = client.Object,

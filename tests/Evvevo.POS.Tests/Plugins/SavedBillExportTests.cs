@@ -13,7 +13,6 @@ using System.Xml.Linq;
 using CloudApi;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
-using Evvevo.POS.Core.Export.ExportHelper;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -57,10 +56,9 @@ namespace Evvevo.POS.Tests.Plugins
             PrintModel printModel = await PrintModelAsync(bill, till);
 
             // As PrintExport lays the bill out before sending it to the printer.
-            IExportConfiguration layout = new ExportWrapperBase();
-            var result = (ExportResult)layout.GetFlowDocument(PrintWrapper(printModel), true);
+            var result = (ExportResult)new ExportWrapperBase().GetFlowDocument(PrintWrapper(printModel), true);
 
-            var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
+            var pages = result.FlowDocuments.Cast<object>().ToList();
             var text = pages.SelectMany(Texts).ToList();
             Assert.Single(pages);
             Assert.True(result.ShouldPrint);
@@ -77,9 +75,9 @@ namespace Evvevo.POS.Tests.Plugins
             ExportWrapper wrapper = PrintWrapper(await PrintModelAsync(await SavedBillAsync(till), till));
             ((PrintProfileDetail)wrapper.PrintProfileDetail).HeaderHeight = 198;
 
-            var result = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
+            var result = (ExportResult)new ExportWrapperBase().GetFlowDocument(wrapper, true);
 
-            var pages = ((IEnumerable)result.FlowDocuments).Cast<object>().ToList();
+            var pages = result.FlowDocuments.Cast<object>().ToList();
             Assert.Equal(2, pages.Count);
             Assert.Equal(Bill, pages.SelectMany(Texts));
         }
@@ -102,14 +100,14 @@ namespace Evvevo.POS.Tests.Plugins
             ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
 
             // Print (PrintExport) lays out every copy with its title; PDF and XPS (PdfExport, XpsExport) lay out once.
-            var printed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, true);
-            var filed = (ExportResult)((IExportConfiguration)new ExportWrapperBase()).GetFlowDocument(wrapper, false);
+            var printed = (ExportResult)new ExportWrapperBase().GetFlowDocument(wrapper, true);
+            var filed = (ExportResult)new ExportWrapperBase().GetFlowDocument(wrapper, false);
 
-            var copies = ((IEnumerable)printed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()).ToList();
+            var copies = printed.FlowDocuments.Cast<object>().Select(i => Texts(i).ToList()).ToList();
             Assert.Equal(1, printed.NumberOfCopies);
             Assert.Equal(new[] { "ORIGINAL", "DUPLICATE" }, copies.Select(i => i[1]));
             Assert.All(copies, i => Assert.Equal("163.00", i.Last()));
-            var file = Assert.Single(((IEnumerable)filed.FlowDocuments).Cast<object>().Select(i => Texts(i).ToList()));
+            var file = Assert.Single(filed.FlowDocuments.Cast<object>().Select(i => Texts(i).ToList()));
             Assert.Equal(2, filed.NumberOfCopies);
             Assert.Equal("COPY", file[1]);
         }

@@ -61,7 +61,7 @@ namespace Evvevo.POS.Tests.Sales
             AppSettings.WebReporter.ConfigurationFactory = settings;
             Sales = MainSalesLibViewModel.Instance.SalesViewModel;
             var items = DispatchProxy.Create<IBillGridModelItems, GridItems>();
-            ((GridItems)(object)items).Grid = Sales.BillGridViewModel;
+            ((GridItems)items).Grid = Sales.BillGridViewModel;
             instance.BillGridModelItems = items;
             instance.SalesLibraryAccess.CreateSubSalesElements();
             if (!withViews)
