@@ -40,7 +40,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
             {
                 Canvas.SetLeft(img, leftMargin);
                 // The top offset is the barcode height times pixelValue, not a field position.
-                Canvas.SetTop(img, (double)height * pixelValue);
+                Canvas.SetTop(img, height * pixelValue);
             }
 
             return img;

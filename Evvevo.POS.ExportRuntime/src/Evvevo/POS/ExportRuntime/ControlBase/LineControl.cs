@@ -103,7 +103,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
 
         internal static Line GetLine(double x1, double y1, double x2, double y2, string color, int width)
         {
-            var line1 = new Line
+            var line = new Line
             {
                 X1 = x1,
                 Y1 = y1,
@@ -112,7 +112,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
                 StrokeThickness = width,
                 Stroke = Utils.GetBrushes(color, false)
             };
-            return line1;
+            return line;
         }
     }
 }

@@ -84,8 +84,8 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                         // not touch the caller's model. If serialization fails, Clone returns the
                         // same instance, and the assignment below then overwrites the original's
                         // Products.
-                        var pModel = this.Clone((PrintModel)(exportWrapper.PrintModel));
-                        pModel.Products = p.PrintProduct;
+                        var categoryPrintModel = this.Clone((PrintModel)(exportWrapper.PrintModel));
+                        categoryPrintModel.Products = p.PrintProduct;
 
                         var wrapper = new ExportWrapper
                         {
@@ -93,7 +93,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                             HasPixel = true,
                             PrintProfileDetail = item.PrintProfileDetail,
                             PrintFieldDetails = item.PrintFieldDetails,
-                            PrintModel = pModel
+                            PrintModel = categoryPrintModel
                         };
 
                         RootCreateFlowDocument(item, wrapper);
@@ -186,14 +186,14 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
         private void RootCreateFlowDocument(ProfileWrapperData item, ExportWrapper exportWrapper, System.Drawing.Graphics graphics = null)
         {
             PrintProfileDetail = item.PrintProfileDetail as PrintProfileDetail;
-            PrintFieldDetails = (object)item.PrintFieldDetails as List<PrintFieldDetail>;
+            PrintFieldDetails = item.PrintFieldDetails as List<PrintFieldDetail>;
             ExportWrapper = exportWrapper;
             // Falls back to 4.233 per row when the profile gives no positive row height.
             EachRowDetailHeight = (PrintProfileDetail.EachRowDetailHeight > 0) ? PrintProfileDetail.EachRowDetailHeight : 4.233;
-            // 3.7795275591 is the number of WPF device-independent pixels (1/96 in) per
+            // ConstValues.Pixel is the number of WPF device-independent pixels (1/96 in) per
             // millimetre. With HasPixel, a profile value of 80 becomes about 302.36 px; without
             // it, values are used as they are.
-            Pixel = exportWrapper.HasPixel ? 3.7795275591 : 1;
+            Pixel = exportWrapper.HasPixel ? ConstValues.Pixel : 1;
             IsPagination = Utils.ShouldSetHeight(PrintProfileDetail);
             PaperType = Utils.GetPaperType(PrintProfileDetail);
             PropValueFinder.PrintPageNumber = 0;
@@ -318,7 +318,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
 
                 double pageHeight = 0;
                 // Width in px, passed to the header panes as the page width.
-                double tempSampleHeight = PrintProfileDetail.PaperWidth * Pixel;
+                double pageWidth = PrintProfileDetail.PaperWidth * Pixel;
 
                 // The page number is static and goes up once per page. It is reset for each copy.
                 PropValueFinder.PrintPageNumber = PropValueFinder.PrintPageNumber + 1;
@@ -338,9 +338,9 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 if (fieldDetails != null && fieldDetails.Any())
                 {
                     if (isFirstCall)
-                        AssignReportHeader(fieldDetails, callFromDetailPane, graphics, pageHeight, tempSampleHeight);
+                        AssignReportHeader(fieldDetails, callFromDetailPane, graphics, pageHeight, pageWidth);
 
-                    AssignPageHeader(fieldDetails, callFromDetailPane, graphics, pageHeight, tempSampleHeight);
+                    AssignPageHeader(fieldDetails, callFromDetailPane, graphics, pageHeight, pageWidth);
 
                     // Extra fields are added to every page, because this step runs on each call.
                     AssignAdditionalFields();
@@ -454,7 +454,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 return;
             }
 
-            Canvas mainCanvas1 = new Canvas();
+            Canvas detailsCanvas = new Canvas();
 
             var printModel = ExportWrapper.PrintModel as PrintModel;
             var products = printModel?.Products?.ToList();
@@ -510,10 +510,10 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                     foreach (var details in groupValues)
                     {
                         var concatenatedForDetails = string.Empty;
-                        var detailss = details?.ToList();
-                        if (!(detailss).IsNullOrEmpty())
+                        var lineFields = details?.ToList();
+                        if (!(lineFields).IsNullOrEmpty())
                         {
-                            foreach (var printFieldDetail in detailss)
+                            foreach (var printFieldDetail in lineFields)
                             {
                                 var colType = EnumHelper.ParseEnum<ColumnType>(printFieldDetail.ColType);
                                 if (colType == ColumnType.PLU)
@@ -556,9 +556,9 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                     Canvas.SetTop(dCanvas, (PrintProfileDetail.DetailHeightTop - adjustedHeight) * Pixel);
                 }
 
-                mainCanvas1.Children.Add(dCanvas);
+                detailsCanvas.Children.Add(dCanvas);
 
-                ParentCanvas.Children.Add(mainCanvas1);
+                ParentCanvas.Children.Add(detailsCanvas);
             }
             // Pages again only when products remain after the last one placed. The current page is
             // closed with a page footer without the report footer, added to the list, and the next
@@ -566,8 +566,8 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
             if (fieldDetails != null && fieldDetails.Any() && products != null && (productCount + 1) < products.Count && IsPagination)
             {
                 AssignPageFooter(detailHeight, false, graphics);
-                BlockUIContainer blockUIContainer1 = new BlockUIContainer { Child = ParentCanvas };
-                FlowDocumentWrapper.Blocks.Add(blockUIContainer1);
+                BlockUIContainer blockUIContainer = new BlockUIContainer { Child = ParentCanvas };
+                FlowDocumentWrapper.Blocks.Add(blockUIContainer);
                 FlowDocuments.Add(FlowDocumentWrapper);
                 CreateFlowDocument(0, productCount + 1, false, true, graphics);
                 detailHeight = LastPageDetailHeight;
@@ -579,8 +579,8 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 if (IsPagination && PaperType == PaperType.DynamicDotNoMatrix && detailHeight + pageHeight + (PrintProfileDetail.FooterHeight * Pixel) > PrintProfileDetail.PaperHeight * Pixel)
                 {
                     AssignPageFooter(detailHeight, false, graphics);
-                    BlockUIContainer blockUIContainer1 = new BlockUIContainer { Child = ParentCanvas };
-                    FlowDocumentWrapper.Blocks.Add(blockUIContainer1);
+                    BlockUIContainer blockUIContainer = new BlockUIContainer { Child = ParentCanvas };
+                    FlowDocumentWrapper.Blocks.Add(blockUIContainer);
                     FlowDocuments.Add(FlowDocumentWrapper);
                     CreateFlowDocument(0, productCount + 1, false, true, graphics);
                     detailHeight = LastPageDetailHeight;

@@ -75,8 +75,8 @@ namespace Evvevo.POS.ExportRuntime.Helpers
             object propValue = 0;
             Log.Info("inside GetFunctionField");
             var printFunctionFields = profileDetail.PrintFunctionFields.OrderBy(i => i.Id).ToList();
-            var securityKey = string.Empty;
-            string mSymbol;
+            var expression = string.Empty;
+            string symbol;
             foreach (var item in printFunctionFields)
             {
                 if (item.FieldName != string.Empty)
@@ -86,17 +86,17 @@ namespace Evvevo.POS.ExportRuntime.Helpers
                         case "(":
                         case ")":
                             // Parentheses are appended without a symbol or a value.
-                            securityKey += item.FieldName;
+                            expression += item.FieldName;
                             continue;
                         default:
                             // "x" is mapped to "*" because Compute only accepts "*" for
                             // multiplication.
-                            mSymbol = item.ArithmeticSymbol.ConvertLower() == "x" ? "*" : item.ArithmeticSymbol;
+                            symbol = item.ArithmeticSymbol.ConvertLower() == "x" ? "*" : item.ArithmeticSymbol;
                             break;
                     }
 
                     propValue = ClassHelper.GetPropValue(printModel, item.FieldName, endObj);
-                    securityKey = securityKey + mSymbol + propValue;
+                    expression = expression + symbol + propValue;
                 }
             }
 
@@ -105,7 +105,7 @@ namespace Evvevo.POS.ExportRuntime.Helpers
             {
                 // An invalid expression, such as one built from an empty property value, is logged
                 // and makes the method return null.
-                total = new DataTable().Compute(securityKey, null);
+                total = new DataTable().Compute(expression, null);
             }
             catch (Exception ex)
             {
@@ -127,17 +127,17 @@ namespace Evvevo.POS.ExportRuntime.Helpers
         {
             object propValue = 0;
             var printFunctionFields = profileDetail.PrintFunctionFields.OrderBy(i => i.Id).ToList();
-            var securityKey = string.Empty;
+            var joinedValue = string.Empty;
             foreach (var item in printFunctionFields)
             {
                 if (item.FieldName != string.Empty)
                 {
                     propValue = ClassHelper.GetPropValue(printModel, item.FieldName, endObj);
-                    securityKey = securityKey + item.ArithmeticSymbol + propValue;
+                    joinedValue = joinedValue + item.ArithmeticSymbol + propValue;
                 }
             }
 
-            return securityKey;
+            return joinedValue;
         }
     }
 }

@@ -227,8 +227,8 @@ public static class Utils
             bool isSuccess = int.TryParse(value, out val);
             if (isSuccess)
             {
-                var byts = BitConverter.GetBytes(val);
-                Color clr = Color.FromRgb(byts[2], byts[1], byts[0]);
+                var bytes = BitConverter.GetBytes(val);
+                Color clr = Color.FromRgb(bytes[2], bytes[1], bytes[0]);
                 return new SolidColorBrush(clr);
             }
             return isFillCall ? Brushes.Transparent : Brushes.Black;
@@ -252,8 +252,8 @@ public static class Utils
             bool isSuccess = int.TryParse(value, out val);
             if (isSuccess)
             {
-                var byts = BitConverter.GetBytes(val);
-                System.Drawing.Color clr = System.Drawing.Color.FromArgb(byts[2], byts[1], byts[0]);
+                var bytes = BitConverter.GetBytes(val);
+                System.Drawing.Color clr = System.Drawing.Color.FromArgb(bytes[2], bytes[1], bytes[0]);
                 return new System.Drawing.SolidBrush(clr);
             }
             return isFillCall ? System.Drawing.Brushes.Transparent : System.Drawing.Brushes.Black;

@@ -295,30 +295,30 @@ namespace Evvevo.POS.ExportRuntime.PaneBase
             }
             // The canvas top uses the same rules as footerTop, but without the YPosition of each
             // field or the adjustment.
-            double sbTop = 0;
+            double footerCanvasTop = 0;
             if (paperType == PaperType.Continuous)
             {
                 if (isPageFooter)
                 {
-                    sbTop = printProfileDetail.DetailHeightTop * pixel + detailHeight;
+                    footerCanvasTop = printProfileDetail.DetailHeightTop * pixel + detailHeight;
                 }
                 else
                 {
-                    sbTop = printProfileDetail.DetailHeightTop * pixel + printProfileDetail.PageFooterHeight * pixel + detailHeight;
+                    footerCanvasTop = printProfileDetail.DetailHeightTop * pixel + printProfileDetail.PageFooterHeight * pixel + detailHeight;
                 }
             }
             else
             {
                 if (isPageFooter)
                 {
-                    sbTop = printProfileDetail.PageFooterHeightTop * pixel;
+                    footerCanvasTop = printProfileDetail.PageFooterHeightTop * pixel;
                 }
                 else
                 {
-                    sbTop = printProfileDetail.FooterHeightTop * pixel;
+                    footerCanvasTop = printProfileDetail.FooterHeightTop * pixel;
                 }
             }
-            Canvas.SetTop(footerCanvas, sbTop);
+            Canvas.SetTop(footerCanvas, footerCanvasTop);
      
             return footerCanvas;
 
