@@ -207,18 +207,18 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             {
                 if (!string.IsNullOrEmpty(searchQuery))
                 {
-                    List<CashDrawerSequence> tempList = new List<CashDrawerSequence>();
+                    List<CashDrawerSequence> matchingSequences = new List<CashDrawerSequence>();
                     // Prefix matches on manufacturer or model are added first so they stay at the
                     // top of the results.
-                    tempList.AddRange(InitialSequence.Where(i => i.Manufacturer.StartsWith(searchQuery, StringComparison.OrdinalIgnoreCase) || i.Model.StartsWith(searchQuery, StringComparison.OrdinalIgnoreCase)));
+                    matchingSequences.AddRange(InitialSequence.Where(i => i.Manufacturer.StartsWith(searchQuery, StringComparison.OrdinalIgnoreCase) || i.Model.StartsWith(searchQuery, StringComparison.OrdinalIgnoreCase)));
                     // Substring matches also repeat every prefix match; the grouping below drops
                     // those repeats.
-                    tempList.AddRange(InitialSequence.Where(i => StringHelper.Contains(i.Manufacturer, searchQuery, StringComparison.OrdinalIgnoreCase) || StringHelper.Contains(i.Model, searchQuery, StringComparison.OrdinalIgnoreCase)));
+                    matchingSequences.AddRange(InitialSequence.Where(i => StringHelper.Contains(i.Manufacturer, searchQuery, StringComparison.OrdinalIgnoreCase) || StringHelper.Contains(i.Model, searchQuery, StringComparison.OrdinalIgnoreCase)));
 
                     // GroupBy keeps the first entry of each manufacturer, model and sequence
                     // triple in input order, so prefix matches keep their lead and exact
                     // duplicates in the file show once.
-                    Sequence = tempList.GroupBy(j => new { j.Manufacturer, j.Model, j.Sequence }).Select(j => j.First()).ToList();
+                    Sequence = matchingSequences.GroupBy(j => new { j.Manufacturer, j.Model, j.Sequence }).Select(j => j.First()).ToList();
                     // The first result is selected, so an empty result clears the selection and
                     // turns the OK button off.
                     SelectedSequence = Sequence.FirstOrDefault();

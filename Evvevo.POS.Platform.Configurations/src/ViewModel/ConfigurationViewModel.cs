@@ -1565,7 +1565,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             }
             else
             {
-                Model.MenusToClientBridge.CancelRedircting((object)null);
+                Model.MenusToClientBridge.CancelRedircting(null);
             }
             Model.MenusToClientBridge.TriggerFlyOutSettings();
             RedirectFromOtherView = false;

@@ -691,21 +691,21 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
         }
         private async Task<OperationResult<SalesOrder>> GetSalesOrderFromServer(CancellationToken token)
         {
-            var saleOrderResultResult = await new SalesOrderProcessorAccess().GetLastSalesOrder(token);
-            if(!saleOrderResultResult.HasError && saleOrderResultResult.Result != null)
+            var salesOrderResult = await new SalesOrderProcessorAccess().GetLastSalesOrder(token);
+            if(!salesOrderResult.HasError && salesOrderResult.Result != null)
             {
-                if(saleOrderResultResult.Result.CustCode > 0)
+                if(salesOrderResult.Result.CustCode > 0)
                 {
-                    var customerResult = await new CustomerRepositry().GetCustomerIdORMobileBySearchAsync(saleOrderResultResult.Result.CustCode,string.Empty, Model.SyncEngine, token, false);
+                    var customerResult = await new CustomerRepositry().GetCustomerIdORMobileBySearchAsync(salesOrderResult.Result.CustCode,string.Empty, Model.SyncEngine, token, false);
                     if (customerResult != null && !customerResult.HasError)
                     {
                         var prescriptionDtlResult = await new PrescriptionProcessorAccess().GetPrescriptionListAsync(customerResult?.Result?.Id.ToString(), CancellationToken.None);
-                        if (prescriptionDtlResult.Result != null && !prescriptionDtlResult.HasError && saleOrderResultResult.Result?.PrescriptionMasters?.Any() == true)
+                        if (prescriptionDtlResult.Result != null && !prescriptionDtlResult.HasError && salesOrderResult.Result?.PrescriptionMasters?.Any() == true)
                         {
-                            saleOrderResultResult.Result.PrescriptionMasters.FirstOrDefault().LeftLens = BuildLensDetails(prescriptionDtlResult.Result.FirstOrDefault(i => i.Lenses.Equals("LE", StringComparison.OrdinalIgnoreCase)));
-                            saleOrderResultResult.Result.PrescriptionMasters.FirstOrDefault().RightLens = BuildLensDetails(prescriptionDtlResult.Result.FirstOrDefault(i => i.Lenses.Equals("RE", StringComparison.OrdinalIgnoreCase)));
+                            salesOrderResult.Result.PrescriptionMasters.FirstOrDefault().LeftLens = BuildLensDetails(prescriptionDtlResult.Result.FirstOrDefault(i => i.Lenses.Equals("LE", StringComparison.OrdinalIgnoreCase)));
+                            salesOrderResult.Result.PrescriptionMasters.FirstOrDefault().RightLens = BuildLensDetails(prescriptionDtlResult.Result.FirstOrDefault(i => i.Lenses.Equals("RE", StringComparison.OrdinalIgnoreCase)));
                         }
-                        saleOrderResultResult.Result.Customers = customerResult.Result.ToSalesOrderCustomer();
+                        salesOrderResult.Result.Customers = customerResult.Result.ToSalesOrderCustomer();
                     }
                     else
                     {
@@ -717,7 +717,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             {
                 AlertHelper.NoReprintItem();
             }
-            return saleOrderResultResult;
+            return salesOrderResult;
         }
         private string BuildLensDetails (OptPrescriptionDtl prescriptionDtl)
         {
