@@ -1031,10 +1031,10 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       // dropped.
       if (session != null && session.Id > 0)
       {
-        OperationResult<List<SessionDenomination>> operationResultes = ((SessionRepositry)model.SessionRepositry).GetSessionDenominationList(session.Id, Model.SyncEngine, CancellationToken.None).Result;
-        if (operationResultes != null && !operationResultes.HasError && operationResultes.Result != null && operationResultes.Result.Count() > 0)
+        OperationResult<List<SessionDenomination>> denominationsResult = ((SessionRepositry)model.SessionRepositry).GetSessionDenominationList(session.Id, Model.SyncEngine, CancellationToken.None).Result;
+        if (denominationsResult != null && !denominationsResult.HasError && denominationsResult.Result != null && denominationsResult.Result.Count() > 0)
         {
-          List<SessionDenomination> sessionDenomination = operationResultes.Result;
+          List<SessionDenomination> sessionDenomination = denominationsResult.Result;
 
           DenominationMaster itsDenominationMaster = new DenominationMaster();
           foreach (SessionDenomination item in sessionDenomination)
@@ -1077,9 +1077,9 @@ namespace Evvevo.POS.Platform.Session.ViewModel
       KeypadSetting();
       // The view height is rounded down to whole 54-unit rows. For example, a scroll height of 700
       // leaves 560, and 560 / 54 = 10.37, so the height becomes 10 * 54 = 540.
-      var availWidth = AppSettings.WebReporter.CalculateScrollHeight() - 140;
-      var temp = availWidth / 54;
-      this.DenominationViewHeight = Math.Truncate(temp) * 54;
+      var availableHeight = AppSettings.WebReporter.CalculateScrollHeight() - 140;
+      var rows = availableHeight / 54;
+      this.DenominationViewHeight = Math.Truncate(rows) * 54;
       // One extra row of height is reserved beyond the item count. Three denominations give (3 +
       // 1) * 54 = 216.
       DenominationHeight = ((DenominationMasters?.Count() ?? 0) + 1) * 54;

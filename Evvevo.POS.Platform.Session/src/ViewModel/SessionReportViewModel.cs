@@ -567,10 +567,10 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 // computed from that value.
                 DateTime.TryParse(this.Session.StartTime, out var starttime);
                 DateTime.TryParse(this.Session.EndTime, out var endtime);
-                var final = endtime.Subtract(starttime);
+                var duration = endtime.Subtract(starttime);
                 // Must be set before SessionPrintView is constructed, because this property raises
                 // no change notification.
-                this.SessionDuration = final.ToString();
+                this.SessionDuration = duration.ToString();
 
                 SessionPrintView sessionPrintView = new SessionPrintView(this);
                 var document = sessionPrintView.SessionFlowDoc;

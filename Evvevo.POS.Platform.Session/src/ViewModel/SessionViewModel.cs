@@ -945,7 +945,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     // They are matched by user name, or by third-party register user id when
                     // third-party login is in use. Sessions with a null UserName are dropped in
                     // both cases.
-                    List<Session> tempSessionItems = !AppSettings.WebReporter.InstallationType.Equals("demo", StringComparison.OrdinalIgnoreCase)
+                    List<Session> userSessions = !AppSettings.WebReporter.InstallationType.Equals("demo", StringComparison.OrdinalIgnoreCase)
                         ? result.Result?.Where(i => i.UserName != null && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess
                               ? i.UserName.Equals(AppSettings.WebReporter.UserName, StringComparison.OrdinalIgnoreCase)
                               : i.UserId.ToString().Equals(AppSettings.WebReporter.ThidPartyRegisterUserId, StringComparison.OrdinalIgnoreCase))?.ToList()
@@ -954,18 +954,18 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     // closed history is hidden.
                     if (AppSettings.WebReporter.ConfigurationFactory != null && !AppSettings.WebReporter.ConfigurationFactory.AllowSession)
                     {
-                        // tempSessionItems is dereferenced here and below without a null check.
+                        // userSessions is dereferenced here and below without a null check.
                         // The list is only null if result.Result was null, and that is ruled out
                         // above.
-                        tempSessionItems = tempSessionItems.Where(i => i.Status == "Open").ToList();
+                        userSessions = userSessions.Where(i => i.Status == "Open").ToList();
                     }
-                    if (tempSessionItems != null && tempSessionItems.Any())
+                    if (userSessions != null && userSessions.Any())
                     {
                         // Set per item when start and end fall on the same day. The range then
                         // shows only the end time, e.g. "05/03/2024, 09:00 AM - 05:30 PM". It is
                         // reset at the end of each iteration.
                         bool isSameDate = false;
-                        foreach (var item in tempSessionItems)
+                        foreach (var item in userSessions)
                         {
                             // Closed sessions show their closing cash in hand and open sessions
                             // their opening cash.
@@ -987,11 +987,11 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     }
                     // With third-party login, an open session only counts if it belongs to this
                     // register. Otherwise any open session in the filtered list counts.
-                    var isOpenSessionAvalilable = tempSessionItems.Any(i => i.Status == "Open" && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || i.RegisterId.ToString().Equals(AppSettings.WebReporter.RegisterId)));
+                    var isOpenSessionAvalilable = userSessions.Any(i => i.Status == "Open" && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || i.RegisterId.ToString().Equals(AppSettings.WebReporter.RegisterId)));
 
                     // Newest first. StartTime is compared as a string, so this order only matches
                     // the time order when the format sorts lexically.
-                    SessionItems = tempSessionItems.OrderByDescending(i => i.StartTime);
+                    SessionItems = userSessions.OrderByDescending(i => i.StartTime);
 
                     // With no sessions at all, the bridge is switched to the initial session
                     // screen.
@@ -1003,7 +1003,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
 
                     // Prefers this register's open session. Failing that, it falls back to the
                     // newest session in the list, which may be a closed one.
-                    this.ActiveSession = isOpenSessionAvalilable ? tempSessionItems.FirstOrDefault(i => i.Status == "Open" && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || i.RegisterId.ToString().Equals(AppSettings.WebReporter.RegisterId)))
+                    this.ActiveSession = isOpenSessionAvalilable ? userSessions.FirstOrDefault(i => i.Status == "Open" && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || i.RegisterId.ToString().Equals(AppSettings.WebReporter.RegisterId)))
                                                                : SessionItems?.FirstOrDefault();
                     // A new session can only be created when none is open, tracking is enabled,
                     // and the current vertical requires sessions.
@@ -1058,8 +1058,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     }
                     else if (resultSession?.Result != null && !resultSession.Result.Status.Equals("Open", StringComparison.OrdinalIgnoreCase))
                     {
-                        var tempSession = resultSession.Result;
-                        var saveResult = await SessionRepositry.SaveSessionAsync(tempSession, this.SyncEngine, CancellationToken.None);
+                        var saveResult = await SessionRepositry.SaveSessionAsync(resultSession.Result, this.SyncEngine, CancellationToken.None);
                         operationResult.Result = saveResult.Result;
                         // The history has to be reloaded before IsCreateSession is set. Its setter
                         // reads SessionItems to decide whether the create button is shown.
@@ -1134,7 +1133,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                     // boundary.
                     if (AppSettings.WebReporter.OfflineBillCount > 0 || AppSettings.WebReporter.OfflineCashTransactionsCount > 0)
                     {
-                        var winObj = WPF.Shared.Helpers.ShowWindowHelper.ShowLoadingWindow("Saving offline transactions", this);
+                        var loadingWindow = WPF.Shared.Helpers.ShowWindowHelper.ShowLoadingWindow("Saving offline transactions", this);
                         try
                         {
                             await new SaleRepositryAccess().SyncUnsyncedSales(SyncEngine, CancellationToken.None, false);
@@ -1149,7 +1148,7 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                         }
                         finally
                         {
-                            ShowWindowHelper.ShowLoadingClose(winObj);
+                            ShowWindowHelper.ShowLoadingClose(loadingWindow);
                         }
                     }
                     // PostSessionAction is expected to refresh ActiveSession. When a session is
@@ -1365,13 +1364,13 @@ namespace Evvevo.POS.Platform.Session.ViewModel
                 ShowActiveView = Visibility.Visible;
                 ShowClosedView = Visibility.Collapsed;
                 SessionProgress = Properties.Resources.Session_InProgress;
-                OperationResult<IEnumerable<SessionCashTransactions>> activePerationResult = await SessionRepositry.GetAllCashOutAsync(SessionObject.Id, this.SyncEngine, CancellationToken.None);
+                OperationResult<IEnumerable<SessionCashTransactions>> cashOutResult = await SessionRepositry.GetAllCashOutAsync(SessionObject.Id, this.SyncEngine, CancellationToken.None);
                 // The formatted cash transactions are not shown by the view model created below.
-                foreach (var item in activePerationResult.Result)
+                foreach (var item in cashOutResult.Result)
                 {
                     item.TxnDateTimeUI = string.IsNullOrEmpty(AppSettings.WebReporter.ConfigurationFactory?.DateFormat) ? item.TxnDateTime : item.TxnDateTime.ToDate("").Date.ToString(AppSettings.WebReporter.ConfigurationFactory.DateFormat, CultureInfo.InvariantCulture) + ", " + item.TxnDateTime.ToDate("").ToString("hh:mm tt", CultureInfo.InvariantCulture);
                 }
-                var viewModel = new CashOutViewModel(this) { CashoutHistory = activePerationResult.Result };
+                var viewModel = new CashOutViewModel(this) { CashoutHistory = cashOutResult.Result };
                 // Closed-session values are also built here, so the summary rows exist while the
                 // session is open.
                 AssignClosedSessionValues();

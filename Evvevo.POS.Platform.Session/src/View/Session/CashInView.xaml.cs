@@ -66,11 +66,11 @@ namespace Evvevo.POS.Platform.Session.View.Session
         private void ChangeShortcutCommand(CashOutViewModel cashOutViewModel)
         {
             Shortcut printShortcut = cashOutViewModel.PrintShortcut;
-            Key eshKey = Key.None;
+            Key printKey = Key.None;
             ModifierKeys modifier = ModifierKeys.None;
             // Modifiers are only collected when the stored key text parses as a WPF Key. Otherwise
             // no binding is changed.
-            bool parse = printShortcut != null && System.Enum.TryParse(printShortcut.Key, out eshKey);
+            bool parse = printShortcut != null && System.Enum.TryParse(printShortcut.Key, out printKey);
             if (parse)
             {
                 if (printShortcut.Shift)
@@ -92,7 +92,7 @@ namespace Evvevo.POS.Platform.Session.View.Session
                 {
                     // Only the binding whose key and exact modifier set both match the print
                     // shortcut gets the selected activity as its parameter.
-                    if (keyBinding != null && keyBinding.Key == eshKey && keyBinding.Modifiers == modifier)
+                    if (keyBinding != null && keyBinding.Key == printKey && keyBinding.Modifiers == modifier)
                     {
                         keyBinding.CommandParameter = cashOutViewModel.SelectedCashoutActivity;
                     }
