@@ -22,26 +22,26 @@ namespace OAuthLib.Evdeza.Accounts.Models
         internal async Task<ZOAuthToken> RefreshAccessTokenAsync(UserData userData, bool specialCase = false)
         {
             ZOAuthToken accessToken = null;
-            var zouthKit = ZOAuthKit.GetInstance();
-            var refreshToken = zouthKit.GetZOAuthToken(userData.Zuid, "RT").Token;
+            var oAuthKit = ZOAuthKit.GetInstance();
+            var refreshToken = oAuthKit.GetZOAuthToken(userData.Zuid, "RT").Token;
             if (refreshToken == null)
             {
                 return null;
             }
-            var cs = zouthKit.GetZOAuthToken(userData.Zuid, "CS").Token;
-            if (cs == null)
+            var clientSecret = oAuthKit.GetZOAuthToken(userData.Zuid, "CS").Token;
+            if (clientSecret == null)
             {
                 return null;
             }
-            NetworkUtil.Response response = await NetworkUtil.ConnectAsync(UrlUtil.GetZOAuthTokenUrl(userData.AccountsBaseURL, false, cs, refreshToken: refreshToken, zuid: Zuid)).ConfigureAwait(false);
+            NetworkUtil.Response response = await NetworkUtil.ConnectAsync(UrlUtil.GetZOAuthTokenUrl(userData.AccountsBaseURL, false, clientSecret, refreshToken: refreshToken, zuid: Zuid)).ConfigureAwait(false);
             if (response.JsonResponse.TryGetValue("access_token", out JToken token))
             {
-                string log1 = "Access Token Refreshed";
-                LoggerUtil.LogEvent(log1);
-                LoggerUtil.GetInstance().LogEventToFile(log1);
+                string message = "Access Token Refreshed";
+                LoggerUtil.LogEvent(message);
+                LoggerUtil.GetInstance().LogEventToFile(message);
                 long validUpto = long.Parse(response.JsonResponse["expires_in"].ToString()) + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 accessToken = new ZOAuthToken(token.ToString(), validUpto, userData.Scopes, "AT");
-                zouthKit.UpdateToken(accessToken.GetTokenTable(userData.Zuid));
+                oAuthKit.UpdateToken(accessToken.GetTokenTable(userData.Zuid));
                 OAuthTokenCache = accessToken;
                 if (specialCase)
                 {
@@ -51,9 +51,9 @@ namespace OAuthLib.Evdeza.Accounts.Models
             }
             else
             {
-                if (response.JsonResponse.TryGetValue("error", out JToken tok))
+                if (response.JsonResponse.TryGetValue("error", out JToken errorToken))
                 {
-                    accessToken = new ZOAuthToken(ZErrorUtil.GetErrorCode(tok.ToString()), new Exception(tok.ToString()));
+                    accessToken = new ZOAuthToken(ZErrorUtil.GetErrorCode(errorToken.ToString()), new Exception(errorToken.ToString()));
                 }
                 else
                 {

@@ -74,8 +74,8 @@ namespace OAuthLib.Evdeza.Accounts.Models
                 {
                     try
                     {
-                        JObject obDomain = (JObject)locationMeta[i];
-                        if (location.Equals(obDomain["location"]))
+                        JObject locationEntry = (JObject)locationMeta[i];
+                        if (location.Equals(locationEntry["location"]))
                             break;
                     }
                     catch (Exception) { }

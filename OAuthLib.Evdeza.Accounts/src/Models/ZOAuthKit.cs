@@ -78,13 +78,13 @@ namespace OAuthLib.Evdeza.Accounts.Models
                     LoggerUtil.ShowLogs = true;
                 }
 
-                string zouthPath = storageFolderPath + "\\zouthLib";
-                if (!Directory.Exists(zouthPath))
+                string oauthFolderPath = storageFolderPath + "\\zouthLib";
+                if (!Directory.Exists(oauthFolderPath))
                 {
-                    Directory.CreateDirectory(zouthPath);
+                    Directory.CreateDirectory(oauthFolderPath);
                 }
-                LoggerUtil.StorageFolderPath = zouthPath;
-                SQLiteUtil.DbPath = Path.Combine(zouthPath, "zoauth.lib.sqlite");
+                LoggerUtil.StorageFolderPath = oauthFolderPath;
+                SQLiteUtil.DbPath = Path.Combine(oauthFolderPath, "zoauth.lib.sqlite");
                 IsInitialised = true;
 
                 GetInstance();
@@ -337,18 +337,18 @@ namespace OAuthLib.Evdeza.Accounts.Models
             string accessToken = null;
             string refreshToken = null;
 
-            var URI = UrlUtil.GetZOAuthTokenUrl(result["accounts-server"], true, result["gt_sec"], result["code"], result["gt_hash"]);
-            var Res = await NetworkUtil.ConnectAsync(URI).ConfigureAwait(false);
-            var LocationMetaValues = Res.Header.GetValues("X-Location-Meta");
+            var tokenUrl = UrlUtil.GetZOAuthTokenUrl(result["accounts-server"], true, result["gt_sec"], result["code"], result["gt_hash"]);
+            var tokenResponse = await NetworkUtil.ConnectAsync(tokenUrl).ConfigureAwait(false);
+            var locationMetaValues = tokenResponse.Header.GetValues("X-Location-Meta");
 
             // Since it'll always contain just one value
             string locationString = string.Empty;
-            foreach (string name in LocationMetaValues)
+            foreach (string name in locationMetaValues)
             {
                 locationString = name;
             }
 
-            if (Res.JsonResponse.TryGetValue("access_token", out JToken accessToken_jtken) && Res.JsonResponse.TryGetValue("refresh_token", out JToken refreshToken_jtoken))
+            if (tokenResponse.JsonResponse.TryGetValue("access_token", out JToken accessToken_jtken) && tokenResponse.JsonResponse.TryGetValue("refresh_token", out JToken refreshToken_jtoken))
             {
                 byte[] data = Convert.FromBase64String(locationString);
                 var locationMeta = JArray.Parse(System.Text.Encoding.UTF8.GetString(data));
@@ -357,7 +357,7 @@ namespace OAuthLib.Evdeza.Accounts.Models
                 accessToken = accessToken_jtken.ToString();
                 refreshToken = refreshToken_jtoken.ToString();
 
-                long expiresIn = long.Parse(Res.JsonResponse["expires_in"].ToString()) + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                long expiresIn = long.Parse(tokenResponse.JsonResponse["expires_in"].ToString()) + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 response = new List<ZOAuthToken>
                     {
                         new ZOAuthToken(accessToken, expiresIn,InitialScopes,"AT"
@@ -366,7 +366,7 @@ namespace OAuthLib.Evdeza.Accounts.Models
                         new ZOAuthToken(result["gt_sec"], expiresIn, InitialScopes, "CS")
                     };
             }
-            else if (Res.JsonResponse.TryGetValue("error", out JToken errorMessage_jtoken))
+            else if (tokenResponse.JsonResponse.TryGetValue("error", out JToken errorMessage_jtoken))
             {
                 response = new List<ZOAuthToken>
                     {
@@ -409,18 +409,18 @@ namespace OAuthLib.Evdeza.Accounts.Models
         // Handling Redirection. Called after Redirection URl result got from Browser
         private Dictionary<string, string> HandleRedirection(NameValueCollection result)
         {
-            string getThis = "Test"; // expected state value
+            string expectedState = "Test"; // expected state value
             string code = null;
             string location = null;
             string server_url = null;
             string gt_hash = null;
             string gt_sec = null;
 
-            if (result.Get("state") != getThis)
+            if (result.Get("state") != expectedState)
             {
-                var Err = new Exception("Call intercepted");
-                LoggerUtil.LogException(Err);
-                LoggerUtil.GetInstance().LogExceptionToFile(Err);
+                var exception = new Exception("Call intercepted");
+                LoggerUtil.LogException(exception);
+                LoggerUtil.GetInstance().LogExceptionToFile(exception);
                 TokenCallback.TokenFetchFailed(ZErrorCodes.generalError, new Exception("Call Distrubed"));
                 return null;
             }
@@ -447,16 +447,16 @@ namespace OAuthLib.Evdeza.Accounts.Models
         // Fetches Profile info from the given accessToken
         private async Task<UserData> FetchProfileInfoAsync(string accessToken, string location, string baseUrl)
         {
-            var Headers = new Dictionary<string, string>
+            var headers = new Dictionary<string, string>
                 {
                     {"Authorization", "Evdeza-oauthToken " + accessToken }
                 };
 
-            var Res = await NetworkUtil.ConnectAsync(UrlUtil.GetZOAuthProfileInfoUrl(baseUrl, Headers));
+            var profileResponse = await NetworkUtil.ConnectAsync(UrlUtil.GetZOAuthProfileInfoUrl(baseUrl, headers));
 
-            string zuid = Res.JsonResponse["ZUID"].ToString();
-            string email = Res.JsonResponse["Email"].ToString();
-            string display_name = Res.JsonResponse["Display_Name"].ToString();
+            string zuid = profileResponse.JsonResponse["ZUID"].ToString();
+            string email = profileResponse.JsonResponse["Email"].ToString();
+            string display_name = profileResponse.JsonResponse["Display_Name"].ToString();
 
             // Creating the user entity
             return new UserData(zuid, email, display_name, location, InitialScopes, baseUrl, null, "Collapsed");

@@ -40,9 +40,9 @@ namespace OAuthLib.Evdeza.Accounts.Util
         private string ConvertAsymmetricKeyToString(AsymmetricKeyParameter keyParameter)
         {
             StringBuilder sb = new StringBuilder();
-            PemWriter tw = new PemWriter(new StringWriter(sb));
-            tw.WriteObject(keyParameter);
-            tw.Writer.Flush();
+            PemWriter pemWriter = new PemWriter(new StringWriter(sb));
+            pemWriter.WriteObject(keyParameter);
+            pemWriter.Writer.Flush();
             return sb.ToString();
         }
         internal void ClearKeys()

@@ -49,13 +49,13 @@ namespace OAuthLib.Evdeza.Accounts.Util
 
         private void CreateTables()
         {
-            string Usercmd = "CREATE TABLE IF NOT EXISTS UserDataTable (Email varchar(128), Location varchar(8), Zuid varchar(16) NOT NULL, DisplayName varchar(128), Scopes varchar(256), " +
+            string userTableCmd = "CREATE TABLE IF NOT EXISTS UserDataTable (Email varchar(128), Location varchar(8), Zuid varchar(16) NOT NULL, DisplayName varchar(128), Scopes varchar(256), " +
                 "AccountsBaseURL varchar(32), PhotoArray blob, PRIMARY KEY (Zuid)) ";
-            Execute(Usercmd);
-            string UserTableName = GetMapping<UserDataTable>().TableName;
-            var towkenCmd = "CREATE TABLE IF NOT EXISTS TokenTable (Token varchar(2048) NOT NULL, Type varchar(4) NOT NULL, Expiry varchar(16) NOT NULL, Scopes varchar(256), Zuid varchar(16), PRIMARY KEY (Zuid,Type) " +
-                            ",FOREIGN KEY (Zuid) REFERENCES " + UserTableName + "(Zuid))";
-            Execute(towkenCmd);
+            Execute(userTableCmd);
+            string userTableName = GetMapping<UserDataTable>().TableName;
+            var tokenTableCmd = "CREATE TABLE IF NOT EXISTS TokenTable (Token varchar(2048) NOT NULL, Type varchar(4) NOT NULL, Expiry varchar(16) NOT NULL, Scopes varchar(256), Zuid varchar(16), PRIMARY KEY (Zuid,Type) " +
+                            ",FOREIGN KEY (Zuid) REFERENCES " + userTableName + "(Zuid))";
+            Execute(tokenTableCmd);
         }
 
         internal UserData GetFromUserDataTable(string zuid)

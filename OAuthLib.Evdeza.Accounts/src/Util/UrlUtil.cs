@@ -96,10 +96,10 @@ namespace OAuthLib.Evdeza.Accounts.Util
         internal static URLInfo GetZOAuthImageUrl(UserData userData, JArray locationMeta, Dictionary<string, string> clientHeaders)
         {
             string baseUrl = BaseUrl.Contains("localzoho") ? "https://contacts.localzoho.com" : "https://contacts.evdeza.com";
-            ImageClass obPhoto = new ImageClass();
+            ImageClass imageClass = new ImageClass();
             if (locationMeta != null)
             {
-                baseUrl = obPhoto.TransformURL(locationMeta, userData.Location, baseUrl + "/file/download", userData.Zuid);
+                baseUrl = imageClass.TransformURL(locationMeta, userData.Location, baseUrl + "/file/download", userData.Zuid);
             }
             return new URLInfo
             {
