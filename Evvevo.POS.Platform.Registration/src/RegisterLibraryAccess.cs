@@ -368,8 +368,8 @@ namespace Evvevo.POS.Platform.Registration
         {
             if (path == null)
                 path = bgImagePath;
-            string p = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            return Path.GetDirectoryName(Path.GetFullPath(new Uri(p).LocalPath)) + path;
+            string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            return Path.GetDirectoryName(Path.GetFullPath(new Uri(codeBase).LocalPath)) + path;
         }
     }
 }

@@ -849,8 +849,8 @@ namespace Evvevo.POS.Platform.Registration.BusinessAccess
                     writer.Write(apiResult.JSONString);
                     writer.Flush();
                     stream.Position = 0;
-                    StreamReader sReader = new StreamReader(stream);
-                    CustomerDetails customerDetails = (CustomerDetails)serializer.Deserialize(sReader);
+                    StreamReader reader = new StreamReader(stream);
+                    CustomerDetails customerDetails = (CustomerDetails)serializer.Deserialize(reader);
                     operationResult.Result = new CustomerDetails()
                     {
                         EmailId = customerDetails?.EmailId.Split(',')?.FirstOrDefault(),

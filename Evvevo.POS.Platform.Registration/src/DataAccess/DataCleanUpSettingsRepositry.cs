@@ -36,9 +36,9 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
 			}
 			catch (Exception ex)
 			{
-				var internaleException = ExceptionHandler.Exception(ex);
-				Error(internaleException, System.Reflection.MethodInfo.GetCurrentMethod());
-				operationResult.InternalException = internaleException;
+				var internalException = ExceptionHandler.Exception(ex);
+				Error(internalException, System.Reflection.MethodInfo.GetCurrentMethod());
+				operationResult.InternalException = internalException;
 			}
 			return operationResult;
 		}
@@ -70,9 +70,9 @@ namespace Evvevo.POS.Platform.Registration.DataAccess
 			}
 			catch (Exception ex)
 			{
-				var internaleException = ExceptionHandler.Exception(ex);
-				Error(internaleException, System.Reflection.MethodInfo.GetCurrentMethod());
-				operationResult.InternalException = internaleException;
+				var internalException = ExceptionHandler.Exception(ex);
+				Error(internalException, System.Reflection.MethodInfo.GetCurrentMethod());
+				operationResult.InternalException = internalException;
 			}
 			return operationResult;
 		}

@@ -432,7 +432,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                                     ShowWindowHelper.ShowLoadingClose(loadingWindow);
                                 }
 
-                                var result1 = await this.LocationViewModel.SubmitCommand(false);
+                                await this.LocationViewModel.SubmitCommand(false);
                             }
                             else
                             {
@@ -1030,10 +1030,10 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     }
 
                     long noOfDaysOffline = 0;
-                    OperationResult<Configuration> operationResult1 = await configurationRepositryAccess.GetSpecificConfigurationAsync("NDAOFFST", this.Model.SyncEngine, CancellationToken.None);
-                    if (!operationResult1.HasError && operationResult1.Result != null)
+                    OperationResult<Configuration> offlineDaysConfiguration = await configurationRepositryAccess.GetSpecificConfigurationAsync("NDAOFFST", this.Model.SyncEngine, CancellationToken.None);
+                    if (!offlineDaysConfiguration.HasError && offlineDaysConfiguration.Result != null)
                     {
-                        noOfDaysOffline = Convert.ToInt32(operationResult1.Result.ConfigValue, CultureInfo.InvariantCulture);
+                        noOfDaysOffline = Convert.ToInt32(offlineDaysConfiguration.Result.ConfigValue, CultureInfo.InvariantCulture);
                     }
 
                     bool restrictBillingWithOfflineStockMoreThanNDaysResult = noOfDaysOffline > 0;

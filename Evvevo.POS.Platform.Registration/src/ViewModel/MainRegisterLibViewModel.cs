@@ -459,11 +459,11 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 AppSettings.WebReporter.WebReporterURlWithoutExtension = RegistrationData.StoreUrl.IntranetUrl;
                 AppSettings.WebReporter.IsIntranet = true;
 
-                string final = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
+                string productVersionListUrl = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
 
                 AppSettings.WebReporter.IsLiveStockEnabled = RegisterToClientBridge.GetLiveStockStatus();
 
-                if (await CheckConnectionHelper.CheckConnection(final, 2))
+                if (await CheckConnectionHelper.CheckConnection(productVersionListUrl, 2))
                 {
                     returnValue = true;
                     IntranetToggleButtonStatus(true);
@@ -482,11 +482,11 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 AppSettings.WebReporter.WebReporterURlWithoutExtension = RegistrationData.StoreUrl.InternetUrl;
                 AppSettings.WebReporter.IsIntranet = false;
 
-                string final = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
+                string productVersionListUrl = string.Format(CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterLink, "/webreporter/ProductVersionList");
 
                 AppSettings.WebReporter.IsLiveStockEnabled = RegisterToClientBridge.GetLiveStockStatus();
 
-                if (await CheckConnectionHelper.CheckConnection(final, 2))
+                if (await CheckConnectionHelper.CheckConnection(productVersionListUrl, 2))
                 {
                     returnValue = true;
                     AppSettings.WebReporter.IsIntranet = false;
@@ -524,15 +524,15 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                     {
                         if (!string.IsNullOrEmpty(commandPrompt) && commandPrompt.StartsWith("gobill-launch:", StringComparison.OrdinalIgnoreCase))
                         {
-                            var temp = commandPrompt.Replace("gobill-launch:", string.Empty);
-                            var tempArr = temp.Split(new[] { "%3A%3A" }, StringSplitOptions.None);
-                            if (tempArr != null && tempArr.Length > 0 && (tempArr.Length == 2 || tempArr.Length == 3))
+                            var launchArguments = commandPrompt.Replace("gobill-launch:", string.Empty);
+                            var launchParts = launchArguments.Split(new[] { "%3A%3A" }, StringSplitOptions.None);
+                            if (launchParts != null && launchParts.Length > 0 && (launchParts.Length == 2 || launchParts.Length == 3))
                             {
-                                var argumentString = tempArr[0];
-                                var userName = tempArr[1];
-                                var token = tempArr.Length == 3 ? tempArr[2] : string.Empty;
-                                var bf = new BlowFish(AppSettings.WebReporter.BlowFishKey);
-                                var decryptedArgumentString = bf.Decrypt_ECB_64(argumentString);
+                                var argumentString = launchParts[0];
+                                var userName = launchParts[1];
+                                var token = launchParts.Length == 3 ? launchParts[2] : string.Empty;
+                                var blowFish = new BlowFish(AppSettings.WebReporter.BlowFishKey);
+                                var decryptedArgumentString = blowFish.Decrypt_ECB_64(argumentString);
 
                                 var argumentArray = decryptedArgumentString.Split(new[] { "!@#$%" }, StringSplitOptions.None);
                                 Log.Info("CommandlineArgs" + argumentArray);

@@ -166,7 +166,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 IsBusy = false;
                 // The web reporter is initialised off the UI thread. DemoWebReporterSuccess
                 // receives the bool outcome.
-                ExecuteAsync(async (t1) => await Task.Run(() => Model.InitializeWebReporter(t1, false)), null, ShowWindowHelper.ShowError, null, DemoWebReporterSuccess, true, true, Resources.WPF_Shared_Task_InProgress);
+                ExecuteAsync(async (token) => await Task.Run(() => Model.InitializeWebReporter(token, false)), null, ShowWindowHelper.ShowError, null, DemoWebReporterSuccess, true, true, Resources.WPF_Shared_Task_InProgress);
             }
             else
             {

@@ -665,11 +665,11 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 // When an app type is set, the portal link comes from it; otherwise the adapter
                 // URL from the configuration is used unchanged.
                 var portalLink = AppSettings.WebReporter.AppType != null ? await AppSettings.WebReporter.AppType.GetThirdPartyTransformLink(ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL) : ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL;
-                string theJson = this.Model.Model.RegistrationData.WebReporterExtension;
+                string webReporterExtension = this.Model.Model.RegistrationData.WebReporterExtension;
                 var loginDetailsResult = await this.Model.RegisterDataAccess.LoginRepositry.ReadLoginDetails(this.Model.Model.SyncEngine, CancellationToken.None);
                 // The web reporter link is the portal link followed directly by the stored
                 // extension JSON, with no separator.
-                AppSettings.WebReporter.WebReporterLink = string.Format(CultureInfo.InvariantCulture, "{0}{1}", portalLink, theJson);
+                AppSettings.WebReporter.WebReporterLink = string.Format(CultureInfo.InvariantCulture, "{0}{1}", portalLink, webReporterExtension);
                 // Repeats only when the user chooses Yes on the permission-restriction alert, which
                 // fetches the login info again. Stored login details are read once, before the
                 // loop.
