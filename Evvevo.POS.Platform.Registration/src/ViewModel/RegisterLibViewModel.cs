@@ -317,7 +317,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
             {
                 Model.LoginViewModel.UserName = Model.Arguments.UserName;
             }
-            Model.Content = result.Result ? new LoginLibView(Model) : (object)new RegisterLibView(this);
+            Model.Content = result.Result ? new LoginLibView(Model) : new RegisterLibView(this);
             // This runs after Content has already been set, so the register view is assigned and
             // then the application shuts down.
             if (LocalRegistration != null && LocalRegistration.Product == "TruePOSSaaS7")
