@@ -150,17 +150,17 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
             {
                 Blowfish.BlowFish bf = new Blowfish.BlowFish(AppSettings.WebReporter.BlowFishKey);
                 // The stored password is sent as its MD5 hash, not as plain text.
-                string Password = StringHelper.ConvertStringtoMD5(AppSettings.WebReporter.Password);
+                string passwordHash = StringHelper.ConvertStringtoMD5(AppSettings.WebReporter.Password);
 
                 SmartReportInput smartReportInput = new SmartReportInput
                 {
                     CustomerId = AppSettings.WebReporter.CustomerId,
                     UserName = AppSettings.WebReporter.UserName,
-                    Password = Password,
+                    Password = passwordHash,
                 };
-                SmartReportRepositry obj = new SmartReportAccess();
+                SmartReportRepositry smartReportAccess = new SmartReportAccess();
 
-                operationResult = await obj.GetAuthToken(smartReportInput, token);
+                operationResult = await smartReportAccess.GetAuthToken(smartReportInput, token);
             }
             catch (Exception e)
             {
