@@ -62,7 +62,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
 
                     if (!productOperationResult.HasError && productOperationResult.Result != null)
                     {
-                        var temp = productOperationResult.Result.ToModel();
+                        var product = productOperationResult.Result.ToModel();
                         // The looked-up product is stored back on the saved line. This is the one
                         // side effect the method has on its input.
                         saleProduct.Product = productOperationResult.Result;
@@ -70,57 +70,57 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                         // when the line has none.
                         if (string.IsNullOrEmpty(saleProduct.Type))
                         {
-                            saleProduct.Type = temp.ProductType;
+                            saleProduct.Type = product.ProductType;
                         }
 
-                        temp.Name = saleProduct.Name;
-                        temp.Key = index;
-                        temp.BillNo = saleProduct.BillNo;
-                        temp.DiseaseId = saleProduct.DiseasePk.ToString();
-                        temp.RowNo = saleProduct.RowNo;
-                        temp.RowSeQ = saleProduct.RowNo;
-                        temp.RowId = saleProduct.RowId;
-                        temp.ItemDiscountPercentage = saleProduct.ItemDiscountPercentage;
-                        temp.ItemDiscountAmount = saleProduct.ItemDiscountAmount;
-                        temp.DoNumber = saleProduct.DoNumber;
+                        product.Name = saleProduct.Name;
+                        product.Key = index;
+                        product.BillNo = saleProduct.BillNo;
+                        product.DiseaseId = saleProduct.DiseasePk.ToString();
+                        product.RowNo = saleProduct.RowNo;
+                        product.RowSeQ = saleProduct.RowNo;
+                        product.RowId = saleProduct.RowId;
+                        product.ItemDiscountPercentage = saleProduct.ItemDiscountPercentage;
+                        product.ItemDiscountAmount = saleProduct.ItemDiscountAmount;
+                        product.DoNumber = saleProduct.DoNumber;
                         // In the restaurant vertical, the item discount fields carry the bill
                         // discount values instead of the line's own item discount.
                         if (AppSettings.WebReporter.CurrentBaseProduct.IsRestaurantVerticalAvailable)
                         {
-                            temp.ItemDiscountPercentage = saleProduct.BillDiscountPercentage;
-                            temp.ItemDiscountAmount = saleProduct.BillDiscountAmount;
+                            product.ItemDiscountPercentage = saleProduct.BillDiscountPercentage;
+                            product.ItemDiscountAmount = saleProduct.BillDiscountAmount;
                         }
 
                         // This lookup is waited on synchronously, unlike the other lookups here. A
                         // missing disease leaves DiseaseName null.
                         var diseaseResult =
                             new DiseaseRepository().GetInsuranceClaimDiseaseByIdAsync(
-                                IntHelper.ConvertLong(temp.DiseaseId),
+                                IntHelper.ConvertLong(product.DiseaseId),
                                 syncEngine, CancellationToken.None).Result;
 
-                        temp.ProductProperty.DiseaseName = diseaseResult.Result?.DiseaseName;
-                        temp.ProductProperty.SalesOrderNo = saleProduct.SalesOrderNo;
-                        temp.OrderTypeId = sale.OrderTypeId;
+                        product.ProductProperty.DiseaseName = diseaseResult.Result?.DiseaseName;
+                        product.ProductProperty.SalesOrderNo = saleProduct.SalesOrderNo;
+                        product.OrderTypeId = sale.OrderTypeId;
                         var variantResult =
                             await variantAccess.GetVariantById(syncEngine, saleProduct.VariantId);
 
-                        temp.SelectedVariant = variantResult.Result;
+                        product.SelectedVariant = variantResult.Result;
                         if (!saleProduct.SelectedModifierOptions.IsNullOrEmpty())
                         {
-                            temp.SelectedModifierOptions = saleProduct.SelectedModifierOptions;
+                            product.SelectedModifierOptions = saleProduct.SelectedModifierOptions;
                         }
 
                         // This check comes after the copy above, so the price is marked as edited
                         // whether the modifier options came from the saved line or from the stored
                         // product.
-                        if (!temp.SelectedModifierOptions.IsNullOrEmpty())
+                        if (!product.SelectedModifierOptions.IsNullOrEmpty())
                         {
-                            temp.IsPriceEditApplied = true;
+                            product.IsPriceEditApplied = true;
                         }
 
                         // This must run after the modifier options are settled. It rebuilds the
                         // extra rows from them, one row per modifier with its price.
-                        temp.AdditionalRowProducts = GetAddRowProducts(temp);
+                        product.AdditionalRowProducts = GetAddRowProducts(product);
                         // When bill-discount mode applies outside the restaurant vertical, a
                         // percentage is kept only in percentage mode with a non-zero rate.
                         // Otherwise the whole bill's discount amount is carried. The next branch
@@ -133,11 +133,11 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                             if (cartSegment.BillDiscountMode == DiscountMode.Percentage &&
                                 saleProduct.BillDiscountPercentage != 0)
                             {
-                                temp.ItemBillDiscountPercentage = saleProduct.BillDiscountPercentage;
+                                product.ItemBillDiscountPercentage = saleProduct.BillDiscountPercentage;
                             }
                             else
                             {
-                                temp.ItemBillDiscountAmount = sale.TotalBillDiscountAmount;
+                                product.ItemBillDiscountAmount = sale.TotalBillDiscountAmount;
                             }
                         }
                         else if (!AppSettings.WebReporter.CurrentBaseProduct.IsRestaurantVerticalAvailable)
@@ -145,96 +145,96 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                             if (saleProduct.BillDiscountAmount != 0 &&
                                 cartSegment.BillDiscountMode == DiscountMode.Amount)
                             {
-                                temp.ItemBillDiscountAmount = sale.TotalBillDiscountAmount;
+                                product.ItemBillDiscountAmount = sale.TotalBillDiscountAmount;
                             }
                             else
                             {
-                                temp.ItemBillDiscountPercentage = saleProduct.BillDiscountPercentage;
+                                product.ItemBillDiscountPercentage = saleProduct.BillDiscountPercentage;
                             }
                         }
 
-                        temp.TaxId = saleProduct.TaxId;
+                        product.TaxId = saleProduct.TaxId;
                         // For edits, saved quantities are converted back into the selected unit by
                         // dividing by the conversion factor. For example, 24 saved with factor 12
                         // gives 2. A zero factor leaves the quantity as saved.
-                        temp.Quantity = isEditCall && saleProduct.ConversionFactor != 0
+                        product.Quantity = isEditCall && saleProduct.ConversionFactor != 0
                             ? saleProduct.Quantity / saleProduct.ConversionFactor
                             : saleProduct.Quantity;
-                        temp.FreeQuantity =
+                        product.FreeQuantity =
                             isEditCall && saleProduct.ConversionFactor != 0
                                 ? saleProduct.FreeQuantity / saleProduct.ConversionFactor
                                 : saleProduct.FreeQuantity;
-                        temp.Meters = saleProduct.Meters;
+                        product.Meters = saleProduct.Meters;
                         // The quantities still open for return use the undivided saved quantities.
                         // For example, 24 sold and 6 already returned gives 18.
-                        temp.SaleReturnQty = saleProduct.Quantity - saleProduct.ReturnQuantity;
-                        temp.SaleReturnFreeQty = saleProduct.FreeQuantity - saleProduct.ReturnFreeQuantity;
-                        temp.SkuNo = saleProduct?.SkuNo;
+                        product.SaleReturnQty = saleProduct.Quantity - saleProduct.ReturnQuantity;
+                        product.SaleReturnFreeQty = saleProduct.FreeQuantity - saleProduct.ReturnFreeQuantity;
+                        product.SkuNo = saleProduct?.SkuNo;
                         // A free line with no offer code is priced 0. An inclusive-tax line ('Y'),
                         // when gross amounts count as price, takes the stored product price. Every
                         // other line takes the saved price. The SKU step below may replace this
                         // value, and online orders replace it again at the end.
-                        temp.EditedPrice = saleProduct.IsFree && saleProduct.OfferCode == 0 ? 0 :
+                        product.EditedPrice = saleProduct.IsFree && saleProduct.OfferCode == 0 ? 0 :
                             saleProduct.IsInclusiveTax == "Y" && AppSettings.WebReporter.CurrentBaseProduct
                                 .ConsiderGrossAmountAsPriceForInclusiveItems
                                 ? productOperationResult.Result.Price
                                 : saleProduct.Price;
-                        temp.PriceLevelId = saleProduct.PriceLevelId;
-                        temp.RepCode = saleProduct.RepCode;
-                        temp.RepCommision = saleProduct.RepCommision;
-                        temp.IsFree = saleProduct.IsFree;
-                        temp.OfferAppliedType = saleProduct.IsFree ? OfferType.Free : OfferType.None;
-                        temp.Volume = saleProduct.VolumePerUnit;
-                        temp.TotalWithDiscount = saleProduct.TotalWithDiscount;
+                        product.PriceLevelId = saleProduct.PriceLevelId;
+                        product.RepCode = saleProduct.RepCode;
+                        product.RepCommision = saleProduct.RepCommision;
+                        product.IsFree = saleProduct.IsFree;
+                        product.OfferAppliedType = saleProduct.IsFree ? OfferType.Free : OfferType.None;
+                        product.Volume = saleProduct.VolumePerUnit;
+                        product.TotalWithDiscount = saleProduct.TotalWithDiscount;
                         // A negative saved quantity marks the line as a return.
-                        temp.IsReturn = saleProduct.Quantity < 0;
-                        temp.IsInclusiveTax = saleProduct.IsInclusiveTax;
-                        temp.ItemDiscountAmountPerLitre = saleProduct.ProductDiscountAmountPerLitre;
-                        temp.IsAutoLoadItemForEdit = isEditCall;
-                        temp.ItemPLDiscMode = saleProduct.PriceListItemDiscMode;
+                        product.IsReturn = saleProduct.Quantity < 0;
+                        product.IsInclusiveTax = saleProduct.IsInclusiveTax;
+                        product.ItemDiscountAmountPerLitre = saleProduct.ProductDiscountAmountPerLitre;
+                        product.IsAutoLoadItemForEdit = isEditCall;
+                        product.ItemPLDiscMode = saleProduct.PriceListItemDiscMode;
                         // For live-fetched bills, the GST-exempt flag stays as it is on the stored
                         // product.
                         if (!sale.IsLiveFetchedBill)
                         {
-                            temp.IsGstExempted = saleProduct.IsGstExempted;
+                            product.IsGstExempted = saleProduct.IsGstExempted;
                         }
 
-                        temp.OrderRefRowNo = saleProduct.OrdRowRefNo;
+                        product.OrderRefRowNo = saleProduct.OrdRowRefNo;
                         // Whitespace-only remarks count as no remark, which hides the remark row.
                         if (!string.IsNullOrEmpty(saleProduct.Remark) && !string.IsNullOrWhiteSpace(saleProduct.Remark))
                         {
-                            temp.ItemRemarks = saleProduct.Remark;
-                            temp.ItemRemarksDetails = "Note: " + saleProduct.Remark;
-                            temp.SaleCartItemRemarksVisiblity = System.Windows.Visibility.Visible;
+                            product.ItemRemarks = saleProduct.Remark;
+                            product.ItemRemarksDetails = "Note: " + saleProduct.Remark;
+                            product.SaleCartItemRemarksVisiblity = System.Windows.Visibility.Visible;
                         }
                         else
                         {
-                            temp.ItemRemarksDetails = string.Empty;
-                            temp.SaleCartItemRemarksVisiblity = System.Windows.Visibility.Collapsed;
+                            product.ItemRemarksDetails = string.Empty;
+                            product.SaleCartItemRemarksVisiblity = System.Windows.Visibility.Collapsed;
                         }
 
-                        temp.OfferCode = saleProduct.OfferCode;
+                        product.OfferCode = saleProduct.OfferCode;
                         var offerRepositry = new OfferRepositry();
                         // The offer name is set only when the lookup returns a non-empty name.
                         // Otherwise, IsOfferApplied is still set without a name.
                         if (saleProduct.OfferCode > 0)
                         {
-                            temp.IsOfferApplied = true;
+                            product.IsOfferApplied = true;
                             var offerResult =
                                 await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode, syncEngine,
                                     CancellationToken.None);
                             if (offerResult != null && !offerResult.HasError &&
                                 !string.IsNullOrEmpty(offerResult.Result))
                             {
-                                temp.SaleCartSpecialOfferName = offerResult.Result;
+                                product.SaleCartSpecialOfferName = offerResult.Result;
                             }
                         }
 
-                        temp.SchemeitemOfferCode = saleProduct.SchemeitemOfferCode;
-                        temp.SpecialOfferItemDiscountAmount = saleProduct.OfferItemDiscountAmount;
+                        product.SchemeitemOfferCode = saleProduct.SchemeitemOfferCode;
+                        product.SpecialOfferItemDiscountAmount = saleProduct.OfferItemDiscountAmount;
                         // A free line with no offer code carries a 0% special offer discount,
                         // whatever percentage was saved.
-                        temp.SpecialOfferItemDiscountPercentage =
+                        product.SpecialOfferItemDiscountPercentage =
                             saleProduct.OfferCode == 0 && saleProduct.IsFree ? 0 : saleProduct.OfferItemDiscountPercent;
 
                         if (saleProduct.SchemeitemOfferCode > 0)
@@ -245,7 +245,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                             if (offerResult != null && !offerResult.HasError &&
                                 !string.IsNullOrEmpty(offerResult.Result))
                             {
-                                temp.SaleCartSchemeOfferName = offerResult.Result;
+                                product.SaleCartSchemeOfferName = offerResult.Result;
                             }
                         }
                         else
@@ -254,132 +254,132 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                             // Offer".
                             if (saleProduct.SchemeOfferItemDiscountAmount > 0 || saleProduct.SchemeItemDiscountPercent > 0)
                             {
-                                temp.SaleCartSchemeOfferName = "Flat Offer";
+                                product.SaleCartSchemeOfferName = "Flat Offer";
                             }
                         }
 
-                        temp.SchemeOfferItemDiscountAmount = saleProduct.SchemeOfferItemDiscountAmount;
-                        temp.SchemeOfferItemDiscountPercentage = saleProduct.SchemeItemDiscountPercent;
-                        temp.SchemeOfferItemDiscountAmountPerVolume = saleProduct.SchemeOfferItemDiscountAmountPerVolume;
-                        temp.SpecialOfferItemDiscountAmountPerVolume = saleProduct.SpecialOfferItemDiscountAmountPerVolume;
+                        product.SchemeOfferItemDiscountAmount = saleProduct.SchemeOfferItemDiscountAmount;
+                        product.SchemeOfferItemDiscountPercentage = saleProduct.SchemeItemDiscountPercent;
+                        product.SchemeOfferItemDiscountAmountPerVolume = saleProduct.SchemeOfferItemDiscountAmountPerVolume;
+                        product.SpecialOfferItemDiscountAmountPerVolume = saleProduct.SpecialOfferItemDiscountAmountPerVolume;
 
                         // Any non-zero per-volume special discount, negative included, marks the
                         // special offer as applied by hand.
                         if (saleProduct.SpecialOfferItemDiscountAmountPerVolume != 0)
                         {
-                            temp.IsManualSpecialOfferApplied = true;
+                            product.IsManualSpecialOfferApplied = true;
                         }
 
                         if (saleProduct.FlatOfferDiscountAmount > 0 || saleProduct.FlatOfferDiscountPercent > 0)
                         {
-                            temp.SaleCartFlatOfferName = "Flat Offer";
+                            product.SaleCartFlatOfferName = "Flat Offer";
                         }
 
-                        temp.FlatOfferItemDiscountAmount = saleProduct.FlatOfferDiscountAmount;
-                        temp.FlatOfferItemDiscountPercentage = saleProduct.FlatOfferDiscountPercent;
-                        temp.FlatOfferDiscountAmountPerVolume = saleProduct.FlatOfferDiscountAmountPerVolume;
-                        temp.ItemSchemeBillDiscountAmount = saleProduct.SchemeBillDiscountAmount;
-                        temp.ItemSchemeBillDiscountPercentage = saleProduct.SchemeBillDiscountPercentage;
-                        temp.ItemSpecialBillDiscountAmount = saleProduct.OfferBillDiscountAmount;
-                        temp.ItemSpecialBillDiscountPercentage = saleProduct.OfferBillDiscountPercent;
+                        product.FlatOfferItemDiscountAmount = saleProduct.FlatOfferDiscountAmount;
+                        product.FlatOfferItemDiscountPercentage = saleProduct.FlatOfferDiscountPercent;
+                        product.FlatOfferDiscountAmountPerVolume = saleProduct.FlatOfferDiscountAmountPerVolume;
+                        product.ItemSchemeBillDiscountAmount = saleProduct.SchemeBillDiscountAmount;
+                        product.ItemSchemeBillDiscountPercentage = saleProduct.SchemeBillDiscountPercentage;
+                        product.ItemSpecialBillDiscountAmount = saleProduct.OfferBillDiscountAmount;
+                        product.ItemSpecialBillDiscountPercentage = saleProduct.OfferBillDiscountPercent;
                         var uniCodeResult =
-                            await ProductRepositryAccess.GetProductUniCodeName(temp.Id, syncEngine,
+                            await ProductRepositryAccess.GetProductUniCodeName(product.Id, syncEngine,
                                 CancellationToken.None);
                         if (uniCodeResult != null && !uniCodeResult.HasError &&
                             !string.IsNullOrEmpty(uniCodeResult.Result))
                         {
-                            temp.UnicodeName = uniCodeResult.Result;
-                            temp.IsUnicodeMapped = true;
+                            product.UnicodeName = uniCodeResult.Result;
+                            product.IsUnicodeMapped = true;
                         }
                         else
                         {
-                            temp.IsUnicodeMapped = false;
+                            product.IsUnicodeMapped = false;
                         }
 
-                        if (temp.PriceLevelId > 0)
+                        if (product.PriceLevelId > 0)
                         {
                             var priceLevelResult =
-                                await new PriceLevelAccess().GetPriceLevelByIdAsync(temp.PriceLevelId, syncEngine,
+                                await new PriceLevelAccess().GetPriceLevelByIdAsync(product.PriceLevelId, syncEngine,
                                     CancellationToken.None);
                             if (priceLevelResult != null && !priceLevelResult.HasError &&
                                 priceLevelResult.Result != null)
                             {
-                                temp.PriceLevelName = priceLevelResult.Result.Name;
+                                product.PriceLevelName = priceLevelResult.Result.Name;
                             }
                         }
 
                         // Child preparation items have no SKU list of their own here, so they take
                         // a copy of the parent item's list.
-                        if (temp.PreparationStatus == "Child")
+                        if (product.PreparationStatus == "Child")
                         {
                             var parentProduct =
-                                await ProductRepositryAccess.GetProuctByIdAsync(temp.ParentItemCode, syncEngine,
+                                await ProductRepositryAccess.GetProuctByIdAsync(product.ParentItemCode, syncEngine,
                                     CancellationToken.None);
                             if (parentProduct?.Result != null)
                             {
-                                temp.SkuDetails = parentProduct.Result.SkuDetails.ToList();
+                                product.SkuDetails = parentProduct.Result.SkuDetails.ToList();
                             }
                         }
 
-                        temp.PricePickedFrom = saleProduct.PricePickedFrom;
+                        product.PricePickedFrom = saleProduct.PricePickedFrom;
 
                         // The SKU is matched by RowId first and then by SkuNo. On a match, the
                         // price is the EditedPrice worked out above and the stock and cost come
                         // from that SKU. Without a match, or with no SKU list, both prices fall
                         // back to the saved line price, which drops the free and inclusive-tax
                         // adjustments.
-                        if (temp?.SkuDetails.Count > 0)
+                        if (product?.SkuDetails.Count > 0)
                         {
-                            var skuDetail = temp?.SkuDetails?.FirstOrDefault(i => i.Id == temp?.RowId);
+                            var skuDetail = product?.SkuDetails?.FirstOrDefault(i => i.Id == product?.RowId);
                             if (skuDetail == null)
                             {
-                                skuDetail = temp?.SkuDetails?.FirstOrDefault(i => i.SkuNo == saleProduct.SkuNo);
+                                skuDetail = product?.SkuDetails?.FirstOrDefault(i => i.SkuNo == saleProduct.SkuNo);
                             }
 
                             if (skuDetail != null)
                             {
-                                temp.SkuNo = skuDetail.SkuNo;
-                                temp.SupplierName = skuDetail.SupplierName;
-                                temp.Price = temp.EditedPrice;
-                                temp.Mrp = saleProduct.Mrp;
-                                temp.Cost = skuDetail.Cost;
-                                temp.Stock = skuDetail.StockQuantity;
-                                temp.MinSellingPrice = skuDetail.MinSellingPrice;
-                                temp.BarCode = skuDetail.BarCode;
-                                temp.SkuDetail = skuDetail;
-                                temp.CostWithoutTax = skuDetail.CostWithoutTax;
+                                product.SkuNo = skuDetail.SkuNo;
+                                product.SupplierName = skuDetail.SupplierName;
+                                product.Price = product.EditedPrice;
+                                product.Mrp = saleProduct.Mrp;
+                                product.Cost = skuDetail.Cost;
+                                product.Stock = skuDetail.StockQuantity;
+                                product.MinSellingPrice = skuDetail.MinSellingPrice;
+                                product.BarCode = skuDetail.BarCode;
+                                product.SkuDetail = skuDetail;
+                                product.CostWithoutTax = skuDetail.CostWithoutTax;
                             }
                             else
                             {
-                                temp.Price = saleProduct.Price;
-                                temp.EditedPrice = saleProduct.Price;
-                                temp.Mrp = saleProduct.Mrp;
+                                product.Price = saleProduct.Price;
+                                product.EditedPrice = saleProduct.Price;
+                                product.Mrp = saleProduct.Mrp;
                             }
                         }
                         else
                         {
-                            temp.Price = saleProduct.Price;
-                            temp.EditedPrice = saleProduct.Price;
-                            temp.Mrp = saleProduct.Mrp;
+                            product.Price = saleProduct.Price;
+                            product.EditedPrice = saleProduct.Price;
+                            product.Mrp = saleProduct.Mrp;
                         }
 
                         // The serial is taken from the product's own serial list when that list
                         // holds one recorded for this row. Otherwise, a detail is built from the
                         // first saved serial for the row. If there is none, AId is 0 and the
                         // serial number is empty.
-                        if (temp.ProductType.ToUpper(CultureInfo.InvariantCulture) == "SERIALIZED" &&
+                        if (product.ProductType.ToUpper(CultureInfo.InvariantCulture) == "SERIALIZED" &&
                             Sale.SerialDetails != null)
                         {
                             var serialDetail =
-                                temp?.SerialNumberDetailsInternal?.FirstOrDefault(j =>
-                                    Sale.SerialDetails.Any(i => i.AId == j.AId && i.RowNo == temp.RowNo));
+                                product?.SerialNumberDetailsInternal?.FirstOrDefault(j =>
+                                    Sale.SerialDetails.Any(i => i.AId == j.AId && i.RowNo == product.RowNo));
                             if (serialDetail != null)
                             {
-                                temp.SerialNumber = serialDetail;
+                                product.SerialNumber = serialDetail;
                             }
                             else
                             {
-                                temp.SerialNumber = new SerialNumberDetail
+                                product.SerialNumber = new SerialNumberDetail
                                 {
                                     AId = Sale.SerialDetails.FirstOrDefault(i => i.RowNo == saleProduct.RowNo)?.AId ??
                                           0,
@@ -391,37 +391,37 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                             }
                         }
 
-                        if (temp != null && temp.ConversionApplicable)
+                        if (product != null && product.ConversionApplicable)
                         {
                             var conversionResult =
-                                await new ConversionRepositryAccess().GetConversionMappingAsync(temp.Id, syncEngine,
+                                await new ConversionRepositryAccess().GetConversionMappingAsync(product.Id, syncEngine,
                                     CancellationToken.None);
                             if (conversionResult != null && !conversionResult.HasError && conversionResult.Result != null &&
                                 conversionResult.Result.Any())
                             {
                                 // Position 0 is always a "None" entry with Id 0 and Rate 0, placed
                                 // ahead of the stored mappings.
-                                temp.ConversionMappings = new List<ConversionMapping>();
-                                temp.ConversionMappings.Add(new ConversionMapping { Id = 0, Name = "None", Rate = 0 });
-                                temp.ConversionMappings.AddRange(conversionResult.Result?.Select(i => i.ToModel()));
+                                product.ConversionMappings = new List<ConversionMapping>();
+                                product.ConversionMappings.Add(new ConversionMapping { Id = 0, Name = "None", Rate = 0 });
+                                product.ConversionMappings.AddRange(conversionResult.Result?.Select(i => i.ToModel()));
                                 // A saved conversion is restored only when its ConversionId is
                                 // non-zero. It is matched by name when the line has a name, and by
                                 // ConversionId when it does not. For edits, NotAppliedConversion
                                 // is false. Otherwise it is true.
                                 if (saleProduct.ConversionId != 0 &&
                                     ((!string.IsNullOrEmpty(saleProduct.ConversionName) &&
-                                      temp.ConversionMappings.Any(i =>
+                                      product.ConversionMappings.Any(i =>
                                           i.Name == saleProduct.ConversionName)) ||
                                      (string.IsNullOrEmpty(saleProduct.ConversionName) &&
-                                      temp.ConversionMappings.Any(i =>
+                                      product.ConversionMappings.Any(i =>
                                           i.ConversionId == saleProduct.ConversionId))))
                                 {
-                                    temp.SelectedConversion = string.IsNullOrEmpty(saleProduct.ConversionName)
-                                        ? temp.ConversionMappings
+                                    product.SelectedConversion = string.IsNullOrEmpty(saleProduct.ConversionName)
+                                        ? product.ConversionMappings
                                             .FirstOrDefault(i => i.ConversionId == saleProduct.ConversionId)
-                                        : temp.ConversionMappings
+                                        : product.ConversionMappings
                                             .FirstOrDefault(i => i.Name == saleProduct.ConversionName);
-                                    temp.NotAppliedConversion = isEditCall ? false : true;
+                                    product.NotAppliedConversion = isEditCall ? false : true;
                                 }
                             }
                         }
@@ -438,13 +438,13 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                                     saleMatrixResult, syncEngine, CancellationToken.None);
                             if (matrixResult != null && !matrixResult.HasError && matrixResult.Result != null)
                             {
-                                temp.MatrixDetail = matrixResult.Result;
+                                product.MatrixDetail = matrixResult.Result;
                                 var values =
-                                    await new MatrixRepositryAccess().GetMatrixValueString(temp.MatrixDetail,
+                                    await new MatrixRepositryAccess().GetMatrixValueString(product.MatrixDetail,
                                         syncEngine, CancellationToken.None);
                                 if (values != null && !values.HasError && values.Result != null)
                                 {
-                                    temp.MatrixDetailValue = values.Result;
+                                    product.MatrixDetailValue = values.Result;
                                 }
                             }
                             else
@@ -457,13 +457,13 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                                 {
                                     var matrixDetail = matrixDetailResult.Result;
                                     matrixDetail.ItemId = saleProduct.Id;
-                                    temp.MatrixDetail = matrixDetail;
+                                    product.MatrixDetail = matrixDetail;
                                     var values =
-                                        await new MatrixRepositryAccess().GetMatrixValueString(temp.MatrixDetail,
+                                        await new MatrixRepositryAccess().GetMatrixValueString(product.MatrixDetail,
                                             syncEngine, CancellationToken.None);
                                     if (values != null && !values.HasError && values.Result != null)
                                     {
-                                        temp.MatrixDetailValue = values.Result;
+                                        product.MatrixDetailValue = values.Result;
                                     }
                                 }
                             }
@@ -471,7 +471,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
 
                         // The image is loaded only when the cart shows product images.
                         if (AppSettings.WebReporter.ConfigurationFactory.ShowProductImageInCart)
-                            temp.ImageSource = ImageSourcHelper.GetBitmapImage(temp, syncEngine);
+                            product.ImageSource = ImageSourcHelper.GetBitmapImage(product, syncEngine);
 
                         // Online orders override every earlier price. The price becomes the
                         // variant's selling price plus the sum of this row's saved modifiers. For
@@ -480,13 +480,13 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                         // returned one.
                         if (AppSettings.WebReporter.ConfigurationFactory.HasOnlineOrders)
                         {
-                            temp.EditedPrice = temp.SelectedVariant.Selling +
-                                               GetSelectedModifierPrice(saleProduct, temp, sale);
-                            temp.ShowcasePrice = DoubleHelper.RoundedStringWithCurrency(temp.EditedPrice);
-                            temp.IsPriceEditApplied = true;
+                            product.EditedPrice = product.SelectedVariant.Selling +
+                                               GetSelectedModifierPrice(saleProduct, product, sale);
+                            product.ShowcasePrice = DoubleHelper.RoundedStringWithCurrency(product.EditedPrice);
+                            product.IsPriceEditApplied = true;
                         }
 
-                        products.Add(temp);
+                        products.Add(product);
                     }
 
                     index++;
