@@ -62,9 +62,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
 
         private static ImageSource ByteToImageSource(byte[] imageData)
         {
-            BitmapImage biImg = ToImage(imageData);
-            ImageSource imgSrc = biImg as ImageSource;
-            return imgSrc;
+            return ToImage(imageData);
         }
 
         /// <summary>

@@ -233,9 +233,9 @@ public static class Utils
             }
             return isFillCall ? Brushes.Transparent : Brushes.Black;
         }
-        catch (Exception exTemp)
+        catch (Exception ex)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(ex, ex.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             return isFillCall ? Brushes.Transparent : Brushes.Black;
         }
@@ -258,9 +258,9 @@ public static class Utils
             }
             return isFillCall ? System.Drawing.Brushes.Transparent : System.Drawing.Brushes.Black;
         }
-        catch (Exception exTemp)
+        catch (Exception ex)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(ex, ex.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             return isFillCall ? System.Drawing.Brushes.Transparent : System.Drawing.Brushes.Black;
         }
@@ -306,9 +306,9 @@ public static class Utils
                     break;
             }
         }
-        catch (Exception exTemp)
+        catch (Exception ex)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(ex, ex.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             valueToInsert = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
@@ -344,9 +344,9 @@ public static class Utils
                     break;
             }
         }
-        catch (Exception exTemp)
+        catch (Exception ex)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(ex, ex.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             valueToInsert = "{0:N}";
         }
@@ -380,9 +380,9 @@ public static class Utils
                     break;
             }
         }
-        catch (Exception exTemp)
+        catch (Exception ex)
         {
-            var exception = ExceptionHandler.Exception(exTemp, exTemp.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
+            var exception = ExceptionHandler.Exception(ex, ex.Message, ErrorGuideText.None, ErrorGuideLink.None, ErrorMailToLink.None, InternalExceptionType.BusinessLogic, ErrorCode.NumberFormatterException, ExceptionType.ERROR, true);
             Log.Error(exception, MethodBase.GetCurrentMethod());
             val = 0;
         }
