@@ -14,8 +14,7 @@ namespace OAuthLib.Evdeza.Accounts.Util
             {
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 var attr = (System.Runtime.InteropServices.GuidAttribute)assembly.GetCustomAttributes(typeof(System.Runtime.InteropServices.GuidAttribute), true)[0];
-                var guid = new Guid(attr.Value);
-                return guid;
+                return new Guid(attr.Value);
             }
         }
         internal const string IamDefaultScopes = "AaaServer.profile.READ";
