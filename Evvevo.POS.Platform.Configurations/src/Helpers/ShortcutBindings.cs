@@ -242,8 +242,7 @@ namespace Evvevo.POS.Platform.Configurations.Helpers
             IEnumerable<Shortcut> shortcuts = new ShortcutRepositryAccess().GetAllDynamicShortcutsAsync(syncEngine, CancellationToken.None).Result?.Result;
             if (shortcuts != null)
             {
-                List<Shortcut> shortcutlist = shortcuts.ToList().FindAll(i => i.ClassNameSpace == classNameSpace);
-                return shortcutlist;
+                return shortcuts.ToList().FindAll(i => i.ClassNameSpace == classNameSpace);
             }
             else
                 return null;

@@ -645,8 +645,7 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
             // go back unchanged. If the fetch fails, a fresh PeripheralsConfiguration is posted
             // instead, and its Configs must not be null for this assignment.
             peripheralsConfigurations.Configs.WeighingScale = weighingScale;
-            OperationResult<bool> postConfigValues = await PeripheralsProcessorAccess.PostConfigurations(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", "http://", "localhost"), "54749", peripheralsConfigurations, token);
-            return postConfigValues;
+            return await PeripheralsProcessorAccess.PostConfigurations(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", "http://", "localhost"), "54749", peripheralsConfigurations, token);
         }
 
         private void PerformUpdateSuccess(OperationResult<bool> operationResult)
