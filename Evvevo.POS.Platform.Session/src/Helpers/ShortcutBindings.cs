@@ -182,8 +182,7 @@ namespace Evvevo.POS.Platform.Session.Helpers
             {
                 // Only entries whose namespace exactly equals classNameSpace are kept; a match
                 // with no entries gives an empty list, not null.
-                List<Shortcut> shortcutEntries = shortcutList.ToList().FindAll(i => i.ClassNameSpace == classNameSpace);
-                return shortcutEntries;
+                return shortcutList.ToList().FindAll(i => i.ClassNameSpace == classNameSpace);
             }
             // Null here means the list could not be read, which the caller treats the same as no
             // shortcuts.
