@@ -21,10 +21,10 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.View
         public BulkOrderView(BulkOrderViewModel model)
         {
             DataContext = model;
-            var Command = new RelayCommand(FocusCustomerSearch);
+            var focusSearchCommand = new RelayCommand(FocusCustomerSearch);
             var keyShortcut = new CoreHelper.DataBase.Models.Shortcut { Key = Key.F5.ToString() };
             // If no gesture is produced for F5, the binding gets a null gesture.
-            var bind = new KeyBinding(Command, ShortCutHelper.GetKeyGesture(keyShortcut)?.Result);
+            var bind = new KeyBinding(focusSearchCommand, ShortCutHelper.GetKeyGesture(keyShortcut)?.Result);
             InputBindings.Add(bind);
             model.PropertyChanged += Model_PropertyChanged;
             InitializeComponent();

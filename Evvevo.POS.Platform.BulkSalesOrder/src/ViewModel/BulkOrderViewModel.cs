@@ -446,7 +446,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
                 case SearchModule.SmartSearch:
                     // Picking a search type replaces the tag and switches the module, so later
                     // searches query customers or salespeople.
-                    var smartSearch = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SmartSearch;
+                    var smartSearch = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SmartSearch;
                     if (smartSearch == null)
                     {
                         break;
@@ -460,7 +460,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
 
                 case SearchModule.Customer:
                     this.TagItems.Clear();
-                    var customer = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as Customer;
+                    var customer = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as Customer;
 
                     if (customer != null)
                     {
@@ -478,7 +478,7 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
 
                 case SearchModule.SalesPerson:
                     this.TagItems.Clear();
-                    var salesMan = (((Control)(result as LiveSearchTextBox)).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SalesMan;
+                    var salesMan = ((result as LiveSearchTextBox).Template.FindName("PART_ListBox", (result as LiveSearchTextBox)) as ListBox).SelectedItem as SalesMan;
 
                     if (salesMan != null)
                     {
@@ -558,24 +558,24 @@ namespace Evvevo.POS.Platform.BulkSalesOrder.ViewModel
             try
             {
                 // Arguments are passed by position, so their order must match GetSalesOrderAccess.
-                var jobOrderResult = await SalesOrderCommonRepoAccess.GetSalesOrderAccess(string.Empty, customerId, isCustomerSearch, Model.GetSyncEngine() as SyncEngine, true, token, 999, true,
+                var salesOrdersResult = await SalesOrderCommonRepoAccess.GetSalesOrderAccess(string.Empty, customerId, isCustomerSearch, Model.GetSyncEngine() as SyncEngine, true, token, 999, true,
                     FromDate, ToDate, salesmanId, isSalesmanSearch);
-                if (!jobOrderResult.HasError)
+                if (!salesOrdersResult.HasError)
                 {
-                    if (jobOrderResult.Result != null && jobOrderResult.Result?.Count() > 0)
+                    if (salesOrdersResult.Result != null && salesOrdersResult.Result?.Count() > 0)
                     {
                         // Orders whose Status is "full supply" in any casing are dropped, as are
                         // orders with no customers; the grouping in LoadSalesOrderSuccess reads
                         // Customers.FirstOrDefault() and relies on this filter. Status must be
                         // non-null here, or ToLower throws.
-                        result.Result = jobOrderResult.Result.Where(order => order.Status.ToLower() != "full supply" && order.Customers.Count() > 0);
+                        result.Result = salesOrdersResult.Result.Where(order => order.Status.ToLower() != "full supply" && order.Customers.Count() > 0);
                     }
                 }
                 else
                 {
                     // On an error, Result stays null and LoadSalesOrderSuccess shows the exception
                     // message.
-                    result.InternalException = jobOrderResult?.InternalException;
+                    result.InternalException = salesOrdersResult?.InternalException;
                 }
             }
             catch (Exception ex)
