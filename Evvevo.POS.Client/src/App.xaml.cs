@@ -294,8 +294,6 @@ namespace Evvevo.POS.Client
             }
             else
             {
-                var tempConfigFileInfo = ConfigFileResolver.ConfigInfo;
-
                 if (string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL))
                     ConfigFileResolver.ConfigInfo.ThirdPartyAdapterServiceURL = "https://app.pos-vendor.example";
 
@@ -310,12 +308,12 @@ namespace Evvevo.POS.Client
 
                 // A timeout of zero is treated as unset and becomes 2.
                 if (ConfigFileResolver.ConfigInfo.APIRequestTimeOut == 0)
-                    ConfigFileResolver.ConfigInfo.APIRequestTimeOut = 2;
+                    ConfigFileResolver.ConfigInfo.APIRequestTimeOut = Settings.BrandingConstants.APIRequestTimeOut;
 
                 // These version numbers are raised to a minimum and never lowered: the database
                 // version to at least 19, and the API migration version (below) to at least 4.
-                if (ConfigFileResolver.ConfigInfo.DataBaseVersion < 19)
-                    ConfigFileResolver.ConfigInfo.DataBaseVersion = 19;
+                if (ConfigFileResolver.ConfigInfo.DataBaseVersion < Settings.BrandingConstants.DataBaseVersion)
+                    ConfigFileResolver.ConfigInfo.DataBaseVersion = Settings.BrandingConstants.DataBaseVersion;
                 
                 if (string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo.DatabaseBackUpPath))
                     ConfigFileResolver.ConfigInfo.DatabaseBackUpPath = Path.Combine(ConfigCreater.AppDataPath, "Backup");
@@ -326,8 +324,8 @@ namespace Evvevo.POS.Client
                 if (string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo.CoinName))
                     ConfigFileResolver.ConfigInfo.CoinName = "Paise";
 
-                if (ConfigFileResolver.ConfigInfo.ApiMigrationVersion < 4)
-                    ConfigFileResolver.ConfigInfo.ApiMigrationVersion = 4;
+                if (ConfigFileResolver.ConfigInfo.ApiMigrationVersion < Settings.BrandingConstants.ApiMigrationVersion)
+                    ConfigFileResolver.ConfigInfo.ApiMigrationVersion = Settings.BrandingConstants.ApiMigrationVersion;
 
                 // A configuration whose default export is XPS must also have XPS export enabled.
                 // Otherwise the two settings would disagree.
@@ -455,7 +453,7 @@ namespace Evvevo.POS.Client
                 AppName = "Ralnedex POS",
                 CompanyUrl = isWindows7 ? "https://pos.vendor.example" : "https://app.pos-vendor.example/",
                 CopyRightInformation = "Ralnedex is a division of Evdeza Corporation. © 2022, Evdeza Corporation Pvt. Ltd. All Rights Reserved.",
-                DataBaseVersion = 19,
+                DataBaseVersion = Settings.BrandingConstants.DataBaseVersion,
                 DecimalDigit = "F2",
                 DefaultExport = "Print",
                 ExportFolderPath = string.Empty,
@@ -491,7 +489,7 @@ namespace Evvevo.POS.Client
                 DisableItemGrouping = false,
                 IsCashDrawerAvailable = false,
                 RestrictTransactionPage = false,
-                APIRequestTimeOut = 2,
+                APIRequestTimeOut = Settings.BrandingConstants.APIRequestTimeOut,
                 CountryCode = "IN",
                 FocusSearchAvailableForAllOperations = false,
                 HideSessionSummary = false,
@@ -506,7 +504,7 @@ namespace Evvevo.POS.Client
                 CoinName = "Paise",
                 ResourcesUrl = "https://help.pos-vendor.example/portal/en/kb/pos/sales/pos-application",
                 SessionDenominationStatus = false,
-                ApiMigrationVersion = 4,
+                ApiMigrationVersion = Settings.BrandingConstants.ApiMigrationVersion,
                 IsXPSExportRequired = false,
                 DisableSessionDenomination = false,
                 ExecuteJSTaxFormula = true,
@@ -574,8 +572,7 @@ namespace Evvevo.POS.Client
                     {
                         string json = reader.ReadToEnd();
 
-                        string env = JObject.Parse(json)["env"].ToString();
-                        return env;
+                        return JObject.Parse(json)["env"].ToString();
                     }
                 }
                 

@@ -9,10 +9,10 @@ namespace Evvevo.POS.Client.Helpers
         {
             // Looks up a public static field of BrandingConstants by its exact, case-sensitive
             // name. Const fields qualify, and GetValue(null) works because the fields are static.
-            var val1 = typeof(BrandingConstants).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(i => i.Name == value)?.GetValue(null)?.ToString();
+            var brandingValue = typeof(BrandingConstants).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(i => i.Name == value)?.GetValue(null)?.ToString();
 
             // An unknown name or a null value gives an empty string, never null.
-            return val1 ?? string.Empty;
+            return brandingValue ?? string.Empty;
         }
     }
 }

@@ -13,24 +13,24 @@ namespace Evvevo.POS.Client.View
         /// <summary>
         /// Ticks on the UI thread, so the handler can close the window directly.
         /// </summary>
-        System.Windows.Threading.DispatcherTimer dt = new System.Windows.Threading.DispatcherTimer();
+        System.Windows.Threading.DispatcherTimer closeTimer = new System.Windows.Threading.DispatcherTimer();
         public SplashScreenView(SplashScreenViewModel splashImagesViewModel)
         {
             this.DataContext = splashImagesViewModel;
             InitializeComponent();
-            dt.Tick += Dt_Tick;
+            closeTimer.Tick += CloseTimer_Tick;
             // The three-argument TimeSpan is hours, minutes, seconds, so this is 500 seconds (8
             // min 20 s).
-            dt.Interval = new TimeSpan(0, 0, 500);
-            dt.Start();
+            closeTimer.Interval = new TimeSpan(0, 0, 500);
+            closeTimer.Start();
             InitializeComponent();
             this.Show();
         }
 
-        private void Dt_Tick(object sender, EventArgs e)
+        private void CloseTimer_Tick(object sender, EventArgs e)
         {
             // Stop first so the timer never ticks again against a closed window.
-            dt.Stop();
+            closeTimer.Stop();
             Close();
         }
     }

@@ -378,12 +378,12 @@ namespace Evvevo.POS.Client.ViewModel
 
             try
             {
-                string FilePath = Path.Combine(System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "SyncHelpers", "Assets", "syncmeta.json");
-                if (File.Exists(FilePath))
+                string filePath = Path.Combine(System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "SyncHelpers", "Assets", "syncmeta.json");
+                if (File.Exists(filePath))
                 {
-                    using (StreamReader sr = new StreamReader(FilePath))
+                    using (StreamReader reader = new StreamReader(filePath))
                     {
-                        syncMetaDatas = sr.ReadToEnd();
+                        syncMetaDatas = reader.ReadToEnd();
                     }
                 }
                 return syncMetaDatas;
