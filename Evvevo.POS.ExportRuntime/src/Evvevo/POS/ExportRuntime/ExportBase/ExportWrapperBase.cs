@@ -405,38 +405,38 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
             // replaces all item rows, and only the page footer follows.
             if (fieldDetails.Any(i => i.ColName == "PrintModel.FISCAL_PRINT_BLOCK") && (((PrintModel)ExportWrapper.PrintModel).DirectPrintString) != null)
             {
-                var FISCAL_PRINT_BLOCK = fieldDetails.FirstOrDefault(i => i.ColName == "PrintModel.FISCAL_PRINT_BLOCK");
+                var fiscalPrintBlock = fieldDetails.FirstOrDefault(i => i.ColName == "PrintModel.FISCAL_PRINT_BLOCK");
                 double heightOfStackPanel = 0;
                 StackPanel stackPanel = new StackPanel { Orientation = Orientation.Vertical };
-                var Header = new TextBlock
+                var header = new TextBlock
                 {
                     Text = ((PrintModel)ExportWrapper.PrintModel).DirectPrintString.HeaderText.Replace("\r", string.Empty),
                     Width = double.NaN,
                     Height = double.NaN,
                     TextAlignment = System.Windows.TextAlignment.Justify,
                     FontFamily = Utils.GetFontFamily("Open Sans"),
-                    FontSize = FISCAL_PRINT_BLOCK.FontSize
+                    FontSize = fiscalPrintBlock.FontSize
                 };
                 // Measuring against a zero Size gives zero available space, so ActualHeight may
                 // not show the real wrapped height. The total added to detailHeight rests on these
                 // values.
-                Header.Measure(new Size());
-                Header.Arrange(new Rect());
-                heightOfStackPanel = heightOfStackPanel + Header.ActualHeight;
-                stackPanel.Children.Add(Header);
+                header.Measure(new Size());
+                header.Arrange(new Rect());
+                heightOfStackPanel = heightOfStackPanel + header.ActualHeight;
+                stackPanel.Children.Add(header);
                 // Fixed at 200×200 px whatever the paper width.
-                var QRcode = new Image { Source = (BitmapToImageSource((((PrintModel)ExportWrapper.PrintModel).DirectPrintString.QRCodeText))), Height = 200, Width = 200, };
-                stackPanel.Children.Add(QRcode);
-                QRcode.Measure(new Size());
-                QRcode.Arrange(new Rect());
-                heightOfStackPanel = heightOfStackPanel + QRcode.ActualHeight;
+                var qrCode = new Image { Source = (BitmapToImageSource((((PrintModel)ExportWrapper.PrintModel).DirectPrintString.QRCodeText))), Height = 200, Width = 200, };
+                stackPanel.Children.Add(qrCode);
+                qrCode.Measure(new Size());
+                qrCode.Arrange(new Rect());
+                heightOfStackPanel = heightOfStackPanel + qrCode.ActualHeight;
                 var footer = new TextBlock
                 {
                     Text = ((PrintModel)ExportWrapper.PrintModel).DirectPrintString.FooterText.Replace("\r", string.Empty),
                     Width = double.NaN,
                     Height = double.NaN,
                     FontFamily = Utils.GetFontFamily("Open Sans"),
-                    FontSize = FISCAL_PRINT_BLOCK.FontSize
+                    FontSize = fiscalPrintBlock.FontSize
                 };
                 stackPanel.Children.Add(footer);
                 footer.Measure(new Size());
@@ -446,7 +446,7 @@ namespace Evvevo.POS.ExportRuntime.ExportBase
                 // The fiscal block starts at the top of the detail area. It is placed without
                 // subtracting adjustedHeight, unlike normal rows.
                 Canvas.SetTop(mainCanvas, PrintProfileDetail.DetailHeightTop * Pixel);
-                Canvas.SetLeft(mainCanvas, FISCAL_PRINT_BLOCK.XPosition * Pixel);
+                Canvas.SetLeft(mainCanvas, fiscalPrintBlock.XPosition * Pixel);
                 mainCanvas.Children.Add(stackPanel);
                 ParentCanvas.Children.Add(mainCanvas);
                 detailHeight = detailHeight + heightOfStackPanel;

@@ -28,7 +28,7 @@ public class HeaderPane
     public Canvas GetHeaders(List<PrintFieldDetail> headers, PrintProfileDetail printProfileDetail,
         PrintModel printModel, double pixel, bool isPageHeader, bool callFromDetailPane, PaperType paperType,
         ref double adjustedHeight, System.Drawing.Graphics graphics, long copyNo = 0, double pageHeight = 0,
-        double PageWidth = 0)
+        double pageWidth = 0)
     {
         // Sizes come from profile units times pixel, so a header height of 40 with pixel 3.78
         // gives a canvas about 151 units tall.
@@ -162,7 +162,7 @@ public class HeaderPane
                 case ColumnType.Line:
                     // The font size plus 3 is passed as the line's height or thickness input.
                     var line = LineControl.GetLine(header, (header.FontSize + 3), header.LineFormat,
-                        adjustedHeight, pixel, 0, graphics, PageWidth);
+                        adjustedHeight, pixel, 0, graphics, pageWidth);
                     if (line != null)
                     {
                         canvasPrintLayout.Children.Add(line);
