@@ -43,12 +43,12 @@ namespace Evvevo.POS.Platform.Menus.ViewModel
         public AboutViewModel(MainMenusLibViewModel model)
             : base(model, null, null, true)
         {
-            var AboutMenus = AppSettings.WebReporter.AppType.GetAboutMenuValues();
+            var aboutMenuValues = AppSettings.WebReporter.AppType.GetAboutMenuValues();
             ShowBaseProductDetails = AppSettings.WebReporter.AppType.ShowBaseProductDetails;
             this.ShowBaseProductDetailsVisibility = ShowBaseProductDetails.ToVisibility();
             this.HideBaseProductDetailsVisibility = ShowBaseProductDetails.ToInverseVisibility();
 
-            AssignAboutMenu(AboutMenus);
+            AssignAboutMenu(aboutMenuValues);
             AboutRegisterName = AppSettings.WebReporter.RegisterName;
             ShowCurrentPlan = AppSettings.WebReporter.AppType.ShowCurrentPlan ? Visibility.Visible : Visibility.Collapsed;
             AboutBaseProductName = model.MenusToClientBridge.RegisterLibraryAccess.BaseProductDetails?.ProductName;
