@@ -148,8 +148,8 @@ namespace Evvevo.POS.Platform.Registration
             MainRegisterLibViewModel.RegistrationBgImage = new BitmapImage(registrationUri);
             var illustrationUri = new Uri(GetExecutablePath(registrationillustrationImagePath), UriKind.RelativeOrAbsolute);
             MainRegisterLibViewModel.RegistrationIllustraionImage = new BitmapImage(illustrationUri);
-            var GobillUri = new Uri(GetExecutablePath(gobillIconPath), UriKind.RelativeOrAbsolute);
-            MainRegisterLibViewModel.GobillLogoImage = new BitmapImage(GobillUri);
+            var gobillUri = new Uri(GetExecutablePath(gobillIconPath), UriKind.RelativeOrAbsolute);
+            MainRegisterLibViewModel.GobillLogoImage = new BitmapImage(gobillUri);
         }
 
         public void AssignNewRegisterObjects()

@@ -137,7 +137,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             try
             {
-                string GetArb = string.Empty;
+                string fileContent = string.Empty;
                 // CodeBase is a URI, so it goes through Uri.LocalPath to get a file system path
                 // before the directory is taken.
                 string physicalPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
@@ -148,9 +148,9 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
                 {
                     using (StreamReader reader = new StreamReader(folderDetails))
                     {
-                        GetArb = reader.ReadToEnd();
+                        fileContent = reader.ReadToEnd();
                     }
-                    return GetArb;
+                    return fileContent;
                 }
             }
             catch (Exception ex)
