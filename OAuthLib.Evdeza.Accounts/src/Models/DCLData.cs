@@ -18,16 +18,16 @@ namespace OAuthLib.Evdeza.Accounts.Models
             ServerURL = location["server_url"].ToString();
             IsPrefixed = bool.Parse(location["is_prefixed"].ToString());
             Location = location["location"].ToString();
-            string eDomain = location["equivalent_basedomains"].ToString();
+            string equivalentDomains = location["equivalent_basedomains"].ToString();
 
-            if (!string.IsNullOrEmpty(eDomain))
+            if (!string.IsNullOrEmpty(equivalentDomains))
             {
                 string regex = "";
-                var edomainArr = eDomain.Split(',');
+                var equivalentDomainList = equivalentDomains.Split(',');
 
-                foreach (var EDomain in edomainArr)
+                foreach (var equivalentDomain in equivalentDomainList)
                 {
-                    regex += "([^.]*" + EDomain.Replace(".", "\\.") + "$)|";
+                    regex += "([^.]*" + equivalentDomain.Replace(".", "\\.") + "$)|";
                 }
 
                 EquivalentBasedomains = regex.Substring(0, regex.Length - 1);

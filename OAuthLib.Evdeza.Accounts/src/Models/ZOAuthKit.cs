@@ -316,12 +316,12 @@ namespace OAuthLib.Evdeza.Accounts.Models
                         break;
                     }
                 }
-                var UserData = await FetchProfileInfoAsync(accessToken.Token, redirectionResponse["location"],
+                var userData = await FetchProfileInfoAsync(accessToken.Token, redirectionResponse["location"],
                     redirectionResponse["accounts-server"]);
-                await AddNewUser(UserData, tokenList);
+                await AddNewUser(userData, tokenList);
 
-                new ImageClass().DownloadPhotoAsync(TokenCallback, UserData, accessToken.Token);
-                TokenCallback.TokenFetchComplete(accessToken.GetZToken(), UserData);
+                new ImageClass().DownloadPhotoAsync(TokenCallback, userData, accessToken.Token);
+                TokenCallback.TokenFetchComplete(accessToken.GetZToken(), userData);
             }
             catch (Exception exp)
             {
