@@ -443,7 +443,7 @@ namespace Evvevo.POS.Platform.Registration.ViewModel
         {
             if (LoginViewModel != null)
             {
-                ConfigFileResolver.ConfigInfo.RemainingSecondsToLogin = Convert.ToInt64(LoginViewModel.PresentTime);
+                ConfigFileResolver.ConfigInfo.RemainingSecondsToLogin = LoginViewModel.PresentTime;
                 ConfigFileResolver.WriteConfigurationFile();
             }
 
