@@ -277,9 +277,9 @@ namespace Evvevo.POS.Platform.Configurations.ViewModel
                 string filrPath = Path.Combine(curDir, "SyncHelpers", "Assets", fileName);
                 if (File.Exists(filrPath))
                 {
-                    using (StreamReader r = new StreamReader(@filrPath))
+                    using (StreamReader reader = new StreamReader(@filrPath))
                     {
-                        json = r.ReadToEnd();
+                        json = reader.ReadToEnd();
                     }
 
                     return json;
