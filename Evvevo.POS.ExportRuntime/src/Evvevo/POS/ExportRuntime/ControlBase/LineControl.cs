@@ -20,7 +20,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
             if (graphics != null)
             {
                 // Clamps the right end of the line to the page width.
-                var leftwidth = pageWidth < ((fieldDetail.XPosition + fieldDetail.ControlWidth) * pixelValue) ? pageWidth : ((fieldDetail.XPosition + fieldDetail.ControlWidth) * pixelValue);
+                var rightEnd = pageWidth < ((fieldDetail.XPosition + fieldDetail.ControlWidth) * pixelValue) ? pageWidth : ((fieldDetail.XPosition + fieldDetail.ControlWidth) * pixelValue);
                 // A nonzero detailCurrentRowTop overrides the field position for detail rows. Zero
                 // means the field's own Y less adjustedHeight is used.
                 var y1 = detailCurrentRowTop != 0 ? (float)detailCurrentRowTop : Helpers.Utils.ToSingle((fieldDetail.YPosition - adjustedHeight) * pixelValue);
@@ -34,7 +34,7 @@ namespace Evvevo.POS.ExportRuntime.ControlBase
                     blackPen.DashStyle = GetDashStyle(lineformat);
                 }
                     
-                graphics.DrawLine(blackPen, Utils.ToSingle(fieldDetail.XPosition * pixelValue), y1, (float)leftwidth, y1);
+                graphics.DrawLine(blackPen, Utils.ToSingle(fieldDetail.XPosition * pixelValue), y1, (float)rightEnd, y1);
 
             }
             else
