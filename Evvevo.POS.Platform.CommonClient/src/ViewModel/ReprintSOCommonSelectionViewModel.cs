@@ -884,7 +884,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (saleProduct.OfferCode > 0)
                     {
                         temp.IsOfferApplied = true;
-                        var offerNameData = await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerNameData = await offerRepositry.GetOfferNameByOfferId(saleProduct.OfferCode, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerNameData != null && !offerNameData.HasError && !string.IsNullOrEmpty(offerNameData.Result))
                         {
                             temp.SaleCartSpecialOfferName = offerNameData.Result;
@@ -895,7 +895,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.SpecialOfferItemDiscountPercentage = saleProduct.OfferItemDiscountPercent;
                     if (saleProduct.SchemeofferCode > 0)
                     {
-                        var offerNameData = await offerRepositry.GetOffeNamerByOfferId(saleProduct.SchemeofferCode, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerNameData = await offerRepositry.GetOfferNameByOfferId(saleProduct.SchemeofferCode, base.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerNameData != null && !offerNameData.HasError && !string.IsNullOrEmpty(offerNameData.Result))
                         {
                             temp.SaleCartSchemeOfferName = offerNameData.Result;

@@ -1877,7 +1877,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (saleProduct.OfferCode > 0)
                     {
                         temp.IsOfferApplied = true;
-                        var offerResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.OfferCode, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSpecialOfferName = offerResult.Result;
@@ -1891,7 +1891,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.SpecialOfferItemDiscountPercentage = saleProduct.OfferCode == 0 && saleProduct.IsFree ? 0 : saleProduct.OfferItemDiscountPercent;
                     if (saleProduct.SchemeitemOfferCode > 0)
                     {
-                        var offerResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.SchemeitemOfferCode, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.SchemeitemOfferCode, this.Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSchemeOfferName = offerResult.Result;

@@ -1408,7 +1408,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (saleProduct.OfferCode > 0)
                     {
                         temp.IsOfferApplied = true;
-                        var offerResult = await offerRepo.GetOffeNamerByOfferId(saleProduct.OfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepo.GetOfferNameByOfferId(saleProduct.OfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSpecialOfferName = offerResult.Result;
@@ -1420,7 +1420,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.SpecialOfferItemDiscountPercentage = saleProduct.OfferItemDiscountPercent;
                     if (saleProduct.SchemeofferCode > 0)
                     {
-                        var offerResult = await offerRepo.GetOffeNamerByOfferId(saleProduct.SchemeofferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepo.GetOfferNameByOfferId(saleProduct.SchemeofferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSchemeOfferName = offerResult.Result;

@@ -1603,7 +1603,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (saleProduct.OfferCode > 0)
                     {
                         temp.IsOfferApplied = true;
-                        var offerResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.OfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSpecialOfferName = offerResult.Result;
@@ -1616,7 +1616,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                     if (saleProduct.SchemeitemOfferCode > 0)
                     {
-                        var offerResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.SchemeitemOfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
+                        var offerResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.SchemeitemOfferCode, Model.Model.Model.SyncHelper.SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSchemeOfferName = offerResult.Result;

@@ -157,7 +157,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // to get offer name
                         if (saleProduct1.OfferCode > 0)
                         {
-                            var offerNameResult = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
+                            var offerNameResult = await offerDetailsaccess.GetOfferNameByOfferId(saleProduct1.OfferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                             if (offerNameResult != null && !offerNameResult.HasError && !string.IsNullOrEmpty(offerNameResult.Result))
                             {
@@ -170,7 +170,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         temp.SpecialOfferItemDiscountPercentage = saleProduct1.OfferItemDiscountPercent;
                         if (saleProduct1.SchemeofferCode > 0)
                         {
-                            var offerNameResult = await offerDetailsaccess.GetOffeNamerByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
+                            var offerNameResult = await offerDetailsaccess.GetOfferNameByOfferId(saleProduct1.SchemeofferCode, Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
 
                             if (offerNameResult != null && !offerNameResult.HasError && !string.IsNullOrEmpty(offerNameResult.Result))
                             {

@@ -862,7 +862,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     if (saleProduct.OfferCode > 0)
                     {
                         temp.IsOfferApplied = true;
-                        var offerNameResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode,
+                        var offerNameResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.OfferCode,
                         this.Model.Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
                         if (offerNameResult != null && !offerNameResult.HasError && !string.IsNullOrEmpty(offerNameResult.Result))
                         {
@@ -874,7 +874,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.SchemeitemOfferCode = saleProduct.SchemeitemOfferCode;
                     if (saleProduct.SchemeitemOfferCode > 0)
                     {
-                        var schemeNameResult = await offerRepositry.GetOffeNamerByOfferId(saleProduct.SchemeitemOfferCode,
+                        var schemeNameResult = await offerRepositry.GetOfferNameByOfferId(saleProduct.SchemeitemOfferCode,
                                                 this.Model.Model.Model.SyncHelper.SyncEngine, System.Threading.CancellationToken.None);
                         if (schemeNameResult != null && !schemeNameResult.HasError && !string.IsNullOrEmpty(schemeNameResult.Result))
                         {

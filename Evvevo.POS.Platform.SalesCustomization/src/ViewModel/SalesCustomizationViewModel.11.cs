@@ -106,7 +106,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     var offerAccess = new OfferRepositry();
                     if (holdProduct.OfferCode > 0)
                     {
-                        var offerResult = await offerAccess.GetOffeNamerByOfferId(holdProduct.OfferCode, SyncEngine, CancellationToken.None);
+                        var offerResult = await offerAccess.GetOfferNameByOfferId(holdProduct.OfferCode, SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSpecialOfferName = offerResult.Result;
@@ -121,7 +121,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     temp.SpecialOfferItemDiscountPercentage = holdProduct.OfferItemDiscountPercent;
                     if (holdProduct.SchemeitemOfferCode > 0)
                     {
-                        var offerResult = await offerAccess.GetOffeNamerByOfferId(holdProduct.SchemeitemOfferCode, SyncEngine, CancellationToken.None);
+                        var offerResult = await offerAccess.GetOfferNameByOfferId(holdProduct.SchemeitemOfferCode, SyncEngine, CancellationToken.None);
                         if (offerResult != null && !offerResult.HasError && !string.IsNullOrEmpty(offerResult.Result))
                         {
                             temp.SaleCartSchemeOfferName = offerResult.Result;

@@ -76,7 +76,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// Fails the same way as GetOnlyOfferById when the id is missing, and applies no
         /// OfferStatus filter.
         /// </summary>
-        public virtual async System.Threading.Tasks.Task<Evvevo.POS.Core.Common.OperationResult<string>> GetOffeNamerByOfferId(int offerId, Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine syncEngine, System.Threading.CancellationToken token) {
+        public virtual async System.Threading.Tasks.Task<Evvevo.POS.Core.Common.OperationResult<string>> GetOfferNameByOfferId(int offerId, Evvevo.POS.Platform.SyncEngine.Helpers.SyncEngine syncEngine, System.Threading.CancellationToken token) {
             OperationResult<string> operationResult = new OperationResult<string>();
             try
             {

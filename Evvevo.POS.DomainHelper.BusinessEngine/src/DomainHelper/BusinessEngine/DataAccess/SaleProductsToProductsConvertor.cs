@@ -221,7 +221,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                         {
                             product.IsOfferApplied = true;
                             var offerResult =
-                                await offerRepositry.GetOffeNamerByOfferId(saleProduct.OfferCode, syncEngine,
+                                await offerRepositry.GetOfferNameByOfferId(saleProduct.OfferCode, syncEngine,
                                     CancellationToken.None);
                             if (offerResult != null && !offerResult.HasError &&
                                 !string.IsNullOrEmpty(offerResult.Result))
@@ -240,7 +240,7 @@ namespace Evvevo.POS.DomainHelper.BusinessEngine.DataAccess
                         if (saleProduct.SchemeitemOfferCode > 0)
                         {
                             var offerResult =
-                                await offerRepositry.GetOffeNamerByOfferId(saleProduct.SchemeitemOfferCode, syncEngine,
+                                await offerRepositry.GetOfferNameByOfferId(saleProduct.SchemeitemOfferCode, syncEngine,
                                     CancellationToken.None);
                             if (offerResult != null && !offerResult.HasError &&
                                 !string.IsNullOrEmpty(offerResult.Result))
