@@ -11,7 +11,7 @@ namespace Evvevo.POS.Payments.IntegratedPayment.WPF
     /// <summary>
     /// The integrated payment tender's WPF pieces: its icon, no shortcut key, and the amount entry
     /// that the payment screen shows before its Initiate Payment button starts the transaction
-    /// (IntegratedPaymentQRViewModel of 111).
+    /// (Platform.Payment's IntegratedPaymentQRViewModel).
     /// </summary>
     public sealed class IntegratedPaymentWPF : IntegratedPaymentExtension, IPaymentWPFExtension
     {
