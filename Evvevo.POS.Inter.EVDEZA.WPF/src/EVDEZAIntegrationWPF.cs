@@ -48,7 +48,6 @@ namespace Evvevo.POS.Inter.EVDEZA.WPF
         /// </summary>
         ViewModelBase<T> IIntegrationWPFExtension.GetEditViewModel<T>(T model)
         {
-            var o=model as EVDEZAIntegration;
             return null;
         }
     }

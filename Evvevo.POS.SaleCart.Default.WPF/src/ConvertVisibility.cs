@@ -386,11 +386,11 @@ namespace Evvevo.POS.SaleCart.Default.WPF
                     {
                         strContent.Append(product.TaxName);
                     }
-                    double voucherValue = 0;
-                    bool voucherbool = double.TryParse(values[1]?.ToString(), out voucherValue);
+                    double discount = 0;
+                    double.TryParse(values[1]?.ToString(), out discount);
                     // The discount segment appears only when the bound discount value parses to
                     // more than zero; an unparsable or null value counts as 0.
-                    if (voucherValue > 0)
+                    if (discount > 0)
                     {
                         // The bound value only decides whether the segment shows; the text uses
                         // the product's ItemDiscountPercentage, e.g. " | Disc. 5%".

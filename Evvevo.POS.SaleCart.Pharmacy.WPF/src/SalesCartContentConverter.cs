@@ -39,7 +39,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                     double discount = 0;
                     // Unparsable or null discount text leaves discount at 0, so no discount part
                     // is added. The percentage printed comes from the item, not from this value.
-                    var parseString = double.TryParse(values[1]?.ToString(), out discount);
+                    double.TryParse(values[1]?.ToString(), out discount);
                     if (discount > 0)
                     {
                         sb.Append(" | Disc " + item.ItemDiscountPercentage + "%");

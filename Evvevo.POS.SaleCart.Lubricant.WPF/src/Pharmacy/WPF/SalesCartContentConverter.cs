@@ -22,7 +22,6 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
             StringBuilder saleCartContent = new StringBuilder();
             Product product;
             double discount;
-            bool flag;
             ConversionMapping conversionMapping;
             try
             {
@@ -41,7 +40,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                     discount = 0.0;
                     // A non-numeric or null discount leaves discount at 0, so no discount text is
                     // shown.
-                    flag = double.TryParse(values[1]?.ToString(), out discount);
+                    double.TryParse(values[1]?.ToString(), out discount);
                     if (discount > 0)
                     {
                         // The shown percentage comes from the product, not from values[1];
