@@ -207,19 +207,19 @@ namespace Evvevo.POS.Export.Xps.Model
             /// </summary>
             public override DocumentPage GetPage(int pageNumber)
             {
-                int pc = pageNumber;
+                int pageInDocument = pageNumber;
                 DocumentPage page = null;
                 foreach (var paginator in documentPaginators)
                 {
                     // This relies on PageCount being valid. The PageSize setter called
                     // ComputePageCount on each paginator before any GetPage call.
-                    if (pc < paginator.PageCount)
+                    if (pageInDocument < paginator.PageCount)
                     {
-                        page = paginator.GetPage(pc);
+                        page = paginator.GetPage(pageInDocument);
                         break;
                     }
 
-                    pc -= paginator.PageCount;
+                    pageInDocument -= paginator.PageCount;
                 }
 
                 return page;

@@ -167,7 +167,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
         }
         public override OperationResult<bool> CustomValidation(string emailId)
         {
-            var resultOR = new OperationResult<bool> { Result = false };
+            var result = new OperationResult<bool> { Result = false };
             try
             {
                 var kit = ZOAuthKit.GetInstance();
@@ -177,23 +177,23 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                     // result false without setting an error.
                     if (kit.CurrentUserData.Email.Equals(emailId,StringComparison.OrdinalIgnoreCase))
                     {
-                        resultOR.Result = true;
+                        result.Result = true;
                     }
                 }
                 else
                 {
                     var internalException = ExceptionHandler.Exception(new Exception("User data is null"), string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.GenericFailure);
                     Log.Error(internalException, MethodBase.GetCurrentMethod()!);
-                    resultOR.InternalException = internalException;
+                    result.InternalException = internalException;
                 }
-                return resultOR;
+                return result;
             }
             catch (Exception ex)
             {
                 var internalException = ExceptionHandler.Exception(ex, string.Empty, string.Empty, string.Empty, string.Empty, InternalExceptionType.UIException, ErrorCode.GenericFailure);
                 Log.Error(internalException, MethodBase.GetCurrentMethod()!);
-                resultOR.InternalException = internalException;
-                return resultOR;
+                result.InternalException = internalException;
+                return result;
             }
         }
         /// <summary>

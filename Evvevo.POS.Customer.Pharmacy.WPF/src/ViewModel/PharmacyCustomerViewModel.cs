@@ -476,36 +476,36 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF.ViewModel
                 // A search text of digits only prefills Mobile, cut to 15 characters; anything
                 // else prefills Name, cut to 50. The catch falls back to Name if the regex or
                 // mobile path throws.
-                string val = model.SearchText;
+                string searchText = model.SearchText;
                 try
                 {
                     if (Regex.IsMatch(model.SearchText, "^\\d+$"))
                     {
-                        if (val.Length > 15)
+                        if (searchText.Length > 15)
                         {
-                            val = val.Substring(0, 15);
+                            searchText = searchText.Substring(0, 15);
                         }
 
-                        Mobile = val;
+                        Mobile = searchText;
                     }
                     else
                     {
-                        if (val.Length > 50)
+                        if (searchText.Length > 50)
                         {
-                            val = val.Substring(0, 50);
+                            searchText = searchText.Substring(0, 50);
                         }
 
-                        Name = val;
+                        Name = searchText;
                     }
                 }
                 catch (Exception)
                 {
-                    if (val.Length > 50)
+                    if (searchText.Length > 50)
                     {
-                        val = val.Substring(0, 50);
+                        searchText = searchText.Substring(0, 50);
                     }
 
-                    Name = val;
+                    Name = searchText;
                 }
             }
             Model.Customer.IsCustomerEdit = model.IsEdit;

@@ -449,18 +449,18 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
         /// </summary>
         private void CheckEnable()
         {
-            var result1 = false;
-            var result2 = false;
+            var hasQuantity = false;
+            var hasDenomination = false;
 
             if (!string.IsNullOrEmpty(UIQty) && int.TryParse(UIQty, out int qty) && qty > 0)
             {
-                result1 = true;
+                hasQuantity = true;
             }
             if (ShowPOSDenominations || (!string.IsNullOrEmpty(UIDenomination) && int.TryParse(UIDenomination, out int denomination) && denomination > 0))
             {
-                result2 = true;
+                hasDenomination = true;
             }
-            if (result1 && result2)
+            if (hasQuantity && hasDenomination)
             {
                 EnableAdd = true;
             }

@@ -68,8 +68,8 @@ namespace Evvevo.POS.SaleCart.Optical.WPF.ViewModel
 
             // Round-trips the sum through text before formatting. With a culture that uses a comma
             // decimal separator, parsing can fail and give 0.
-            double.TryParse(result.ToString() ?? "0", out double temp);
-            return temp.RoundedStringWithCurrency();
+            double.TryParse(result.ToString() ?? "0", out double sum);
+            return sum.RoundedStringWithCurrency();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,

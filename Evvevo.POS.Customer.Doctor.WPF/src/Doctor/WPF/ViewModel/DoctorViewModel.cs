@@ -184,16 +184,16 @@ namespace Evvevo.POS.Customer.Doctor.WPF.ViewModel
             // text leaves every field blank.
             if (!string.IsNullOrEmpty(model?.SearchText))
             {
-                string tempData = model.SearchText;
+                string searchText = model.SearchText;
                 try
                 {
-                    if (string.IsNullOrEmpty(tempData))
+                    if (string.IsNullOrEmpty(searchText))
                     {
-                        if (tempData.Length > 15)
+                        if (searchText.Length > 15)
                         {
-                            tempData = tempData.Substring(0, 15);
+                            searchText = searchText.Substring(0, 15);
                         }
-                        PracticeNumber = tempData;
+                        PracticeNumber = searchText;
                     }
                     else
                     {
