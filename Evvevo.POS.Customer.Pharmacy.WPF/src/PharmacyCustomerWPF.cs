@@ -34,6 +34,6 @@ namespace Evvevo.POS.Customer.Pharmacy.WPF
         /// <summary>
         /// Only PharmacyCustomer models get an edit view model; any other model yields null.
         /// </summary>
-        ViewModelBase<T> ICustomerWPFExtension.GetEditViewModel<T>(T model) => model is PharmacyCustomer pharmacyCustomerModel ? (object)new PharmacyCustomerViewModel(pharmacyCustomerModel) as ViewModelBase<T> : null;
+        ViewModelBase<T> ICustomerWPFExtension.GetEditViewModel<T>(T model) => model is PharmacyCustomer pharmacyCustomerModel ? new PharmacyCustomerViewModel(pharmacyCustomerModel) as ViewModelBase<T> : null;
     }
 }

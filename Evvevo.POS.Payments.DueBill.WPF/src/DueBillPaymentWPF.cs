@@ -34,6 +34,6 @@ namespace Evvevo.POS.Payments.DueBill.WPF
         /// Returns null for any model that is not a DueBillPayment; the double cast through object
         /// is needed because T is generic.
         /// </summary>
-        ViewModelBase<T> IPaymentWPFExtension.GetEditViewModel<T>(T model) => ((object)model is DueBillPayment DueBillConfigurateModel) ? (object)new DueBillPaymentConfigurationViewModel(DueBillConfigurateModel) as ViewModelBase<T> : null;
+        ViewModelBase<T> IPaymentWPFExtension.GetEditViewModel<T>(T model) => (model is DueBillPayment DueBillConfigurateModel) ? new DueBillPaymentConfigurationViewModel(DueBillConfigurateModel) as ViewModelBase<T> : null;
     }
 }

@@ -40,10 +40,10 @@ namespace Evvevo.POS.Customer.Default.WPF
         /// </summary>
         ViewModelBase<T> ICustomerWPFExtension.GetEditViewModel<T>(T model)
         {
-            var customer = (object)model as DefaultCustomer;
+            var customer = model as DefaultCustomer;
             // The casts through object let a generic T be tested and converted; the result is null
             // if DefaultCustomerViewModel is not a ViewModelBase of T.
-            return (customer is null) ? null : (object)new DefaultCustomerViewModel(customer) as ViewModelBase<T>;
+            return (customer is null) ? null : new DefaultCustomerViewModel(customer) as ViewModelBase<T>;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Evvevo.POS.SaleCart.Lubricant.WPF
             {
                 // The object casts let each concrete view model go through the generic
                 // ViewModelBase<T>; if T does not match, the result is null.
-                return saleCart.CurrentView == View.Touch ? (object)new LubricantTouchSaleCartViewModel(callback, update, customization, lineItemCustomization, saleCart) as ViewModelBase<T> : (object)new LubricantSaleCartViewModel(callback, update, customization, lineItemCustomization, saleCart) as ViewModelBase<T>;
+                return saleCart.CurrentView == View.Touch ? new LubricantTouchSaleCartViewModel(callback, update, customization, lineItemCustomization, saleCart) as ViewModelBase<T> : new LubricantSaleCartViewModel(callback, update, customization, lineItemCustomization, saleCart) as ViewModelBase<T>;
             }
         }
     }
