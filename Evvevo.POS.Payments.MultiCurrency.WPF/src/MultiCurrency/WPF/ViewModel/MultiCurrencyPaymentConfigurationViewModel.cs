@@ -515,7 +515,7 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
         /// </summary>
         public double RoundUp(double input, int places)
         {
-            double multiplier = Math.Pow(10, Convert.ToDouble(places));
+            double multiplier = Math.Pow(10, places);
             return Math.Ceiling(input * multiplier) / multiplier;
         }
     }
