@@ -341,11 +341,11 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                         ShowMinimumRedemptionPoint = System.Windows.Visibility.Visible;
 
                     }
-                    // The totals are set before GetConversionVector because the program-wise
+                    // The totals are set before SetConversionFactor because the program-wise
                     // setting matches the slab against them.
                     this.Model.PaymentWrapper.TotalRedeemPoints = CustomerLoyaltyPoint.LoyaltyPoints;
                     this.Model.PaymentWrapper.TotalRedeemAmount = CustomerLoyaltyPoint.LoyaltyAmount;
-                    this.GetConversionVector(value);
+                    this.SetConversionFactor(value);
                 }
                 this.LoyaltySlabValidations();
                 this.EligibleValueCaluculaton(value);
@@ -798,38 +798,38 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
         /// the program type, and sets ConversionFactor to money per point from it; ConversionFactor
         /// stays 0 when no slab fits, which LoyaltySlabValidations reports as invalid slabs.
         /// </summary>
-        private void GetConversionVector(LoyaltyProgram selectedLoyaltyProgram)
+        private void SetConversionFactor(LoyaltyProgram selectedLoyaltyProgram)
         {
-            LoyaltySlabDetail slabDetails = null;
+            LoyaltySlabDetail slab = null;
             this.ConversionFactor = 0;
             if (!this.SelectedLoyaltyProgram.IsAmountBased)
             {
                 // With a single slab it is used without checking its range; with several, the
                 // first one whose range holds the balance is taken.
-                slabDetails = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyPoints && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyPoints) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
+                slab = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyPoints && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyPoints) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
                 // When the program-wise display setting is on, the slab range is checked against
                 // the total from the customer's program entry instead of CurrentPoints.
-                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slabDetails is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints >= slabDetails.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints <= slabDetails.EndValue)
+                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints >= slab.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints <= slab.EndValue)
                 {
                     // e.g. a slab where 100 points are worth 5.00 gives a factor of 0.05 per
                     // point.
-                    this.ConversionFactor = slabDetails.PointsAmount / slabDetails.Points;
+                    this.ConversionFactor = slab.PointsAmount / slab.Points;
                 }
-                else if (slabDetails is not null && this.CurrentPoints >= slabDetails.StartValue && this.CurrentPoints <= slabDetails.EndValue)
+                else if (slab is not null && this.CurrentPoints >= slab.StartValue && this.CurrentPoints <= slab.EndValue)
                 {
-                    this.ConversionFactor = slabDetails.PointsAmount / slabDetails.Points;
+                    this.ConversionFactor = slab.PointsAmount / slab.Points;
                 }
             }
             else
             {
-                slabDetails = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyAmount && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyAmount) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
-                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slabDetails is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount >= slabDetails.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount <= slabDetails.EndValue)
+                slab = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyAmount && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyAmount) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
+                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount >= slab.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount <= slab.EndValue)
                 {
-                    this.ConversionFactor = slabDetails.ValueAmount / slabDetails.Value;
+                    this.ConversionFactor = slab.ValueAmount / slab.Value;
                 }
-                else if (slabDetails is not null && this.CustomerLoyaltyPoint.LoyaltyAmount >= slabDetails.StartValue && this.CustomerLoyaltyPoint.LoyaltyAmount <= slabDetails.EndValue)
+                else if (slab is not null && this.CustomerLoyaltyPoint.LoyaltyAmount >= slab.StartValue && this.CustomerLoyaltyPoint.LoyaltyAmount <= slab.EndValue)
                 {
-                    this.ConversionFactor = slabDetails.ValueAmount / slabDetails.Value;
+                    this.ConversionFactor = slab.ValueAmount / slab.Value;
                 }
             }
         }
