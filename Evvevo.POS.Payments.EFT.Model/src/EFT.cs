@@ -247,7 +247,7 @@ namespace Evvevo.POS.Payments.EFT.Model
         /// Sends one length-prefixed XML message to the terminal service and returns the final
         /// reply text, or null after any error.
         /// </summary>
-        public static string SendMessage(string xmlDataMessage, int retryCounter = 3, decimal? cashbackAmount = 0, string terminalId = "", bool jumpOut = false)
+        public static string SendMessage(string xmlDataMessage, int retryCounter = 3, decimal? cashbackAmount = 0, string terminalId = "", bool returnOnFirstEvent = false)
         {
             int headerLength;
             int cashbackLength = 100;
@@ -306,7 +306,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                     int sent = socketConn.Send(headerBytes);
                     bool stillNeedToReceive = true;
                     bool didContainEvent = false;
-                    bool didWeNeedToUnlock = false;
+                    bool callbackAnswered = false;
                     while (stillNeedToReceive)
                     {
                         // Each read takes one whole frame, sized by its length header.
@@ -318,10 +318,10 @@ namespace Evvevo.POS.Payments.EFT.Model
                         stillNeedToReceive = receivedData.Contains("Esp:Event") | receivedData.Contains("Esp:Callback");
                         if (stillNeedToReceive)
                         {
-                            // With jumpOut set, the first event or callback frame is returned at
+                            // With returnOnFirstEvent set, the first event or callback frame is returned at
                             // once, so the nested call made for a callback does not wait for the
                             // final result.
-                            if (jumpOut == true)
+                            if (returnOnFirstEvent == true)
                             {
                                 return receivedData;
                             }
@@ -336,7 +336,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                             // A DATA_REQUIRED callback is answered on a new connection through a
                             // nested call, while this connection keeps waiting for the final
                             // transaction frame.
-                            didWeNeedToUnlock = true;
+                            callbackAnswered = true;
                             xmlDataMessage = "<?xml version=\"1.0\" encoding=\"UTF - 8\" ?><Esp:Interface Version=\"1\" xmlns:Esp=\"http://www.mosaicsoftware.com/Postilion/eSocket.POS/\" ><Esp:Callback ResponseData=\"0\" EventId=\"DATA_REQUIRED\" TerminalId=\"TERM0001\" /></Esp:Interface>";
                             // The 100 passed here is cashbackLength and lands in the unused
                             // cashbackAmount parameter.
@@ -354,7 +354,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                     if (didContainEvent)
                     {
                         Log.Info("Inside didContainEvent");
-                        if (!didWeNeedToUnlock)
+                        if (!callbackAnswered)
                         {
                             receivedData = ReceiveFrame(socketConn);
                         }
@@ -396,7 +396,7 @@ namespace Evvevo.POS.Payments.EFT.Model
                             // up to four attempts in all; a purchase is retried only when it was
                             // not yet sent, and a retry goes out on a fresh connection.
                             if (retryCounter < 1 || purchaseSent) return null;
-                            // A retry always goes out with jumpOut false, so a retried callback
+                            // A retry always goes out with returnOnFirstEvent false, so a retried callback
                             // reply waits for a final frame instead of returning on the first
                             // event.
                             return EFT.SendMessage(xmlDataMessage, retryCounter - 1, 0, "", false);
