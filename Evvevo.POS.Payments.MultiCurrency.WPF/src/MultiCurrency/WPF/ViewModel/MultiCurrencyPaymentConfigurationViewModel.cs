@@ -88,8 +88,8 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
             if (AppSettings.WebReporter.ConfigurationFactory.ShouldPreLoadTenderAmount && this.IsExpressTender)
             {
                 var balanceAmount = (Model.PayableAmount) / rate;
-                var round = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(balanceAmount), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
-                this.UIEnterAmount = Math.Abs(round).ToString();
+                var roundedAmount = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(balanceAmount), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
+                this.UIEnterAmount = Math.Abs(roundedAmount).ToString();
                 
             }
             else
@@ -107,13 +107,13 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
 
             // The outstanding base amount converted to the foreign currency, with the absolute
             // value taken so sign does not matter.
-            var header = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs((this.Model.PaymentWrapper.Amount - this.Model.PaymentWrapper.AlreadyPaid) / rate), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
+            var dueInCurrency = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs((this.Model.PaymentWrapper.Amount - this.Model.PaymentWrapper.AlreadyPaid) / rate), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
            
-            var value = Math.Abs(this.UIEnterAmount.ConvertDouble() - header);
+            var difference = Math.Abs(this.UIEnterAmount.ConvertDouble() - dueInCurrency);
            
-            var head = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(value), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
+            var roundedDifference = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(difference), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
             // Format puts the symbol before the figure, for example "(€3.5)".
-            this.UIBalanceTextInExchangeRate = string.Format("({1}{0})", head, this.CurrencySymbol);
+            this.UIBalanceTextInExchangeRate = string.Format("({1}{0})", roundedDifference, this.CurrencySymbol);
         }
 
         public string UITotal { get; set; }
@@ -503,10 +503,10 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
 
             // Shows the same difference in the foreign currency. Abs loses the direction, which
             // comes from UIBalanceText instead.
-            var head = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs((this.Model.PaymentWrapper.Amount - this.Model.PaymentWrapper.AlreadyPaid) / rate), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
-            var value = Math.Abs(enterValue - head );
-            var header = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(value), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
-            this.UIBalanceTextInExchangeRate = string.Format("({1}{0})", header, this.CurrencySymbol);
+            var dueInCurrency = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs((this.Model.PaymentWrapper.Amount - this.Model.PaymentWrapper.AlreadyPaid) / rate), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
+            var difference = Math.Abs(enterValue - dueInCurrency );
+            var roundedDifference = AppSettings.WebReporter.CurrentBaseProduct.MultiCurrencyRound(Math.Abs(difference), AppSettings.WebReporter.CurrentBaseProduct?.MultiCurrecyRoundOffValue ?? 2);
+            this.UIBalanceTextInExchangeRate = string.Format("({1}{0})", roundedDifference, this.CurrencySymbol);
         }
 
         /// <summary>
