@@ -163,12 +163,12 @@ namespace Evvevo.POS.Payments.CreditSale.WPF.ViewModel
                     uiEnterAmount = value;
                     ((CreditSalePayment)Model).IsValidParameters = true;
 
-                    double convert = DoubleHelper.ConvertDouble(value);
+                    double enteredAmount = DoubleHelper.ConvertDouble(value);
 
                     // More than the rounded amount still due is refused as a payment, but the
                     // balance is still shown; the warning only appears on the payment page. E.g.
                     // due 60.00, entered 75 shows change of 15.00 yet stays invalid.
-                    if (convert > DoubleHelper.RoundedDouble((Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid)))
+                    if (enteredAmount > DoubleHelper.RoundedDouble((Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid)))
                     {
 
                         ((CreditSalePayment)Model).IsValidParameters = false;
@@ -180,7 +180,7 @@ namespace Evvevo.POS.Payments.CreditSale.WPF.ViewModel
                         }
                         BalanceCalculation(DoubleHelper.ConvertDouble(value));
                     }
-                    else if (convert > 0)
+                    else if (enteredAmount > 0)
                     {
                         ShowExcessAmountWarning = Visibility.Collapsed;
                         IsEnteredAmountExceeded = false;

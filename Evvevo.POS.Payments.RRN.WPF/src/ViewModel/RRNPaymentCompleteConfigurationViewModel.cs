@@ -462,8 +462,8 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
             Update();
             if (dataGrid != null && dataGrid is DataGrid)
             {
-                var gr = dataGrid as DataGrid;
-                this.SetFocusOnGrid(gr, gr.SelectedIndex);
+                var grid = dataGrid as DataGrid;
+                this.SetFocusOnGrid(grid, grid.SelectedIndex);
             }
         }
 
