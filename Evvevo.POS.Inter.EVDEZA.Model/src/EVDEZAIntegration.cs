@@ -62,8 +62,7 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
                 try
                 {
                     var kit=ZOAuthKit.GetInstance();
-                    // The false argument is passed straight to the kit; a token only counts as
-                    // usable when its status is OperationSuccess.
+                    // A token only counts as usable when its status is ok.
                     ZToken token = await kit.CurrentUserData!.GetTokenAsync();
                     if (token!=null&&token.Status == ZErrorCodes.ok)
                     {
@@ -122,8 +121,8 @@ namespace Evvevo.POS.Inter.EVDEZA.Model
             try
             {
                 var kit=ZOAuthKit.GetInstance();
-                string tranformLink=kit.CurrentUserData!.TransformURL(link);
-                result.Result=tranformLink;
+                string transformedLink=kit.CurrentUserData!.TransformURL(link);
+                result.Result=transformedLink;
                 return result;
             }
             catch (Exception ex)
