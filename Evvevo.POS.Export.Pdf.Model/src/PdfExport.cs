@@ -92,9 +92,9 @@ namespace Evvevo.POS.Export.Pdf.Model
                                     // the error.
                                     BlockUIContainer blockUIContainer = doc.Blocks.FirstOrDefault() as BlockUIContainer;
                                     Canvas child = blockUIContainer.Child as Canvas;
-                                    foreach (Canvas childrens in child.Children)
+                                    foreach (Canvas childCanvas in child.Children)
                                     {
-                                        foreach (object item in childrens.Children)
+                                        foreach (object item in childCanvas.Children)
                                         {
                                             // The page title goes into each TextBlock named after
                                             // ColumnType.DecimalPlaces. A title is matched by
@@ -113,7 +113,7 @@ namespace Evvevo.POS.Export.Pdf.Model
                             // SaveAsPDF runs once per copy with the same file name. Each run
                             // deletes and rewrites the target, and the dialog is shown once per
                             // copy unless the invoice is mailed.
-                            bool isSuccess = SaveAsPDF(documentPaginator, exportFileName);
+                            SaveAsPDF(documentPaginator, exportFileName);
                         }
                     }
                 }
@@ -140,8 +140,7 @@ namespace Evvevo.POS.Export.Pdf.Model
             }
             // The same wrapper is returned whether the export succeeded or failed. Failures are
             // only logged.
-            OperationResult<ExportWrapper> exportResult1 = new OperationResult<ExportWrapper>() { Result = Export };
-            return exportResult1;
+            return new OperationResult<ExportWrapper>() { Result = Export };
         }
         #endregion
 
