@@ -34,8 +34,8 @@ namespace Evvevo.POS.Export.Xps.Model
 
         public override OperationResult<ExportWrapper> OnPerformExportCustomization(string printerName, string exportFileName)
         {
-            IExportConfiguration exportWrapper = new ExportWrapperBase();
-            if (exportWrapper.GetFlowDocument(ExportWrapper, false) is ExportResult result)
+            IExportConfiguration exportConfiguration = new ExportWrapperBase();
+            if (exportConfiguration.GetFlowDocument(ExportWrapper, false) is ExportResult result)
             {
                 var flowDocuments = result.FlowDocuments as List<FlowDocument>;
                 var documentPaginatorList = new List<DocumentPaginator>();
@@ -52,15 +52,14 @@ namespace Evvevo.POS.Export.Xps.Model
 
                // The outcome is not checked. Failures are logged inside SaveAsXps, and the host
                // still gets a result holding Export.
-               var  isSuccess = SaveAsXps(documentPaginatorList, exportFileName);
+               SaveAsXps(documentPaginatorList, exportFileName);
             }
 
            
-            var exportResult = new OperationResult<ExportWrapper>()
+            return new OperationResult<ExportWrapper>()
             {
                 Result = Export
             };
-            return exportResult;
         }
 
         /// <summary>
@@ -79,11 +78,10 @@ namespace Evvevo.POS.Export.Xps.Model
 
         public override OperationResult<string> OnSuccessResultMessage()
         {
-            OperationResult<string> msg = new OperationResult<string>()
+            return new OperationResult<string>()
             {
                 Result = "Your Xps export was completed"
             };
-            return msg;
         }
 
         public bool SaveAsXps(List<DocumentPaginator> documentPaginator, string exportFileName)
@@ -98,10 +96,10 @@ namespace Evvevo.POS.Export.Xps.Model
                     Filter = "XPS Documents (.xps)|*.xps"
                 };
 
-                var value = saveFileDialog.ShowDialog();
+                var dialogResult = saveFileDialog.ShowDialog();
                 // If the dialog is cancelled, or there are no documents to write, no file is
                 // written. The method still returns true in that case.
-                if (value == true && documentPaginator?.Count > 0)
+                if (dialogResult == true && documentPaginator?.Count > 0)
                 {
                     var xpsName = saveFileDialog.FileName;
                     // An existing file is deleted first, so the package is created new rather than
