@@ -22,7 +22,7 @@ namespace Evvevo.POS.Customer.Default.WPF
         private static readonly IValueConverter instance = new CustomerAttributesVisibilityConvertor();
         public static IValueConverter Instance => instance;
         private CustomerAttributesVisibilityConvertor() { }
-        private List<string> pulseRequiredConverters = new List<string> { "MediclaimId", "MediscorPCNCode", "Primary Holder", "Primary Holder ID", "Dependent SlNo" };
+        private List<string> pulseRequiredFields = new List<string> { "MediclaimId", "MediscorPCNCode", "Primary Holder", "Primary Holder ID", "Dependent SlNo" };
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Only active attributes count; a value that is not a Grid bound to a
@@ -36,7 +36,7 @@ namespace Evvevo.POS.Customer.Default.WPF
             var key = parameter?.ToString();
             // Pharmacy-only fields stay hidden unless pharmacy validation is on; the match is
             // case-sensitive, unlike the attribute lookup below.
-            if (pulseRequiredConverters.Contains(key) && !AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation)
+            if (pulseRequiredFields.Contains(key) && !AppSettings.WebReporter.ConfigurationFactory.PharmacyValidation)
             {
                 return Visibility.Collapsed;
             }
