@@ -57,8 +57,7 @@ namespace Evvevo.POS.SaleCart.Default
             // "N" gives 32 hex digits with no hyphens, and the invariant culture keeps the string
             // the same on every machine, so each new cart gets a unique identifier in one fixed
             // form.
-            DefaultSaleCart l_objDefaultSaleCart = new DefaultSaleCart(Guid.NewGuid().ToString("N",System.Globalization.CultureInfo.InvariantCulture) , this.Name);
-            return l_objDefaultSaleCart;
+            return new DefaultSaleCart(Guid.NewGuid().ToString("N",System.Globalization.CultureInfo.InvariantCulture) , this.Name);
         }
     }
 }

@@ -67,8 +67,7 @@ namespace Evvevo.POS.SaleCart.Lubricant
         {
             // Each call makes a fresh Guid formatted with "N": 32 hex digits with no hyphens or
             // braces. The invariant culture keeps the text the same on every machine locale.
-            LubricantSaleCart supplyItem = new LubricantSaleCart(Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture), Name);
-            return supplyItem;
+            return new LubricantSaleCart(Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture), Name);
         }
     }
 }

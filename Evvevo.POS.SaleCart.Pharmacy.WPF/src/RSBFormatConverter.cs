@@ -19,11 +19,11 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                 {
                     // Example: "A", "" and "3" give "A\0\3". A null value gives null for the whole
                     // result instead.
-                    string value1 = values[0].ToString() == string.Empty ? "0" : values[0].ToString();
-                    string value2 = values[1].ToString() == string.Empty ? "0" : values[1].ToString();
-                    string value3 = values[2].ToString() == string.Empty ? "0" : values[2].ToString();
+                    string rack = values[0].ToString() == string.Empty ? "0" : values[0].ToString();
+                    string shelf = values[1].ToString() == string.Empty ? "0" : values[1].ToString();
+                    string bin = values[2].ToString() == string.Empty ? "0" : values[2].ToString();
 
-                    string result = value1 + "\\" + value2 + "\\" + value3;
+                    string result = rack + "\\" + shelf + "\\" + bin;
 
                     return result;
                 }
