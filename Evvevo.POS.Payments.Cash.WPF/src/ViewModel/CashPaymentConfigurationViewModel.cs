@@ -509,11 +509,11 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					if (i != 0)
 					{
 						var prevAmount = currencyDenomination[i - 1];
-						var remainderprev = remainder % prevAmount;
+						var previousRemainder = remainder % prevAmount;
 
-						if (remainderprev != 0 && currencyDenomination[i] % prevAmount != 0)
+						if (previousRemainder != 0 && currencyDenomination[i] % prevAmount != 0)
 						{
-							var nextPrevAmount = totalAmt + prevAmount - remainderprev;
+							var nextPrevAmount = totalAmt + prevAmount - previousRemainder;
 
 							if (nextPrevAmount > totalAmt)
 							{

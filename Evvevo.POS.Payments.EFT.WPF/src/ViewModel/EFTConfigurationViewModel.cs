@@ -341,8 +341,8 @@ namespace Evvevo.POS.Payments.EFT.WPF.ViewModel
             UIBalance = DoubleHelper.RoundedDouble(balance);
             // Only an amount still owed is shown; change is displayed as zero, e.g. an express
             // entry of 120 against 100 shows 0.
-            double amt = UIBalance < 0 ? UIBalance : 0.0;
-            UIBalanceAmount = DoubleHelper.RoundedStringWithCurrency(Math.Abs(amt));
+            double owedAmount = UIBalance < 0 ? UIBalance : 0.0;
+            UIBalanceAmount = DoubleHelper.RoundedStringWithCurrency(Math.Abs(owedAmount));
         }
 
         /// <summary>
@@ -360,20 +360,20 @@ namespace Evvevo.POS.Payments.EFT.WPF.ViewModel
             {
                 // A zero remainder means the value is already a multiple of the note, so no extra
                 // entry is added.
-                int balance = value % availableValue[i];
-                if (balance != 0)
+                int remainder = value % availableValue[i];
+                if (remainder != 0)
                 {
-                    lstDenomination.Add(GetDenominationValues((value + availableValue[i]) - balance));
+                    lstDenomination.Add(GetDenominationValues((value + availableValue[i]) - remainder));
                 }
                 if (i != 0)
                 {
                     int previousElement = availableValue[i - 1];
-                    int balanceEle = balance % previousElement;
+                    int previousRemainder = remainder % previousElement;
                     // Also rounds up to the previous note when it does not divide the current one,
                     // e.g. to 39 with notes 2 and 5 for 38.
-                    if (balanceEle != 0 && availableValue[i] % previousElement != 0)
+                    if (previousRemainder != 0 && availableValue[i] % previousElement != 0)
                     {
-                        int newNumber = (value + previousElement) - balanceEle;
+                        int newNumber = (value + previousElement) - previousRemainder;
                         if (newNumber > value)
                         {
                             lstDenomination.Add(GetDenominationValues(newNumber));
