@@ -61,10 +61,10 @@ namespace Evvevo.POS.Payments.InsuranceClaim.WPF.ViewModel
                     diseaseList.Add(item.DiseaseId);
                 }
             }
-            var unique_items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(diseaseList));
+            var diseaseIds = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(diseaseList));
             // Distinct never returns null, so no disease ids gives an empty string here rather
             // than "-".
-            ICDCode = unique_items != null ? string.Join(",", unique_items) : "-";
+            ICDCode = diseaseIds != null ? string.Join(",", diseaseIds) : "-";
             MediclaimId = Customers.MediClaimId;
             // Item count is the number of lines; quantity is the sum over lines, e.g. two lines of
             // 3 and 1 show 2 items, 4 quantity.

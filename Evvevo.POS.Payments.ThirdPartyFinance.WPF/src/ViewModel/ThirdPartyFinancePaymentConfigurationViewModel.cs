@@ -117,9 +117,9 @@ namespace Evvevo.POS.Payments.ThirdPartyFinance.WPF.ViewModel
                 {
                     uiEnterAmount = value;
                     ((ThirdPartyFinancePayment)Model).IsValidParameters = true;
-                    double doubleEnter = DoubleHelper.ConvertDouble(value);
+                    double enteredAmount = DoubleHelper.ConvertDouble(value);
                     // PaidAmount and the balance update only for a positive amount.
-                    if (doubleEnter > 0)
+                    if (enteredAmount > 0)
                     {
                         Model.PaymentWrapper.PaidAmount = DoubleHelper.ConvertDouble(value);
                         BalanceCalculation(DoubleHelper.ConvertDouble(value));

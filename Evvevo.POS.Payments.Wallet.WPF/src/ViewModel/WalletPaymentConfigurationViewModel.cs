@@ -210,10 +210,10 @@ namespace Evvevo.POS.Payments.Wallet.WPF.ViewModel
 
         private bool EnteredAmountValidations(string uiEnteredAmount)
         {
-            double enterVal = DoubleHelper.ConvertDouble(uiEnteredAmount);
+            double enteredAmount = DoubleHelper.ConvertDouble(uiEnteredAmount);
             // With excess disallowed, an entry of 31 against a total of 50 with 20 already paid is
             // rejected because only 30 is due.
-            if (!Model.AllowExcessAmount && enterVal > (UITotal-AlreadyPaid))
+            if (!Model.AllowExcessAmount && enteredAmount > (UITotal-AlreadyPaid))
             {
                 return false;
             }
