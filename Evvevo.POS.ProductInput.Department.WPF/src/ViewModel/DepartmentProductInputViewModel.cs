@@ -30,9 +30,9 @@ namespace Evvevo.POS.ProductInput.Department.WPF.ViewModel
                 else if (!value.Contains(".") && !string.IsNullOrEmpty(value))
                 {
                     this.quantity = value;
-                    int i;
+                    int parsedQuantity;
                     // Zero is refused as a quantity; only a nonzero value reaches the product.
-                    if (!int.TryParse(value, out i) || i == 0)
+                    if (!int.TryParse(value, out parsedQuantity) || parsedQuantity == 0)
                     {
                         ((DepartmentProductInput)Model).IsValidParameters = false;
                     }
@@ -41,7 +41,7 @@ namespace Evvevo.POS.ProductInput.Department.WPF.ViewModel
                         ((DepartmentProductInput)Model).IsValidParameters = true;
                         if (((DepartmentProductInput)Model).Product != null)
                         {
-                            ((DepartmentProductInput)Model).Product.Quantity = i;
+                            ((DepartmentProductInput)Model).Product.Quantity = parsedQuantity;
                         }
                     }
                     
