@@ -555,8 +555,8 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 			var denominationValue = new List<string>();
 			foreach (var denomnation in denomnationValue)
 			{
-				var val = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? denomnation.RoundedStringWithCurrency() : denomnation.StringWithCurrency();
-				denominationValue.Add(val);
+				var denominationText = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? denomnation.RoundedStringWithCurrency() : denomnation.StringWithCurrency();
+				denominationValue.Add(denominationText);
 				// The check runs after adding, so at most six buttons appear.
 				if (denominationValue.Count > 5)
 				{

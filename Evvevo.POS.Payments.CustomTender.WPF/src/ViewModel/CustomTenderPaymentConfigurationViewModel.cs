@@ -196,10 +196,10 @@ public string UIEnterAmount
         {
             uiEnterAmount = value;
             ( (CustomTenderPayment) Model ).IsValidParameters = true;
-            var val = value.ConvertDouble();
+            var enteredAmount = value.ConvertDouble();
 
             // It Exceeds the Amount.
-            if (val > ( ( (CustomTenderPayment) Model ).PaymentWrapper.Amount - ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid ).RoundedDouble())
+            if (enteredAmount > ( ( (CustomTenderPayment) Model ).PaymentWrapper.Amount - ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid ).RoundedDouble())
             {
                 ((CustomTenderPayment) Model).IsValidParameters = false;
                 // Outside the payment page an excess still invalidates the model but raises no
@@ -215,7 +215,7 @@ public string UIEnterAmount
             }
 
             // Exceted Entered Amount.
-            else if (val > 0)
+            else if (enteredAmount > 0)
             {
                 ShowExcessAmountWarning = Visibility.Collapsed;
                 IsEnteredAmountExceeded = false;
