@@ -376,10 +376,10 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 double balanceTopay = UITotal - this.AlreadyPaid;
                 if (SelectedRrnCnDetail.AdjustedAmount > SelectedRrnCnDetail.RedeemedAmount)
                 {
-                    double tempBalance = balanceTopay - (RrnCnDetails.Sum(i => i.AdjustedAmount) - SelectedRrnCnDetail.AdjustedAmount);
-                    if (SelectedRrnCnDetail.RedeemedAmount > tempBalance)
+                    double leftAfterOtherNotes = balanceTopay - (RrnCnDetails.Sum(i => i.AdjustedAmount) - SelectedRrnCnDetail.AdjustedAmount);
+                    if (SelectedRrnCnDetail.RedeemedAmount > leftAfterOtherNotes)
                     {
-                        SelectedRrnCnDetail.AdjustedAmount = tempBalance;
+                        SelectedRrnCnDetail.AdjustedAmount = leftAfterOtherNotes;
                     }
                     else
                     {
@@ -433,10 +433,10 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                     double adjustedAmount = SelectedRrnCnDetail.AdjustedAmount;
                     if (totalAdjustedAmount - adjustedAmount <= balanceTopay)
                     {
-                        double tempBalance = balanceTopay - (RrnCnDetails.Sum(i => i.AdjustedAmount) - SelectedRrnCnDetail.AdjustedAmount);
-                        if (SelectedRrnCnDetail.RedeemedAmount > tempBalance)
+                        double leftAfterOtherNotes = balanceTopay - (RrnCnDetails.Sum(i => i.AdjustedAmount) - SelectedRrnCnDetail.AdjustedAmount);
+                        if (SelectedRrnCnDetail.RedeemedAmount > leftAfterOtherNotes)
                         {
-                            SelectedRrnCnDetail.AdjustedAmount = tempBalance;
+                            SelectedRrnCnDetail.AdjustedAmount = leftAfterOtherNotes;
                         }
                         else
                         {
