@@ -180,9 +180,7 @@ namespace Evvevo.POS.SaleCart.Default.WPF
                 {
                     // Meter text shows only when the first value is exactly "Y" (case-sensitive);
                     // otherwise, or with a null or a count other than two, it is empty.
-                    string strContent = values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
-
-                    return strContent;
+                    return values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
                 }
                 return string.Empty;
             }

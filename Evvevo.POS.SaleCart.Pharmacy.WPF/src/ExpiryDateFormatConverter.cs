@@ -25,9 +25,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
 
                     // Converted to local time first, so the date shown follows the machine's time
                     // zone.
-                    string result = filter.ToLocalTime().FormatDate(format);
-
-                    return result;
+                    return filter.ToLocalTime().FormatDate(format);
                 }
                 else
                 {

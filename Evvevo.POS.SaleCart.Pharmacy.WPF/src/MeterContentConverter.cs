@@ -20,8 +20,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                 if (values != null && values.Count() == 2 && values[0] != null && values[1] != null)
                 {
                     /// To check whether multi measure support catered or not
-                    var result = values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
-                    return result;
+                    return values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
                 }
                 else
                 {

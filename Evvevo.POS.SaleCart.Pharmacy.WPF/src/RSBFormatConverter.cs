@@ -23,9 +23,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                     string shelf = values[1].ToString() == string.Empty ? "0" : values[1].ToString();
                     string bin = values[2].ToString() == string.Empty ? "0" : values[2].ToString();
 
-                    string result = rack + "\\" + shelf + "\\" + bin;
-
-                    return result;
+                    return rack + "\\" + shelf + "\\" + bin;
                 }
                 else
                 {

@@ -184,8 +184,7 @@ namespace Evvevo.POS.SaleCart.Restaurant.WPF
                 // Any other count or a null entry gives an empty string rather than an exception.
                 if (values != null && values.Count() == 2 && values[0] != null && values[1] != null)
                 {
-                    string meterString = values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
-                    return meterString;
+                    return values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
                 }
                 return string.Empty;
             }

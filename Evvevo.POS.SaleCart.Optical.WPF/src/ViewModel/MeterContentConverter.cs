@@ -30,8 +30,7 @@ namespace Evvevo.POS.SaleCart.Optical.WPF.ViewModel
                 {
                     // Only the exact string "Y" shows the text; "y", "N" or anything else shows
                     // nothing.
-                    var measureContent = values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
-                    return measureContent;
+                    return values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
                 }
                 return string.Empty;
             }

@@ -20,8 +20,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                 if (values != null && values.Count() == 2 && values[0] != null && values[1] != null)
                 {
                     // The comparison is case-sensitive, so "y" hides the content.
-                    string meterContent = values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
-                    return meterContent;
+                    return values[0]?.ToString() == "Y" ? values[1]?.ToString() : string.Empty;
                 }
                 return string.Empty;
             }

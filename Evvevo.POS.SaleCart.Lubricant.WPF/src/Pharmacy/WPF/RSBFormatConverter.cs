@@ -25,8 +25,7 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                     string shelf = values[1].ToString() == string.Empty ? "0" : values[1].ToString();
                     string bin = values[2].ToString() == string.Empty ? "0" : values[2].ToString();
                     // The separator is a single backslash; the doubled one is only C# escaping.
-                    string lblRSB = rack + "\\" + shelf + "\\" + bin;
-                    return lblRSB;
+                    return rack + "\\" + shelf + "\\" + bin;
                 }
                 return null;
             }
