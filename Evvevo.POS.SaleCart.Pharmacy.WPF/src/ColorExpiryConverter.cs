@@ -18,8 +18,8 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
             {
                 // TimeSpan.Days truncates toward zero. A date already past gives a negative count,
                 // which is also red.
-                var filter = ((DateTimeOffset)value).ToLocalTime().Subtract(System.DateTimeOffset.Now);   
-                if (filter.Days <= 30)
+                var timeToExpiry = ((DateTimeOffset)value).ToLocalTime().Subtract(System.DateTimeOffset.Now);   
+                if (timeToExpiry.Days <= 30)
                     return Brushes.Red;
                 else
                     return (SolidColorBrush)new BrushConverter().ConvertFromString("#BAE0B8");

@@ -20,12 +20,12 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
                 // format failure is also turned into null by the catch below.
                 if (values != null && values.Count() == 2 && values[0] != null && values[1] != null)
                 {
-                    var filter = (DateTimeOffset)values[0];
+                    var expiryDate = (DateTimeOffset)values[0];
                     string format = values[1].ToString();
 
                     // Converted to local time first, so the date shown follows the machine's time
                     // zone.
-                    return filter.ToLocalTime().FormatDate(format);
+                    return expiryDate.ToLocalTime().FormatDate(format);
                 }
                 else
                 {

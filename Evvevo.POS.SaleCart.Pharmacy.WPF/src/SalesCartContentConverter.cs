@@ -58,9 +58,9 @@ namespace Evvevo.POS.SaleCart.Pharmacy.WPF
 
                     if (values[4] != null && values[5] != null)
                     {
-                       var filter = (DateTimeOffset)values[4];
+                       var expiryDate = (DateTimeOffset)values[4];
                        string format = values[5].ToString();
-                       sb.Append(" | Expiry " + filter.ToLocalTime().FormatDate(format));
+                       sb.Append(" | Expiry " + expiryDate.ToLocalTime().FormatDate(format));
                     }
                     // Returns the StringBuilder itself, so the binding shows its ToString text.
                     return sb;
