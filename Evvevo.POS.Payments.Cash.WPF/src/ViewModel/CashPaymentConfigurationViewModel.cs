@@ -105,11 +105,11 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 			if (!currencyDenomination.IsNullOrEmpty() && denominationVisibility)
 			{
 				// Suggestions come from the amount still owed, not the whole total.
-				var resultHashSet = CalculateCashDenomination(Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid, currencyDenomination);
-				var currency = resultHashSet.ToList();
+				var suggestedAmounts = CalculateCashDenomination(Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid, currencyDenomination);
+				var amounts = suggestedAmounts.ToList();
 				// Sorted ascending, so the buttons run from the smallest to the largest amount.
-				currency.Sort();
-				DenominationList = GetDenominationValues(currency);
+				amounts.Sort();
+				DenominationList = GetDenominationValues(amounts);
 				if (DenominationList.IsNullOrEmpty())
 				{
 					CashDenominationVisibility = Visibility.Collapsed;
@@ -475,7 +475,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 		{
 			// Rounds up to a whole unit; for example, 123.40 becomes 124.
 			var totalAmt = IntHelper.ConvertLong(Math.Ceiling(totalAmount).ToString());
-			var resultList = new HashSet<double>();
+			var suggestedAmounts = new HashSet<double>();
 
 			if (totalAmt > 0)
 			{
@@ -532,7 +532,7 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					}
 				}
 
-				resultList.Add(totalAmt);
+				suggestedAmounts.Add(totalAmt);
 
 				foreach (var value in potentialDenominations)
 				{
@@ -541,12 +541,12 @@ namespace Evvevo.POS.Payments.Cash.WPF.ViewModel
 					// always kept, having been added just before.
 					if (!(value > 10) || value % 5 == 0)
 					{
-						resultList.Add(value);
+						suggestedAmounts.Add(value);
 					}
 				}
 			}
 
-			return resultList;
+			return suggestedAmounts;
 		}
 
 
