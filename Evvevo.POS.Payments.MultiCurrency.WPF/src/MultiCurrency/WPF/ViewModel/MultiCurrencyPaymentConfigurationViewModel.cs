@@ -67,9 +67,9 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
             // because the stored object may not be one of the listed instances.
             if (!this.IsExpressTender && Model.PaymentWrapper.SelectedCurrencyMaster != null)
             {
-                var item = Model.PaymentWrapper.SelectedCurrencyMaster as CurrencyMaster;
+                var savedCurrency = Model.PaymentWrapper.SelectedCurrencyMaster as CurrencyMaster;
                 // FirstOrDefault gives null when the saved currency is no longer in the list.
-                this.SelectedCurrencyGroupMaster = this.CurrencyGroupMaster.FirstOrDefault(i => i.Id == item.Id);
+                this.SelectedCurrencyGroupMaster = this.CurrencyGroupMaster.FirstOrDefault(i => i.Id == savedCurrency.Id);
                 this.UIEnterAmount = enterAmount.ToString(CultureInfo.InvariantCulture);
             }
             else
