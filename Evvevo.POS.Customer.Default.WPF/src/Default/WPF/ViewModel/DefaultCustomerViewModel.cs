@@ -436,12 +436,12 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
 
             // The model is cast and read here without a null check, so the constructor needs a
             // model even though the parameter defaults to null.
-            if (((CustomerBase)model).CustomerObject != null)
+            if (model.CustomerObject != null)
             {
                 // When CustomerObject holds an AddCustomer, its Customer and UnicodeCustomer
                 // become the working copies that the edit branch reads from.
-                this.LocalCustomer = (((CustomerBase)model).CustomerObject as AddCustomer).Customer as Customer;
-                this.LocalUnicodeCustomer = (((CustomerBase)model).CustomerObject as AddCustomer)?.UnicodeCustomer as UnicodeCustomer;
+                this.LocalCustomer = (model.CustomerObject as AddCustomer).Customer as Customer;
+                this.LocalUnicodeCustomer = (model.CustomerObject as AddCustomer)?.UnicodeCustomer as UnicodeCustomer;
                 (this.Model as DefaultCustomer).Customer = this.LocalCustomer;
                 (this.Model as DefaultCustomer).UnicodeCustomer = this.LocalUnicodeCustomer;
             }
@@ -2545,7 +2545,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             try
             {
                 var doctorRepositry = new DoctorRepositryAccess();
-                var operationResult = await doctorRepositry.GetDoctorList(((CustomerBase)(this.Model as DefaultCustomer)).SyncEngine as SyncEngine, CancellationToken.None);
+                var operationResult = await doctorRepositry.GetDoctorList((this.Model as DefaultCustomer).SyncEngine as SyncEngine, CancellationToken.None);
                 if (!operationResult.HasError)
                 {
                     doctors = operationResult.Result;
@@ -2570,7 +2570,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                 var customerRepositry = new CustomerRepositryAccess();
                 // A single-space search is sent to fetch customers. Only primary holders ("Y") are
                 // kept from the result.
-                var operationResult = await customerRepositry.GetCustomerBySearchAsync(" ", ((CustomerBase)(this.Model as DefaultCustomer)).SyncEngine as SyncEngine, CancellationToken.None, false);
+                var operationResult = await customerRepositry.GetCustomerBySearchAsync(" ", (this.Model as DefaultCustomer).SyncEngine as SyncEngine, CancellationToken.None, false);
 
                 if (!operationResult.HasError)
                 {
