@@ -63,9 +63,9 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
             this.Model.PaymentWrapper.RedeemPointsInAmount = 0;
             this.DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
             this.RightToLeft = ConfigFileResolver.ConfigInfo.RightToLeftNumericKeyboard;
-            var selectedLoyaltyProgramId = ((PaymentBase)model).PaymentWrapper.LoyaltyPrograms as IEnumerable<LoyaltyProgram>;
+            var programs = model.PaymentWrapper.LoyaltyPrograms as IEnumerable<LoyaltyProgram>;
 
-            this.IsExpressTender = ((PaymentBase)model).IsExpressTender;
+            this.IsExpressTender = model.IsExpressTender;
             this.UITotal = DoubleHelper.RoundedStringWithCurrency(this.Model.PaymentWrapper.Amount);
             this.AlreadyPaid = this.Model.PaymentWrapper.AlreadyPaid;
             this.ValidationMessage = string.Empty;
@@ -73,7 +73,7 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
             if (this.Model.PaymentWrapper.Customer != null)
             {
                 this.IsCustomerAvailable = true;
-                this.GetLoyaltyPrograms(selectedLoyaltyProgramId);
+                this.GetLoyaltyPrograms(programs);
 
             }
             else if (this.Model.PaymentWrapper.Customer == null)
