@@ -349,7 +349,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             set
             {
                 uiBalance = value;
-                ((CouponPayment)Model).PaymentWrapper.Balance = uiBalance;
+                Model.PaymentWrapper.Balance = uiBalance;
                 OnPropertyChanged(nameof(UIBalance));
             }
         }
@@ -425,7 +425,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             set
             {
                 denominationItems = value;
-                ((CouponPayment)Model).PaymentWrapper.DenominationHelpers = value?.ToList();
+                Model.PaymentWrapper.DenominationHelpers = value?.ToList();
                 OnPropertyChanged(nameof(DenominationItems));
             }
         }
@@ -477,11 +477,11 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             var balance = 0.00;
             if (IsExpressTender)
             {
-                balance = enterValue - ((CouponPayment)Model).PaymentWrapper.Amount;
+                balance = enterValue - Model.PaymentWrapper.Amount;
             }
             else
             {
-                balance = enterValue + ((CouponPayment)Model).PaymentWrapper.AlreadyPaid - ((CouponPayment)Model).PaymentWrapper.Amount;
+                balance = enterValue + Model.PaymentWrapper.AlreadyPaid - Model.PaymentWrapper.Amount;
             }
 
             if (balance >= 0)
@@ -506,11 +506,11 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
                 var values = 0.00;
                 if (IsExpressTender)
                 {
-                    values = ((CouponPayment)Model).PaymentWrapper.Amount;
+                    values = Model.PaymentWrapper.Amount;
                 }
                 else
                 {
-                    values = ((CouponPayment)Model).PaymentWrapper.Amount - ((CouponPayment)Model).PaymentWrapper.AlreadyPaid;
+                    values = Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid;
                 }
 
                 values = DoubleHelper.RoundedDouble(values);
@@ -552,7 +552,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             {
                 ((CouponPayment)Model).IsValidParameters = false;
             }
-            if (!IsExpressTender && (((CouponPayment)Model).PaymentWrapper.AlreadyPaid + newValue) > ((CouponPayment)Model).PaymentWrapper.Amount)
+            if (!IsExpressTender && (Model.PaymentWrapper.AlreadyPaid + newValue) > Model.PaymentWrapper.Amount)
             {
                 ((CouponPayment)Model).IsValidParameters = false;
             }
@@ -578,7 +578,7 @@ namespace Evvevo.POS.Payments.Coupon.WPF.ViewModel
             {
                 ((CouponPayment)Model).IsValidParameters = false;
             }
-            if (!IsExpressTender && (((CouponPayment)Model).PaymentWrapper.AlreadyPaid + newValue) > ((CouponPayment)Model).PaymentWrapper.Amount)
+            if (!IsExpressTender && (Model.PaymentWrapper.AlreadyPaid + newValue) > Model.PaymentWrapper.Amount)
             {
                 ((CouponPayment)Model).IsValidParameters = false;
             }

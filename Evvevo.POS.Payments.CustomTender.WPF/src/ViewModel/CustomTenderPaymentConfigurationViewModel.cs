@@ -46,7 +46,7 @@ this.IsExpressTender = model.IsExpressTender;
 // 20.00 already paid gives 30.00; other cases start empty.
 if (AppSettings.WebReporter.AppType.IsCustomPaymentGroup || IsExpressTender)
 {
-this.UIEnterAmount = ( ( (CustomTenderPayment) Model ).PaymentWrapper.Amount - ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid ).RoundedString();
+this.UIEnterAmount = ( Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid ).RoundedString();
 }
 else
 {
@@ -54,8 +54,8 @@ this.UIEnterAmount = string.Empty;
 }
 
 this.FocusElement = IsPaymentPage ? "ElementName=Amount" : "ElementName=ReferenceNo";
-this.UITotal = ( (CustomTenderPayment) Model ).PaymentWrapper.Amount.RoundedStringWithCurrency();
-this.AlreadyPaid = ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid.RoundedStringWithCurrency();
+this.UITotal = Model.PaymentWrapper.Amount.RoundedStringWithCurrency();
+this.AlreadyPaid = Model.PaymentWrapper.AlreadyPaid.RoundedStringWithCurrency();
 this.UIBalanceAmount = this.UIBalance.RoundedStringWithCurrency();
 this.Note = string.Empty;
 this.Number = string.Empty;
@@ -199,14 +199,14 @@ public string UIEnterAmount
             var enteredAmount = value.ConvertDouble();
 
             // It Exceeds the Amount.
-            if (enteredAmount > ( ( (CustomTenderPayment) Model ).PaymentWrapper.Amount - ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid ).RoundedDouble())
+            if (enteredAmount > ( Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid ).RoundedDouble())
             {
                 ((CustomTenderPayment) Model).IsValidParameters = false;
                 // Outside the payment page an excess still invalidates the model but raises no
                 // warning.
                 if (IsPaymentPage)
                 {
-                    UIAmountToBePaid = (( (CustomTenderPayment) Model ).PaymentWrapper.Amount - ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid).RoundedStringWithCurrency();
+                    UIAmountToBePaid = (Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid).RoundedStringWithCurrency();
                     ShowExcessAmountWarning = Visibility.Visible;
                     IsEnteredAmountExceeded = true;
                 }
@@ -219,7 +219,7 @@ public string UIEnterAmount
             {
                 ShowExcessAmountWarning = Visibility.Collapsed;
                 IsEnteredAmountExceeded = false;
-                ((CustomTenderPayment) Model).PaymentWrapper.PaidAmount = value.ConvertDouble();
+                Model.PaymentWrapper.PaidAmount = value.ConvertDouble();
                 this.BalanceCalculation(value.ConvertDouble());
             }
         }
@@ -241,7 +241,7 @@ public double UIBalance
         // Mirrors the balance into the payment wrapper so the host reads the same value the screen
         // shows.
         uiBalance = value;
-        ( (CustomTenderPayment) Model ).PaymentWrapper.Balance = uiBalance;
+        Model.PaymentWrapper.Balance = uiBalance;
         OnPropertyChanged("UIBalance");
     }
 }
@@ -256,7 +256,7 @@ public string Note
     set
     {
         note = value;
-        ( (CustomTenderPayment) Model ).PaymentWrapper.Note = note;
+        Model.PaymentWrapper.Note = note;
         OnPropertyChanged("Note");
     }
 }
@@ -278,7 +278,7 @@ public string Number
             if (!(value.Length <= 0 && value.Length != 0) || String.IsNullOrEmpty(value))
             {
                 ( (CustomTenderPayment) Model ).IsValidCartNumberParameters = true;
-                ( (CustomTenderPayment) Model ).PaymentWrapper.CardNumber = number;
+                Model.PaymentWrapper.CardNumber = number;
             }
             else
             {
@@ -304,11 +304,11 @@ private void BalanceCalculation(double enterValue)
 
     if (IsExpressTender)
     {
-            result = enterValue - ( (CustomTenderPayment) Model ).PaymentWrapper.Amount;
+            result = enterValue - Model.PaymentWrapper.Amount;
     }
     else
     {
-        result = enterValue + ( (CustomTenderPayment) Model ).PaymentWrapper.AlreadyPaid - ( (CustomTenderPayment) Model ).PaymentWrapper.Amount;
+        result = enterValue + Model.PaymentWrapper.AlreadyPaid - Model.PaymentWrapper.Amount;
     }
 
     if (result >= 0)

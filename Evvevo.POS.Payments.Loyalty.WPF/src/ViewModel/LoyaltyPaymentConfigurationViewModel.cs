@@ -356,7 +356,7 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                 this.SlabDetails = value?.SlabDetails;
                 // Points entry is enabled only for a selected program that is point based.
                 this.IsEnabledReedemPoint = value?.IsAmountBased == false;
-                ((LoyaltyPayment)this.Model).PaymentWrapper.SelectedLoyaltyProgram = value;
+                this.Model.PaymentWrapper.SelectedLoyaltyProgram = value;
 
                 this.OnPropertyChanged("SelectedLoyaltyProgram");
             }
@@ -809,7 +809,7 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
                 slab = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyPoints && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyPoints) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
                 // When the program-wise display setting is on, the slab range is checked against
                 // the total from the customer's program entry instead of CurrentPoints.
-                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints >= slab.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemPoints <= slab.EndValue)
+                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && this.Model.PaymentWrapper.TotalRedeemPoints >= slab.StartValue && this.Model.PaymentWrapper.TotalRedeemPoints <= slab.EndValue)
                 {
                     // e.g. a slab where 100 points are worth 5.00 gives a factor of 0.05 per
                     // point.
@@ -823,7 +823,7 @@ namespace Evvevo.POS.Payments.Loyalty.WPF.ViewModel
             else
             {
                 slab = selectedLoyaltyProgram.SlabDetails.Count() > 1 ? selectedLoyaltyProgram.SlabDetails.FirstOrDefault(i => i.StartValue <= this.CustomerLoyaltyPoint.LoyaltyAmount && i.EndValue >= this.CustomerLoyaltyPoint.LoyaltyAmount) : selectedLoyaltyProgram.SlabDetails.FirstOrDefault();
-                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount >= slab.StartValue && ((LoyaltyPayment)this.Model).PaymentWrapper.TotalRedeemAmount <= slab.EndValue)
+                if (AppSettings.WebReporter.CurrentBaseProduct.ShowLoyaltyProgramWiseLoyaltyPointInTender && slab is not null && this.Model.PaymentWrapper.TotalRedeemAmount >= slab.StartValue && this.Model.PaymentWrapper.TotalRedeemAmount <= slab.EndValue)
                 {
                     this.ConversionFactor = slab.ValueAmount / slab.Value;
                 }

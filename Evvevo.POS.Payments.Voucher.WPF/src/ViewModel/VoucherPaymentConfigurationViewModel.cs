@@ -26,11 +26,11 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
                 DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
                 IsExpressTender = Model.IsExpressTender;
                 IsPaymentPage = Model.IsPaymentPage;
-                this.UITotal = DoubleHelper.RoundedStringWithCurrency(((VoucherPayment)Model).PaymentWrapper.Amount);
-                this.AlreadyPaid = DoubleHelper.RoundedStringWithCurrency(((VoucherPayment)Model).PaymentWrapper.AlreadyPaid);
+                this.UITotal = DoubleHelper.RoundedStringWithCurrency(Model.PaymentWrapper.Amount);
+                this.AlreadyPaid = DoubleHelper.RoundedStringWithCurrency(Model.PaymentWrapper.AlreadyPaid);
                 // Starting balance is owed minus already paid; the UIBalance setter also writes it
                 // into PaymentWrapper.Balance.
-                this.UIBalance = ((VoucherPayment)Model).PaymentWrapper.Amount - ((VoucherPayment)Model).PaymentWrapper.AlreadyPaid;
+                this.UIBalance = Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid;
                 this.UIBalanceAmount = DoubleHelper.RoundedStringWithCurrency(this.UIBalance);
                 this.VoucherTotalAmount = DoubleHelper.RoundedStringWithCurrency(this.VoucherTotal);
                 this.GiftVouchers = model.PaymentWrapper.GiftVouchers as IEnumerable<GiftVoucher>;
@@ -226,7 +226,7 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
                 // Every balance change goes straight into the payment wrapper, so the wrapper
                 // always holds the latest shown balance.
                 uiBalance = value;
-                ((VoucherPayment)Model).PaymentWrapper.Balance = uiBalance;
+                Model.PaymentWrapper.Balance = uiBalance;
                 OnPropertyChanged("UIBalance");
             }
         }
@@ -442,12 +442,12 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
             // already paid 40, vouchers 50 gives -10, still 10 short.
             if(this.IsExpressTender)
             {
-                balance = enterValue - ((VoucherPayment)Model).PaymentWrapper.Amount;
+                balance = enterValue - Model.PaymentWrapper.Amount;
             }
             else
             {
-                balance = (enterValue + ((VoucherPayment)Model).PaymentWrapper.AlreadyPaid) -
-                              ((VoucherPayment)Model).PaymentWrapper.Amount;
+                balance = (enterValue + Model.PaymentWrapper.AlreadyPaid) -
+                              Model.PaymentWrapper.Amount;
             }
 
             // With nothing redeemed the payment is never valid, whatever the balance.
@@ -462,8 +462,8 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
                 // go to the wrapper.
                 this.RestrictAdding = true;
                 ((VoucherPayment)Model).IsValidParameters = true;
-                ((VoucherPayment)Model).PaymentWrapper.PaidAmount = enterValue;
-                ((VoucherPayment)Model).PaymentWrapper.Balance = balance;
+                Model.PaymentWrapper.PaidAmount = enterValue;
+                Model.PaymentWrapper.Balance = balance;
                 this.BalanceVerifier = false;
             }
             else
@@ -477,7 +477,7 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
                 }
                 else
                 {
-                    ((VoucherPayment)Model).PaymentWrapper.PaidAmount = enterValue;
+                    Model.PaymentWrapper.PaidAmount = enterValue;
                     ((VoucherPayment)Model).IsValidParameters = true;
                 }
                 this.BalanceVerifier = true;
