@@ -46,11 +46,11 @@ namespace Evvevo.POS.Payments.DueBill.WPF.ViewModel
 
             // Prefills the amount still due, e.g. total 100.00 with 40.00 paid gives "60.00"; the
             // setter validates it like typed input.
-            UIEnterAmount = DoubleHelper.RoundedString((Model as DueBillPayment).PaymentWrapper.Amount - (Model as DueBillPayment).PaymentWrapper.AlreadyPaid);
+            UIEnterAmount = DoubleHelper.RoundedString(Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid);
 
-            UITotal = DoubleHelper.RoundedStringWithCurrency((Model as DueBillPayment).PaymentWrapper.Amount);
+            UITotal = DoubleHelper.RoundedStringWithCurrency(Model.PaymentWrapper.Amount);
 
-            AlreadyPaid = DoubleHelper.RoundedStringWithCurrency((Model as DueBillPayment).PaymentWrapper.AlreadyPaid);
+            AlreadyPaid = DoubleHelper.RoundedStringWithCurrency(Model.PaymentWrapper.AlreadyPaid);
 
             Note = string.Empty;
 
@@ -174,13 +174,13 @@ namespace Evvevo.POS.Payments.DueBill.WPF.ViewModel
 
                     // Compares against the rounded amount due, so entering exactly the remaining
                     // balance passes despite floating-point residue; anything above it is invalid.
-                    if (currentValue > DoubleHelper.RoundedDouble((Model as DueBillPayment).PaymentWrapper.Amount - (Model as DueBillPayment).PaymentWrapper.AlreadyPaid))
+                    if (currentValue > DoubleHelper.RoundedDouble(Model.PaymentWrapper.Amount - Model.PaymentWrapper.AlreadyPaid))
                     {
                         (Model as DueBillPayment).IsValidParameters = false;
                     }
                     else if (currentValue > 0)
                     {
-                        (Model as DueBillPayment).PaymentWrapper.PaidAmount = DoubleHelper.ConvertDouble(value);
+                        Model.PaymentWrapper.PaidAmount = DoubleHelper.ConvertDouble(value);
                     }
                 }
 
@@ -201,7 +201,7 @@ namespace Evvevo.POS.Payments.DueBill.WPF.ViewModel
                 // always holds what the view shows.
                 uiBalance = value;
 
-                (Model as DueBillPayment).PaymentWrapper.Balance = uiBalance;
+                Model.PaymentWrapper.Balance = uiBalance;
 
                 OnPropertyChanged(nameof(UIBalance));
             }
@@ -218,7 +218,7 @@ namespace Evvevo.POS.Payments.DueBill.WPF.ViewModel
             {
                 note = value;
 
-                (Model as DueBillPayment).PaymentWrapper.Note = note;
+                Model.PaymentWrapper.Note = note;
 
                 OnPropertyChanged(nameof(Note));
             }

@@ -423,7 +423,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                 // still fit.
                 if (balanceTopay >= totalAdjustedAmount)
                 {
-                    (Model as RRNPayment).PaymentWrapper.PaidAmount = totalAdjustedAmount;
+                    Model.PaymentWrapper.PaidAmount = totalAdjustedAmount;
                     Model.PaymentWrapper.Balance = balanceTopay - totalAdjustedAmount;
                     UIBalance = balanceTopay - totalAdjustedAmount;
                     (Model as RRNPayment).IsValidParameters = true;
@@ -444,7 +444,7 @@ namespace Evvevo.POS.Payments.RRN.WPF.ViewModel
                         }
 
                         double trimmedTotal = RrnCnDetails.Sum(i => i.AdjustedAmount).RoundedDouble();
-                        (Model as RRNPayment).PaymentWrapper.PaidAmount = trimmedTotal;
+                        Model.PaymentWrapper.PaidAmount = trimmedTotal;
                         UIBalance = balanceTopay - trimmedTotal;
                     }
                 }

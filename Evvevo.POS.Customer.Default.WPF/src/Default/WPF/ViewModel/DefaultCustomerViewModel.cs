@@ -2545,7 +2545,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
             try
             {
                 var doctorRepositry = new DoctorRepositryAccess();
-                var operationResult = await doctorRepositry.GetDoctorList((this.Model as DefaultCustomer).SyncEngine as SyncEngine, CancellationToken.None);
+                var operationResult = await doctorRepositry.GetDoctorList(this.Model.SyncEngine as SyncEngine, CancellationToken.None);
                 if (!operationResult.HasError)
                 {
                     doctors = operationResult.Result;
@@ -2570,7 +2570,7 @@ namespace Evvevo.POS.Customer.Default.WPF.ViewModel
                 var customerRepositry = new CustomerRepositryAccess();
                 // A single-space search is sent to fetch customers. Only primary holders ("Y") are
                 // kept from the result.
-                var operationResult = await customerRepositry.GetCustomerBySearchAsync(" ", (this.Model as DefaultCustomer).SyncEngine as SyncEngine, CancellationToken.None, false);
+                var operationResult = await customerRepositry.GetCustomerBySearchAsync(" ", this.Model.SyncEngine as SyncEngine, CancellationToken.None, false);
 
                 if (!operationResult.HasError)
                 {
