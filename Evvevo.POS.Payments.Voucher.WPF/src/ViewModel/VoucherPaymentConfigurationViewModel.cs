@@ -278,7 +278,7 @@ namespace Evvevo.POS.Payments.Voucher.WPF.ViewModel
         {
             if (!ListHelper.IsNullOrEmpty(value))
             {
-                (Model as VoucherPayment).PaymentWrapper.RedeemedVoucherList = value.ToList();
+                Model.PaymentWrapper.RedeemedVoucherList = value.ToList();
             }
         }
 
