@@ -1,8 +1,0 @@
-using Evvevo.POS.WPF.Shared.ViewModel;
-
-namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
-{
-    public partial class SalesCustomizationViewModel : ViewModelBase
-    {
-    }
-}
