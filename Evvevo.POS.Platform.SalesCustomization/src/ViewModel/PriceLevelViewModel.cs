@@ -249,11 +249,11 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             }
             // Without the on-screen keyboard, 50 is taken off the scroll height before it is split
             // into rows; with the keyboard, nothing is taken off.
-            var contentPopCnt = AppSettings.WebReporter.CalculateScrollHeight() - (ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired ? 0 : 50);
-            var contentPopCnt1 = contentPopCnt / 54;
+            var availableHeight = AppSettings.WebReporter.CalculateScrollHeight() - (ConfigFileResolver.ConfigInfo.InBuiltKeyboardRequired ? 0 : 50);
+            var visibleRows = availableHeight / 54;
             // Height is rounded down to whole multiples of 54 so the list shows only complete
             // rows; e.g. 400 / 54 = 7.4, truncated to 7, gives 378.
-            PriceListViewHeight = Math.Truncate(contentPopCnt1) * 54;
+            PriceListViewHeight = Math.Truncate(visibleRows) * 54;
             // The list takes 60% of the main window's current width.
             PriceListViewWidth = Application.Current.MainWindow.ActualWidth * 60 / 100;
         }
