@@ -57,16 +57,16 @@ namespace Evvevo.POS.BillGridCustomizations.Free.WPF
             Func<string, CancellationToken, Task<OperationResult<PasswordAuthenticationResult>>> performPasswordAuthentication,
             Action footerDisplayTrue, Action footerDisplayFalse, Action invokeRateHistory)
         {
-            var product = model as FreeCustomization;
+            var freeModel = model as FreeCustomization;
             // Order carts check the ORDER_FREEQTY user setting, every other cart type checks
             // FREEQTY.
-            var FreeQtyConfig = product.CartType == CartType.SalesOrder ? "ORDER_FREEQTY" : "FREEQTY";
+            var FreeQtyConfig = freeModel.CartType == CartType.SalesOrder ? "ORDER_FREEQTY" : "FREEQTY";
             // The option is disabled only when the setting is off and the product allows free
             // items; a product that disallows free items is left unchanged.
             if (!AppSettings.WebReporter.GetUserConfigBoolValues(FreeQtyConfig) &&
-                (product.Product as Product).AllowFree)
+                (freeModel.Product as Product).AllowFree)
             {
-                product.IsDisableConfiguration = true;
+                freeModel.IsDisableConfiguration = true;
                 return null;
             }
             // No edit view model is supplied on either path, so callers always receive null.

@@ -57,10 +57,10 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF
         {
             // Only LineItemEditCustomization models get a panel; any other model type returns
             // null.
-            var result = model as LineItemEditCustomization;
+            var lineItemEditModel = model as LineItemEditCustomization;
             // The cast back to ViewModelBase<T> gives null when the view model is not a
             // ViewModelBase of the requested T.
-            return result == null ? null : new LineItemEditConfigurationViewModel(result, calculateTaxForSingleItem, performPasswordAuthentication, footerDisplayTrue, footerDisplayFalse, invokeRateHistory) as ViewModelBase<T>;
+            return lineItemEditModel == null ? null : new LineItemEditConfigurationViewModel(lineItemEditModel, calculateTaxForSingleItem, performPasswordAuthentication, footerDisplayTrue, footerDisplayFalse, invokeRateHistory) as ViewModelBase<T>;
         }
         #endregion
     }

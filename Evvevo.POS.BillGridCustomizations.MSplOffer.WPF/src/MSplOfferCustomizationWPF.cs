@@ -48,8 +48,8 @@ namespace Evvevo.POS.BillGridCustomizations.MSplOffer.WPF
         /// </summary>
         ViewModelBase<T> IBillGridCustomizationWPFExtension.GetEditViewModel<T>(T model, Func<object, object> calculateTaxForSingleItem, Func<string, CancellationToken, Task<OperationResult<PasswordAuthenticationResult>>> performPasswordAuthentication, Action footerDisplayTrue, Action footerDisplayFalse, Action invokeRateHistory)
         {
-            MSplOfferCustomization billExtensions = model as MSplOfferCustomization;
-            var viewModel = new MSplOfferConfigurationViewModel(billExtensions, calculateTaxForSingleItem);
+            MSplOfferCustomization offerModel = model as MSplOfferCustomization;
+            var viewModel = new MSplOfferConfigurationViewModel(offerModel, calculateTaxForSingleItem);
             // Returns null when T does not match the view model's base type, since "as" does not
             // throw.
             return viewModel as ViewModelBase<T>;

@@ -54,35 +54,35 @@ namespace Evvevo.POS.BillGridCustomizations.Price.WPF
         /// </summary>
         ViewModelBase<T> IBillGridCustomizationWPFExtension.GetEditViewModel<T>(T model, Func<object, object> calculateTaxForSingleItem, Func<string, CancellationToken, Task<OperationResult<PasswordAuthenticationResult>>> performPasswordAuthentication, Action footerDisplayTrue, Action footerDisplayFalse, Action invokeRateHistory)
         {
-            var rModel = model as PriceCustomization;
+            var priceModel = model as PriceCustomization;
 
             // Free items never get a price editor and are marked not applicable.
-            if ((rModel.Product as Product).IsFree)
+            if ((priceModel.Product as Product).IsFree)
             {
-                rModel.IsNotApplicableForProduct = true;
+                priceModel.IsNotApplicableForProduct = true;
                 return null;
             }
 
             // A child item with no edited price yet skips the rate-edit permission checks and
             // opens without the tax calculation callback.
-            if ((rModel.Product as Product).PreparationStatus == "Child" && (rModel.Product as Product).EditedPrice == 0)
+            if ((priceModel.Product as Product).PreparationStatus == "Child" && (priceModel.Product as Product).EditedPrice == 0)
             {
-                return rModel == null ? null : new PriceConfigurationViewModel(rModel) as ViewModelBase<T>;
+                return priceModel == null ? null : new PriceConfigurationViewModel(priceModel) as ViewModelBase<T>;
             }
 
             // Sales returns read a separate user setting from ordinary sales.
-            var orderTransactionType = (rModel.CartType == CartType.SalesOrder)
+            var orderTransactionType = (priceModel.CartType == CartType.SalesOrder)
                     ? AppSettings.WebReporter.GetUserConfigBoolValues("ORDER_REDTT")
                     : AppSettings.WebReporter.GetUserConfigBoolValues("REDTT");
 
             // Editing needs the user setting, the global setting and the product flag all allowing
             // it; any one refusing disables the editor.
-            if (!orderTransactionType || !AppSettings.WebReporter.GetConfigBoolValues("REDIT") || (rModel.Product as Product).AllowRateEdit == "N")
+            if (!orderTransactionType || !AppSettings.WebReporter.GetConfigBoolValues("REDIT") || (priceModel.Product as Product).AllowRateEdit == "N")
             {
-                rModel.IsDisableConfiguration = true;
+                priceModel.IsDisableConfiguration = true;
                 return null;
             }
-            return rModel == null ? null : new PriceConfigurationViewModel(rModel, calculateTaxForSingleItem) as ViewModelBase<T>;
+            return priceModel == null ? null : new PriceConfigurationViewModel(priceModel, calculateTaxForSingleItem) as ViewModelBase<T>;
         }
     }
 }

@@ -47,8 +47,8 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.Model
             customizedProduct.AdditionalRowProducts = new List<AdditionalRowProduct>();
             double modifiersTotalPrice = 0;
             List<ModifierOption> selectedModifierOptions = new List<ModifierOption>();
-            var ev = Product as Product;
-            foreach (ModifierOption option in ev.ModifierOptions)
+            var sourceProduct = Product as Product;
+            foreach (ModifierOption option in sourceProduct.ModifierOptions)
             {
                 // Options with no ticked modifier are dropped, so SelectedModifierOptions holds
                 // only options that add something.

@@ -120,46 +120,46 @@ namespace Evvevo.POS.BillGridCustomizations.Price.WPF.ViewModel
                 else if ((!value.Contains("-") && value.Count(x => x == '.') <= 1) && StringHelper.CheckDigits(value))
                 {
                     this.uiPrice = value;
-                    var rValue = DoubleHelper.ConvertDouble(value);
+                    var enteredPrice = DoubleHelper.ConvertDouble(value);
                     // Checks run in this order and only the first failing rule's message is shown.
                     // MRP and cost checks skip child items.
-                    if (AppSettings.WebReporter.ConfigurationFactory.RateEditAllowMrpValidation && (Model.Product as Product).PreparationStatus != "Child" && rValue > MRP)
+                    if (AppSettings.WebReporter.ConfigurationFactory.RateEditAllowMrpValidation && (Model.Product as Product).PreparationStatus != "Child" && enteredPrice > MRP)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Price_MRP;
                     }
-                    else if (AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanPurchasePrice && (Model.Product as Product).PreparationStatus != "Child" && rValue < (Model.Product as Product).Cost)
+                    else if (AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanPurchasePrice && (Model.Product as Product).PreparationStatus != "Child" && enteredPrice < (Model.Product as Product).Cost)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Purchase;
                     }
-                    else if (AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanLandingCost && (Model.Product as Product).PreparationStatus != "Child" && rValue < (Model.Product as Product).Cost)
+                    else if (AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanLandingCost && (Model.Product as Product).PreparationStatus != "Child" && enteredPrice < (Model.Product as Product).Cost)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Landing_Cost;
                     }
-                    else if ((Model.Product as Product).ValidateMinSellingPrice == 1 && this.MinimumSellingPrice > 0 && rValue < this.MinimumSellingPrice)
+                    else if ((Model.Product as Product).ValidateMinSellingPrice == 1 && this.MinimumSellingPrice > 0 && enteredPrice < this.MinimumSellingPrice)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Selling_Price;
                     }
-                    else if ((Model.Product as Product).ItemDiscountAmount / (Model.Product as Product).Quantity > rValue)
+                    else if ((Model.Product as Product).ItemDiscountAmount / (Model.Product as Product).Quantity > enteredPrice)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Discount_Amount;
                     }
-                    else if ((Model.Product as Product).SpecialOfferItemDiscountAmount > 0 && (Model.Product as Product).SpecialOfferItemDiscountAmount / (Model.Product as Product).Quantity > rValue)
+                    else if ((Model.Product as Product).SpecialOfferItemDiscountAmount > 0 && (Model.Product as Product).SpecialOfferItemDiscountAmount / (Model.Product as Product).Quantity > enteredPrice)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
                         ValidationMessage = Resources.Extension_Offer_Disc_Amount;
                     }
-                    else if ((Model.Product as Product).PreparationStatus == "Child" && rValue == 0)
+                    else if ((Model.Product as Product).PreparationStatus == "Child" && enteredPrice == 0)
                     {
                         IsInternalValidParameters = false;
                         IsValidMessage = Visibility.Visible;
@@ -167,7 +167,7 @@ namespace Evvevo.POS.BillGridCustomizations.Price.WPF.ViewModel
                     }
                     else
                     {
-                        if (rValue >= 0)
+                        if (enteredPrice >= 0)
                         {
                             this.IsInternalValidParameters = true;
                             // The applied flag is only raised when the price differs from the
