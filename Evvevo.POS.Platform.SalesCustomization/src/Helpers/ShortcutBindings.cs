@@ -192,8 +192,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.Helpers
             if (result != null)
             {
                 List<Shortcut> shortcutEntries = result.ToList();
-                List<Shortcut> entries = shortcutEntries.FindAll(i => i.ClassNameSpace == classNameSpace);
-                return entries;
+                return shortcutEntries.FindAll(i => i.ClassNameSpace == classNameSpace);
             }
             return null;
         }

@@ -48,7 +48,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             Content = model;
             // The watermark ends with the shortcut key configured for "search", shown in square
             // brackets.
-            HoldSearchWatermark = Resources.HeldCart_SearchText + " [" + ((ShortcutRepositry)new ShortcutRepositryAccess()).GetKey(model.SyncEngine, "search") + "]";
+            HoldSearchWatermark = Resources.HeldCart_SearchText + " [" + new ShortcutRepositryAccess().GetKey(model.SyncEngine, "search") + "]";
         }
         #endregion Constructor
 
@@ -266,7 +266,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             // this is the only held cart that uses it, so other held carts keep their customer.
             if (hold.CustomerId <= 0 && HoldModels.Count(i => i.CustomerId == hold.CustomerId) == 1)
             {
-                await ((CustomerRepositry)new CustomerRepositryAccess()).RemoveTempCustomerAsync(hold.CustomerId, Content.SyncEngine, System.Threading.CancellationToken.None);
+                await new CustomerRepositryAccess().RemoveTempCustomerAsync(hold.CustomerId, Content.SyncEngine, System.Threading.CancellationToken.None);
             }
 
             var removeResult = await Content.HoldRepositryAccess.RemoveHoldAsync(hold, Content.SyncEngine);

@@ -149,8 +149,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                                 ExecuteAsync<OperationResult<bool>>(async (token) =>
                                 {
 
-                                    var showResult = await ReCallAsync(model, token);
-                                    return showResult;
+                                    return await ReCallAsync(model, token);
                                 }, null, ShowWindowHelper.ShowError, null, RecallAsyncSuccess);
                             }
                             // The dialog closes itself once its last held cart is removed.

@@ -351,7 +351,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     // still opens the picker.
                     if (CartSegment.PriceLevelId > 0)
                     {
-                        var priceResult = await ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevelByIdAsync(CartSegment.PriceLevelId, SyncEngine, CancellationToken.None);
+                        var priceResult = await new PriceLevelAccess().GetPriceLevelByIdAsync(CartSegment.PriceLevelId, SyncEngine, CancellationToken.None);
                         if (priceResult != null && !priceResult.HasError && priceResult.Result != null)
                         {
                             CartSegment.PriceLevelName = priceResult.Result.Name;
@@ -377,7 +377,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             // The repository call is blocked on synchronously through Result. A null repository
             // result becomes null, which falls through to the inactive warning.
-            var priceLevels = ((PriceLevelRepositry)new PriceLevelAccess()).GetPriceLevels(SyncEngine, CancellationToken.None)?.Result.Result;
+            var priceLevels = new PriceLevelAccess().GetPriceLevels(SyncEngine, CancellationToken.None)?.Result.Result;
 
             // An empty or null list means no price level is active, so the warning is shown
             // instead of the picker.

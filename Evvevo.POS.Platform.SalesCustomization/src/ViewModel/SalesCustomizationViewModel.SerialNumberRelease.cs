@@ -36,7 +36,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     serialNumber.Used = false;
                     // Commits run one at a time, each awaited before the next. The result is not
                     // checked, and the commit cannot be cancelled.
-                    var result = await ((Evvevo.POS.DataAccess.DBAccess.DataAccess.SerialItemRepositry)new SerialItemRepositryAccess())
+                    await new SerialItemRepositryAccess()
                         .CommitSerialNumberDataAsync(serialNumber, SyncEngine, System.Threading.CancellationToken.None);
                 }
             }
