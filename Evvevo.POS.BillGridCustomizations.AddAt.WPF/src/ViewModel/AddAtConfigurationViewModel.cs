@@ -41,7 +41,7 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF.ViewModel
                 uiMeter = CurrentProduct?.Meters.RoundedString();
                 TagItems = new ObservableCollection<string>();
                 SearchText = string.Empty;
-                Product product = (Model as AddAtCustomization).Product as Product;
+                Product product = Model.Product as Product;
                 // Fills the list before the selection so a stored RepCode can be matched against
                 // it.
                 SetSalesMan();
@@ -203,7 +203,7 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF.ViewModel
             set
             {
                 salesMan = value;
-                ((Model as AddAtCustomization).Product as Product).RepCode = value?.UserId ?? 0;
+                (Model.Product as Product).RepCode = value?.UserId ?? 0;
                 // Only a positive UserId counts as valid, so "None" (0) and the placeholder (-1)
                 // both fail.
                 IsSalesManInternalValidParameters = salesMan?.UserId > 0;

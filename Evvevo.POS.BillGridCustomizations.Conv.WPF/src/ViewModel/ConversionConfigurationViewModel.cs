@@ -96,15 +96,15 @@ namespace Evvevo.POS.BillGridCustomizations.Conversion.WPF.ViewModel
                 // note hidden, while any other Id is stored on the product and shows the note.
                 if (value != null && value.Id != 0)
                 {
-                    ((Model as ConversionCustomization).Product as Product).SelectedConversion = value;
+                    (Model.Product as Product).SelectedConversion = value;
                     ConversionNoteVisibility = Visibility.Visible;
                 }
                 else if (value == null || value.Id == 0)
                 {
-                    ((Model as ConversionCustomization).Product as Product).SelectedConversion = null;
+                    (Model.Product as Product).SelectedConversion = null;
                     ConversionNoteVisibility = Visibility.Collapsed;
                 }
-                ((Model as ConversionCustomization).Product as Product).IsPriceEditApplied = false;                
+                (Model.Product as Product).IsPriceEditApplied = false;                
                 OnPropertyChanged(nameof(SelectedConversion));
             }
         }

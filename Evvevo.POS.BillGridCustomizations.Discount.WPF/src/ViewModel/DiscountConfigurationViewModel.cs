@@ -116,7 +116,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
             set
             {
                 billDiscountMode = value;
-                ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).DiscountMode = value.ToString();
+                (Model.Product as CoreHelper.DataBase.Models.Product).DiscountMode = value.ToString();
                 OnPropertyChanged("BillDiscountMode");
             }
         }
@@ -164,7 +164,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
                     var discountValue = value.ConvertDouble();
                     // The amount cap is the percentage cap applied to the line total, e.g. Total
                     // 250 with a cap of 20 gives a maximum amount of 50.
-                    var maxValue = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).Total * maxDisCount / 100;
+                    var maxValue = (Model.Product as CoreHelper.DataBase.Models.Product).Total * maxDisCount / 100;
 
                     // Entries over the cap are kept in the box but never written to the Product,
                     // so the line keeps its last valid discount.
@@ -188,13 +188,13 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
                         // other is reset to 0.
                         if (IsPercentage)
                         {
-                            ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage = value.ConvertDouble();
-                            ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount = 0;
+                            (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage = value.ConvertDouble();
+                            (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount = 0;
                         }
                         else
                         {
-                            ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount = value.ConvertDouble();
-                            ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage = 0;
+                            (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount = value.ConvertDouble();
+                            (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage = 0;
                         }
                         IsInternalValidParameters = true;
                     }
@@ -240,24 +240,24 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
 
             // Enum.Parse is case-insensitive here and throws if the Product's DiscountMode is null
             // or not a DiscountMode name.
-            BillDiscountMode = (DiscountMode)Enum.Parse(typeof(DiscountMode), ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product)?.DiscountMode, true);
+            BillDiscountMode = (DiscountMode)Enum.Parse(typeof(DiscountMode), (Model.Product as CoreHelper.DataBase.Models.Product)?.DiscountMode, true);
 
             // The initial text comes from whichever field matches the stored mode.
             if (BillDiscountMode == DiscountMode.Percentage)
             {
-                uiDiscount = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product)?.ItemDiscountPercentage.RoundedString();
-                dafaultValue = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage;
+                uiDiscount = (Model.Product as CoreHelper.DataBase.Models.Product)?.ItemDiscountPercentage.RoundedString();
+                dafaultValue = (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountPercentage;
             }
             else if (BillDiscountMode == DiscountMode.Amount)
             {
-                uiDiscount = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product)?.ItemDiscountAmount.RoundedString();
-                dafaultValue = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount;
+                uiDiscount = (Model.Product as CoreHelper.DataBase.Models.Product)?.ItemDiscountAmount.RoundedString();
+                dafaultValue = (Model.Product as CoreHelper.DataBase.Models.Product).ItemDiscountAmount;
             }
             // In the restaurant vertical, the text instead comes from the selected variant's
             // DiscountValue, which is null if there is no variant.
             if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
             {
-                uiDiscount = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).SelectedVariant?.DiscountValue.RoundedString();
+                uiDiscount = (Model.Product as CoreHelper.DataBase.Models.Product).SelectedVariant?.DiscountValue.RoundedString();
             }
 
             // The cap must be set before IsPercentage and IsAmount are assigned, because their
@@ -282,10 +282,10 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel
             double maxpercentValue = 100;
             // Orders use ORDER_MAXDISC and other carts use MAXDISC.
             double ItemMaxdiscount = Model.CartType == Core.Domain.Models.CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(maxpercentValue, "MAXDISC");
-            if (ItemMaxdiscount < ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).MaxItemDiscountPercentage)
+            if (ItemMaxdiscount < (Model.Product as CoreHelper.DataBase.Models.Product).MaxItemDiscountPercentage)
                 maxpercentValue = ItemMaxdiscount;
             else
-                maxpercentValue = ((Model as Model.DiscountCustomization).Product as CoreHelper.DataBase.Models.Product).MaxItemDiscountPercentage;
+                maxpercentValue = (Model.Product as CoreHelper.DataBase.Models.Product).MaxItemDiscountPercentage;
 
             return maxpercentValue;
         }

@@ -47,8 +47,8 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
             BillDiscountMode = DiscountMode.Amount;
             // Starts the text box from the discount already stored on the product, so reopening
             // the editor shows the current value.
-            uiDiscount = ((DiscountVolumeCustomization)base.Model).Product is Product product?DoubleHelper.RoundedString(product.ItemDiscountAmountPerLitre):null;
-            dafaultValue = (((DiscountVolumeCustomization)base.Model).Product as Product).ItemDiscountAmountPerLitre;
+            uiDiscount = base.Model.Product is Product product?DoubleHelper.RoundedString(product.ItemDiscountAmountPerLitre):null;
+            dafaultValue = (base.Model.Product as Product).ItemDiscountAmountPerLitre;
             maxDisCount = GetMaxDiscountPercentage();
             // Only the mode set to true applies its symbol, so IsPercentage is set false first and
             // IsAmount true last; reversing this would leave the symbol unset.
@@ -138,7 +138,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
             set
             {
                 billDiscountMode = value;
-                (((DiscountVolumeCustomization)base.Model).Product as Product).DiscountMode = value.ToString();
+                (base.Model.Product as Product).DiscountMode = value.ToString();
                 OnPropertyChanged("BillDiscountMode");
             }
         }
@@ -184,7 +184,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
                 {
                     uiDiscount = value;
                     double uiDiscountPerLitre = DoubleHelper.ConvertDouble(value);
-                    var product = (Product)((DiscountVolumeCustomization)base.Model).Product;
+                    var product = (Product)base.Model.Product;
                     // Per-litre cap in currency: price per litre times the percentage limit, e.g.
                     // total 500 over 50 litres at a 20% limit gives 500 / 50 * 20 / 100 = 2. A
                     // zero volume divides by 1 instead of 0.
@@ -207,7 +207,7 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
                         // This is the only branch that writes the discount to the product;
                         // rejected entries leave the last valid value there.
                         uiDiscount = value;
-                        (((DiscountVolumeCustomization)base.Model).Product as Product).ItemDiscountAmountPerLitre = DoubleHelper.ConvertDouble(value);
+                        (base.Model.Product as Product).ItemDiscountAmountPerLitre = DoubleHelper.ConvertDouble(value);
                         IsInternalValidParameters = true;
                     }
                 }
@@ -242,10 +242,10 @@ namespace Evvevo.POS.BillGridCustomizations.DistVolume.WPF.ViewModel
         {
            double maxDiscount = 100.00;
            double userConfigDiscValue=base.Model.CartType == CartType.SalesOrder ? AppSettings.WebReporter.GetUserDoubleValues(100.00, "ORDER_MAXDISC") : AppSettings.WebReporter.GetUserDoubleValues(100.00, "MAXDISC");
-            if (userConfigDiscValue < (((DiscountVolumeCustomization)base.Model).Product as Product).MaxItemDiscountPercentage)
+            if (userConfigDiscValue < (base.Model.Product as Product).MaxItemDiscountPercentage)
                 maxDiscount = userConfigDiscValue;
             else
-                maxDiscount = (((DiscountVolumeCustomization)base.Model).Product as Product).MaxItemDiscountPercentage;
+                maxDiscount = (base.Model.Product as Product).MaxItemDiscountPercentage;
             return maxDiscount;
         }
 

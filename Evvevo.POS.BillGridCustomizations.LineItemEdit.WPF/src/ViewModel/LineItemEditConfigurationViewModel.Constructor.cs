@@ -52,41 +52,41 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         // The salesman is mandatory only when the line has no rep code and the ITEMSM setting is
         // on.
-        isSalesManMandatory = !(((LineItemEditCustomization)Model)?.Product as Product is { RepCode: > 0 } || !AppSettings.WebReporter.GetConfigBoolValues("ITEMSM")) ? Visibility.Visible: Visibility.Collapsed;
+        isSalesManMandatory = !(Model?.Product as Product is { RepCode: > 0 } || !AppSettings.WebReporter.GetConfigBoolValues("ITEMSM")) ? Visibility.Visible: Visibility.Collapsed;
 
         // Items sold by unit ("Y") take whole numbers, so they get zero decimal digits. Otherwise
         // the product's own digit count is used.
-        decimalDigit = ((LineItemEditCustomization)Model).Product as Product is { AllowUnit: "Y" } ? 0 : (((LineItemEditCustomization)Model)?.Product as Product).DecimalDigitsValue;
+        decimalDigit = Model.Product as Product is { AllowUnit: "Y" } ? 0 : (Model?.Product as Product).DecimalDigitsValue;
         decimalPlaces = decimalDigit;
 
 
         RightToLeft = ConfigFileResolver.ConfigInfo.RightToLeftNumericKeyboard;
         
-        CurrentQty = ((LineItemEditCustomization)Model)?.Product as Product is { Quantity: var quantity } ? quantity : 0;
-        CurrentFreeQty = ((LineItemEditCustomization)Model)?.Product as Product is { FreeQuantity: var freeQuantity } ? freeQuantity : 0;
-        ShowWeighingScaleFailMessage = ((LineItemEditCustomization)Model)?.Product as Product is { IsWeighableFailure: var isWeightableFailure }
+        CurrentQty = Model?.Product as Product is { Quantity: var quantity } ? quantity : 0;
+        CurrentFreeQty = Model?.Product as Product is { FreeQuantity: var freeQuantity } ? freeQuantity : 0;
+        ShowWeighingScaleFailMessage = Model?.Product as Product is { IsWeighableFailure: var isWeightableFailure }
             ? isWeightableFailure
             : false;
         // The weighing-machine hint shows only for weighable items when no scale is configured
         // locally and the product asks for the hint.
-        HasWeighingMachineConfigured = ((LineItemEditCustomization)Model)?.Product as Product is
+        HasWeighingMachineConfigured = Model?.Product as Product is
             { IsWeighableValue: true } &&
             !ConfigFileResolver.ConfigInfo.WeighingScale &&
-            (((LineItemEditCustomization)Model).Product as Product).ProductProperty.ShowWeighingMachineConfigured;
-        Quantity = ((LineItemEditCustomization)Model)?.Product as Product is { Quantity: var qty } ? qty.ToString() : "0";
-        FreeQuantity = ((LineItemEditCustomization)Model)?.Product as Product is { FreeQuantity: var freeQty } ? freeQty.ToString() : "0";
+            (Model.Product as Product).ProductProperty.ShowWeighingMachineConfigured;
+        Quantity = Model?.Product as Product is { Quantity: var qty } ? qty.ToString() : "0";
+        FreeQuantity = Model?.Product as Product is { FreeQuantity: var freeQty } ? freeQty.ToString() : "0";
 
         // Negative quantities are accepted only on return lines.
-        allowNegative = ((LineItemEditCustomization)Model)?.Product as Product is { IsReturn: var isReturn }
+        allowNegative = Model?.Product as Product is { IsReturn: var isReturn }
             ? isReturn
             : false;  
 
         // Stock from the batch (SkuDetail) wins over the product-level Stock, with 0 as the last
         // fallback.
-        stock = ((LineItemEditCustomization)Model)?.Product as Product is
+        stock = Model?.Product as Product is
             { SkuDetail: { } skuDetail }
             ? skuDetail.StockQuantity
-            : ((LineItemEditCustomization)Model)?.Product as Product is { Stock: var skuDetailStock }
+            : Model?.Product as Product is { Stock: var skuDetailStock }
                 ? skuDetailStock
                 : 0;
 
@@ -96,18 +96,18 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         // Both branches of this condition give the same SkuNo result.
         lineItemBatchNumber = AppSettings.WebReporter.CurrentBaseProduct.ShowStockInQuantityPopup || AppSettings.WebReporter.GetConfigBoolValues("DISPS")
-            ? ((LineItemEditCustomization)Model)?.Product as Product is { SkuNo: var skuNo } ? skuNo : string.Empty
-            : ((LineItemEditCustomization)Model)?.Product as Product is { SkuNo: var sku } ? sku : string.Empty;
+            ? Model?.Product as Product is { SkuNo: var skuNo } ? skuNo : string.Empty
+            : Model?.Product as Product is { SkuNo: var sku } ? sku : string.Empty;
 
         // The batch is shown only for plain batched items: not serialized, not open, not a
         // preparation child, and with a real SKU other than "None". It reads LineItemBatchNumber,
         // so it must come after the assignment above.
-        lineItemBatchNumberVisibility = (((LineItemEditCustomization)Model)?.Product as Product is { ProductType: not "Serialized" }
+        lineItemBatchNumberVisibility = (Model?.Product as Product is { ProductType: not "Serialized" }
                                         and { IsOpenItem: false }
                                         and { PreparationStatus: not "Child" }
                                         and { } && !string.IsNullOrEmpty(LineItemBatchNumber) &&
-                                        !string.IsNullOrEmpty(((LineItemEditCustomization)Model)?.Product as Product is { SkuNo: var skuValue } ? skuValue : string.Empty)
-                                        && ((LineItemEditCustomization)Model)?.Product as Product is { SkuNo: var skuNumber }
+                                        !string.IsNullOrEmpty(Model?.Product as Product is { SkuNo: var skuValue } ? skuValue : string.Empty)
+                                        && Model?.Product as Product is { SkuNo: var skuNumber }
                                         && skuNumber != "None")
             .ToVisibility();
 
@@ -115,7 +115,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         // With third-party login the stock text comes from ServiceTypeStock, with "0" when it is
         // missing. Otherwise it is the Stock property, which depends on the stock field set above.
-        serviceTypeStock = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? ((LineItemEditCustomization)Model)?.Product as Product is { ServiceTypeStock: var serviceStockValue } ? serviceStockValue : 0.ToString() : Stock.ToString();
+        serviceTypeStock = AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? Model?.Product as Product is { ServiceTypeStock: var serviceStockValue } ? serviceStockValue : 0.ToString() : Stock.ToString();
 
        
         // Keeps the starting stock value, presumably so later refreshes can tell whether it
@@ -126,7 +126,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         // " separator is added only when a prefix is present. For example, the text reads
         // "<Batch>B12, <AvailableStock>: 40" and without a batch just "<AvailableStock>: 40".
         updateStockDetails = lineItemBatchNumberVisibility is Visibility.Visible &&
-                             ((LineItemEditCustomization)Model)?.Product as Product is { SkuDetail: not null }
+                             Model?.Product as Product is { SkuDetail: not null }
             ? $"{Resources.BillGridCustomizationsExtension_Batch}{lineItemBatchNumber}"
             : string.Empty;
         if (!string.IsNullOrEmpty(updateStockDetails))
@@ -139,14 +139,14 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         // stock is not tracked or negative stock is allowed, or when the item is a service. The
         // service check ignores case.
         showStockDetails = (!AppSettings.WebReporter.CurrentBaseProduct.ShowStockInQuantityPopup && !AppSettings.WebReporter.GetConfigBoolValues("DISPS") && !AppSettings.WebReporter.AppType.BalanceQty) ||
-                           ((!AppSettings.WebReporter.AppType.BalanceQty || !(((LineItemEditCustomization)Model)?.Product as Product is { IsInventoryTracking: true }) || ((LineItemEditCustomization)Model)?.Product as Product is { ProductType: { } productType } && productType.Equals("SERVICE", StringComparison.OrdinalIgnoreCase)) &&
-                            (AppSettings.WebReporter.AppType.BalanceQty || ((LineItemEditCustomization)Model)?.Product as Product is { AllowNegativeStock: true })) ||
+                           ((!AppSettings.WebReporter.AppType.BalanceQty || !(Model?.Product as Product is { IsInventoryTracking: true }) || Model?.Product as Product is { ProductType: { } productType } && productType.Equals("SERVICE", StringComparison.OrdinalIgnoreCase)) &&
+                            (AppSettings.WebReporter.AppType.BalanceQty || Model?.Product as Product is { AllowNegativeStock: true })) ||
                            (string.IsNullOrEmpty(stockDetails) ||
-                            ((LineItemEditCustomization)Model)?.Product as Product is { ProductType: { } serviceProductType } && serviceProductType.Equals("Service", StringComparison.OrdinalIgnoreCase))
+                            Model?.Product as Product is { ProductType: { } serviceProductType } && serviceProductType.Equals("Service", StringComparison.OrdinalIgnoreCase))
             ? Visibility.Collapsed :
             Visibility.Visible;
         
-         var product = (((LineItemEditCustomization)Model).Product as Product);
+         var product = (Model.Product as Product);
         // Both fields come from the same RoundOffValue but fall back differently: 2 for the valued
         // variant and 0 for the plain one.
         roundOffDecimalPlacesWithValue = (AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 2);
@@ -158,8 +158,8 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         SetPasswordAuthenticationVisibility();
 
         // When tax must be recalculated, the base Price is shown instead of the edited price.
-        uiPrice = (((LineItemEditCustomization)Model).Product as Product).ProductProperty.IsShouldRefreshTaxCalculation ? (((LineItemEditCustomization)Model).Product as Product)?.Price.RoundedString() : (((LineItemEditCustomization)Model).Product as Product)?.EditedPrice.RoundedString();
-        dafaultValue = (((LineItemEditCustomization)Model).Product as Product).EditedPrice;
+        uiPrice = (Model.Product as Product).ProductProperty.IsShouldRefreshTaxCalculation ? (Model.Product as Product)?.Price.RoundedString() : (Model.Product as Product)?.EditedPrice.RoundedString();
+        dafaultValue = (Model.Product as Product).EditedPrice;
         // With a conversion selected, per-unit values are scaled by the factor. For example, an
         // MRP of 10 with a factor of 12 gives 120.
         MRP = product.SelectedConversion == null
@@ -175,25 +175,25 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
 
         // The discount mode is parsed case-insensitively and defaults to Percentage. An unknown
         // string makes Enum.Parse throw.
-        billDiscountMode = (DiscountMode)Enum.Parse(typeof(DiscountMode), ((LineItemEditCustomization)Model).Product as Product is { DiscountMode: var discountMode } ? discountMode : DiscountMode.Percentage.ToString(), true);
+        billDiscountMode = (DiscountMode)Enum.Parse(typeof(DiscountMode), Model.Product as Product is { DiscountMode: var discountMode } ? discountMode : DiscountMode.Percentage.ToString(), true);
         
         if (BillDiscountMode == DiscountMode.Percentage)
         {
-            uiDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountPercentage.RoundedString();
+            uiDiscount = (Model.Product as Product)?.ItemDiscountPercentage.RoundedString();
         }
         else if (BillDiscountMode == DiscountMode.Amount)
         {
-            uiDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmount.RoundedString();
+            uiDiscount = (Model.Product as Product)?.ItemDiscountAmount.RoundedString();
         }
 
         // Restaurant lines take the variant's discount and override the value chosen above. The
         // result is null when no variant is selected.
         if (AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical)
         {
-            uiDiscount = (((LineItemEditCustomization)Model).Product as Product)?.SelectedVariant?.DiscountValue.RoundedString();
+            uiDiscount = (Model.Product as Product)?.SelectedVariant?.DiscountValue.RoundedString();
         }
 
-        ItemDiscountAmount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmount ?? 0;
+        ItemDiscountAmount = (Model.Product as Product)?.ItemDiscountAmount ?? 0;
 
         IsPercentage = BillDiscountMode == DiscountMode.Percentage;
         IsAmount = BillDiscountMode == DiscountMode.Amount;
@@ -207,7 +207,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         if (AppSettings.WebReporter.AppType.IsPriceListItemWiseDiscApplicable)
         {
             SetPriceLevels();
-            ShowRemovePricelevelButton = (((LineItemEditCustomization)Model).Product as Product).PriceLevelId > 0 ? Visibility.Visible : Visibility.Collapsed;
+            ShowRemovePricelevelButton = (Model.Product as Product).PriceLevelId > 0 ? Visibility.Visible : Visibility.Collapsed;
             if (PriceLevels != null && PriceLevels.Count > 0)
             {
                 if(product.PriceLevelId > 0)
@@ -227,12 +227,12 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         }
 
         decimalMeterPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
-        uiMeter = (((LineItemEditCustomization)Model).Product as Product)?.Meters.RoundedString();
+        uiMeter = (Model.Product as Product)?.Meters.RoundedString();
 
         // An edited price of 0 keeps whatever uiPriceForOpenItem already held.
-        uiPriceForOpenItem = ((LineItemEditCustomization)Model).Product as Product is { EditedPrice: not 0 } ? (((LineItemEditCustomization)Model).Product as Product)?.EditedPrice.RoundedString() : uiPriceForOpenItem;
-        OpenItemRemarks = (((LineItemEditCustomization)Model).Product as Product)?.OpenItemRemarks;
-        itemRemarks = ((LineItemEditCustomization)Model)?.Product as Product is { ItemRemarks: { } remarks }  ? remarks : string.Empty;
+        uiPriceForOpenItem = Model.Product as Product is { EditedPrice: not 0 } ? (Model.Product as Product)?.EditedPrice.RoundedString() : uiPriceForOpenItem;
+        OpenItemRemarks = (Model.Product as Product)?.OpenItemRemarks;
+        itemRemarks = Model?.Product as Product is { ItemRemarks: { } remarks }  ? remarks : string.Empty;
 
         tagItems = new ObservableCollection<string>();
         searchText = string.Empty;
@@ -270,7 +270,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         if (CurrentProduct.DiseaseId != null)
         {
             var diseaseRepository = new DiseaseRepositoryAccess();
-            var disease = diseaseRepository.GetInsuranceClaimDiseaseByIdAsync((((LineItemEditCustomization)Model)?.Product as Product).ProductProperty.DiseasePk, CurrentModel.SyncEngine, CancellationToken.None).Result?.Result;
+            var disease = diseaseRepository.GetInsuranceClaimDiseaseByIdAsync((Model?.Product as Product).ProductProperty.DiseasePk, CurrentModel.SyncEngine, CancellationToken.None).Result?.Result;
             AssignInsuranceClaimDisease(disease);
         }
         else
@@ -278,14 +278,14 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
             SetInternalValidParameters();
         }
 
-        if (((LineItemEditCustomization)Model).Product != null && ((LineItemEditCustomization)Model).Product as Product is { ConversionApplicable: true })
+        if (Model.Product != null && Model.Product as Product is { ConversionApplicable: true })
         {
-            conversionMapping = ((LineItemEditCustomization)Model).Product as Product is { ConversionMappings: { } mapping } ? mapping : null;
+            conversionMapping = Model.Product as Product is { ConversionMappings: { } mapping } ? mapping : null;
             // Picks the mapping matching the current conversion by Id, or the first mapping when
             // none is selected. The result is null if there are no mappings.
-            this.selectedConversion = (((LineItemEditCustomization)Model).Product as Product).SelectedConversion != null
-                ? ((LineItemEditCustomization)Model).Product as Product is { ConversionMappings: { } mappings } ? mappings.FirstOrDefault(i => i.Id == (((LineItemEditCustomization)Model).Product as Product).SelectedConversion.Id) : null
-                : ((LineItemEditCustomization)Model).Product as Product is { ConversionMappings: { } conversionMappings } ? conversionMappings.FirstOrDefault() : null;
+            this.selectedConversion = (Model.Product as Product).SelectedConversion != null
+                ? Model.Product as Product is { ConversionMappings: { } mappings } ? mappings.FirstOrDefault(i => i.Id == (Model.Product as Product).SelectedConversion.Id) : null
+                : Model.Product as Product is { ConversionMappings: { } conversionMappings } ? conversionMappings.FirstOrDefault() : null;
             this.ConversionNoteVisibility = Visibility.Collapsed;
         }
 
@@ -306,7 +306,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
                 BillDiscountModeForVolumeDiscount = DiscountMode.Amount;
             }
         }
-        uiVolumeDiscount = (((LineItemEditCustomization)Model).Product as Product)?.ItemDiscountAmountPerLitre.RoundedString();
+        uiVolumeDiscount = (Model.Product as Product)?.ItemDiscountAmountPerLitre.RoundedString();
         IsPercentageForVolumeDiscount = BillDiscountModeForVolumeDiscount == DiscountMode.Percentage;
         IsAmountForVolumeDiscount = BillDiscountModeForVolumeDiscount == DiscountMode.Amount;
         showPercentageOptionForVolumeDiscount = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;
@@ -314,7 +314,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
         maxVolumeDisCount = GetMaxDiscountPercentageForVolumeDiscount();
         
         // Quantity is editable only when the line has no DO number.
-        isQuantityEditEnabled = string.IsNullOrEmpty(((LineItemEditCustomization)Model)?.Product as Product is { DoNumber: var doNumber } ? doNumber : string.Empty);
+        isQuantityEditEnabled = string.IsNullOrEmpty(Model?.Product as Product is { DoNumber: var doNumber } ? doNumber : string.Empty);
 
         if (AppSettings.WebReporter.CurrentVertical.IsVolumetric)
         {
@@ -332,7 +332,7 @@ public partial class LineItemEditConfigurationViewModel : ViewModelBase<BillGrid
             }
         }
         maxSpecialOfferDisCount = GetMaxSpecialOfferDiscountPercentage();
-        uiSpecialOfferDiscount = (((LineItemEditCustomization)Model).Product as Product)?.SpecialOfferItemDiscountAmountPerVolume.RoundedString();
+        uiSpecialOfferDiscount = (Model.Product as Product)?.SpecialOfferItemDiscountAmountPerVolume.RoundedString();
         IsPercentageForSpecialOffer = BillDiscountModeForSpecialOffer == DiscountMode.Percentage;
         IsAmountForSpecialOffer = BillDiscountModeForSpecialOffer == DiscountMode.Amount;
         showPercentageOptionForSpecialOffer = AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Percentage || AppSettings.WebReporter.ConfigurationFactory.AllowedItemDiscountMode == (int)ItemDiscountMode.Both;

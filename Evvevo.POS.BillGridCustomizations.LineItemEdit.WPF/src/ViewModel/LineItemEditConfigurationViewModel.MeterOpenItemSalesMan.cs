@@ -36,7 +36,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             {
                 // Only list levels that apply to this line's product: every "All" level, plus
                 // "Specific" levels whose detail rows include this product's Id.
-                long itemId = ((Model as LineItemEditCustomization).Product as Product).Id;
+                long itemId = (Model.Product as Product).Id;
                 // A null or empty result from the lookup leaves the list empty, so only the "None"
                 // entry below is offered.
                 priceLevels = items.Where(i => (i.ItemListType == "All") || (i.ItemListType == "Specific" && i.PriceLevelDetail != null && i.PriceLevelDetail.Count > 0 && i.PriceLevelDetail.Any(j => j.Id == itemId)))?.ToList();

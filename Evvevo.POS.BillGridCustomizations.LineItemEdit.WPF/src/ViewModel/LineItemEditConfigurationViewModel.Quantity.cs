@@ -29,7 +29,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             if (isCallFromConstructor)
                 return;
 
-            Product itemdetails = ((LineItemEditCustomization)Model).Product as Product;
+            Product itemdetails = Model.Product as Product;
 
             // Offers qualify when the line quantity has reached the offer's threshold, today is
             // inside the offer period and the offer gives free units. An offer for the line's own
@@ -91,9 +91,9 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             // Only a quantity in the right format, or any return line, is checked against the
             // caps. A malformed quantity on a line that is neither free nor a return, such as
             // "-3", falls through and returns true.
-            if (((((LineItemEditCustomization)Model)?.Product as Product).IsFree || !quantity.Contains("-"))
+            if (((Model?.Product as Product).IsFree || !quantity.Contains("-"))
                 && ((decimalDigit == 0 && !quantity.Contains(".")) || (decimalDigit > 0 && quantity.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(quantity, true, decimalDigit)))
-                || (((LineItemEditCustomization)Model)?.Product as Product).IsReturn)
+                || (Model?.Product as Product).IsReturn)
             {
                 return VerifyQuantities();
             }
@@ -105,7 +105,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         {
             // Free lines are always valid. Their quantity, price, discount and other fields are
             // not checked.
-            if ((((LineItemEditCustomization)Model).Product as Product).IsFree)
+            if ((Model.Product as Product).IsFree)
             {
                 IsInternalValidParameters =
                     true; // Free not validate the rest of the quantity, price, Discount and others
@@ -126,7 +126,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         {
             if (!isCallFromConstructor)
             {
-                var returnvalue = CalculateTaxForSingleItem.Invoke((((LineItemEditCustomization)Model)?.Product as Product)) as OperationResult<object>;
+                var returnvalue = CalculateTaxForSingleItem.Invoke((Model?.Product as Product)) as OperationResult<object>;
                 // Properties are copied only when the tax call returns a Product. Any other result
                 // leaves the line unchanged.
                 if (returnvalue.Result != null && returnvalue.Result is Product)
@@ -140,9 +140,9 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         private void AssignProductProperties(Product result)
         {
             Log.Info("Inside AssignProductProperties", MethodBase.GetCurrentMethod(), "");
-            (((LineItemEditCustomization)Model)?.Product as Product).MaxItemDiscountPercentage
+            (Model?.Product as Product).MaxItemDiscountPercentage
                     = result.MaxItemDiscountPercentage;
-            (((LineItemEditCustomization)Model)?.Product as Product).Total = result.Total == 0
+            (Model?.Product as Product).Total = result.Total == 0
                 ? result.Quantity * result.EditedPrice
                 : result.Total;
             this.ItemDiscountAmount = result.ItemDiscountAmount;
@@ -187,7 +187,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             // This is a per-volume cap. If TotalVolume is 0 or less it is divided by 1 instead, so
             // there is no division by zero. With a Total of 200, a TotalVolume of 4 and a 5%
             // limit, the cap is 2.5.
-            double maxVolAmount = DoubleHelper.RoundedDouble((((LineItemEditCustomization)Model)?.Product as Product).Total / (((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) > 0 ? ((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) : 1) * maxVolumeDisCount / 100);
+            double maxVolAmount = DoubleHelper.RoundedDouble((Model?.Product as Product).Total / (((Model?.Product as Product).TotalVolume) > 0 ? ((Model?.Product as Product).TotalVolume) : 1) * maxVolumeDisCount / 100);
             if (IsPercentageForVolumeDiscount && DoubleHelper.ConvertDouble(UIVolumeDiscount) > maxVolumeDisCount)
             {
                 IsValidMessageForVolumeDiscount = Visibility.Visible;
@@ -215,7 +215,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             // This cap uses the same per-volume base as IsRefreshDiscountUIValidParameters, so the
             // message and the validity check agree.
-            double maxSOAmount = DoubleHelper.RoundedDouble((((LineItemEditCustomization)Model)?.Product as Product).Total / (((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) > 0 ? ((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) : 1) * maxSpecialOfferDisCount / 100);
+            double maxSOAmount = DoubleHelper.RoundedDouble((Model?.Product as Product).Total / (((Model?.Product as Product).TotalVolume) > 0 ? ((Model?.Product as Product).TotalVolume) : 1) * maxSpecialOfferDisCount / 100);
             if (IsPercentageForSpecialOffer && DoubleHelper.ConvertDouble(UISpecialOfferDiscount) > maxSpecialOfferDisCount)
             {
                 IsValidMessageForSpecialOffer = Visibility.Visible;
@@ -269,7 +269,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 return false;
             }
 
-            double maxVolAmount = DoubleHelper.RoundedDouble((((LineItemEditCustomization)Model)?.Product as Product).Total / (((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) > 0 ? ((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) : 1) * maxVolumeDisCount / 100);
+            double maxVolAmount = DoubleHelper.RoundedDouble((Model?.Product as Product).Total / (((Model?.Product as Product).TotalVolume) > 0 ? ((Model?.Product as Product).TotalVolume) : 1) * maxVolumeDisCount / 100);
             if (IsPercentageForVolumeDiscount && DoubleHelper.ConvertDouble(UIVolumeDiscount) > maxVolumeDisCount)
             {
                 return false;
@@ -279,7 +279,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 return false;
             }
 
-            double maxSOAmount = DoubleHelper.RoundedDouble((((LineItemEditCustomization)Model)?.Product as Product).Total / (((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) > 0 ? ((((LineItemEditCustomization)Model)?.Product as Product).TotalVolume) : 1) * maxSpecialOfferDisCount / 100);
+            double maxSOAmount = DoubleHelper.RoundedDouble((Model?.Product as Product).Total / (((Model?.Product as Product).TotalVolume) > 0 ? ((Model?.Product as Product).TotalVolume) : 1) * maxSpecialOfferDisCount / 100);
             if (IsPercentageForSpecialOffer && DoubleHelper.ConvertDouble(UISpecialOfferDiscount) > maxSpecialOfferDisCount)
             {
                 return false;
@@ -323,7 +323,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 // When free quantity is disabled for the product, the text is forced to "0.00".
                 // The error is shown only after construction, so opening the editor does not flag
                 // it.
-                if ((((LineItemEditCustomization)Model)?.Product as Product).ProductProperty.IsEnableFreeQuantity)
+                if ((Model?.Product as Product).ProductProperty.IsEnableFreeQuantity)
                 {
                     if (string.IsNullOrEmpty(value))
                     {
@@ -342,16 +342,16 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                         // value sets the flag.
                         if (Convert.ToDouble(value) > 0)
                         {
-                            (((LineItemEditCustomization)Model)?.Product as Product).ProductProperty.IsFreeQuantityApplied = true;
+                            (Model?.Product as Product).ProductProperty.IsFreeQuantityApplied = true;
                         }
                         else if (Convert.ToDouble(value) == 0)
                         {
-                            (((LineItemEditCustomization)Model)?.Product as Product).ProductProperty.IsFreeQuantityApplied = false;
+                            (Model?.Product as Product).ProductProperty.IsFreeQuantityApplied = false;
                             FreeContentErrorVisibility = Visibility.Collapsed;
                         }
 
                         if (double.TryParse(value, out double result))
-                            (((LineItemEditCustomization)Model)?.Product as Product).FreeQuantity = result;
+                            (Model?.Product as Product).FreeQuantity = result;
                         FreeQuantityErrorVisibility = Visibility.Collapsed;
                     }
                 }
@@ -383,7 +383,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             //in volumetric we ll update the free quantity after calculation. so we need to validate free quantity.
             if (AppSettings.WebReporter.CurrentVertical.IsVolumetric)
             {
-                if ((((LineItemEditCustomization)Model)?.Product as Product).ProductProperty.IsEnableFreeQuantity)
+                if ((Model?.Product as Product).ProductProperty.IsEnableFreeQuantity)
                 {
                     if (string.IsNullOrEmpty(freeQuantity))
                     {
@@ -419,11 +419,11 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
             // The return cap is held in base units and divided into the selected unit. A
             // SaleReturnQty of 24 with a conversion factor of 12 allows 2.
-            double maxSalesQty = (((LineItemEditCustomization)Model)?.Product as Product)?.SaleReturnQty ?? 0;
+            double maxSalesQty = (Model?.Product as Product)?.SaleReturnQty ?? 0;
 
-            if ((((LineItemEditCustomization)Model)?.Product as Product).SelectedConversion != null && (((LineItemEditCustomization)Model)?.Product as Product).ConversionFactor != 0)
+            if ((Model?.Product as Product).SelectedConversion != null && (Model?.Product as Product).ConversionFactor != 0)
             {
-                maxSalesQty /= (((LineItemEditCustomization)Model)?.Product as Product).ConversionFactor;
+                maxSalesQty /= (Model?.Product as Product).ConversionFactor;
             }
 
             // Text that does not parse, such as a lone ".", is rejected here after the cap is
@@ -435,8 +435,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             // The caps apply only to sales orders or lines auto-loaded for one. A null
             // SaleReturnFreeQty makes that comparison false, so free quantity is then uncapped.
             if ((CartType == CartType.SalesOrder
-                        || (((LineItemEditCustomization)Model)?.Product as Product)?.IsAutoLoadForSo == true) && (qty > maxSalesQty
-                        || freeQty > (((LineItemEditCustomization)Model)?.Product as Product)?.SaleReturnFreeQty))
+                        || (Model?.Product as Product)?.IsAutoLoadForSo == true) && (qty > maxSalesQty
+                        || freeQty > (Model?.Product as Product)?.SaleReturnFreeQty))
             {
                 return false;
             }
@@ -446,7 +446,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
         public void AddCustomization()
         {
-            Product product = ((LineItemEditCustomization)Model)?.Product as Product;
+            Product product = Model?.Product as Product;
             // Validate salesreturn qty in sales order and sales order conversion flow
             if (CartType == CartType.SalesOrder
                 || IsSOToSalesConversionProcess
@@ -471,7 +471,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
         public void RemoveCustomization()
         {
-            Product product = ((LineItemEditCustomization)Model)?.Product as Product;
+            Product product = Model?.Product as Product;
             // Sale lines never drop below 1 here. Return lines move toward -1 but not past it.
             // Anything else changes nothing.
             if (product.Quantity > 1)

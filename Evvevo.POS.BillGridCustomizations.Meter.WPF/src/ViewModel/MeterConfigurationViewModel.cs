@@ -35,18 +35,18 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
             DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
             DecimalMeterPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
             // Meter text starts from the product's current Meters, rounded for display.
-            uiMeter = (Model as MeterCustomization).Product is Product m? m.Meters.RoundedString():null;
-            dafaultValue = ((Model as MeterCustomization).Product as Product).Meters;
+            uiMeter = Model.Product is Product m? m.Meters.RoundedString():null;
+            dafaultValue = (Model.Product as Product).Meters;
             CartType = model.CartType;
             // Products with AllowUnit "Y" always take whole quantities, so decimalDigit is 0 and
             // the DecimalPlaces value from settings is overwritten.
-            decimalDigit = ((Model as MeterCustomization).Product as Product).AllowUnit == "Y" ? 0 : ((Model as MeterCustomization)?.Product as Product).DecimalDigitsValue;
+            decimalDigit = (Model.Product as Product).AllowUnit == "Y" ? 0 : (Model?.Product as Product).DecimalDigitsValue;
             DecimalPlaces = decimalDigit;
             // Runs after CartType and decimalDigit are set because the Quantity setter reads both;
             // CurrentQty is captured only after this assignment.
-            Quantity = ((Model as MeterCustomization)?.Product as Product).Quantity.ToString();
+            Quantity = (Model?.Product as Product).Quantity.ToString();
 
-            CurrentQty = ((Model as MeterCustomization)?.Product as Product).Quantity;
+            CurrentQty = (Model?.Product as Product).Quantity;
         }
 
         private int decimalPlaces;
@@ -130,14 +130,14 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                     {
                         // A sale return may not exceed the product's SaleReturnQty, e.g. returning
                         // 5 when 3 were sold stays invalid.
-                        if (CartType == CartType.SalesReturn && tempQty > ((Model as MeterCustomization)?.Product as Product)?.SaleReturnQty)
+                        if (CartType == CartType.SalesReturn && tempQty > (Model?.Product as Product)?.SaleReturnQty)
                         {
                             IsQtyInternalValidParameters = false;
                         }
                         else
                         {
                             IsQtyInternalValidParameters = true;
-                            ((Model as MeterCustomization)?.Product as Product).Quantity = tempQty;
+                            (Model?.Product as Product).Quantity = tempQty;
                         }
                     }
                 }
@@ -159,7 +159,7 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                         else if (tempQty > 0d)
                         {
                             quantity = value;
-                            ((Model as MeterCustomization)?.Product as Product).Quantity = value.ConvertDouble();
+                            (Model?.Product as Product).Quantity = value.ConvertDouble();
                             IsQtyInternalValidParameters = true;
                         }
                         else if (tempQty == 0d)
@@ -208,7 +208,7 @@ namespace Evvevo.POS.BillGridCustomizations.Meter.WPF.ViewModel
                         else if (tempQty >= 0d)
                         {
                             uiMeter = value;
-                            ((Model as MeterCustomization).Product as Product).Meters = value.ConvertDouble();
+                            (Model.Product as Product).Meters = value.ConvertDouble();
                             IsMeterInternalValidParameters = true;
                         }
                     }

@@ -36,12 +36,12 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.WPF.ViewModel
 
         public OpenItemConfigurationViewModel(BillGridCustomizationBase model = null, Func<object, object> calculateTaxForSingleItem = null) : base(model)
         {
-            var product = ((OpenItemCustomization)Model).Product as Product;
+            var product = Model.Product as Product;
             DecimalPlaces = AppSettings.WebReporter.ConfigurationFactory?.RoundOffValue ?? 0;
             // A stored EditedPrice of 0 shows as an empty box rather than "0", so the cashier
             // starts from a blank price.
-            this.uiPrice = ((OpenItemCustomization)Model).Product as Product == null ? null : (((OpenItemCustomization)Model).Product as Product).EditedPrice != 0 ? DoubleHelper.RoundedString((((OpenItemCustomization)Model).Product as Product).EditedPrice)  : string.Empty;
-            this.itemRemarks = (((OpenItemCustomization)Model).Product as Product).OpenItemRemarks;
+            this.uiPrice = Model.Product as Product == null ? null : (Model.Product as Product).EditedPrice != 0 ? DoubleHelper.RoundedString((Model.Product as Product).EditedPrice)  : string.Empty;
+            this.itemRemarks = (Model.Product as Product).OpenItemRemarks;
             // Runs validation without showing a message, so a freshly opened panel is marked
             // invalid but shows no error text.
             RefreshInvalidParameters(false);
@@ -123,8 +123,8 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.WPF.ViewModel
                     if (valueConvert > 0)
                     {
                         this.IsInternalValidParameters = true;
-                        (((OpenItemCustomization)Model).Product as Product).IsPriceEditApplied = true;
-                        (((OpenItemCustomization)Model).Product as Product).EditedPrice = DoubleHelper.ConvertDouble(value);
+                        (Model.Product as Product).IsPriceEditApplied = true;
+                        (Model.Product as Product).EditedPrice = DoubleHelper.ConvertDouble(value);
                         IsValidMessage = Visibility.Collapsed;
                         ValidationMessage = string.Empty;
                         // Re-run so that missing mandatory remarks can still turn a valid price
@@ -175,7 +175,7 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.WPF.ViewModel
                 else
                 {
                     itemRemarks = value;
-                    (((OpenItemCustomization)Model).Product as Product).OpenItemRemarks = value;
+                    (Model.Product as Product).OpenItemRemarks = value;
                     IsValidMessage = Visibility.Collapsed;
                     ValidationMessage = string.Empty;
                     RefreshInvalidParameters();

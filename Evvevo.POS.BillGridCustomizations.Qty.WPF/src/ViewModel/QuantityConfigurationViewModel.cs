@@ -45,41 +45,41 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         public QuantityConfigurationViewModel(BillGridCustomizationBase model = null, Func<object, object> calculateTaxForSingleItem = null)
             : base(model)
       {
-            // The constructor casts Model to QtyCustomization and its Product to Product
+            // The constructor casts Model's Product to Product
             // throughout; only this first read tolerates a null product.
-            bool isFree = ((QtyCustomization)Model)?.Product is Product product && product.IsFree;
+            bool isFree = Model?.Product is Product product && product.IsFree;
             bool isSales = Model.CartType == CartType.Invoice || Model.CartType == CartType.SalesOrder;
             CartType = model.CartType;
             // Products with AllowUnit "Y" are whole units only, so decimalDigit becomes 0 and any
             // '.' is rejected by the setters.
-            decimalDigit = ((QtyCustomization)Model).Product is Product p && p.AllowUnit == "Y" ? 0 : (((QtyCustomization)Model)?.Product as Product).DecimalDigitsValue;
+            decimalDigit = Model.Product is Product p && p.AllowUnit == "Y" ? 0 : (Model?.Product as Product).DecimalDigitsValue;
             DecimalPlaces = decimalDigit;
-            this.CurrentQty = (((QtyCustomization)Model)?.Product as Product).Quantity;
-            CurrentFreeQty = (((QtyCustomization)Model)?.Product as Product).FreeQuantity;
-            ShowWeighingScaleFailMessage = (((QtyCustomization)Model)?.Product as Product).IsWeighableFailure;
+            this.CurrentQty = (Model?.Product as Product).Quantity;
+            CurrentFreeQty = (Model?.Product as Product).FreeQuantity;
+            ShowWeighingScaleFailMessage = (Model?.Product as Product).IsWeighableFailure;
             // Shown only for weighable products when the weighing-scale setting is off.
-            HasWeighingMachineConfigured = (((QtyCustomization)Model)?.Product as Product).IsWeighableValue && !Core.Settings.ConfigFileResolver.ConfigInfo.WeighingScale;
+            HasWeighingMachineConfigured = (Model?.Product as Product).IsWeighableValue && !Core.Settings.ConfigFileResolver.ConfigInfo.WeighingScale;
             // Quantity is set before AllowNegative and before FreeQuantity, so the setter sees
             // freeQuantity as null, VerifyQuantities fails, and the line starts invalid until
             // FreeQuantity is assigned on the next line.
-            Quantity = (((QtyCustomization)Model)?.Product as Product).Quantity.ToString();
-            FreeQuantity = (((QtyCustomization)Model)?.Product as Product).FreeQuantity.ToString();
-            AllowNegative = (((QtyCustomization)Model)?.Product as Product).IsReturn;
+            Quantity = (Model?.Product as Product).Quantity.ToString();
+            FreeQuantity = (Model?.Product as Product).FreeQuantity.ToString();
+            AllowNegative = (Model?.Product as Product).IsReturn;
             // A batch (SkuDetail) stock figure takes precedence over the product's own stock.
-            Stock = (((QtyCustomization)Model)?.Product as Product).SkuDetail == null ? (((QtyCustomization)Model)?.Product as Product).Stock : (((QtyCustomization)Model)?.Product as Product).SkuDetail.StockQuantity;
+            Stock = (Model?.Product as Product).SkuDetail == null ? (Model?.Product as Product).Stock : (Model?.Product as Product).SkuDetail.StockQuantity;
             ShowStockDetails = (Core.Settings.AppSettings.WebReporter.CurrentBaseProduct.ShowStockInQuantityPopup || Core.Settings.AppSettings.WebReporter.GetConfigBoolValues("DISPS") || Core.Settings.AppSettings.WebReporter.AppType.BalanceQty) ? Visibility.Visible : Visibility.Collapsed;
             // The free-quantity field appears only on Sales or SalesOrder carts, when both
             // free-quantity settings are on and the product itself is not free.
             FreeQuantityVisibility = ((Core.Settings.AppSettings.WebReporter.CurrentBaseProduct.InlineFreeQuantity && Core.Settings.AppSettings.WebReporter.ConfigurationFactory.ShowFreeQunatity && !isFree) && isSales).ToVisibility();
             // The trailing ", " separates the batch number from the stock text shown after it when
             // stock display is on.
-            LineItemBatchNumber = (Core.Settings.AppSettings.WebReporter.CurrentBaseProduct.ShowStockInQuantityPopup || Core.Settings.AppSettings.WebReporter.GetConfigBoolValues("DISPS")) ? $"{(((QtyCustomization)Model)?.Product as Product).SkuNo}, " : $"{(((QtyCustomization)Model)?.Product as Product).SkuNo}";
+            LineItemBatchNumber = (Core.Settings.AppSettings.WebReporter.CurrentBaseProduct.ShowStockInQuantityPopup || Core.Settings.AppSettings.WebReporter.GetConfigBoolValues("DISPS")) ? $"{(Model?.Product as Product).SkuNo}, " : $"{(Model?.Product as Product).SkuNo}";
             // Hidden for serialized, open and child items and when SkuNo is empty or "None".
-            LineItemBatchNumberVisibility = (((QtyCustomization)Model)?.Product as Product).ProductType != "Serialized" && !(((QtyCustomization)Model)?.Product as Product).IsOpenItem && (((QtyCustomization)Model)?.Product as Product).PreparationStatus != "Child" && !string.IsNullOrEmpty(LineItemBatchNumber) && !string.IsNullOrEmpty((((QtyCustomization)Model)?.Product as Product).SkuNo) && (((QtyCustomization)Model)?.Product as Product).SkuNo != "None" ? Visibility.Visible : Visibility.Collapsed;
+            LineItemBatchNumberVisibility = (Model?.Product as Product).ProductType != "Serialized" && !(Model?.Product as Product).IsOpenItem && (Model?.Product as Product).PreparationStatus != "Child" && !string.IsNullOrEmpty(LineItemBatchNumber) && !string.IsNullOrEmpty((Model?.Product as Product).SkuNo) && (Model?.Product as Product).SkuNo != "None" ? Visibility.Visible : Visibility.Collapsed;
             AvailableStock = Core.Settings.AppSettings.WebReporter.AppType.AvailableStock;
             // With third-party login access the product's own service-type stock text is shown;
             // otherwise the numeric Stock as text.
-            ServiceTypeStock = Core.Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? (((QtyCustomization)Model)?.Product as Product).ServiceTypeStock : this.Stock.ToString();
+            ServiceTypeStock = Core.Settings.AppSettings.WebReporter.AppType.ThirdPartyLoginAccess ? (Model?.Product as Product).ServiceTypeStock : this.Stock.ToString();
         }
 
         public ICommand AddClickCommand => addClickCommand ?? (addClickCommand = new RelayCommand(AddCustomization));
@@ -258,7 +258,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                     quantity = value;
                     this.IsInternalValidParameters = false;
                 }
-                else if (((!((((QtyCustomization)Model)?.Product as Product).IsFree || value.Contains("-")) && !(((QtyCustomization)Model)?.Product as Product).IsFree) && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))) || (((QtyCustomization)Model)?.Product as Product).IsReturn)
+                else if (((!((Model?.Product as Product).IsFree || value.Contains("-")) && !(Model?.Product as Product).IsFree) && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))) || (Model?.Product as Product).IsReturn)
                 {
                     double n;
                     // CheckDigits is repeated here, so for return items the decimal limit still
@@ -267,7 +267,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                     if (double.TryParse(value, out n) && StringHelper.CheckDigits(value, true, decimalDigit))
                     {
                         quantity = value;
-                        (((QtyCustomization)Model)?.Product as Product).Quantity = n;
+                        (Model?.Product as Product).Quantity = n;
                     }
 
                     this.IsInternalValidParameters = VerifyQuantities();
@@ -287,7 +287,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
             {
                 // When free quantity is disabled for the product, every input is ignored, the
                 // product's free quantity is kept, and the error is shown for a differing input.
-                if ((((QtyCustomization)Model)?.Product as Product).ProductProperty.IsEnableFreeQuantity)
+                if ((Model?.Product as Product).ProductProperty.IsEnableFreeQuantity)
                 {
                     if (string.IsNullOrEmpty(value))
                     {
@@ -299,22 +299,22 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                         freeQuantity = value;
                         this.IsInternalValidParameters = false;
                     }
-                    else if (((!value.Contains("-") || (((QtyCustomization)Model)?.Product as Product).IsReturn) && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))) && double.TryParse(value, out _))
+                    else if (((!value.Contains("-") || (Model?.Product as Product).IsReturn) && ((decimalDigit == 0 && !value.Contains(".")) || (decimalDigit > 0 && value.Count(x => x == '.') <= 1 && StringHelper.CheckDigits(value, true, decimalDigit)))) && double.TryParse(value, out _))
                     {
                         freeQuantity = value;
                         // IsFreeQuantityApplied follows the entered value: above zero sets it,
                         // exactly zero clears it, negatives leave it unchanged.
                         if (Convert.ToDouble(value) > 0)
                         {
-                            (((QtyCustomization)Model)?.Product as Product).ProductProperty.IsFreeQuantityApplied = true;
+                            (Model?.Product as Product).ProductProperty.IsFreeQuantityApplied = true;
                         }
                         else if (Convert.ToDouble(value) == 0)
                         {
-                            (((QtyCustomization)Model)?.Product as Product).ProductProperty.IsFreeQuantityApplied = false;
+                            (Model?.Product as Product).ProductProperty.IsFreeQuantityApplied = false;
                         }
                         if (double.TryParse(value, out double n))
                         {
-                            (((QtyCustomization)Model)?.Product as Product).FreeQuantity = n;
+                            (Model?.Product as Product).FreeQuantity = n;
                         }
                         this.FreeQuantityErrorVisibility = Visibility.Collapsed;
                         this.IsInternalValidParameters = VerifyQuantities();
@@ -322,7 +322,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
                 }
                 else
                 {
-                    freeQuantity = (((QtyCustomization)Model)?.Product as Product).FreeQuantity.ToString();
+                    freeQuantity = (Model?.Product as Product).FreeQuantity.ToString();
                     this.IsInternalValidParameters = VerifyQuantities();
                     this.FreeQuantityErrorVisibility = value == freeQuantity ? Visibility.Collapsed : Visibility.Visible;
                 }
@@ -347,7 +347,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
             {
                 return false;
             }
-            else if ((CartType == CartType.SalesOrder || (((QtyCustomization)Model)?.Product as Product)?.IsAutoLoadForSo == true ) && ((n > (((QtyCustomization)Model)?.Product as Product)?.SaleReturnQty) || (y > (((QtyCustomization)Model)?.Product as Product)?.SaleReturnFreeQty)))
+            else if ((CartType == CartType.SalesOrder || (Model?.Product as Product)?.IsAutoLoadForSo == true ) && ((n > (Model?.Product as Product)?.SaleReturnQty) || (y > (Model?.Product as Product)?.SaleReturnFreeQty)))
             {
                 return false;
             }
@@ -362,7 +362,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         /// </summary>
         public void AddCustomization()
         {
-            Product product = ((QtyCustomization)this.Model)?.Product as Product;
+            Product product = this.Model?.Product as Product;
             // Taken for SalesOrder carts, SO-to-sales conversion or SO auto-loaded products: the
             // step is capped at SaleReturnQty, so at 5 with a limit of 5 nothing changes.
             if (!(this.CartType != CartType.SalesOrder && !this.IsSOToSalesConversionProcess) || product.IsAutoLoadForSo)
@@ -388,7 +388,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         /// </summary>
         public void RemoveCustomization()
         {
-            Product product = ((QtyCustomization)this.Model)?.Product as Product;
+            Product product = this.Model?.Product as Product;
             // Quantity never steps below 1 here; for returns, values under -1 move toward zero and
             // stop at -1.
             if (product.Quantity > 1)
@@ -418,7 +418,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         public void AddFreeQuantityCustomization()
         {
 
-            if (((QtyCustomization)this.Model)?.Product as Product is Product product)
+            if (this.Model?.Product as Product is Product product)
             {
                 // Checking IsEnableFreeQuantity is Enabled
                 if (product.ProductProperty.IsEnableFreeQuantity)
@@ -457,7 +457,7 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         /// </summary>
         public void RemoveFreeQuantityCustomization()
         {
-            if (((QtyCustomization)this.Model)?.Product as Product is Product product)
+            if (this.Model?.Product as Product is Product product)
             {
                 // Checking IsEnableFreeQuantity is Enabled
                 if (product.ProductProperty.IsEnableFreeQuantity)

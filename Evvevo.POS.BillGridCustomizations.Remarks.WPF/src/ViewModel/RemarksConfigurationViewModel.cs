@@ -29,7 +29,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remarks.WPF.ViewModel
             CartType = model.CartType;
             // Goes through the setter, so the product's remark is written back at once, with null
             // replaced by an empty string.
-            ItemRemarks = ((base.Model as RemarksCustomization)?.Product as Product)?.ItemRemarks ?? string.Empty;
+            ItemRemarks = (base.Model?.Product as Product)?.ItemRemarks ?? string.Empty;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remarks.WPF.ViewModel
             set
             {
                 itemRemarks = value;
-                (((base.Model as RemarksCustomization)?.Product) as Product).ItemRemarks = value;
+                ((base.Model?.Product) as Product).ItemRemarks = value;
                 OnPropertyChanged("ItemRemarks");
             }
         }

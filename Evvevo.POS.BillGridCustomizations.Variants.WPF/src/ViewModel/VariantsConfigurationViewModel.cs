@@ -37,7 +37,7 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
         {
             // item and syncEngine must be set before the initial load, because that load looks up
             // the order type with both.
-            item = (base.Model as VariantsCustomization)?.Product as Product;
+            item = base.Model?.Product as Product;
             syncEngine = model.SyncEngine as SyncEngine;
             InitialUpdateVariantAndModifier();
         }
@@ -73,11 +73,11 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
                 // then price and discount are recomputed against it.
                 if ((this.HelpModel as LineItemEditConfigurationViewModel).BillDiscountMode == DiscountMode.Percentage)
                 {
-                    (HelpModel as LineItemEditConfigurationViewModel).UIDiscount = ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountPercentage.ToString();
+                    (HelpModel as LineItemEditConfigurationViewModel).UIDiscount = (base.Model?.Product as Product).ItemDiscountPercentage.ToString();
                 }
                 else if ((this.HelpModel as LineItemEditConfigurationViewModel).BillDiscountMode == DiscountMode.Amount)
                 {
-                    (HelpModel as LineItemEditConfigurationViewModel).UIDiscount = ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountAmount.ToString();
+                    (HelpModel as LineItemEditConfigurationViewModel).UIDiscount = (base.Model?.Product as Product).ItemDiscountAmount.ToString();
                 }
                 UpdateDiscountMaxAmount();
             }
@@ -135,7 +135,7 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
             set
             {
                 selectedVariant = value;
-                ((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant = value;
+                (base.Model?.Product as Product).SelectedVariant = value;
                 OnPropertyChanged("SelectedVariant");
             }
         }
@@ -146,7 +146,7 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
             // selling 120 with checked modifiers of 15 and 5 gives 140.
             double totalModifierPrice = 0;
             List<ModifierOption> selectedModifierOptionsList = new List<ModifierOption>();
-            foreach (var item in ((base.Model as VariantsCustomization)?.Product as Product).ModifierOptions)
+            foreach (var item in (base.Model?.Product as Product).ModifierOptions)
             {
                 if (!ListHelper.IsNullOrEmpty(item.Modifiers) && item.Modifiers.Any(i => i.CheckStatus))
                 {
@@ -159,18 +159,18 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
                     totalModifierPrice += item.Modifiers.Where(i => i.CheckStatus).Sum(i => i.Price);
                 }
             }
-            ((base.Model as VariantsCustomization)?.Product as Product).SelectedModifierOptions = selectedModifierOptionsList;
-            if (((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant != null)
+            (base.Model?.Product as Product).SelectedModifierOptions = selectedModifierOptionsList;
+            if ((base.Model?.Product as Product).SelectedVariant != null)
             {
-                (HelpModel as LineItemEditConfigurationViewModel).UIPrice = (((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant.Selling + totalModifierPrice).ToString();
-                ((base.Model as VariantsCustomization)?.Product as Product).EditedPrice = ((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant.Selling + totalModifierPrice;
+                (HelpModel as LineItemEditConfigurationViewModel).UIPrice = ((base.Model?.Product as Product).SelectedVariant.Selling + totalModifierPrice).ToString();
+                (base.Model?.Product as Product).EditedPrice = (base.Model?.Product as Product).SelectedVariant.Selling + totalModifierPrice;
             }
             // The variant's DiscountValue goes into both the amount and the percentage, so the
             // same number serves whichever discount mode the bill uses.
             if (SelectedVariant != null)
             {
-                ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountAmount = SelectedVariant.DiscountValue;
-                ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountPercentage = SelectedVariant.DiscountValue;
+                (base.Model?.Product as Product).ItemDiscountAmount = SelectedVariant.DiscountValue;
+                (base.Model?.Product as Product).ItemDiscountPercentage = SelectedVariant.DiscountValue;
             }
         }
 
@@ -198,8 +198,8 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
             if (DoubleHelper.RoundedString(SelectedVariant.DiscountValue) != "0.00")
             {
                 (HelpModel as LineItemEditConfigurationViewModel).UIDiscount = DoubleHelper.RoundedString(SelectedVariant.DiscountValue);
-                ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountAmount = SelectedVariant.DiscountValue;
-                ((base.Model as VariantsCustomization)?.Product as Product).ItemDiscountPercentage = SelectedVariant.DiscountValue;
+                (base.Model?.Product as Product).ItemDiscountAmount = SelectedVariant.DiscountValue;
+                (base.Model?.Product as Product).ItemDiscountPercentage = SelectedVariant.DiscountValue;
             }
 
             UpdateDiscountMaxAmount();
@@ -214,20 +214,20 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
             var selectedOrderType = orderTypeAccess.GetOrderTypeById(syncEngine, item.OrderTypeId).Result.Result;
             // Variants are matched first on the order type's AutoId and, if none match, on its Id,
             // so either key stored on a variant is found.
-            Variants = ((base.Model as VariantsCustomization)?.Product as Product).Variants.Where(a => a.ItemId == item.Id && a.OrderTypeId == selectedOrderType.AutoId && !a.IsDeleted).ToList();
+            Variants = (base.Model?.Product as Product).Variants.Where(a => a.ItemId == item.Id && a.OrderTypeId == selectedOrderType.AutoId && !a.IsDeleted).ToList();
             if (variants.Count == 0)
             {
-                Variants = ((base.Model as VariantsCustomization)?.Product as Product).Variants.Where(a => a.ItemId == item.Id && a.OrderTypeId == selectedOrderType.Id && !a.IsDeleted).ToList();
+                Variants = (base.Model?.Product as Product).Variants.Where(a => a.ItemId == item.Id && a.OrderTypeId == selectedOrderType.Id && !a.IsDeleted).ToList();
             }
 
-            if (((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant == null)
+            if ((base.Model?.Product as Product).SelectedVariant == null)
             {
                 // A line that has no variant yet defaults to the first one for its order type.
                 SelectedVariant = Variants?.FirstOrDefault();
             }
             else
             {
-                SelectedVariant = ((base.Model as VariantsCustomization)?.Product as Product).SelectedVariant;
+                SelectedVariant = (base.Model?.Product as Product).SelectedVariant;
             }
 
             foreach (var item in Variants)
@@ -243,10 +243,10 @@ namespace Evvevo.POS.BillGridCustomizations.Variants.WPF.ViewModel
             ModifierOptions = new List<ModifierOption>();
             // The view edits the product's own option list, so the check marks set below and by
             // the user are the ones UpdateDiscountMaxAmount reads.
-            ModifierOptions = ((base.Model as VariantsCustomization)?.Product as Product).ModifierOptions;
-            if (!ListHelper.IsNullOrEmpty(((base.Model as VariantsCustomization)?.Product as Product).SelectedModifierOptions))
+            ModifierOptions = (base.Model?.Product as Product).ModifierOptions;
+            if (!ListHelper.IsNullOrEmpty((base.Model?.Product as Product).SelectedModifierOptions))
             {
-                foreach (var item in ((base.Model as VariantsCustomization)?.Product as Product).SelectedModifierOptions)
+                foreach (var item in (base.Model?.Product as Product).SelectedModifierOptions)
                 {
                     foreach (var modifierItem in item.Modifiers)
                     {
