@@ -58,7 +58,7 @@ namespace Evvevo.POS.BillGridCustomizations.AddAt.WPF
             Func<string, CancellationToken, Task<OperationResult<PasswordAuthenticationResult>>> performPasswordAuthentication,
             Action footerDisplayTrue, Action footerDisplayFalse, Action invokeRateHistory)
         {
-            var customization = (object)model as AddAtCustomization;
+            var customization = model as AddAtCustomization;
             return customization == null ? null : new AddAtConfigurationViewModel(customization, calculateTaxForSingleItem) as ViewModelBase<T>;
         }
     }

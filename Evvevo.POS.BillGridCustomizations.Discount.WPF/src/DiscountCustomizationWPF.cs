@@ -53,7 +53,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF
         /// </summary>
         ViewModelBase<T> IBillGridCustomizationWPFExtension.GetEditViewModel<T>(T model, Func<object, object> calculateTaxForSingleItem,Func<string, CancellationToken, Task<Core.Common.OperationResult<Core.Domain.Models.PasswordAuthenticationResult>>> performPasswordAuthentication = null, Action footerDisplayTrue = null, Action footerDisplayFalse = null, Action invokeRateHistory = null)
         {
-            var discountCustomization = (object)model as Model.DiscountCustomization;
+            var discountCustomization = model as Model.DiscountCustomization;
 
             int id = 0;
             // Orders read the ORDER_AIDISC user setting; every other cart type reads AIDISC.
@@ -69,7 +69,7 @@ namespace Evvevo.POS.BillGridCustomizations.Discount.WPF
 
             return discountCustomization == null
                 ? null
-                : (object)new Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel.DiscountConfigurationViewModel(discountCustomization, calculateTaxForSingleItem) as ViewModelBase<T>;
+                : new Evvevo.POS.BillGridCustomizations.Discount.WPF.ViewModel.DiscountConfigurationViewModel(discountCustomization, calculateTaxForSingleItem) as ViewModelBase<T>;
         }
     }
 }

@@ -172,10 +172,10 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
         {
             // This throws if there is no model or product,
             // because the null-conditional result is dereferenced.
-            if ((((Product)Model?.Product as Product).ProductProperty
+            if ((((Product)Model?.Product).ProductProperty
                     .IsEnableFreeQuantity))
             {
-                Product product = ((Product)Model?.Product as Product);
+                Product product = ((Product)Model?.Product);
                 if (CartType == CartType.SalesReturn)
                 {
                     // On a return cart, free quantity may not exceed the sale return quantity. At
@@ -204,10 +204,10 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
         public void RemoveFreeQuantityCustomization()
         {
-            if ((((Product)Model?.Product as Product).ProductProperty
+            if ((((Product)Model?.Product).ProductProperty
                     .IsEnableFreeQuantity))
             {
-                Product product = ((Product)Model?.Product as Product);
+                Product product = ((Product)Model?.Product);
                 if (product.FreeQuantity >= 1)
                 {
                     product.FreeQuantity = product.FreeQuantity - 1;
@@ -241,8 +241,8 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
             {
                 // Free items and combo-offer items take the typed value as EditedPrice with no
                 // validation, so any text is accepted there.
-                if (!((((Product)Model.Product as Product)).IsFree ||
-                    ((Product)Model.Product as Product).OfferAppliedType ==
+                if (!((((Product)Model.Product)).IsFree ||
+                    ((Product)Model.Product).OfferAppliedType ==
                     OfferType.Combo))
                 {
                     if (string.IsNullOrEmpty(value))
@@ -261,7 +261,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                         // The third RefreshPriceUI argument is true only when the value changed
                         // and the more-details button is hidden. It decides whether PriceLevelId
                         // becomes 0 or -1.
-                        if (uiPrice != value && !((Product)Model.Product as Product).ProductProperty.ShowMoreDetailsButton)
+                        if (uiPrice != value && !((Product)Model.Product).ProductProperty.ShowMoreDetailsButton)
                         {
                             uiPrice = value;
                             RefreshPriceUI(uiPrice, isPriceValueChanged, true);
@@ -275,7 +275,7 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                 }
                 else
                 {
-                    (((Product)Model.Product as Product)).EditedPrice = DoubleHelper.ConvertDouble(value);
+                    (((Product)Model.Product)).EditedPrice = DoubleHelper.ConvertDouble(value);
                     uiPrice = value;
                 }
 
@@ -292,49 +292,49 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
 
         public void RefreshPriceUI(string value, bool isPriceValueChanged = false, bool IsItemExtensionOpen = false)
         {
-            bool isNotValidate = (((Product)Model.Product as Product).SelectedConversion != null || ((Product)Model.Product as Product).OfferAppliedType == OfferType.ConversionMapping) || ((((Product)Model.Product as Product).IsItemWisePriceLevelApplied || ((Product)Model.Product as Product).ProductProperty.IsCartLevelPriceListApplied) && !isPriceValueChanged);
+            bool isNotValidate = (((Product)Model.Product).SelectedConversion != null || ((Product)Model.Product).OfferAppliedType == OfferType.ConversionMapping) || ((((Product)Model.Product).IsItemWisePriceLevelApplied || ((Product)Model.Product).ProductProperty.IsCartLevelPriceListApplied) && !isPriceValueChanged);
             double price = DoubleHelper.ConvertDouble(value);
 
             // Checks run in a fixed order and only the first failing rule sets the message, so a
             // price above MRP is reported even if it is also below cost. All rules are skipped
             // when a unit conversion or conversion-mapping offer is applied, or when a price level
             // is applied and the typed price has not changed.
-            if (!isNotValidate && (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.RateEditAllowMrpValidation) && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.UserMaxPrice == 2) && ((Product)Model.Product as Product).PreparationStatus != "Child" && price > MRP)
+            if (!isNotValidate && (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.RateEditAllowMrpValidation) && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.UserMaxPrice == 2) && ((Product)Model.Product).PreparationStatus != "Child" && price > MRP)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Price_MRP;
             }
-            else if (!isNotValidate && (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanPurchasePrice) && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.UserMinPrice == 1) && ((Product)Model.Product as Product).PreparationStatus != "Child" && price < ((Product)Model.Product as Product).Cost)
+            else if (!isNotValidate && (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanPurchasePrice) && (!AppSettings.WebReporter.AppType.ThirdPartyLoginAccess || AppSettings.WebReporter.ConfigurationFactory.UserMinPrice == 1) && ((Product)Model.Product).PreparationStatus != "Child" && price < ((Product)Model.Product).Cost)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Purchase;
             }
-            else if (!isNotValidate && AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanLandingCost && ((Product)Model.Product as Product).PreparationStatus != "Child" && price < ((Product)Model.Product as Product).Cost)
+            else if (!isNotValidate && AppSettings.WebReporter.ConfigurationFactory.SellingRateShouldNotBeLessThanLandingCost && ((Product)Model.Product).PreparationStatus != "Child" && price < ((Product)Model.Product).Cost)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Landing_Cost;
             }
-            else if (!isNotValidate && ((Product)Model.Product as Product).ValidateMinSellingPrice == 1 && MinimumSellingPrice > 0 && price < MinimumSellingPrice)
+            else if (!isNotValidate && ((Product)Model.Product).ValidateMinSellingPrice == 1 && MinimumSellingPrice > 0 && price < MinimumSellingPrice)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Selling_Price + " (" + DoubleHelper.RoundedStringWithCurrency(MinimumSellingPrice) + ").";
             }
-            else if (!isNotValidate && ((Product)Model.Product as Product).DiscountMode == "Amount" && DoubleHelper.RoundedDouble(ItemDiscountAmount / ((Product)Model.Product as Product).Quantity) > price)
+            else if (!isNotValidate && ((Product)Model.Product).DiscountMode == "Amount" && DoubleHelper.RoundedDouble(ItemDiscountAmount / ((Product)Model.Product).Quantity) > price)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Discount_Amount;
             }
-            else if (!isNotValidate && ((Product)Model.Product as Product).IsManualSpecialOfferApplied && ((Product)Model.Product as Product).SpecialOfferItemDiscountAmount > 0 && (((Product)Model.Product as Product).SpecialOfferItemDiscountAmount / ((Product)Model.Product as Product).Quantity) > price)
+            else if (!isNotValidate && ((Product)Model.Product).IsManualSpecialOfferApplied && ((Product)Model.Product).SpecialOfferItemDiscountAmount > 0 && (((Product)Model.Product).SpecialOfferItemDiscountAmount / ((Product)Model.Product).Quantity) > price)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_Offer_Disc_Amount;
             }
-            else if (!isNotValidate && ((Product)Model.Product as Product).PreparationStatus == "Child" && price == 0)
+            else if (!isNotValidate && ((Product)Model.Product).PreparationStatus == "Child" && price == 0)
             {
                 IsValidMessageForPrice = System.Windows.Visibility.Visible;
                 PriceValidationMessage = Resources.Extension_SellingPrice_Child_nonZero;
             }
-            else if (price >= 0 && (!((!(((Product)Model.Product as Product).DiscountMode == "Amount") || !(price >= DoubleHelper.ConvertDouble(UIDiscount))) && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess) || ((Product)Model.Product as Product).PriceLevelId != 0))
+            else if (price >= 0 && (!((!(((Product)Model.Product).DiscountMode == "Amount") || !(price >= DoubleHelper.ConvertDouble(UIDiscount))) && AppSettings.WebReporter.AppType.ThirdPartyLoginAccess) || ((Product)Model.Product).PriceLevelId != 0))
             {
                 if (isPriceValueChanged)
                 {
@@ -342,21 +342,21 @@ namespace Evvevo.POS.BillGridCustomizations.LineItemEdit.WPF.ViewModel
                     // not mark the price as edited or change the price level.
                     if (DoubleHelper.ConvertDouble(value) != dafaultValue)
                     {
-                        if (!((Product)Model.Product as Product).ProductProperty.IsShouldRefreshTaxCalculation)
+                        if (!((Product)Model.Product).ProductProperty.IsShouldRefreshTaxCalculation)
                         {
-                            ((Product)Model.Product as Product).IsPriceEditApplied = true;
+                            ((Product)Model.Product).IsPriceEditApplied = true;
                         }
-                        ((Product)Model.Product as Product).PriceLevelId = IsItemExtensionOpen ? 0 : -1;
-                        ((Product)Model.Product as Product).ProductProperty.IsShouldRefreshTaxCalculation = false;
+                        ((Product)Model.Product).PriceLevelId = IsItemExtensionOpen ? 0 : -1;
+                        ((Product)Model.Product).ProductProperty.IsShouldRefreshTaxCalculation = false;
                     }
-                    ((Product)Model.Product as Product).EditedPrice = DoubleHelper.ConvertDouble(value);
+                    ((Product)Model.Product).EditedPrice = DoubleHelper.ConvertDouble(value);
                 }
                 IsValidMessageForPrice = System.Windows.Visibility.Collapsed;
                 PriceValidationMessage = string.Empty;
             }
             else if((price >= 0 & isPriceValueChanged) && IsItemExtensionOpen)
             {
-                ((Product)Model.Product as Product).EditedPrice = DoubleHelper.ConvertDouble(value);
+                ((Product)Model.Product).EditedPrice = DoubleHelper.ConvertDouble(value);
             }
         }
     }
