@@ -333,21 +333,21 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.WPF.ViewModel
         // added for quantity Precondition checking
         private bool VerifyQuantities()
         {
-            double n;
-            bool x = double.TryParse(quantity, out n);
+            double qty;
+            bool isQuantityValid = double.TryParse(quantity, out qty);
 
-            double y;
-            bool z = double.TryParse(freeQuantity, out y);
+            double freeQty;
+            bool isFreeQuantityValid = double.TryParse(freeQuantity, out freeQty);
 
-            if (!(x && z))
+            if (!(isQuantityValid && isFreeQuantityValid))
             {
                 return false;
             }
-            else if(y == 0 && n == 0)
+            else if(freeQty == 0 && qty == 0)
             {
                 return false;
             }
-            else if ((CartType == CartType.SalesOrder || (Model?.Product as Product)?.IsAutoLoadForSo == true ) && ((n > (Model?.Product as Product)?.SaleReturnQty) || (y > (Model?.Product as Product)?.SaleReturnFreeQty)))
+            else if ((CartType == CartType.SalesOrder || (Model?.Product as Product)?.IsAutoLoadForSo == true ) && ((qty > (Model?.Product as Product)?.SaleReturnQty) || (freeQty > (Model?.Product as Product)?.SaleReturnFreeQty)))
             {
                 return false;
             }
