@@ -42,10 +42,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
             catch (Exception er)
             {
                 AlertHelper.BillEditLoadFailure();
-                var inrx = ExceptionHandler.Exception(er, er.Message, "", "", "",
+                var internalException = ExceptionHandler.Exception(er, er.Message, "", "", "",
                 InternalExceptionType.Application, Evvevo.POS.Core.Exceptions.ErrorCode.AlertForBillEditLoadFailure,
                 ExceptionType.ERROR);
-                Evvevo.POS.Core.Exceptions.Log.Error(inrx, MethodBase.GetCurrentMethod());
+                Evvevo.POS.Core.Exceptions.Log.Error(internalException, MethodBase.GetCurrentMethod());
             }
         }
 

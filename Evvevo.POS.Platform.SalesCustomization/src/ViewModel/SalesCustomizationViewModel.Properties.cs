@@ -1008,9 +1008,9 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 {
                     var priceLevel = BillGridModelItems?.ModelBillItem.Where(i => i.SaleCartProductPriceLevelConflictVisiblity == Visibility.Visible && i.PriceLevelId > 0)
                         .Select(i => i.PriceLevelId.ToString()).ToList();
-                    var check = priceLevel.Distinct().LongCount();
+                    var priceLevelConflictCount = priceLevel.Distinct().LongCount();
                     ConflictCount = BillGridModelItems.BillItem.Where(i => i.SODiscrepancyDetail > 0).Count()
-                        + check;
+                        + priceLevelConflictCount;
                     Conflicts = $"{Resources.ClearConflict} ({ConflictCount.ToString()})";
                     ShowClearConflictOption = ConflictCount > 0 ? Visibility.Visible : Visibility.Collapsed;
                 }
