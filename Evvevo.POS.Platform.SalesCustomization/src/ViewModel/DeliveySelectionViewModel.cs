@@ -20,12 +20,12 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
         {
             Content = model;
 
-            var modelcart = model.CartSegment;
+            var cartSegment = model.CartSegment;
 
-            if (modelcart.DeliveryMode != null && modelcart.DeliveryMode as DeliveryMode is {} mdelivery)
+            if (cartSegment.DeliveryMode != null && cartSegment.DeliveryMode as DeliveryMode is {} deliveryMode)
             {
 
-                SelectedDeliveryMode = mdelivery;
+                SelectedDeliveryMode = deliveryMode;
             }
         }
         private IEnumerable<DeliveryMode>? deliveryModes = default;

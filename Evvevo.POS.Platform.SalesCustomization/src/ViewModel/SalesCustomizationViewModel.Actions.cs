@@ -129,10 +129,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
 
                             SalesCustomizationToClientBridge.DisableVirtualKeyBoard();
                             SalesViewFocus(true);
-                            DialogResult result1 = ShowWindowHelper.ShowDialog(Resources.Held_Carts, view, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, closeAllOtherDialog: true, isDialog: true,
+                            DialogResult dialogResult = ShowWindowHelper.ShowDialog(Resources.Held_Carts, view, 550, 490, 550, 490, SizeToContent.WidthAndHeight, ResizeMode.NoResize, closeAllOtherDialog: true, isDialog: true,
                                                 isAddCommandContainerToBindingContext: false, hideFlyout: true,
                                                 isInDebugMode: false, isEscapeKeyCloseDialog: false, isCheckForAnotherInstanceEnabled: false, hasVirtualKeypad: model.HasVirtualKeypad == Visibility.Visible);
-                            if (result1 == DialogResult.OK)
+                            if (dialogResult == DialogResult.OK)
                             {
                                 // OK with nothing selected is treated as a cancel: focus is
                                 // restored and the count refreshed.

@@ -328,10 +328,10 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                     if (product.PriceLevelId > 0)
                     {
                         product.IsItemWisePriceLevelApplied = true;
-                        var plResult = await new PriceLevelAccess().GetPriceLevelByIdAsync(product.PriceLevelId, SyncEngine, CancellationToken.None, false);
-                        if (plResult != null && !plResult.HasError && plResult.Result != null)
+                        var priceLevelResult = await new PriceLevelAccess().GetPriceLevelByIdAsync(product.PriceLevelId, SyncEngine, CancellationToken.None, false);
+                        if (priceLevelResult != null && !priceLevelResult.HasError && priceLevelResult.Result != null)
                         {
-                            product.PriceLevelName = plResult.Result.Name;
+                            product.PriceLevelName = priceLevelResult.Result.Name;
                         }
                     }
 
