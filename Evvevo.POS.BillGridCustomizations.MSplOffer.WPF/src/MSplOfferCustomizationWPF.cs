@@ -49,10 +49,9 @@ namespace Evvevo.POS.BillGridCustomizations.MSplOffer.WPF
         ViewModelBase<T> IBillGridCustomizationWPFExtension.GetEditViewModel<T>(T model, Func<object, object> calculateTaxForSingleItem, Func<string, CancellationToken, Task<OperationResult<PasswordAuthenticationResult>>> performPasswordAuthentication, Action footerDisplayTrue, Action footerDisplayFalse, Action invokeRateHistory)
         {
             MSplOfferCustomization offerModel = model as MSplOfferCustomization;
-            var viewModel = new MSplOfferConfigurationViewModel(offerModel, calculateTaxForSingleItem);
             // Returns null when T does not match the view model's base type, since "as" does not
             // throw.
-            return viewModel as ViewModelBase<T>;
+            return new MSplOfferConfigurationViewModel(offerModel, calculateTaxForSingleItem) as ViewModelBase<T>;
         }
     }
 }

@@ -77,19 +77,15 @@ namespace Evvevo.POS.BillGridCustomizations.OpenItem.Model
         {
             var product = productItem as Product;
             // The grid shows this add-on only when the product is flagged as an open item.
-            OperationResult<bool> result = new OperationResult<bool> { Result = product.IsOpenItem };
-
-            return result;
+            return new OperationResult<bool> { Result = product.IsOpenItem };
         }
 
         public override OperationResult<string> OnSuccessResultMessage()
         {
-            var result = new OperationResult<string>
+            return new OperationResult<string>
             {
                 Result = "Successfully updated the price and remarks of the selected product"
             };
-
-            return result;
         }
     }
 }

@@ -58,15 +58,13 @@ namespace Evvevo.POS.BillGridCustomizations.Qty.Model
 
         public override OperationResult<string> OnSuccessResultMessage()
         {
-            OperationResult<string> result = new OperationResult<string>() { Result = "Successfully add the qty of the seleted product" };
-            return result;
+            return new OperationResult<string>() { Result = "Successfully add the qty of the seleted product" };
         }
 
         public override OperationResult<bool> OnShowBasedOnProduct(object productItem)
         {
             // Offered for every product.
-            OperationResult<bool> result = new OperationResult<bool>() { Result = true };
-            return result;
+            return new OperationResult<bool>() { Result = true };
         }
     }
 }

@@ -31,8 +31,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remove.WPF
 
         public Key GetKey()
         {
-            Key key = Key.F2;
-            return key;
+            return Key.F2;
         }
 
         public IEnumerable<ResourceDictionary> GetResources()

@@ -34,14 +34,12 @@ namespace Evvevo.POS.BillGridCustomizations.Remove
 
         public override BillGridCustomizationBase BuildNew(object product)
         {
-            var removeCustomization = new RemoveCustomization
+            return new RemoveCustomization
                                         (
                                             product,
                                             Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture),
                                             this.Name
                                         );
-
-            return removeCustomization;
         }
     }
 }
