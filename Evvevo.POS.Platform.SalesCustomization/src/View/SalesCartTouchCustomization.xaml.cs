@@ -42,7 +42,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.View
         {
             MouseWheelEventArgs mouseWheelEventIn = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             mouseWheelEventIn.RoutedEvent = MouseWheelEvent;
-            (this.ScrollViewer as UIElement).RaiseEvent(mouseWheelEventIn);
+            this.ScrollViewer.RaiseEvent(mouseWheelEventIn);
         }
 
         /// <summary>
