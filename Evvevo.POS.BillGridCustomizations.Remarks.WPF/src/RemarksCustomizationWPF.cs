@@ -31,7 +31,7 @@ namespace Evvevo.POS.BillGridCustomizations.Remarks.WPF
         {
             // IconKey is static, so every new instance overwrites it with its own Name; the last
             // one constructed decides the value all instances see.
-            IconKey = ((ExtensionBase)this).Name;
+            IconKey = Name;
         }
 
         /// <summary>

@@ -29,8 +29,8 @@ namespace Evvevo.POS.BillGridCustomizations.PriceLevel.WPF.ViewModel
             // With a stored price list id, the matching entry is preselected and the remove button
             // is shown; otherwise the first entry, which is "None" with id 0 after sorting, is
             // chosen.
-            var product = (Model as Core.Extension.BillGridCustomizationBase).Product as CoreHelper.DataBase.Models.Product;
-            ShowRemovePricelevelButton = ((Model as Core.Extension.BillGridCustomizationBase).Product as POS.CoreHelper.DataBase.Models.Product).PriceLevelId > 0 ? Visibility.Visible : Visibility.Collapsed;
+            var product = Model.Product as CoreHelper.DataBase.Models.Product;
+            ShowRemovePricelevelButton = (Model.Product as POS.CoreHelper.DataBase.Models.Product).PriceLevelId > 0 ? Visibility.Visible : Visibility.Collapsed;
             if (PriceLevels != null && PriceLevels.Count > 0)
             {
                 if (product.PriceLevelId > 0)
