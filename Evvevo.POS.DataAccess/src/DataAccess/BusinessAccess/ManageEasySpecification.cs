@@ -5,6 +5,7 @@ using System.Windows;
 using Evvevo.POS.Core.Common;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
@@ -162,9 +163,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         /// </summary>
         public double MultiCurrencyRound(double input, int places)
         {
-            // Math.Pow gives 1 for 0 places and fractional steps for negative places.
-            double divisor = Math.Pow(10, Convert.ToDouble(places));
-            return (double)(Math.Ceiling((decimal)input * (decimal)divisor) / (decimal)divisor);
+            return DoubleHelper.RoundUp(input, places);
         }
 
         public string GetAboutLogoPath(Theme theme)

@@ -4,6 +4,7 @@ using System.Windows;
 
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Domain.Models;
+using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Core.Properties;
 using Evvevo.POS.Core.Settings;
@@ -153,11 +154,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             // places of 0 rounds up to a whole number; a negative places rounds up to tens,
             // hundreds and so on.
-            double multiplier = Math.Pow(10, Convert.ToDouble(places));
-            // Scaling by a power of ten is done in decimal, so a value that is already exact to the
-            // given places stays as it is.
-            decimal scale = Convert.ToDecimal(multiplier);
-            return Convert.ToDouble(Math.Ceiling(Convert.ToDecimal(input) * scale) / scale);
+            return DoubleHelper.RoundUp(input, places);
         }
 
         public string BillDiscountContent { get; set; } = Resources.Discount;
