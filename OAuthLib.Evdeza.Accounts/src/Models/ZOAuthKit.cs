@@ -409,7 +409,7 @@ namespace OAuthLib.Evdeza.Accounts.Models
         // Handling Redirection. Called after Redirection URl result got from Browser
         private Dictionary<string, string> HandleRedirection(NameValueCollection result)
         {
-            string expectedState = "Test"; // expected state value
+            string expectedState = UrlUtil.State; // the state this sign-in sent
             string code = null;
             string location = null;
             string server_url = null;

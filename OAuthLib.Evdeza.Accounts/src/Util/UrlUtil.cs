@@ -17,14 +17,16 @@ namespace OAuthLib.Evdeza.Accounts.Util
         internal static string RedirectUri = "http://localhost:20000/";
         internal static string Scopes = null;
         internal static string BaseUrl = null;
+        internal static string State = null;
         internal static URLInfo GetZOAuthUrl(string Scopes, Dictionary<string, string> ExtraParam, string publicKey)
         {
+            State = Guid.NewGuid().ToString("N");
             string rookCook = CryptographyUtil.EncryptWithSymmetricKey(string.Format("{0}__i__{1}__i__{2}__i__{3}", SystemInformation.ComputerName, "Evdeza.Windows.OneAuth", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), SystemInformation.UserName), SharedSecret);
             URLInfo urlInfo = new URLInfo
             {
                 UrlString = "https://" + BaseUrl + "/oauth/v2/mobile/auth",
                 Parameters = new Dictionary<string, string> {
-                    { "state", "Test" },
+                    { "state", State },
                     { "response_type", "code" },
                     { "access_type", "offline" },
                     { "client_id", ClientId },

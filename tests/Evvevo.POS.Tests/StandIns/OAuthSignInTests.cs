@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Web;
 using AccountsServer;
+using OAuthLib.Evdeza.Accounts.Callback;
 using OAuthLib.Evdeza.Accounts.Entity;
 using OAuthLib.Evdeza.Accounts.Models;
 using Org.BouncyCastle.Crypto;
@@ -39,6 +40,25 @@ namespace Evvevo.POS.Tests.StandIns
             Assert.Equal(accounts.Url, grant["accounts-server"]);
             Assert.Equal("501", user.Zuid);
             Assert.Equal("cashier@shop.test", user.Email);
+
+            // A redirect that does not carry the state this sign-in sent is refused.
+            var callback = typeof(ZOAuthKit).GetField("TokenCallback", BindingFlags.NonPublic | BindingFlags.Static);
+            callback.SetValue(null, DispatchProxy.Create<IZTokenCallback, FetchFailures>());
+            var forged = typeof(ZOAuthKit).GetMethod("HandleRedirection", Hidden).Invoke(ZOAuthKit.GetInstance(), new object[] { new NameValueCollection { { "state", "Test" }, { "code", "forged" } } });
+            callback.SetValue(null, null);
+            Assert.Null(forged);
+            Assert.Equal(new[] { "TokenFetchFailed" }, FetchFailures.Calls);
+        }
+
+        public class FetchFailures : DispatchProxy
+        {
+            public static readonly List<string> Calls = new List<string>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                Calls.Add(targetMethod.Name);
+                return null;
+            }
         }
 
         /// <summary>
@@ -57,7 +77,10 @@ namespace Evvevo.POS.Tests.StandIns
 
             // The browser: the sign-in page redirects to the app's listener with the grant.
             using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var signIn = await browser.GetAsync(accounts.Url + "/oauth/v2/mobile/auth?state=Test&response_type=code&access_type=offline&client_id=" + clientId + "&redirect_uri="
+            // The state of this sign-in, drawn as GetZOAuthUrl draws it (that needs WinForms).
+            var state = Guid.NewGuid().ToString("N");
+            typeof(ZOAuthKit).Assembly.GetType("OAuthLib.Evdeza.Accounts.Util.UrlUtil").GetField("State", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, state);
+            var signIn = await browser.GetAsync(accounts.Url + "/oauth/v2/mobile/auth?state=" + state + "&response_type=code&access_type=offline&client_id=" + clientId + "&redirect_uri="
                 + Uri.EscapeDataString("http://localhost:20000/") + "&ss_id=" + Uri.EscapeDataString(publicKey));
             Assert.Equal(HttpStatusCode.Redirect, signIn.StatusCode);
             NameValueCollection redirect = HttpUtility.ParseQueryString(signIn.Headers.Location.Query);
