@@ -100,12 +100,11 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                     {
                         var batchCopy = skuDetail.ToModel();
                         // Per-batch copies are reduced by quantity already taken on other matching
-                        // lines, so the allocation below sees what is left in each batch. The test
-                        // uses the selected batch's Id, not the batch being looped over, so every
-                        // batch is reduced by the same lines.
-                        if (list.Any(y => y.SkuDetail.Id == selectedSkuDetail.Id && y.Id == skuDetail.ItemId && y.IsUnique == false && y.WeighableBarcodeResult == null && y.Key != Value.Key) && !AppSettings.WebReporter.IsLiveStockEnabled)
+                        // lines of that batch, so the allocation below sees what is left in each
+                        // batch.
+                        if (list.Any(y => y.SkuDetail.Id == skuDetail.Id && y.Id == skuDetail.ItemId && y.IsUnique == false && y.WeighableBarcodeResult == null && y.Key != Value.Key) && !AppSettings.WebReporter.IsLiveStockEnabled)
                         {
-                            foreach (var item in list.Where(x => x.Key != Value.Key && x.Id == Value.Id && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == selectedSkuDetail.Id))
+                            foreach (var item in list.Where(x => x.Key != Value.Key && x.Id == Value.Id && x.IsUnique == false && x.WeighableBarcodeResult == null && x.SkuDetail.Id == skuDetail.Id))
                             {
                                 if ((item.PreparationStatus != "Child" && batchCopy.StockQuantity >= item.QuantityWithFree) || (item.PreparationStatus == "Child" && batchCopy.StockQuantity >= (item.QuantityWithFree * item.ChildConversionFactor).RoundedDouble()))
                                 {

@@ -109,6 +109,35 @@ namespace Evvevo.POS.Tests.Sales
             Assert.Equal(new[] { 27.18, 9.06 }, screen.Grid.ModelBillItem.Select(i => Math.Round(i.Tax, 2)));
         }
 
+        [Fact]
+        public async Task AutomaticBatchSelectionTakesALineAlreadyOnTheBillOnlyFromItsOwnBatch()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
+            AppSettings.WebReporter.ConfigurationFactory.StockFlow = 1;
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59.4, 8);
+            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
+            var batches = new List<SkuDetail>
+            {
+                new SkuDetail { Id = 2, ItemId = 101, SkuNo = "T-0325", StockQuantity = 5, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 3, 1, 0, 0, 0, TimeSpan.Zero) },
+                new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", StockQuantity = 3, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero) }
+            };
+            var held = await till.CartLineAsync("8901234567890", 2);
+            held.Key = 1;
+            held.SkuDetail = batches[1];
+            screen.Grid.BillItem = new List<Product> { held };
+            var tea = await till.CartLineAsync("8901234567890", 5);
+            tea.Key = 2;
+            tea.SkuDetails = batches;
+            tea.SkuDetail = batches[1];
+            screen.Grid.SetLocalListAfterRecall();
+            screen.Grid.Value = tea;
+
+            await screen.Grid.PerformAutoBatchAssignment();
+
+            Assert.Equal(new[] { ("T-0125", 2.0), ("T-0125", 1.0), ("T-0325", 4.0) }, screen.Grid.BillItem.Select(i => (i.SkuDetail.SkuNo, i.Quantity)));
+        }
+
         /// <summary>
         /// A phone on the bill from its batch at this location, with three unsold serials at the
         /// batch price.
