@@ -51,11 +51,14 @@ namespace Evvevo.POS.Tests.Payments
             viewModel.UiExchangeRate = "3.2";
             viewModel.UIEnterAmount = "10";
             var atTypedRate = (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.ExchangeRate, payment.AreParametersOk());
+            viewModel.UiExchangeRate = "3";
+            var atChangedRate = (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.Balance);
             viewModel.UiExchangeRate = "0";
 
             Assert.Equal((32d, 3.2, true), atTypedRate);
+            Assert.Equal((30d, -70d), atChangedRate);
             Assert.False(payment.AreParametersOk());
-            Assert.Equal(3.2, viewModel.ExchangeRate);
+            Assert.Equal(3, viewModel.ExchangeRate);
         }
 
         [Fact]

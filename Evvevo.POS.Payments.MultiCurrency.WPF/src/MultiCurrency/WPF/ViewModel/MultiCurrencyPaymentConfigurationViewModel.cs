@@ -360,6 +360,8 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
                     {
                         this.ExchangeRate = exchangeRate;
                         this.SetExchangeRateValue(exchangeRate);
+                        // The amount already typed is converted again at the new rate.
+                        this.Model.PaymentWrapper.PaidAmount = this.Model.PaymentWrapper.CurrencyAmount * (this.SelectedExchangeRateMaster?.ExchangeRate ?? 1);
                     }                   
                 }
                 this.OnPropertyChanged("UiExchangeRate");
