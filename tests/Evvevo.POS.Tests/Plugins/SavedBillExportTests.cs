@@ -180,6 +180,9 @@ namespace Evvevo.POS.Tests.Plugins
             {
                 Assert.Equal(PdfBill, Assert.Single(pdf.GetPages()).GetWords().Select(i => i.Text));
             }
+            // The cloud's answer to a mail it took is a sent mail.
+            var mailed = await triggerMail.SaleInvoiceMail((MailInvoiceData)wrapper.MailInvoiceData, CancellationToken.None);
+            Assert.True(mailed.Result && !mailed.HasError, mailed.InternalException?.InnerException?.Message);
         }
 
         /// <summary>

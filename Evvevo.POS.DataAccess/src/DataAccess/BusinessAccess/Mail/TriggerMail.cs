@@ -54,11 +54,15 @@ namespace Evvevo.POS.DataAccess.BusinessAccess.Mail
                 // The configured request timeout applies; transport failures come back as a failed
                 // result.
                 var mailAPIResult = await client.GetAPIResultAsync(token, 2);
-                // Result is never set to true here; both branches set InternalException, and a
-                // call with no API error still records "Unable to trigger mail".
+                // A call that succeeds sets Result; one that fails with no API error records
+                // "Unable to trigger mail".
                 if (mailAPIResult.HasError)
                 {
                     result.InternalException = mailAPIResult.InternalException;
+                }
+                else if (mailAPIResult.IsSuccess)
+                {
+                    result.Result = true;
                 }
                 else
                 {
