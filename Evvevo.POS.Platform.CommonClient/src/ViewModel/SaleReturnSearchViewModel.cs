@@ -283,7 +283,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         {
                             string header = $"itemCode={selectedProduct.Id}";
                             Model.SalesReturnViewModel.SaleReturnSyncAlone(header, false);
-                            CurrentsmartSearch = new SmartSearch() { Name = selectedProduct.Name, Id = selectedProduct.Id, IsSubCategory = true };
+                            // Not a sub-category tag: an invoice search after it is not narrowed by
+                            // customer id, which this product's id is not.
+                            CurrentsmartSearch = new SmartSearch() { Name = selectedProduct.Name, Id = selectedProduct.Id, IsSubCategory = false };
                             TagItems.Add(CurrentsmartSearch.Name);
                         }
                         break;
