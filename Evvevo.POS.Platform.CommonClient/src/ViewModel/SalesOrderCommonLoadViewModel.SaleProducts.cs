@@ -448,7 +448,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                     //Supplier level issue -change 
                                     if (skudetail == null && !AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                                     {
-                                        temp?.SkuDetails?.FirstOrDefault(x => x.IsSupplierLevelDefault == true);
+                                        skudetail = temp?.SkuDetails?.FirstOrDefault(x => x.IsSupplierLevelDefault == true);
                                     }
                                     if (skudetail == null && AppSettings.WebReporter.ConfigurationFactory.IsPricePolicyEnabled)
                                     {
