@@ -24,15 +24,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
         public TabViewContentViewModel(SalesViewModel model) : base(model)
         {
-            // Return branch: only the first product tab gets its content built, because the loop
-            // breaks after one pass, yet the count covers every tab.
+            // Return branch: every product tab gets its content built, and the count covers them.
             if (model.CartSegment.CartType == CartType.SalesReturn && model.ReceiptsSearchViewModel != null && model.Model.CurrentVertical != null)
             {
                 CategoryItem = model.ReceiptsSearchViewModel?.SmartSearches.Where(i => i.BindView == BindView.Tab);
                 foreach (var g in CategoryItem)
                 {
                     g.Content = SetContent(g);
-                    break;
                 }
                 SmartSearchCount = CategoryItem.Count();
             }
