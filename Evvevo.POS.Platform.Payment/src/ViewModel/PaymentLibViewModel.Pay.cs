@@ -261,7 +261,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// A failed customer configuration check stops the flow. Every other branch assigns the
         /// payment properties, with or without a DO number.
         /// </summary>
-        private void PaySoAdvance()
+        private async Task PaySoAdvance()
         {
             if(CustomerConfigurationCheck())
             {
@@ -269,10 +269,10 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
             }
             else if(!string.IsNullOrEmpty(CartSegment.DONumber) && IsAdvance)
             {
-                AssignPaymentProperties();
+                await AssignPaymentProperties();
                 return;
             }
-            AssignPaymentProperties();
+            await AssignPaymentProperties();
         }
 
         private async void NormalPaymentExecution()
@@ -340,7 +340,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
 
                     if(IsAdvance)
                     {
-                        PaySoAdvance();
+                        await PaySoAdvance();
                         return;
                     }
                     else if(!IsAdvance && string.IsNullOrEmpty(CartSegment.DONumber))
@@ -357,7 +357,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                     {
                         // After the DO path assigns properties, execution falls through to
                         // PaymentComplete as well.
-                        PaySoAdvance();
+                        await PaySoAdvance();
                     }
                     else
                     {
@@ -377,7 +377,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
                 {
                     return;
                 }
-                AssignPaymentProperties();
+                await AssignPaymentProperties();
             }
         }
 
@@ -446,7 +446,7 @@ namespace Evvevo.POS.Platform.Payment.ViewModel
         /// Resets the payment screen so the loan is the only amount already paid, and shows no
         /// split lists.
         /// </summary>
-        private async void AssignPaymentProperties()
+        private async Task AssignPaymentProperties()
         {
             double totalLoanAmount = CartSegment.TotalNetLoanAmount;
             var paymentWrapper = await GetPaymentWrappersWithLoanDetails(totalLoanAmount);
