@@ -325,13 +325,12 @@ namespace Evvevo.POS.Platform.Registration
                     var registerResult = await MainRegisterLibViewModel.RegisterViewModel
                         .RegisterBusinessAccess.RegistrationActivator.GetRegisterDetailsLiveAsync(token, false);
 
-                    // Invoice details are built and committed before registerResult is checked. A
-                    // failed fetch therefore seeds both sequences with 1.
-                    var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(registerResult.Result?.InvoiceSequence ?? 1, registerResult.Result?.SalesActAsOrderSequence ?? 1, CancellationToken.None);
-                    await new InvoiceDetailRepositryAccess().CommitInvoiceDetailsAsync(MainRegisterLibViewModel.SyncEngine, invoiceDetail.Result, CancellationToken.None);
-
+                    // Invoice details are committed only from a fetched register, so a failed
+                    // fetch leaves the stored sequences as they are.
                     if (!registerResult.HasError && registerResult.Result != null)
                     {
+                        var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(registerResult.Result?.InvoiceSequence ?? 1, registerResult.Result?.SalesActAsOrderSequence ?? 1, CancellationToken.None);
+                        await new InvoiceDetailRepositryAccess().CommitInvoiceDetailsAsync(MainRegisterLibViewModel.SyncEngine, invoiceDetail.Result, CancellationToken.None);
                         MainRegisterLibViewModel.RegistrationData.Register = registerResult.Result;
                         // A SessionIdFromRegister of -1 is stored as the sale-post error code,
                         // here the text "-1". The register is still committed and the method still
