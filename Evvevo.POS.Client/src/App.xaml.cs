@@ -336,7 +336,7 @@ namespace Evvevo.POS.Client
                 ConfigFileResolver.ConfigInfo.ExecuteJSTaxFormula = true;
 
                 if (string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo.IntegrationServerUrl))
-                    ConfigFileResolver.ConfigInfo.IntegrationServerUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://integration-qa.vendor.example" : "https://integration-qa.vendor.example";
+                    ConfigFileResolver.ConfigInfo.IntegrationServerUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://integration-qa.vendor.example" : "https://integration.vendor.example";
 
                 if (string.IsNullOrEmpty(ConfigFileResolver.ConfigInfo.BrandReference))
                     ConfigFileResolver.ConfigInfo.BrandReference = "";
@@ -481,7 +481,7 @@ namespace Evvevo.POS.Client
                 ThirdPartyAdapterServiceURL = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://pos.vendor-qa.example" : isWindows7 ? "https://pos.vendor.example" : "https://app.pos-vendor.example",
                 LiveChatUrl = "https://help.vendor.example/",
                 ServiceSaleUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? Evvevo.POS.Core.Properties.Resources.SAMBaseUrl : Evvevo.POS.Core.Properties.Resources.SAMBaseUrl,
-                IntegrationServerUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://integration-qa.vendor.example" : "https://integration-qa.vendor.example",
+                IntegrationServerUrl = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://integration-qa.vendor.example" : "https://integration.vendor.example",
                 BFLServerURL = ConfigFileResolver.Environment.Equals("cp_qa") ? "https://finance-qa.retail-vendor.example/?" : "https://finance-widget.retail-vendor.example/?",
                 IsAuthTokenExpired = false,
                 InBuiltKeyboardRequired = false,
