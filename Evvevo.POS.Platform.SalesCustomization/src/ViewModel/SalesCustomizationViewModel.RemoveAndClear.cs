@@ -292,10 +292,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                             {
                                 PrescriptionNotes();
                             }
-                            else
-                            {
-                                return;
-                            }
+                            return;
                         }
                         foreach (var item in prescription.Result)
                         {
