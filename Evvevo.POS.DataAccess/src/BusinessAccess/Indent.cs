@@ -65,7 +65,7 @@ namespace Evvevo.POS.BusinessAccess
                 // A call counts as failed if either flag says so, even when IsSuccess is true.
                 if (!result.IsSuccess || result.HasError)
                 {
-                    Exception ex = CustomException(result?.InternalException?.InnerException);
+                    Exception ex = CustomException(result?.InternalException?.InnerException ?? ExceptionHelper.CustomException(result?.ErrorResponseString));
                     operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration1, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
@@ -124,7 +124,7 @@ namespace Evvevo.POS.BusinessAccess
                 var result = await client.GetAPIResultAsync(token);
                 if (!result.IsSuccess || result.HasError)
                 {
-                    Exception ex = CustomException(result?.InternalException?.InnerException);
+                    Exception ex = CustomException(result?.InternalException?.InnerException ?? ExceptionHelper.CustomException(result?.ErrorResponseString));
                     operationResult.InternalException = ExceptionHandler.Exception(ex, ex.Message, string.Empty, string.Empty, string.Empty, InternalExceptionType.Server, ErrorCode.IndentGeneration2, ExceptionType.ERROR, false);
                 }
                 else if (result.IsSuccess)
