@@ -441,12 +441,10 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         public async Task<OperationResult<object>> ProductCustomizationBasedOnSubProducts(object product, object syncEngine, CancellationToken token)
         {
             Product productValue = null;
-            if (product != null && product is Product productData && productData != null)
+            // As in ToOpenPrescriptionMode, a product whose status is null is returned unchanged.
+            if (product != null && product is Product productData && productData != null && productData.PreparationStatus != null)
             {
                 productValue = product as Product;
-                // PreparationStatus is dereferenced without a null check here, unlike in
-                // ToOpenPrescriptionMode, so a product whose status is null throws
-                // NullReferenceException from this method.
                 if (productValue.PreparationStatus.Equals("Sunglass RX", StringComparison.OrdinalIgnoreCase) ||
                     productValue.PreparationStatus.Equals("Frames", StringComparison.OrdinalIgnoreCase))
                 {
