@@ -329,7 +329,7 @@ namespace Evvevo.POS.Platform.Registration
                     // fetch leaves the stored sequences as they are.
                     if (!registerResult.HasError && registerResult.Result != null)
                     {
-                        var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(registerResult.Result?.InvoiceSequence ?? 1, registerResult.Result?.SalesActAsOrderSequence ?? 1, CancellationToken.None);
+                        var invoiceDetail = await new InvoiceDetailBuilderAccess().GetInvoiceDetailBuilderAsync(registerResult.Result.InvoiceSequence, registerResult.Result.SalesActAsOrderSequence, CancellationToken.None);
                         await new InvoiceDetailRepositryAccess().CommitInvoiceDetailsAsync(MainRegisterLibViewModel.SyncEngine, invoiceDetail.Result, CancellationToken.None);
                         MainRegisterLibViewModel.RegistrationData.Register = registerResult.Result;
                         // A SessionIdFromRegister of -1 is stored as the sale-post error code,
