@@ -88,17 +88,11 @@ namespace Evvevo.POS.Tests.Sales
         [Fact]
         public async Task AutomaticBatchSelectionFillsTheQuantityFromTheOldestPurchaseFirst()
         {
-            using var till = await Till.OpenAsync();
-            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
-            AppSettings.WebReporter.ConfigurationFactory.StockFlow = 1;
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59.4, 8);
-            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
+            var shop = await TeaInTwoBatchesAsync();
+            using var till = shop.Till;
+            using var screen = shop.Screen;
             var tea = await till.CartLineAsync("8901234567890", 4);
-            tea.SkuDetails = new List<SkuDetail>
-            {
-                new SkuDetail { Id = 2, ItemId = 101, SkuNo = "T-0325", StockQuantity = 5, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 3, 1, 0, 0, 0, TimeSpan.Zero) },
-                new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", StockQuantity = 3, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero) }
-            };
+            tea.SkuDetails = shop.Batches;
             tea.SkuDetail = tea.SkuDetails[0];
             screen.Grid.SetLocalListAfterRecall();
             screen.Grid.Value = tea;
@@ -112,16 +106,10 @@ namespace Evvevo.POS.Tests.Sales
         [Fact]
         public async Task AutomaticBatchSelectionTakesALineAlreadyOnTheBillOnlyFromItsOwnBatch()
         {
-            using var till = await Till.OpenAsync();
-            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
-            AppSettings.WebReporter.ConfigurationFactory.StockFlow = 1;
-            till.AddProduct(101, "Tea 250g", "8901234567890", 59.4, 8);
-            using var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
-            var batches = new List<SkuDetail>
-            {
-                new SkuDetail { Id = 2, ItemId = 101, SkuNo = "T-0325", StockQuantity = 5, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 3, 1, 0, 0, 0, TimeSpan.Zero) },
-                new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", StockQuantity = 3, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero) }
-            };
+            var shop = await TeaInTwoBatchesAsync();
+            using var till = shop.Till;
+            using var screen = shop.Screen;
+            var batches = shop.Batches;
             var held = await till.CartLineAsync("8901234567890", 2);
             held.Key = 1;
             held.SkuDetail = batches[1];
@@ -136,6 +124,24 @@ namespace Evvevo.POS.Tests.Sales
             await screen.Grid.PerformAutoBatchAssignment();
 
             Assert.Equal(new[] { ("T-0125", 2.0), ("T-0125", 1.0), ("T-0325", 4.0) }, screen.Grid.BillItem.Select(i => (i.SkuDetail.SkuNo, i.Quantity)));
+        }
+
+        /// <summary>
+        /// A sales screen selling tea, 8 in stock, in two batches: 5 bought in March and 3 in
+        /// January.
+        /// </summary>
+        private static async Task<(Till Till, SalesScreen Screen, List<SkuDetail> Batches)> TeaInTwoBatchesAsync()
+        {
+            var till = await Till.OpenAsync();
+            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
+            AppSettings.WebReporter.ConfigurationFactory.StockFlow = 1;
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59.4, 8);
+            var screen = new SalesScreen(till, CartType.Invoice, Path.Combine(ClientStartTests.ClientOutput, "Extensions"));
+            return (till, screen, new List<SkuDetail>
+            {
+                new SkuDetail { Id = 2, ItemId = 101, SkuNo = "T-0325", StockQuantity = 5, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 3, 1, 0, 0, 0, TimeSpan.Zero) },
+                new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", StockQuantity = 3, Price = 59.4, PurchaseDate = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero) }
+            });
         }
 
         /// <summary>
