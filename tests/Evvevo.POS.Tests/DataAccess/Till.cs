@@ -253,12 +253,7 @@ namespace Evvevo.POS.Tests.DataAccess
 
         public void Dispose()
         {
-            // The program stores a sale again after its post, on a thread of its own, under a lock
-            // on the connection; the connection is closed under the same lock, never in the middle.
-            lock (Connection)
-            {
-                Connection.Dispose();
-            }
+            Connection.Dispose();
             File.Delete(path);
             // The settings the other tests don't set themselves go back to their start.
             settings.Dispose();
