@@ -79,13 +79,13 @@ namespace Evvevo.POS.Tests.WindowsClient
             Func<List<string>> listed = () => FindAll<DataGrid>(list).SelectMany(g => g.Items.OfType<SalesOrderCommon>().Select(i => ((BulkOrderViewModel.CustomerGroupingModel)g.DataContext).Name + " " + i.OrderNo)).ToList();
             int shown = Messages.Count;
             Click(element(screen.LoadOrdersCommand));
-            await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null && listed().Count == screen.TotalOrders || Messages.Count > shown);
+            await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null && screen.TotalOrders != 0 && listed().Count == screen.TotalOrders || Messages.Count > shown);
             Report["byCustomer"] = listed();
             Click(element(screen.ClearCommand));
             await Idle(TimeSpan.FromSeconds(10), () => screen.CustomerOrders == null);
             shown = Messages.Count;
             Click(element(screen.LoadOrdersCommand));
-            await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null && listed().Count == screen.TotalOrders || Messages.Count > shown);
+            await Idle(TimeSpan.FromSeconds(60), () => screen.CustomerOrders != null && screen.TotalOrders != 0 && listed().Count == screen.TotalOrders || Messages.Count > shown);
             Report["bulkOrders"] = new { screen.TotalOrders, screen.TotalAmount, Listed = listed() };
             if (screen.CustomerOrders == null)
             {
