@@ -102,6 +102,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 result.Result = false;
                     if(!sync)
                 {
+                    lock (syncEngine.SQLiteConnection)
+                    {
                     // Local ids are assigned by hand: the next id is the current maximum plus 1,
                     // or 1 on an empty table. For example, with a maximum audit id of 7 and a
                     // maximum detail id of 20, the audit gets 8 and its three details get 21, 22
@@ -119,8 +121,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         productAudit.Id = productMaxvalue;
                         productAudit.AuditId = auditrealm.Id;
                     }
-                    lock (syncEngine.SQLiteConnection)
-                    {
                     syncEngine.SQLiteConnection.RunInTransaction(() =>
                     {
                         // Replacing by id stores the audit together with its details in one
@@ -223,16 +223,16 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // On a failed sync the stored audits are left in place for the next resend.
                     if (!isSync)
                     {
-                        MenuAudit maxObject = syncEngine.SQLiteConnection.Table<MenuAudit>().OrderByDescending(item => item.Id)?.FirstOrDefault();
-                        if (maxObject != null)
-                        {
-                            auditMaxvalue = maxObject.Id;
-                        }
-                        // The next local id is the largest stored id plus 1, or 1 when the table
-                        // is empty.
-                        menuAudit.Id = auditMaxvalue + 1;
                         lock (syncEngine.SQLiteConnection)
                         {
+                            MenuAudit maxObject = syncEngine.SQLiteConnection.Table<MenuAudit>().OrderByDescending(item => item.Id)?.FirstOrDefault();
+                            if (maxObject != null)
+                            {
+                                auditMaxvalue = maxObject.Id;
+                            }
+                            // The next local id is the largest stored id plus 1, or 1 when the table
+                            // is empty.
+                            menuAudit.Id = auditMaxvalue + 1;
                             syncEngine.SQLiteConnection.RunInTransaction(() =>
                             {
                                 syncEngine.SQLiteConnection.InsertOrReplaceWithChildren(menuAudit, true);
