@@ -7,12 +7,13 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Xunit;
+using OpticalProductRepositry = Evvevo.POS.DataAccess.DBAccess.DataAccess.OpticalProductRepositry;
 
 namespace Evvevo.POS.Tests.DataAccess
 {
     /// <summary>
-    /// Products found by barcode and by search text through ProductRepositry, and their stock
-    /// taken down once the bill is complete.
+    /// Products found by barcode and by search text through ProductRepositry (and the optical
+    /// till's OpticalProductRepositry), and their stock taken down once the bill is complete.
     /// </summary>
     [Collection("ConfigFileResolver")]
     public class ProductTests
@@ -58,6 +59,45 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.True(updated.Result);
             Assert.Equal(7, till.Connection.Get<Product>(101L).Stock);
             Assert.Equal(0, till.Connection.Get<Product>(201L).Stock);
+
+            // The optical till takes the same sale past the service line too.
+            Assert.True((await new OpticalProductRepositry().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None)).Result);
+            Assert.Equal(4, till.Connection.Get<Product>(101L).Stock);
+        }
+
+        [Fact]
+        public async Task OpticalSaleFromABatchGroupLeavesTheBatchBelowZeroAsItIs()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 3);
+            till.Connection.Insert(new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", Price = 59, Mrp = 59, StockQuantity = 5, LocationId = 11, PurchaseDate = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero) });
+            till.Connection.Insert(new SkuDetail { Id = 2, ItemId = 101, SkuNo = "T-0325", Price = 59, Mrp = 59, StockQuantity = -2, LocationId = 11, PurchaseDate = new DateTimeOffset(2026, 3, 1, 0, 0, 0, TimeSpan.Zero) });
+            var line = await till.CartLineAsync("8901234567890", 3);
+            line.SkuDetail = line.SkuDetails.First(i => i.Id == 1);
+            var cart = await till.TaxCartAsync(CartType.Invoice, line);
+            var sale = await till.BuildSaleAsync(cart, new[] { line });
+
+            var updated = await new OpticalProductRepositry().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
+
+            Assert.True(updated.Result);
+            Assert.Equal(2, till.Connection.Get<SkuDetail>(1L).StockQuantity);
+            Assert.Equal(-2, till.Connection.Get<SkuDetail>(2L).StockQuantity);
+        }
+
+        [Fact]
+        public async Task OpticalBarcodeListForAReturnLeavesOutServiceItems()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddProduct(201, "Gift wrap", "2000000000011", 20, 0, "Service");
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            var repositry = new OpticalProductRepositry();
+
+            var service = (await repositry.GetProuctListByEanCodeAsync("2000000000011", till.SyncEngine, CancellationToken.None, true)).Result;
+            var tea = (await repositry.GetProuctListByEanCodeAsync("8901234567890", till.SyncEngine, CancellationToken.None, true)).Result;
+
+            Assert.Empty(service);
+            Assert.Equal(101, Assert.Single(tea).Id);
         }
 
         [Fact]

@@ -144,17 +144,16 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 long code = 0;
                 var convert = long.TryParse(name, out code);
-                var query = "SELECT * FROM " + nameof(Product) + " WHERE trim(" + nameof(Product.EanCode) + ") like ? ";
+                var query = "SELECT * FROM " + nameof(Product) + " WHERE (trim(" + nameof(Product.EanCode) + ") like ? ";
                 if (convert)
                 {
                     query += $" OR {nameof(Product.Id)} = {code}";
                 }
+                // Closes the OR group so that the return filter applies to both alternatives.
+                query = isItemwiseReturn ? query + ") AND allowRefund = 'Y' AND productType <> 'Service' " : query + ")";
                 // A null name binds as empty text. With no % in the value, LIKE acts here as a
                 // case-insensitive equality check for ASCII, not a substring search.
                 var products = syncEngine.SQLiteConnection.Query<Product>(query, name ?? string.Empty)?.ToList();
-                // This runs after the query has already executed, so the return filter never
-                // reaches the database.
-                query = isItemwiseReturn ? query + " AND allowRefund = 'Y' AND productType <> 'Service' " : query;
                 if (products != null)
                 {
                     result.Result = products;
@@ -649,11 +648,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     }
 
                     Product product = productResult.Result.ToModel();
-                    // Same as above: the first non-tracked item ends stock updates for every line
-                    // after it.
+                    // A non-tracked item is skipped; the lines after it are still updated.
                     if (!product.IsInventoryTracking)
                     {
-                        break;
+                        continue;
                     }
 
                     // Main product stock update.
@@ -869,11 +867,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                     }
                                 }
 
-                                // This filters skuDetailsList, which is never filled. The loop
-                                // below walks skuDetailList, so batches with zero or negative
-                                // stock still take part in the draw.
+                                // Without negative stock, batches with zero or negative stock
+                                // take no part in the draw.
                                 if (!product.AllowNegativeStock)
-                                    skuDetailsList = skuDetailsList.Where(i => i.StockQuantity > 0).ToList();
+                                    skuDetailList = skuDetailList.Where(i => i.StockQuantity > 0).ToList();
 
                                 // Drains the batches in the order GetSkuBasedOnConfiguration
                                 // gives. Example: needing 5 from batches of 3 and 4 leaves 0 and
