@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
@@ -46,6 +47,23 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.True(cancelled.Result, cancelled.InternalException?.InnerException?.ToString());
             Assert.Equal("Canceled", till.Connection.Find<Sale>(sale.ClientUID).Status);
             Assert.Null((await repositry.GetLastSaleInCart(cart, till.SyncEngine, CancellationToken.None)).Result);
+        }
+
+        [Fact]
+        public async Task NoSaleIsFetchedWhenNoneOfTheSalesWithItsInvoiceNumberIsIt()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            cloud.Store.Put("sales", new[]
+            {
+                new JsonObject { ["invoiceNo"] = 9, ["registerName"] = "Counter 1", ["clientUID"] = "sale-a", ["billDateTime"] = "2026-03-02 10:15:00" },
+                new JsonObject { ["invoiceNo"] = 9, ["registerName"] = "Counter 1", ["clientUID"] = "sale-b", ["billDateTime"] = "2026-03-02 11:40:00" }
+            });
+
+            var fetched = await new SaleRepositryAccess().GetSaleFromID(new Sale { InvoiceNo = 9, RegisterName = "Counter 1", ClientUID = "sale-c", BillDateTime = "2026-03-02 12:05:00" }, till.SyncEngine, CancellationToken.None);
+
+            Assert.Null(fetched.InternalException);
+            Assert.Null(fetched.Result);
         }
 
         [Fact]

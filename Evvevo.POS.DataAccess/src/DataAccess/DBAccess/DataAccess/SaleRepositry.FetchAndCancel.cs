@@ -306,15 +306,14 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         {
                             // BillDateTime must compare exactly equal, so any difference in
                             // precision between the local and server values leaves this match
-                            // empty and defers to the SaleId fallback.
+                            // empty.
                             targetSale = jsonResult.Sales.FirstOrDefault(i => i.BillDateTime == sale.BillDateTime);
                         }
                     }
 
-                    // Falls back to the sale with the highest SaleId when no single match was
-                    // found, so a query that returns several unrelated sales still yields one
-                    // result rather than none.
-                    operationResult.Result = targetSale ?? jsonResult.Sales?.OrderByDescending(i => i.SaleId).FirstOrDefault();
+                    // When several sales come back and none matches, no sale is returned rather
+                    // than an unrelated one.
+                    operationResult.Result = targetSale;
                     if (operationResult.Result != null)
                     {
                         // The matched sale is serialized back with the same settings, so the
