@@ -117,13 +117,6 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     sale.Status = "InActive";
                 }
 
-                if (sale.IsBillEdit && json.IsSuccess && !json.HasError && result.Result == true)
-                {
-                    // Only after the server accepts the edit is the earlier cart removed by its
-                    // client UID; doing this earlier would lose the old sale when the edit fails.
-                    DeletSaleUsingCliendId(syncEngine, sale.OldCartClientUID);
-                }
-
                 if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                 {
                     if (json?.JSONString != null)
@@ -152,6 +145,14 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         AppSettings.WebReporter.SalePostErrorCode = json.ErrorCode;
                     }
+                }
+
+                if (sale.IsBillEdit && json.IsSuccess && !json.HasError && result.Result == true)
+                {
+                    // Only after the server accepts the edit, and no ZAK-3004 answer has made it
+                    // fail, is the earlier cart removed by its client UID; doing this earlier
+                    // would lose the old sale when the edit fails.
+                    DeletSaleUsingCliendId(syncEngine, sale.OldCartClientUID);
                 }
 
                 // A sale that is not a bill edit is always stored locally, with Status set to
