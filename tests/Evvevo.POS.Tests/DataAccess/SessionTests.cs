@@ -56,8 +56,13 @@ namespace Evvevo.POS.Tests.DataAccess
             await repositry.SaveCashOutAsync(new SessionCashTransactions { ClientUID = "cash-out-2", SessionId = 41, Type = "CashOut", Amount = 120, Status = "InActive" }, till.SyncEngine, CancellationToken.None);
 
             var closed = await repositry.CloseSessionAsync(session, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+            var autoClosed = await repositry.CloseSessionAutoAsync(session, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+            var fetched = await repositry.GetSessionAsync(41, till.SyncEngine, CancellationToken.None);
 
             Assert.False(closed.Result);
+            Assert.NotNull(autoClosed.InternalException);
+            Assert.NotNull(fetched.InternalException);
+            Assert.Null(fetched.Result);
             Assert.Equal(41, (await repositry.GetFirstOpenSession(till.SyncEngine, CancellationToken.None)).Result.Id);
             Assert.Equal(0, till.Connection.Get<Session>(41L).CloseCashInHand);
             Assert.Equal("InActive", Assert.Single((await repositry.GetInactiveCashOutAsync(till.SyncEngine, CancellationToken.None)).Result).Status);

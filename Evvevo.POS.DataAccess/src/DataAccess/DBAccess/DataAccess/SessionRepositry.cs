@@ -586,15 +586,15 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// <summary>
         /// Automatic-mode close. It posts every non-active cash transaction, re-assigning it to
         /// this session, and then closes the session. Result is never set, so success appears as a
-        /// non-error result with a null session.
+        /// non-error result with a null session, and a failure carries an error.
         /// </summary>
         public virtual async Task<OperationResult<Session>> CloseSessionAutoAsync(Session session, double handCash, List<SessionDenomination> sessionDenominations, SyncEngine syncEngine, CancellationToken token)
         {
             var operationResult = new OperationResult<Session>();
             try
             {
-                // When the cash post fails, no close is sent, and the method returns an empty
-                // result with no error.
+                // When the cash post fails, no close is sent, and the method returns the
+                // unable-to-connect error.
                 var isCashTrans = await PostCashOutTransactions(session.Id, syncEngine, token, isAutoSession: true);
                 if(isCashTrans){
                     var results = new Dictionary<string, object>();
@@ -680,6 +680,11 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                             operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                         }
                     }
+                }
+                else
+                {
+                    Exception exception = ExceptionHelper.CustomException(Resources.UnableToConnectServerWarning);
+                    operationResult.InternalException = ExceptionHandler.Exception(exception, exception.Message, "", "", "", InternalExceptionType.BusinessLogic, ErrorCode.MAJOR_UPDATE, ExceptionType.ERROR);
                 }
 
                 return operationResult;
@@ -906,8 +911,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         }
 
         /// <summary>
-        /// Fetches a session from the server by id. It never throws on an HTTP failure and only
-        /// returns a null Result. With third-party login, the query is also scoped by registerId.
+        /// Fetches a session from the server by id. It never throws on an HTTP failure and returns
+        /// the request's error with a null Result. With third-party login, the query is also
+        /// scoped by registerId.
         /// </summary>
         public virtual async Task<OperationResult<Session>> GetSessionAsync(long id, SyncEngine syncEngine, CancellationToken token)
         {
@@ -927,8 +933,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             }
             var headers = authTokenResult.Result;
 
-            // Only the auth failure is logged. A failed GET leaves both Result and
-            // InternalException null.
+            // Only the auth failure is logged. A failed GET leaves Result null and passes on the
+            // request's error.
             var client = new APIClient(host, AuthenticationType.Online, HttpMethod.Get, headers);
 
             var json = await client.GetAPIResultAsync(token);
@@ -940,6 +946,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 // errors are not caught here and propagate to the caller.
                 Wrapper wrapper = JsonConvert.DeserializeObject<Wrapper>(sessionString);
                 session.Result = wrapper.Session;
+            }
+            else
+            {
+                session.InternalException = json.InternalException;
             }
             return session;
 
