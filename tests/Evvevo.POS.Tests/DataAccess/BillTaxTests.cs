@@ -8,6 +8,7 @@ using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Exceptions;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using TaxFormulaInput = Evvevo.POS.DataAccess.Formulas.TaxFormulaInput;
 using Xunit;
 
 namespace Evvevo.POS.Tests.DataAccess
@@ -85,6 +86,22 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.Equal(18.12, line.Tax, 2);
             Assert.Equal(118.8, line.Total, 2);
             Assert.Equal(new[] { 9.06, 9.06 }, cart.CartTaxSplitUp.OrderBy(i => i.Key.Type).Select(i => i.Value));
+        }
+
+        [Fact]
+        public async Task NativeFormulaListsOnlyTheTaxesOfTheLineItTaxes()
+        {
+            var taxGroups = new Dictionary<string, object> { ["cgst"] = 9.0, ["sgst"] = 9.0, ["igst"] = 18.0, ["cgst_alias"] = "CGST", ["sgst_alias"] = "SGST", ["igst_alias"] = "IGST" };
+            TaxFormulaInput Line(long customerStateCode) => new TaxFormulaInput { TaxType = "GST", Amount = 100, InclusiveTax = "N", ConfigDetails = "{}", TaxGroupMap = taxGroups,
+                LocationStateCode = 29, CustomerStateCode = customerStateCode, Modifiers = new List<Modifier>() };
+            using var formula = new Evvevo.POS.DataAccess.Formulas.TaxFormula();
+
+            var local = await formula.CalculateTax(Line(29));
+            var interState = await formula.CalculateTax(Line(27));
+
+            Assert.Equal(new[] { "CGST", "SGST" }, local.taxAliases.Split(',').Distinct());
+            Assert.Equal(new[] { "IGST" }, interState.taxAliases.Split(',').Distinct());
+            Assert.Equal(18, interState.tax, 2);
         }
 
         [Fact]

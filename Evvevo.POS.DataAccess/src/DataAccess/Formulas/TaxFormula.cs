@@ -11,13 +11,13 @@ namespace Evvevo.POS.DataAccess.Formulas
     /// <summary>
     /// Works out the tax on one sale line. It picks the VAT or GST path, applies rate bands when
     /// they are enabled, spreads item, offer and bill discounts over the line, taxes each modifier
-    /// on its own, and returns the amounts per tax. Each call appends to taxAliases and overwrites
-    /// taxIdFromSlab, so an instance carries state from one call to the next.
+    /// on its own, and returns the amounts per tax. Each GST call clears taxAliases first, while
+    /// taxIdFromSlab is only overwritten, so an instance carries it from one call to the next.
     /// </summary>
     public class TaxFormula : IDisposable
     {
         /// <summary>
-        /// GetNetGstTax adds to this list on every call, and nothing shown ever clears it. One
+        /// GetNetGstTax adds to this list on every call, and CalculateGstTax clears it first. One
         /// CalculateGstTax call reaches GetNetGstTax at least twice: once for the line and once for
         /// its modifiers. It can also reach it once more through the slab amount, so the same alias
         /// can appear more than once in the joined output.
@@ -227,6 +227,7 @@ namespace Evvevo.POS.DataAccess.Formulas
 
         private TaxFormulaOutput CalculateGstTax(TaxFormulaInput taxFormulaInput)
         {
+            taxAliases.Clear();
             double saleAbatementAmount = 0;
             double goodsAmount = 0;
             double grossAmount = 0;
