@@ -80,12 +80,13 @@ namespace Evvevo.POS.Tests.Payments
         [Fact]
         public async Task ClaimPaidByTheScheme_IsTenderedForTheAmountItPays()
         {
-            var customer = new Customer { Id = 7, Name = "Thandi", Mobile = "0821234567", BirthDate = "1980-04-01", MediClaimId = "MH-4411" };
+            var customer = new Customer { Id = 7, Name = "Thandi", LastName = "Mokoena", Title = "Mrs", Mobile = "0821234567", BirthDate = "1980-04-01", MediClaimId = "MH-4411" };
 
             var (request, payment, viewModel) = await ClaimAsync(customer);
             var result = await payment.OnPerformPaymentCustomization(CancellationToken.None);
 
             Assert.Equal(("MH", "BHF-77", "MH-4411", "12"), (request.SkewCode, request.ClaimHeader.ProviderBHFNumber, request.ClaimHeader.MemberNumber, request.ClaimHeader.SequenceNumber));
+            Assert.Equal(("Thandi", "Mokoena"), (request.ClaimHeader.PatientFirstName, request.ClaimHeader.PatientSurname));
             Assert.Equal(("104.00", "104.00"), (viewModel.TotalAmountClaimed, viewModel.TotalAmountToBePaid));
             Assert.Equal(104, payment.PaymentWrapper.Amount);
             Assert.Equal(("J06.9", "0821234567", "Collapsed"), (viewModel.ICDCode, viewModel.CustomerDetail1, TillSettings.Visibility(viewModel, "RejectResponseVisibility")));

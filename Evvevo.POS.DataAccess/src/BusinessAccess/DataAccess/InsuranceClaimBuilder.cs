@@ -77,7 +77,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                 PatientRefNumber = prescription.UserPrescriptionid,
                 MemberNumber = string.IsNullOrEmpty(customer.MediClaimId) ? string.Empty : customer.MediClaimId,
                 DependantCode = string.IsNullOrEmpty(customer.DependentSlNo.ToString()) ? string.Empty : customer.DependentSlNo.ToString(),
-                PatientSurname = customer.Title,
+                PatientSurname = customer.LastName,
                 Origin = operationResult?.Origin == null ? string.Empty : operationResult?.Origin
             };
             return ClaimHeader;
