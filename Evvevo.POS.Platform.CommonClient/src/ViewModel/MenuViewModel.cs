@@ -123,7 +123,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         // it fails, only the flyout is closed.
                         if (ValidationHelper.ValidateYearEndProcessCheck().Result)
                         {
-                            if (AppSettings.WebReporter.ConfigurationFactory.AllowSalesReturnOption) { SaleReturn(); }
+                            if (AppSettings.WebReporter.ConfigurationFactory.AllowSalesReturnOption) { await SaleReturn(); }
                             else 
                             {
                                 AlertHelper.ShowUserMenuMessage(MenuList.NewSaleReturn.GetResourceDescription());
@@ -159,7 +159,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         }
                         break;
                     case MenuList.Cart:
-                        Cart();
+                        await Cart();
                         break;
                     case MenuList.Indent:
                         Indent();
@@ -243,7 +243,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             // effect is the same.
                             return;
                         }
-                        BulkOrderConversion();
+                        await BulkOrderConversion();
                         break;
                     case MenuList.PhysicalInventory:
                         // Physical inventory opens a sales order cart only when order creation is
@@ -440,7 +440,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ConfigurationViewModel.OtherView = false;
         }
 
-        private async void BulkOrderConversion()
+        private async Task BulkOrderConversion()
         {
             // Exit validations run without a warning alert, before the year-end check.
             if (!Model.Model.ExitValidations())
@@ -455,7 +455,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             MenusLibraryInstance.MenusToClientBridge.AssignMenuContent();
             Model.FlyoutSetting();
         }
-        public async void Cart()
+        public async Task Cart()
         {
             if (!await ValidationHelper.ValidateYearEndProcessCheck()) return;
             Model.Model.SalesViewModel.AddClickActions();
@@ -563,7 +563,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <summary>
         /// To initialize item wise return UI
         /// </summary>
-        private async void InitiateItemWiseReturnFlow()
+        private void InitiateItemWiseReturnFlow()
         {
             // Order matters: a fresh POS container, then an item-wise return sales model, then
             // settings bound to that model, then the view built from it.
@@ -576,12 +576,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
         /// <summary>
         /// To initialize Bill Wise return UI
         /// </summary>
-        private async void InitiateBillWiseReturnFlow()
+        private void InitiateBillWiseReturnFlow()
         {
             Model.Model.SalesViewModel.SalesReturnViewModel = new SalesReturnViewModel(Model.Model.SalesViewModel);
             Model.Model.SalesViewModel.SalesReturnViewModel.SaleReturnSyncAlone(null);
         }
-        private async void Receipts()
+        private void Receipts()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -601,7 +601,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.AssignNewContent(Model.Model.GetView());
             Model.FlyoutSetting();
         }
-        private async void SaleInvoice()
+        private void SaleInvoice()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -617,7 +617,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.AssignNewContent(Model.Model.GetView());
             Model.FlyoutSetting();
         }
-        private async void CollectionEntry()
+        private void CollectionEntry()
         {
             // Any open dialog window is closed and released before the collection screen replaces
             // the content.
@@ -648,7 +648,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             ShowWindowHelper.ShowLoadingClose(collectionEntryLoading);
         }
 
-        private async void JobOrderConvertion()
+        private void JobOrderConvertion()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -667,7 +667,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.FlyoutSetting();
         }
 
-        private async void JobOrderReceipt()
+        private void JobOrderReceipt()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -769,7 +769,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.SalesViewModel.Sales(CartType.Invoice);
             Model.FlyoutSetting();
         }
-        private async void Indent()
+        private void Indent()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -782,7 +782,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.Model.AssignNewContent(new IndentView(indentViewModel));
             Model.FlyoutSetting();
         }
-        private async void Reprint(MenuList menuList)
+        private void Reprint(MenuList menuList)
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
@@ -798,7 +798,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.FlyoutSetting();
         }
 
-        private async void SalesOrder()
+        private void SalesOrder()
         {
             bool isClearApplicable = IsClearScreensApplicable();
             if (!Model.Model.ExitValidations(isClearApplicable))
