@@ -65,6 +65,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                         window = null;
                     }
                     await Model.BindViewCart(Model.SalesMan);
+                    if (Model.Model.CartSegment.IsBillEdit)
+                    {
+                        Model.SetRepCode(Convert.ToInt32(Model.SalesMan.UserId));
+                    }
                 }
             }
             catch (Exception e)

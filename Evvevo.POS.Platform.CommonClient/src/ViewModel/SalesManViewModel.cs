@@ -234,7 +234,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
             Model.HideSalesManViewVisibility = Evvevo.POS.WPF.Shared.ViewModel.BoolHelper.ToInverseVisibility(Model.ShowSalesManView);
         }
 
-        private void SetRepCode(int repCode)
+        internal void SetRepCode(int repCode)
         {
             if (Model.BillGridViewModel.ModelBillItem != null)
             {
