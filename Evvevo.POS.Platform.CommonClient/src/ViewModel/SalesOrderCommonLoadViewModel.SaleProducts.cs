@@ -317,7 +317,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         if (remainingFreeQuantity > 0)
                                         {
                                             splitProduct.FreeQuantity = availableSku.StockQuantity >= DoubleHelper.RoundedDouble(remainingFreeQuantity * splitProduct.ChildConversionFactor) ? remainingFreeQuantity : DoubleHelper.RoundedDouble(availableSku.StockQuantity / splitProduct.ChildConversionFactor);
-                                            remainingFreeQuantity -= temp.FreeQuantity;
+                                            remainingFreeQuantity -= splitProduct.FreeQuantity;
                                         }
                                         if (remainingQuantity > 0)
                                         {
