@@ -174,10 +174,10 @@ namespace Evvevo.POS.Customer.Doctor.WPF.ViewModel
         #region Constructor
         /// <summary>
         /// Doctor is assigned before anything else because every property setter writes through to
-        /// it.
+        /// it. With no model, a new doctor is built as the extension builds one.
         /// </summary>
         public DoctorViewModel(Model.DefaultDoctor model = null)
-            : base(model as CustomerBase)
+            : base(model ?? new DoctorExtension().BuildNew(null, null, null, null, null))
         {
             (Model as Model.DefaultDoctor).Doctor = new Evvevo.POS.CoreHelper.DataBase.Models.Doctor();
             // Non-empty search text from the customer search prefills the editor. Null or empty
