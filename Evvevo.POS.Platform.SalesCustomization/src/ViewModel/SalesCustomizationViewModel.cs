@@ -274,7 +274,7 @@ namespace Evvevo.POS.Platform.SalesCustomization.ViewModel
                 // When the base product asks for validation, the option shows only for sales,
                 // salesman-order or return carts with at least one of packing, delivery, freight
                 // or miscellaneous charges enabled. Without validation it is always visible.
-                OtherChargesVisibility = AppSettings.WebReporter.CurrentBaseProduct.ValidateOtherChargesVisibility ? (((cartSegment != null && cartSegment.CartType == CartType.Invoice) || (cartSegment != null && cartSegment.CartType == CartType.SalesmanOrder) || (cartSegment != null && cartSegment.CartType == CartType.SalesReturn)) && (AppSettings.WebReporter.ConfigurationFactory.PackingCharge || AppSettings.WebReporter.ConfigurationFactory.DeliveryCharge || AppSettings.WebReporter.ConfigurationFactory.FreightCharge || AppSettings.WebReporter.ConfigurationFactory.MiscelleneousCharge)).ToVisibility() : Visibility.Visible;
+                OtherChargesVisibility = AppSettings.WebReporter.CurrentBaseProduct.ValidateOtherChargesVisibility ? (((cartSegment != null && cartSegment.CartType == CartType.Invoice) || (cartSegment != null && cartSegment.CartType == CartType.SalesmanOrder) || (cartSegment != null && cartSegment.CartType == CartType.SalesReturn)) && AppSettings.WebReporter.ConfigurationFactory != null && (AppSettings.WebReporter.ConfigurationFactory.PackingCharge || AppSettings.WebReporter.ConfigurationFactory.DeliveryCharge || AppSettings.WebReporter.ConfigurationFactory.FreightCharge || AppSettings.WebReporter.ConfigurationFactory.MiscelleneousCharge)).ToVisibility() : Visibility.Visible;
             }
 
             // The salesman view needs a base product, its ShowSalesMan flag and the app type's
