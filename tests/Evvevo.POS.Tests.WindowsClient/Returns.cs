@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Platform.CommonClient.View;
@@ -169,6 +170,23 @@ namespace Evvevo.POS.Tests.WindowsClient
             Click(Find<Button>(selection));
             await Idle(TimeSpan.FromSeconds(20), () => Client.Content is Evvevo.POS.Client.View.SalesView && Sales.BillGridViewModel.ModelBillItem?.Count > 0 && !Sales.BillGridViewModel.IsBindItemRunning);
             Report["cartType"] = Sales.CartSegment.CartType.ToString();
+        }
+
+        /// <summary>
+        /// On the return screen TEXT typed into its search box (the box clicked first), then the
+        /// search's Clear button clicked; the search's mode after it is reported (returnSearch).
+        /// </summary>
+        private static async Task returnSearchClear(string text)
+        {
+            var search = Find<SaleReturnSearchView>((DependencyObject)Client.Content);
+            var box = Find<TextBox>(search);
+            var model = (SaleReturnSearchViewModel)search.DataContext;
+            box.Focus();
+            TextCompositionManager.StartComposition(new TextComposition(InputManager.Current, box, text));
+            await Idle(TimeSpan.FromSeconds(5), () => box.Text == text);
+            Click(Buttons(search).First(i => i.Content as string == Core.Properties.Resources.Clear));
+            await Idle(TimeSpan.FromSeconds(5), () => false);
+            Report["returnSearch"] = model.CurrentSearchModule.ToString();
         }
 
         private static IEnumerable<Button> Bills(SalesReturnView view)

@@ -419,7 +419,12 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 TagItems.Clear();
             }
             // An empty result runs the InvoiceNoSearch path when no customer or item mode is
-            // active, which reloads the unfiltered sale list.
+            // active, which reloads the unfiltered sale list. Smart mode ("@" typed) has no
+            // picked entry to take, so it goes back to the invoice-number search first.
+            if (CurrentSearchModule == SearchModule.Smart)
+            {
+                CurrentSearchModule = SearchModule.InvoiceNo;
+            }
             ExecuteSearch(string.Empty);
         }
         #endregion Functions

@@ -42,12 +42,14 @@ namespace Evvevo.POS.Tests.Client
         {
             await using var cloud = await ReturnAndSessionCloseTests.OpenSessionAsync();
 
-            // Sale return (by bill, ASRWB) and Reprint, each left by its Back button; Configuration
-            // and Bulk order, shown in the menus view; Sales order, the orders screen, which shows
-            // that there is no order.
-            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "pick:NewSaleReturn", "back:", "pick:RePrint", "back:", "pick:Configuration", "pick:BulkOrder", "pick:SalesOrder" }).ToArray());
+            // Sale return (by bill, ASRWB), where "@" (the smart search) is typed into its search
+            // and Clear clicked, and Reprint, each left by its Back button; Configuration and Bulk
+            // order, shown in the menus view; Sales order, the orders screen, which shows that there
+            // is no order.
+            var report = WindowsClient.Run(cloud, Till.Concat(new[] { "pick:NewSaleReturn", "returnSearchClear:@", "back:", "pick:RePrint", "back:", "pick:Configuration", "pick:BulkOrder", "pick:SalesOrder" }).ToArray());
 
             Assert.Empty(report["errors"]);
+            Assert.Equal("InvoiceNo", (string)report["returnSearch"]);
             Assert.Equal(
                 new[] { ("NewSaleReturn", "SalesReturnView"), ("RePrint", "ReprintView"), ("Configuration", "ConfigView"), ("BulkOrder", "BulkOrderView"), ("SalesOrder", "InitialSalesOrder") },
                 ((Newtonsoft.Json.Linq.JObject)report["screens"]).Properties().Select(i => (i.Name, (string)i.Value)));
