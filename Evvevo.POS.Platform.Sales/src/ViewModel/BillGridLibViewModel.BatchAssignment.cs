@@ -130,6 +130,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             break;
 
                         var batchLine = Value.ToModel();
+                        // A batch's line holds only the free quantity taken from that batch below.
+                        batchLine.FreeQuantity = 0;
 
                         if (batchLine.PreparationStatus == "Child")
                         {
@@ -139,13 +141,14 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                             {
                                 batchLine.FreeQuantity = sku.StockQuantity >= (requiredFreeQuantiy * batchLine.ChildConversionFactor).RoundedDouble() ? requiredFreeQuantiy : (sku.StockQuantity / batchLine.ChildConversionFactor).RoundedDouble();
                                 requiredFreeQuantiy -= batchLine.FreeQuantity;
+                                requiredQuantity -= batchLine.FreeQuantity;
                             }
                             if (requiredQuantityWithoutFree > 0)
                             {
                                 // Paid quantity fills what the batch has left after free quantity.
                                 // For stock 10 and factor 1, with 3 paid and 2 free required, free
                                 // takes 2 and paid takes 3.
-                                batchLine.Quantity = sku.StockQuantity >= ((requiredQuantity * batchLine.ChildConversionFactor) - (requiredFreeQuantiy * batchLine.ChildConversionFactor) + (batchLine.FreeQuantity * batchLine.ChildConversionFactor)).RoundedDouble() ? requiredQuantity - requiredFreeQuantiy : (sku.StockQuantity / batchLine.ChildConversionFactor).RoundedDouble() - (batchLine.FreeQuantity / batchLine.ChildConversionFactor).RoundedDouble();
+                                batchLine.Quantity = sku.StockQuantity >= ((requiredQuantity * batchLine.ChildConversionFactor) - (requiredFreeQuantiy * batchLine.ChildConversionFactor) + (batchLine.FreeQuantity * batchLine.ChildConversionFactor)).RoundedDouble() ? requiredQuantity - requiredFreeQuantiy : (sku.StockQuantity / batchLine.ChildConversionFactor).RoundedDouble() - batchLine.FreeQuantity;
                                 requiredQuantity -= batchLine.Quantity;
                                 requiredQuantityWithoutFree -= batchLine.Quantity;
                             }
@@ -167,8 +170,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
                                 // For a non-Child item with stock 4 and 6 free required, the batch
                                 // gives 4 free and 0 paid, and the rest is taken from later
                                 // batches.
-                                batchLine.FreeQuantity = sku.StockQuantity >= requiredFreeQuantiy + batchLine.Quantity ? requiredFreeQuantiy : sku.StockQuantity;
+                                batchLine.FreeQuantity = sku.StockQuantity >= requiredFreeQuantiy ? requiredFreeQuantiy : sku.StockQuantity;
                                 requiredFreeQuantiy -= batchLine.FreeQuantity;
+                                requiredQuantity -= batchLine.FreeQuantity;
                             }
                             if (requiredQuantityWithoutFree > 0)
                             {

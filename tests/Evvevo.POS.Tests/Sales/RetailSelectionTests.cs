@@ -104,6 +104,25 @@ namespace Evvevo.POS.Tests.Sales
         }
 
         [Fact]
+        public async Task AutomaticBatchSelectionBillsOnlyThePaidUnitsOfAChildLineWithFreeUnits()
+        {
+            var shop = await TeaInTwoBatchesAsync();
+            using var till = shop.Till;
+            using var screen = shop.Screen;
+            var tea = await till.CartLineAsync("8901234567890", 3);
+            tea.FreeQuantity = 2;
+            tea.PreparationStatus = "Child";
+            tea.SkuDetails = shop.Batches;
+            tea.SkuDetail = tea.SkuDetails[0];
+            screen.Grid.SetLocalListAfterRecall();
+            screen.Grid.Value = tea;
+
+            await screen.Grid.PerformAutoBatchAssignment();
+
+            Assert.Equal(new[] { ("T-0125", 1.0, 2.0), ("T-0325", 2.0, 0.0) }, screen.Grid.BillItem.Select(i => (i.SkuDetail.SkuNo, i.Quantity, i.FreeQuantity)));
+        }
+
+        [Fact]
         public async Task AutomaticBatchSelectionTakesALineAlreadyOnTheBillOnlyFromItsOwnBatch()
         {
             var shop = await TeaInTwoBatchesAsync();
