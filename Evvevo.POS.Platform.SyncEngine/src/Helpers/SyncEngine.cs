@@ -440,12 +440,12 @@ namespace Evvevo.POS.Platform.SyncEngine.Helpers
                                 {
                                     foreach (LoyaltyCalculationSlabDetail slab in loyaltyProgram.CalculateSlabDetails)
                                     {
-                                        long.TryParse($"{slab.LoyaltyId}{slab.SlabNo}", out long primaryKey);
-                                        // Key is the loyalty id and slab number joined as text,
-                                        // e.g. LoyaltyId 12 and SlabNo 3 give 123. TryParse leaves
-                                        // 0 if the joined digits overflow a long, and distinct
-                                        // pairs can join to the same text, as 1 and 23 or 12 and
-                                        // 3.
+                                        long.TryParse($"{slab.LoyaltyId}{slab.SlabNo:D4}", out long primaryKey);
+                                        // Key is the loyalty id and the slab number in four
+                                        // digits joined as text, e.g. LoyaltyId 12 and SlabNo 3
+                                        // give 120003, so distinct pairs give distinct keys while
+                                        // slab numbers stay below 10000. TryParse leaves 0 if the
+                                        // joined digits overflow a long.
                                         slab.PrimaryKey = primaryKey;
 
                                         if (!loyaltyProgram.IsAmountBased &&

@@ -11,6 +11,7 @@ using Evvevo.POS.Core.Helpers;
 using Evvevo.POS.Core.LibraryHelper;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
+using Evvevo.POS.CoreHelper.HelperModels;
 using Evvevo.POS.DataAccess.BusinessAccess;
 using Evvevo.POS.Platform.CommonClient.SyncHelpers;
 using Evvevo.POS.Platform.CommonClient.ViewModel;
@@ -117,6 +118,18 @@ namespace Evvevo.POS.Tests.StandIns
             Assert.True(synced.Result, synced.InternalException?.Message);
             Assert.Equal(0, connection.Table<Session>().Count());
             Assert.Equal(0, connection.Table<SessionCashTransactions>().Count());
+        }
+
+        [Fact]
+        public async Task LoyaltyProgramsKeepEverySlabWhenTheirIdsAndSlabNumbersJoinAlike()
+        {
+            // Programme 1 with slabs 1 to 12 and programme 11 with slabs 1 and 2: 1 and 12 join as 11 and 2 do.
+            static string Programme(int id, int slabs) => $@"{{ ""id"": {id}, ""isAmountBased"": true, ""calcSlabDetails"": [{string.Join(",", Enumerable.Range(1, slabs).Select(s => $@"{{ ""loyaltyId"": {id}, ""slabNo"": {s} }}"))}] }}";
+            var engine = syncHelper.SyncEngine;
+
+            await engine.UpdateRealmTable(new TablesSync { ClassName = "LoyaltyProgram" }, @"{""loyaltyPrograms"": [" + Programme(1, 12) + "," + Programme(11, 2) + "]}", false, CancellationToken.None);
+
+            Assert.Equal(14, engine.SQLiteConnection.Table<LoyaltyCalculationSlabDetail>().Count());
         }
 
         /// <summary>
