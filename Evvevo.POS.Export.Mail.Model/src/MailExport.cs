@@ -30,17 +30,17 @@ namespace Evvevo.POS.Export.Mail.Model
         {
             try
             {
-                // The PDF conversion replaces Export only when it returns; if it throws, Export
-                // keeps the original document and the mail is still sent. A fresh GUID in "N" form
-                // gives each PDF export its own id.
+                // The PDF export saves and mails the bill and replaces Export when it returns. A
+                // fresh GUID in "N" form gives each PDF export its own id.
                 this.Export = new PdfExport(this.Export, Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture), base.Name).OnPerformExportCustomization(printerName, exportFileName).Result;
             }
             catch (Exception exception)
             {
-                // Logs as a plug-in failure instead of rethrowing, so the export still completes.
+                // Logged as a plug-in failure and rethrown, so the caller sees the mail failed.
                 var internalException = ExceptionHandler.Exception(exception, string.Empty, string.Empty, string.Empty, string.Empty,
                         InternalExceptionType.ExtensionProcess, ErrorCode.PluginFailed, ExceptionType.ERROR, true, false, false, false, false);
                 Log.Error(internalException, MethodBase.GetCurrentMethod());
+                throw;
             }
 
             return new OperationResult<ExportWrapper>() { Result = this.Export };

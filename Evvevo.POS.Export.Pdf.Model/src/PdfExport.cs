@@ -89,7 +89,7 @@ namespace Evvevo.POS.Export.Pdf.Model
                                     // This expects the first block of every document to be a
                                     // BlockUIContainer holding a Canvas whose children are all
                                     // Canvases. Any other layout throws, and the outer catch logs
-                                    // the error.
+                                    // and rethrows the error.
                                     BlockUIContainer blockUIContainer = doc.Blocks.FirstOrDefault() as BlockUIContainer;
                                     Canvas child = blockUIContainer.Child as Canvas;
                                     foreach (Canvas childCanvas in child.Children)
@@ -137,9 +137,10 @@ namespace Evvevo.POS.Export.Pdf.Model
                                                                                     Core.Exceptions.InternalExceptionType.ExtensionProcess,
                                                                                     Core.Exceptions.ErrorCode.ExportToPdfFailure, ExceptionType.ERROR, true);
                 Log.Error(internalException, MethodInfo.GetCurrentMethod());
+                throw;
             }
-            // The same wrapper is returned whether the export succeeded or failed. Failures are
-            // only logged.
+            // Reached only when the export succeeded; a failure is logged and rethrown to the
+            // caller.
             return new OperationResult<ExportWrapper>() { Result = Export };
         }
         #endregion

@@ -46,7 +46,7 @@ namespace Evvevo.POS.Tests.WindowsExport
                 try
                 {
                     ConfigFileResolver.ConfigInfo = new ConfigFileClass { ExportFolderPath = args[1], APIRequestTimeOut = 0.5 };
-                    // The program's log on the console: an export logs its failures and goes on.
+                    // The program's log on the console: an export logs its failures.
                     log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(ConfigFileResolver).Assembly));
                     AppSettings.WebReporter.CountrySpecific = new CommonCountries();
                     AppSettings.WebReporter.AppType = new EVVEVOApp();
