@@ -307,6 +307,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         break;
                                     }
                                     var splitProduct = temp.ToModel();
+                                    // A batch's line holds only the free quantity placed on that
+                                    // batch below.
+                                    splitProduct.FreeQuantity = 0;
                                     // For child items, batch stock is held in parent units, so
                                     // quantities are scaled by ChildConversionFactor before being
                                     // compared with stock. Stock is divided by that factor when it
@@ -318,12 +321,13 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         {
                                             splitProduct.FreeQuantity = availableSku.StockQuantity >= DoubleHelper.RoundedDouble(remainingFreeQuantity * splitProduct.ChildConversionFactor) ? remainingFreeQuantity : DoubleHelper.RoundedDouble(availableSku.StockQuantity / splitProduct.ChildConversionFactor);
                                             remainingFreeQuantity -= splitProduct.FreeQuantity;
+                                            remainingTotalQuantity -= splitProduct.FreeQuantity;
                                         }
                                         if (remainingQuantity > 0)
                                         {
                                             splitProduct.Quantity = availableSku.StockQuantity >= DoubleHelper.RoundedDouble(remainingTotalQuantity * splitProduct.ChildConversionFactor - remainingFreeQuantity * splitProduct.ChildConversionFactor + splitProduct.FreeQuantity * splitProduct.ChildConversionFactor)
                                                 ? remainingTotalQuantity - remainingFreeQuantity
-                                                : DoubleHelper.RoundedDouble(availableSku.StockQuantity / splitProduct.ChildConversionFactor) - DoubleHelper.RoundedDouble(splitProduct.FreeQuantity / splitProduct.ChildConversionFactor);
+                                                : DoubleHelper.RoundedDouble(availableSku.StockQuantity / splitProduct.ChildConversionFactor) - splitProduct.FreeQuantity;
                                             remainingTotalQuantity -= splitProduct.Quantity;
                                             remainingQuantity -= splitProduct.Quantity;
                                         }
@@ -343,8 +347,9 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                                         // batch.
                                         if (remainingFreeQuantity > 0)
                                         {
-                                            splitProduct.FreeQuantity = availableSku.StockQuantity >= remainingFreeQuantity + splitProduct.Quantity ? remainingFreeQuantity : availableSku.StockQuantity;
+                                            splitProduct.FreeQuantity = availableSku.StockQuantity >= remainingFreeQuantity ? remainingFreeQuantity : availableSku.StockQuantity;
                                             remainingFreeQuantity -= splitProduct.FreeQuantity;
+                                            remainingTotalQuantity -= splitProduct.FreeQuantity;
                                         }
                                         if (remainingQuantity > 0)
                                         {
