@@ -66,6 +66,24 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task LineOfAProductNoLongerOnTheTillDoesNotStopTheStockUpdateOfTheLinesAfterIt()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(105, "Coffee 200g", "8901234567895", 120, 5);
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            var lines = new[] { await till.CartLineAsync("8901234567895", 1), await till.CartLineAsync("8901234567890", 3) };
+            var cart = await till.TaxCartAsync(CartType.Invoice, lines);
+            var sale = await till.BuildSaleAsync(cart, lines);
+            till.Connection.Delete<Product>(105L);
+
+            Assert.True((await new ProductRepositryAccess().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None)).Result);
+            Assert.Equal(7, till.Connection.Get<Product>(101L).Stock);
+            Assert.True((await new OpticalProductRepositry().UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None)).Result);
+            Assert.Equal(4, till.Connection.Get<Product>(101L).Stock);
+        }
+
+        [Fact]
         public async Task OpticalSaleFromABatchGroupLeavesTheBatchBelowZeroAsItIs()
         {
             using var till = await Till.OpenAsync();

@@ -640,11 +640,11 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 {
                     var productResult = await GetProuctByIdAsync(saleProduct.Id, syncEngine, token);
 
-                    // Note that break stops all remaining sale lines, not just this one. The
-                    // serial step after the loop still runs.
+                    // A line whose product cannot be read is skipped; the lines after it are
+                    // still updated.
                     if (productResult.HasError || productResult.Result == null)
                     {
-                        break;
+                        continue;
                     }
 
                     Product product = productResult.Result.ToModel();
@@ -820,8 +820,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                                 if (skuDetailResult.HasError || skuDetailResult.Result == null)
                                 {
-                                    // This break likewise abandons the stock updates for all later
-                                    // sale lines.
+                                    // This break abandons the stock updates for all later sale
+                                    // lines.
                                     break;
                                 }
                                 SkuDetail skuDetail = skuDetailResult.Result.ToModel();

@@ -1047,7 +1047,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     var productResult = await GetProuctByIdAsync(saleProduct.Id, syncEngine, token);
                     if (productResult.HasError || productResult.Result is null)
                     {
-                        break;
+                        continue;
                     }
 
                     // ToModel gives the instance that is changed and saved below.
@@ -1076,7 +1076,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     {
                         var parentItemResult = await GetProuctByIdAsync(saleProduct.ParentItemcode, syncEngine, token);
                         if (parentItemResult.HasError || parentItemResult.Result is null)
-                            break;
+                            continue;
                         var parentItem = parentItemResult.Result;
                         allowNegativeStock = parentItem.AllowNegativeStock;
 
