@@ -84,6 +84,27 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task ReAddedMatrixLineGivesBackTheStockItsSaleTook()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(301, "Shirt", "2000000000301", 500, 0, "Matrix");
+            var shirt = till.Connection.Get<Product>(301L);
+            shirt.TotalStock = 10;
+            till.Connection.Update(shirt);
+            var line = await till.CartLineAsync("2000000000301", 3);
+            var cart = await till.TaxCartAsync(CartType.Invoice, line);
+            var sale = await till.BuildSaleAsync(cart, new[] { line });
+            var repositry = new ProductRepositryAccess();
+
+            await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, false, cart.BillDate, CancellationToken.None);
+            Assert.Equal(7, till.Connection.Get<Product>(301L).TotalStock);
+            await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, cart.CartType, true, cart.BillDate, CancellationToken.None);
+
+            Assert.Equal(10, till.Connection.Get<Product>(301L).TotalStock);
+        }
+
+        [Fact]
         public async Task OpticalSaleFromABatchGroupLeavesTheBatchBelowZeroAsItIs()
         {
             using var till = await Till.OpenAsync();

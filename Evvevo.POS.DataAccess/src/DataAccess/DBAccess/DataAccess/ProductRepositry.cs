@@ -1064,9 +1064,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // TotalStock by 7.5.
                     if ("matrix".Equals(product.ProductType, StringComparison.OrdinalIgnoreCase))
                     {
-                        // Unlike the other branches, a re-add is not counted here, so a re-added
-                        // matrix line reduces stock.
-                        var newStock = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn ?
+                        // Returns and re-adds add the quantity back, as in the other branches.
+                        var newStock = cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd ?
                             product.TotalStock + (saleProduct.QuantityWithFree * saleProduct.Meters) :
                             product.TotalStock - (saleProduct.QuantityWithFree * saleProduct.Meters);
 
