@@ -7,6 +7,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Xunit;
+using RestaurantSaleRepositry = Evvevo.POS.DataAccess.DBAccess.DataAccess.RestaurantSaleRepositry;
 
 namespace Evvevo.POS.Tests.DataAccess
 {
@@ -47,6 +48,25 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.True(cancelled.Result, cancelled.InternalException?.InnerException?.ToString());
             Assert.Equal("Canceled", till.Connection.Find<Sale>(sale.ClientUID).Status);
             Assert.Null((await repositry.GetLastSaleInCart(cart, till.SyncEngine, CancellationToken.None)).Result);
+        }
+
+        [Fact]
+        public async Task RestaurantCancelMarksTheLocalSaleCanceled()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            AppSettings.WebReporter.RestaurantWebReporterAPILink = cloud.Url + "/api/restaurant/v1/";
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var sale = await till.BuildSaleAsync(cart, lines);
+            sale.InvoiceNo = 9;
+            var repositry = new SaleRepositryAccess();
+            await repositry.SaveSalesAsync(sale, till.SyncEngine, false, CancellationToken.None);
+            var fetched = (await repositry.GetSaleFromID(new Sale { InvoiceNo = 9, RegisterName = "Counter 1" }, till.SyncEngine, CancellationToken.None)).Result;
+
+            var cancelled = await new RestaurantSaleRepositry().CancelSale(fetched, "Wrong items", till.SyncEngine, CancellationToken.None);
+
+            Assert.True(cancelled.Result, cancelled.InternalException?.InnerException?.ToString());
+            Assert.Equal("Canceled", till.Connection.Find<Sale>(sale.ClientUID).Status);
         }
 
         [Fact]

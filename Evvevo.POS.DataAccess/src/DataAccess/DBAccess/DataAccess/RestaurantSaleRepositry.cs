@@ -930,10 +930,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 else if (result.IsSuccess)
                 {
                     operationResult.Result = true;
-					restaurantSale.Status = "Canceled";
+					sale.Status = "Canceled";
                     // The local row is updated only if the bill exists locally. The object written
-                    // is the original sale argument; the Canceled status was set on the converted
-                    // copy.
+                    // is the original sale argument, which carries the Canceled status.
                     if (syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Sale>().Any(i => i.ClientUID == restaurantSale.ClientUID))
                     {
                         lock (syncEngine.SQLiteConnection)
