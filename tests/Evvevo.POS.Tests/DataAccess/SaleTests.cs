@@ -70,6 +70,24 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task RestaurantTillReadsTheLastDueInvoiceSale()
+        {
+            using var till = await Till.OpenAsync();
+            var (lines, cart) = await till.TwoLineBillAsync();
+            var due = await till.BuildSaleAsync(cart, lines);
+            Assert.Single(due.Payments).Type = "DUE BILL";
+            var repositry = new SaleRepositryAccess();
+            await repositry.SaveSalesAsync(due, till.SyncEngine, false, CancellationToken.None);
+            (lines, cart) = await till.TwoLineBillAsync();
+            await repositry.SaveSalesAsync(await till.BuildSaleAsync(cart, lines), till.SyncEngine, false, CancellationToken.None);
+
+            var read = await new RestaurantSaleRepositry().GetLastDueInvoiceSaleAsync(till.SyncEngine, CancellationToken.None);
+
+            Assert.Null(read.InternalException);
+            Assert.Equal(due.ClientUID, read.Result.ClientUID);
+        }
+
+        [Fact]
         public async Task NoSaleIsFetchedWhenNoneOfTheSalesWithItsInvoiceNumberIsIt()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");

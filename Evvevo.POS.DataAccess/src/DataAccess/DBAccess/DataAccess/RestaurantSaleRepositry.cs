@@ -764,8 +764,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             OperationResult<CoreHelper.DataBase.Models.Sale> operationResult = new OperationResult<CoreHelper.DataBase.Models.Sale>();
             try
             {
-                var saleTemp = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.Sale>()?.OrderByDescending(i => i.SaleDate)
-                    .FirstOrDefault(i => i.Payments.FirstOrDefault().Type == "DUE BILL");
+                var saleTemp = syncEngine.SQLiteConnection.Query<CoreHelper.DataBase.Models.Sale>("SELECT * FROM Sale WHERE (SELECT type FROM SalePayment WHERE SalePayment.clientUID = Sale.clientUID) = ? ORDER BY saleDate DESC LIMIT 1"
+                    , "DUE BILL").FirstOrDefault();
 
                 CoreHelper.DataBase.Models.Sale? sale = syncEngine.SQLiteConnection.GetWithChildren<CoreHelper.DataBase.Models.Sale>(saleTemp?.ClientUID);
 
