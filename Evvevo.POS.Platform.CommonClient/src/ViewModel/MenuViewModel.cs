@@ -962,7 +962,7 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                 if (Model.Model.ExitValidations(isClearScreens))
                 {
                     // Refreshes the offline counts before they are tested just below.
-                    SetOfflineBillsCount();
+                    await Model.Model.SalesViewModel.UpdateOfflineBillsCount();
                     // Under ZAK-6002 the offline sync is skipped and logout goes straight to
                     // confirmation, even if offline bills or cash transactions are pending.
                     if (SalePostErrorCode != "ZAK-6002" && (OfflineBillCount > 0
