@@ -64,7 +64,7 @@ namespace Evvevo.POS.Export.Pdf.Model
             try
             {
                 IExportConfiguration export = new ExportWrapperBase();
-                ExportResult result = export.GetFlowDocument(ExportWrapper, false) as ExportResult;
+                ExportResult result = export.GetFlowDocument(ExportWrapper, true) as ExportResult;
                 if (result != null)
                 {
                     List<FlowDocument> exportResult = result.FlowDocuments as List<FlowDocument>;
@@ -110,9 +110,10 @@ namespace Evvevo.POS.Export.Pdf.Model
 
                                 documentPaginator.Add(((IDocumentPaginatorSource)doc).DocumentPaginator);
                             }
-                            // SaveAsPDF runs once per copy with the same file name. Each run
-                            // deletes and rewrites the target, and the dialog is shown once per
-                            // copy unless the invoice is mailed.
+                            // The copies come laid out, one set of documents per copy under its
+                            // own title, with a copy count of 1, as for print. SaveAsPDF so runs
+                            // once and writes every copy into the one file, and the dialog is
+                            // shown once unless the invoice is mailed.
                             SaveAsPDF(documentPaginator, exportFileName);
                         }
                     }

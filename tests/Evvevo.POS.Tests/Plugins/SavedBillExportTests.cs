@@ -99,7 +99,7 @@ namespace Evvevo.POS.Tests.Plugins
             };
             ((List<PrintFieldDetail>)wrapper.PrintFieldDetails).Add(Field(9, "COPY", ColumnType.PageNumber, FieldPositionType.ReportHeader, 4));
 
-            // Print (PrintExport) lays out every copy with its title; PDF and XPS (PdfExport, XpsExport) lay out once.
+            // Print and PDF (PrintExport, PdfExport) lay out every copy with its title; XPS (XpsExport) lays out once.
             var printed = (ExportResult)new ExportWrapperBase().GetFlowDocument(wrapper, true);
             var filed = (ExportResult)new ExportWrapperBase().GetFlowDocument(wrapper, false);
 
