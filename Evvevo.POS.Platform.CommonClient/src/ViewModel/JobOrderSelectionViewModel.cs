@@ -543,10 +543,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                 if (item.SalesOrderDetails.Any(i => i?.JobSourcing?.OpticalSource == OpticalSource.Warehouse))
                 {
-                    // Because at least one detail here is Internal, the All-External test fails
-                    // whenever the group has more than one detail. As a result, only a
-                    // single-detail group reaches the stock transfer branch below.
-                    if (item.SalesOrderDetails.Count != 1 && (!item.SalesOrderDetails.All(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet) || item.SalesOrderDetails.Any(i => i?.LensSourcing?.LensSource != LensSource.Direct)))
+                    // A detail here is Internal, so the All-External test fails for a group of
+                    // one detail, which is refused. A group of several details, such as a frame
+                    // with its lenses, goes on to the stock transfer branch below.
+                    if (item.SalesOrderDetails.Count == 1 && (!item.SalesOrderDetails.All(i => i?.JobSourcing?.OpticalSource == OpticalSource.Outlet) || item.SalesOrderDetails.Any(i => i?.LensSourcing?.LensSource != LensSource.Direct)))
                     {
                         var exceptionTmp = operationResult?.InternalException?.InnerException ?? ExceptionHelper.CustomException("Invalid lab sourcing selection!");
                         operationResult.InternalException = ExceptionHandler.Exception(exceptionTmp, exceptionTmp.Message, "", "", "", InternalExceptionType.ClientLogic, ErrorCode.InvalidPhoneNumber, ExceptionType.ERROR, false, false, false, false, false);
