@@ -608,11 +608,11 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
 
                         this.Model.Model.BillGridViewModel.OfferCalculationResult(productList);
                         Outlet outletLabTmp = outletTmp?.Outlet;
-                        // This reads LensSourcing.LensSource on every detail without a null check.
+                        // Only details with a lens sourcing are tested; a frame has none.
                         // When all lenses are Direct, the first LAB outlet replaces the outlet
                         // taken from the external item, and that item's outlet is kept only if no
                         // LAB outlet is found.
-                        if (item.SalesOrderDetails.All(i => i.LensSourcing.LensSource == LensSource.Direct))
+                        if (item.SalesOrderDetails.All(i => i.LensSourcing == null || i.LensSourcing.LensSource == LensSource.Direct))
                         {
                             var outLets = this.Model.Model.Model.SyncHelper.SyncEngine == null ?
                             await new OutletRepositryAccess().GetOutletByTypeAsync("LAB", null, token) :
