@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.Payments.MultiCurrency.Model;
@@ -39,6 +40,21 @@ namespace Evvevo.POS.Tests.Payments
             Assert.True(payment.AreParametersOk());
             Assert.Equal((35d, 10d, -65d, 3.5), (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.CurrencyAmount, payment.PaymentWrapper.Balance, payment.PaymentWrapper.ExchangeRate));
             Assert.Equal(2, ((CurrencyMaster)payment.PaymentWrapper.SelectedCurrencyMaster).Id);
+        }
+
+        [Fact]
+        public void ReopenedTender_KeepsItsCurrencyAndAmount()
+        {
+            using var settings = new TillSettings();
+            var (payment, viewModel) = Open();
+            viewModel.SelectedCurrencyGroupMaster = viewModel.CurrencyGroupMaster.Last();
+            viewModel.UIEnterAmount = "10";
+
+            var reopened = new MultiCurrencyPaymentConfigurationViewModel(payment);
+
+            Assert.Equal((3, "10"), (reopened.SelectedCurrencyGroupMaster.Id, reopened.UIEnterAmount));
+            Assert.True(payment.AreParametersOk());
+            Assert.Equal((40d, 10d, -60d), (payment.PaymentWrapper.PaidAmount, payment.PaymentWrapper.CurrencyAmount, payment.PaymentWrapper.Balance));
         }
 
         [Fact]

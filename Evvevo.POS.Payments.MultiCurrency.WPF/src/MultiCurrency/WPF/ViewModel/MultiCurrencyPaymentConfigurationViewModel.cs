@@ -92,10 +92,10 @@ namespace Evvevo.POS.Payments.MultiCurrency.WPF.ViewModel
                 this.UIEnterAmount = Math.Abs(roundedAmount).ToString();
                 
             }
-            else
+            else if (string.IsNullOrEmpty(this.UIEnterAmount))
             {
-                // Clearing the amount here overwrites the value restored above, and the payment
-                // stays invalid until a positive amount is typed.
+                // With no amount restored above, the amount stays empty and the payment stays
+                // invalid until a positive amount is typed.
                 this.UIEnterAmount = string.Empty;
                 ((MultiCurrencyPayment)this.Model).IsValidParameters = false;
             }
