@@ -67,6 +67,24 @@ namespace Evvevo.POS.Tests.Plugins
         }
 
         [Fact]
+        public async Task PrintModelOfASavedBill_GivesTheBillAmountWithoutDiscountWithoutTaxWhetherOrNotThePriceWithoutTaxIsStored()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            AppSettings.WebReporter.CountrySpecific = new CommonCountries();
+            Sale bill = await SavedBillAsync(till);
+
+            double notStored = (await PrintModelAsync(bill, till)).BillAmountWithoutDiscount;
+            // As the bill grid stores it: the lines' amount without their tax.
+            bill.TotalPriceWithoutTax = bill.TotalAmount - bill.TotalTaxAmount;
+            double stored = (await PrintModelAsync(bill, till)).BillAmountWithoutDiscount;
+
+            // 163.00 with 24.86 of GST in it.
+            Assert.Equal(138.14, notStored, 2);
+            Assert.Equal(notStored, stored, 2);
+        }
+
+        [Fact]
         public async Task PrintOfABillWhoseHeaderLeavesNoRoomOnTheFirstPage_CarriesEveryLineToTheNextPage()
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");

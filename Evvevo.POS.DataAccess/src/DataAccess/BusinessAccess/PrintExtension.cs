@@ -126,7 +126,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                         FreightCharges = sale.FreightCharge,
                         TotalProfitPerc = sale.TotalProfitPerc,
                         TotalProfitAmount = sale.TotalProfitAmount,
-                        BillAmountWithoutDiscount = (sale.TotalPriceWithoutTax == 0 ? (sale.TotalAmount - sale.TotalTaxAmount + sale.TotalItemDiscountAmount + sale.RoundOffAmount) : (sale.TotalPriceWithoutTax + sale.TotalTaxAmount + sale.TotalItemDiscountAmount + sale.RoundOffAmount)).RoundedDouble(),
+                        BillAmountWithoutDiscount = (sale.TotalPriceWithoutTax == 0 ? (sale.TotalAmount - sale.TotalTaxAmount + sale.TotalItemDiscountAmount + sale.RoundOffAmount) : (sale.TotalPriceWithoutTax + sale.TotalItemDiscountAmount + sale.RoundOffAmount)).RoundedDouble(),
                         CreditCardServiceChargeAmount = sale.ServiceChargeAmount,
                         TotalAmountWithoutServiceCharge = sale.TotalAmount - sale.ServiceChargeAmount,
                         AdvanceAmount = sale.AdvanceAmount,
