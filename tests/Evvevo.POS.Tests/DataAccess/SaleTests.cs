@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
+using Evvevo.POS.Core.Domain.Models;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
@@ -177,6 +179,25 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.NotNull(sale);
             Assert.Equal(" ", sale.Remark);
             Assert.Equal(163, sale.TotalAmount, 2);
+        }
+
+        [Fact]
+        public async Task ModifierOfALineIsBuiltWithItsOwnTax()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.ConfigurationFactory.ExecuteJSTaxFormula = false;
+            AppSettings.WebReporter.CurrentVertical.IsRestaurantVertical = true;
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            var line = await till.CartLineAsync("8901234567890", 1);
+            line.SelectedModifierOptions.Add(new ModifierOption { Id = 3, Modifiers = new List<Modifier> { new Modifier { Id = 7, Name = "Extra milk", Price = 11.8 } } });
+            var cart = await till.TaxCartAsync(CartType.Invoice, line);
+
+            var sale = await till.BuildSaleAsync(cart, new[] { line });
+
+            // 11.80 inclusive of 18% is 10.00 of goods: CGST 0.90 + SGST 0.90.
+            var modifier = Assert.Single(sale.Modifiers);
+            Assert.Equal(1.8, modifier.TaxAmount, 2);
+            Assert.Equal(0.9, modifier.CgstAmount, 2);
         }
     }
 }

@@ -147,7 +147,7 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
                     TotalServiceChargeAmount = 0.0,
                     TotalInclusiveServiceChargeAmount = 0.0,
                     TipsAmount = 0.0,
-                    ModifierTaxes = BuildModifierTaxes(cart),
+                    ModifierTaxes = BuildModifierTaxes(cart, products),
                     DoNumber = cart.DONumber.Trim(),
                     TotalProfitAmount = cart.TotalProfitAmount, // Pass value for To be BillProfit - Duplicate Key Error
                     TotalProfitPerc = cart.TotalProfitAmount != 0 ? cart.TotalProfitPercentage : 0d, // Pass value for To be BillProfit - Duplicate Key Error
@@ -212,27 +212,37 @@ namespace Evvevo.POS.BusinessAccess.DataAccess
 
         #region ModifierTaxes
 
-        public List<RestaurantSaleModifierTax> BuildModifierTaxes(CartSegment cart)
+        public List<RestaurantSaleModifierTax> BuildModifierTaxes(CartSegment cart, IEnumerable<Product> products)
         {
             var restaurantModifierTaxes = new List<RestaurantSaleModifierTax>();
-            if (cart.CartModifierTaxSplitUp != null)
+            // Each line's modifier split-ups follow its modifiers in order (TaxCalculator.GetModifiers),
+            // and its row number is its place in the lines, as BuildProduct numbers them.
+            var rowNo = 1;
+            foreach (var product in products)
             {
-                foreach (var cartModifierTaxSplitup in cart.CartModifierTaxSplitUp)
+                var modifiers = product.SelectedModifierOptions.SelectMany(i => i.Modifiers).ToList();
+                var modifierTaxSplitUps = product.NonZeroModifierTaxSplitUp ?? new List<Dictionary<ITaxBase, double>>();
+                for (var m = 0; m < modifierTaxSplitUps.Count; m++)
                 {
-                    var modifierTaxAmount = cartModifierTaxSplitup.Value;
-                    var tax = cartModifierTaxSplitup.Key;
-                    var restaurantModifierTax = new RestaurantSaleModifierTax()
+                    foreach (var cartModifierTaxSplitup in modifierTaxSplitUps[m])
                     {
-                        RowNo = 1,
-                        ItemId = 1,
-                        ClientUID = cart.CartId.ToString(),
-                        Id = tax.Id,
-                        Amount = modifierTaxAmount,
-                        TaxType = tax.Type,
-                        GoodsAmount = modifierTaxAmount,
-                    };
-                    restaurantModifierTaxes.Add(restaurantModifierTax);
+                        var modifierTaxAmount = cartModifierTaxSplitup.Value;
+                        var tax = cartModifierTaxSplitup.Key;
+                        var restaurantModifierTax = new RestaurantSaleModifierTax()
+                        {
+                            RowNo = rowNo,
+                            ItemId = (int)product.Id,
+                            ModifierId = (int)modifiers[m].Id,
+                            ClientUID = cart.CartId.ToString(),
+                            Id = tax.Id,
+                            Amount = modifierTaxAmount,
+                            TaxType = tax.Type,
+                            GoodsAmount = modifierTaxAmount,
+                        };
+                        restaurantModifierTaxes.Add(restaurantModifierTax);
+                    }
                 }
+                rowNo++;
             }
 
             return restaurantModifierTaxes;

@@ -112,7 +112,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
                     RegisterId = registrationData.Register.Id,
                     OrderTypeId = cart.OrderType == null ? 0 : (cart.OrderType as OrderType).Id,
                     CreatedAt = date,
-                    ModifierTaxes = BuildModifierTaxes(cart),
+                    ModifierTaxes = BuildModifierTaxes(products),
                 };
                 // Payments are built only when advance prompting is off and there is no DO number.
                 // Otherwise the order goes out with an empty payment list, and the advance amount
@@ -453,24 +453,37 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
             return billDiscountPercentage;
         }
 
-        public List<SalesOrderCommonModifierTax> BuildModifierTaxes(CartSegment cart)
+        public List<SalesOrderCommonModifierTax> BuildModifierTaxes(IEnumerable<Product> products)
         {
             List<SalesOrderCommonModifierTax> saleModifierTaxes = new List<SalesOrderCommonModifierTax>();
 
-            foreach (KeyValuePair<ITaxBase, double> im in cart.CartModifierTaxSplitUp)
+            // Each line's modifier split-ups follow its modifiers in order (TaxCalculator.GetModifiers),
+            // and its row number is its place in the lines, as BuildProduct numbers them.
+            int rowNo = 1;
+            foreach (Product product in products)
             {
-                double amount = im.Value;
-                ITaxBase taxBase = im.Key;
-                SalesOrderCommonModifierTax tax = new SalesOrderCommonModifierTax
+                List<Modifier> modifiers = product.SelectedModifierOptions.SelectMany(i => i.Modifiers).ToList();
+                List<Dictionary<ITaxBase, double>> modifierTaxSplitUps = product.NonZeroModifierTaxSplitUp ?? new List<Dictionary<ITaxBase, double>>();
+                for (int m = 0; m < modifierTaxSplitUps.Count; m++)
                 {
-                    RowNo = 1,
-                    ItemId = 1,
-                    Id = taxBase.Id,
-                    Amount = amount,
-                    Type = taxBase.Type,
-                    GoodsAmount = amount
-                };
-                saleModifierTaxes.Add(tax);
+                    foreach (KeyValuePair<ITaxBase, double> im in modifierTaxSplitUps[m])
+                    {
+                        double amount = im.Value;
+                        ITaxBase taxBase = im.Key;
+                        SalesOrderCommonModifierTax tax = new SalesOrderCommonModifierTax
+                        {
+                            RowNo = rowNo,
+                            ItemId = product.Id,
+                            ModifierId = modifiers[m].Id,
+                            Id = taxBase.Id,
+                            Amount = amount,
+                            Type = taxBase.Type,
+                            GoodsAmount = amount
+                        };
+                        saleModifierTaxes.Add(tax);
+                    }
+                }
+                rowNo++;
             }
             return saleModifierTaxes;
         }
@@ -479,8 +492,7 @@ namespace Evvevo.POS.DataAccess.BusinessAccess
         {
             List<SalesOrderCommonModifier> saleModifiers = new List<SalesOrderCommonModifier>();
             // A modifier's tax is matched to its line by item id, modifier id and row number
-            // together. BuildModifierTaxes stamps every entry with RowNo 1 and ItemId 1 and sets
-            // no ModifierId, so these sums are zero unless the ids happen to line up.
+            // together, as BuildModifierTaxes stamps them.
             foreach (SalesOrderCommonProduct item in saleProducts)
             {
                 foreach (ModifierOption modifierOption in item.SelectedModifierOptions)
