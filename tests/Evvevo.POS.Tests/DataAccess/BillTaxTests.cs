@@ -105,6 +105,21 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task NativeVatFormulaTakesTheSchemeAndSpecialBillDiscountsWithTaxAsTheBillDiscount()
+        {
+            var line = new TaxFormulaInput { TaxType = "VAT", Amount = 100, InclusiveTax = "N", ConfigDetails = "{\"BillDiscountWithtax\":1}", TaxGroupMap = new Dictionary<string, object> { ["vat"] = 10.0 },
+                RoundOffDigit = 2, TaxRoundOffDigits = 2, BillDiscountPercentage = 20, SchemeBillDiscountPercentage = 10, SpecialBillDiscountPercentage = 5, Modifiers = new List<Modifier>() };
+            using var formula = new Evvevo.POS.DataAccess.Formulas.TaxFormula();
+
+            var taxed = await formula.CalculateTax(line);
+
+            // Each bill discount is taken on 100 plus its 10 VAT.
+            Assert.Equal(22, taxed.billDiscountAmount, 2);
+            Assert.Equal(11, taxed.schemebillDiscountAmount, 2);
+            Assert.Equal(5.5, taxed.specialbillDiscountAmount, 2);
+        }
+
+        [Fact]
         public async Task CartIsNotTaxedWithoutTheTaxList()
         {
             using var till = await Till.OpenAsync();
