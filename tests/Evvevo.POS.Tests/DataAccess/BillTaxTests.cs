@@ -105,6 +105,24 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task NativeFormulaPlacesTheLineInTheTaxBandOfItsRateWithTax()
+        {
+            // The line's tax group as the till maps it: no cess or extra cess key.
+            var taxGroups = new Dictionary<string, object> { ["cgst"] = 9.0, ["sgst"] = 9.0, ["igst"] = 18.0, ["cgst_alias"] = "CGST", ["sgst_alias"] = "SGST", ["igst_alias"] = "IGST" };
+            var band = new Tax { Id = 2, TaxGroups = new List<TaxGroup> { new TaxGroup { Type = "CGST", Value = 6 }, new TaxGroup { Type = "SGST", Value = 6 } } };
+            var line = new TaxFormulaInput { TaxType = "GST", Amount = 100, Rate = 100, InclusiveTax = "N", ConfigDetails = "{}", TaxGroupMap = taxGroups, TaxRoundOffDigits = 2,
+                IsSlabApplicable = true, SlabConfigurations = "Rate+Tax-Discount", TaxesForSlab = new List<Tax> { band },
+                SlabDetails = new List<TaxSlabDetails> { new TaxSlabDetails { FromAmount = 110, ToAmount = 1000, TaxId = 2 } }, Modifiers = new List<Modifier>() };
+            using var formula = new Evvevo.POS.DataAccess.Formulas.TaxFormula();
+
+            var taxed = await formula.CalculateTax(line);
+
+            // 100 with 18% tax is 118, in the band from 110, which taxes it at 6% + 6%.
+            Assert.Equal(2, taxed.taxIdFromSlab);
+            Assert.Equal(12, taxed.tax, 2);
+        }
+
+        [Fact]
         public async Task NativeVatFormulaTakesTheSchemeAndSpecialBillDiscountsWithTaxAsTheBillDiscount()
         {
             var line = new TaxFormulaInput { TaxType = "VAT", Amount = 100, InclusiveTax = "N", ConfigDetails = "{\"BillDiscountWithtax\":1}", TaxGroupMap = new Dictionary<string, object> { ["vat"] = 10.0 },

@@ -679,12 +679,11 @@ namespace Evvevo.POS.DataAccess.Formulas
             }
             else
             {
-                // Every one of these keys must be present and must hold a boxed double. A missing
-                // key throws KeyNotFoundException, and a boxed int or decimal fails the unboxing
-                // cast.
-                var netGstTax = GetNetGstTax(taxFormulaInput, (double)taxFormulaInput.TaxGroupMap["cgst"], (double)taxFormulaInput.TaxGroupMap["sgst"],
-                    (double)taxFormulaInput.TaxGroupMap["igst"], (double)taxFormulaInput.TaxGroupMap["cess"], (double)taxFormulaInput.TaxGroupMap["calamity_cess"],
-                    (double)taxFormulaInput.TaxGroupMap["item_extra_cess"]);
+                // The rates are read as the rest of this class reads them: a missing key counts
+                // as 0, and any numeric value (int, decimal or double) is converted.
+                var netGstTax = GetNetGstTax(taxFormulaInput, ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "cgst"), ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "sgst"),
+                    ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "igst"), ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "cess"), ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "calamity_cess"),
+                    ObjectToDictionaryHelper.GetDoubleValue(taxFormulaInput.TaxGroupMap, "item_extra_cess"));
                 double netTaxPerc = netGstTax.NetTaxPerc;
                 totalTax = taxFormulaInput.Rate * (netTaxPerc / 100);
             }
