@@ -37,9 +37,8 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             if (AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays > 0)
             {
                 // A valid_to equal to the local-offset 1999-07-01 default is treated as "no
-                // expiry" and always kept; any other batch must expire more than N days from the
-                // default, not from today.
-                skuDetails = skuDetails.Where(x => x.ExpiresAt == offset || x.ExpiresAt > offset.AddDays(AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays)).ToList();
+                // expiry" and always kept; any other batch must expire more than N days from now.
+                skuDetails = skuDetails.Where(x => x.ExpiresAt == offset || x.ExpiresAt > DateTimeOffset.Now.AddDays(AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays)).ToList();
             }
 
             if (AppSettings.WebReporter.ConfigurationFactory.DoNotConsiderRatesInBatches)
@@ -49,10 +48,9 @@ namespace Evvevo.POS.Platform.Sales.ViewModel
             }
             else
             {
-                // Rebuilds from the full Value.SkuDetails, so the expiry filter applied above does
-                // not carry into this branch; batches are ordered by valid_to so the
-                // earliest-expiring stock is used first.
-                skuDetails = Value.SkuDetails.Where(x => x.StockQuantity > 0)?.OrderBy(x => x.ExpiresAt).ToList();
+                // Batches with stock that the expiry filter above kept are ordered by valid_to so
+                // the earliest-expiring stock is used first.
+                skuDetails = skuDetails.Where(x => x.StockQuantity > 0)?.OrderBy(x => x.ExpiresAt).ToList();
             }
 
             // Grouping runs again on both branches, so in the DoNotConsiderRatesInBatches branch

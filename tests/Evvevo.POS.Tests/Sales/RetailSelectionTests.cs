@@ -145,6 +145,26 @@ namespace Evvevo.POS.Tests.Sales
             Assert.Equal(new[] { ("T-0125", 2.0), ("T-0125", 1.0), ("T-0325", 4.0) }, screen.Grid.BillItem.Select(i => (i.SkuDetail.SkuNo, i.Quantity)));
         }
 
+        [Fact]
+        public async Task AutomaticBatchSelectionLeavesOutABatchThatExpiresWithinTheBlockedDays()
+        {
+            var shop = await TeaInTwoBatchesAsync();
+            using var till = shop.Till;
+            using var screen = shop.Screen;
+            AppSettings.WebReporter.ConfigurationFactory.DoNotAllowIfExpiryIsWithinNDays = 30;
+            shop.Batches[0].ExpiresAt = DateTimeOffset.Now.AddYears(1);
+            shop.Batches[1].ExpiresAt = DateTimeOffset.Now.AddDays(10);
+            var tea = await till.CartLineAsync("8901234567890", 4);
+            tea.SkuDetails = shop.Batches;
+            tea.SkuDetail = tea.SkuDetails[0];
+            screen.Grid.SetLocalListAfterRecall();
+            screen.Grid.Value = tea;
+
+            await screen.Grid.PerformAutoBatchAssignment();
+
+            Assert.Equal(new[] { ("T-0325", 4.0) }, screen.Grid.BillItem.Select(i => (i.SkuDetail.SkuNo, i.Quantity)));
+        }
+
         /// <summary>
         /// A sales screen selling tea, 8 in stock, in two batches: 5 bought in March and 3 in
         /// January.
