@@ -239,8 +239,8 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                             skudetails = temp?.SkuDetails?.ToList();
                         }
 
-                        temp.SkuDetails = skudetails;
-                        if (temp?.SkuNo != null && temp?.SkuDetails.Count() > 0)
+                        temp.SkuDetails = skudetails ?? new List<SkuDetail>();
+                        if (temp?.SkuNo != null)
                         {
                             var skuDetailsList = temp.SkuDetails;
                             // Matrix items replace their batch list with the batches for the
