@@ -77,9 +77,10 @@ namespace Evvevo.POS.Platform.CommonClient.ViewModel
                     temp.DiscountMode = string.Equals(saleProduct1.ItemDiscountMode, "Nil") ? DiscountMode.Percentage.ToString() : saleProduct1.ItemDiscountMode;
                     temp.ItemDiscountPercentage = saleProduct1.ItemDiscountPercentage;
                     temp.ItemDiscountAmount = saleProduct1.ItemDiscountAmount;
-                    // Lines carrying their own item or bill discount are marked as item-level. All
-                    // others follow the bill discount.
-                    temp.ItemPLDiscMode = (temp.ItemDiscountAmount > 0 || temp.ItemBillDiscountPercentage > 0) ? ItemDiscMode.ManualDiscount : ItemDiscMode.Default;
+                    // Lines carrying their own item discount or the order line's bill discount
+                    // percentage (set on the line below) are marked as item-level. All others
+                    // follow the bill discount.
+                    temp.ItemPLDiscMode = (temp.ItemDiscountAmount > 0 || saleProduct1.BillDiscountPercentage > 0) ? ItemDiscMode.ManualDiscount : ItemDiscMode.Default;
                     if (AppSettings.WebReporter.AppType.ThirdPartyLoginAccess)
                     {
                         // For third-party login the bill discount follows the sale's bill discount
