@@ -1,18 +1,28 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using AccountsServer;
 using Evvevo.POS.Core.Domain.Interfaces;
 using Evvevo.POS.Core.Extension;
 using Evvevo.POS.Core.Settings;
 using Evvevo.POS.DataAccess.BusinessAccess;
+using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Evvevo.POS.Inter.EVDEZA.WPF;
 using Evvevo.POS.Platform.SyncEngine.Client;
 using Evvevo.POS.Tests.Core;
+using Evvevo.POS.Tests.DataAccess;
 using Evvevo.POS.Tests.StandIns;
 using OAuthLib.Evdeza.Accounts.Entity;
 using OAuthLib.Evdeza.Accounts.Models;
 using Xunit;
+using AuditDetail = Evvevo.POS.CoreHelper.DataBase.Models.AuditDetail;
+using ClientAudit = Evvevo.POS.CoreHelper.DataBase.Models.ClientAudit;
+using HelperAuditDetail = Evvevo.POS.CoreHelper.HelperModels.AuditDetail;
+using HelperClientAudit = Evvevo.POS.CoreHelper.HelperModels.ClientAudit;
+using MenuAudit = Evvevo.POS.CoreHelper.DataBase.Models.MenuAudit;
 
 namespace Evvevo.POS.Tests.Plugins
 {
@@ -74,6 +84,26 @@ namespace Evvevo.POS.Tests.Plugins
             Assert.NotNull(headers.InternalException);
             Assert.Null(headers.Result);
             Assert.True(ConfigFileResolver.ConfigInfo.IsAuthTokenExpired);
+        }
+
+        [Fact]
+        public async Task WithNoSignedInUser_NewAuditsAreKeptOnTheTill()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.AppType = new EVDEZAApp { AuditAvilability = true };
+            AppSettings.WebReporter.CurrentBaseProduct.ShouldPostMenuAudit = true;
+            SetCurrentUser(null);
+            var audit = new HelperClientAudit { ClientUID = "audit-1", Type = "Delete", Details = new List<HelperAuditDetail> { new HelperAuditDetail { ProductId = 101, Price = 59, Quantity = 2 } } };
+
+            var saved = await new AuditRepositryAccess().SaveAuditsAsync(audit, till.SyncEngine, false, CancellationToken.None);
+            var menuSaved = await new AuditRepositryAccess().SaveMenuAuditAsync(false, till.SyncEngine, CancellationToken.None, new MenuAudit { MenuId = "7", MenuName = "Reports" });
+            AppSettings.WebReporter.CurrentBaseProduct.ShouldPostMenuAudit = false;
+
+            Assert.False(saved.Result);
+            Assert.False(menuSaved.Result);
+            Assert.Equal("audit-1", Assert.Single(till.Connection.Table<ClientAudit>().ToList()).ClientUID);
+            Assert.Equal(101, Assert.Single(till.Connection.Table<AuditDetail>().ToList()).ProductId);
+            Assert.Equal("Reports", Assert.Single(till.Connection.Table<MenuAudit>().ToList()).MenuName);
         }
 
         private static void SetCurrentUser(UserData user)

@@ -55,23 +55,21 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                 var output = Newtonsoft.Json.JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented);
                 string host = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterAPILink, "clientAudits");
-                // With no usable auth headers the method returns before posting or storing
-                // anything, so a failed audit is not kept locally on this path.
+                // With no usable auth headers nothing is posted, and the audit is handled as a
+                // failed post, so a new audit is kept locally.
                 OperationResult<Dictionary<string, string>> authTokenResult = await AuthHeaders.GetAuthHeaders(false, "", "", "");
-                if (authTokenResult.HasError || authTokenResult.Result == null)
+                APIResult json = new APIResult { InternalException = authTokenResult.InternalException };
+                if (!authTokenResult.HasError && authTokenResult.Result != null)
                 {
-                    result.InternalException = authTokenResult.InternalException;
-                    return result;
+                    Dictionary<string, string> headers = authTokenResult.Result;
+                    // The header is added to the dictionary returned by GetAuthHeaders, so calling Add
+                    // twice on the same dictionary would throw on the duplicate key.
+                    headers.Add("Requested-With", ConfigFileResolver.ConfigInfo.ProductCode);
+                    APIClient client = new APIClient(host, AuthenticationType.DataBaseToken, HttpMethod.Post, headers, output);
+
+                    // Passes 2 to the API client along with the cancellation token.
+                    json = await client.GetAPIResultAsync(token, 2);
                 }
-
-                Dictionary<string, string> headers = authTokenResult.Result;
-                // The header is added to the dictionary returned by GetAuthHeaders, so calling Add
-                // twice on the same dictionary would throw on the duplicate key.
-                headers.Add("Requested-With", ConfigFileResolver.ConfigInfo.ProductCode);
-                APIClient client = new APIClient(host, AuthenticationType.DataBaseToken, HttpMethod.Post, headers, output);
-
-                // Passes 2 to the API client along with the cancellation token.
-                APIResult json = await client.GetAPIResultAsync(token, 2);
                 if (json.IsSuccess && !json.HasError)
                 {
                     result.Result = true;
@@ -183,17 +181,17 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 var output = Newtonsoft.Json.JsonConvert.SerializeObject(collectionWrapper, Newtonsoft.Json.Formatting.Indented);
 
                 string host = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}", AppSettings.WebReporter.WebReporterAPILink, "menuAudits");
+                // With no usable auth headers nothing is posted, and the audit is handled as a
+                // failed post, so a new audit is kept locally.
                 OperationResult<Dictionary<string, string>> authTokenResult = await AuthHeaders.GetAuthHeaders(false, "", "", "");
-                if (authTokenResult.HasError || authTokenResult.Result == null)
+                APIResult json = new APIResult { InternalException = authTokenResult.InternalException };
+                if (!authTokenResult.HasError && authTokenResult.Result != null)
                 {
-                    operationResult.InternalException = authTokenResult.InternalException;
-                    return operationResult;
+                    Dictionary<string, string> headers = authTokenResult.Result;
+                    APIClient client = new APIClient(host, AuthenticationType.DataBaseToken, HttpMethod.Post, headers, output);
+
+                    json = await client.GetAPIResultAsync(cancellationToken, 2);
                 }
-
-                Dictionary<string, string> headers = authTokenResult.Result;
-                APIClient client = new APIClient(host, AuthenticationType.DataBaseToken, HttpMethod.Post, headers, output);
-
-                APIResult json = await client.GetAPIResultAsync(cancellationToken, 2);
                 if (json.IsSuccess && !json.HasError)
                 {
                     operationResult.Result = true;
