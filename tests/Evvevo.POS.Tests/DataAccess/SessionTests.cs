@@ -3,9 +3,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudApi;
+using Evvevo.POS.Core.Common;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.BusinessEngine.DataAccess;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
+using Evvevo.POS.Platform.SyncEngine.Helpers;
 using Xunit;
 
 namespace Evvevo.POS.Tests.DataAccess
@@ -66,6 +68,37 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.Equal(41, (await repositry.GetFirstOpenSession(till.SyncEngine, CancellationToken.None)).Result.Id);
             Assert.Equal(0, till.Connection.Get<Session>(41L).CloseCashInHand);
             Assert.Equal("InActive", Assert.Single((await repositry.GetInactiveCashOutAsync(till.SyncEngine, CancellationToken.None)).Result).Status);
+        }
+
+        [Fact]
+        public async Task SessionsOpenedOnTheServerButNotStoredOnTheTillAreNotReportedOpen()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var builder = new SessionBuilderAccess();
+            var session = (await builder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            var opened = await new SessionNotReadBack().CreateSessionAsync(till.Registration.InstallationType, session, till.SyncEngine, CancellationToken.None);
+            till.Connection.DropTable<Session>();
+            var autoSession = (await builder.CreateAutoSessionAsync(0, CancellationToken.None)).Result;
+
+            var autoOpened = await new SessionRepositryAccess().CreateSessionAutoAsync(till.Registration.InstallationType, autoSession, till.SyncEngine, CancellationToken.None);
+
+            Assert.Equal(2, cloud.Store.Get("sessions").Count);
+            Assert.False(opened.Result);
+            Assert.Null(autoOpened.Result);
+            Assert.NotNull(autoOpened.InternalException);
+        }
+
+        /// <summary>
+        /// Reads a session back under an id the server does not have, as when the read after a
+        /// close fails.
+        /// </summary>
+        private sealed class SessionNotReadBack : SessionRepositryAccess
+        {
+            public override Task<OperationResult<Session>> GetSessionAsync(long id, SyncEngine syncEngine, CancellationToken token)
+            {
+                return base.GetSessionAsync(id + 1000, syncEngine, token);
+            }
         }
     }
 }

@@ -91,14 +91,15 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     // fields, not only the ones posted.
                     var resultSession = await GetSessionAsync(session.Id, syncEngine,token);
 
-                    // A fetch error is recorded, but the save still runs with whatever Result
-                    // holds, which may be null.
+                    // A fetch error is recorded, and the save still runs with whatever Result
+                    // holds. Saving a null session stores nothing, so Result is true only when a
+                    // session came back and was saved.
                     if (resultSession.HasError && resultSession.InternalException != null)
                     {
                         operationResult.InternalException = resultSession.InternalException;
                     }
                     var saveResult = await SaveSessionAsync(resultSession.Result, syncEngine, token);
-                    operationResult.Result = saveResult.Result;
+                    operationResult.Result = resultSession.Result != null && saveResult.Result;
                 }
                 else
                 {
@@ -338,8 +339,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         session.Id = convertId;
                     }
 
-                    // If the fetch fails, Result may be null. The save is still attempted, and
-                    // that null session is what gets returned.
+                    // If the fetch fails, Result is null and the fetch error is returned.
                     var resultSession = await GetSessionAsync(session.Id, syncEngine, token);
 
                     if (resultSession.HasError && resultSession.InternalException !=null)
@@ -347,9 +347,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         operationResult.InternalException = resultSession.InternalException;
                     }
                     var saveResult = await SaveSessionAsync(resultSession.Result, syncEngine, token);
-                    // The outcome of the local save is not checked here. The returned value is the
-                    // server copy of the session whether or not it was saved.
-                    operationResult.Result = resultSession.Result;
+                    // The server copy of the session is returned only once it is saved locally. A
+                    // failed save returns no session and the save's error.
+                    operationResult.Result = saveResult.Result ? resultSession.Result : null;
+                    operationResult.InternalException = operationResult.InternalException ?? saveResult.InternalException;
                 }
                 else
                 {
