@@ -89,6 +89,31 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.NotNull(autoOpened.InternalException);
         }
 
+        [Fact]
+        public async Task SessionsClosedOnTheServerAreStoredClosedWhenTheyCannotBeReadBack()
+        {
+            await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
+            using var till = await Till.OpenAsync(cloud.Url);
+            var repositry = new SessionNotReadBack();
+            var builder = new SessionBuilderAccess();
+            var session = (await builder.CreateSessionAsync(till.Registration, 500, CancellationToken.None)).Result;
+            var autoSession = (await builder.CreateAutoSessionAsync(0, CancellationToken.None)).Result;
+            session.Id = 41;
+            autoSession.Id = 42;
+            session.Status = autoSession.Status = "Open";
+            await repositry.SaveSessionAsync(session, till.SyncEngine, CancellationToken.None);
+            await repositry.SaveSessionAsync(autoSession, till.SyncEngine, CancellationToken.None);
+
+            var closed = await repositry.CloseSessionAsync(session, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+            var autoClosed = await repositry.CloseSessionAutoAsync(autoSession, 0, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
+
+            Assert.Equal("Closed", cloud.Store.Find("sessions", "41")["status"].ToString());
+            Assert.True(closed.Result, closed.InternalException?.InnerException?.ToString() ?? closed.InternalException?.Message);
+            Assert.Null(autoClosed.InternalException);
+            Assert.Equal(380, till.Connection.Get<Session>(41L).CloseCashInHand);
+            Assert.All(till.Connection.Table<Session>().ToList(), i => Assert.Equal("Closed", i.Status));
+        }
+
         /// <summary>
         /// Reads a session back under an id the server does not have, as when the read after a
         /// close fails.

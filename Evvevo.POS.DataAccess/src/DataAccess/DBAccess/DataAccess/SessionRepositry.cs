@@ -385,7 +385,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         /// <summary>
         /// Closes a session. Pending cash transactions must post successfully first, and only then
         /// is the close sent as a PUT. On success, the server session is saved locally with the
-        /// counted hand cash.
+        /// counted hand cash, or the local session marked closed when it cannot be read back.
         /// </summary>
         public virtual async Task<OperationResult<bool>> CloseSessionAsync(Session session, double handCash, List<SessionDenomination> sessionDenominations, SyncEngine syncEngine, CancellationToken token)
         {
@@ -432,12 +432,13 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         AppSettings.WebReporter.SalePostErrorCode = data.result.sessionStatus;
 
                         var resultSession = await GetSessionAsync(session.Id, syncEngine, token);
-                        if (resultSession.HasError && resultSession.InternalException != null)
+                        if (resultSession.Result == null)
                         {
-                            operationResult.InternalException = resultSession.InternalException;
-                            return operationResult;
+                            // The session is closed on the server, so when it cannot be read back
+                            // the local copy is saved as closed.
+                            session.Status = "Closed";
                         }
-                        var tempSession = resultSession.Result;
+                        var tempSession = resultSession.Result ?? session;
                         // The server copy is used, but the closing cash is overwritten with the
                         // amount counted locally.
                         tempSession.CloseCashInHand = handCash;
@@ -656,12 +657,13 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     if (json.IsSuccess)
                     {
                         var resultSession = await GetSessionAsync(session.Id, syncEngine, token);
-                        if (resultSession.HasError && resultSession.InternalException != null)
+                        if (resultSession.Result == null)
                         {
-                            operationResult.InternalException = resultSession.InternalException;
-                            return operationResult;
+                            // The session is closed on the server, so when it cannot be read back
+                            // the local copy is saved as closed.
+                            session.Status = "Closed";
                         }
-                        var tempSession = resultSession.Result;
+                        var tempSession = resultSession.Result ?? session;
                         tempSession.CloseCashInHand = handCash;
 
                         var saveResult = await SaveSessionAsync(tempSession, syncEngine, token);
