@@ -1142,11 +1142,10 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         OperationResult<SkuDetail?> skuDetailResult;
 
                         // The batch is looked up by RowId first, then SkuId, then SkuNo. Child
-                        // items look up the parent's batches, except in the RowId case, which uses
-                        // the product's own ID.
+                        // items look up the parent's batches.
                         if (saleProduct.RowId != 0)
                         {
-                            skuDetailResult = await GetSkuDetailById(product.Id, saleProduct.RowId, syncEngine, token);
+                            skuDetailResult = await GetSkuDetailById(product.PreparationStatus == "Child" ? product.ParentItemCode : product.Id, saleProduct.RowId, syncEngine, token);
                         }
                         else if (saleProduct.SkuId != 0)
                         {
@@ -1249,7 +1248,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
                                 if (saleProduct.RowId != 0)
                                 {
-                                    skuDetailResult = await GetSkuDetailById(product.Id, saleProduct.RowId, syncEngine, token);
+                                    skuDetailResult = await GetSkuDetailById(product.PreparationStatus == "Child" ? product.ParentItemCode : product.Id, saleProduct.RowId, syncEngine, token);
                                 }
                                 else if (saleProduct.SkuId != 0)
                                 {
