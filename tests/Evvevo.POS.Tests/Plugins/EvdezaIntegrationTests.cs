@@ -97,7 +97,6 @@ namespace Evvevo.POS.Tests.Plugins
 
             var saved = await new AuditRepositryAccess().SaveAuditsAsync(audit, till.SyncEngine, false, CancellationToken.None);
             var menuSaved = await new AuditRepositryAccess().SaveMenuAuditAsync(false, till.SyncEngine, CancellationToken.None, new MenuAudit { MenuId = "7", MenuName = "Reports" });
-            AppSettings.WebReporter.CurrentBaseProduct.ShouldPostMenuAudit = false;
 
             Assert.False(saved.Result);
             Assert.False(menuSaved.Result);
