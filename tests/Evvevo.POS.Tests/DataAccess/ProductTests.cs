@@ -140,6 +140,41 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
+        public async Task ReturnScanOfAVariantBarcodeGivesTheProductWithThatVariant()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            till.Connection.Insert(new SkuDetail { Id = 5, ItemId = 101, SkuNo = "T-0525", BarCode = "2000000000055", Price = 59, Mrp = 59, StockQuantity = 4, LocationId = 11 });
+            var variant = new SkuDetail { Id = 5, ItemId = 101 };
+
+            var product = (await new ProductRepositryAccess().GetProductBySkuDetailsAsync(variant, till.SyncEngine, CancellationToken.None, true)).Result;
+            var optical = (await new OpticalProductRepositry().GetProductBySkuDetailsAsync(variant, till.SyncEngine, CancellationToken.None, true)).Result;
+
+            Assert.Equal(5, product.SkuDetail?.Id);
+            Assert.Equal(5, optical.SkuDetail?.Id);
+        }
+
+        [Fact]
+        public async Task OpticalReturnOfALineSoldInAnotherUnitGivesBackTheStockItsSaleTook()
+        {
+            using var till = await Till.OpenAsync();
+            till.AddTaxFormulas();
+            till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            var line = await till.CartLineAsync("8901234567890", 2);
+            line.SelectedConversion = new ConversionMapping { ConversionId = 7, ProductId = 101, Name = "Pack of 3", Dividend = 3, Divisor = 1, Rate = 177 };
+            line.ConversionFactor = 3;
+            var cart = await till.TaxCartAsync(CartType.Invoice, line);
+            var sale = await till.BuildSaleAsync(cart, new[] { line });
+            var repositry = new OpticalProductRepositry();
+
+            await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.Invoice, false, cart.BillDate, CancellationToken.None);
+            Assert.Equal(4, till.Connection.Get<Product>(101L).Stock);
+            await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.SalesReturn, false, cart.BillDate, CancellationToken.None);
+
+            Assert.Equal(10, till.Connection.Get<Product>(101L).Stock);
+        }
+
+        [Fact]
         public async Task SearchFindsItemCodesAndHidesItemsOutOfStock()
         {
             using var till = await Till.OpenAsync();

@@ -360,9 +360,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         }
 
         /// <summary>
-        /// Loads the product that owns a batch and sets product.SkuDetail to that batch. Only the
-        /// normal path loads children, so on the return path SkuDetails is unset and SkuDetail
-        /// stays unset.
+        /// Loads the product that owns a batch, with its children, and sets product.SkuDetail to
+        /// that batch. The return path loads only a refundable, non-service product.
         /// </summary>
         public virtual async Task<OperationResult<Product>> GetProductBySkuDetailsAsync(SkuDetail sku, SyncEngine syncEngine, CancellationToken token, bool isItemwiseReturn = false)
         {
@@ -370,7 +369,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             try
             {
                 long id = sku.ItemId;
-                var product = !isItemwiseReturn ? syncEngine.SQLiteConnection.GetWithChildren<Product>(id) : syncEngine.SQLiteConnection.Table<Product>().Where(i => i.Id == id && i.AllowRefund == "Y" && i.ProductType != "Service")?.FirstOrDefault();
+                var product = !isItemwiseReturn || syncEngine.SQLiteConnection.Table<Product>().Where(i => i.Id == id && i.AllowRefund == "Y" && i.ProductType != "Service")?.FirstOrDefault() != null ? syncEngine.SQLiteConnection.GetWithChildren<Product>(id) : null;
 
                 // If batch ids repeat, the last matching entry wins.
                 if (product != null && product.SkuDetails != null && product.SkuDetails.Count >= 1)
@@ -664,10 +663,11 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                     }
                     else if (product.PreparationStatus != "Child")
                     {
-                        // A Return or re-add with a unit conversion adds back the converted
-                        // quantity. A sale always subtracts the base QuantityWithFree. Child items
-                        // are skipped here; their stock sits on the parent's batches.
-                        double newStock = ((cartType == CartType.SalesReturn) | isReAdd) ? product.Stock + (saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * saleProduct.Meters) : (saleProduct.QuantityWithFree * saleProduct.Meters)) : product.Stock - (saleProduct.QuantityWithFree * saleProduct.Meters);
+                        // A Return with a unit conversion adds back the converted quantity times
+                        // its ConversionFactor, the base quantity a sale subtracts; a re-add uses a
+                        // factor of 1. Child items are skipped here; their stock sits on the
+                        // parent's batches.
+                        double newStock = ((cartType == CartType.SalesReturn) | isReAdd) ? product.Stock + (saleProduct.ConversionId > 0 ? (saleProduct.ConversionQuantityWithFree * (isReAdd ? 1 : saleProduct.ConversionFactor) * saleProduct.Meters) : (saleProduct.QuantityWithFree * saleProduct.Meters)) : product.Stock - (saleProduct.QuantityWithFree * saleProduct.Meters);
                         product.Stock = newStock;
                     }
 

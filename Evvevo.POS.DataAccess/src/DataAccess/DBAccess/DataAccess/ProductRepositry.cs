@@ -621,10 +621,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             {
                 long id = sku.ItemId;
 
-                // For returns, only the flat row of a refundable, non-service product is loaded,
-                // without children. SkuDetails is then likely empty, so the variant is not
-                // attached below.
-                Product? product = isItemwiseReturn ? syncEngine.SQLiteConnection.Table<Product>().FirstOrDefault(i => i.Id == id && i.AllowRefund == "Y" && i.ProductType != "Service") : syncEngine.SQLiteConnection.GetWithChildren<Product>(id);
+                // For returns, only a refundable, non-service product is loaded; it is loaded
+                // with its children, so the variant is attached below.
+                Product? product = !isItemwiseReturn || syncEngine.SQLiteConnection.Table<Product>().FirstOrDefault(i => i.Id == id && i.AllowRefund == "Y" && i.ProductType != "Service") != null ? syncEngine.SQLiteConnection.GetWithChildren<Product>(id) : null;
                 UpdateModifierOptions(product, syncEngine);
                 // The requested variant is attached only to an active product that has variants
                 // loaded.
