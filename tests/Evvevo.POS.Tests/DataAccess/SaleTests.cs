@@ -9,6 +9,7 @@ using Evvevo.POS.Core.Settings;
 using Evvevo.POS.CoreHelper.DataBase.Models;
 using Evvevo.POS.DomainHelper.DataEngine.DataAccess;
 using Xunit;
+using SQLiteNetExtensions.Extensions;
 using RestaurantSaleRepositry = Evvevo.POS.DataAccess.DBAccess.DataAccess.RestaurantSaleRepositry;
 
 namespace Evvevo.POS.Tests.DataAccess
@@ -87,6 +88,25 @@ namespace Evvevo.POS.Tests.DataAccess
 
             Assert.Null(read.InternalException);
             Assert.Equal(due.ClientUID, read.Result.ClientUID);
+        }
+
+        [Fact]
+        public async Task RestaurantTillFindsTheBillsOfACustomerOffline()
+        {
+            using var till = await Till.OpenAsync();
+            AppSettings.WebReporter.ConfigurationFactory.TransacionFetchFromOffline = true;
+            till.Connection.CreateTable<RestaurantSale>();
+            foreach (var relation in typeof(RestaurantSale).GetProperties().Where(i => i.PropertyType.IsGenericType))
+            {
+                till.Connection.CreateTable(relation.PropertyType.GetGenericArguments()[0]);
+            }
+            till.Connection.InsertOrReplaceWithChildren(new RestaurantSale { ClientUID = "bill-1", InvoiceNo = "1", SaleDate = "2026-03-02 10:15:00", Status = "Active", Customers = new List<RestaurantSaleCustomer> { new RestaurantSaleCustomer { CustomerId = 7, Name = "Asha" } } }, true);
+            till.Connection.InsertOrReplaceWithChildren(new RestaurantSale { ClientUID = "bill-2", InvoiceNo = "2", SaleDate = "2026-03-02 11:40:00", Status = "Active", Customers = new List<RestaurantSaleCustomer> { new RestaurantSaleCustomer { CustomerId = 8, Name = "Ravi" } } }, true);
+
+            var found = await new RestaurantSaleRepositry().GetSalesAllAsync(string.Empty, 7, true, till.SyncEngine, CancellationToken.None);
+
+            Assert.Null(found.InternalException);
+            Assert.Equal("bill-1", Assert.Single(found.Result).ClientUID);
         }
 
         [Fact]

@@ -589,9 +589,14 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                 if (isCustomerSearch)
                 {
                     // A customer search with no positive customerId falls back to the latest 200
-                    // bills. It does not filter by customer here.
+                    // bills. Otherwise it takes the bills whose customer row is this customer.
                     if (customerId <= 0)
                         saleresultTemp = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.RestaurantSale>()?.OrderByDescending(i => i.SaleDate)?.ThenByDescending(j => j.InvoiceNo)?.Take(200)?.ToList();
+                    else
+                    {
+                        var clientUIDs = syncEngine.SQLiteConnection.Table<RestaurantSaleCustomer>().Where(i => i.CustomerId == customerId).ToList().Select(i => i.ClientUID).ToList();
+                        saleresultTemp = syncEngine.SQLiteConnection.Table<CoreHelper.DataBase.Models.RestaurantSale>()?.Where(i => clientUIDs.Contains(i.ClientUID))?.ToList()?.OrderByDescending(i => i.SaleDate)?.ThenByDescending(j => j.InvoiceNo);
+                    }
 
                     // In a customer search, a numeric attribute narrows the list to the bill whose
                     // InvoiceNo matches exactly.
