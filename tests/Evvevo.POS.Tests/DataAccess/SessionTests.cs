@@ -24,6 +24,8 @@ namespace Evvevo.POS.Tests.DataAccess
         {
             await using var cloud = await CloudApiStandIn.StartAsync("http://127.0.0.1:0");
             using var till = await Till.OpenAsync(cloud.Url);
+            // No register row is stored on the till yet.
+            till.Connection.DeleteAll<Register>();
             var builder = new SessionBuilderAccess();
             var repositry = new SessionRepositryAccess();
 
@@ -33,6 +35,7 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.True(opened.Result, opened.InternalException?.InnerException?.ToString() ?? opened.InternalException?.Message);
             var stored = (await repositry.GetAllSessions(till.SyncEngine, CancellationToken.None)).Result.Single();
             await repositry.SaveCashOutAsync(new SessionCashTransactions { ClientUID = "cash-out-1", SessionId = stored.Id, Type = "CashOut", Amount = 120, Remarks = "Milk", UserName = "cashier", Status = "InActive" }, till.SyncEngine, CancellationToken.None);
+            await repositry.SaveCashOutAsync(new SessionCashTransactions { ClientUID = "cash-in-1", SessionId = stored.Id, Type = "CashIn", Amount = 50, UserName = "cashier" }, till.SyncEngine, CancellationToken.None);
             var closed = await repositry.CloseSessionAsync(stored, 380, new List<SessionDenomination>(), till.SyncEngine, CancellationToken.None);
             var cashOuts = (await repositry.GetAllCashOutAsync(stored.Id, till.SyncEngine, CancellationToken.None)).Result.ToList();
 
@@ -41,8 +44,9 @@ namespace Evvevo.POS.Tests.DataAccess
             Assert.Equal("cashier", stored.UserName);
             Assert.True(closed.Result, closed.InternalException?.InnerException?.ToString());
             Assert.Equal(380, till.Connection.Get<Session>(stored.Id).CloseCashInHand);
-            Assert.Equal(120, Assert.Single(cashOuts).Amount);
-            Assert.Equal("active", cashOuts[0].Status);
+            Assert.Equal(2, cashOuts.Count);
+            Assert.Equal("active", cashOuts.Single(i => i.ClientUID == "cash-out-1").Status);
+            Assert.Null(cashOuts.Single(i => i.ClientUID == "cash-in-1").Status);
             Assert.Equal(120, Assert.Single(cloud.Store.Get("sessionCashTransactions"))["amount"].GetValue<double>());
         }
 

@@ -146,8 +146,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
 
         /// <summary>
         /// Builds a session-create payload with a plain "yyyy-MM-dd HH:mm:ss" start time and the
-        /// register key of the first locally stored Register. It throws if no Register row exists,
-        /// because register would be null.
+        /// register key of the first locally stored Register, or no key when no Register row exists.
         /// </summary>
         public Dictionary<string, object> GetSessionCreateContants(object session, object syncEngine)
         {
@@ -168,7 +167,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         registerName = UserSession.RegisterName,
                         openingCash = UserSession.OpeningCash,
                         startTime = TrnDatetime,
-                        registerKey = register.RegisterKey
+                        registerKey = register?.RegisterKey
 
                     }
                 }
@@ -202,7 +201,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         registerName = UserSession.RegisterName,
                         openingCash = UserSession.OpeningCash,
                         startTime = TrnDatetime,
-                        registerKey = register.RegisterKey
+                        registerKey = register?.RegisterKey
 
                     }
                 }
@@ -801,9 +800,8 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
         }
 
         /// <summary>
-        /// Returns the not-yet-posted cash transactions of one session. Unlike
-        /// GetInactiveCashOutAsync, a row with a null Status throws when enumerated, and since this
-        /// is deferred, the catch here does not see it.
+        /// Returns the not-yet-posted cash transactions of one session. As in
+        /// GetInactiveCashOutAsync, rows with a null status are excluded.
         /// </summary>
         public virtual async Task<OperationResult<IEnumerable<SessionCashTransactions>>> GetCurrentCashOutAsync(long id, SyncEngine syncEngine, CancellationToken token)
         {
@@ -811,7 +809,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
             try
             {
                 var cashOuts = syncEngine.SQLiteConnection.GetAllWithChildren<SessionCashTransactions>(null)
-                        .Where(p => p.SessionId == id && !p.Status.Equals("active", StringComparison.OrdinalIgnoreCase));
+                        .Where(p => p.SessionId == id && p.Status != null && !p.Status.Equals("active", StringComparison.OrdinalIgnoreCase));
                 operationResult.Result = cashOuts;
                 return operationResult;
             }
