@@ -155,21 +155,30 @@ namespace Evvevo.POS.Tests.DataAccess
         }
 
         [Fact]
-        public async Task OpticalReturnOfALineSoldInAnotherUnitGivesBackTheStockItsSaleTook()
+        public async Task ReturnOfALineSoldInAnotherUnitGivesBackTheStockItsSaleTook()
         {
             using var till = await Till.OpenAsync();
             till.AddTaxFormulas();
             till.AddProduct(101, "Tea 250g", "8901234567890", 59, 10);
+            till.Connection.Insert(new SkuDetail { Id = 1, ItemId = 101, SkuNo = "T-0125", Price = 59, Mrp = 59, StockQuantity = 10, LocationId = 11 });
             var line = await till.CartLineAsync("8901234567890", 2);
+            line.SkuDetail = line.SkuDetails.Single();
             line.SelectedConversion = new ConversionMapping { ConversionId = 7, ProductId = 101, Name = "Pack of 3", Dividend = 3, Divisor = 1, Rate = 177 };
             line.ConversionFactor = 3;
             var cart = await till.TaxCartAsync(CartType.Invoice, line);
             var sale = await till.BuildSaleAsync(cart, new[] { line });
-            var repositry = new OpticalProductRepositry();
+            var repositry = new ProductRepositryAccess();
+            var optical = new OpticalProductRepositry();
 
             await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.Invoice, false, cart.BillDate, CancellationToken.None);
-            Assert.Equal(4, till.Connection.Get<Product>(101L).Stock);
+            Assert.Equal(4, till.Connection.Get<SkuDetail>(1L).StockQuantity);
             await repositry.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.SalesReturn, false, cart.BillDate, CancellationToken.None);
+            Assert.Equal(10, till.Connection.Get<Product>(101L).Stock);
+            Assert.Equal(10, till.Connection.Get<SkuDetail>(1L).StockQuantity);
+
+            await optical.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.Invoice, false, cart.BillDate, CancellationToken.None);
+            Assert.Equal(4, till.Connection.Get<Product>(101L).Stock);
+            await optical.UpdateProductStockAfterTransactionAsync(sale, till.SyncEngine, CartType.SalesReturn, false, cart.BillDate, CancellationToken.None);
 
             Assert.Equal(10, till.Connection.Get<Product>(101L).Stock);
         }

@@ -1079,8 +1079,9 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         allowNegativeStock = parentItem.AllowNegativeStock;
 
                         // Returns and re-adds that have a unit conversion use the converted
-                        // quantity. Free units are not included here.
-                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantity : saleProduct.Quantity;
+                        // quantity, times its conversion factor for a return. Free units are not
+                        // included here.
+                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantity * (isReAdd ? 1 : saleProduct.ConversionFactor) : saleProduct.Quantity;
 
                         if (product.PreparationStatus == "Child")
                         {
@@ -1161,7 +1162,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                         }
                         var skuDetail = skuDetailResult.Result.ToModel();
 
-                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
+                        double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree * (isReAdd ? 1 : saleProduct.ConversionFactor) : saleProduct.QuantityWithFree;
                         if (product.PreparationStatus == "Child")
                         {
                             actualQty = DoubleHelper.RoundedDouble(actualQty * (saleProduct.ChildItemConversion / saleProduct.ParentItemConversion));
@@ -1264,7 +1265,7 @@ namespace Evvevo.POS.DataAccess.DBAccess.DataAccess
                                 }
                                 var skuDetail = skuDetailResult.Result.ToModel();
 
-                                double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree : saleProduct.QuantityWithFree;
+                                double actualQty = (cartType == CartType.SalesReturn || cartType == CartType.SalesOrderReturn || isReAdd) && saleProduct.ConversionId > 0 ? saleProduct.ConversionQuantityWithFree * (isReAdd ? 1 : saleProduct.ConversionFactor) : saleProduct.QuantityWithFree;
                                 if (product.PreparationStatus == "Child")
                                 {
                                     actualQty = DoubleHelper.RoundedDouble(actualQty * (saleProduct.ChildItemConversion / saleProduct.ParentItemConversion));
